@@ -1,0 +1,28 @@
+using BriveDorConstants;
+using BriveDorViewModels.ViewModels;
+using DralaTec.UserControls.BackupViews.DeleteViews;
+using Microsoft.Xaml.Behaviors.Input;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DralaTec.UserControls.BackupViews.ArchiveCleanupViews
+{
+    /// <summary>
+    /// Interaction logic for ArchiveCleanupWindow.xaml
+    /// </summary>
+    public partial class ArchiveCleanupWindow : Window
+    {
+        /// <summary>
+        /// Public fields, not properties, so WPF bindings cannot target them.
+        /// </summary>
+        public bool ArchiveCleanupLoadWindowVisible = true, DeleteListLoadWindowVisible = false;
+        public ArchiveCleanupWindow()
+        {
+            InitializeComponent();
+
+            // A new view model per window, so cleanup state starts fresh each time it opens.
+            this.DataContext = new ArchiveCleanupViewModel();
+           
+        }
+    }
+}

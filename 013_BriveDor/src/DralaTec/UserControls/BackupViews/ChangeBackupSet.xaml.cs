@@ -1,0 +1,22 @@
+using BriveDorViewModels.EVSOperations;
+using BriveDorViewModels.Helpers;
+using BriveDorViewModels.ViewModels;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DralaTec.UserControls.BackupViews
+{
+    /// <summary>
+    /// Interaction logic for ChangeBackupSet.xaml
+    /// </summary>
+    public partial class ChangeBackupSet : UserControl
+    {
+        public ChangeBackupSet()
+        {
+            InitializeComponent();
+            // Binds to the same singleton BackupViewModel as the backup screen, so edits here show
+            // there at once.
+            this.DataContext = BriveDorViewModels.ViewModelServices.ViewModelService.Instance.BackupViewModel;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using BriveDorViewModels.ViewModels;
+using System.Windows.Controls;
+
+namespace DralaTec.UserControls.SchedulerViews
+{
+    public partial class SchedulerViewUserControl : UserControl
+    {
+        /// <summary>
+        /// Each instance builds its own SchedulerViewModel, so this panel never shares state with
+        /// the shell's view model.
+        /// </summary>
+        public SchedulerViewUserControl()
+        {
+            InitializeComponent();
+            DataContext = new SchedulerViewModel();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace CloudDriveUtility.Configuration
+{
+    public static class SyncInstallConstants
+    {
+        public const string CommandLineArgument = "SyncInstall";
+    }
+}

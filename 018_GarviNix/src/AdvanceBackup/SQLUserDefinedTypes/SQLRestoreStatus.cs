@@ -1,0 +1,8 @@
+namespace GarviNix.AdvanceBackup.SQLUserDefinedTypes
+{
+    public class SQLRestoreStatus
+    {
+        public string DBName;
+        public string Status;
+    }
+}

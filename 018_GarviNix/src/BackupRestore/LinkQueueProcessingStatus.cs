@@ -1,0 +1,15 @@
+using GarviNix.BackupRestore;
+using GarviNix.CommErrorHandling;
+
+namespace GarviNix.BackupRestore
+{
+    /// <summary>
+    /// Processing state that moves from UnInitialized through Initialized to Completed.
+    /// </summary>
+    public enum LinkQueueProcessingStatus
+    {
+        UnInitialized,
+        Initialized,
+        Completed,
+    }
+}

@@ -1,0 +1,150 @@
+using System;
+using System.IO.Pipes;
+using System.Runtime.InteropServices;
+using System.Security.AccessControl;
+using System.Security.Principal;
+using System.Text;
+using System.Threading;
+using GarviNix.Utility;
+using BriveDorExtras;
+
+namespace GarviNix.NamedPipes
+{
+    public abstract class NamedPipeServerBase
+    {
+        protected readonly string _pipeName;
+        protected readonly string _localPath;
+        protected readonly string _exePath;
+        private readonly Util _objUtil;
+        protected readonly PipeSecurity _pipeSecurity;
+
+        protected volatile bool _running;
+
+        protected NamedPipeServerBase(
+            string pipeName, string localPath, string exePath)
+        {
+            if (string.IsNullOrEmpty(localPath))
+                throw new ArgumentNullException("localPath");
+
+            _pipeName = pipeName;
+            _localPath = localPath;
+            _exePath = exePath;
+            _objUtil = new Util(localPath, exePath);
+            _pipeSecurity = BuildPipeSecurity();
+        }
+
+        protected abstract string ServerName { get; }
+
+        public void Start()
+        {
+            _running = true;
+            Thread acceptThread = new Thread(AcceptLoop);
+            acceptThread.IsBackground = true;
+            acceptThread.Name = ServerName + "_" + _pipeName;
+            acceptThread.Start();
+        }
+
+        public void Stop()
+        {
+            _running = false;
+        }
+
+        protected abstract void AcceptLoop();
+
+        // Returns true if the client process is allowed to connect.
+        //   1. Resolve the client's executable path from its PID.
+        //   2. Validate that executable as a calling assembly.
+        protected bool VerifyClientProcess(NamedPipeServerStream stream, Util util)
+        {
+            string senderPath;
+            if (!TryGetClientExePath(stream, out senderPath))
+            {
+                WriteTrace("could not resolve client exe path — rejecting connection.");
+                return false;
+            }
+
+            return BriveDorConst.IsCallingAssemblyValid(senderPath);
+        }
+
+        public void WriteTrace(string message)
+        {
+            _objUtil.WriteFile_Append(
+                Util.GetAppDataPath() + @"LANRONOR\",
+                "PipeTrace.txt",
+                DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " - " + ServerName + ": " + message + "\n",
+                Encoding.UTF8,
+                true);
+        }
+
+        protected static bool TryGetClientExePath(NamedPipeServerStream stream, out string exePath)
+        {
+            exePath = null;
+
+            uint clientPid;
+            if (!NativeMethods.GetNamedPipeClientProcessId(stream.SafePipeHandle, out clientPid))
+                return false;
+
+            IntPtr hProcess = NativeMethods.OpenProcess(
+                NativeMethods.PROCESS_QUERY_LIMITED_INFORMATION,
+                false,
+                clientPid);
+            if (hProcess == IntPtr.Zero)
+                return false;
+
+            try
+            {
+                StringBuilder sb = new StringBuilder(1024);
+                uint size = (uint)sb.Capacity;
+                if (!NativeMethods.QueryFullProcessImageName(hProcess, 0, sb, ref size))
+                    return false;
+
+                exePath = sb.ToString(0, (int)size);
+                return true;
+            }
+            finally
+            {
+                NativeMethods.CloseHandle(hProcess);
+            }
+        }
+
+        // Collect Access Controls:
+        protected static PipeSecurity BuildPipeSecurity()
+        {
+            PipeSecurity ps = new PipeSecurity();
+            ps.AddAccessRule(new PipeAccessRule(
+                new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null),
+                PipeAccessRights.FullControl,
+                AccessControlType.Allow));
+            ps.AddAccessRule(new PipeAccessRule(
+                new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null),
+                PipeAccessRights.FullControl,
+                AccessControlType.Allow));
+            ps.AddAccessRule(new PipeAccessRule(
+                new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null),
+                PipeAccessRights.ReadWrite,
+                AccessControlType.Allow));
+            return ps;
+        }
+
+        protected static class NativeMethods
+        {
+            internal const uint PROCESS_QUERY_LIMITED_INFORMATION = 0x1000;
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            internal static extern bool GetNamedPipeClientProcessId(
+                [In] SafeHandle Pipe,
+                out uint ClientProcessId);
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            internal static extern IntPtr OpenProcess(
+                uint dwDesiredAccess, bool bInheritHandle, uint dwProcessId);
+
+            [DllImport("kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+            internal static extern bool QueryFullProcessImageName(
+                IntPtr hProcess, uint dwFlags, StringBuilder lpExeName, ref uint lpdwSize);
+
+            [DllImport("kernel32.dll", SetLastError = true)]
+            internal static extern bool CloseHandle(IntPtr hObject);
+        }
+    }
+}
