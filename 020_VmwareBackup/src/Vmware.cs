@@ -20,7 +20,7 @@ using System.Linq;
 
 namespace VmwareBackup
 {
-    public partial class Vmware
+    public partial class Vmware : VmwareStreamingClient
     {
         #region
         public List<string> GetAllVMNames(VimService _service, ServiceContent _sic)
@@ -166,7 +166,7 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                             if (vmpowerstate.Length > 0 && vmpowerstate.ToLower().ToString() == "poweredon")
                             {
                                 poweron = "poweredon";
-                                TurnOffVm(vmname, ipaddress, username, password, port, true);
+                                VMPowerState(vmname, ipaddress, username, password, port, true);
                             }
                         }
                     }

@@ -5,8 +5,6 @@ using System.Net.Security;
 using System.Data;
 using System.Text;
 using System.Linq;
-using VMwareBackup.Log;
-using Backup;
 using System.IO;
 using System.Management.Automation;
 using System.Management.Automation.Runspaces;

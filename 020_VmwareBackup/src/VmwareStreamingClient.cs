@@ -65,7 +65,7 @@ namespace VmwareBackup
         }
 
 
-        public bool Restorevm(string ipaddress, string username, string password, string dumpLocation, string moref, string DestinationDiskPath, long chunkCpount,long splitSize)
+        public bool Restorevm(string ipaddress, string username, string password, string dumpLocation, string moref, string DestinationDiskPath, long chunkCpount,long splitSize, bool encryptedPassword = false)
         {
             bool hasErrorOccured = false;
             VmwareSplit.Instance.isSplitOperationCompleted =false;
@@ -161,7 +161,7 @@ namespace VmwareBackup
      ref Vim25Api.VimService _service,
      Vim25Api.ManagedObjectReference propertyCollector,
      Vim25Api.PropertyFilterSpec[] specs,
-     int? maxObjects)
+     int? maxObjects = null)
         {
             List<Vim25Api.ObjectContent> objects = new List<Vim25Api.ObjectContent>();
 
