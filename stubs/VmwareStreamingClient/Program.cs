@@ -28,7 +28,8 @@ namespace VmwareStreamingClientStandIn
 
         public static int Main(string[] args)
         {
-            string home = AppDomain.CurrentDomain.BaseDirectory;
+            // Started as "...\bin 6.5\VmwareStreamingClient.exe", its own folder is the one after the last separator of either kind.
+            string home = Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', '/'));
             string status = "failure";
             try
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using Vim25Api;
 using VmwareBackup;
 
@@ -17,7 +19,10 @@ namespace VmwareBackup.Tests
         public const string User = "root";
         public const string Password = "esx-standin";
         public const long DiskSize = 4 * 1024 * 1024;
+        public const long SplitSize = 1024 * 1024;
+        public const string Disk = "[ds1] web01/web01.vmdk";
 
+        public readonly string Web01;
         public readonly string Root = Path.Combine(Path.GetTempPath(), "vim-standin-" + Guid.NewGuid().ToString("N"));
 
         public VmwareHost()
@@ -27,7 +32,7 @@ namespace VmwareBackup.Tests
                 "<Inventory Address='" + Address + "' Port='" + Port + "' Product='VMware ESXi' Version='7.0.3' User='" + User + "' Password='" + Password + "'>" +
                 "<Host Address='" + Address + "'><Datastore Name='ds1' Capacity='1073741824'/></Host></Inventory>");
             Environment.SetEnvironmentVariable("VIM_STANDIN_ROOT", Root);
-            CreateVm("web01");
+            Web01 = CreateVm("web01");
             byte[] data = new byte[DiskSize];
             new Random(1).NextBytes(data);
             Array.Clear(data, 1024 * 1024, 512 * 1024);
@@ -56,5 +61,87 @@ namespace VmwareBackup.Tests
                 throw new InvalidOperationException(error);
             return moref;
         }
+    
+
+        private BackupRun backup;
+
+        /// <summary>
+        /// Backs web01 up as the VMware backup service does: a snapshot (with change tracking),
+        /// the disk dumped in splits, the session closed (removing the snapshot); the backup INI
+        /// written from the snapshot's settings; then, after a write to the disk, an incremental
+        /// backup of the changed areas.
+        /// </summary>
+        public BackupRun BackUpWeb01()
+        {
+            if (backup != null)
+                return backup;
+            BackupRun run = new BackupRun { Full = Path.Combine(Root, "backup", "full"), Incremental = Path.Combine(Root, "backup", "inc") };
+            VmwareStreamingClient client = new VmwareStreamingClient();
+            string error = string.Empty;
+            run.FullSnapshot = new VmDiskData();
+            if (!client.CreateSnapshot(Address, User, Password, Port, "web01", Web01, ref error, ref run.FullSnapshot))
+                throw new InvalidOperationException(error);
+            CbtDiskInfo disk = run.FullSnapshot.diskCbtInfo[Disk];
+            run.FullBackedUp = client.DoBackup(User, Password, Address, run.Full, Disk, string.Empty, Web01, BackupType.FULL, run.FullSnapshot.vmVersion, disk.dataStore, SplitSize, false, string.Empty, "web01.vmdk");
+            client.Session_logout(run.FullSnapshot);
+            run.FullDisk = File.ReadAllBytes(DiskFile("web01"));
+            WriteIni(run.FullSnapshot, Path.Combine(run.Full, "backup.ini"));
+
+            // The guest writes into the third split.
+            using (FileStream stream = new FileStream(DiskFile("web01"), FileMode.Open))
+            {
+                stream.Position = 2 * SplitSize + 1000;
+                stream.Write(Enumerable.Repeat((byte)0x5A, 3000).ToArray(), 0, 3000);
+            }
+            run.IncrementalSnapshot = new VmDiskData();
+            if (!client.CreateSnapshot(Address, User, Password, Port, "web01", Web01, ref error, ref run.IncrementalSnapshot))
+                throw new InvalidOperationException(error);
+            bool noChanges = true;
+            run.ChangesFound = client.GetIncrementalChanges(run.IncrementalSnapshot, disk.DeviceKey, disk.size, disk.cbtId, ref noChanges) && !noChanges;
+            run.ChangedAreas = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bin 6.5", "changefile.txt"));
+            run.IncrementalBackedUp = client.DoBackup(User, Password, Address, run.Incremental, Disk, string.Empty, Web01, BackupType.INCREMENTAL, run.IncrementalSnapshot.vmVersion, disk.dataStore, SplitSize, false, string.Empty, "web01.vmdk");
+            client.Session_logout(run.IncrementalSnapshot);
+            run.IncrementalDisk = File.ReadAllBytes(DiskFile("web01"));
+            return backup = run;
+        }
+
+        // The backup INI as the restore reads it: the VM's settings in a section named after it,
+        // the devices listed in [devices], one section each.
+        private static void WriteIni(VmDiskData snapshot, string file)
+        {
+            StringBuilder ini = new StringBuilder();
+            ini.AppendLine("[" + snapshot.vmname + "]");
+            foreach (string key in new[] { "firmware", "memoryMB", "numcpu", "guestId" })
+                ini.AppendLine(key + "=" + snapshot.vmConfig[key]);
+            ini.AppendLine("[devices]");
+            foreach (VirtualDevice device in snapshot.virtaulDevices)
+                ini.AppendLine(device.deviceInfo.label.Trim() + "=" + device.GetType().Name);
+            foreach (VirtualDevice device in snapshot.virtaulDevices)
+            {
+                ini.AppendLine("[" + device.deviceInfo.label.Trim() + "]");
+                ini.AppendLine("isControllerDevice=" + (device is VirtualController));
+                ini.AppendLine("key=" + device.key);
+                ini.AppendLine("controllerKeySpecified=" + device.controllerKeySpecified);
+                ini.AppendLine("controllerKey=" + device.controllerKey);
+                ini.AppendLine("unitNumberSpecified=" + device.unitNumberSpecified);
+                ini.AppendLine("unitNumber=" + device.unitNumber);
+                if (device is VirtualController)
+                    ini.AppendLine("busNumber=" + ((VirtualController)device).busNumber);
+                if (device is VirtualDisk)
+                {
+                    ini.AppendLine("filename=" + ((VirtualDeviceFileBackingInfo)device.backing).fileName);
+                    ini.AppendLine("size=" + ((VirtualDisk)device).capacityInBytes);
+                }
+            }
+            File.WriteAllText(file, ini.ToString());
+        }
+    }
+
+    public class BackupRun
+    {
+        public string Full, Incremental, ChangedAreas;
+        public VmDiskData FullSnapshot, IncrementalSnapshot;
+        public bool FullBackedUp, ChangesFound, IncrementalBackedUp;
+        public byte[] FullDisk, IncrementalDisk;
     }
 }

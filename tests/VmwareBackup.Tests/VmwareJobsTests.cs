@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Vim25Api;
 using Xunit;
 
 namespace VmwareBackup.Tests
@@ -39,6 +41,70 @@ namespace VmwareBackup.Tests
             client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, "wrong", VmwareHost.Port, ref none, ref error, ref version, ref type);
             Assert.Contains("incorrect user name or password", error);
             Assert.Empty(none);
+        }
+    
+
+        [Fact]
+        public void BackUpVmInSplitsThenChangedAreas()
+        {
+            BackupRun run = host.BackUpWeb01();
+
+            Assert.True(run.FullBackedUp);
+            Assert.True(run.FullSnapshot.isCbtEnabled);
+            Assert.True(run.FullSnapshot.isSnapshotDeleted);
+            string[] full = Enumerable.Range(0, 4).Select(n => Path.Combine(run.Full, "web01.vmdk_" + n)).ToArray();
+            Assert.Equal(full.OrderBy(f => f), Directory.GetFiles(run.Full, "web01.vmdk_*").OrderBy(f => f));
+            Assert.Equal(run.FullDisk, full.SelectMany(File.ReadAllBytes).ToArray());
+
+            Assert.True(run.ChangesFound);
+            Assert.Equal("\t2097152\t65536", run.ChangedAreas.Trim('\r', '\n'));
+            Assert.True(run.IncrementalBackedUp);
+            string changed = Path.Combine(run.Incremental, "web01.vmdk_2");
+            Assert.Equal(new[] { changed }, Directory.GetFiles(run.Incremental));
+            Assert.Equal(run.IncrementalDisk.Skip(2 * (int)VmwareHost.SplitSize).Take((int)VmwareHost.SplitSize), File.ReadAllBytes(changed));
+        }
+
+        [Fact]
+        public void RestoreVmFromBackupIniAndPowerOn()
+        {
+            BackupRun run = host.BackUpWeb01();
+            VmwareStreamingClient client = new VmwareStreamingClient();
+            string backedUp = Path.Combine(run.Full, "web01.vmdk");
+            Dictionary<string, string> mapped = new Dictionary<string, string>();
+            string moref = string.Empty, error = string.Empty;
+            Assert.True(client.Get_Vm_For_Restore(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "web01", Path.Combine(run.Full, "backup.ini"),
+                "web01-restored", ref moref, new Dictionary<string, long> { { backedUp, VmwareHost.DiskSize } }, "ds1", ref error, ref mapped, new StreamingRestoreSettings()), error);
+            Assert.Equal("[ds1] web01-restored/web01.vmdk", mapped[backedUp]);
+
+            foreach (string split in Directory.GetFiles(run.Full, "web01.vmdk_*").Concat(Directory.GetFiles(run.Incremental)))
+                Assert.False(client.Restorevm(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, split, moref, mapped[backedUp], long.Parse(split.Substring(split.LastIndexOf('_') + 1)), VmwareHost.SplitSize));
+            VimService service = null;
+            ServiceContent sic = null;
+            VMWARETYPE type = VMWARETYPE.NONE;
+            Assert.True(client.GetVmwareServiceInsance(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, ref service, ref sic, ref error, ref type));
+            Assert.True(client.PowerOnVm(ref service, sic, new ManagedObjectReference { type = "VirtualMachine", Value = moref }));
+            client.CloseVmwareSession(service, sic);
+
+            Assert.Equal(run.IncrementalDisk, File.ReadAllBytes(host.DiskFile("web01-restored")));
+            List<VmwareStreamingClient.VirtualMachineInfo> vms = new List<VmwareStreamingClient.VirtualMachineInfo>();
+            string version = string.Empty;
+            client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, ref vms, ref error, ref version, ref type);
+            Assert.True(vms.Single(vm => vm.strVMName == "web01-restored").isVmOn);
+        }
+
+        [Fact]
+        public void RemoveVmAndItsFiles()
+        {
+            host.CreateVm("scratch");
+            Vmware vmware = new Vmware();
+            vmware.VMPowerState("scratch", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, false);
+            vmware.VMPowerState("scratch", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, true);
+            Assert.True(File.Exists(Path.Combine(host.Root, "ds1", "scratch", "vmware.log")));
+
+            Assert.True(vmware.FindAndRemoveVM(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "scratch", string.Empty));
+
+            Assert.False(Directory.Exists(Path.Combine(host.Root, "ds1", "scratch")));
+            Assert.False(vmware.CLONE_MOREF_all(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, null, null).ContainsKey("scratch"));
         }
     }
 }
