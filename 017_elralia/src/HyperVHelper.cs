@@ -8,11 +8,10 @@ using System.Management;
 using System.Management.Automation;
 using System.Reflection;
 using System.Xml;
-using static elralia.WmiUtilities;
+using static Hyperv.WmiUtilities;
 using IDVirtualDiskConvert;
 using System.Threading;
 using IDVirtualDiskConvert.Convertors;
-using IDVirtualDiskConvert.Images;
 using IDVirtualDiskConvert.Streams;
 
 
@@ -675,7 +674,7 @@ namespace elralia
                         var vm = GetVirtualMachineWithValidation(vmName, scope);
 
                         // Get virtual system settings
-                        var vmSettings = WmiUtilities.GetVirtualMachineSettings(vm);
+                        var vmSettings = WmiUtilities.GetVirtualSystemSettingData(vm);
 
                         // Get storage allocation settings for each disk
                         var storageAllocationSettings = vmSettings.GetRelated(
