@@ -11,7 +11,6 @@ using System.Management.Automation.Runspaces;
 using System.Management;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using System.Management.Automation.Remoting;
 using System.Globalization;
 using System.Resources;
 using System.Runtime.InteropServices;

@@ -14,9 +14,9 @@ namespace Hyperv
 {
     public partial class vmbackup
     {
-		public static char ch_6;
+		public static char ch_6 = (char)6;
 		public bool isCancelinProgress { get; set; }
-		public static HypervBackup.RollbackManager rollbackManager = null;
+		public static HypervBackup.RollbackManager rollbackManager = new HypervBackup.RollbackManager();
 		
 
 		/// <summary>

@@ -5,7 +5,7 @@ using System.IO.Pipes;
 using Microsoft.Win32;
 using System.Security.Principal;
 using Hyperv;
-using Hyperv.md.service;
+
 using System.Management.Automation.Runspaces;
 using System.Management.Automation;
 using System.Text.RegularExpressions;
@@ -545,7 +545,7 @@ namespace Hyperv
                     }
 
                     string restorevmName = vmName ?? "";
-                    string createVMRet = CreateNewVMExpress(runspace, restorevmName, storageLocationPath, vmConfig, backupDisks, ref mappedDisk, ref error, storageLocation);
+                    string createVMRet = CreateNewVM(runspace, restorevmName, storageLocationPath, vmConfig, backupDisks, ref mappedDisk, ref error, storageLocation);
                     if (string.IsNullOrEmpty(createVMRet))
                     {
                         writetrace("error creating vm :: " + error);
