@@ -106,5 +106,33 @@ namespace VmwareBackup.Tests
             Assert.False(Directory.Exists(Path.Combine(host.Root, "ds1", "scratch")));
             Assert.False(vmware.CLONE_MOREF_all(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, null, null).ContainsKey("scratch"));
         }
+    
+
+        [Fact]
+        public void RestoreOntoExistingVmFollowsTheSettings()
+        {
+            string target = host.CreateVm("target");
+            Vmware vmware = new Vmware();
+            vmware.VMPowerState("target", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, false);
+            VmwareStreamingClient client = new VmwareStreamingClient();
+            Dictionary<string, long> backedUp = new Dictionary<string, long> { { "backup/target/web01.vmdk", VmwareHost.DiskSize } };
+            StreamingRestoreSettings settings = new StreamingRestoreSettings();
+            Dictionary<string, string> mapped = new Dictionary<string, string>();
+            string moref = string.Empty, error = string.Empty;
+
+            Assert.False(client.Get_Vm_For_Restore(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "target", "unused.ini", "target", ref moref, backedUp, "ds1", ref error, ref mapped, settings));
+            Assert.Equal("Restoring to existing virtual machine is failed, as overwriting virtual machine is disabled", error);
+
+            settings.overWriteExistingVM = true;
+            Assert.False(client.Get_Vm_For_Restore(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "target", "unused.ini", "target", ref moref, backedUp, "ds1", ref error, ref mapped, settings));
+            Assert.Equal("Restoring to powered on virtual machine failed", error);
+
+            settings.powerOffAndContinue = true;
+            error = string.Empty;
+            Assert.True(client.Get_Vm_For_Restore(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "target", "unused.ini", "target", ref moref, backedUp, "ds1", ref error, ref mapped, settings), error);
+            Assert.Equal(target, moref);
+            Assert.Equal("[ds1] target/web01.vmdk", mapped["backup/target/web01.vmdk"]);
+            Assert.True(vmware.FindAndRemoveVM(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "target", target));
+        }
     }
 }
