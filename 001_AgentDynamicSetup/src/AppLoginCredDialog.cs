@@ -11,7 +11,7 @@ namespace AgentDynamicSetup
 {
     public class AppLoginCredDialog : Form
     {
-        private const string url = "https://setup-app-resolver.example/api/utils/customers";
+        private static readonly string url = (Environment.GetEnvironmentVariable("SETUP_APP_RESOLVER_ADDRESS") ?? "https://setup-app-resolver.example") + "/api/utils/customers";
         private IContainer components;
         private GroupBox groupBox1;
         private TextBox PasswordBox;

@@ -46,7 +46,8 @@ namespace AgentDynamicSetup
     static class Program
     {
         public static string customizedIntegratorLogin;
-        private const string ReportingDefaultAddress = "https://agent-api.vendor.example/Production";
+        internal static readonly string ReportingDefaultAddress = Environment.GetEnvironmentVariable("AGENT_API_ADDRESS") ?? "https://agent-api.vendor.example/Production";
+        private static readonly string PackagesAddress = Environment.GetEnvironmentVariable("AGENT_PACKAGES_ADDRESS") ?? "https://packages.vendor.example";
 
         public static byte[] integratorLoginSignature = new byte[] { 65, 124, 117, 115, 101, 114, 64, 105, 110, 116, 101, 103, 114, 97, 116, 111, 114, 46, 101, 120, 97, 109, 112, 108, 101, 124, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65, 65 };
 
@@ -110,8 +111,8 @@ namespace AgentDynamicSetup
                 }
 
                 var environmentParameters = LocalInsaller.GetAccountEnvironment(customizedIntegratorLogin);
-                DynamicAgentUrl = $"https://packages.vendor.example/installers/Fabric/MSI/{environmentParameters.Version}/{DynamicMsiFile}";
-                AgentUrl86 = $"https://packages.vendor.example/installers/Fabric/MSI/{environmentParameters.Version}/{MsiFile86}";
+                DynamicAgentUrl = $"{PackagesAddress}/installers/Fabric/MSI/{environmentParameters.Version}/{DynamicMsiFile}";
+                AgentUrl86 = $"{PackagesAddress}/installers/Fabric/MSI/{environmentParameters.Version}/{MsiFile86}";
 
                 if (args.Length > 0)
                 {
@@ -236,7 +237,7 @@ namespace AgentDynamicSetup
             errMessage = "";
             try
             {
-                SmtpClient smtpClient = new SmtpClient("smtp.vendor.example");
+                SmtpClient smtpClient = new SmtpClient(Environment.GetEnvironmentVariable("AGENT_SMTP_HOST") ?? "smtp.vendor.example");
                 MailAddress fromAddress = new MailAddress("noreply@vendor.example");
                 foreach (var recipient in recipients)
                 {
