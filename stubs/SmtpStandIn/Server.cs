@@ -1,7 +1,7 @@
 // Stand-in for the product's mail server, not the product's code: a small SMTP listener on
 // 127.0.0.1 (EHLO/HELO, MAIL, RCPT, DATA, RSET, NOOP, QUIT; no authentication, no TLS) that stores
-// each message it gets as <n>.eml in its folder. "SmtpStandIn.exe [port] [folder]", default 25 and
-// "mail" beside the exe.
+// each message it gets as <n>.eml in its folder. "SmtpStandIn.exe [port] [folder] [address]", default
+// 25, "mail" beside the exe and 127.0.0.1 (another loopback address keeps port 25 free for others).
 using System;
 using System.IO;
 using System.Net;
@@ -16,11 +16,11 @@ namespace SmtpStandIn
         private TcpListener listener;
         public string Folder { get; private set; }
 
-        public void Start(int port, string folder)
+        public void Start(int port, string folder, string address = "127.0.0.1")
         {
             Folder = folder;
             Directory.CreateDirectory(folder);
-            listener = new TcpListener(IPAddress.Loopback, port);
+            listener = new TcpListener(IPAddress.Parse(address), port);
             listener.Start();
             new Thread(() =>
             {
@@ -105,8 +105,9 @@ namespace SmtpStandIn
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 25;
             string folder = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "mail");
-            new Server().Start(port, folder);
-            Console.WriteLine("SMTP stand-in on 127.0.0.1:" + port + ", messages in " + folder);
+            string address = args.Length > 2 ? args[2] : "127.0.0.1";
+            new Server().Start(port, folder, address);
+            Console.WriteLine("SMTP stand-in on " + address + ":" + port + ", messages in " + folder);
             Thread.Sleep(Timeout.Infinite);
         }
     }

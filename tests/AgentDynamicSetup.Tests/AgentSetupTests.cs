@@ -48,14 +48,14 @@ namespace AgentDynamicSetup.Tests
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             Cloud.Start(port);
-            Smtp.Start(25, Path.Combine(Root, "mail"));
+            Smtp.Start(25, Path.Combine(Root, "mail"), "127.0.0.25");
 
             string address = "http://127.0.0.1:" + port;
             Environment.SetEnvironmentVariable("AGENT_SETUP_STANDIN_DATA", Path.Combine(Root, "data"));
             Environment.SetEnvironmentVariable("AGENT_API_ADDRESS", address + "/Production");
             Environment.SetEnvironmentVariable("AGENT_PACKAGES_ADDRESS", address);
             Environment.SetEnvironmentVariable("SETUP_APP_RESOLVER_ADDRESS", address);
-            Environment.SetEnvironmentVariable("AGENT_SMTP_HOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("AGENT_SMTP_HOST", "127.0.0.25");
             Environment.SetEnvironmentVariable("MONO_IOMAP", "all");
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "registry"));
             Environment.SetEnvironmentVariable("PATH", BinFolder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
