@@ -5,6 +5,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+
+[assembly: AssemblyVersion("4.0.0.0")]
 
 namespace System.DirectoryServices
 {
