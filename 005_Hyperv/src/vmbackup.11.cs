@@ -655,6 +655,7 @@ namespace Hyperv
                                     if (vId1 == vId2)
                                     {
                                         string s_val1 = vhdRC.Key.ToString().Replace("\\", "");
+                                        writeini(inifilepath, vmid, s_val1, vhdlist[v]);
                                     }
                                 }
                             }

@@ -572,7 +572,7 @@ namespace Hyperv
                                 {
                                     flag = true;
                                     writetrace(" multiple VM with same name found, VM::" + vm + ", renaming the current VM with ID::" + vmid);
-                                    string newName = RenameVMtoAvoidNameCollision(vmid, vm);
+                                    string newName = NewName = RenameVMtoAvoidNameCollision(vmid, vm);
                                     writetrace(string.Format("Renaming Successful:: {0}, NewVmName::{1}", !string.IsNullOrEmpty(newName), newName));
                                 }
                             }

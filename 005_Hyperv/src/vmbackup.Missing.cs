@@ -561,14 +561,16 @@ namespace Hyperv
         }
 
         /// <summary>
-        /// Records the exported configuration files in the INI: the copies in the backup
-        /// ([Virtual Machines]/[Snapshots] configfile) and where each came from on the host
-        /// ([Source Config] VirtualMachineFiles/SnapshotFiles), both lists joined by ch_6.
+        /// Records the exported configuration files in the INI: the file names of the copies in the
+        /// backup ([Virtual Machines]/[Snapshots] configfile, the folders in [Config_dir] Path_dir,
+        /// the VM's own .vmcx in [Config] ConfigurationFile) and where each came from on the host
+        /// ([Source Config] VirtualMachineFiles/SnapshotFiles); lists are joined by ch_6.
         /// </summary>
         public void Write_Configfile(string configFolder, string inipath)
         {
             try
             {
+                var folders = new List<string>();
                 foreach (var part in new[] { new { Folder = "Virtual Machines", Key = "VirtualMachineFiles" }, new { Folder = "Snapshots", Key = "SnapshotFiles" } })
                 {
                     string folder = Path.Combine(configFolder, part.Folder);
@@ -576,12 +578,18 @@ namespace Hyperv
                     {
                         continue;
                     }
-                    string[] files = Directory.GetFiles(folder);
-                    string copies = string.Join(ch_6.ToString(), files);
-                    string sources = string.Join(ch_6.ToString(), files.Select(f => Path.Combine(GetConfigurationDataRoot(Path.GetFileNameWithoutExtension(f)), part.Folder, Path.GetFileName(f))));
-                    writeini(inipath, part.Folder, "configfile", copies);
+                    folders.Add(part.Folder);
+                    string[] names = Directory.GetFiles(folder).Select(Path.GetFileName).ToArray();
+                    string sources = string.Join(ch_6.ToString(), names.Select(n => GetConfigurationDataRoot(Path.GetFileNameWithoutExtension(n)).TrimEnd('\\') + "\\" + part.Folder + "\\" + n));
+                    writeini(inipath, part.Folder, "configfile", string.Join(ch_6.ToString(), names));
                     writeini(inipath, "Source Config", part.Key, sources);
+                    string vmcx = names.FirstOrDefault(n => n.EndsWith(".vmcx", StringComparison.OrdinalIgnoreCase));
+                    if (part.Folder == "Virtual Machines" && vmcx != null)
+                    {
+                        writeini(inipath, "Config", "ConfigurationFile", part.Folder + "\\" + vmcx);
+                    }
                 }
+                writeini(inipath, "Config_dir", "Path_dir", string.Join(ch_6.ToString(), folders));
             }
             catch (Exception ex)
             {

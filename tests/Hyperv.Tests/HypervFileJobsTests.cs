@@ -19,7 +19,13 @@ namespace Hyperv.Tests
         static HypervFileJobsTests()
         {
             Directory.CreateDirectory(Path.Combine(Work, "IBCOMMON"));
-            File.WriteAllText(Path.Combine(Path.GetDirectoryName(typeof(vmbackup).Assembly.Location), "IBLocalService.txt"), Work);
+            string folder = Path.GetDirectoryName(typeof(vmbackup).Assembly.Location);
+            File.WriteAllText(Path.Combine(folder, "IBLocalService.txt"), Work);
+            // vmbackup starts its helpers (elralia.exe, hypervdisk.exe) by a path with backslashes,
+            // from which Mono takes a wrong base folder: they find their assemblies through
+            // MONO_PATH. net.exe is found on the PATH, as on Windows.
+            Environment.SetEnvironmentVariable("MONO_PATH", folder);
+            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
         }
 
         [Fact]
