@@ -70,7 +70,9 @@ namespace HyperVStandIn
                 {
                     return HyperVHost.VirtualMachines.ToList();
                 }
-                List<VirtualMachine> found = named.Select(v => HyperVHost.Find(v is PSObject ps ? Convert.ToString(ps.Properties["Id"].Value) : v.ToString())).Where(vm => vm != null).Distinct().ToList();
+                List<string> keys = named.Select(v => v is PSObject ps ? Convert.ToString(ps.Properties["Id"].Value) : v.ToString()).ToList();
+                List<VirtualMachine> found = HyperVHost.VirtualMachines.Where(vm => keys.Any(k => string.Equals(vm.Id.ToString(), k, StringComparison.OrdinalIgnoreCase) ||
+                    string.Equals(vm.Name, k, StringComparison.OrdinalIgnoreCase))).ToList();
                 if (found.Count == 0 && named.Count > 0 && call.Input.Count == 0)
                 {
                     throw new InvalidOperationException("Hyper-V was unable to find a virtual machine with name \"" + named[0] + "\".");
