@@ -17,6 +17,7 @@ using GarviNix.Progress;
 using System.Collections.Generic;
 
 using GarviNix.MFTEnumeration;
+using static GarviNix.LDB.DedupUtility;
 
 namespace GarviNix.BackupRestore
 

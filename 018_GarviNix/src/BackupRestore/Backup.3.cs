@@ -10,12 +10,10 @@ using System.Management.Automation;
 using System.Runtime.InteropServices;
 using CSNamedPipeClient;
 using GarviNix;
-using GarviNix.EVSCmn;
 using GarviNix.BackupRestore;
 using GarviNix.LDB;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using IDMException;
 
 namespace GarviNix.BackupRestore
 {

@@ -9,32 +9,17 @@ using System.Web;
 
 #region BriveDor
 
-using Json;
 using GarviNix;
-using SQLite3Wrapper;
 using GarviNix.Utility;
-using GarviNix.MigratePC;
-using GarviNix.SQLiteBackup;
-using GarviNix.ResourceManager;
-using SQLiteWrapper.CommonClass;
 using static Microsoft.Win32.Registry;
-using static GarviNix.Utility.CommonConstants;
 #if !BRIVEDOR_CROSS      
-using GarviNix.Microsoft365.Vault;
-using GarviNix.Microsoft365.BackupOperation;
-using GarviNix.Microsoft365.Structs;
-using GarviNix.Microsoft365.Helper;
-using Microsoft365.Operations;
 using Ionic.Zip;
 #endif
 #region GlobalsType
 using ENGINE = GarviNix.Utility.GlobalType.ENGINE;
 using StructParams = GarviNix.Utility.GlobalType.StructParams;
-using EngineOpCode = GarviNix.Utility.GlobalType.EngineOpCode;
 #endregion
 
-using OracleImpl;
-using BriveDorCross.Backup;
 
 #endregion BriveDor
 

@@ -7,11 +7,8 @@ using System.Windows.Forms;
 using System.Xml;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using GarviNix.AppResources;
 using System.Diagnostics;
 using GarviNix.Progress;
-using GarviNix.ConfigFiles;
-using GarviNix.Statistics;
 
 namespace GarviNix.BackupRestore
 {

@@ -8,19 +8,13 @@ using System.Management;
 using System.Threading;
 using System.Runtime.InteropServices;
 using Ionic.Zip;
-using ElmeRaLib;
 using GarviNix.LDB;
 using GarviNix.Utility;
 using GarviNix.AppResource;
-using SQLite;
 using GarviNix.Service;
 using GarviNix.Log;
 using GarviNix.Progress;
 
-using GarviNix.Snapshots;
-using GarviNix.Snapshots.Vmware;
-using GarviNix.Snapshots.Hyperv;
-using GarviNix.Snapshots.Backupset;
 using GarviNix.TCP;
 
 namespace GarviNix.BackupRestore

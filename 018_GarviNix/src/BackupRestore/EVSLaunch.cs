@@ -10,10 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GarviNix.Utility;
 using GarviNix.Connect;
-using GarviNix.CommMSAzure;
-using GarviNix.CommHelperGDrive;
-using GarviNix.MailPro;
-using GarviNix.CommFTP;
 using System.Security;
 using GarviNix.AppResource;
 

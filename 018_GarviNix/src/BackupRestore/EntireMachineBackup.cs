@@ -13,7 +13,6 @@ using Newtonsoft.Json;
 using System.Diagnostics;
 using System.Xml;
 using GarviNix.Utility;
-using GarviNix.India;
 using GarviNix.AppResource;
 using System.Security.Cryptography;
 

@@ -1,5 +1,4 @@
 using GarviNix.BackupRestore;
-using GarviNix.CommErrorHandling;
 
 namespace GarviNix.BackupRestore
 {

@@ -5,7 +5,6 @@ using GarviNix.LDB;
 using GarviNix.Utility;
 using System.Windows.Forms;
 using System.Diagnostics;
-using Sqlwrapper;
 using System.IO;
 using System.Linq;
 

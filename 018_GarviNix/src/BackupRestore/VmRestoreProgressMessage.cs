@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using GarviNix.TCP;
-using GarviNix.CommErrorHandling;
 using System.Net.Sockets;
 
 

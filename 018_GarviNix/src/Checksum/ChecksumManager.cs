@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using GarviNix.Utility;
-using GarviNix.Dashboard;
 using GarviNix.Checkum;
 
 namespace GarviNix.Checksum

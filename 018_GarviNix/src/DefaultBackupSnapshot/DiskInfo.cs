@@ -1,8 +1,6 @@
 using System.Management;
 using System.ServiceProcess;
-using IBSnapshotManager;
 using GarviNix.AppResource;
-using GarviNix.WMI;
 using System.Reflection.Emit;
 
 namespace GarviNix.DefaultBackupSnapshot

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Data.SQLite;
 
-using DedupUtility;
-using GarviNix.Deduplication.Indexing.IndexHelper;
-using GarviNix.Deduplication.ChecksumOperations;
+using static GarviNix.LDB.DedupUtility;
+using static GarviNix.Deduplication.Indexing.IndexHelper;
 
 namespace GarviNix.LDB
 {

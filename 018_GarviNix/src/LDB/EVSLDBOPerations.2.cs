@@ -5,6 +5,7 @@ using SqliteWrapper;
 using System.Data;
 using System.Collections.Generic;
 using System.Threading;
+using static GarviNix.LDB.DedupUtility;
 
 
 namespace GarviNix.LDB

@@ -1,4 +1,4 @@
-using DedupUtility;
+using static GarviNix.LDB.DedupUtility;
 using GarviNix.Checksum;
 using GarviNix.LDB;
 using GarviNix.MFTEnumeration;

@@ -11,8 +11,8 @@ using System.Threading;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using GarviNix.AppResource;
-using GarviNix.UserMgmt;
 using Util = GarviNix.Utility;
+using static GarviNix.LDB.DedupUtility;
 namespace GarviNix.LDB
 {
     /// <summary>

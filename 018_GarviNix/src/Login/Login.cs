@@ -11,7 +11,6 @@ using Newtonsoft.Json;
 
 using GarviNix.AppResource;
 using GarviNix.Connect;
-using GarviNix.Registry;
 using System.Xml.Serialization;
 using GarviNix.LDB;
 using GarviNix.TCP;

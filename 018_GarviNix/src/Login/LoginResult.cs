@@ -1,6 +1,5 @@
 using GarviNix.AppResource;
 using GarviNix.MFTEnumeration;
-using GarviNix.RegularScan.Interface;
 using GarviNix.Scheduler;
 using GarviNix.TCP;
 using GarviNix.Utility;

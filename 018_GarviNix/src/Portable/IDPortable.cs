@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using GarviNix.Utility;
-using GarviNix.EvsDataCapture;
-using GarviNix.EvsLdbUpdate;
-using GarviNix.LicenseUploadRegistration;
 using GarviNix.LDB;
 using System.Windows.Forms;
 
-using PridaVio;
 
 namespace GarviNix.Portable
 {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using GarviNix.Utility;
-using ServiceStub;
-using AppAPIInterface;
 using GarviNix.TCP;
 
 namespace GarviNix.Progress

@@ -5,7 +5,6 @@ using System.Management.Automation;
 using System.IO;
 using System.Collections.ObjectModel;
 using System.Xml;
-using PridaVio;
 using System.Threading;
 using GarviNix.Utility;
 using System.Net.Sockets;

@@ -11,24 +11,12 @@ using GarviNix.AppResource;
 using GarviNix.BackupRestore;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using GarviNix.IBProtocol;
-using GarviNix.App;
-using GarviNix.Authentication;
-using GarviNix.Check;
 using GarviNix.LDB;
-using GarviNix.Properties;
-using GarviNix.HelperObjects;
 using GarviNix.MFTEnumeration;
 using GarviNix.Checksum;
-using GarviNix.CDP;
-using GarviNix.ImageBackup.Common;
 using GarviNix.Utility.CDP;
-using GarviNix.CDP.Transfer;
 using GarviNix.Logging;
-using GarviNix.HVBackup;
 using GarviNix.BackupPendingNotification;
-using GarviNix.BackupPendingNotification.Category;
-using BriveDorErrorCode;
 using GarviNix.Deduplication.Indexing;
 
 namespace GarviNix.TCP

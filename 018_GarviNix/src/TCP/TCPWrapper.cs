@@ -12,9 +12,9 @@ using System.ComponentModel;
 using Microsoft.Win32;
 using GarviNix.Utility;
 using GarviNix.LDB;
-using BriveDor.DiskImageBackup.RestoreUtil;
+using static BriveDor.DiskImageBackup.RestoreUtil;
 
-using OpType = GarviNix.OpType;
+using OpType = GarviNix.TCP.OpType;
 
 
 namespace GarviNix.TCP

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
-using GlobalType;
+using static GarviNix.Utility.GlobalType;
 using System.Threading;
 using GarviNix.Scheduler;
 using GarviNix.TCP;

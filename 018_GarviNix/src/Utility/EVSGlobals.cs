@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Combined;
 using System.Collections;
 using System.Threading;
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GlobalType;
+using static GarviNix.Utility.GlobalType;
 
 namespace GarviNix.Utility
 {

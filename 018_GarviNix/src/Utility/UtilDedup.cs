@@ -6,10 +6,7 @@ using System.Windows.Forms;
 
 using GarviNix;
 
-using Sqlite;
-using GarviNix.Utility.DataClient;
 using GarviNix.TCP;
-using GarviNix.Utility.FolderMonitor;
 using System.Threading;
 #endregion
 

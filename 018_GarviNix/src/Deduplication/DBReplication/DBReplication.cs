@@ -6,7 +6,6 @@ using System.Threading;
 using System.Xml.Serialization;
 using GarviNix.AppResource;
 using GarviNix.Utility;
-using static GarviNix.Cloud_Constants;
 namespace GarviNix.Deduplication.DBReplication
 {
     public class DedupBaseClass

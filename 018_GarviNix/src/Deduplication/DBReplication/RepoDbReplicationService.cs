@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using GarviNix.BackupRestore;
-using GarviNix.CommErrorHandling;
 using GarviNix.Utility;
 using Newtonsoft.Json;
 

@@ -5,7 +5,7 @@ using System.Data.SQLite;
 using System.Threading;
 using GarviNix.BackupRestore;
 using GarviNix.Utility;
-using GarviNix.Utility.GlobalType;
+using static GarviNix.Utility.GlobalType;
 
 namespace GarviNix.Deduplication.DBReplication
 {

@@ -11,12 +11,10 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
 using GarviNix.Connect;
-using GarviNix.Utility.SSLWrap;
 using GarviNix.WebDAV;
 using GarviNix.BackupRestore;
 using GarviNix.LDB;
 using GarviNix.TCP;
-using BackupsetStorageUtility;
 using System.Diagnostics.CodeAnalysis;
 
 namespace GarviNix.Utility.AutoSync

@@ -10,6 +10,7 @@ using GarviNix.LDB;
 using GarviNix.TCP;
 using GarviNix.WebDAV;
 using GarviNix.BackupRestore;
+using static GarviNix.LDB.DedupUtility;
 
 
 namespace GarviNix.Utility.RSyncLDB

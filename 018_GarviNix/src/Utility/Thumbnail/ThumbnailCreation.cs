@@ -1,6 +1,4 @@
 using System;
-using GarviNix.UtilityInformation.UtilityClasses;
-using GarviNix.UtilityInformation.Global;
 using System.Threading;
 using GarviNix.AppResource;
 using System.Diagnostics;

@@ -5,8 +5,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Security.Principal;
-using GarviNix.UtilityInformation.UtilityClasses;
-using GarviNix.UtilityInformation.Global;
 using GarviNix.AppResource;
  
 

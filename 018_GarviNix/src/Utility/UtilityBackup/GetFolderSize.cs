@@ -3,8 +3,6 @@ using System.Media;
 using System.Windows.Forms;
 using GarviNix.AppResource;
 using GarviNix.BackupRestore;
-using LWSRecv;
-using LittleWall.NET.Security;
 
 
 namespace GarviNix.Utility.UtilityBackup
@@ -180,7 +178,7 @@ namespace GarviNix.Utility.UtilityBackup
             {
 
                 LDB.EVSLDBOPerations objEvsDB = LDB.EVSLDBOPerations.GetLDBObject(APPDATA_PATH, EXEPATH, Util.CurrentUser(APPDATA_PATH));
-                objEvsDB.DB_InitializeDB(APPDATA_PATH, sUserName,LDB.DBOpType.MAINDB, "");
+                objEvsDB.DB_InitializeDB(APPDATA_PATH, sUserName,LDB.DedupUtility.DBOpType.MAINDB, "");
                 // The status from the database call is not used, so this returns true whenever no
                 // exception occurs.
                 bool nStatus = objEvsDB.DB_GetFolderSize(sFolderPath, "",ref sFolderSize, ref sFileCount);
@@ -277,8 +275,8 @@ namespace GarviNix.Utility.UtilityBackup
                 struUserDetails.sCLUTempPath = "IDLOGTEMP";
                 struUserDetails.sOutputFile = "OutputFile_GetFolderSize_Log.txt";
                 struUserDetails.sErrorFile = "ErrorFile_GetFolderSize_Log.txt";
-                struUserDetails.IsDedupServer = GarviNix.Utility.UtilityBackup.UtilDedup.Instance.IsDedupServerUser(sUserName);
-                struUserDetails.IsDedupUser = GarviNix.Utility.UtilityBackup.UtilDedup.Instance.IsDedupServerEnabledUser(sUserName);
+                struUserDetails.IsDedupServer = GarviNix.Utility.UtilDedup.Instance.IsDedupServerUser(sUserName);
+                struUserDetails.IsDedupUser = GarviNix.Utility.UtilDedup.Instance.IsDedupServerEnabledUser(sUserName);
 
                 return true;
             }

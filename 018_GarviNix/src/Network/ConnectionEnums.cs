@@ -1,0 +1,14 @@
+namespace GarviNix.Network
+{
+    public enum ConnectionMode
+    {
+        Temporary,
+        Persistent
+    }
+
+    public enum NetConnectionStatus
+    {
+        Disconnected,
+        Connected
+    }
+}
