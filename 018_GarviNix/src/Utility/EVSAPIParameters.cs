@@ -7,7 +7,7 @@ namespace GarviNix.Utility
     /// overloads. deviceId, DeviceName, fileIndexNumber and backupSetName are set by neither
     /// overload and keep whatever the caller assigns directly.
     /// </summary>
-    public class EVSAPIParameters
+    public partial class EVSAPIParameters
     {
         public EVSGlobals objGlobal;
         public GlobalType.OperationTypes strucOptType;
