@@ -1,7 +1,9 @@
+using System;
 using ProtoBuf;
 
 namespace GarviNix.TCP
 {
+    [Serializable]
     [ProtoContract]
     public class AICDPStatusChanged : TCPMessage
     {

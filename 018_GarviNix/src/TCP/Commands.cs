@@ -1,3 +1,4 @@
+using System;
 using GarviNix.Deduplication.DBReplication;
 using ProtoBuf;
 
@@ -8,6 +9,7 @@ namespace GarviNix.TCP
     /// as MessageType.Command, replies included. Only members tagged here are added to the
     /// serialized form; tag numbers must stay fixed.
     /// </summary>
+    [Serializable]
     [ProtoContract]
     public class RemoteManageLocalBackupDestinationChangedCommand : TCPMessage
     {
@@ -33,6 +35,8 @@ namespace GarviNix.TCP
             set { username = value; }
         }
     }
+
+    [Serializable]
 
     [ProtoContract]
     public class NewBucketCreated : TCPMessage
@@ -68,6 +72,8 @@ namespace GarviNix.TCP
         }
     }
 
+    [Serializable]
+
     [ProtoContract]
     public class RemoteManageDeleteComputer : TCPMessage
     {
@@ -102,6 +108,8 @@ namespace GarviNix.TCP
         }
     }
 
+    [Serializable]
+
     [ProtoContract]
     public class DedupServerOperationCommand : TCPMessage
     {
@@ -121,6 +129,8 @@ namespace GarviNix.TCP
         [ProtoMember(1)]
         public ServerDbOperations DbOperation { get; set; }
     }
+
+    [Serializable]
 
     [ProtoContract]
     public class VerifyMapConnectionCommand : TCPMessage
@@ -158,6 +168,8 @@ namespace GarviNix.TCP
         public int AuthenticationRequired { get; set; }
     }
 
+    [Serializable]
+
     [ProtoContract]
     public class VerifyMapConnectionResponse : TCPMessage
     {
@@ -185,6 +197,8 @@ namespace GarviNix.TCP
         public string UNCPath { get; set; }
     }
 
+    [Serializable]
+
     [ProtoContract]
     public class VerifyOpenNetworkCommand : TCPMessage
     {
@@ -208,6 +222,8 @@ namespace GarviNix.TCP
         [ProtoMember(2)]
         public string DrivePath { get; set; }
     }
+
+    [Serializable]
 
     [ProtoContract]
     public class VerifyOpenNetworkResponse : TCPMessage
@@ -233,6 +249,8 @@ namespace GarviNix.TCP
         public string DrivePath { get; set; }
     }
 
+    [Serializable]
+
     [ProtoContract]
     public class ShutDownCommand : TCPMessage
     {
@@ -244,6 +262,8 @@ namespace GarviNix.TCP
 
         }
     }
+
+    [Serializable]
 
     [ProtoContract]
     public class LSOStatusChangedCommand : TCPMessage
@@ -276,6 +296,8 @@ namespace GarviNix.TCP
             set { profilename = value; }
         }
     }
+
+    [Serializable]
 
     [ProtoContract]
     public class DeleteComputerForThinClient : TCPMessage

@@ -910,7 +910,7 @@ namespace GarviNix.TCP
                                 _messageReceived(client,message);
                             }
                         }
-                        else if (message is LSOstatusChangedCommand)
+                        else if (message is LSOStatusChangedCommand)
                         {
                             try
                             {

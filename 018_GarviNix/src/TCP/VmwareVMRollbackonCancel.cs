@@ -1,3 +1,4 @@
+using System;
 using GarviNix.Utility;
 using ProtoBuf;
 using System.Collections.Concurrent;
@@ -11,6 +12,7 @@ namespace GarviNix.TCP
     /// Sent to ask for rollback of VMs created during a cancelled VMware restore. Field numbers
     /// 1–10 are the wire contract, so renumbering breaks existing peers.
     /// </summary>
+    [Serializable]
     [ProtoContract]
     public class VmwareVMRollbackonCancel: AdvanceBackupCommand
     {
