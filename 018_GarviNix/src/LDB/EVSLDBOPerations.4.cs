@@ -54,6 +54,8 @@ namespace GarviNix.LDB
                 if (request is DBDeleteWithSignal && ((DBDeleteWithSignal)request).DeleteCompleteSignal != null)
                     ((DBDeleteWithSignal)request).DeleteCompleteSignal.Set();
             }
+            if (!string.IsNullOrEmpty(request.SetId) && (!(request is DBInsert) || ((DBInsert)request).IsFinalSet))
+                FileEnumHandler.Instance.DBRequestCompleted(request.BackupsetName, request.SetId);
             if (!(request is DBFolderInsert || request is DBResetAllErrCodes || request is DBPeriodicCleanup || request is ArchiveCleanupDBClear))
                 ServerOperationsManager.Instance.GetLatestStatsFromDB(new DBRequestStatsData { BackupsetName = request.BackupsetName, UserName = request.UserName, ProfileName = request.ProfileName },
                     dbType != DBOpType.MAINDB);
@@ -111,8 +113,6 @@ namespace GarviNix.LDB
             {
                 DB_FinalizeInsertUpdateDB();
             }
-            if (request.IsFinalSet)
-                FileEnumHandler.Instance.DBMergeCompleted(request.BackupsetName);
         }
 
         private void ProcessUpdate(DBUpdate request)
