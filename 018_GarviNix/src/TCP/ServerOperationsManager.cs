@@ -151,6 +151,29 @@ namespace GarviNix.TCP
         {
         }
 
+        /// <summary>
+        /// Stops every backup and restore that this manager tracks.
+        /// </summary>
+        public void StopBackups()
+        {
+            foreach (Backup objBackup in backupObjects.Values.ToList())
+            {
+                try
+                {
+                    objBackup.StopBackup();
+                }
+                catch (Exception ex)
+                {
+                    _objUtil.Write_Trace(_objUtil.FormatExceptionData(ex));
+                }
+            }
+        }
+
+        public bool IsBackupRestoreRunning()
+        {
+            return backupObjects.Count > 0;
+        }
+
         public void RestartBackup(string username, string profileName, string opType)
         {
             try

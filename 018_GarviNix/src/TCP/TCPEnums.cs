@@ -5,6 +5,9 @@ namespace GarviNix.TCP
     /// </summary>
     public delegate void MessageReceivedEventHandler(object sender, TCPMessage message);
 
+    /// <summary>
+    /// The upper-case names are the same kinds under the names some clients test for.
+    /// </summary>
     public enum MessageType
     {
         Command,
@@ -12,11 +15,11 @@ namespace GarviNix.TCP
         Progress,
         Result,
         Error,
-        TCP_COMMAND,
-        PROGRESSRESPONSE,
-        PROGRESS_RESPONSE,
-        BACKUPRESTORERESULT,
-        BACKUP_RESTORE_RESULT
+        TCP_COMMAND = Command,
+        PROGRESSRESPONSE = Progress,
+        PROGRESS_RESPONSE = Progress,
+        BACKUPRESTORERESULT = Result,
+        BACKUP_RESTORE_RESULT = Result
     }
 
     public enum Commands

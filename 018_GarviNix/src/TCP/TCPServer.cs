@@ -487,6 +487,26 @@ namespace GarviNix.TCP
         /// Archive cleanup scenario wise db delete flow call
         /// </summary>
         /// <param name="message">command arguments</param>
+        /// <summary>
+        /// The last interactive backup or restore progress kept for the user, when the profile is
+        /// one of the user's; null otherwise.
+        /// </summary>
+        public ProgressResponse GetLastInteractiveProgress(string username, string profilename)
+        {
+            Dictionary<OpType, ProgressResponse> lstDict;
+            if (string.IsNullOrEmpty(username) || !UserProgressState.TryGetValue(username, out lstDict))
+                return null;
+            string profileUser;
+            if (!_userDetailsDictionary.TryGetValue(profilename ?? string.Empty, out profileUser) ||
+                !string.Equals(profileUser, username, StringComparison.InvariantCultureIgnoreCase))
+                return null;
+
+            ProgressResponse result;
+            if (lstDict.TryGetValue(OpType.InteractiveBackup, out result) || lstDict.TryGetValue(OpType.InteractiveRestore, out result))
+                return result;
+            return null;
+        }
+
         public void DeleteDBEntriesForAchiveCleanup(TCPMessage message)
         {
             objUtil.Write_Trace("Received Archive cleanup command");

@@ -809,6 +809,17 @@ namespace GarviNix.TCP
             scalledfrom = calledfrom;
         }
 
+        public ProgressResponse(string clientid, string progress, OpType type, string username, string calledfrom, IDictionary<string, string> jsonContent)
+            : this(clientid, progress, type, username, calledfrom)
+        {
+            JObjectContent = jsonContent;
+        }
+
+        /// <summary>
+        /// The progress fields as name/value pairs, for the web dashboard.
+        /// </summary>
+        public IDictionary<string, string> JObjectContent { get; set; }
+
         public string ClientID
         {
             get { return clientid; }
@@ -882,7 +893,7 @@ namespace GarviNix.TCP
         private bool _islocalbckup;
         private bool _isschedule;
         private string _usernme;
-        public BackupRestoreResult(bool res, string errors, string sessionfile, string optype, bool islocalbkp, bool isschbkp, string usrnme) : base(errors, MessageType.Info)
+        public BackupRestoreResult(bool res, string errors, string sessionfile, string optype, bool islocalbkp, bool isschbkp, string usrnme) : base(errors, MessageType.Result)
         {
             _result = res;
             _errors = errors;

@@ -147,6 +147,12 @@ namespace GarviNix.Utility
 
         //Sync exe path
         public const string SYNC_EXE_NAME = "id_sync.exe";
+
+        // AI assistant backup sets
+        public const string CLAUDE_BKSET = "IDClaudeBkset";
+        public const string CODEX_BKSET = "IDCodexBkset";
+        public const string CLINE_BKSET = "IDClineBkset";
+        public const string CURSOR_BKSET = "IDCursorBkset";
         public static string VMWARE_BKPSET = AppResource.ResourceDictionary.Resources.GetResource("IBIDVMWAREBKSET");
         public const string HYPV_TRACEFILE = "hypvbkptracefile.txt";
         public const string HYPV_ERRORLOG = "hypvbkperrorfile.txt";

@@ -108,6 +108,17 @@ namespace GarviNix.Utility
         internal bool ismappeddriveexist = false;
         public List<string> NonExistantMappedDrives = new List<string>();
 
+        public string UserName { get; set; }
+        public bool bUse4437Port = false;
+
+        public long EFSAvailableSpace = 0;
+        public System.Collections.Concurrent.BlockingCollection<string> EfsContextMenuDumpFiles = new System.Collections.Concurrent.BlockingCollection<string>();
+
+        public System.Collections.Concurrent.ConcurrentDictionary<string, LargeFileOperationStatusInfo> LargeFileOperationStatus = new System.Collections.Concurrent.ConcurrentDictionary<string, LargeFileOperationStatusInfo>();
+        public string LargeFileRestoreOriginalPath = "";
+        public string LargeFileRestoreTempPath = "";
+        public long LargeFileRestoreFileSize = 0;
+
         public EVSGlobals()
         {
         }

@@ -10,6 +10,22 @@ namespace GarviNix.Utility
     public static class GlobalType
     {
         /// <summary>
+        /// Application ids as they arrive in StructParams.nAppID.
+        /// </summary>
+        public enum APPLICATIONID
+        {
+            Express_Sync = 4
+        }
+
+        /// <summary>
+        /// Application ids as EVSGlobals.IDRIVEAPPLICATION holds them.
+        /// </summary>
+        public static class EvsApplication
+        {
+            public const int ELMERA = 1;
+        }
+
+        /// <summary>
         /// Per-run engine state. A default instance has null strings and sets, false flags and zero
         /// counts. Copies of this struct still share the same two HashSet objects, because those
         /// fields hold references.

@@ -39,6 +39,18 @@ namespace GarviNix.Utility
             }
         }
 
+        public static bool WriteAITrace(string buffer)
+        {
+            try
+            {
+                return util.Write_Trace(buffer);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
         public static bool WriteEFSTrace(string buffer)
         {
             try

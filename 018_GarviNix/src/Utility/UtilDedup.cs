@@ -212,6 +212,14 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
+        /// True when the user's profile marks the account as on a dedup server.
+        /// </summary>
+        public bool IsDedupChecked(string username)
+        {
+            return IsDedupServerUser(username);
+        }
+
+        /// <summary>
         /// This method give, the profile of particular user is Dedup or nonDedup
         /// </summary>
         /// <param name="username"></param>

@@ -1,0 +1,8 @@
+using System;
+
+namespace GarviNix.BackupPendingNotification
+{
+    public class PendingNotificationManagement
+    {
+    }
+}

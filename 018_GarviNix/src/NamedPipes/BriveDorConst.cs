@@ -1,0 +1,8 @@
+using System;
+
+namespace BriveDorExtras
+{
+    public static class BriveDorConst
+    {
+    }
+}

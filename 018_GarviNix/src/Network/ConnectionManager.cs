@@ -1,0 +1,12 @@
+using System;
+
+namespace GarviNix.Network
+{
+    public static class ConnectionManager
+    {
+    }
+
+    public class ConnectionResult
+    {
+    }
+}

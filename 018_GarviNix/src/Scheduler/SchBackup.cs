@@ -1,0 +1,8 @@
+using System;
+
+namespace GarviNix.Scheduler
+{
+    public class SchBackup
+    {
+    }
+}

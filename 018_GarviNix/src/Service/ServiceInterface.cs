@@ -1,0 +1,8 @@
+using System;
+
+namespace GarviNix.Service
+{
+    public static class ServiceInterface
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace GarviNix.TCP
+{
+    [Serializable]
+    public class ArchiveCleanupDBRecreationResponse
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace GarviNix.Utility
+{
+    public static class ThrottleCPUUsage
+    {
+    }
+}
