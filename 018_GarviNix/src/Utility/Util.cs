@@ -16,7 +16,10 @@ namespace GarviNix.Utility
         public enum Operation
         {
             BACKUP,
-            RESTORE
+            RESTORE,
+            SYSBACKUP,
+            SystemBkpRestr,
+            Undefined
         }
 
         /// <summary>
@@ -26,7 +29,24 @@ namespace GarviNix.Utility
         {
             Online,
             Network,
-            Local
+            Local,
+            ONLINE,
+            LOCAL,
+            EXPRESS,
+            Cloud,
+            Both,
+            Backup,
+            OnlineBackup,
+            LocalBackup,
+            NetworkBackup,
+            PortableBackup,
+            MappedDrive,
+            MappedDriveBackup,
+            BackupOnlineBackupSet,
+            BackupLocalBackupSet,
+            GeneralIN,
+            LocalIN,
+            NetworkIN
         }
 
         /// <summary>
@@ -38,7 +58,19 @@ namespace GarviNix.Utility
             ShowLocalBackupControl,
             ShowOnlineBackupControl,
             HideNetworkBackupControl,
-            HideLocalBackupControl
+            HideLocalBackupControl,
+            None,
+            Default,
+            DefaultCenter,
+            Full,
+            Maximus,
+            BottomAlign,
+            AccessKey,
+            Online,
+            Local,
+            Network,
+            MappedDriveTab,
+            MappedDriveEmpty
         }
 
         /// <summary>
@@ -50,7 +82,12 @@ namespace GarviNix.Utility
             Delete = 1,
             Share = 2,
             MoveToOriginal = 3,
-            Other = 4
+            Other = 4,
+            Info = 5,
+            Empty = 6,
+            Move = 7,
+            SearchResults = 8,
+            SelectFile = 9
         }
 
         /// <summary>
@@ -80,7 +117,18 @@ namespace GarviNix.Utility
         {
             Esx,
             ViCentre,
-            Connect
+            Connect,
+            ESX,
+            Esxi,
+            ELXi,
+            VCenter,
+            Vcenter,
+            vCenter,
+            VCENTER,
+            Vsphere,
+            DRIVESLIST,
+            Unknown,
+            NOTINITIALIZED
         }
 
         /// <summary>
@@ -275,7 +323,7 @@ namespace GarviNix.Utility
         /// Records "0" in the profile when any up 802.3 adapter reports IPv4 LSO enabled, otherwise
         /// "1". This includes the case where no such adapter exists.
         /// </summary>
-        public void GetLSOstatus()
+        public void GetLOSstatus()
         {
             Write_Trace("Enter GetLOSstatus.");
             bool IPV4Enabled = false;
