@@ -101,7 +101,7 @@ namespace GarviNix.Deduplication.DBReplication
                 }
                 return;
             }
-            IsDedup = UtilDedup.Instance.IsDedupChecked(username);
+            IsDedup = UtilDedup.Instance.IsDedupServerUser(username);
             if (!IsDedup)
             {
                 return;
