@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using GarviNix.AppResource;
+using GarviNix.TCP;
 
 namespace GarviNix.Utility
 {
@@ -679,20 +680,24 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Kind of run of the engine's operation: scheduled or interactive, backup or restore.
+        /// Kind of run by the engine's operation name: backup, restore, schbackup, schrestore;
+        /// any other name is None.
         /// </summary>
         public static OpType GetOpType(ref GlobalType.ENGINE objEngine)
         {
-            string name = (objEngine.OpName ?? string.Empty).ToLowerInvariant();
-            if (name == "schbackup")
+            switch ((objEngine.OpName ?? string.Empty).ToLowerInvariant())
             {
-                return OpType.ScheduleBackup;
+                case "backup":
+                    return OpType.InteractiveBackup;
+                case "restore":
+                    return OpType.InteractiveRestore;
+                case "schbackup":
+                    return OpType.ScheduleBackup;
+                case "schrestore":
+                    return OpType.ScheduleRestore;
+                default:
+                    return OpType.None;
             }
-            if (name == "schrestore")
-            {
-                return OpType.ScheduleRestore;
-            }
-            return string.Equals(objEngine.opType, "restore", StringComparison.OrdinalIgnoreCase) ? OpType.InteractiveRestore : OpType.InteractiveBackup;
         }
 
         /// <summary>

@@ -265,7 +265,7 @@ namespace GarviNix.Utility
         /// <summary>
         /// Replaces the items of a set; nMode 1 adds them to those already there.
         /// </summary>
-        public bool WriteBackupSetContent(string name, string userName, IEnumerable<string> items, int nMode)
+        public bool WriteBackupSetContent(string name, string userName, IEnumerable<string> items, int nMode = 0)
         {
             List<string> all = new List<string>();
             if (nMode == 1)

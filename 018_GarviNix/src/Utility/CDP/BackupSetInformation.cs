@@ -11,6 +11,12 @@ namespace GarviNix.Utility
         public string UserAccount { get; set; }
         public List<string> BackupSetContent { get; set; }
         public bool isBackupButtonEnabled { get; set; }
+        public string ProfileName { get; set; }
+        public BackupSetType BackupSetType { get; set; }
+        /// <summary>
+        /// Name (without ".txt") of the file in the account folder that holds the items.
+        /// </summary>
+        public string BakupsetFileName { get; set; }
 
         public BackupSetInformation()
         {
