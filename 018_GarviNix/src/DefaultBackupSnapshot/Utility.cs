@@ -301,7 +301,7 @@ namespace GarviNix.DefaultBackupSnapshot
             return true;
         }
 
-        private void LaunchSystemBkpProcess(string sExePathAndName, string cmdline,String termfile, String strAdmStatus)
+        protected void LaunchSystemBkpProcess(string sExePathAndName, string cmdline,String termfile, String strAdmStatus)
         {
             
             try
