@@ -1,47 +1,54 @@
-using System;
-
 namespace GarviNix.Utility
 {
     /// <summary>
-    /// A mapped network drive (or a Wi-Fi drive, keyed by its SSID) with the account that opens
-    /// it. The settings screens name the same values driveletter, sharepath, username and
-    /// authenticate.
+    /// A mapped network drive (or a Wi-Fi storage device) and the credentials to reach it. The
+    /// settings screens name the fields driveletter/sharepath/username; the backup code names
+    /// them LocalPath/RemotePath/UserName.
     /// </summary>
-    [Serializable]
     public class MapDetails
     {
-        /// <summary>Drive ("Z:") or, for a Wi-Fi drive, its SSID.</summary>
-        public string LocalPath { get; set; }
-        /// <summary>UNC path of the share.</summary>
-        public string RemotePath { get; set; }
-        public string UserName { get; set; }
-        public string Password { get; set; }
-        /// <summary>0 when the credentials were verified, 1 when not.</summary>
-        public int Autenticate { get; set; }
-        /// <summary>The drive is connected and can be opened now.</summary>
-        public bool isopen { get; set; }
-
-        public string driveletter { get { return LocalPath; } set { LocalPath = value; } }
-        public string sharepath { get { return RemotePath; } set { RemotePath = value; } }
-        public string username { get { return UserName; } set { UserName = value; } }
-        public int authenticate { get { return Autenticate; } set { Autenticate = value; } }
+        public string driveletter;
+        public string sharepath;
+        public string username;
+        public string Password;
+        public int authenticate;
+        public bool isopen;
 
         public MapDetails()
         {
-            LocalPath = string.Empty;
-            RemotePath = string.Empty;
-            UserName = string.Empty;
-            Password = string.Empty;
-            Autenticate = 1;
         }
 
-        public MapDetails(string localPath, string remotePath, string userName, string password, int autenticate)
+        public MapDetails(string driveLetter, string sharePath, string userName, string password, int authenticate)
         {
-            LocalPath = localPath;
-            RemotePath = remotePath;
-            UserName = userName;
-            Password = password;
-            Autenticate = autenticate;
+            this.driveletter = driveLetter;
+            this.sharepath = sharePath;
+            this.username = userName;
+            this.Password = password;
+            this.authenticate = authenticate;
+        }
+
+        public string LocalPath
+        {
+            get { return driveletter; }
+            set { driveletter = value; }
+        }
+
+        public string RemotePath
+        {
+            get { return sharepath; }
+            set { sharepath = value; }
+        }
+
+        public string UserName
+        {
+            get { return username; }
+            set { username = value; }
+        }
+
+        public int Autenticate
+        {
+            get { return authenticate; }
+            set { authenticate = value; }
         }
     }
 }
