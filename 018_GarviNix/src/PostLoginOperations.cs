@@ -200,10 +200,10 @@ namespace GarviNix
 
                 // Added for "default" backupset activities
 
-                ServerOperationsManager.Instance.EnqueEnumRequest(DEFAULT_BACKUPSET, username, false, BackupSetChangeType.ADD, new List<string>());
+                ServerOperationsManager.Instance.EnqueEnumRequest(DEFAULT_BACKUPSET, username, profile, false, BackupSetChangeType.ADD, new List<string>());
 
                 // Queued even when the private cloud path skipped creating the local set.
-                ServerOperationsManager.Instance.EnqueEnumRequest(LOCAL_BACKUPSET, username, false, BackupSetChangeType.ADD, new List<string>());
+                ServerOperationsManager.Instance.EnqueEnumRequest(LOCAL_BACKUPSET, username, profile, false, BackupSetChangeType.ADD, new List<string>());
             }
             catch (Exception ex)
             {

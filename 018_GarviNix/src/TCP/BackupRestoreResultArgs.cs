@@ -9,7 +9,7 @@ namespace GarviNix.TCP
         /// This default is always replaced by the constructor, so the instance built here is
         /// discarded; the argument is stored as given, including null.
         /// </summary>
-        BackupRestoreResult bkprstResult = new BackupRestoreResult(true, "", "", "", false, false, "", false);
+        BackupRestoreResult bkprstResult = new BackupRestoreResult(true, "", "", "", false, false, "");
         public BackupRestoreResultArgs(BackupRestoreResult bkprstresult)
         {
             this.bkprstResult = bkprstresult;

@@ -1029,6 +1029,8 @@ namespace GarviNix.TCP
     {
         private AdvanceCommands advancecommand;
 
+        protected AdvanceBackupCommand() { }
+
         public AdvanceBackupCommand(AdvanceCommands advcmd)
             : base(string.Empty, MessageType.Command)
         {
