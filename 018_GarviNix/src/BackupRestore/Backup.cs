@@ -141,10 +141,10 @@ namespace GarviNix.BackupRestore
         {
             try
             {
-                // The directory of the assembly's FullName is used with any "file:\" prefix
+                // The directory of the assembly's location is used with any "file:\" prefix
                 // removed. A UNC location (starting with \\) makes that folder the data path.
                 // Otherwise the service configuration directory is used.
-                EXEPATH = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().FullName).Replace("file:\\", "");
+                EXEPATH = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location).Replace("file:\\", "");
                 if (EXEPATH.StartsWith(@"\\"))
                     APPDATA_PATH = EXEPATH;
                 else
