@@ -1,7 +1,9 @@
 // Stand-in for WMI's System.Management: scopes, paths, queries, objects, classes and searchers,
 // only the members the product calls. A namespace is answered by a provider (WmiStandIn.IWmiProvider)
 // found in the *StandIn.dll files beside this assembly, e.g. root\virtualization\v2 by the Hyper-V
-// stand-in. Any other namespace throws NotImplementedException, as Mono's System.Management does.
+// stand-in; root\cimv2 and root\default by this machine's own provider (Management.cs). Any other
+// namespace throws NotImplementedException, as Mono's System.Management does. A scope that names a
+// computer reaches it only when it is this machine.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,8 +23,36 @@ namespace System.Management
         WmiDtd20
     }
 
+    public enum ImpersonationLevel
+    {
+        Default,
+        Anonymous,
+        Identify,
+        Impersonate,
+        Delegate
+    }
+
+    public enum AuthenticationLevel
+    {
+        Default,
+        None,
+        Connect,
+        Call,
+        Packet,
+        PacketIntegrity,
+        PacketPrivacy,
+        Unchanged
+    }
+
     public class ConnectionOptions
     {
+        public string Username { get; set; }
+        public string Password { get; set; }
+        public string Authority { get; set; }
+        public TimeSpan Timeout { get; set; }
+        public ImpersonationLevel Impersonation { get; set; }
+        public AuthenticationLevel Authentication { get; set; }
+        public bool EnablePrivileges { get; set; }
     }
 
     public class ObjectGetOptions
@@ -50,16 +80,26 @@ namespace System.Management
         {
         }
 
-        public ManagementScope(string path, ConnectionOptions options)
+        public ManagementScope(string path, ConnectionOptions options) : this(new ManagementPath(path), options)
         {
-            NamespacePath = Providers.NamespaceOf(path);
         }
+
+        public ManagementScope(ManagementPath path, ConnectionOptions options)
+        {
+            Path = path;
+            Options = options ?? new ConnectionOptions();
+            NamespacePath = Providers.NamespaceOf(path.Path);
+        }
+
+        public ManagementPath Path { get; set; }
+
+        public ConnectionOptions Options { get; set; }
 
         internal string NamespacePath { get; }
 
         public void Connect()
         {
-            Providers.For(NamespacePath);
+            Providers.For(this);
         }
     }
 
@@ -162,6 +202,8 @@ namespace System.Management
 
         public PropertyDataCollection Properties => new PropertyDataCollection(this);
 
+        public object GetPropertyValue(string propertyName) => this[propertyName];
+
         /// <summary>The object as embedded-instance text: CIM-XML for CimDtd20/WmiDtd20, else MOF.</summary>
         public string GetText(TextFormat format)
         {
@@ -232,7 +274,7 @@ namespace System.Management
         /// <summary>Reads the object's current properties from the provider.</summary>
         public void Get()
         {
-            ManagementBaseObject current = Providers.For(Scope.NamespacePath).Get(Path.Path) ?? throw new ManagementException("Not found: " + Path.Path);
+            ManagementBaseObject current = Providers.For(Scope).Get(Path.Path) ?? throw new ManagementException("Not found: " + Path.Path);
             Values.Clear();
             foreach (var pair in current.Values)
             {
@@ -249,12 +291,12 @@ namespace System.Management
         public ManagementObjectCollection GetRelated(string relatedClass, string relationshipClass, string relationshipQualifier, string relatedQualifier,
             string relatedRole, string thisRole, bool classDefinitionsOnly, EnumerationOptions options)
         {
-            return new ManagementObjectCollection(Providers.For(Scope.NamespacePath).Related(this, relatedClass, relationshipClass));
+            return new ManagementObjectCollection(Providers.For(Scope).Related(this, relatedClass, relationshipClass));
         }
 
         public ManagementObjectCollection GetRelationships(string relationshipClass)
         {
-            return new ManagementObjectCollection(Providers.For(Scope.NamespacePath).Relationships(this, relationshipClass));
+            return new ManagementObjectCollection(Providers.For(Scope).Relationships(this, relationshipClass));
         }
 
         public ManagementBaseObject GetMethodParameters(string methodName)
@@ -264,7 +306,18 @@ namespace System.Management
 
         public ManagementBaseObject InvokeMethod(string methodName, ManagementBaseObject inParameters, InvokeMethodOptions options)
         {
-            return Providers.For(Scope.NamespacePath).Invoke(this, methodName, inParameters ?? new ManagementBaseObject());
+            return Providers.For(Scope).Invoke(this, methodName, inParameters ?? new ManagementBaseObject());
+        }
+
+        /// <summary>The method with its arguments in order (in-parameters "0", "1" ... for the provider); returns its ReturnValue.</summary>
+        public object InvokeMethod(string methodName, object[] args)
+        {
+            var inParameters = new ManagementBaseObject { ClassName = "__PARAMETERS" };
+            for (int i = 0; i < args.Length; i++)
+            {
+                inParameters[i.ToString()] = args[i];
+            }
+            return InvokeMethod(methodName, inParameters, null)["ReturnValue"];
         }
 
         public new void Dispose()
@@ -274,6 +327,10 @@ namespace System.Management
 
     public class ManagementClass : ManagementObject
     {
+        public ManagementClass(string path) : this(new ManagementScope(path.Contains(":") ? Providers.NamespaceOf(path) : @"root\cimv2"), new ManagementPath(Providers.ClassOf(path)), null)
+        {
+        }
+
         public ManagementClass(ManagementScope scope, ManagementPath path, ObjectGetOptions options) : base(scope, path, options)
         {
             ClassName = path.Path;
@@ -286,7 +343,7 @@ namespace System.Management
 
         public ManagementObjectCollection GetInstances()
         {
-            return new ManagementObjectCollection(Providers.For(Scope.NamespacePath).Instances(ClassName));
+            return new ManagementObjectCollection(Providers.For(Scope).Instances(ClassName));
         }
     }
 
@@ -359,7 +416,7 @@ namespace System.Management
 
         public ManagementObjectCollection Get()
         {
-            IWmiProvider provider = Providers.For(scope.NamespacePath);
+            IWmiProvider provider = Providers.For(scope);
             Match associators = Regex.Match(query, @"^\s*ASSOCIATORS\s+OF\s+\{(.+)\}\s+WHERE\s+AssocClass\s*=\s*(\w+)\s*$", RegexOptions.IgnoreCase);
             if (associators.Success)
             {
@@ -469,6 +526,27 @@ namespace WmiStandIn
             value = colon >= 0 ? value.Substring(colon + 1) : value;
             int dot = value.IndexOf('.');
             return dot >= 0 ? value.Substring(0, dot) : value;
+        }
+
+        /// <summary>The provider of a scope's namespace; a scope naming another computer than this one is refused.</summary>
+        internal static IWmiProvider For(ManagementScope scope)
+        {
+            string path = scope.Path.Path ?? string.Empty;
+            string server = path.StartsWith("\\\\") ? path.Substring(2).Split('\\')[0] : ".";
+            if (server != ".")
+            {
+                bool local = string.Equals(server, "localhost", StringComparison.OrdinalIgnoreCase) || string.Equals(server, Environment.MachineName, StringComparison.OrdinalIgnoreCase);
+                if (!local && System.Net.IPAddress.TryParse(server, out System.Net.IPAddress address))
+                {
+                    local = System.Net.IPAddress.IsLoopback(address) || System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName()).Contains(address);
+                }
+                if (!local)
+                {
+                    throw new System.Runtime.InteropServices.COMException("The RPC server is unavailable. (WMI stand-in: only this machine answers)");
+                }
+                Console.Error.WriteLine("WMI stand-in: " + scope.NamespacePath + " on \\\\" + server + (scope.Options.Username == null ? "" : " as " + scope.Options.Username));
+            }
+            return For(scope.NamespacePath);
         }
 
         internal static IWmiProvider For(string wmiNamespace)
