@@ -122,6 +122,17 @@ namespace GarviNix.Connect
         }
 
         /// <summary>
+        /// The remote-management server's calls: as ExecutePost, with the answer in a ref string.
+        /// </summary>
+        public bool HttpWebManagePost(string server, string page, string parameters, bool proxy, string method, ref string response)
+        {
+            string answer;
+            bool result = ExecutePost(server, page, parameters, proxy, method, out answer);
+            response = answer;
+            return result;
+        }
+
+        /// <summary>
         /// Accepts a certificate that passes the platform's checks and, when pins for the host are
         /// known (ApiTrustCache), whose public key is one of them.
         /// </summary>
