@@ -20,7 +20,7 @@ using Ionic.Zlib;
 namespace SQLWrapperdll
 {
 
-public class SQLDetails
+public partial class SQLDetails
 {
          private bool nchkcancel;
             #region

@@ -1,0 +1,66 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using GarviNix.AppResource;
+using GarviNix.Utility;
+
+namespace GarviNix.BackupRestore
+{
+    /// <summary>
+    /// Runs a disk image backup or restore that a screen asked the service for. The request has
+    /// one field per line: operation, image tool, tool arguments, image path, disk number, disk
+    /// type, original image path, system-image flag, disk label or device id. When the arguments
+    /// are empty the tool gets the image path, disk number, disk type and original image path.
+    /// </summary>
+    public class DiskImageBackup
+    {
+        private const int FIELD_COUNT = 9;
+
+        public bool DoBackupRestore(string parms, string username, string profilename)
+        {
+            Util objUtil = new Util(Util.GetLocalPath(), System.Windows.Forms.Application.StartupPath, profilename);
+            string sessionFile = string.Empty;
+            Util.CreateTimeStampFile(ref sessionFile);
+            try
+            {
+                string[] fields = (parms ?? string.Empty).Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                if (fields.Length < 2 || string.IsNullOrEmpty(fields[1]))
+                {
+                    objUtil.Write_Trace("[Disk Image]: request without an image tool: " + parms);
+                    return false;
+                }
+                Array.Resize(ref fields, Math.Max(fields.Length, FIELD_COUNT));
+                string operation = fields[0];
+                string sessionLog = "\\" + profilename + "\\Session\\" + (operation.StartsWith(Constants.DiskRestore) ? "Restore" : "Backup") + "\\" + sessionFile;
+                string arguments = !string.IsNullOrEmpty(fields[2])
+                    ? fields[2]
+                    : string.Join(" ", new string[] { fields[3], fields[4], fields[5], fields[6] }.Select(field => "\"" + (field ?? string.Empty) + "\""));
+
+                objUtil.Write_Log(sessionLog, "[HEADER:]", 0);
+                objUtil.Write_Log(sessionLog, "Username: " + username, 0);
+                objUtil.Write_Log(sessionLog, operation + " started for " + (fields[3] ?? string.Empty), 0);
+                DateTime startTime = DateTime.Now;
+
+                ProcessStartInfo info = new ProcessStartInfo(fields[1], arguments);
+                info.UseShellExecute = false;
+                info.CreateNoWindow = true;
+                int exitCode;
+                using (Process tool = Process.Start(info))
+                {
+                    tool.WaitForExit();
+                    exitCode = tool.ExitCode;
+                }
+
+                bool success = exitCode == 0;
+                objUtil.Write_Log(sessionLog, operation + (success ? " completed." : " failed with code " + exitCode + "."), success ? 1 : 2);
+                objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
+                return success;
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("Error in DiskImageBackup.DoBackupRestore: " + ex);
+                return false;
+            }
+        }
+    }
+}
