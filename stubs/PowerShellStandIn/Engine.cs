@@ -219,6 +219,8 @@ namespace System.Management.Automation.Runspaces
     public static class RunspaceFactory
     {
         public static Runspace CreateRunspace() => new LocalRunspace();
+
+        public static Runspace CreateRunspace(RunspaceConfiguration configuration) => new LocalRunspace();
     }
 }
 
@@ -315,6 +317,7 @@ namespace PowerShellStandIn
             foreach (var known in instance.Value.scripts.Where(s => script.IndexOf(s.Key, StringComparison.OrdinalIgnoreCase) >= 0))
             {
                 var call = new CommandCall("<script>");
+                call.Arguments.Add(script);
                 foreach (var p in parameters)
                 {
                     call.Parameters[p.Key] = p.Value;
