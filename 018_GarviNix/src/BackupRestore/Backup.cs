@@ -8,19 +8,13 @@ using System.Management;
 using System.Threading;
 using System.Runtime.InteropServices;
 using Ionic.Zip;
-using ElmeRaLib;
 using GarviNix.LDB;
 using GarviNix.Utility;
 using GarviNix.AppResource;
-using SQLite;
 using GarviNix.Service;
 using GarviNix.Log;
 using GarviNix.Progress;
 
-using GarviNix.Snapshots;
-using GarviNix.Snapshots.Vmware;
-using GarviNix.Snapshots.Hyperv;
-using GarviNix.Snapshots.Backupset;
 using GarviNix.TCP;
 
 namespace GarviNix.BackupRestore
@@ -147,10 +141,10 @@ namespace GarviNix.BackupRestore
         {
             try
             {
-                // The directory of the assembly's FullName is used with any "file:\" prefix
+                // The directory of the assembly's location is used with any "file:\" prefix
                 // removed. A UNC location (starting with \\) makes that folder the data path.
                 // Otherwise the service configuration directory is used.
-                EXEPATH = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().FullName).Replace("file:\\", "");
+                EXEPATH = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location).Replace("file:\\", "");
                 if (EXEPATH.StartsWith(@"\\"))
                     APPDATA_PATH = EXEPATH;
                 else

@@ -11,24 +11,12 @@ using GarviNix.AppResource;
 using GarviNix.BackupRestore;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using GarviNix.IBProtocol;
-using GarviNix.App;
-using GarviNix.Authentication;
-using GarviNix.Check;
 using GarviNix.LDB;
-using GarviNix.Properties;
-using GarviNix.HelperObjects;
 using GarviNix.MFTEnumeration;
 using GarviNix.Checksum;
-using GarviNix.CDP;
-using GarviNix.ImageBackup.Common;
 using GarviNix.Utility.CDP;
-using GarviNix.CDP.Transfer;
 using GarviNix.Logging;
-using GarviNix.HVBackup;
 using GarviNix.BackupPendingNotification;
-using GarviNix.BackupPendingNotification.Category;
-using BriveDorErrorCode;
 using GarviNix.Deduplication.Indexing;
 
 namespace GarviNix.TCP
@@ -161,6 +149,29 @@ namespace GarviNix.TCP
 
         public void StopBackup(string username, string profileName, string opType)
         {
+        }
+
+        /// <summary>
+        /// Stops every backup and restore that this manager tracks.
+        /// </summary>
+        public void StopBackups()
+        {
+            foreach (Backup objBackup in backupObjects.Values.ToList())
+            {
+                try
+                {
+                    objBackup.StopBackup();
+                }
+                catch (Exception ex)
+                {
+                    _objUtil.Write_Trace(_objUtil.FormatExceptionData(ex));
+                }
+            }
+        }
+
+        public bool IsBackupRestoreRunning()
+        {
+            return backupObjects.Count > 0;
         }
 
         public void RestartBackup(string username, string profileName, string opType)

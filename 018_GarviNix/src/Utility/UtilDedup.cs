@@ -6,10 +6,7 @@ using System.Windows.Forms;
 
 using GarviNix;
 
-using Sqlite;
-using GarviNix.Utility.DataClient;
 using GarviNix.TCP;
-using GarviNix.Utility.FolderMonitor;
 using System.Threading;
 #endregion
 
@@ -212,6 +209,14 @@ namespace GarviNix.Utility
                 usersInfo.Add(username, false);
             }
             return usersInfo[username];
+        }
+
+        /// <summary>
+        /// True when the user's profile marks the account as on a dedup server.
+        /// </summary>
+        public bool IsDedupChecked(string username)
+        {
+            return IsDedupServerUser(username);
         }
 
         /// <summary>
