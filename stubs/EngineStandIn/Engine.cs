@@ -84,7 +84,8 @@ namespace EngineStandIn
             if (cmd.Has("--snap-shot2") || cmd.Has("--auth-list") || cmd.Has("-n"))
                 return List(target);
             if (cmd.Has("--files-from"))
-                return remoteIndex == 0 ? Download(target, local) : Upload(target, local);
+                // Only EVSLaunch's backup command carries the bandwidth file.
+                return cmd.Has("--bw-file") ? Upload(target, local) : Download(target, local);
             return NotServed("this switch set (" + string.Join(" ", cmd.Options.Keys) + ")");
         }
 
@@ -384,7 +385,7 @@ namespace EngineStandIn
                 return Result();
             }
             if (snapshot && cmd.Has("--folder-size"))
-                return SizeLine(SnapshotFiles(store, target.Root, until, trash), "snapshot");
+                return SizeLine(SnapshotFiles(store, target.Root, until, trash));
 
             int count = 0;
             DirectoryInfo dir = new DirectoryInfo(folder);
@@ -483,13 +484,13 @@ namespace EngineStandIn
             Store store = target.Store;
             bool trash = cmd.Has("--trash");
             bool snapshot = cmd.Has("--snap-shot2");
-            string pattern = snapshot ? string.Empty : Paths.Name(target.Root);
-            string within = snapshot ? target.Root : Paths.Parent(target.Root);
-            if (target.Root.Length <= target.Namespace.Length)
-                within = target.Root;
+            // The text searched for is the last part of the path; none at the account's top.
+            bool atTop = target.Root.Length <= target.Namespace.Length;
+            string pattern = snapshot || atTop ? string.Empty : Paths.Name(target.Root);
+            string within = snapshot || atTop ? target.Root : Paths.Parent(target.Root);
             DateTime? until = snapshot ? SnapshotDate("--snapshot-edate", true) : null;
             if (snapshot && cmd.Has("--folder-size"))
-                return SizeLine(SnapshotFiles(store, within, until, trash), "snapshot");
+                return SizeLine(SnapshotFiles(store, within, until, trash));
 
             Regex match = Pattern(pattern, cmd.Has("--case"));
             long start = ParseLong(cmd.Get("--rowid"));
@@ -506,6 +507,9 @@ namespace EngineStandIn
                 if (below.Split('/').Any(Store.IsOwnFolder) || entry.Name.EndsWith(".evs_part", StringComparison.Ordinal) || !match.IsMatch(entry.Name))
                     continue;
                 bool isDir = entry is DirectoryInfo;
+                // The trash keeps the folders above a deleted file; only what was deleted shows.
+                if (isDir && trash)
+                    continue;
                 string rel = Paths.Join(within, below);
                 long size = isDir ? 0 : ((FileInfo)entry).Length;
                 DateTime time = entry.LastWriteTimeUtc;
@@ -580,12 +584,12 @@ namespace EngineStandIn
                 output.Item("create_time", ServerTime(created), "files_count", files.Count, "size", files.Sum(f => f.Length));
                 return Result();
             }
-            return SizeLine(files, "SUCCESS");
+            return SizeLine(files);
         }
 
-        private int SizeLine(List<FileInfo> files, string message)
+        private int SizeLine(List<FileInfo> files)
         {
-            output.Item("message", message, "folder_size", files.Sum(f => f.Length).ToString(CultureInfo.InvariantCulture) + " bytes", "files_count", files.Count);
+            output.Item("message", "SUCCESS", "folder_size", files.Sum(f => f.Length).ToString(CultureInfo.InvariantCulture) + " bytes", "files_count", files.Count);
             return Result();
         }
 
@@ -863,8 +867,8 @@ namespace EngineStandIn
 
     /// <summary>
     /// Where a command points: user@host::module/path gives the account's store and the path in
-    /// it (the device's folder after the module with --device-id); with --portable the path after
-    /// the module names the local backup folder (else --portable-dest does).
+    /// it (the device's folder after the module with --device-id); with --portable the store is
+    /// the local backup folder (--portable-dest) and the path after the module is in it.
     /// </summary>
     internal sealed class Target
     {
@@ -891,11 +895,12 @@ namespace EngineStandIn
             Portable = cmd.Has("--portable");
             if (Portable)
             {
-                // The path is the local backup folder itself, or one below --portable-dest.
-                string local = Paths.Native(below);
-                bool isFolder = local.Trim('/', '\\').Length > 0 && Path.IsPathRooted(local) && Directory.Exists(local);
-                Store = new Store(isFolder ? local : Paths.Native(cmd.Get("--portable-dest")));
-                Root = isFolder ? string.Empty : Paths.Clean(below);
+                // The path names the local backup folder (--portable-dest) or a path in it.
+                string folder = Paths.Native(cmd.Get("--portable-dest"));
+                string local = Paths.Clean(Paths.Native(below));
+                string top = Paths.Clean(folder);
+                Store = new Store(folder);
+                Root = local == top ? string.Empty : local.StartsWith(top + "/", StringComparison.Ordinal) ? local.Substring(top.Length + 1) : local;
                 return;
             }
             Store = Store.ForAccount(user);
