@@ -187,8 +187,8 @@ namespace EngineStandIn
             string computer = Paths.Clean(cmd.Get("--comp-name"));
             localDest = Paths.Native(localDest);
 
-            // (item as listed, path below it, stored file, local file)
-            List<Tuple<string, string, string, string>> files = new List<Tuple<string, string, string, string>>();
+            // (path in the account, stored file, local file)
+            List<Tuple<string, string, string>> files = new List<Tuple<string, string, string>>();
             foreach (string line in ReadList())
             {
                 string item = line;
@@ -231,26 +231,26 @@ namespace EngineStandIn
                         local = Path.Combine(localDest, Paths.Join(Paths.Name(itemPath), f.Item1).Replace('/', Path.DirectorySeparatorChar));
                     else
                         local = Path.Combine(localDest, Paths.Join(itemPath, f.Item1).Replace('/', Path.DirectorySeparatorChar));
-                    files.Add(Tuple.Create(line, Paths.Join(itemPath, f.Item1), f.Item2.FullName, local));
+                    files.Add(Tuple.Create(Paths.Join(itemPath, f.Item1), f.Item2.FullName, local));
                 }
             }
-            long total = files.Sum(f => new FileInfo(f.Item3).Length);
+            long total = files.Sum(f => new FileInfo(f.Item2).Length);
             long transferred = 0;
-            foreach (Tuple<string, string, string, string> file in files)
+            foreach (Tuple<string, string, string> file in files)
             {
                 if (!WaitWhilePaused())
                     break;
-                FileInfo src = new FileInfo(file.Item3);
-                string name = "/" + file.Item2;
+                FileInfo src = new FileInfo(file.Item2);
+                string name = "/" + file.Item1;
                 string type = "FULL";
                 string rate = "0kB/s";
                 try
                 {
-                    if (Same(src, file.Item4))
+                    if (Same(src, file.Item3))
                         type = "FILE IN SYNC";
                     else
                     {
-                        rate = Copy(src, file.Item4, name, total, transferred);
+                        rate = Copy(src, file.Item3, name, total, transferred);
                         if (rate == null)
                             break;
                         transferred += src.Length;
@@ -258,7 +258,7 @@ namespace EngineStandIn
                 }
                 catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                 {
-                    output.Error("rsync: recv_generator: failed to write \"" + file.Item4 + "\": " + ex.Message);
+                    output.Error("rsync: recv_generator: failed to write \"" + file.Item3 + "\": " + ex.Message);
                     continue;
                 }
                 output.Item("trf_type", type, "fname", name, "size", src.Length, "per", "100%", "rate_trf", rate,
@@ -729,8 +729,10 @@ namespace EngineStandIn
                 else
                 {
                     Store.Delete(from);
-                    if (!File.Exists(store.Live(rel)))
-                        store.DropVersions(rel);
+                    // Earlier versions go with a purged file, unless it is back in place.
+                    foreach (Tuple<string, FileInfo> f in files)
+                        if (!File.Exists(store.Live(Paths.Join(rel, f.Item1))))
+                            store.DropVersions(Paths.Join(rel, f.Item1));
                 }
                 count += Math.Max(1, files.Count);
                 output.Item("op", moveBack ? "moved" : "deleted", "fname", "/" + target.BelowNamespace(rel));
