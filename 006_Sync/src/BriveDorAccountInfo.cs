@@ -10,6 +10,11 @@ namespace Sync
     public class BriveDorAccountInfo
     {
         /// <summary>
+        /// The account service; the setting SYNC_ACCOUNT_ADDRESS (an environment variable) points it elsewhere.
+        /// </summary>
+        internal static string AccountServer => Environment.GetEnvironmentVariable("SYNC_ACCOUNT_ADDRESS") ?? "https://accounts.syncservice.example";
+
+        /// <summary>
         /// Returns the response body from the account service, or a string that starts with
         /// "Error". This method never throws.
         /// </summary>
@@ -39,7 +44,7 @@ namespace Sync
                 string encodedpassword = Uri.EscapeDataString(sPassword);
 
                 // Build API URL
-                string url = "https://accounts.syncservice.example/appjsp/AccountCheck.jsp?username=" + encodedusername + "&password=" + encodedpassword + "&json=yes";
+                string url = AccountServer + "/appjsp/AccountCheck.jsp?username=" + encodedusername + "&password=" + encodedpassword + "&json=yes";
                 string method = "GET";
 
                 var headers = new Dictionary<string, string>();

@@ -53,6 +53,7 @@ namespace Sync
             // failed precondition, and an empty string if the argument file could not be made.
             // Callers must check the text, because no failure here is thrown.
             TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "FolderListExplorer::GetFolderList - Started.");
+            PathEngine.PathEngineValues.BriveDorUserName = sBriveDorUserName;
             string evsOutput = string.Empty;
 
             string Configurationfilepath = PathEngine.GetSyncConfigFullFilePath(sBriveDorUserName);
@@ -155,6 +156,8 @@ namespace Sync
             string sEncryptionKey = UserSettingsReaderWriter.GetConfigurationValue(Configurationfilepath, ConfigurationKey.EncryptionKey);
             string sEncodedEncryptionKey = GetEncodedString(Configurationfilepath, sEncryptionKey, EVSCLUPath);
             TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "Using sEncodedEncryptionKey.");
+            UserSettingsReaderWriter.SetConfigurationValue(Configurationfilepath, ConfigurationKey.EncodedPassword, sEncodedPassword);
+            UserSettingsReaderWriter.SetConfigurationValue(Configurationfilepath, ConfigurationKey.EncodedEncryptionKey, sEncodedEncryptionKey);
 
             // Generate EVS command arguments
             string evsCommand = GetFolderListCommand(Configurationfilepath, sFilePath, sServerDNS, sEncodedPassword, sEncodedEncryptionKey);
@@ -369,6 +372,7 @@ namespace Sync
         public static string GetFolderListWithSize(string sBriveDorUserName, string FileFromPath)
         {
             TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "FolderListExplorer::GetFolderListWithSize - Started.");
+            PathEngine.PathEngineValues.BriveDorUserName = sBriveDorUserName;
             string evsOutput = string.Empty;
 
             string Configurationfilepath = PathEngine.GetSyncConfigFullFilePath(sBriveDorUserName);
@@ -441,6 +445,8 @@ namespace Sync
             string sEncryptionKey = UserSettingsReaderWriter.GetConfigurationValue(Configurationfilepath, ConfigurationKey.EncryptionKey);
             string sEncodedEncryptionKey = GetEncodedString(Configurationfilepath, sEncryptionKey, EVSCLUPath);
             TraceWriter.Write(TraceWriter.TraceType.INFORMATION, "Using sEncodedEncryptionKey.");
+            UserSettingsReaderWriter.SetConfigurationValue(Configurationfilepath, ConfigurationKey.EncodedPassword, sEncodedPassword);
+            UserSettingsReaderWriter.SetConfigurationValue(Configurationfilepath, ConfigurationKey.EncodedEncryptionKey, sEncodedEncryptionKey);
 
             // Generate EVS command arguments
             string evsCommand = GetFolderListwithSizeCommand(Configurationfilepath, sServerDNS, sEncodedPassword, sEncodedEncryptionKey, FileFromPath);
