@@ -169,6 +169,7 @@ namespace Sync
             }
 
             TryDeleteFile(argumentFilePath);
+            TryDeleteFile(argumentFilePath + CredentialFileSuffix);
         }
 
         private string EncodeUserCredentials()
