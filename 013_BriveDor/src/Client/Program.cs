@@ -1,0 +1,57 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Client
+{
+    static class Program
+    {
+        // For App Lock
+        static string appGuid = @"3C2A9E51-7D4B-4F0E-9B8A-6E1F2D5C7A90";
+
+        public static int appId = 1;
+        public static string strFontName = "Arial";
+
+        /// <summary>
+        /// The main entry point of the client: no argument (normal start), "1" (first start after
+        /// the install) or "settings" (opens the Settings tab; the tray sends it).
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            try
+            {
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                //Load resource fie
+                GarviNix.AppResource.ResourceDictionary.Resources.LoadResources(appId);
+
+                strFontName = GarviNix.Utility.Util.GetSysFont();
+                GarviNix.Utility.Util.SetCurrentProfileUser(GarviNix.Utility.Util.GetCurrentProfilename());
+                if (strFontName.Trim() == "")
+                {
+                    strFontName = "Arial";
+                }
+
+                string argument = "";
+                if (args.Length > 0)
+                {
+                    argument = args[0].Trim();
+                }
+                // One main window per profile: a second start in the same profile ends at once.
+                using (Mutex mutex = new Mutex(false, @"Global\" + appGuid + appId + GarviNix.Utility.Util.GetCurrentProfilename()))
+                {
+                    if (!mutex.WaitOne(0, false))
+                    {
+                        return;
+                    }
+                    Application.Run(new Client.Forms.Main_UI(argument, mutex));
+                }
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.ToString());
+            }
+        }
+    }
+}
