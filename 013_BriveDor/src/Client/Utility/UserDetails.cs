@@ -1,13 +1,6 @@
 using GarviNix;
 using GarviNix.AppResource;
-using GarviNix.Models;
-using GarviNix.Oracle;
 using GarviNix.Utility;
-using GarviNix.Vmware;
-using BriveDor.Models;
-using BriveDor.ViewModels;
-using BriveDor.ViewModels.Utility;
-using BriveDorUserControlLibrary.Models;
 using Microsoft.Win32;
 using System;
 
@@ -184,17 +177,17 @@ namespace Client.Utility
         public string sprofilename = string.Empty;
 
         /// <summary>
-        /// The user credentials and paths are taken from CurrentUserData, while the sync
-        /// credentials and profile come from the UserDetails singleton.
+        /// The user credentials, paths, sync credentials and profile come from the UserDetails
+        /// singleton, which the sign-in fills.
         /// </summary>
         public GlobalOperation()
         {
-            sUsername = CurrentUserData.Username;
-            sPassword = CurrentUserData.Password;
-            sPvtKey = CurrentUserData.PrivateKey;
-            sAppPath = CurrentUserData.AppPath;
-            sLogPath = CurrentUserData.AppPath;
-            sEXEPath = CurrentUserData.ExePath;
+            sUsername = UserDetails.GetUserDetailsObj().sUsername;
+            sPassword = UserDetails.GetUserDetailsObj().sPassword;
+            sPvtKey = UserDetails.GetUserDetailsObj().sPvtKey;
+            sAppPath = UserDetails.GetUserDetailsObj().sAppPath;
+            sLogPath = UserDetails.GetUserDetailsObj().sAppPath;
+            sEXEPath = UserDetails.GetUserDetailsObj().sEXEPath;
             sSyncUsername = UserDetails.GetUserDetailsObj().sSyncUsername;
             sSyncPassword = UserDetails.GetUserDetailsObj().sSyncPassword;
             // The profile name has special characters stripped so it can be used as a folder name
