@@ -23,12 +23,6 @@ namespace Backup.Controls
 {
     public partial class BackupCntrl : UserControl
     {
-        #region Member variables
-
-        private string prevbkpset;
-
-        #endregion Member variables                
-
         #region GUI methods         
 
         

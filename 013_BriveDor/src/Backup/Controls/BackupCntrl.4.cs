@@ -154,7 +154,6 @@ namespace Backup.Controls
             AlignLocalBackupControls();
         }
 
-        public delegate void BackupTypeChangedHandler(bool isOnlineOrLocal);
         public event BackupTypeChangedHandler BackupTypeChanged;
 
         /// <summary>
@@ -588,8 +587,6 @@ namespace Backup.Controls
             }
         }
 
-        delegate void delegateLoadBkSet();
-        object lockObject = new Object();
         /// <summary>
         /// Can be called from any thread. Off the UI thread it re-enters itself on the grid's
         /// thread through Invoke, and a failed Invoke is swallowed. On the UI thread, TryEnter

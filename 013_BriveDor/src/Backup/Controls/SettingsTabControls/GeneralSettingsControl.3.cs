@@ -842,15 +842,6 @@ namespace Backup.Controls.SettingsTabControls
             }
             catch { }
         }    
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && components != null)
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
     }
     #endregion
 }
