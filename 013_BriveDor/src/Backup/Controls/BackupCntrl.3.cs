@@ -12,7 +12,6 @@ using System.IO.MemoryMappedFiles;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Sync.Controls;
 using UserControls;
 using UserControls.Utility;
 

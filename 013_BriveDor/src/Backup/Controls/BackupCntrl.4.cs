@@ -13,7 +13,6 @@ using Backup.Utility;
 using GarviNix.AppResource;
 using Client;
 using Client.Utility;
-using GarviNix.Exceptions;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Microsoft.Win32;

@@ -19,13 +19,9 @@ using UserControls;
 using Client.Forms;
 using Client.Utility;
 using System.Management;
-using IBSFilterCOM;
-using With.DaveGamble.JSON;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using GarviNix.Backups.VolumeShadow;
 using UserControls.Utility;
-using GarviNix.WinSparkle;
 using System.Timers;
 
 

@@ -18,16 +18,9 @@ using UserControls;
 using Newtonsoft.Json;
 using Microsoft.Win32;
 using static GarviNix.Utility.Util;
-using GarviNix.DesktopCalendarLibrary;
 using System.Management;
-using AdvanceBackup.ImageBackup;
 using System.Diagnostics.Eventing.Reader;
 using System.Management.Automation;
-using BriveDor.Tasks;
-using Json.NetNEW;
-using UserControls.BriveDor.Backup.FileandFolderSearch;
-using UserControls.BriveDor.Backup.FileandFolderSearch.Search_Result;
-using UserControls.BriveDor.Backup.FileandFolderSearch.Search_Result.Local_Result;
 using Backup.Forms;
 
 namespace Backup.Controls

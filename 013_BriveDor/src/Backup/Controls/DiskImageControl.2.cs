@@ -1,4 +1,3 @@
-using Backup.Controls.Utility;
 using Client.Utility;
 using GarviNix.TCP;
 using GarviNix.Utility;
@@ -12,7 +11,6 @@ using System.Linq;
 using System.Management;
 using System.Threading;
 using System.Windows.Forms;
-using TreeCtrl;
 using UserControls;
 using UserControls.Utility;
 namespace Backup.Controls

@@ -1,5 +1,3 @@
-using BackupBackpack;
-using Backup.ViewModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,22 +7,12 @@ using System.Management;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
-using Backup.Util;
 using GarviNix.Utility;
 using BriveDor.DiskImageBackup;
-using BriveDor.DiskImageBackup.EventParameters;
-using BriveDor.DiskImageBackup.RestoreUtil;
-using BriveDor.DiskImageBackup.Settings;
-using BriveDor.Encrypt;
+using static BriveDor.DiskImageBackup.RestoreUtil;
 using UserControls.Utility;
-using BriveDor.DataTransfer;
-using BriveDor.DataTransfer.LogProcessors;
-using BriveDor.DataTransfer.StatisticsProcessors;
 using System.Security.Cryptography;
-using BriveDor.DataTransfer.StatisticsProcessors.Local;
-using BriveDor.DataTransfer.StatisticsProcessors.Remote;
 using System.Collections.Concurrent;
-using Backup.ViewModel.EventParameters;
 
 namespace Backup.Controls
 {

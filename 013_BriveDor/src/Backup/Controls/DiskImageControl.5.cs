@@ -13,9 +13,6 @@ using System.Threading;
 
 using Newtonsoft.Json;
 using GarviNix;
-using GarviNix.Utility.CommandFiles;
-using GarviNix.Backup;
-using GarviNix.Classes;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using BriveDor;
@@ -37,7 +34,6 @@ using BriveDor.DiskImageBackup;
 using System.Linq;
 using System.Management;
 using System.Collections.Generic;
-using GarviNix.Utility.EncryptorDecryptor;
 using System.Xml.Serialization;
 using Control = System.Windows.Forms.Control;
 

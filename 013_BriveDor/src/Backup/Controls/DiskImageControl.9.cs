@@ -12,12 +12,9 @@ using AdvanceBackup;
 using System.Security.Cryptography;
 using System.IO.Compression;
 using Sync;
-using TreeFm;
-using WindowsFormsAnimation;
 using System.Linq;
 using BriveDor.DiskImageBackup;
 using System.Web;
-using StatusType = Backup.ViewControl.StatusType;
 using Backup.Controls;
 using UserControl = System.Windows.Forms.UserControl;
 using Label = System.Windows.Forms.Label;
@@ -25,17 +22,11 @@ using ListViewItem = System.Windows.Forms.ListViewItem;
 using System.Management;
 using System.Security.Principal;
 using System.Runtime.InteropServices.ComTypes;
-using IDMount;
 using CircularProgressBar;
 namespace Backup.Controls
 {
     public partial class DiskImageControl : UserControl
     {
-        /// <summary>
-        /// Callback signature that receives a set of disks as any sequence; the target decides how
-        /// many times to enumerate it.
-        /// </summary>
-        public delegate void ParameterizedMethodInvoker(IEnumerable<BriveDor.DiskImageBackup.RestoreUtil.DiskData> collection);
         #region Class DiskImageDetails
         /// <summary>
         /// Structure for Disk Image details.
@@ -53,11 +44,6 @@ namespace Backup.Controls
             public string DiskId;
         }
         #endregion
-        /// <summary>
-        /// Static, so one list is shared by every DiskImageControl in the process, and its entries
-        /// stay until code removes them.
-        /// </summary>
-        public static List<string> NewUNCList = new List<string>();
         #region Delegate
         /// <summary>
         ///  Delegate to call a method.
@@ -68,6 +54,19 @@ namespace Backup.Controls
         /// </summary>
         private delegate long DataReceiveHandler1();
         #endregion
+    }
+
+    /// <summary>
+    /// The disk image operation a panel tracks; none is the same state as None.
+    /// </summary>
+    public enum DiskImageOpType
+    {
+        None,
+        none = None,
+        Backup,
+        Restore,
+        RestoreHDD,
+        CrossPlatform
     }
 
     /// <summary>

@@ -19,7 +19,6 @@ using System.Resources;
 using System.Reflection;
 using System.Threading;
 using System.Linq;
-using GarviNix.Components;
 
 namespace Backup.Controls
 {

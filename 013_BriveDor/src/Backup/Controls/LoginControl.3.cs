@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using WinFormAnimation;
 using UserControls;
 using UserControls.Utility;
 using Client.Forms;

@@ -2,6 +2,7 @@ using Backup;
 using System.Security.Cryptography;
 using System.Web;
 using System.Windows.Forms;
+using Client.Forms;
 
 namespace Backup.Controls
 {

@@ -11,10 +11,8 @@ using GarviNix;
 using GarviNix.AppResource;
 using GarviNix.BackupRestore;
 using GarviNix.Utility;
-using GarviNix.Utility.RVS;
 using GarviNix.TCP;
 using UserControls.Utility;
-using GarviNix.Utility.EmailAlertStatusMail;
 
 namespace Backup.Controls
 {

@@ -1,22 +1,14 @@
 #region using
 
-using BackupEngine_EVS;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using static Backup.Status;
 using BriveDor;
 using Microsoft.Win32;
-using genUtilLib;
-using static Backup.Constants;
-using BriveDor.TCPMessage;
-using BriveDor.UserControls;
-using BriveDor.Restore;
 using System.Windows.Forms.VisualStyles;
 using Microsoft.VisualBasic;
-using BriveDorOpenSSL;
 using UserControls.Utility;
 
 using Newtonsoft.Json;
@@ -25,8 +17,6 @@ using System.Web;
 using GarviNix.Utility;
 using GarviNix.TCP;
 using GarviNix.Service;
-using Client.Controller;
-using Client.Common;
 
 #endregion using
 

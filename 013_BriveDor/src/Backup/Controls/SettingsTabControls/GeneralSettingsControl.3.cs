@@ -11,13 +11,11 @@ using GarviNix;
 using GarviNix.Utility;
 using System.IO;
 using GarviNix.TCP;
-using Client.Utility.CommonService;
 using System.Management.Automation;
 using System.Text;
 using UserControls;
 using UserControls.Utility;
 using GarviNix.Localization;
-using GarviNix.AppServices;
 
 namespace Backup.Controls.SettingsTabControls
 {
