@@ -12,7 +12,6 @@ using System.IO.MemoryMappedFiles;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Sync.Controls;
 using UserControls;
 using UserControls.Utility;
 
@@ -23,12 +22,6 @@ namespace Backup.Controls
 {
     public partial class BackupCntrl : UserControl
     {
-        #region Member variables
-
-        private string prevbkpset;
-
-        #endregion Member variables                
-
         #region GUI methods         
 
         
