@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Client.Forms;
 using Client.Utility;
 using GarviNix.AppResource;
 using GarviNix.BackupRestore;
+using GarviNix.TCP;
 using GarviNix.Utility;
 
 namespace Client.ClientEVSOperations
@@ -23,11 +26,10 @@ namespace Client.ClientEVSOperations
 
     /// <summary>
     /// Runs one operation of the engine for the client (list, search, rename, delete, size,
-    /// quota, restore ...): the operation is named by GlobalOperation.OpType and described by the
-    /// search and rename structures. The engine writes its XML output to sOutData in the
-    /// operation's temp folder (GlobalOp.sAppPath\GlobalOp.sLocalTemp), which the callers read.
-    /// A restore runs as a whole job (Backup.DoBackup) on a thread of its own and ends with
-    /// Main_UI.RestoreEnd.
+    /// quota ...): the operation is named by GlobalOperation.OpType and described by the search
+    /// and rename structures. The engine writes its XML output to sOutData in the operation's
+    /// temp folder (GlobalOp.sAppPath\GlobalOp.sLocalTemp), which the callers read. A restore is
+    /// a whole job that the service runs.
     /// </summary>
     public class ExecuteThread
     {
@@ -37,11 +39,10 @@ namespace Client.ClientEVSOperations
         /// <summary>Cancels the operation: the engine run is told to stop through OPER_CANCEL.</summary>
         public CancellationTokenSource CancelSource = new CancellationTokenSource();
 
-        private Thread m_RestoreThread;
         private EVSGlobals m_objGlobal;
 
         /// <summary>
-        /// Runs the operation and waits for it (a restore is started and left running). True when
+        /// Runs the operation and waits for it (a restore is handed to the service). True when
         /// the engine ran to its end; sVerificationCheck then holds the engine's error text, or
         /// is empty.
         /// </summary>
@@ -52,9 +53,7 @@ namespace Client.ClientEVSOperations
             {
                 if (GlobalOp.OpType.Trim().ToLowerInvariant() == "restore")
                 {
-                    m_RestoreThread = new Thread(() => RunRestore(GlobalOp, otherRestore, param));
-                    m_RestoreThread.IsBackground = true;
-                    m_RestoreThread.Start();
+                    RunRestore(GlobalOp, otherRestore, param);
                     return true;
                 }
 
@@ -83,12 +82,6 @@ namespace Client.ClientEVSOperations
                 result.errors = sErrors ?? string.Empty;
                 return result;
             });
-        }
-
-        /// <summary>True while a restore started here is running.</summary>
-        public bool IsAlive
-        {
-            get { return m_RestoreThread != null && m_RestoreThread.IsAlive; }
         }
 
         private TaskResults Execute(GlobalOperation GlobalOp, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename, object param)
@@ -126,68 +119,81 @@ namespace Client.ClientEVSOperations
         }
 
         /// <summary>
-        /// The whole restore job: the restore set file GlobalOp.sBkpsetFile to GlobalOp.sDestPath
-        /// (or the original place), then the window is told that it ended.
+        /// The whole restore job goes to the service (ApplicationCommands.Restore), which runs it
+        /// and reports its progress and its end (ProgressResponse, BackupRestoreResult) to the
+        /// window; the window is told here only when the job could not be handed on.
         /// </summary>
         private void RunRestore(GlobalOperation GlobalOp, bool otherRestore, object param)
         {
             Util objUtil = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
             try
             {
-                GlobalType.StructParams STRUCT_PARAM = new GlobalType.StructParams();
-                STRUCT_PARAM.sOpType = "restore";
-                STRUCT_PARAM.OpName = GlobalOp.OpName;
-                STRUCT_PARAM.sUsername = GlobalOp.sUsername;
-                STRUCT_PARAM.sPassword = GlobalOp.sPassword;
-                STRUCT_PARAM.sPvtKey = GlobalOp.sPvtKey;
-                STRUCT_PARAM.sSourcePath = GlobalOp.sSourcePath;
-                STRUCT_PARAM.sDestination = GlobalOp.sDestPath;
-                STRUCT_PARAM.sCLUTempPath = GlobalOp.sLocalTemp;
-                STRUCT_PARAM.sCLUCloseFile = GlobalOp.sTerminateFile;
-                STRUCT_PARAM.sArgsFile = GlobalOp.sArgsFile;
-                STRUCT_PARAM.sFilesFrom = GlobalOp.sFilesFrom;
-                STRUCT_PARAM.sOutputFile = GlobalOp.sOutputLog;
-                STRUCT_PARAM.sErrorFile = GlobalOp.sErrorLog;
-                STRUCT_PARAM.sBWFile = GlobalOp.sBWfile;
-                STRUCT_PARAM.sAppDataPath = GlobalOp.sAppPath;
-                STRUCT_PARAM.sExePath = GlobalOp.sEXEPath;
-                STRUCT_PARAM.sVSSTemp = GlobalOp.sVSSTempPath;
-                STRUCT_PARAM.nRetryCnt = GlobalOp.nTotRetryCount;
-                STRUCT_PARAM.bProxy = GlobalOp.GetProxyStatus();
-                STRUCT_PARAM.sSessionFile = GlobalOp.sSessionFile;
-                STRUCT_PARAM.bNoMirrorTrf = GlobalOp.bNoMirrorPath;
-                STRUCT_PARAM.sNoMirrorPath = GlobalOp.sNoMirrorPath;
-                STRUCT_PARAM.sBksetFile = GlobalOp.sBkpsetFile;
-                STRUCT_PARAM.nAppID = GlobalOp.nPortable;
-                STRUCT_PARAM.sPortablePath = GlobalOp.sPortablePath;
-                STRUCT_PARAM.sCalledFrom = otherRestore ? "OtherRestore" : "MainUI";
-                STRUCT_PARAM.bRsync = UserDetails.GetUserDetailsObj().bIsRsyncUser;
-                STRUCT_PARAM.bRsyncEncStorage = UserDetails.GetUserDetailsObj().bRsyncEncStorage;
-                STRUCT_PARAM.sPortNum = GlobalOp.sPortNum;
-                STRUCT_PARAM.sSSLExeName = GlobalOp.sSSLExeName;
-                STRUCT_PARAM.sRestoreVersion = GlobalOp.sRestoreVersion;
-                STRUCT_PARAM.bIsLocalBackup = GlobalOp.bIsLocalBackup;
-                STRUCT_PARAM.sProfileUser = Util.StripSpecialChars(GlobalOp.sprofilename ?? string.Empty);
-                STRUCT_PARAM.org_loc_restore = GlobalOp.org_loc_restore;
-
-                string sEVSErrors = string.Empty;
-                GarviNix.BackupRestore.Backup objRestore = new GarviNix.BackupRestore.Backup();
-                using (CancelSource.Token.Register(() => objRestore.StopBackup()))
-                {
-                    objRestore.DoBackup(STRUCT_PARAM, ref sEVSErrors, GlobalOp.frmHandle, GlobalOp.pWinProcess);
-                }
-                GlobalOp.sErrors = sEVSErrors;
+                GlobalType.SnapshotDetail? snapshot = param as GlobalType.SnapshotDetail?;
+                string sCommand = GetCommandXml(GlobalOp, "restore", GlobalOp.OpName, string.Empty, snapshot);
+                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Restore, sCommand, Process.GetCurrentProcess().Id));
             }
             catch (Exception ex)
             {
                 objUtil.Write_Trace("ExecuteThread.RunRestore: " + ex.ToString());
-            }
-            finally
-            {
                 Main_UI m_UIForm = (Main_UI)Application.OpenForms["Main_UI"];
                 if (m_UIForm != null)
                     m_UIForm.BeginInvoke(new MethodInvoker(() => m_UIForm.RestoreEnd()));
             }
+        }
+
+        /// <summary>
+        /// The job description the service reads for a backup or restore (one Command element,
+        /// one child per job parameter; ServerOperationsManager.GetBackupData).
+        /// </summary>
+        public static string GetCommandXml(GlobalOperation GlobalOp, string sOpType, string sOpName, string sBkpSetName, GlobalType.SnapshotDetail? snapshot = null)
+        {
+            UserDetails user = UserDetails.GetUserDetailsObj();
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            values["UserName"] = GlobalOp.sUsername;
+            values["Password"] = GlobalOp.sPassword;
+            values["PvtKey"] = GlobalOp.sPvtKey;
+            values["SourcePath"] = GlobalOp.sSourcePath;
+            values["Destination"] = GlobalOp.sDestPath;
+            values["RetryCount"] = GlobalOp.nTotRetryCount.ToString();
+            values["CLUTempPath"] = GlobalOp.sLocalTemp;
+            values["Optype"] = sOpType;
+            values["OpName"] = sOpName ?? string.Empty;
+            values["bProxy"] = GlobalOp.GetProxyStatus().ToString();
+            values["CLUCloseFile"] = GlobalOp.sTerminateFile;
+            values["AppDataPath"] = GlobalOp.sAppPath;
+            values["ExePath"] = GlobalOp.sEXEPath;
+            values["VSSTemp"] = GlobalOp.sVSSTempPath;
+            values["BWFile"] = GlobalOp.sBWfile;
+            values["AppID"] = GlobalOp.nPortable.ToString();
+            values["PortablePath"] = GlobalOp.sPortablePath;
+            values["SessionFile"] = GlobalOp.sSessionFile;
+            values["RSync"] = user.bIsRsyncUser.ToString();
+            values["PortNum"] = GlobalOp.sPortNum ?? string.Empty;
+            values["BksetFile"] = GlobalOp.sBkpsetFile;
+            values["CuttoffTime"] = string.Empty;
+            values["RestoreVersion"] = GlobalOp.sRestoreVersion;
+            values["IsLocalBackup"] = GlobalOp.bIsLocalBackup.ToString();
+            values["IsMappedDriveBackup"] = GlobalOp.IsMappedDriveBackup.ToString();
+            values["ProfileUser"] = Util.StripSpecialChars(GlobalOp.sprofilename ?? string.Empty);
+            values["NoMirrorTrf"] = GlobalOp.bNoMirrorPath.ToString();
+            values["IsOrgLocRestore"] = GlobalOp.org_loc_restore.ToString();
+            values["BkpSetName"] = sBkpSetName;
+            values["RSyncEncStorage"] = user.bRsyncEncStorage.ToString();
+            values["deviceId"] = GlobalOp.deviceID;
+            values["isTrashRestore"] = GlobalOp.isTrashRestore.ToString();
+            values["IsSnapshotRestore"] = GlobalOp.IsSnapShotRestore.ToString();
+            values["IsDedupServer"] = UtilDedup.Instance.IsDedupServerUser(GlobalOp.sUsername).ToString();
+            values["IsDedupUser"] = UtilDedup.Instance.IsDedupServerEnabledUser(GlobalOp.sUsername).ToString();
+            values["DeviceName"] = string.Empty;
+            values["SnapshotStartDate"] = snapshot.HasValue ? snapshot.Value.startDate.ToString("s") : string.Empty;
+            values["SnapshotEndDate"] = snapshot.HasValue ? snapshot.Value.endDate.ToString("s") : string.Empty;
+            values["IsImpersonationRequired"] = GlobalOp.IsImpersonationRequired.ToString();
+            values["IsMultiEngine"] = GlobalOp.IsMultiEngineBackup.ToString();
+
+            XElement command = new XElement("Command");
+            foreach (KeyValuePair<string, string> pair in values)
+                command.Add(new XElement(pair.Key, pair.Value ?? string.Empty));
+            return command.ToString(SaveOptions.DisableFormatting);
         }
     }
 }
