@@ -137,6 +137,16 @@ namespace Client.Forms
             pnl_BkpMainUI_Progress.Visible = bBackupIsRunning;
         }
 
+        /// <summary>
+        /// The small progress panel opens the backup tab with the full progress.
+        /// </summary>
+        private void pic_ShowBkPrgs_Click(object sender, EventArgs e)
+        {
+            tab_MainTabCntrl.SelectedTab = Backuptabpage;
+            bShowBckupProgressClicked = true;
+            ShowBackupProgress();
+        }
+
         private void pictReststop_Click(object sender, EventArgs e)
         {
             StopRestoreTransfer(true);
