@@ -7,7 +7,6 @@ using GarviNix.Utility;
 using GarviNix.AppResource;
 using Client.TreeViews;
 using Client.Utility;
-using GarviNix.UserControls;
 using Client.Forms;
 using Microsoft.Win32;
 using System.Security.Principal;

@@ -15,14 +15,12 @@ using GarviNix;
 using GarviNix.AppResource;
 using GarviNix.Utility;
 using Backup.Controls;
-using Client.Windows.ThreadOpr;
 using Backup;
 using UserControls;
 using UserControls.Utility;
 using System.Windows.Forms.Automation;
 using System.Media;
 using System.Reflection.Emit;
-using AdvanceBackup.Utility;
 
 namespace Client.ClientEVSOperations
 {

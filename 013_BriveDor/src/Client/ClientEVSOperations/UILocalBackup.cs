@@ -12,7 +12,6 @@ using static GarviNix.Utility.GlobalType;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
-using Client.ClientProcessLib.Types;
 
 namespace Client.ClientEVSOperations
 {

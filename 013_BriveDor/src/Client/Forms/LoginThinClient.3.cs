@@ -4,14 +4,10 @@ using System.Linq;
 using System.Security.AccessControl;
 using System.Windows.Forms;
 using GarviNix.AppResource;
-using GarviNix.Enums;
 using GarviNix.TCP;
-using GarviNix.UIFramework;
 using GarviNix.Utility;
 using UserControls;
 using GarviNix;
-using GarviNix.Component_UI;
-using GarviNix.Encryption;
 
 namespace Client.Forms
 {

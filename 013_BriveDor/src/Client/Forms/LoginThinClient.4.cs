@@ -14,7 +14,6 @@ using System.Web;
 using Client;
 using System.Net.NetworkInformation;
 using System.Drawing.Drawing2D;
-using WinFormAnimation;
 using System.Resources;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -20,18 +20,12 @@ using GarviNix.Utility;
 using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Connect;
-using GarviNix.APIConnectors;
 using Client;
 using Client.Utility;
 using Client.ClientEVSOperations;
 using GarviNix.Localization;
-using GarviNix.ResumableFTP;
-using AnimatedGif;
-using csharp_aes;
 using Newtonsoft.Json.Linq;
 using System.Web;
-using GarviNix.Utility.BConfig;
-using GarviNix.Forms;
 
 namespace Client.Forms
 {

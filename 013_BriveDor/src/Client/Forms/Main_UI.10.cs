@@ -2,14 +2,12 @@ namespace Client.Forms
 {
     using AdvanceBackup;
     using Backup.Controls;
-    using Backup.CustomControl;
     using Backup.Forms;
     using Backup.Properties;
     using Client.TreeViews;
     using Client.Utility;
     using GarviNix.TCP;
     using GarviNix.Utility;
-    using Json.Net;
     using Microsoft.Win32;
     using System;
     using System.Diagnostics;

@@ -1,4 +1,3 @@
-using Backup.Models;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -6,17 +5,16 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using WinFormAnimation;
 using System.Windows;
 using UserControls;
 using UserControls.Utility;
-using static Client.Utility.LocalBackup;
 using Client.ClientEVSOperations;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics.Eventing.Reader;
 using Client.TreeViews;
 using Client.Utility;
 
+using static Client.Utility.LocalBackup;
 namespace Client.Forms
 {
     public partial class Main_UI : Form

@@ -10,9 +10,7 @@ using System.Web;
 using Client.Utility;
 using AdvanceBackup;
 using Client.TreeViews;
-using Client.Taskbar;
 using Backup.Controls;
-using SyravelBacpClientFuncs;
 using Newtonsoft.Json;
 using UserControls;
 using UserControls.Utility;
@@ -26,7 +24,6 @@ using GarviNix.Localization;
 using GarviNix.TCP;
 using GarviNix.Connect;
 using GarviNix.MFTEnumeration;
-using Eluis.Components;
 using GarviNix.Utility;
 using GarviNix.AppResource;
 

@@ -9,20 +9,11 @@ using BriveDor;
 using System.Drawing.Drawing2D;
 using System.Data.OleDb;
 using Newtonsoft.Json.Linq;
-using vxUtility;
 using Ionic.Zip;
-using POBackupBasicUI;
-using POSearchRestoreBasicUI;
-using POServices;
-using IDPOEngine;
-using POActivationBasicUI;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Management;
-using Synchronization;
 using Sync;
-using AvsHelper;
-using Pabo;
 
 namespace Client.Forms
 {

@@ -2,7 +2,8 @@ using System;
 using System.Windows.Forms;
 
 using GarviNix.Utility;
-using GarviNix.Utility.Util;
+
+using static GarviNix.Utility.Util;
 
 namespace Client.Forms
 {

@@ -13,16 +13,11 @@ using System.Web;
 using Client;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Common;
 using Client.Forms;
 using Client.Controls;
-using BackupVerification;
 using Backup;
-using OutlookBar;
 using Sync;
-using SettingsCntrl;
 using MessageBox = System.Windows.Forms.MessageBox;
-using Common_DataNames = OutlookBar.Common_DataNames;
 namespace Client.Forms
 {
     public partial class Main_UI : Form

@@ -17,8 +17,6 @@ using Backup.Controls;
 using Client.TreeViews;
 using Client.Utility;
 using Client.ClientEVSOperations;
-using Client.ClientOperations;
-using Client.Common;
 
 using Microsoft.Win32;
 using Microsoft.Win32.SafeHandles;
@@ -32,11 +30,9 @@ using System.Xml.XPath;
 using System.Management;
 
 using System.Globalization;
-using Prov;
 using System.Web;
 using GarviNix.Utility;
 using TreeView.Controls.Tree;
-using TreeView.Controls;
 
 using Drawing = System.Drawing;
 using AppResource = GarviNix.AppResource;
@@ -55,7 +51,7 @@ namespace Client.Forms
     public partial class Main_UI : Form
     {
         #region ComplexType
-        public Backup.Controls.LoginSource currentLoginSource { get; set; } = Backup.Controls.LoginSource.FROM_AUTO_LOGIN_OTHERS;
+        public Client.Forms.LoginSource currentLoginSource { get; set; } = Client.Forms.LoginSource.FROM_AUTO_LOGIN_OTHERS;
         private string restorePath=string.Empty;
 
         #endregion ComplexType

@@ -3,8 +3,6 @@
 using Client.Forms;
 using GarviNix;
 using GarviNix.AppResource;
-using GarviNix.Forms;
-using GarviNix.HttpClient;
 using GarviNix.Localization;
 using GarviNix.TCP;
 using GarviNix.Utility;
@@ -19,7 +17,6 @@ using System.Timers;
 using System.Web;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using TreeView.Classes;
 using UserControls;
 using UserControls.Utility;
 

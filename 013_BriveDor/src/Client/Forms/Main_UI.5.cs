@@ -5,33 +5,15 @@ using System.Threading;
 using GarviNix.Utility;
 using Client.Utility;
 using Client.Forms;
-using Client.Reports;
 using Client.Controls;
-using Client.Controls.BackupSets;
-using Client.Controls.DestinationSummary;
-using Client.Controls.Restore;
-using Client.Controls.RestoreSummary;
-using Client.Controls.Settings;
-using Client.Controls.BackupSummary;
-using Client.Controls.Schedule;
 using Backup;
 using Backup.Controls;
-using CustomControls;
 using System.IO;
 using GarviNix.TCP;
 using Microsoft.Win32;
-using Client.Library;
-using Client.Exceptions;
 using System.Timers;
-using CustomControls.Controls;
 using UserControls;
-using UserControls.Controls;
-using UserControls.Library;
 using UserControls.Utility;
-using Forms;
-using RemoteManage;
-using AdvanceBackup.ExchangeBackup.Main.UI;
-using brivedorWin;
 
 namespace Client.Forms
 {

@@ -8,24 +8,15 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 
-using Baud.Win32;
 
 using Client.Controls;
-using Client.ElmeRa;
 using Client.TreeViews;
 using Client.Utility;
-using Client.XMLUtil;
 
 using GarviNix.AppResource;
-using GarviNix.Controls;
-using GarviNix.DbMaintenances;
-using GarviNix.Utilities;
 using GarviNix.Utility;
 
-using SearchMod;
 using TreeView.Controls.Tree;
-using UserControls.Classes;
-using UserControls.Toast;
 using UserControls.Utility;
 
 #endregion NameSpaces

@@ -1,6 +1,5 @@
 using GarviNix.Localization;
 using GarviNix.Utility;
-using BriveDor_Windows_API;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -21,15 +20,11 @@ using Client.Utility;
 using GarviNix.TCP;
 using System.Management;
 using GarviNix.AppResource;
-using Sync.SyncUtil;
 using System.Xml.Serialization;
 using GarviNix.Connect;
-using Client.SchedulerManager;
 using Newtonsoft.Json.Linq;
 using TreeView.Controls.Tree;
 using UserControls;
-using Microsoft.PowerShell.Commands;
-using Backup.DataSource;
 
 namespace Client.Forms
 {

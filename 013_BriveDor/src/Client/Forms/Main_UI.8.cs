@@ -6,7 +6,6 @@ using System.Web;
 using System.Windows.Forms;
 
 using Backup.Properties;
-using Backup.BackupMain;
 using Backup.Controls;
 using Client.Utility;
 using GarviNix;
@@ -18,12 +17,9 @@ using UserControls;
 
 using Synctask = System.Threading.Tasks.Task;
 using Synctasklist = System.Collections.Generic.List<System.Threading.Tasks.Task>;
-using Syncconfig = Sync.Configuration;
-using GlobalCongig = Sync.SyncConfiguration;
 using UserControls.Utility;
 using Sync;
 using Microsoft.Win32;
-using Client.Common;
 using AdvanceBackup;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;

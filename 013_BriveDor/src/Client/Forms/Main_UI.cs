@@ -1,24 +1,10 @@
-using Backup.ViewModel;
 using Client.ClientEVSOperations;
-using Client.CommonControls;
-using Client.Common;
-using Client.Forms.Backup.Controls;
-using Client.Forms.Backup.CustomComponents;
-using Client.Forms.Backup.Forms;
-using Client.Forms.Backup.Pages;
-using Client.Forms.ClientEVSOperations;
 using Client.TreeViews;
 using Client.Utility;
 using GarviNix;
-using GarviNix.ClientEVSService;
-using GarviNix.ExceptionsHandling;
-using GarviNix.ExceptionsHandling.CustomExceptions;
-using GarviNix.HardDiskResidentService;
-using GarviNix.LocalDB.Operations;
 using GarviNix.Service;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using GarviNix.Utility.Enum;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;
@@ -35,13 +21,9 @@ using System.Threading;
 using System.Timers;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
-using TreeView.Controls.List;
-using TreeView.Controls.List.EventArg;
-using TreeView.Controls.List.Header;
 using TreeView.Controls.Tree;
 using UserControls;
 using File = System.IO.File;
-using SearchProperty = GarviNix.CommonConstants.SearchProperty;
 using Timer = System.Timers.Timer;
 
 namespace Client.Forms

@@ -14,8 +14,6 @@ using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using Backup;
 using Backup.Forms;
-using Client.ClientViewTypesOperations;
-using Client.Properties;
 using Client.Utility;
 using GarviNix.MFTEnumeration;
 using GarviNix.TCP;
@@ -51,7 +49,7 @@ namespace Client.Forms
             }
         }
 
-        private void FrmLogin_LoginSourceChanged(Backup.Controls.LoginSource loginSource)
+        private void FrmLogin_LoginSourceChanged(Client.Forms.LoginSource loginSource)
         {
             try
             {
