@@ -64,7 +64,7 @@ namespace Client.ClientEVSOperations
             SearchMethods objSearch = new SearchMethods();
             RenameDetail objRename = new RenameDetail();
             Main_UI form = (Main_UI)Application.OpenForms["Main_UI"];
-            Login objLogin = new Login();
+            LoginThinClient objLogin = new LoginThinClient();
             string sVerificationCheck = "";
 
             GlobalOperation GlobalOp = new GlobalOperation();
@@ -511,7 +511,7 @@ namespace Client.ClientEVSOperations
             SearchMethods objSearch = new SearchMethods();
             RenameDetail objRename = new RenameDetail();
             Main_UI form = (Main_UI)Application.OpenForms["Main_UI"];
-            Login objLogin = new Login();
+            LoginThinClient objLogin = new LoginThinClient();
             string sVerificationCheck = "";
 
             GlobalOperation GlobalOp = new GlobalOperation();
@@ -853,7 +853,7 @@ namespace Client.ClientEVSOperations
                 }
                 else
                 {
-                    Login objLogin = new Login();
+                    LoginThinClient objLogin = new LoginThinClient();
                     if (sVerificationCheck != "")
                     {
                         Write_Trace(sVerificationCheck);

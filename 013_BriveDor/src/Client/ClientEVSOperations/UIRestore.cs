@@ -47,7 +47,7 @@ namespace Client.ClientEVSOperations
         public void cont_Restore(bool otherRestore, string sourcefile, string version, bool IsLocalBkpTree, bool isTrashRestore, bool isSnapshotRestore = false, String deviceId = "", object param = null, bool IssearchRestore = false)
         {
             Main_UI m_UIForm = ((Main_UI)(System.Windows.Forms.Application.OpenForms["Main_UI"]));
-            Login objLogin = new Login();
+            LoginThinClient objLogin = new LoginThinClient();
 
             GlobalType.SearchMethods reqType = new GlobalType.SearchMethods();
             GlobalType.RenameDetail RenameDetail = new GlobalType.RenameDetail();

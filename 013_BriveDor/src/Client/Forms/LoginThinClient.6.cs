@@ -541,7 +541,7 @@ namespace Client.Forms
             string strPwdStatus = "";
             try
             {
-                Login objLogin;
+                Backup.Controls.LoginControl objLogin;
                 Main_UI frmMain = (Main_UI)System.Windows.Forms.Application.OpenForms["Main_UI"];
                 frmMain.WriteTerminateFile("BWTest_term.txt", "0");
                 EVSBWTest objBWTest = new EVSBWTest();
@@ -559,7 +559,7 @@ namespace Client.Forms
                     if (strSpeed.ToLowerInvariant().LastIndexOf("encryption key verification has failed".ToLowerInvariant()) > 0)
                     {
                         System.Windows.Forms.Application.DoEvents();
-                        objLogin = new Login();
+                        objLogin = frmMain.frmLogin;
                         MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_PVTKEYVERIFICATIONFAILED"), "", MessageBoxFormButtons.OK);
                         objUtil.ReadUserProfile(objGlobalDetails.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "StatusKey", ref strPwdStatus);
                         if (strPwdStatus == "1" || strPwdStatus == "" || strPwdStatus == null)
