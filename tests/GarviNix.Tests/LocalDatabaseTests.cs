@@ -174,6 +174,33 @@ namespace GarviNix.Tests
         }
 
         [Fact]
+        public void EnumeratingABackupSetStoresItsFilesAndTotals()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "enum" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "sub"));
+            File.WriteAllText(Path.Combine(root, "a.txt"), "abc");
+            File.WriteAllText(Path.Combine(root, "sub", "b.txt"), "abcde");
+            try
+            {
+                new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory).WriteBackupSetContent(BackupSet, _user, new[] { root });
+                Assert.NotNull(ServerOperationsManager.Instance);
+                FileEnumHandler.Instance.EnqueueRequest(new FileEnumRequest(BackupSet, _user, _profile, false, BackupSetChangeType.ADDORREMOVE, new List<string>()));
+
+                DateTime until = DateTime.Now.AddSeconds(60);
+                while ((CountFiles(BackupSet) < 2 || EnumerationStatistics.Instance.GetTotalStatistics(_user, BackupSet).Count != "2") && DateTime.Now < until)
+                    Thread.Sleep(200);
+                Assert.Equal(2, CountFiles(BackupSet));
+                Statistics total = EnumerationStatistics.Instance.GetTotalStatistics(_user, BackupSet);
+                Assert.Equal("2", total.Count);
+                Assert.Equal("8", total.Size);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void StatementParametersFollowTheWrappersBindingRules()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ibds");
