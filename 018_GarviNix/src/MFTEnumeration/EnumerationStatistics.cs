@@ -56,7 +56,8 @@ namespace GarviNix.MFTEnumeration
 
         private static string StatisticsFile(string userName)
         {
-            return Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\" + userName + "\\EnumerationStatistics.json";
+            return (Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\" + userName + "\\EnumerationStatistics.json")
+                .Replace('\\', Path.DirectorySeparatorChar);
         }
 
         private Dictionary<string, SetStatistics> Load(string userName)

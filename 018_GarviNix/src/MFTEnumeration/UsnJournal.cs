@@ -50,7 +50,7 @@ namespace UsnJournal
 
         private static string StateFile()
         {
-            return Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\UsnJournalInfo.json";
+            return (Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\UsnJournalInfo.json").Replace('\\', Path.DirectorySeparatorChar);
         }
 
         private static Dictionary<string, UsnState> LoadState()
