@@ -29,6 +29,7 @@ namespace GarviNix.Tests
         public void Dispose()
         {
             try { Directory.Delete(_folder, true); } catch (IOException) { }
+            try { Directory.Delete((Util.GetLocalPath() + "IBCOMMON\\LargeFileSplit\\disk.vmdat").Replace('\\', Path.DirectorySeparatorChar), true); } catch (IOException) { }
         }
 
         [Fact]
@@ -70,9 +71,14 @@ namespace GarviNix.Tests
     /// The engine writes one XML item per file to its output log; Backup.BackupOutputParser turns
     /// them into the job's counts, session log and database records.
     /// </summary>
-    public class BackupOutputParserTests
+    public class BackupOutputParserTests : IDisposable
     {
         private readonly string _profile = "bop" + Guid.NewGuid().ToString("N").Substring(0, 10);
+
+        public void Dispose()
+        {
+            try { Directory.Delete((Util.GetLocalPath() + "IBCOMMON\\" + _profile).Replace('\\', Path.DirectorySeparatorChar), true); } catch (IOException) { }
+        }
 
         private object[] Parse(Backup backup, string output, GlobalType.ENGINE engine)
         {

@@ -674,6 +674,14 @@ namespace GarviNix.Utility
                 {
                     if (objEngine.nLPrevFileLength >= fs.Length)
                     {
+                        // Nothing new and the engine has ended: its output is read to the end
+                        // (a last line without a line break included).
+                        if (!objEngine.iStatus && objEngine.thread_complete)
+                        {
+                            sResult = objEngine.sRemainPart ?? string.Empty;
+                            objEngine.sRemainPart = string.Empty;
+                            objEngine.bEof = true;
+                        }
                         return;
                     }
                     fs.Seek(objEngine.nLPrevFileLength, SeekOrigin.Begin);
