@@ -54,7 +54,7 @@ namespace GarviNix.Utility
                 return NativeFindFirstFile(lpFileName, out lpFindFileData);
 
             lpFindFileData = new WIN32_FIND_DATA();
-            string path = StripLongPathPrefix(lpFileName);
+            string path = StripLongPathPrefix(lpFileName).TrimEnd('\0');
             string directory = Path.GetDirectoryName(path);
             string pattern = Path.GetFileName(path);
             if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
@@ -109,7 +109,7 @@ namespace GarviNix.Utility
         {
             if (IsWindows)
                 return NativeGetFileAttributes(lpFileName);
-            string path = StripLongPathPrefix(lpFileName);
+            string path = StripLongPathPrefix(lpFileName).TrimEnd('\0');
             if (!File.Exists(path) && !Directory.Exists(path))
                 return INVALID_FILE_ATTRIBUTES;
             return (uint)File.GetAttributes(path);
