@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 
 namespace CloudDriveUtility.Configuration
 {
@@ -23,10 +24,10 @@ namespace CloudDriveUtility.Configuration
 
         public string ZipFileName { get; set; } = "sync_dependencies.zip";
 
-        public string VcRedist32Url { get; } =
+        public string VcRedist32Url { get; } = ConfigurationManager.AppSettings["VcRedist32Url"] ??
             "https://downloads.example/sync/sync_dependencies.zip";
 
-        public string VcRedist64Url { get; } =
+        public string VcRedist64Url { get; } = ConfigurationManager.AppSettings["VcRedist64Url"] ??
             "https://downloads.example/sync/sync_dependencies_x64.zip";
 
         public string LogFilePath { get; } =

@@ -1,6 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 
 namespace CloudDriveUtility.Services
 {
@@ -30,16 +30,16 @@ namespace CloudDriveUtility.Services
 
             try
             {
-                ProcessModule mainModule = Process.GetCurrentProcess().MainModule;
-                if (mainModule != null && !string.IsNullOrWhiteSpace(mainModule.FileName))
+                Assembly entryAssembly = Assembly.GetEntryAssembly();
+                if (entryAssembly != null && !string.IsNullOrWhiteSpace(entryAssembly.Location))
                 {
-                    string directory = Path.GetDirectoryName(mainModule.FileName);
+                    string directory = Path.GetDirectoryName(entryAssembly.Location);
                     if (!string.IsNullOrWhiteSpace(directory))
                     {
                         _cachedExecutableDirectory = TrimDirectorySeparators(directory);
                         Log.WriteErrorLog(
-                            "Resolved executable directory from process main module. Exe=["
-                            + mainModule.FileName + "] Directory=[" + _cachedExecutableDirectory + "]");
+                            "Resolved executable directory from entry assembly. Exe=["
+                            + entryAssembly.Location + "] Directory=[" + _cachedExecutableDirectory + "]");
                         return _cachedExecutableDirectory;
                     }
                 }
@@ -47,7 +47,7 @@ namespace CloudDriveUtility.Services
             catch (Exception ex)
             {
                 Log.WriteErrorLog(
-                    "Failed to resolve executable directory from process main module. Using BaseDirectory. Ex ["
+                    "Failed to resolve executable directory from entry assembly. Using BaseDirectory. Ex ["
                     + ex + "]");
             }
 
