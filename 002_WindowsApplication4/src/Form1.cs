@@ -21,6 +21,7 @@ namespace WindowsApplication4
 {
     public class Form1 : Form
     {
+#if WIN32_NATIVE
         [DllImport("ExchangeAPI64.dll", EntryPoint = "DoEdbBackup")]
         static extern bool DoEdbBackup(long Handle, [MarshalAs(UnmanagedType.LPWStr)] string Edbpath, string backuppath, bool vssbackup);
         [DllImport("ExchangeAPI64.dll", EntryPoint = "DoLogBackup")]
@@ -43,6 +44,7 @@ namespace WindowsApplication4
         static extern long WritePrivateProfileString(string section, string key, string val, string filePath);
         [DllImport("kernel32.dll")]
         static extern int GetPrivateProfileString(string section, string key, string def, StringBuilder retVal, int size, string filePath); 
+#endif
 
         /// <summary>
         /// Kills only the first process found under each name. An empty array makes the index

@@ -1,0 +1,14 @@
+using System;
+
+namespace WindowsApplication4
+{
+    static class Program
+    {
+        /// <summary>Form1's constructor runs the mode given on the command line and ends the process.</summary>
+        [STAThread]
+        static void Main()
+        {
+            new Form1();
+        }
+    }
+}
