@@ -21,7 +21,6 @@ namespace CloudDriveUtility.Services
 
         public void Download(Uri address, string destinationPath)
         {
-            ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
             Directory.CreateDirectory(Path.GetDirectoryName(destinationPath));
             Log.WriteErrorLog("Download started [" + address + "] to [" + destinationPath + "]");
 
