@@ -1,23 +1,34 @@
-// Part of the Exchange stand-in (not Microsoft's code): the Exchange Management Shell cmdlets the
-// product sends, run on the organisation kept by Organization. Export and import requests move one
-// step each time their statistics are read (Queued → InProgress → Completed/Failed); at completion
-// an export writes the mailbox's items to the PST path as the server sees it, and an import reads
-// them back into the mailbox. Export/import cmdlets exist only for a user holding the
-// 'Mailbox Import Export' role, as in Exchange.
+// Part of the Exchange stand-in (not Microsoft's code): the Exchange Management Shell snap-ins and
+// cmdlets the product sends, added to the PowerShell stand-in's table (stubs/PowerShellStandIn) and
+// run on the organisation kept by Organization; the snap-ins are there once the stand-in Exchange is
+// installed. Export and import requests move one step each time their statistics are read (Queued →
+// InProgress → Completed/Failed); at completion an export writes the mailbox's items to the PST path
+// as the server sees it, and an import reads them back into the mailbox. Export/import cmdlets exist
+// only for a user holding the 'Mailbox Import Export' role, as in Exchange.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
+using PowerShellStandIn;
 
 namespace ExchangeStandIn
 {
-    public static class ExchangeCmdlets
+    public sealed class ExchangeCmdlets : ICmdletModule
     {
+        public const string SnapIn = "Microsoft.Exchange.Management.PowerShell.E2010";
         public const string ImportExportRole = "Mailbox Import Export";
 
-        public static readonly Dictionary<string, Func<Cmdlet, List<PSObject>>> Table =
-            new Dictionary<string, Func<Cmdlet, List<PSObject>>>(StringComparer.OrdinalIgnoreCase)
+        public void Register(CmdletTable table)
+        {
+            table.AddSnapIn(SnapIn, () => Organization.InstalledRoot() != null);
+            table.AddSnapIn("Microsoft.Exchange.Management.PowerShell.SnapIn", () => Organization.InstalledRoot() != null);
+            foreach (var cmdlet in Table)
+                table.Add(cmdlet.Key, cmdlet.Value);
+        }
+
+        private static readonly Dictionary<string, CmdletHandler> Table =
+            new Dictionary<string, CmdletHandler>(StringComparer.OrdinalIgnoreCase)
             {
                 ["Get-MailboxServer"] = c => Organization.Load().Servers.Select(s => Object(s, "Name", s, "RedundantMachines", null)).ToList(),
                 ["Get-MailboxDatabase"] = c => Databases(c, false),
@@ -25,12 +36,12 @@ namespace ExchangeStandIn
                 ["Get-Mailbox"] = c =>
                 {
                     Organization o = Organization.Load();
-                    return o.Mailboxes.Where(m => c["Database"] == null || string.Equals(m.Database, c["Database"], StringComparison.OrdinalIgnoreCase))
+                    return o.Mailboxes.Where(m => c.GetString("Database") == null || string.Equals(m.Database, c.GetString("Database"), StringComparison.OrdinalIgnoreCase))
                         .Select(m => Object(m.Name, "Name", m.Name, "OrganizationalUnit", m.OrganizationalUnit, "Database", m.Database)).ToList();
                 },
                 ["Get-MailboxStatistics"] = c =>
                 {
-                    Mailbox m = Organization.Load().FindMailbox(c.Identity);
+                    Mailbox m = Organization.Load().FindMailbox(Identity(c));
                     return new List<PSObject> { Object(m.Name, "DisplayName", m.Name, "ItemCount", m.Items.Count, "TotalItemSize", Size(m.Size), "Database", m.Database) };
                 },
                 ["Mount-Database"] = c => Change(c, (o, d) =>
@@ -40,12 +51,12 @@ namespace ExchangeStandIn
                     d.Mounted = true;
                 }),
                 ["Dismount-Database"] = c => Change(c, (o, d) => d.Mounted = false),
-                ["Set-MailboxDatabase"] = c => Change(c, (o, d) => d.AllowFileRestore = c["AllowFileRestore"] == "True"),
-                ["Set-PublicFolderDatabase"] = c => Change(c, (o, d) => d.AllowFileRestore = c["AllowFileRestore"] == "True"),
+                ["Set-MailboxDatabase"] = c => Change(c, (o, d) => d.AllowFileRestore = c.GetString("AllowFileRestore") == "True"),
+                ["Set-PublicFolderDatabase"] = c => Change(c, (o, d) => d.AllowFileRestore = c.GetString("AllowFileRestore") == "True"),
                 ["New-ManagementRoleAssignment"] = c =>
                 {
                     Organization o = Organization.Load();
-                    var assignment = new RoleAssignment { Role = c["Role"], User = c["User"], Name = c["Role"] + "-" + c["User"] };
+                    var assignment = new RoleAssignment { Role = c.GetString("Role"), User = c.GetString("User"), Name = c.GetString("Role") + "-" + c.GetString("User") };
                     o.RoleAssignments.Add(assignment);
                     o.Save();
                     return new List<PSObject> { Object(assignment.Name, "Name", assignment.Name, "Role", assignment.Role, "RoleAssigneeName", assignment.User) };
@@ -60,30 +71,33 @@ namespace ExchangeStandIn
                 {
                     Organization o = Organization.Load();
                     var names = c.Input.Select(i => ((MailboxRequest)i.BaseObject).Name).ToList();
-                    if (c.Identity != null) names.Add(c.Identity.Substring(c.Identity.LastIndexOf('\\') + 1));
+                    if (Identity(c) != null) names.Add(Identity(c).Substring(Identity(c).LastIndexOf('\\') + 1));
                     o.Requests.RemoveAll(r => !r.Import && names.Contains(r.Name));
                     o.Save();
                     return new List<PSObject>();
                 },
             };
 
-        private static List<PSObject> Databases(Cmdlet c, bool publicFolders)
+        private static List<PSObject> Databases(CommandCall c, bool publicFolders)
         {
             return Organization.Load().Databases
-                .Where(d => d.IsPublicFolderDatabase == publicFolders && (c.Identity == null || string.Equals(d.Name, c.Identity, StringComparison.OrdinalIgnoreCase)))
+                .Where(d => d.IsPublicFolderDatabase == publicFolders && (Identity(c) == null || string.Equals(d.Name, Identity(c), StringComparison.OrdinalIgnoreCase)))
                 .Select(d => Object(d.Name, "Name", d.Name, "Server", d.Server, "Recovery", d.Recovery, "Mounted", d.Mounted,
                     "AllowFileRestore", d.AllowFileRestore, "EdbFilePath", d.EdbFilePath, "LogFolderPath", d.LogFolderPath,
                     "LogFilePrefix", d.LogFilePrefix, "GUID", d.Guid))
                 .ToList();
         }
 
-        private static List<PSObject> Change(Cmdlet c, Action<Organization, MailboxDatabase> change)
+        private static List<PSObject> Change(CommandCall c, Action<Organization, MailboxDatabase> change)
         {
             Organization o = Organization.Load();
-            change(o, o.FindDatabase(c.Identity));
+            change(o, o.FindDatabase(Identity(c)));
             o.Save();
             return new List<PSObject>();
         }
+
+        /// <summary>-Identity, or the first positional value.</summary>
+        private static string Identity(CommandCall c) => c.GetString("Identity", 0);
 
         private static void RequireImportExportRole(Organization o)
         {
@@ -92,33 +106,33 @@ namespace ExchangeStandIn
                 throw new CommandNotFoundException("The term is not recognized as the name of a cmdlet: " + user + " doesn't hold the '" + ImportExportRole + "' role.");
         }
 
-        private static List<PSObject> NewRequest(Cmdlet c, bool import)
+        private static List<PSObject> NewRequest(CommandCall c, bool import)
         {
             Organization o = Organization.Load();
             RequireImportExportRole(o);
-            Mailbox mailbox = o.FindMailbox(c["Mailbox"]);
+            Mailbox mailbox = o.FindMailbox(c.GetString("Mailbox"));
             var request = new MailboxRequest
             {
-                Import = import, Name = c["Name"], Mailbox = mailbox.Identity, FilePath = c["FilePath"], Status = "Queued", Database = mailbox.Database
+                Import = import, Name = c.GetString("Name"), Mailbox = mailbox.Identity, FilePath = c.GetString("FilePath"), Status = "Queued", Database = mailbox.Database
             };
             o.Requests.Add(request);
             o.Save();
             return new List<PSObject> { Object(request, "Name", request.Name, "Mailbox", request.Mailbox, "Status", request.Status) };
         }
 
-        private static List<PSObject> Requests(Cmdlet c, bool import)
+        private static List<PSObject> Requests(CommandCall c, bool import)
         {
             Organization o = Organization.Load();
             RequireImportExportRole(o);
-            string mailbox = c["Mailbox"] == null ? null : o.FindMailbox(c["Mailbox"]).Identity;
+            string mailbox = c.GetString("Mailbox") == null ? null : o.FindMailbox(c.GetString("Mailbox")).Identity;
             return o.Requests
-                .Where(r => r.Import == import && (c["Name"] == null || r.Name == c["Name"]) && (mailbox == null || r.Mailbox == mailbox)
-                            && (c["Status"] == null || string.Equals(r.Status, c["Status"], StringComparison.OrdinalIgnoreCase)))
+                .Where(r => r.Import == import && (c.GetString("Name") == null || r.Name == c.GetString("Name")) && (mailbox == null || r.Mailbox == mailbox)
+                            && (c.GetString("Status") == null || string.Equals(r.Status, c.GetString("Status"), StringComparison.OrdinalIgnoreCase)))
                 .Select(r => Object(r, "Name", r.Name, "Mailbox", r.Mailbox, "Status", r.Status))
                 .ToList();
         }
 
-        private static List<PSObject> Statistics(Cmdlet c)
+        private static List<PSObject> Statistics(CommandCall c)
         {
             Organization o = Organization.Load();
             var output = new List<PSObject>();
@@ -167,10 +181,10 @@ namespace ExchangeStandIn
 
         private static PSObject Object(object baseObject, params object[] properties)
         {
-            var pairs = new List<KeyValuePair<string, object>>();
+            var result = new PSObject(baseObject);
             for (int i = 0; i < properties.Length; i += 2)
-                pairs.Add(new KeyValuePair<string, object>((string)properties[i], properties[i + 1]));
-            return new PSObject(baseObject, pairs);
+                result.Properties.Add(new PSNoteProperty((string)properties[i], properties[i + 1]));
+            return result;
         }
     }
 }

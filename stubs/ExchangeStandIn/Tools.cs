@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
+using System.Management.Automation.Runspaces;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
@@ -44,9 +45,7 @@ namespace ExchangeStandIn
                 Console.Error.WriteLine("usage: ExchangeStandIn install <root> | ExchangeStandIn \"<cmdlet line>\"");
                 return 1;
             }
-            foreach (PSObject o in new Shell(new[] { Shell.ExchangeSnapIn }).Run(args[0], new List<PSObject>()))
-                Console.WriteLine(string.Join("  ", o.Properties.Select(p => p.Name + "=" + p.Value)));
-            return 0;
+            return ManagementShell.Run(args[0]);
         }
 
         private static string WriterId(string name)
@@ -189,6 +188,31 @@ namespace ExchangeStandIn
         {
             Console.WriteLine(message);
             return 1;
+        }
+    }
+
+    /// <summary>
+    /// The management shell: runs the line in a runspace with the Exchange snap-in and prints each object's
+    /// properties. A class of its own, so that the tools run without System.Management.Automation beside them.
+    /// </summary>
+    internal static class ManagementShell
+    {
+        internal static int Run(string line)
+        {
+            RunspaceConfiguration configuration = RunspaceConfiguration.Create();
+            configuration.AddPSSnapIn(ExchangeCmdlets.SnapIn, out PSSnapInException warning);
+            if (warning != null)
+            {
+                Console.WriteLine(warning.Message);
+                return 1;
+            }
+            using (Runspace runspace = RunspaceFactory.CreateRunspace(configuration))
+            {
+                runspace.Open();
+                foreach (PSObject o in runspace.CreatePipeline(line).Invoke())
+                    Console.WriteLine(string.Join("  ", o.Properties.Select(p => p.Name + "=" + p.Value)));
+            }
+            return 0;
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the engine of Windows PowerShell's System.Management.Automation: PowerShell,
 // RunspaceInvoke and runspaces run commands and scripts through a table of cmdlets. The table holds
-// a few built-in utility cmdlets; the host stand-ins (stubs/*StandIn.dll beside this assembly) add
+// a few built-in utility cmdlets; the host stand-ins (stubs/*StandIn.dll or .exe beside this assembly) add
 // theirs through PowerShellStandIn.ICmdletModule. A command that no one added is an error, as in
 // PowerShell.
 using System.Collections;
@@ -161,6 +161,13 @@ namespace System.Management.Automation
         }
     }
 
+    public class CommandNotFoundException : Exception
+    {
+        public CommandNotFoundException(string message) : base(message)
+        {
+        }
+    }
+
     public class RunspaceInvoke : IDisposable
     {
         public RunspaceInvoke()
@@ -203,6 +210,15 @@ namespace System.Management.Automation.Runspaces
 
         public abstract void Close();
 
+        public Pipeline CreatePipeline() => new Pipeline();
+
+        public Pipeline CreatePipeline(string command)
+        {
+            Pipeline pipeline = CreatePipeline();
+            pipeline.Commands.AddScript(command);
+            return pipeline;
+        }
+
         public void Dispose()
         {
             Close();
@@ -219,6 +235,8 @@ namespace System.Management.Automation.Runspaces
     public static class RunspaceFactory
     {
         public static Runspace CreateRunspace() => new LocalRunspace();
+
+        public static Runspace CreateRunspace(RunspaceConfiguration runspaceConfiguration) => new LocalRunspace();
     }
 }
 
@@ -261,7 +279,7 @@ namespace PowerShellStandIn
     /// <summary>Runs one command; what it returns goes down the pipeline; an exception becomes an error record.</summary>
     public delegate IEnumerable<object> CmdletHandler(CommandCall call);
 
-    /// <summary>A host stand-in that adds cmdlets; found in the *StandIn.dll files beside this assembly.</summary>
+    /// <summary>A host stand-in that adds cmdlets; found in the *StandIn.dll and *StandIn.exe files beside this assembly.</summary>
     public interface ICmdletModule
     {
         void Register(CmdletTable table);
@@ -272,8 +290,14 @@ namespace PowerShellStandIn
         private static readonly Lazy<CmdletTable> instance = new Lazy<CmdletTable>(Load);
         private readonly Dictionary<string, CmdletHandler> cmdlets = new Dictionary<string, CmdletHandler>(StringComparer.OrdinalIgnoreCase);
         private readonly List<KeyValuePair<string, CmdletHandler>> scripts = new List<KeyValuePair<string, CmdletHandler>>();
+        private readonly Dictionary<string, Func<bool>> snapIns = new Dictionary<string, Func<bool>>(StringComparer.OrdinalIgnoreCase);
 
         public void Add(string name, CmdletHandler handler) => cmdlets[name] = handler;
+
+        /// <summary>A snap-in that RunspaceConfiguration.AddPSSnapIn finds while installed() holds.</summary>
+        public void AddSnapIn(string name, Func<bool> installed) => snapIns[name] = installed;
+
+        internal static bool HasSnapIn(string name) => instance.Value.snapIns.TryGetValue(name, out Func<bool> installed) && installed();
 
         /// <summary>A script with its own logic, known by a piece of its text; its param() values come as parameters.</summary>
         public void AddScript(string marker, CmdletHandler handler) => scripts.Add(new KeyValuePair<string, CmdletHandler>(marker, handler));
@@ -283,7 +307,7 @@ namespace PowerShellStandIn
             var table = new CmdletTable();
             BuiltinCmdlets.Register(table);
             var modules = AppDomain.CurrentDomain.GetAssemblies().ToList();
-            foreach (string file in System.IO.Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*StandIn.dll"))
+            foreach (string file in new[] { "*StandIn.dll", "*StandIn.exe" }.SelectMany(pattern => System.IO.Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, pattern)))
             {
                 string name = System.IO.Path.GetFileNameWithoutExtension(file);
                 if (!modules.Any(a => a.GetName().Name == name))
@@ -329,9 +353,9 @@ namespace PowerShellStandIn
             return output;
         }
 
-        internal static IEnumerable<PSObject> RunPipeline(List<CommandCall> pipeline, PSDataStreams streams)
+        internal static IEnumerable<PSObject> RunPipeline(List<CommandCall> pipeline, PSDataStreams streams, List<PSObject> input = null)
         {
-            List<PSObject> data = new List<PSObject>();
+            List<PSObject> data = input ?? new List<PSObject>();
             foreach (CommandCall call in pipeline)
             {
                 foreach (string key in call.Parameters.Keys.ToList())
@@ -344,7 +368,7 @@ namespace PowerShellStandIn
                 call.Input = data;
                 if (!instance.Value.cmdlets.TryGetValue(call.Name, out CmdletHandler handler))
                 {
-                    streams.Error.Add(new ErrorRecord(new InvalidOperationException("The term '" + call.Name + "' is not recognized as the name of a cmdlet."),
+                    streams.Error.Add(new ErrorRecord(new CommandNotFoundException("The term '" + call.Name + "' is not recognized as the name of a cmdlet."),
                         "CommandNotFoundException", ErrorCategory.ObjectNotFound, call.Name));
                     return new List<PSObject>();
                 }

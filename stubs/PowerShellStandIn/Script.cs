@@ -1,6 +1,7 @@
 // Stand-in for PowerShell's script language, the small part the product writes: statements of
-// pipelines of commands with -Name value parameters, quoted strings, {$_.Prop -eq 'x'} filter
-// blocks and $( ... ) subexpressions; and the utility cmdlets those pipelines use.
+// pipelines of commands with -Name value and -Name:value parameters, quoted strings, $true, $false
+// and $null, {$_.Prop -eq 'x'} filter blocks and $( ... ) subexpressions; and the utility cmdlets
+// those pipelines use.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +46,12 @@ namespace PowerShellStandIn
                 {
                     if (tokens[i] is string word && word.StartsWith("-") && word.Length > 1 && !char.IsDigit(word[1]))
                     {
+                        int colon = word.IndexOf(':');
+                        if (colon > 0)
+                        {
+                            call.Parameters[word.Substring(1, colon - 1)] = Constant(word.Substring(colon + 1));
+                            continue;
+                        }
                         bool hasValue = i + 1 < tokens.Count && !(tokens[i + 1] is string next && next.StartsWith("-") && next.Length > 1 && !char.IsDigit(next[1]));
                         call.Parameters[word.Substring(1)] = hasValue ? tokens[++i] : (object)true;
                     }
@@ -68,11 +75,11 @@ namespace PowerShellStandIn
             {
                 if (quote != '\0')
                 {
-                    quote = c == quote ? '\0' : quote;
+                    quote = Quote(c) == quote ? '\0' : quote;
                 }
-                else if (c == '\'' || c == '"')
+                else if (Quote(c) != '\0')
                 {
-                    quote = c;
+                    quote = Quote(c);
                 }
                 else if (c == '{' || c == '(')
                 {
@@ -104,17 +111,17 @@ namespace PowerShellStandIn
                 {
                     i++;
                 }
-                else if (c == '\'' || c == '"')
+                else if (Quote(c) != '\0')
                 {
                     var value = new StringBuilder();
                     for (i++; i < text.Length; i++)
                     {
-                        if (text[i] == c && i + 1 < text.Length && text[i + 1] == c)
+                        if (Quote(text[i]) == Quote(c) && i + 1 < text.Length && Quote(text[i + 1]) == Quote(c))
                         {
-                            value.Append(c);
+                            value.Append(text[i]);
                             i++;
                         }
-                        else if (text[i] == c)
+                        else if (Quote(text[i]) == Quote(c))
                         {
                             break;
                         }
@@ -137,14 +144,30 @@ namespace PowerShellStandIn
                 else
                 {
                     int start = i;
-                    while (i < text.Length && !char.IsWhiteSpace(text[i]) && text[i] != ',' && text[i] != '\'' && text[i] != '"')
+                    while (i < text.Length && !char.IsWhiteSpace(text[i]) && text[i] != ',' && text[i] != '{' && Quote(text[i]) == '\0')
                     {
                         i++;
                     }
-                    tokens.Add(text.Substring(start, i - start));
+                    tokens.Add(Constant(text.Substring(start, i - start)));
                 }
             }
             return tokens;
+        }
+
+        /// <summary>' for PowerShell's single quotes (the typographic ones too), " for double quotes, else \0.</summary>
+        private static char Quote(char c) => c == '"' ? '"' : "'\u2018\u2019\u201A\u201B".IndexOf(c) >= 0 ? '\'' : '\0';
+
+        /// <summary>$true, $false and $null as their values; a variable that no statement set is $null; other words stay.</summary>
+        internal static object Constant(string word)
+        {
+            switch (word.ToLowerInvariant())
+            {
+                case "$true":
+                    return true;
+                case "$false":
+                    return false;
+            }
+            return word.StartsWith("$") && word.Length > 1 ? null : word;
         }
 
         private static int Closing(string text, int start, char open, char close)
@@ -164,14 +187,16 @@ namespace PowerShellStandIn
 
     internal static class BuiltinCmdlets
     {
-        private static readonly Regex Filter = new Regex(@"^\s*\$_\.(\w+)\s*-(eq|ne|like)\s*'((?:[^']|'')*)'\s*$", RegexOptions.IgnoreCase);
+        private static readonly Regex Filter = new Regex(@"^\s*\$_\.(\w+)\s*-(eq|ne|like)\s*(?:'((?:[^']|'')*)'|(\$\w+))\s*$", RegexOptions.IgnoreCase);
 
         internal static void Register(CmdletTable table)
         {
             table.Add("Set-ExecutionPolicy", call => Enumerable.Empty<object>());
             table.Add("Write-Output", call => call.Arguments);
             table.Add("Where-Object", WhereObject);
+            table.Add("where", WhereObject);
             table.Add("Select-Object", SelectObject);
+            table.Add("select", SelectObject);
             table.Add("Sort-Object", SortObject);
         }
 
@@ -185,19 +210,33 @@ namespace PowerShellStandIn
             {
                 throw new NotSupportedException("Where-Object filter not supported by the stand-in: " + block);
             }
-            string expected = m.Groups[3].Value.Replace("''", "'");
+            object expected = m.Groups[3].Success ? m.Groups[3].Value.Replace("''", "'") : ScriptParser.Constant(m.Groups[4].Value);
             string op = m.Groups[2].Value.ToLowerInvariant();
             foreach (PSObject item in call.Input)
             {
-                string actual = Text(item.Properties[m.Groups[1].Value]?.Value);
+                object actual = item.Properties[m.Groups[1].Value]?.Value;
                 bool match = op == "like"
-                    ? Regex.IsMatch(actual, "^" + Regex.Escape(expected).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase)
-                    : string.Equals(actual, expected, StringComparison.OrdinalIgnoreCase) == (op == "eq");
+                    ? Regex.IsMatch(Text(actual), "^" + Regex.Escape(Text(expected)).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase)
+                    : Equal(actual, expected) == (op == "eq");
                 if (match)
                 {
                     yield return item;
                 }
             }
+        }
+
+        /// <summary>PowerShell's -eq: the right side taken as the left side's type; $null equals only $null.</summary>
+        private static bool Equal(object left, object right)
+        {
+            if (left == null || right == null)
+            {
+                return left == null && right == null;
+            }
+            if (left is bool flag)
+            {
+                return flag == (right is bool other ? other : Text(right).Length > 0);
+            }
+            return string.Equals(Text(left), Text(right), StringComparison.OrdinalIgnoreCase);
         }
 
         private static IEnumerable<object> SelectObject(CommandCall call)

@@ -26,7 +26,7 @@ namespace ExchangeHelper.Tests
             _app = Path.Combine(_temp, "app");
             _root = Path.Combine(_temp, "exchange");
             Directory.CreateDirectory(Path.Combine(_app, "IBCOMMON"));
-            foreach (string file in new[] { "WindowsApplication4.exe", "ExchangeStandIn.exe", "Kernel32StandIn.dll" })
+            foreach (string file in new[] { "WindowsApplication4.exe", "ExchangeStandIn.exe", "Kernel32StandIn.dll", "System.Management.Automation.dll" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(_app, file));
             Organization.Install(_root, typeof(Organization).Assembly.Location);
         }
