@@ -381,7 +381,7 @@ namespace GarviNix.Utility
             string local = NativePath(path);
             if (IsWindows)
             {
-                return new DriveInfo(Path.GetPathRoot(local));
+                return new DriveInfo(local.Length == 1 ? local : Path.GetPathRoot(local));
             }
             // The drive holding a folder is the mount point with the longest matching prefix.
             string full = Path.GetFullPath(local);
@@ -400,6 +400,12 @@ namespace GarviNix.Utility
                 {
                     PortableDriveType = DriveConnectionType.Network;
                     return string.Empty;
+                }
+                // Off Windows a drive letter stands for the folder or image its setting names.
+                string standIn = IsWindows ? null : WindowsVolumes.Volumes.GetDriveFormat(path);
+                if (standIn != null)
+                {
+                    return standIn;
                 }
                 DriveInfo drive = DriveOf(path);
                 if (drive == null)
