@@ -1,8 +1,9 @@
 /* Stand-in for kernel32.dll's FindFirstFile, FindNextFile and FindClose (the Unicode
  * declarations) on Linux (not the maker's code). A path "X:\dir\*" names the folder that the
- * setting (environment variable) WINDOWS_DRIVE_X gives, as stubs/WindowsVolumes does; other
- * paths are taken as they are, with '\' as '/'. The last part of the path is a pattern with
- * '*' and '?' ("*.*" is everything). Entries come as readdir gives them, "." and ".." included. */
+ * setting (environment variable) WINDOWS_DRIVE_X gives, as stubs/WindowsVolumes does (a letter
+ * without one is no drive); other paths are taken as they are, with '\' as '/'. The last part
+ * of the path is a pattern with '*' and '?' ("*.*" is everything). Entries come as readdir
+ * gives them, "." and ".." included. */
 #include <dirent.h>
 #include <fnmatch.h>
 #include <stdint.h>
@@ -104,7 +105,8 @@ void *FindFirstFile(const wchar *file_name, find_data *data)
         char name[] = "WINDOWS_DRIVE_X";
         name[14] = path[0] & ~0x20;
         const char *root = getenv(name);
-        snprintf(full, sizeof(full), "%s", root ? root : "");
+        if (!root) return (void *)-1;
+        snprintf(full, sizeof(full), "%s", root);
         rest = path + 2;
     }
     strncat(full, rest, sizeof(full) - strlen(full) - 1);
