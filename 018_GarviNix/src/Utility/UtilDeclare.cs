@@ -48,6 +48,26 @@ namespace GarviNix.Utility
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "GetFileAttributesW", SetLastError = true)]
         private static extern uint NativeGetFileAttributes(string lpFileName);
 
+        [DllImport("user32.dll", EntryPoint = "FindWindow")]
+        private static extern int NativeFindWindow(string lpClassName, string lpWindowName);
+
+        [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
+        private static extern bool NativeSetForegroundWindow(int hWnd);
+
+        /// <summary>
+        /// The window's handle, or 0 when none has that title; off Windows there are no such
+        /// windows to find, so it is 0.
+        /// </summary>
+        public static int FindWindow(string lpClassName, string lpWindowName)
+        {
+            return IsWindows ? NativeFindWindow(lpClassName, lpWindowName) : 0;
+        }
+
+        public static bool SetForegroundWindow(int hWnd)
+        {
+            return IsWindows && NativeSetForegroundWindow(hWnd);
+        }
+
         public static IntPtr FindFirstFile(string lpFileName, out WIN32_FIND_DATA lpFindFileData)
         {
             if (IsWindows)

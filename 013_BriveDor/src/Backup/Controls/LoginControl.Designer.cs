@@ -2158,7 +2158,7 @@ namespace Backup.Controls
 		private System.Windows.Forms.Label lblDefaultKeyMsg_Lgn;
 		private System.Windows.Forms.PictureBox pic_Help2;
 		private System.Windows.Forms.ToolStripMenuItem mnu_pvtPaste;
-		private System.Windows.Forms.Panel panel_DisConnect;
+		public System.Windows.Forms.Panel panel_DisConnect;
 		private System.Windows.Forms.Button pictDisconnectLgn;
 		private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel1;
 		private System.Windows.Forms.Label lblProxySettings_Lgn;
@@ -2203,7 +2203,7 @@ namespace Backup.Controls
 		private UserControls.CustomButton btnWifiConnect2_Lgn;
 		private System.Windows.Forms.TextBox txtWifiNetworkPassword;
 		private System.Windows.Forms.Label lblWifiPassword2_Lgn;
-		private System.Windows.Forms.Panel ssoPanel;
+		public System.Windows.Forms.Panel ssoPanel;
 		private System.Windows.Forms.Panel normalLoginPanel;
 		private System.Windows.Forms.PictureBox pictureBox6;
 		private System.Windows.Forms.Label normalLogin;
@@ -2236,11 +2236,11 @@ namespace Backup.Controls
 		private System.Windows.Forms.TextBox textBox_Username;
 		private System.Windows.Forms.ComboBox cmbUserNames;
 		private System.Windows.Forms.Panel panel_pwd;
-		private System.Windows.Forms.TextBox textBox_Password;
+		public System.Windows.Forms.TextBox textBox_Password;
 		private System.Windows.Forms.Label lblCommonHeader;
 		private System.Windows.Forms.Label lblConnecting_Lgn;
 		private System.Windows.Forms.Label lblForgotPassword_Lgn;
-		private System.Windows.Forms.Panel panel_Login_Lgn;
+		public System.Windows.Forms.Panel panel_Login_Lgn;
 		private System.Windows.Forms.PictureBox buttonCloseConnecting_Lgn;
 		private System.Windows.Forms.Panel sso_Panel;
 		private System.Windows.Forms.PictureBox ssoIcon;
