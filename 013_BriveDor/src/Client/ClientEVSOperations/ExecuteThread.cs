@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Client.Forms;
+using Client.Utility;
+using GarviNix.AppResource;
+using GarviNix.BackupRestore;
+using GarviNix.TCP;
+using GarviNix.Utility;
+
+namespace Client.ClientEVSOperations
+{
+    /// <summary>
+    /// Result of one engine operation run through ThreadInterfaceAsync: whether the engine ran to
+    /// its end, and the engine's error text (empty when none).
+    /// </summary>
+    public struct TaskResults
+    {
+        public bool isExecuted;
+        public string errors;
+    }
+
+    /// <summary>
+    /// Runs one operation of the engine for the client (list, search, rename, delete, size,
+    /// quota ...): the operation is named by GlobalOperation.OpType and described by the search
+    /// and rename structures. The engine writes its XML output to sOutData in the operation's
+    /// temp folder (GlobalOp.sAppPath\GlobalOp.sLocalTemp), which the callers read. A restore is
+    /// a whole job that the service runs.
+    /// </summary>
+    public class ExecuteThread
+    {
+        /// <summary>Output file of the last operation, in the operation's temp folder.</summary>
+        public string sOutData = string.Empty;
+
+        /// <summary>Cancels the operation: the engine run is told to stop through OPER_CANCEL.</summary>
+        public CancellationTokenSource CancelSource = new CancellationTokenSource();
+
+        private EVSGlobals m_objGlobal;
+
+        /// <summary>
+        /// Runs the operation and waits for it (a restore is handed to the service). True when
+        /// the engine ran to its end; sVerificationCheck then holds the engine's error text, or
+        /// is empty.
+        /// </summary>
+        public bool ThreadInterface(GlobalOperation GlobalOp, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename, ref string sVerificationCheck, bool otherRestore = false, object param = null)
+        {
+            Util objUtil = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
+            try
+            {
+                if (GlobalOp.OpType.Trim().ToLowerInvariant() == "restore")
+                {
+                    RunRestore(GlobalOp, otherRestore, param);
+                    return true;
+                }
+
+                TaskResults result = Execute(GlobalOp, strucSearch, strucRename, param);
+                sVerificationCheck = result.errors;
+                return result.isExecuted;
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("ExecuteThread.ThreadInterface: " + ex.ToString());
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// ThreadInterface for callers that wait on a task: the same run, its outcome returned as
+        /// TaskResults.
+        /// </summary>
+        public Task<TaskResults> ThreadInterfaceAsync(GlobalOperation GlobalOp, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename, bool otherRestore = false, object param = null)
+        {
+            return Task.Run(() =>
+            {
+                string sErrors = string.Empty;
+                TaskResults result = new TaskResults();
+                result.isExecuted = ThreadInterface(GlobalOp, strucSearch, strucRename, ref sErrors, otherRestore, param);
+                result.errors = sErrors ?? string.Empty;
+                return result;
+            });
+        }
+
+        private TaskResults Execute(GlobalOperation GlobalOp, GlobalType.SearchMethods strucSearch, GlobalType.RenameDetail strucRename, object param)
+        {
+            TaskResults result = new TaskResults();
+            result.errors = string.Empty;
+            EVSOperations objEVS = new EVSOperations(GlobalOp.sAppPath, GlobalOp.sEXEPath, UserDetails.GetUserDetailsObj().bIsRsyncUser);
+            GlobalType.OperationTypes strucOptType = new GlobalType.OperationTypes();
+            objEVS.InitializeOpStruct(GlobalOp.OpType, ref strucOptType);
+
+            m_objGlobal = new EVSGlobals();
+            m_objGlobal.sPortablePath = GlobalOp.sPortablePath;
+            m_objGlobal.IDRIVEAPPLICATION = GlobalOp.nPortable;
+            m_objGlobal.DeviceId = GlobalOp.deviceID;
+            using (CancelSource.Token.Register(() => m_objGlobal.OPER_CANCEL = true))
+            {
+                sOutData = GlobalOp.sOutputLog;
+                EVSAPIParameters APIParameters = new EVSAPIParameters();
+                APIParameters.IntialiseEVSAPIParameters(m_objGlobal, strucOptType, strucSearch, strucRename, GlobalOp.sUsername, GlobalOp.sPassword,
+                    GlobalOp.sTerminateFile, GlobalOp.sFilesFrom, GlobalOp.sSourcePath, GlobalOp.sOutputLog, GlobalOp.sErrorLog, GlobalOp.sCancelFile,
+                    GlobalOp.sArgsFile, GlobalOp.sDestPath, GlobalOp.sLocalTemp, strucRename.sNewName ?? string.Empty, GlobalOp.sErrors, GlobalOp.sPvtKey,
+                    Math.Max(1, GlobalOp.nTotRetryCount), GlobalOp.GetProxyStatus(), GlobalOp.frmHandle, false, GlobalOp.sSessionFile, string.Empty,
+                    GlobalOp.OpType.ToLowerInvariant(), UserDetails.GetUserDetailsObj().bIsRsyncUser, GlobalOp.sPortNum, string.Empty,
+                    UserDetails.GetUserDetailsObj().bRsyncEncStorage, string.Empty, GlobalOp.sSSLExeName, 0, GlobalOp.bIsLocalBackup,
+                    Util.StripSpecialChars(GlobalOp.sprofilename ?? string.Empty), GlobalOp.org_loc_restore,
+                    UtilDedup.Instance.IsDedupServerUser(GlobalOp.sUsername), UtilDedup.Instance.IsDedupServerEnabledUser(GlobalOp.sUsername),
+                    GlobalOp.IsImpersonationRequired, string.Empty, GlobalOp.IsMappedDriveBackup);
+                APIParameters.OpName = GlobalOp.OpName;
+                APIParameters.deviceId = GlobalOp.deviceID;
+                result.isExecuted = objEVS.EVS_API_EXECUTE(APIParameters, string.Empty, GlobalOp.deviceID, string.Empty, param);
+                result.errors = APIParameters.sErrors ?? string.Empty;
+                GlobalOp.sErrors = result.errors;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// The whole restore job goes to the service (ApplicationCommands.Restore), which runs it
+        /// and reports its progress and its end (ProgressResponse, BackupRestoreResult) to the
+        /// window; the window is told here only when the job could not be handed on.
+        /// </summary>
+        private void RunRestore(GlobalOperation GlobalOp, bool otherRestore, object param)
+        {
+            Util objUtil = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
+            try
+            {
+                GlobalType.SnapshotDetail? snapshot = param as GlobalType.SnapshotDetail?;
+                string sCommand = GetCommandXml(GlobalOp, "restore", GlobalOp.OpName, string.Empty, snapshot);
+                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Restore, sCommand, Process.GetCurrentProcess().Id));
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("ExecuteThread.RunRestore: " + ex.ToString());
+                Main_UI m_UIForm = (Main_UI)Application.OpenForms["Main_UI"];
+                if (m_UIForm != null)
+                    m_UIForm.BeginInvoke(new MethodInvoker(() => m_UIForm.RestoreEnd()));
+            }
+        }
+
+        /// <summary>
+        /// The job description the service reads for a backup or restore (one Command element,
+        /// one child per job parameter; ServerOperationsManager.GetBackupData).
+        /// </summary>
+        public static string GetCommandXml(GlobalOperation GlobalOp, string sOpType, string sOpName, string sBkpSetName, GlobalType.SnapshotDetail? snapshot = null)
+        {
+            UserDetails user = UserDetails.GetUserDetailsObj();
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            values["UserName"] = GlobalOp.sUsername;
+            values["Password"] = GlobalOp.sPassword;
+            values["PvtKey"] = GlobalOp.sPvtKey;
+            values["SourcePath"] = GlobalOp.sSourcePath;
+            values["Destination"] = GlobalOp.sDestPath;
+            values["RetryCount"] = GlobalOp.nTotRetryCount.ToString();
+            values["CLUTempPath"] = GlobalOp.sLocalTemp;
+            values["Optype"] = sOpType;
+            values["OpName"] = sOpName ?? string.Empty;
+            values["bProxy"] = GlobalOp.GetProxyStatus().ToString();
+            values["CLUCloseFile"] = GlobalOp.sTerminateFile;
+            values["AppDataPath"] = GlobalOp.sAppPath;
+            values["ExePath"] = GlobalOp.sEXEPath;
+            values["VSSTemp"] = GlobalOp.sVSSTempPath;
+            values["BWFile"] = GlobalOp.sBWfile;
+            values["AppID"] = GlobalOp.nPortable.ToString();
+            values["PortablePath"] = GlobalOp.sPortablePath;
+            values["SessionFile"] = GlobalOp.sSessionFile;
+            values["RSync"] = user.bIsRsyncUser.ToString();
+            values["PortNum"] = GlobalOp.sPortNum ?? string.Empty;
+            values["BksetFile"] = GlobalOp.sBkpsetFile;
+            values["CuttoffTime"] = string.Empty;
+            values["RestoreVersion"] = GlobalOp.sRestoreVersion;
+            values["IsLocalBackup"] = GlobalOp.bIsLocalBackup.ToString();
+            values["IsMappedDriveBackup"] = GlobalOp.IsMappedDriveBackup.ToString();
+            values["ProfileUser"] = Util.StripSpecialChars(GlobalOp.sprofilename ?? string.Empty);
+            values["NoMirrorTrf"] = GlobalOp.bNoMirrorPath.ToString();
+            values["IsOrgLocRestore"] = GlobalOp.org_loc_restore.ToString();
+            values["BkpSetName"] = sBkpSetName;
+            values["RSyncEncStorage"] = user.bRsyncEncStorage.ToString();
+            values["deviceId"] = GlobalOp.deviceID;
+            values["isTrashRestore"] = GlobalOp.isTrashRestore.ToString();
+            values["IsSnapshotRestore"] = GlobalOp.IsSnapShotRestore.ToString();
+            values["IsDedupServer"] = UtilDedup.Instance.IsDedupServerUser(GlobalOp.sUsername).ToString();
+            values["IsDedupUser"] = UtilDedup.Instance.IsDedupServerEnabledUser(GlobalOp.sUsername).ToString();
+            values["DeviceName"] = string.Empty;
+            values["SnapshotStartDate"] = snapshot.HasValue ? snapshot.Value.startDate.ToString("s") : string.Empty;
+            values["SnapshotEndDate"] = snapshot.HasValue ? snapshot.Value.endDate.ToString("s") : string.Empty;
+            values["IsImpersonationRequired"] = GlobalOp.IsImpersonationRequired.ToString();
+            values["IsMultiEngine"] = GlobalOp.IsMultiEngineBackup.ToString();
+
+            XElement command = new XElement("Command");
+            foreach (KeyValuePair<string, string> pair in values)
+                command.Add(new XElement(pair.Key, pair.Value ?? string.Empty));
+            return command.ToString(SaveOptions.DisableFormatting);
+        }
+    }
+}
