@@ -48,13 +48,33 @@ namespace GarviNix.Utility
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "GetFileAttributesW", SetLastError = true)]
         private static extern uint NativeGetFileAttributes(string lpFileName);
 
+        [DllImport("user32.dll", EntryPoint = "FindWindow")]
+        private static extern int NativeFindWindow(string lpClassName, string lpWindowName);
+
+        [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
+        private static extern bool NativeSetForegroundWindow(int hWnd);
+
+        /// <summary>
+        /// The window's handle, or 0 when none has that title; off Windows there are no such
+        /// windows to find, so it is 0.
+        /// </summary>
+        public static int FindWindow(string lpClassName, string lpWindowName)
+        {
+            return IsWindows ? NativeFindWindow(lpClassName, lpWindowName) : 0;
+        }
+
+        public static bool SetForegroundWindow(int hWnd)
+        {
+            return IsWindows && NativeSetForegroundWindow(hWnd);
+        }
+
         public static IntPtr FindFirstFile(string lpFileName, out WIN32_FIND_DATA lpFindFileData)
         {
             if (IsWindows)
                 return NativeFindFirstFile(lpFileName, out lpFindFileData);
 
             lpFindFileData = new WIN32_FIND_DATA();
-            string path = StripLongPathPrefix(lpFileName);
+            string path = StripLongPathPrefix(lpFileName).TrimEnd('\0');
             string directory = Path.GetDirectoryName(path);
             string pattern = Path.GetFileName(path);
             if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
@@ -109,7 +129,7 @@ namespace GarviNix.Utility
         {
             if (IsWindows)
                 return NativeGetFileAttributes(lpFileName);
-            string path = StripLongPathPrefix(lpFileName);
+            string path = StripLongPathPrefix(lpFileName).TrimEnd('\0');
             if (!File.Exists(path) && !Directory.Exists(path))
                 return INVALID_FILE_ATTRIBUTES;
             return (uint)File.GetAttributes(path);
