@@ -12,8 +12,6 @@ using Client.Forms;
 using Microsoft.Win32;
 using GarviNix.Utility;
 using System.Drawing.Drawing2D;
-using BackupComponent = GarviNix.Backup;
-using CommonComponent = GarviNix.Common;
 using GarviNix.TCP;
 using GarviNix.BackupRestore;
 using GarviNix;

@@ -10,14 +10,11 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.NetworkInformation;
 using UserControls;
-using Client.AppManager;
 using Client.Utility;
 using Client.Forms;
 using Backup.Controls;
 using GarviNix.Utility;
-using Uscw = GarviNix.BackupRestore.UpgradeSpaceCommunicationWrapper;
 using GarviNix.AppResource;
-using GarviNix.ServerOperations;
 
 namespace Backup.Forms
 {

@@ -13,9 +13,7 @@ using System.Threading;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using UserControls;
-using DataAccess;
 using Client.Utility;
-using Client.UI.Controls;
 using GarviNix.AppResource;
 
 namespace Backup.Forms
