@@ -30,6 +30,11 @@ namespace TreeView.Controls.Tree
         public SortOrder SortOrder { get; set; }
         public HorizontalAlignment TextAlign { get; set; }
 
+        /// <summary>
+        /// Shown when the pointer rests on the column's header.
+        /// </summary>
+        public string TooltipText { get; set; }
+
         public override string ToString()
         {
             return Header;

@@ -23,6 +23,8 @@ namespace TreeView.Controls.Tree
         private int updateCount;
         private Point mouseDownAt;
         private TreeNodeAdv mouseDownNode;
+        private readonly ToolTip headerToolTip = new ToolTip();
+        private TreeColumn toolTipColumn;
 
         public event EventHandler<TreeViewAdvEventArgs> Expanding;
         public event EventHandler<TreeViewAdvEventArgs> Expanded;
@@ -504,6 +506,22 @@ namespace TreeView.Controls.Tree
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
+            TreeColumn hovered = null;
+            if (UseColumns && e.Y < HeaderHeight)
+            {
+                foreach (KeyValuePair<TreeColumn, Rectangle> column in ColumnBounds())
+                {
+                    Rectangle header = column.Value;
+                    header.Offset(AutoScrollPosition.X, 0);
+                    if (header.Contains(e.Location))
+                        hovered = column.Key;
+                }
+            }
+            if (hovered != toolTipColumn)
+            {
+                toolTipColumn = hovered;
+                headerToolTip.SetToolTip(this, hovered == null ? null : hovered.TooltipText);
+            }
             if (e.Button == MouseButtons.Left && mouseDownNode != null && ItemDrag != null
                 && (Math.Abs(e.X - mouseDownAt.X) > SystemInformation.DragSize.Width || Math.Abs(e.Y - mouseDownAt.Y) > SystemInformation.DragSize.Height))
             {
@@ -575,6 +593,13 @@ namespace TreeView.Controls.Tree
                     }
                     break;
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                headerToolTip.Dispose();
+            base.Dispose(disposing);
         }
 
         protected override void OnGotFocus(EventArgs e)

@@ -15,6 +15,8 @@ namespace UserControls
         private Point progressTextLocation;
         private bool redEnd;
 
+        public event EventHandler ValueChanged;
+
         public ProgressBar()
         {
             SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer |
@@ -28,7 +30,16 @@ namespace UserControls
         public int Value
         {
             get { return value; }
-            set { this.value = Math.Max(0, Math.Min(100, value)); Invalidate(); }
+            set
+            {
+                int newValue = Math.Max(0, Math.Min(100, value));
+                if (newValue == this.value)
+                    return;
+                this.value = newValue;
+                Invalidate();
+                if (ValueChanged != null)
+                    ValueChanged(this, EventArgs.Empty);
+            }
         }
 
         public string ProgressText
