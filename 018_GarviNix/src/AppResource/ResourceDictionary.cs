@@ -124,7 +124,7 @@ namespace GarviNix.AppResource
                 // Advanced backup sets, folders and files
                 { "IBIDDISKIMAGEDATA", "IDDriveImage" },
                 { "IBIDSYSTEMIMAGEDATA", "IDHDImage" },
-                { "IBIDDISKIMGBKSET", "DiskImageBackupSet" },
+                { "IBIDDISKIMGBKSET", "IDDiskImageBkset" },
                 { "IBIDMACHINEBKSET", "MachineBackupSet" },
                 { "IBIDSYSTEMSTATEBKSET", "SystemStateBackupSet" },
                 { "IBIDSYSTEMSTATEDATA", "IDSystemState" },

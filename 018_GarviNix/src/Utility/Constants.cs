@@ -31,6 +31,8 @@ namespace GarviNix.Utility
         public static string SYSST_BKF = AppResource.ResourceDictionary.Resources.GetResource("IBIDSYSTEMSTATEBKF");
         public static string SYSST_BKPSET = AppResource.ResourceDictionary.Resources.GetResource("IBIDSYSTEMSTATEBKSET");
         public static string DISKIMG_BKPSET = AppResource.ResourceDictionary.Resources.GetResource("IBIDDISKIMGBKSET");
+        /// <summary>The whole-disk (system) image set, as its progress and results name it.</summary>
+        public const string DISKIMG_BKPSET_HDD = "IDSystemImageBkset";
         public static string SYSTEM_BKPSET = AppResource.ResourceDictionary.Resources.GetResource("IBIDMACHINEBKSET");
 
         //Exchange server

@@ -850,7 +850,7 @@ namespace Backup.Controls
 				GarviNix.TCP.AdvanceBackupResponse msgobj = message as GarviNix.TCP.AdvanceBackupResponse;
 				switch (msgobj.CommandType)
 				{
-					case AdvanceCommands.NETUSE:
+					case AdvanceCommands.NetUse:
 						// While the mapping window is open, the net-use result is not processed
 						// here, but its arrival is still recorded.
 						if (!DiskImgMapWinShown)

@@ -418,7 +418,7 @@ namespace Backup.Controls
                     Util.DeleteFileEx(objUtil.APPDATA_PATH + IBCOMMON + "\\" + sTempUserName +"\\"+ "NetUseCommandStatus.txt");
                     Util.DeleteFileEx(objUtil.APPDATA_PATH + IBCOMMON + "\\" + "MapTrmn.txt");
                     objUtil.Write_Trace("sending NetUseCommand TCP message.");
-                    TCPClientWrapper.Instance.SendMessage(new NetUseCommand(string.Empty, DiskImageControl.sUserEnteredUNC, DiskImageControl.strUsername, DiskImageControl.strPassword, true));
+                    TCPClientWrapper.Instance.SendMessage(new NetUseCommand(string.Empty, DiskImageControl.sUserEnteredUNC, DiskImageControl.strUsername, DiskImageControl.strPassword));
                     if (StopServicePolling != null)
                         StopServicePolling(this, new Util.StatusEventArgs("1"));
 
@@ -552,7 +552,7 @@ namespace Backup.Controls
                 }
 
                 objUtil.Write_Trace("[Disk Image]: Sent TCP message from client.");
-                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.COMMAND_LINE, strTCPMessage));
+                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.COMMAND_LINE, strTCPMessage, System.Diagnostics.Process.GetCurrentProcess().Id));
             }
             catch (Exception eX)
             {
