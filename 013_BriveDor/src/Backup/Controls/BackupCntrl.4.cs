@@ -19,7 +19,6 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using UserControls;
 using UserControls.Utility;
-using Wifi = GarviNix.Wifi.Wifi;
 using WifiDetails = GarviNix.Wifi.WifiDetails;
 
 namespace Backup.Controls

@@ -670,7 +670,7 @@ namespace Backup.Controls
                     // it once the work is done.
                     NewUNCList.Add(strNewUNC);
                     // Once restore is completed, need to disconnect all these connections
-                    NetworkView objFrmBrows = new NetworkView(true, true, false);
+                    NetworkView objFrmBrows = new NetworkView(true, true);
                     objFrmBrows.DrawNetworkTree(sUserEnteredUNC);
                     NetworkView.strNewUNC = strNewUNC;
                     NetworkView.strUserEnteredPath = sUserEnteredUNC;
