@@ -1,81 +1,11 @@
-// Stand-in for the older runspace API of Windows PowerShell's System.Management.Automation that
-// the VMware part uses (RunspaceConfiguration, Runspace.CreatePipeline, Pipeline, Command), run
-// on the engine of Engine.cs; and the getThumbprint script, which reads the certificate of an
-// HTTPS server. Only the members the product calls.
+// Stand-in for Windows PowerShell (not its code): the getThumbprint script of the VMware part,
+// which reads the certificate of an HTTPS server; it runs through the pipeline of Hosting.cs.
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using PowerShellStandIn;
-
-namespace System.Management.Automation.Runspaces
-{
-    public sealed class RunspaceConfiguration
-    {
-        public static RunspaceConfiguration Create() => new RunspaceConfiguration();
-    }
-
-    public sealed class CommandParameterCollection : Collection<KeyValuePair<string, object>>
-    {
-        public void Add(string name, object value) => Add(new KeyValuePair<string, object>(name, value));
-    }
-
-    public sealed class Command
-    {
-        public Command(string command)
-        {
-            CommandText = command;
-        }
-
-        public string CommandText { get; }
-
-        public CommandParameterCollection Parameters { get; } = new CommandParameterCollection();
-    }
-
-    public sealed class CommandCollection : Collection<Command>
-    {
-    }
-
-    public static class RunspacePipelines
-    {
-        public static Pipeline CreatePipeline(this Runspace runspace) => new Pipeline();
-    }
-
-    /// <summary>
-    /// Runs its commands in turn, each a cmdlet or a script file, and returns the output of the
-    /// last (the scripts the product pipes take no pipeline input).
-    /// </summary>
-    public sealed class Pipeline
-    {
-        internal Pipeline()
-        {
-        }
-
-        public CommandCollection Commands { get; } = new CommandCollection();
-
-        public Collection<PSObject> Invoke()
-        {
-            Collection<PSObject> output = new Collection<PSObject>();
-            foreach (Command command in Commands)
-            {
-                using (PowerShell ps = PowerShell.Create())
-                {
-                    if (File.Exists(command.CommandText))
-                        ps.AddScript(File.ReadAllText(command.CommandText));
-                    else
-                        ps.AddCommand(command.CommandText);
-                    foreach (KeyValuePair<string, object> parameter in command.Parameters)
-                        ps.AddParameter(parameter.Key.TrimStart('-'), parameter.Value);
-                    output = ps.Invoke();
-                }
-            }
-            return output;
-        }
-    }
-}
 
 namespace PowerShellStandIn
 {
