@@ -12,16 +12,7 @@ namespace NetworkResourceEnumerator
         AuthorizationFailed,
         NotaStorage,
         CannotAccessWifiShare,
-        ErrorOccurred,
-
-        // The Wi-Fi device callers name the same results this way.
-        SUCCESS = Success,
-        ALREADY_CONNECTED = Connected,
-        ALREADY_MAPPED = PathAlreadyMapped,
-        WRONG_USERNAME_OR_PASSWORD = InvalidCredentials,
-        NOT_A_STORAGE_DEVICE = NotaStorage,
-        CANNOT_ACCESS = CannotAccessWifiShare,
-        FAILED = ErrorOccurred
+        ErrorOccurred
     }
 
     /// <summary>
