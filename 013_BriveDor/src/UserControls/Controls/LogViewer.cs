@@ -279,7 +279,7 @@ namespace UserControls
                 if (log != null)
                     File.Delete(log);
             }
-            catch (IOException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 new Util(AppPath, ExePath).Write_Trace("LogViewer: could not delete " + entry.Value.Key + ": " + ex.Message);
             }
