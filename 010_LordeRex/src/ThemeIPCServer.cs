@@ -83,7 +83,7 @@ namespace LordeRex
                         });
                     }
                 }
-                while (serverStream.IsConnected);
+                while (serverStream.IsConnected && this.serverStreamReader.EndOfStream == false);
             }
             serverStream.Disconnect();
             serverStream.WaitForConnection();
