@@ -1,9 +1,12 @@
 // Stand-in routes (not the product's code) for the account server that 018 GarviNix signs in to
 // (Authentication.Cont_login, page /evs/validateAccount) and the e-mail report page
 // (SendMail, /sc/cgi-bin/Notify_email_brivedor). Accounts live in memory, in the state
-// "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines "user<TAB>password");
-// every account is an active "ibwin" account on a non-dedup server. Mailed reports are kept in
-// the state "mail.reports", one form (EMAIL, SUBJECT, CONTENT) each.
+// "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines
+// "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server.
+// The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
+// blocked, which refuses its sign-in, or mobileonly (plan "MOBILEONLY"). Each sign-in's form is
+// kept in the state "signins", mailed reports in "mail.reports", one form (EMAIL, SUBJECT,
+// CONTENT) each.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +20,8 @@ namespace CloudStandIn
         {
             var serializer = new JavaScriptSerializer();
             var accounts = server.Get<Dictionary<string, string>>("accounts");
+            var states = server.Get<Dictionary<string, string>>("account.states");
+            var signins = server.Get<List<Dictionary<string, string>>>("signins");
             string seed = Environment.GetEnvironmentVariable("ACCOUNT_STANDIN_FILE");
             if (!string.IsNullOrEmpty(seed) && File.Exists(seed))
             {
@@ -25,22 +30,37 @@ namespace CloudStandIn
                     string[] parts = line.Split('\t');
                     if (parts.Length >= 2)
                         lock (accounts) accounts[parts[0]] = parts[1];
+                    if (parts.Length >= 3)
+                        lock (states) states[parts[0]] = parts[2];
                 }
             }
 
             server.Map("/evs/validateAccount", context =>
             {
                 Dictionary<string, string> form = Server.Form(context, Server.Body(context));
-                string user, password, known;
+                lock (signins) signins.Add(form);
+                string user, password, known, state = null;
                 form.TryGetValue("uname", out user);
                 form.TryGetValue("pwd", out password);
                 bool valid;
                 lock (accounts) valid = user != null && accounts.TryGetValue(user, out known) && known == password;
-                var reply = new Dictionary<string, string> { { "username", user ?? "" } };
                 if (valid)
+                    lock (states) states.TryGetValue(user, out state);
+                var reply = new Dictionary<string, string> { { "username", user ?? "" } };
+                string refusal = null;
+                if (state == "cancelled") { reply["accstatus"] = "C"; refusal = "MSG_UNABLE_CON_ACCT_CANCEL"; }
+                else if (state == "expired") { reply["accstatus"] = "E"; refusal = "MSG_UNABLE_CON_ACCT_EXPIRE"; }
+                else if (state == "maintenance") { reply["accstatus"] = "M"; refusal = "MSG_UNABLE_CON_ACCT_UNDER_MAINT"; }
+                else if (state == "blocked") { reply["blocked"] = "1"; refusal = "MSG_ACCOUNT_BLOCKED"; }
+                if (refusal != null)
+                {
+                    reply["status"] = "FAILURE";
+                    reply["message"] = refusal;
+                }
+                else if (valid)
                 {
                     reply["status"] = "SUCCESS";
-                    reply["acctype"] = "ibwin";
+                    reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : "ibwin";
                     reply["webdavserver"] = context.Request.Url.Authority;
                     reply["dedup"] = "0";
                     reply["accstatus"] = "";

@@ -748,6 +748,7 @@ namespace GarviNix.Login
                     // is set.
                     if (!(bLoginContinue))
                     {
+                        objUtil.Write_Trace("Login.ConnectServer: " + sErrorMsg);
                         return false;
                     }
                 }

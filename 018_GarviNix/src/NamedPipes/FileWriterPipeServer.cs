@@ -27,7 +27,7 @@ namespace GarviNix.NamedPipes
             : base("BriveDorFileWriter_",
                    localPath.TrimEnd('\\') + "\\", exePath)
         {
-            _allowedBasePath = System.IO.Path.GetFullPath(_localPath).TrimEnd('\\') + "\\";
+            _allowedBasePath = System.IO.Path.GetFullPath(_localPath).TrimEnd('\\', System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
         }
 
         protected override void AcceptLoop()
@@ -207,6 +207,7 @@ namespace GarviNix.NamedPipes
                     return util.Get2FAValue(msg.Key);
 
                 case FileWriterCommand.CheckWritePermissions:
+                case FileWriterCommand.GrantPermission:
                     GrantWriteAccessToAuthenticatedUsers(msg);
                     break;
 

@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.IO.Pipes;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.AccessControl;
 using System.Security.Principal;
@@ -30,10 +33,16 @@ namespace GarviNix.NamedPipes
             _localPath = localPath;
             _exePath = exePath;
             _objUtil = new Util(localPath, exePath);
-            _pipeSecurity = BuildPipeSecurity();
+            // Off Windows the pipe is a local socket, which takes no access list.
+            _pipeSecurity = IsWindows ? BuildPipeSecurity() : null;
         }
 
         protected abstract string ServerName { get; }
+
+        private static bool IsWindows
+        {
+            get { return Environment.OSVersion.Platform == PlatformID.Win32NT; }
+        }
 
         public void Start()
         {
@@ -79,6 +88,8 @@ namespace GarviNix.NamedPipes
         protected static bool TryGetClientExePath(NamedPipeServerStream stream, out string exePath)
         {
             exePath = null;
+            if (!IsWindows)
+                return TryGetUnixClientExePath(stream, out exePath);
 
             uint clientPid;
             if (!NativeMethods.GetNamedPipeClientProcessId(stream.SafePipeHandle, out clientPid))
@@ -105,6 +116,27 @@ namespace GarviNix.NamedPipes
             {
                 NativeMethods.CloseHandle(hProcess);
             }
+        }
+
+        // Off Windows the pipe is a Unix socket: its peer credentials give the client's process id.
+        // A program that the runtime runs ("mono BriveDor.exe") is the first argument of the
+        // runtime's command line that is no runtime option.
+        private static bool TryGetUnixClientExePath(NamedPipeServerStream stream, out string exePath)
+        {
+            exePath = null;
+            byte[] credentials = new byte[12];
+            int length = credentials.Length;
+            if (NativeMethods.getsockopt((int)stream.SafePipeHandle.DangerousGetHandle(), NativeMethods.SOL_SOCKET, NativeMethods.SO_PEERCRED, credentials, ref length) != 0)
+                return false;
+            int clientPid = BitConverter.ToInt32(credentials, 0);
+            using (Process self = Process.GetCurrentProcess())
+            using (Process client = Process.GetProcessById(clientPid))
+            {
+                exePath = client.MainModule.FileName;
+                if (exePath == self.MainModule.FileName)
+                    exePath = File.ReadAllText("/proc/" + clientPid + "/cmdline").Split('\0').Skip(1).FirstOrDefault(arg => arg.Length > 0 && !arg.StartsWith("-"));
+            }
+            return exePath != null;
         }
 
         // Collect Access Controls:
@@ -145,6 +177,12 @@ namespace GarviNix.NamedPipes
 
             [DllImport("kernel32.dll", SetLastError = true)]
             internal static extern bool CloseHandle(IntPtr hObject);
+
+            internal const int SOL_SOCKET = 1;
+            internal const int SO_PEERCRED = 17;
+
+            [DllImport("libc", SetLastError = true)]
+            internal static extern int getsockopt(int socket, int level, int optionName, byte[] optionValue, ref int optionLength);
         }
     }
 }

@@ -72,7 +72,6 @@ namespace GarviNix.TCP
         GetUserStatus,
         HandleSyncfolderChange,
         HandleSyncStatusChange,
-        HeartBeat,
         InteractiveBkpStarted,
         InteractiveRstStarted,
         InteractiveStarted,
@@ -114,7 +113,6 @@ namespace GarviNix.TCP
         PREF,
         PREFPROXY,
         PrivateKeyword,
-        PROCESSNAME,
         REACTIVACCFROMWEB,
         Reauthenticate,
         REDIRECTTOPREF,
@@ -134,10 +132,8 @@ namespace GarviNix.TCP
         RSYNCHING,
         SCHJOBSTARTED,
         SENDERRREP,
-        SERVERTEST,
         SERVICE_CDP,
         ServiceAlive,
-        ServiceExeTest,
         SERVICENOTIFICATION,
         ServiceStopped,
         SetDestinationPathCommand,
@@ -160,7 +156,6 @@ namespace GarviNix.TCP
         TCP_GUI_GET_NETWORKPATH_FOR_DISPLAY,
         TCP_GUI_ITEM_DISABLE_ALL,
         TCP_MTO_CANCEL_DONE,
-        TRAYREGISTER,
         UDPATEPASSWORD,
         UI2BFUNLOADED,
         UNKNOWN,
@@ -183,7 +178,14 @@ namespace GarviNix.TCP
         WM_ERR_REP,
         WM_LOGIN_CHANGE,
         WM_MNGALLSCH,
-        WM_START
+        WM_START,
+        // Names the programs send for the same requests: a client registering (its name in the
+        // contents) and the alive check that the service echoes.
+        PROCESSNAME = REGISTERCLIENT,
+        TRAYREGISTER = REGISTERCLIENT,
+        SERVERTEST = ServiceAlive,
+        ServiceExeTest = ServiceAlive,
+        HeartBeat = ServiceAlive
     }
 
     /// <summary>

@@ -204,7 +204,10 @@ namespace GarviNix.Utility
             record.mailnoti = get("mailnoti");
             record.Mailto = get("email");
             record.username = get("uname");
+            // The days of a schedule: the client writes them as Frequency; the tray, the client's
+            // list and the remote management read them as ScheduledForDay.
             record.Frequency = get("freq");
+            record.ScheduledForDay = record.Frequency;
             record.CuttOffTime = get("cutoff");
             record.ProfileUser = get("ProfileUser");
             record.Drive = get("Drive");
@@ -225,7 +228,7 @@ namespace GarviNix.Utility
             xml = "<item recno=\"" + v(record.recordno) + "\" bksetname=\"" + v(record.BackupsetName) + "\" nxttrftime=\"" + v(record.Nexttransfer)
                 + "\" schtime=\"" + v(record.Actualtransfer) + "\" dstpath=\"" + v(record.destination) + "\" encopt=\"" + v(record.EncOption)
                 + "\" mirropt=\"" + v(record.Mirroring) + "\" mailnoti=\"" + v(record.mailnoti) + "\" email=\"" + v(record.Mailto)
-                + "\" uname=\"" + v(record.username) + "\" freq=\"" + v(record.Frequency) + "\" cutoff=\"" + v(record.CuttOffTime)
+                + "\" uname=\"" + v(record.username) + "\" freq=\"" + v(string.IsNullOrEmpty(record.Frequency) ? record.ScheduledForDay : record.Frequency) + "\" cutoff=\"" + v(record.CuttOffTime)
                 + "\" ProfileUser=\"" + v(record.ProfileUser) + "\" Drive=\"" + v(record.Drive) + "\"/>";
         }
 

@@ -1,0 +1,108 @@
+// The backup service's program start (new; 008 holds the service's pieces, 018 its classes): the
+// local TCP server the programs talk to, the file writer pipe for their privileged writes, the
+// account's sign-in with the setup after a first sign-in, and the daily archive clean-up.
+using System;
+using System.ServiceProcess;
+using System.Threading;
+using System.Windows.Forms;
+using GarviNix;
+using GarviNix.AppResource;
+using GarviNix.Login;
+using GarviNix.NamedPipes;
+using GarviNix.Utility;
+
+namespace BrimeRel
+{
+    public class BriveDorService : ServiceBase
+    {
+        private static FileWriterPipeServer pipeServer;
+
+        public BriveDorService()
+        {
+            ServiceName = System.IO.Path.GetFileNameWithoutExtension(ResourceDictionary.Resources.GetResource("SERVICEEXE"));
+        }
+
+        /// <summary>
+        /// "/console" runs the service in this console until the process ends; otherwise the
+        /// service control manager runs it.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            if (args.Length > 0 && string.Equals(args[0], "/console", StringComparison.OrdinalIgnoreCase))
+            {
+                Start();
+                Console.WriteLine(ResourceDictionary.Resources.GetResource("ServiceDisplayName") + " started");
+                Thread.Sleep(Timeout.Infinite);
+            }
+            ServiceBase.Run(new BriveDorService());
+        }
+
+        protected override void OnStart(string[] args)
+        {
+            new Thread(Start) { IsBackground = true }.Start();
+        }
+
+        protected override void OnStop()
+        {
+            Stop();
+        }
+
+        /// <summary>
+        /// Starts listening on TCP (the port goes to the settings the clients read) and on the
+        /// file writer pipe, signs the account in, then leaves the archive clean-up running.
+        /// </summary>
+        public static void Start()
+        {
+            string appPath = Util.GetLocalPath();
+            string exePath = Application.StartupPath;
+            TCPIP.Instance.Start();
+            pipeServer = new FileWriterPipeServer(appPath, exePath);
+            pipeServer.Start();
+            SignIn();
+            AutoSync autoSync = new AutoSync(appPath, exePath);
+            new Thread(() => autoSync.StartAutoCleanup(Guid.NewGuid().ToString())) { IsBackground = true, Name = "AutoCleanup" }.Start();
+        }
+
+        public static void Stop()
+        {
+            if (pipeServer != null)
+                pipeServer.Stop();
+            TCPIP.Instance.Stop();
+        }
+
+        /// <summary>
+        /// Signs in the account the programs stored (or registers the device when a token waits).
+        /// When that account was not signed in here before, it gets its default backup set and
+        /// schedule, and the previous account's sets go.
+        /// </summary>
+        public static bool SignIn()
+        {
+            string appPath = Util.GetLocalPath();
+            string exePath = Application.StartupPath;
+            Util util = new Util(appPath, exePath);
+            string settings = appPath + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\";
+            string iniFile = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI");
+            string section = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+            string previousUser = string.Empty, loggedIn = string.Empty, user = string.Empty;
+            util.ReadUserProfile(settings, iniFile, section, "UserName", ref previousUser);
+            util.ReadUserProfile(settings, iniFile, section, "Loggedin", ref loggedIn);
+
+            Login login = new Login(appPath, exePath, string.Empty) { prevuser = previousUser };
+            if (!login.LoginToBrivedor360(string.Empty).IsLoginSuccess)
+                return false;
+
+            util.ReadUserProfile(settings, iniFile, section, "UserName", ref user);
+            bool sameUser = string.Equals(user, previousUser, StringComparison.OrdinalIgnoreCase);
+            if (loggedIn != "1" || !sameUser)
+            {
+                PostLoginOperations postLogin = new PostLoginOperations(appPath, exePath);
+                if (!sameUser && !string.IsNullOrEmpty(previousUser))
+                    postLogin.DeleteOldData(previousUser);
+                postLogin.CreateDefaultBackupset();
+                postLogin.CreateDefaultSchedulerData();
+                postLogin.CreateChecksumfiles();
+            }
+            return true;
+        }
+    }
+}
