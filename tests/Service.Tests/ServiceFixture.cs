@@ -31,6 +31,7 @@ namespace Service.Tests
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
+        private readonly List<string> accounts = new List<string>();
 
         public ServiceFixture()
         {
@@ -75,6 +76,7 @@ namespace Service.Tests
         public string NewAccount(string state)
         {
             string user = "svc" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            accounts.Add(user);
             Cloud.Get<Dictionary<string, string>>("accounts")[user] = Password;
             if (state != null)
                 Cloud.Get<Dictionary<string, string>>("account.states")[user] = state;
@@ -119,6 +121,8 @@ namespace Service.Tests
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "Loggedin", previousLoggedIn);
             Cloud.Dispose();
+            foreach (string user in accounts)
+                try { Directory.Delete(UserFolder(user).Replace('\\', '/'), true); } catch (IOException) { }
             File.Delete(overrideFile);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }
