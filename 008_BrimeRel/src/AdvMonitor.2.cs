@@ -1,6 +1,5 @@
 using AdvanceBackup;
 using GarviNix.AppResource;
-using GarviNix.Enums;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Microsoft.Win32;
@@ -13,7 +12,6 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using ExchDBBkp;
 using SQLWrapperdll;
 using System.ServiceProcess;
 using System.Management;

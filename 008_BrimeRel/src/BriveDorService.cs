@@ -1,6 +1,7 @@
 // The backup service's program start (new; 008 holds the service's pieces, 018 its classes): the
 // local TCP server the programs talk to, the file writer pipe for their privileged writes, the
-// account's sign-in with the setup after a first sign-in, and the daily archive clean-up.
+// account's sign-in with the setup after a first sign-in, the daily archive clean-up and the
+// advanced-backup dispatcher.
 using System;
 using System.ServiceProcess;
 using System.Threading;
@@ -61,6 +62,7 @@ namespace BrimeRel
             SignIn();
             AutoSync autoSync = new AutoSync(appPath, exePath);
             new Thread(() => autoSync.StartAutoCleanup(Guid.NewGuid().ToString())) { IsBackground = true, Name = "AutoCleanup" }.Start();
+            new AdvMonitor(appPath, exePath).StartMonitorAdv();
         }
 
         public static void Stop()

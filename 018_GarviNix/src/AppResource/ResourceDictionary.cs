@@ -102,6 +102,8 @@ namespace GarviNix.AppResource
                 { "schDataFile", "schedule.xml" },
                 { "scheduletermfile", "sch_term.txt" },
                 { "schedulerestoretermfile", "sch_restore_term.txt" },
+                { "admadv", "admadv.txt" },
+                { "admstatus", "admstatus.txt" },
                 { "PvtKeyFile", "PvtKey.txt" },
                 { "TraceFileName", "Trace.txt" },
                 { "UNCFile", "\\UNCDetails.txt" },

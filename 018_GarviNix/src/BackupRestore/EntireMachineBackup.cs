@@ -35,6 +35,8 @@ namespace GarviNix.BackupRestore
         public string EMBStatusPath { get; set; }
         public bool EMBBlockCurrentLocalBackup { get; set; }
         public bool isDiskInfoUpdateFailed { get; set; }
+        /// <summary>The drives left out of this backup, as the activity log shows them.</summary>
+        public string ExcludedDrivesLogMessage { get; set; }
         public List<XmlElement> diskXmlelement;
         public XmlDocument stateXmlreport;
 

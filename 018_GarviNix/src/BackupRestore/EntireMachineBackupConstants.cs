@@ -18,7 +18,8 @@ namespace GarviNix.BackupRestore
     {
         Full,
         Incremental,
-        None
+        None,
+        NonApplicable
     }
   public  enum EnumerationStatus
     {

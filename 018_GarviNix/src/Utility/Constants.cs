@@ -289,6 +289,9 @@ namespace GarviNix.Utility
         /// </summary>
         public const string DiskBackupImageName = "DiskImage[{0}].img";
         public const string SCH_TERM_FILE_DISKIMG = "sch_term_diskimg.txt";
+        /// <summary>What the service leaves in the advanced-backup status file (admstatus) after a request.</summary>
+        public const string ADMBKPRUNNING = "RUNNING";
+        public const string ADMBKPFAILED = "FAILED";
         public const string DiskImageOperationTypeKeyName = "DiskImageOpType";
         public const string DiskImageRestoreImagePathKeyName = "DiskImageRestoreImagePath";
 

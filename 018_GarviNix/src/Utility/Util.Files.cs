@@ -344,7 +344,7 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Drive to snapshot path from the snapshot program's list: one "drive#path" per line.
+        /// Drive to snapshot path from the snapshot program's list: one "path#drive" per line.
         /// </summary>
         public static Dictionary<string, string> GetDrivesWithSnapshot(string listFile)
         {
@@ -359,7 +359,7 @@ namespace GarviNix.Utility
                 string[] parts = line.Split(new char[] { '#' }, StringSplitOptions.RemoveEmptyEntries);
                 if (parts.Length >= 2)
                 {
-                    result[parts[0].Trim()] = parts[1].Trim();
+                    result[parts[1].Trim()] = parts[0].Trim();
                 }
             }
             return result;
