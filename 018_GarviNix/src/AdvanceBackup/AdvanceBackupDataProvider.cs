@@ -492,7 +492,7 @@ namespace GarviNix.AdvanceBackup
                 objJsonLogs = new Util(Util.GetLocalPath(), Application.StartupPath);
                 string exec_path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
                 Process process = null;
-                ProcessStartInfo startInfo = new ProcessStartInfo("\"" + exec_path + @"\Package_graph\msgraph.exe" + "\"");
+                ProcessStartInfo startInfo = new ProcessStartInfo(exec_path + @"\Package_graph\msgraph.exe");
                 startInfo.UseShellExecute = false;
                 startInfo.ErrorDialog = false;
                 startInfo.CreateNoWindow = true;

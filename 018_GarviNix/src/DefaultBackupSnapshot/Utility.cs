@@ -317,7 +317,7 @@ namespace GarviNix.DefaultBackupSnapshot
                     Util.IsExeRunning(execName, true);
                 
                
-                ProcessStartInfo psiOpt = new ProcessStartInfo(sExePathAndName, cmdline);
+                ProcessStartInfo psiOpt = new ProcessStartInfo(sExePathAndName.Trim('"'), cmdline);
                 psiOpt.UseShellExecute = false;
                 psiOpt.ErrorDialog = false;
                 psiOpt.CreateNoWindow = true;

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BrimeRel;
+using GarviNix.AppResource;
+using GarviNix.Utility;
+using Xunit;
+
+namespace AdvMonitor.Tests
+{
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture> { }
+
+    /// <summary>
+    /// The service started in this process as its program starts it, for an account the programs
+    /// stored; advanced backups are asked of it as a program asks them: the command in
+    /// AdvanceBackupInterface.AdvanceCmdParameters and the trigger file IBCOMMON\admadv.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string ExePath = Application.StartupPath;
+        public readonly string User = "adv" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly string Work = Path.Combine(Path.GetTempPath(), "AdvMonitorTests", Guid.NewGuid().ToString("N"));
+        public readonly Util Settings;
+        private readonly string previousUser = string.Empty;
+
+        public ServiceFixture()
+        {
+            Directory.CreateDirectory(Work);
+            Settings = new Util(AppPath, ExePath);
+            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+            Directory.CreateDirectory(Native(UserFolder));
+            BriveDorService.Start();
+        }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        public static string Native(string path)
+        {
+            return path.Replace('\\', '/');
+        }
+
+        public string CommonFolder
+        {
+            get { return AppPath + R("IBCOMMON") + "\\"; }
+        }
+
+        public string UserFolder
+        {
+            get { return CommonFolder + User + "\\"; }
+        }
+
+        /// <summary>An advanced backup set's settings file (_bkpdata.txt), as its screen saves it.</summary>
+        public void SaveSet(string setName, string content)
+        {
+            Settings.WriteFile(UserFolder, Settings.GetBackupsetFilename(setName, User, false) + "_bkpdata.txt", content, Encoding.Unicode, false);
+        }
+
+        /// <summary>
+        /// Asks the service for an advanced backup (the command's lines: path, source, terminate
+        /// file, kind, kind's value) and waits for the status it leaves in IBCOMMON\admstatus.
+        /// </summary>
+        public string Request(params string[] lines)
+        {
+            string trigger = Native(CommonFolder + R("admadv")), status = Native(CommonFolder + R("admstatus"));
+            File.Delete(status);
+            // Other programs of this machine may have signed another account in meanwhile.
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+            AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", lines);
+            File.WriteAllText(trigger, "1");
+            try
+            {
+                for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(200))
+                {
+                    if (File.Exists(status) && string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
+                    {
+                        Thread.Sleep(300);
+                        return File.ReadAllText(status).Trim();
+                    }
+                }
+                return null;
+            }
+            finally
+            {
+                File.Delete(trigger);
+            }
+        }
+
+        public string Trace()
+        {
+            string trace = Native(CommonFolder + "Trace/Trace.txt");
+            return File.Exists(trace) ? File.ReadAllText(trace) : string.Empty;
+        }
+
+        public void Dispose()
+        {
+            BriveDorService.Stop();
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
+            try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
+            try { Directory.Delete(Work, true); } catch (IOException) { }
+        }
+    }
+}
