@@ -574,7 +574,7 @@ namespace BrimeRel
         }
 
         /// <summary>
-        /// Runs the metadata helper (NtfsReaderSample.exe, beside the service) on the snapshot
+        /// Runs the metadata helper (NtfsReaderSample.exe, beside the service's program) on the snapshot
         /// list; true when its status file says SUCCESS.
         /// </summary>
         private bool RunMetadataHelper(string applicationStartupPath, string embDataPath, string operation, string statusFile, string termfile)
@@ -583,9 +583,9 @@ namespace BrimeRel
             Util.CreateDirStructure(embDataPath);
             if (File.Exists(status))
                 Util.DeleteFileEx(status);
-            string arguments = "\"" + EntireMachineBackup.Instance.EMBdbPath + "\" \"" + applicationStartupPath.TrimEnd('\\') + "\" \"" + embDataPath + "\" " + operation;
+            string arguments = "\"" + EntireMachineBackup.Instance.EMBdbPath + "\" \"" + applicationStartupPath.TrimEnd('\\') + "\" \"" + embDataPath.TrimEnd('\\') + "\" " + operation;
             objUtil.Write_SystemBkpRestrTrace("AdvMonitor: NtfsReaderSample " + arguments);
-            RunHelper(EXEPATH.TrimEnd('\\') + "\\NtfsReaderSample.exe", arguments, termfile);
+            RunHelper(Path.Combine(Path.GetDirectoryName(typeof(AdvMonitor).Assembly.Location), "NtfsReaderSample.exe"), arguments, termfile);
             return File.Exists(status) && File.ReadAllText(status).Trim() == "SUCCESS";
         }
 

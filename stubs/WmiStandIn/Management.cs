@@ -1,8 +1,8 @@
 // Stand-in for this machine's own WMI namespaces root\cimv2 and root\default, not Microsoft's code:
 // a provider of the System.Management stand-in (Wmi.cs) with only what 001 AgentDynamicSetup calls.
 // Answered from this machine's own data: Win32_OperatingSystem, Win32_ComputerSystem, StdRegProv
-// (Mono's registry) and Win32_Process.Create (starts the command here). Each step is told on
-// standard error.
+// (Mono's registry) and Win32_Process.Create (starts the command here), and the disk classes of
+// the Windows drives this machine stands in for (Disks.cs). Each step is told on standard error.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -27,10 +27,24 @@ namespace WmiStandIn
             {
                 case "win32_operatingsystem":
                     values["Caption"] = OsName();
+                    values["Name"] = OsName();
                     values["OSArchitecture"] = Environment.Is64BitOperatingSystem ? "64-bit" : "32-bit";
                     values["ServicePackMajorVersion"] = 0;
-                    values["ProductType"] = 1;
+                    values["ProductType"] = 1u;
+                    values["Version"] = Environment.OSVersion.Version.ToString(3);
+                    values["BuildNumber"] = Environment.OSVersion.Version.Build.ToString();
+                    values["BootDevice"] = MachineDisks.BootDevice;
+                    values["OSLanguage"] = 1033u;
+                    values["OSProductSuite"] = 256u;
+                    values["OSType"] = (ushort)36;
+                    values["PortableOperatingSystem"] = false;
+                    values["Primary"] = true;
+                    values["Status"] = "OK";
                     break;
+                case "win32_diskdrive":
+                case "win32_diskpartition":
+                case "win32_logicaldisk":
+                    return MachineDisks.Instances(className);
                 case "win32_computersystem":
                     values["Name"] = Environment.MachineName;
                     values["PartOfDomain"] = false;
@@ -45,9 +59,10 @@ namespace WmiStandIn
         }
 
         public ManagementBaseObject Get(string path) =>
-            Instances(new ManagementPath(path).ClassName).FirstOrDefault(o => string.Equals((string)o["__PATH"], path, StringComparison.OrdinalIgnoreCase));
+            Instances(new ManagementPath(path).ClassName).FirstOrDefault(o => string.Equals((string)o["__PATH"], path, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(new ManagementPath((string)o["__PATH"]).RelativePath, path, StringComparison.OrdinalIgnoreCase));
 
-        public IEnumerable<ManagementBaseObject> Related(ManagementObject source, string relatedClass, string relationshipClass) => new ManagementBaseObject[0];
+        public IEnumerable<ManagementBaseObject> Related(ManagementObject source, string relatedClass, string relationshipClass) => MachineDisks.Related(source, relationshipClass);
 
         public IEnumerable<ManagementBaseObject> Relationships(ManagementObject source, string relationshipClass) => new ManagementBaseObject[0];
 

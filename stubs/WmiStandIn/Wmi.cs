@@ -118,6 +118,9 @@ namespace System.Management
 
         public string ClassName => Providers.ClassOf(Path);
 
+        /// <summary>The path without its server and namespace ("Class.Key=\"value\"").</summary>
+        public string RelativePath => (Path ?? string.Empty).Contains(":") ? Path.Substring(Path.IndexOf(':') + 1) : Path;
+
         public override string ToString() => Path;
     }
 
@@ -424,7 +427,7 @@ namespace System.Management
                 source.Get();
                 return new ManagementObjectCollection(provider.Related(source, null, associators.Groups[2].Value));
             }
-            Match select = Regex.Match(query, @"^\s*SELECT\s+.+?\s+FROM\s+(\w+)(?:\s+WHERE\s+(.+))?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Match select = Regex.Match(query, @"^\s*SELECT\s+.+?\s+FROM\s+(\w+)(?:\s+WHERE\s+(.+?))?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!select.Success)
             {
                 throw new ManagementException("Invalid query: " + query);

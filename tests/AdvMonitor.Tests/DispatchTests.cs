@@ -40,7 +40,7 @@ namespace AdvMonitor.Tests
                 "\"\r\nBackupPath=" + backup + "\r\nLoginType=esx\r\nvmcount=1\r\nvm1_datacentre=\r\nvm1_ip=" + Host + "\r\nvm1_name=app01\r\nvm1_vmxpath=[ds1] app01/app01.vmx\r\nvm1_vmref=" + moref +
                 "\r\nvm1_size=" + DiskSize + "\r\nVMVersion=7.0.3");
 
-            string status = service.Request(backup, "IDVMwareBkset(localhost)", "sch_term.txt", "VMware", "esx");
+            string status = service.Request(backup, "IDVMwareBkset(localhost)", ServiceFixture.TermFile, "VMware", "esx");
 
             Assert.Equal(Constants.ADMBKPRUNNING, status);
             Assert.Equal(disk, File.ReadAllBytes(Path.Combine(backup, "app01", "web01.vmdk", "web01.vmdk_0")));
@@ -63,7 +63,7 @@ namespace AdvMonitor.Tests
             string source = kind == "SQL Server" ? "IDSQLBkset(SRV01)" : kind == "Hyper-V" ? "IDHyperVBkset" : "-";
             string value = kind == "SQL Server" ? "2019" : kind == "Hyper-V" ? "10.0" : "0";
 
-            string status = service.Request("/bin\\true", source, "sch_term.txt", kind, value);
+            string status = service.Request("/bin\\true", source, ServiceFixture.TermFile, kind, value);
 
             Assert.Equal(expected, status);
             Assert.Contains(traced, service.Trace());

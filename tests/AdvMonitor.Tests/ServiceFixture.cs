@@ -20,6 +20,8 @@ namespace AdvMonitor.Tests
     /// </summary>
     public class ServiceFixture : IDisposable
     {
+        /// <summary>The terminate file the requests name ("3" in it stops the backup).</summary>
+        public const string TermFile = "advmonitor_term.txt";
         public readonly string AppPath = Util.GetLocalPath();
         public readonly string ExePath = Application.StartupPath;
         public readonly string User = "adv" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -71,6 +73,7 @@ namespace AdvMonitor.Tests
         {
             string trigger = Native(CommonFolder + R("admadv")), status = Native(CommonFolder + R("admstatus"));
             File.Delete(status);
+            File.Delete(Native(AppPath + TermFile));
             // Other programs of this machine may have signed another account in meanwhile.
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", lines);
