@@ -74,14 +74,14 @@ namespace AdvMonitor.Tests
             string trigger = Native(CommonFolder + R("admadv")), status = Native(CommonFolder + R("admstatus"));
             File.Delete(status);
             File.Delete(Native(AppPath + TermFile));
-            // Other programs of this machine may have signed another account in meanwhile.
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", lines);
             File.WriteAllText(trigger, "1");
             try
             {
                 for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(200))
                 {
+                    // Test programs of this machine may sign other accounts in meanwhile.
+                    Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
                     if (File.Exists(status) && string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
                     {
                         Thread.Sleep(300);
