@@ -37,7 +37,11 @@ namespace AdvMonitor.Tests
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             Directory.CreateDirectory(Native(UserFolder));
             BriveDorService.Start();
+            Port = int.Parse(Settings.ReadPortFromIni());
         }
+
+        /// <summary>The port of this service's TCP server.</summary>
+        public int Port { get; private set; }
 
         public static string R(string key)
         {

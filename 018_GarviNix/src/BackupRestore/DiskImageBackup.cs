@@ -41,7 +41,7 @@ namespace GarviNix.BackupRestore
                 objUtil.Write_Log(sessionLog, operation + " started for " + (fields[3] ?? string.Empty), 0);
                 DateTime startTime = DateTime.Now;
 
-                ProcessStartInfo info = new ProcessStartInfo(fields[1], arguments);
+                ProcessStartInfo info = new ProcessStartInfo(fields[1].Trim('"'), arguments);
                 info.UseShellExecute = false;
                 info.CreateNoWindow = true;
                 int exitCode;

@@ -1,0 +1,72 @@
+// Stand-in for the product's disk imaging program id_diskimage.exe (not the maker's code), a
+// dd-style copier that the service's disk image job (018 DiskImageBackup) starts with
+//   if=<input> [iflag=coe] of=<output> [oflag=coe] [bs=<block size>] [count=<blocks>]
+// A device \\.\X: (or \\?\X:, X:) is the Windows drive X this machine stands in for: the disk
+// image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes). Other names are
+// files. It copies count blocks of bs bytes (all when count is missing, and never past the end
+// of the input) from the start of the input to the start of the output; a device keeps its
+// size, a file is written anew. coe (continue on error) has nothing to do here. The exit code is
+// 0 when the copy is done, 1 on a wrong argument or a failed copy.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+
+namespace DiskImageTool
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            try
+            {
+                Dictionary<string, string> options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                foreach (string arg in args)
+                {
+                    int eq = arg.IndexOf('=');
+                    if (eq > 0)
+                        options[arg.Substring(0, eq)] = arg.Substring(eq + 1).Trim('"');
+                }
+                bool outputIsDevice;
+                string input = Resolve(options["if"], out bool unused), output = Resolve(options["of"], out outputIsDevice);
+                long blockSize = options.ContainsKey("bs") ? long.Parse(options["bs"]) : 512;
+                long length = new FileInfo(input).Length;
+                if (options.ContainsKey("count"))
+                    length = Math.Min(length, long.Parse(options["count"]) * blockSize);
+                using (FileStream source = new FileStream(input, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream target = new FileStream(output, outputIsDevice ? FileMode.Open : FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    byte[] buffer = new byte[blockSize];
+                    long copied = 0;
+                    while (copied < length)
+                    {
+                        int read = source.Read(buffer, 0, (int)Math.Min(blockSize, length - copied));
+                        if (read <= 0)
+                            break;
+                        target.Write(buffer, 0, read);
+                        copied += read;
+                    }
+                    Console.WriteLine(copied + " bytes copied");
+                }
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("id_diskimage stand-in: " + ex.Message);
+                return 1;
+            }
+        }
+
+        private static string Resolve(string name, out bool isDevice)
+        {
+            Match drive = Regex.Match(name, @"^(?:\\\\[.?]\\)?([A-Za-z]):\\?$");
+            isDevice = drive.Success;
+            if (!isDevice)
+                return Path.DirectorySeparatorChar == '\\' ? name : name.Replace('\\', '/');
+            string image = Environment.GetEnvironmentVariable("WINDOWS_DRIVE_" + char.ToUpperInvariant(drive.Groups[1].Value[0]));
+            if (string.IsNullOrEmpty(image) || !File.Exists(image))
+                throw new IOException("No disk image stands for " + name);
+            return image;
+        }
+    }
+}
