@@ -26,7 +26,7 @@ namespace RemoteManagement.Channels
             // The storage key is user, machine ID, profile and the decoded backup set name run
             // together with no separator, so it must match the key Write uses when the set is
             // pushed.
-            string str = this.PersistentStorageReadWrite.Instance.Read(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + HttpUtility.UrlDecode(httpcallOutData), this.serverToken.Token);
+            string str = PersistentStorageReadWrite.Instance.Read(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + HttpUtility.UrlDecode(httpcallOutData), this.serverToken.Token);
             // The backup set name goes in front of the stored data so the browser can tell which
             // set the reply describes.
             str = "<backupsetname=\"" + HttpUtility.UrlDecode(httpcallOutData) + "\"/>" + Environment.NewLine + str;
@@ -115,7 +115,7 @@ namespace RemoteManagement.Channels
                                 SendDataDetails sendData = (SendDataDetails)this.RequestQueue.Dequeue();
                                 // The storage key ends with the raw request text, which is the
                                 // same suffix ParseData reads back.
-                                this.PersistentStorageReadWrite.Instance.Write(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + sendData.datatosend, sendData.datatowrite, this.serverToken.Token);
+                                PersistentStorageReadWrite.Instance.Write(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + sendData.datatosend, sendData.datatowrite, this.serverToken.Token);
                                  url = string.Format("?cname={0}&content={1}", cname, Util.EncryptContent(sendData.datatosend));
                                  method = "push";
                             

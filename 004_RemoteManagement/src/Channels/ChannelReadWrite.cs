@@ -44,6 +44,9 @@ namespace RemoteManagement.Channels
         protected string m = string.Empty;
         protected string n = string.Empty;
 
+        public string ServerIP { get { return n; } }
+        public string PortNo { get { return m; } }
+
         protected ServerTime serverToken;
         protected string currentProgressstring = string.Empty;
         protected Queue<object> RequestQueue { get { return resqueue; } }
@@ -80,23 +83,23 @@ namespace RemoteManagement.Channels
                 {
                     // The server token is read per call, so a refreshed token takes effect on the
                     // next request.
-                    int connectionstatus = httpcall.HttpWebManagePost(n + ":" + m, "/" + operation, "?" + data + "&" + WebManageConstants.ST + "=" + serverToken.Token, false, Requestmethod, out output);
+                    int connectionstatus = httpcall.HttpWebManagePost(n + ":" + m, "/" + operation, "?" + data + "&" + WebManageConstants.ST + "=" + serverToken.Token, false, Requestmethod, ref output);
 
                     // On status 2 the request is sent again as POST without the st parameter, and
                     // its output replaces the first.
                     if (connectionstatus == 2)
                     {
-                        httpcall.HttpWebManagePost(n + ":" + m, "/" + operation, "?" + data, false, "POST", out output);
+                        httpcall.HttpWebManagePost(n + ":" + m, "/" + operation, "?" + data, false, "POST", ref output);
                     }
                 }
                 else
                 {
                     // The new API carries the operation as the api id and always appends con=1.
-                    int connectionstatus = httpcall.HttpWebManagePost(n + ":" + m, "/" + WebManageConstants.ENTRYPOINT + "?" + WebManageConstants.API_ID + "=" + operation, "&" + data + "&" + WebManageConstants.CON + "=1&" + WebManageConstants.ST + "=" + serverToken.Token, false, Requestmethod, out output);
+                    int connectionstatus = httpcall.HttpWebManagePost(n + ":" + m, "/" + WebManageConstants.ENTRYPOINT + "?" + WebManageConstants.API_ID + "=" + operation, "&" + data + "&" + WebManageConstants.CON + "=1&" + WebManageConstants.ST + "=" + serverToken.Token, false, Requestmethod, ref output);
 
                     if (connectionstatus == 2)
                     {
-                        httpcall.HttpWebManagePost(n + ":" + m, "/" + WebManageConstants.ENTRYPOINT + "?" + WebManageConstants.API_ID + "=" + operation, "&" + data, false, "POST", out output);
+                        httpcall.HttpWebManagePost(n + ":" + m, "/" + WebManageConstants.ENTRYPOINT + "?" + WebManageConstants.API_ID + "=" + operation, "&" + data, false, "POST", ref output);
                     }
                 }
             }

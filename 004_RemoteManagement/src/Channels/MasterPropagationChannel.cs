@@ -68,10 +68,10 @@ namespace RemoteManagement.Channels
         {
             APPPATH = channelParamsObj.AppPath;
             EXEPATH = channelParamsObj.ExePath;
-            IBCOMMON = Resources.GetResource("IBCOMMON");
-            IBWINIDRIVEINI = Resources.GetResource("IBWINIDRIVEINI");
-            IBWINSERVERINI = Resources.GetResource("IBWINSERVERINI");
-            ELMERAIDRIVE = Resources.GetResource("ELMERAIDRIVE");
+            IBCOMMON = ResourceDictionary.Resources.GetResource("IBCOMMON");
+            IBWINIDRIVEINI = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI");
+            IBWINSERVERINI = ResourceDictionary.Resources.GetResource("IBWINSERVERINI");
+            ELMERAIDRIVE = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
 
             UserName = channelParamsObj.Username;            
             UsernameforChannel = channelParamsObj.UsernameforChannel;
@@ -143,7 +143,7 @@ namespace RemoteManagement.Channels
         /// </summary>
         void StartPolling()
         {
-            Resources.InitializeThread();
+            ResourceDictionary.Resources.InitializeThread();
             // Old API sends the group name URL-encoded; the new API sends it encrypted.
             String username = RemoteUtil.RunOldAPI ? HttpUtility.UrlEncode(UsernameforChannel + "_master_prop_grp") : Util.EncryptContent(UsernameforChannel + "_master_prop_grp");
             // The old API request has no query yet, so parameters start with "?"; the new API URL

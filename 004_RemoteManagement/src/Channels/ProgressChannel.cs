@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using IBSU.Manage;
 using GarviNix;
 using GarviNix.Utility;
 using RemoteManagement.RemoteManageUtil;

@@ -95,11 +95,11 @@ namespace RemoteManagement.Channels
                     {
                         // The token is read on every pass, so a token refreshed through
                         // servertoken is used without restarting the thread.
-                        this.httpcall.HttpWebManagePost(serverIP + "/", subapi, subdata + "&" + WebManageConstants.ST + "=" + servertoken.Token, proxyStatus, RemoteUtil.UseHttps ? "POST" : "GET", out returndata);
+                        this.httpcall.HttpWebManagePost(serverIP + "/", subapi, subdata + "&" + WebManageConstants.ST + "=" + servertoken.Token, proxyStatus, RemoteUtil.UseHttps ? "POST" : "GET", ref returndata);
                     }
                     else
                     {
-                        this.httpcall.HttpWebManagePost(serverIP + "/" + WebManageConstants.ENTRYPOINT + "?" + WebManageConstants.API_ID + "=", subapi, subdata + "&" + WebManageConstants.CON + "=1&" + WebManageConstants.ST + "=" + servertoken.Token, proxyStatus, "GET", out returndata);
+                        this.httpcall.HttpWebManagePost(serverIP + "/" + WebManageConstants.ENTRYPOINT + "?" + WebManageConstants.API_ID + "=", subapi, subdata + "&" + WebManageConstants.CON + "=1&" + WebManageConstants.ST + "=" + servertoken.Token, proxyStatus, "GET", ref returndata);
                     }
 
                     if (!string.IsNullOrEmpty(returndata))

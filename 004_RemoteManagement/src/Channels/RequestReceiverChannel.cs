@@ -1,4 +1,3 @@
-using IBSU.Manage;
 using GarviNix;
 using GarviNix.Utility;
 using RemoteManagement.RemoteManageUtil;

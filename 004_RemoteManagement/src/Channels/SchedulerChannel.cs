@@ -100,7 +100,7 @@ namespace RemoteManagement.Channels
                             {
                                 // The key ends in the fixed _sch suffix, so every write replaces
                                 // the one stored schedule record.
-                                this.PersistentStorageReadWrite.Instance.Write(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + "_sch", sendData.datatowrite, this.serverToken.Token);                               
+                                PersistentStorageReadWrite.Instance.Write(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + "_sch", sendData.datatowrite, this.serverToken.Token);                               
                                 return;
                             }).Start();
 

@@ -93,7 +93,7 @@ namespace RemoteManagement.Channels
                             {
                                 // The key ends in the fixed _setting suffix, so each write
                                 // replaces the single stored settings record.
-                                this.PersistentStorageReadWrite.Instance.Write(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + "_setting", sendData.datatowrite, this.serverToken.Token);                    
+                                PersistentStorageReadWrite.Instance.Write(this.ServerIP, this.PortNo, this.Username + this.GetMachineID() + this.Profilename + "_setting", sendData.datatowrite, this.serverToken.Token);                    
                                 return;
                             }).Start();
                             // datatosend goes into the url as it stands, with no EncryptContent

@@ -1,14 +1,12 @@
 namespace RemoteManagement.RemoteManageUtil
 {
     using GarviNix;
-    using GarviNix.Authentication;
     using GarviNix.Connect;
     using GarviNix.Utility;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Bson;
     using Newtonsoft.Json.Converters;
     using Newtonsoft.Json.Linq;
-    using RemoteManagement.Private;
     using RemoteManagement.RemoteManageUtil;
     using SuperSocket.ClientEngine;
     using System;

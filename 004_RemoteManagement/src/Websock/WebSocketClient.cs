@@ -770,7 +770,7 @@ namespace RemoteManagement.Websock
                     byte[] ekey2 = UTF8Encoding.UTF8.GetBytes(pwd);
                     byte[] key = UTF8Encoding.UTF8.GetBytes(WebManageConstants.AES_KEY);
                     byte[] outiv = null;
-                    if (httpconnect.ExecutePost(servername, getGrpNameUrl + "?", "uname=" + HttpUtility.UrlEncode(this.Username) + "&pwd=" + HttpUtility.UrlEncode(ekey2.AESEncrypt(key, ref outiv)) + "&auth=" + HttpUtility.UrlEncode(ekey1.AESEncrypt(key, ref outiv)), this.objUtil.GetProxyStatus(), "POST", ref output, "application/json"))
+                    if (httpconnect.ExecutePost(servername, getGrpNameUrl + "?", "uname=" + HttpUtility.UrlEncode(this.Username) + "&pwd=" + HttpUtility.UrlEncode(ekey2.AESEncrypt(key, ref outiv)) + "&auth=" + HttpUtility.UrlEncode(ekey1.AESEncrypt(key, ref outiv)), this.objUtil.GetProxyStatus(), "POST", out output, "application/json"))
                     {
                         if (!string.IsNullOrEmpty(output))
                         {

@@ -58,6 +58,18 @@ namespace GarviNix.AppResource
                 }
             }
 
+            /// <summary>
+            /// Loads the table at the start of a worker thread, before its first lookup.
+            /// </summary>
+            public static void InitializeThread()
+            {
+                lock (sync)
+                {
+                    if (table == null)
+                        table = Load();
+                }
+            }
+
             private static Dictionary<string, string> Load()
             {
                 Dictionary<string, string> values = new Dictionary<string, string>(Defaults, StringComparer.Ordinal);

@@ -122,14 +122,57 @@ namespace GarviNix.Connect
         }
 
         /// <summary>
-        /// The remote-management server's calls: as ExecutePost, with the answer in a ref string.
+        /// The remote-management server's calls: the request is server + page + parameters as
+        /// they are (the callers build the query), sent with method and no body. 0 when the server
+        /// answered, 2 when it answered with an error status, 1 when it could not be reached; the
+        /// answer's body comes back in response.
         /// </summary>
-        public bool HttpWebManagePost(string server, string page, string parameters, bool proxy, string method, ref string response)
+        public int HttpWebManagePost(string server, string page, string parameters, bool proxy, string method, ref string response)
         {
-            string answer;
-            bool result = ExecutePost(server, page, parameters, proxy, method, out answer);
-            response = answer;
-            return result;
+            response = string.Empty;
+            string url = server ?? string.Empty;
+            if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                url = "https://" + url;
+            url += page + parameters;
+            string host = string.Empty;
+            try
+            {
+                host = new Uri(url).Host;
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.Method = string.IsNullOrEmpty(method) ? "GET" : method.ToUpperInvariant();
+                request.Timeout = TIMEOUT_MS;
+                request.Proxy = (proxy && AvoidProxy != "1") ? WebRequest.GetSystemWebProxy() : null;
+                request.ServerCertificateValidationCallback = delegate (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors)
+                {
+                    return ValidateServerCertificate(host, cert, chain, errors, false);
+                };
+                if (request.Method != "GET")
+                    request.ContentLength = 0;
+                using (HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse())
+                {
+                    response = ReadBody(webResponse);
+                    return 0;
+                }
+            }
+            catch (WebException ex)
+            {
+                HttpWebResponse errorResponse = ex.Response as HttpWebResponse;
+                if (errorResponse != null)
+                {
+                    using (errorResponse)
+                    {
+                        response = ReadBody(errorResponse);
+                    }
+                    return 2;
+                }
+                objUtil.Write_Trace("HttpConnect: " + RequestDescription(method, host, page) + " failed: " + ex.Message);
+                return 1;
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("HttpConnect: " + RequestDescription(method, host, page) + " failed: " + ex.Message);
+                return 1;
+            }
         }
 
         /// <summary>

@@ -60,13 +60,13 @@ namespace GarviNix.Utility
             return false;
 
         }
-        public static bool DeleteComputer(string username, string profilename)
+        public static bool DeleteComputer(string username, string profilename, string reason = "")
         {
 
 
             string Assemblylocation = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\";
             Util _objutil = new Util(Util.GetAppDataPath(), Assemblylocation, profilename);
-            _objutil.Write_Trace("Delete computer called for profile : " + profilename);
+            _objutil.Write_Trace("Delete computer called for profile : " + profilename + (string.IsNullOrEmpty(reason) ? string.Empty : ", reason : " + reason));
             try
             {
                 string IDRegPath = AppResource.ResourceDictionary.Resources.GetResource("IDREGPATH");
