@@ -10,6 +10,7 @@ using GarviNix.AppResource;
 using GarviNix.Login;
 using GarviNix.NamedPipes;
 using GarviNix.Utility;
+using BrimeRel.RemoteManage;
 
 namespace BrimeRel
 {
@@ -49,7 +50,8 @@ namespace BrimeRel
 
         /// <summary>
         /// Starts listening on TCP (the port goes to the settings the clients read) and on the
-        /// file writer pipe, signs the account in, then leaves the archive clean-up running.
+        /// file writer pipe, signs the account in, starts the remote management of the profiles
+        /// logged in with an account, then leaves the archive clean-up running.
         /// </summary>
         public static void Start()
         {
@@ -59,12 +61,14 @@ namespace BrimeRel
             pipeServer = new FileWriterPipeServer(appPath, exePath);
             pipeServer.Start();
             SignIn();
+            CloudManagement.Instance.StartAll();
             AutoSync autoSync = new AutoSync(appPath, exePath);
             new Thread(() => autoSync.StartAutoCleanup(Guid.NewGuid().ToString())) { IsBackground = true, Name = "AutoCleanup" }.Start();
         }
 
         public static void Stop()
         {
+            CloudManagement.Instance.StopAll();
             if (pipeServer != null)
                 pipeServer.Stop();
             TCPIP.Instance.Stop();

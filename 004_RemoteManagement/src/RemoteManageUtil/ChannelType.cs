@@ -79,6 +79,42 @@ namespace RemoteManagement.RemoteManageUtil
         create_folder,//61
         cdp,
         unitstatus,
-        device_added_to_group
+        device_added_to_group,
+
+        // Channels only the service's code (008) names.
+        ADOPTIONACCEPT,
+        ONLINE_STATUS_NOTIFICATION,
+        ToForceSendSettings,
+        WINRESTORE,
+        WINRESTORERECOVERY,
+        INSTALLAGENT,
+        GETWINRECALL,
+        REMOTECLIENTS,
+
+        // Names of the service's remote-management code (008) for the channels above.
+        SCHEDULER = scheduler,
+        BACKUPSET = backupset,
+        BACKUPSET_CHANNEL = backupset,
+        SETTINGS = settings,
+        ARCHIVECLEANUP = archivecleanup,
+        BKPSETNAMES = bkpsetnames,
+        REMOTELOCK = lockinfo,
+        BKP_PROGRESS = backup,
+        REMOTEREMOTE = progress,
+        PROGRESS_CHANNEL = progress,
+        REMOTESTUS = unitstatus,
+        ToSendCommand = startstop,
+        LOGVIEW_CHANNEL = log,
+        ToGetLogData = log,
+        ToGetTreeViewFolders = treeview,
+        ToRestore = restore,
+        ToDeleteComputer = deletecomputer,
+        BACKUPRESTORE_CHANNEL = backupstatus,
+        // The stored channels of an adopted computer: its default and local backup sets, its
+        // schedules and its settings.
+        SCHEDULEDETAILSWIN_CHANNEL = defaultbackupset,
+        ADVSCHEDULEDETAILSWIN_CHANNEL = localbackupset,
+        BACKUPHISTORY_CHANNEL = scheduler,
+        BACKUP_CHANNEL = settings
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using GarviNix.AppResource;
 using GarviNix.Utility;
 using Newtonsoft.Json.Linq;
@@ -80,13 +81,22 @@ namespace RemoteManagement.RemoteManageUtil
         public static string ParseDataToWrite(object msg, ChannelType ctype, string bid)
         {
             JObject frame = new JObject();
-            frame[WebManageConstants.CHANNEL] = ctype.ToString();
+            frame[WebManageConstants.CHANNEL] = ChannelName(ctype);
             frame[WebManageConstants.CONTENT] = msg == null ? JValue.CreateNull() : (msg as JToken ?? JToken.FromObject(msg));
             if (!string.IsNullOrEmpty(bid))
             {
                 frame["bid"] = bid;
             }
             return frame.ToString(Newtonsoft.Json.Formatting.None);
+        }
+
+        /// <summary>
+        /// The server's name of a channel: the first declared of the names it has.
+        /// </summary>
+        private static string ChannelName(ChannelType ctype)
+        {
+            FieldInfo field = typeof(ChannelType).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (ChannelType)f.GetValue(null) == ctype);
+            return field == null ? ctype.ToString() : field.Name;
         }
 
         /// <summary>

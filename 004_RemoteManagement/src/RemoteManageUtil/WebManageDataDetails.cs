@@ -17,6 +17,10 @@ namespace RemoteManagement.RemoteManageUtil
         public Boolean IsPropData { get; set; }
         public String BkpPlanID { get; set; }
         public Boolean IsDBData { get; set; }
+        /// <summary>
+        /// The settings of an adopted computer, applied to this one.
+        /// </summary>
+        public Boolean IsAdoptionData { get; set; }
     }
 
     /// <summary>

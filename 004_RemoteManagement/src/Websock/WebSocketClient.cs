@@ -229,6 +229,7 @@ namespace RemoteManagement.Websock
             {
                 this.isRestartRequired = false;
                 RemoteLog.Write_Trace("Connected to Websock");
+                Task.Factory.StartNew(GetGroupNames);
             }
             catch (Exception ex)
             {

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Xml.Linq;
 using GarviNix;
 using GarviNix.AppResource;
-using GarviNix.DeskClient;
 using GarviNix.Impersonation;
 using GarviNix.MFTEnumeration;
 using GarviNix.TCP;

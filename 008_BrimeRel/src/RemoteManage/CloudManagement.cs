@@ -12,7 +12,6 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Data.SqlClient;
 using System.Net.NetworkInformation;
-using Dormezo.mssqllib;
 using System.Security;
 using office365lib;
 using System.ServiceProcess;
@@ -24,8 +23,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RemoteManagement.Channels;
 using System.Data;
-using Sync;
-using Dormezo.RemoteRestore;
 
 namespace BrimeRel.RemoteManage
 {

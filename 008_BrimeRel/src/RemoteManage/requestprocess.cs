@@ -27,6 +27,7 @@ using Newtonsoft.Json.Linq;
 using RemoteManagement.RemoteManageUtil;
 using GarviNix.MFTEnumeration;
 using GarviNix.Utility.CDP;
+using static GarviNix.Utility.GlobalType;
 
 namespace BrimeRel.RemoteManage
 {

@@ -194,6 +194,10 @@ namespace GarviNix.AppResource
                 { "Server", "www.brivedor.example" },
                 { "ServerName", "www.brivedor.example" },
                 { "TomcatServerName", "www.brivedor.example" },
+                // The remote-management server (websocket, relay) and its tables (port 443)
+                { "RemoteManageServer", "notify.brivedor.example" },
+                { "RemoteManagePort", "443" },
+                { "RemoteManageDBServer", "notify.brivedor.example" },
                 { "CGIPath", "/sc/cgi-bin/Notify_email_brivedor" },
                 { "CGIParam", "username=" },
                 { "ServerParameters", "/sc/getserverlogin?uname=" },

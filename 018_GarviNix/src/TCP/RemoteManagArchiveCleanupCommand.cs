@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 
 namespace GarviNix.TCP
@@ -17,6 +18,17 @@ namespace GarviNix.TCP
             this.username = username;
             this.profilename = profile;
         }
+
+        /// <summary>
+        /// As above, with the clean-up values the console set (arch_cleanup_checked, freq_days,
+        /// freq_percent).
+        /// </summary>
+        public RemoteManagArchiveCleanupCommand(string username, string profile, string contents, IDictionary<string, string> data) : this(username, profile, contents)
+        {
+            Data = data == null ? null : new Dictionary<string, string>(data);
+        }
+
+        public Dictionary<string, string> Data { get; set; }
 
         public string UserName
         {

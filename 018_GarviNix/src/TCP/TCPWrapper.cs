@@ -941,6 +941,16 @@ namespace GarviNix.TCP
             set { _usernme = value; }
         }
 
+        /// <summary>
+        /// The result of a continuous (CDP) backup pass.
+        /// </summary>
+        public bool IsCDP { get; set; }
+
+        /// <summary>
+        /// The backup went to the local image store (wimlib).
+        /// </summary>
+        public bool IsWimlibBackup { get; set; }
+
     }
 
     [Serializable]

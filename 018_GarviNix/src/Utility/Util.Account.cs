@@ -70,13 +70,15 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Settings the remote management locked for the account (SETTINGSLOCK).
+        /// Settings the remote management locked for the account: the lock string the console
+        /// sends (IBCOMMON\&lt;user&gt;\adminall, one '0'/'1' a setting); all unlocked without one.
         /// </summary>
         public string GetRemoteManageLockSettings(string userName)
         {
             string value = string.Empty;
-            ReadUserServerProfile(userName, "SETTINGSLOCK", ref value);
-            return value;
+            Read_File(APPDATA_PATH + IBCOMMON + "\\" + userName + "\\", "adminall", ref value);
+            value = value.Trim();
+            return string.IsNullOrEmpty(value) ? new string('0', 40) : value;
         }
 
         /// <summary>
