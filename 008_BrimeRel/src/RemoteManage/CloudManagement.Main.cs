@@ -239,11 +239,12 @@ namespace BrimeRel.RemoteManage
                     RemoteManageStatusCommand status = (RemoteManageStatusCommand)message;
                     foreach (KeyValuePair<string, string> profileUser in objUtil.GetLoggedInProfileUsers().Where(p => string.Equals(p.Value, status.UserName, StringComparison.OrdinalIgnoreCase)))
                     {
-                        if (status.Contents == "0")
+                        // As the console's disable flag: "1" turns remote management off, "0" on.
+                        if (status.Contents == "1")
                         {
                             Stop(profileUser.Key);
                         }
-                        else if (status.Contents == "1")
+                        else if (status.Contents == "0")
                         {
                             Start(profileUser.Value, profileUser.Key, true);
                         }
