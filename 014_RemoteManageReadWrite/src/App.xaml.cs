@@ -1,4 +1,5 @@
 using GarviNix.AppResource;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 using LordeRex;
 using System;
 using System.Threading;

@@ -1,8 +1,8 @@
 // Stand-in for the product's remote-management server (not the product's code), for 004 and the
 // service's remote management (008), with its state in memory:
-// - the websocket of a computer (wss://host:port/ws/evsnotify/<unit>/<user>/<machine>/, its
-//   cookies client, macid, unitid, username, usernameb64 = Base64 of the account's password,
-//   unitidb64): a wrong password is closed with 4010 "password authentication failed", an
+// - the websocket of a computer (wss://host:port/ws/evsnotify/<unit>/<user>/<machine>/, the values
+//   the code calls cookies, which come as handshake headers: client, macid, unitid, username,
+//   usernameb64 = Base64 of the account's password, unitidb64): a wrong password is closed with 4010 "password authentication failed", an
 //   unknown account with 5000; otherwise the server sends its timeout and keeps the session for
 //   the console (Send a frame, Received frames, Close);
 // - the relay (old API: /sub /push /clear /websock /websockr /cdpush /pread /pwrite /servertime,
@@ -11,7 +11,8 @@
 //   every call but servertime needs a token (st) that servertime gave;
 // - the tables (/evsnotifyrest/sub reads, /push writes; data = Base64 of the JSON request, reply
 //   Base64 of JSON), per account, computer (macid) and table, checked against the account's
-//   password;
+//   password; the programs call them on port 443 of the table server's name, so a name with a
+//   path (http://127.0.0.1:8085/tables) reaches them as /tables:443/evsnotifyrest/ too;
 // - the group names (/sc/cgi-bin/get_group_name: {"grps": "a,b"}).
 // The programs reach the websocket and the relay over TLS: StartFront(port) listens on 127.0.0.1
 // with RemoteManageServer.pfx (CN=localhost; its certificate RemoteManageServer.pem must be trusted
@@ -47,6 +48,9 @@ namespace CloudStandIn
                 server.Map("/" + name, context => state.Api(context, name, true));
             }
             server.Map("/evsnotifyrest/", state.Tables);
+            // The programs add :443 to the table server's name; a name with a path here
+            // (http://127.0.0.1:8085/tables) reaches this server's port.
+            server.Map("/tables:443/evsnotifyrest/", state.Tables);
             server.Map("/sc/cgi-bin/get_group_name", state.GroupNames);
             string ports = Environment.GetEnvironmentVariable("REMOTE_MANAGE_TLS_PORTS");
             if (!string.IsNullOrEmpty(ports))
@@ -62,6 +66,7 @@ namespace CloudStandIn
         public Server Server;
         public int LongPollSeconds = 20;
         public int TimeoutSeconds = 30;
+        public int HeartbeatMilliseconds = 500;
         public readonly List<Session> Sessions = new List<Session>();
         public readonly List<Dictionary<string, string>> StatusPushes = new List<Dictionary<string, string>>();
         public readonly Dictionary<string, string> Groups = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -436,14 +441,9 @@ namespace CloudStandIn
         private void Upgrade(TcpClient client, SslStream ssl, string head)
         {
             string[] lines = head.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            Dictionary<string, string> headers = lines.Skip(1).Where(l => l.Contains(":")).ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim(), l => l.Substring(l.IndexOf(':') + 1).Trim(), StringComparer.OrdinalIgnoreCase);
-            Dictionary<string, string> cookies = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-            string cookieHeader;
-            if (headers.TryGetValue("Cookie", out cookieHeader))
-            {
-                foreach (string cookie in cookieHeader.Split(';').Where(c => c.Contains("=")))
-                    cookies[cookie.Substring(0, cookie.IndexOf('=')).Trim()] = cookie.Substring(cookie.IndexOf('=') + 1).Trim();
-            }
+            // The computer's values come as handshake headers; a header may come more than once.
+            Dictionary<string, string> headers = lines.Skip(1).Where(l => l.Contains(":")).GroupBy(l => l.Substring(0, l.IndexOf(':')).Trim(), StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(g => g.Key, g => g.Select(l => l.Substring(l.IndexOf(':') + 1).Trim()).Last(), StringComparer.OrdinalIgnoreCase);
             string accept;
             using (SHA1 sha1 = SHA1.Create())
                 accept = Convert.ToBase64String(sha1.ComputeHash(Encoding.ASCII.GetBytes(headers["Sec-WebSocket-Key"] + "258EAFA5-E914-47DA-95CA-C5AB0DC85B11")));
@@ -451,7 +451,7 @@ namespace CloudStandIn
             ssl.Write(response, 0, response.Length);
             ssl.Flush();
 
-            Session session = new Session(client, ssl, lines[0].Split(' ')[1], cookies);
+            Session session = new Session(client, ssl, lines[0].Split(' ')[1], headers);
             lock (Sessions)
                 Sessions.Add(session);
             string password;
@@ -468,6 +468,18 @@ namespace CloudStandIn
                 return;
             }
             session.Send("timeout", TimeoutSeconds.ToString(), null);
+            // The server's heartbeat, which the computer ignores. Under Mono the client's TLS
+            // stream writes only between its reads, so the heartbeat also lets its pings and
+            // pushes out.
+            new Thread(() =>
+            {
+                while (session.IsOpen)
+                {
+                    Thread.Sleep(HeartbeatMilliseconds);
+                    try { session.Send("heartbeat", string.Empty, null); }
+                    catch (Exception) { session.Abort(); }
+                }
+            }) { IsBackground = true }.Start();
             session.Run();
         }
 
@@ -480,23 +492,24 @@ namespace CloudStandIn
             private readonly Stream stream;
             private readonly object writeLock = new object();
             public readonly string Path;
-            public readonly Dictionary<string, string> Cookies;
+            public readonly Dictionary<string, string> Headers;
             public readonly BlockingCollection<Dictionary<string, object>> Received = new BlockingCollection<Dictionary<string, object>>();
             public int Pings;
             public bool IsOpen = true;
 
-            public Session(TcpClient client, Stream stream, string path, Dictionary<string, string> cookies)
+            public Session(TcpClient client, Stream stream, string path, Dictionary<string, string> headers)
             {
                 this.client = client;
                 this.stream = stream;
                 Path = path;
-                Cookies = cookies;
+                Headers = headers;
             }
 
+            /// <summary>A value of the handshake (the code calls them cookies).</summary>
             public string Cookie(string name)
             {
                 string value;
-                return Cookies.TryGetValue(name, out value) ? value : string.Empty;
+                return Headers.TryGetValue(name, out value) ? value : string.Empty;
             }
 
             public string User

@@ -92,7 +92,14 @@ namespace BrimeRel.RemoteManage
         {
             foreach (KeyValuePair<string, string> profileUser in objUtil.GetLoggedInProfileUsers())
             {
-                Start(profileUser.Value, profileUser.Key, true);
+                try
+                {
+                    Start(profileUser.Value, profileUser.Key, true);
+                }
+                catch (Exception ex)
+                {
+                    RemoteLog.Write_Trace("Remote management of " + profileUser.Key + " not started: " + ex.Message);
+                }
             }
         }
 

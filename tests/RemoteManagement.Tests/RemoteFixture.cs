@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using CloudStandIn;
+using GarviNix.AppResource;
+using GarviNix.Utility;
+using Xunit;
+
+namespace RemoteManagement.Tests
+{
+    [CollectionDefinition("Remote")]
+    public class RemoteCollection : ICollectionFixture<RemoteFixture> { }
+
+    /// <summary>
+    /// The service (its program, /console) with an account signed in on this profile, and the
+    /// cloud stand-in as the remote-management server (the resource override file points the
+    /// programs at it: websocket and relay over TLS on a free port; the tables, the group names and
+    /// sign-in over plain HTTP). The stand-in's certificate is trusted for this HOME.
+    /// </summary>
+    public class RemoteFixture : IDisposable
+    {
+        public const string Password = "secret";
+        public readonly Server Cloud = new Server();
+        public readonly RemoteManageServer Remote;
+        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string ExePath = Application.StartupPath;
+        public readonly string User = "rm" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly string Profile = Environment.UserName;
+        public readonly Util Settings;
+        private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+
+        public RemoteFixture()
+        {
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            Process.Start(new ProcessStartInfo("cert-sync", "--quiet --user \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RemoteManageServer.pem") + "\"") { UseShellExecute = false }).WaitForExit();
+            int port = FreePort(), tlsPort = FreePort();
+            Cloud.Start(port);
+            Remote = Cloud.Get<RemoteManageServer>("remotemanage");
+            Remote.LongPollSeconds = 2;
+            Remote.TimeoutSeconds = 4;
+            Remote.StartFront(tlsPort);
+            Cloud.Get<Dictionary<string, string>>("accounts")[User] = Password;
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\nTomcatServerName=http://127.0.0.1:" + port +
+                "\nRemoteManageServer=localhost\nRemoteManagePort=" + tlsPort + "\nRemoteManageDBServer=http://127.0.0.1:" + port + "/tables\n");
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+
+            Settings = new Util(AppPath, ExePath);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "Loggedin", "1");
+            Settings.WriteFile(UserFolder, User + ".txt", Util.EncryptPwd(Password), Encoding.Unicode);
+            Settings.WriteProfileNames();
+            service = Process.Start(new ProcessStartInfo("mono", "BriveDorService.exe /console") { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory });
+        }
+
+        private readonly Process service;
+
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        public string CommonFolder
+        {
+            get { return AppPath + R("IBCOMMON") + "\\"; }
+        }
+
+        public string UserFolder
+        {
+            get { return CommonFolder + User + "\\"; }
+        }
+
+        public string Read(string folder, string file, string section, string key)
+        {
+            string value = string.Empty;
+            Settings.ReadUserProfile(folder, file, section, key, ref value);
+            return value;
+        }
+
+        /// <summary>The computer's websocket, once it is open.</summary>
+        public RemoteManageServer.Session Session(string user = null)
+        {
+            RemoteManageServer.Session session = Remote.WaitForSession(user ?? User, 60);
+            Assert.NotNull(session);
+            return session;
+        }
+
+        /// <summary>Waits until a condition holds.</summary>
+        public static bool Eventually(Func<bool> condition, int seconds)
+        {
+            for (DateTime deadline = DateTime.Now.AddSeconds(seconds); DateTime.Now < deadline; Thread.Sleep(200))
+            {
+                if (condition())
+                    return true;
+            }
+            return condition();
+        }
+
+        public void Dispose()
+        {
+            service.Kill();
+            service.WaitForExit();
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), "ProfileUsers", Profile, string.Empty);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", string.Empty);
+            Remote.StopFronts();
+            Cloud.Dispose();
+            File.Delete(overrideFile);
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+        }
+    }
+}
