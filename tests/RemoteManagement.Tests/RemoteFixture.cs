@@ -9,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using CloudStandIn;
 using GarviNix.AppResource;
+using GarviNix.TCP;
 using GarviNix.Utility;
 using Xunit;
 
@@ -97,6 +98,46 @@ namespace RemoteManagement.Tests
             RemoteManageServer.Session session = Remote.WaitForSession(user ?? User, 60);
             Assert.NotNull(session);
             return session;
+        }
+
+        /// <summary>
+        /// This process as a program of the computer on the service's TCP link (the background
+        /// program, the tray), once the service answers it.
+        /// </summary>
+        public TCPClient Tcp
+        {
+            get
+            {
+                lock (tcpLock)
+                {
+                    if (!tcpReady)
+                    {
+                        TCPClient client = TCPClientWrapper.Instance;
+                        bool answered = false;
+                        client.MessageReceived += (sender, message) => answered |= message is TCPCommand && ((TCPCommand)message).Command == Commands.SERVERTEST;
+                        for (DateTime deadline = DateTime.Now.AddSeconds(60); !answered && DateTime.Now < deadline;)
+                        {
+                            client.SendMessage(new TCPCommand(Commands.PROCESSNAME, "MAINUI"));
+                            client.SendMessage(new LoginCommand(false, User, User));
+                            client.SendMessage(new TCPCommand(Commands.SERVERTEST, "remote tests"));
+                            Eventually(() => answered, 1);
+                        }
+                        Assert.True(answered);
+                        tcpReady = true;
+                    }
+                    return TCPClientWrapper.Instance;
+                }
+            }
+        }
+
+        private readonly object tcpLock = new object();
+        private bool tcpReady;
+
+        /// <summary>What the computer reported to the admin console so far.</summary>
+        public List<Dictionary<string, string>> StatusPushes()
+        {
+            lock (Remote.StatusPushes)
+                return new List<Dictionary<string, string>>(Remote.StatusPushes);
         }
 
         /// <summary>Waits until a condition holds.</summary>
