@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
@@ -65,9 +66,14 @@ namespace GarviNix.Connect
         /// </summary>
         public bool HttpPost(string server, string page, string parameters, bool proxy, string scheme, string method, out string response, string contentType, bool traceFailure)
         {
+            return HttpPost(server, page, parameters, proxy, scheme, method, out response, contentType, traceFailure, null);
+        }
+
+        private bool HttpPost(string server, string page, string parameters, bool proxy, string scheme, string method, out string response, string contentType, bool traceFailure, string hostHeader)
+        {
             response = string.Empty;
             string url = BuildUrl(server, page, scheme);
-            string host = new Uri(url).Host;
+            string host = hostHeader == null ? new Uri(url).Host : hostHeader.Split(':')[0];
             bool isGet = string.Equals(method, "GET", StringComparison.OrdinalIgnoreCase);
             if (isGet && !string.IsNullOrEmpty(parameters))
                 url += (url.Contains("?") ? (url.EndsWith("?") || url.EndsWith("&") ? "" : "&") : "?") + parameters;
@@ -76,6 +82,8 @@ namespace GarviNix.Connect
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = isGet ? "GET" : (string.IsNullOrEmpty(method) ? "POST" : method.ToUpperInvariant());
+                if (hostHeader != null)
+                    request.Host = hostHeader;
                 request.Timeout = TIMEOUT_MS;
                 request.Proxy = (proxy && AvoidProxy != "1") ? WebRequest.GetSystemWebProxy() : null;
                 request.ServerCertificateValidationCallback = delegate (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors)
@@ -172,6 +180,80 @@ namespace GarviNix.Connect
             {
                 objUtil.Write_Trace("HttpConnect: " + RequestDescription(method, host, page) + " failed: " + ex.Message);
                 return 1;
+            }
+        }
+
+        /// <summary>
+        /// Receives one entry of a listing (ExecuteRESTAPI) as an item line.
+        /// </summary>
+        public delegate void AuthListOutputHandler(string authlist, bool bNeedDateTimeConversiontoLocal);
+
+        public event AuthListOutputHandler AuthListOutputReceived;
+
+        /// <summary>
+        /// A listing (ExecuteRESTAPI) is running in this process.
+        /// </summary>
+        public static bool InProgress { get; private set; }
+
+        /// <summary>
+        /// As ExecutePost, sent to ip (when given) in place of the address server's name has; the
+        /// request still names server as its host.
+        /// </summary>
+        public bool ExecutePostWithIP(string server, string ip, string page, string parameters, bool proxy, string method, ref string response, string contentType)
+        {
+            if (string.IsNullOrEmpty(ip))
+            {
+                return ExecutePost(server, page, parameters, proxy, method, out response, contentType);
+            }
+            Uri named = new Uri(BuildUrl(server, string.Empty, "https://"));
+            UriBuilder direct = new UriBuilder(named) { Host = ip };
+            string answer;
+            bool result = HttpPost(direct.Uri.GetLeftPart(UriPartial.Authority), page, parameters, proxy, named.Scheme + "://", method, out answer, contentType, false, named.Authority);
+            response = answer;
+            return result;
+        }
+
+        /// <summary>
+        /// A listing of the server's script (page, POST parameters): at, the port or the address
+        /// to reach the server by. Each entry of the JSON answer (the array, or the array it holds)
+        /// goes to AuthListOutputReceived as &lt;item name="value" .../&gt;; false when the server
+        /// cannot be reached or refuses.
+        /// </summary>
+        public bool ExecuteRESTAPI(string server, string at, string page, string parameters, bool proxy, string profileName, bool bNeedDateTimeConversiontoLocal)
+        {
+            InProgress = true;
+            try
+            {
+                string response = string.Empty;
+                bool isPort = !string.IsNullOrEmpty(at) && at.All(char.IsDigit);
+                bool result = isPort
+                    ? ExecutePost(server + ":" + at, page, parameters, proxy, "POST", out response)
+                    : ExecutePostWithIP(server, at, page, parameters, proxy, "POST", ref response, "application/x-www-form-urlencoded");
+                if (!result)
+                {
+                    objUtil.Write_Trace("ExecuteRESTAPI " + page + " for " + profileName + " failed: " + response);
+                    return false;
+                }
+                Newtonsoft.Json.Linq.JToken answer = Newtonsoft.Json.Linq.JToken.Parse(response);
+                Newtonsoft.Json.Linq.JArray entries = answer as Newtonsoft.Json.Linq.JArray
+                    ?? answer.Children<Newtonsoft.Json.Linq.JProperty>().Select(p => p.Value).OfType<Newtonsoft.Json.Linq.JArray>().FirstOrDefault()
+                    ?? new Newtonsoft.Json.Linq.JArray();
+                foreach (Newtonsoft.Json.Linq.JObject entry in entries.OfType<Newtonsoft.Json.Linq.JObject>())
+                {
+                    string item = "<item " + string.Join(" ", entry.Properties().Select(p => p.Name + "=\"" + System.Security.SecurityElement.Escape(p.Value.ToString()) + "\"")) + "/>";
+                    if (AuthListOutputReceived != null)
+                        AuthListOutputReceived(item, bNeedDateTimeConversiontoLocal);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("ExecuteRESTAPI " + page + ": " + ex.Message);
+                return false;
+            }
+            finally
+            {
+                InProgress = false;
             }
         }
 
