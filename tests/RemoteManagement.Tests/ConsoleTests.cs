@@ -74,7 +74,7 @@ namespace RemoteManagement.Tests
         }
 
         [Fact]
-        public void AFinishedBackupGoesToTheConsoleAndTheAdmin()
+        public void AFinishedBackupGoesToTheConsoleAndTheAdminAndTheAdminsSettingsComeBack()
         {
             RemoteManageServer.Session link = remote.Session();
             Assert.True(RemoteFixture.Eventually(() => remote.StatusPushes().Any(p => p.ContainsKey("at") && !p.ContainsKey("lbs")), 20));
@@ -88,6 +88,11 @@ namespace RemoteManagement.Tests
             Dictionary<string, object> stop = link.WaitFor(f => (string)f["channel"] == "progress", 10);
             Assert.Equal("?stop", ((Dictionary<string, object>)Content(stop))["desc"]);
             Assert.True(RemoteFixture.Eventually(() => remote.StatusPushes().Any(p => p.ContainsKey("lbs") && p["lbs"].EndsWith("_0")), 20));
+
+            // The admin propagates a setting to the account's computers.
+            string block = DateTime.Now.Ticks.ToString();
+            remote.Remote.Push(remote.User + "_295A88EC_master_prop_grp", Util.CompressString("<item pusers=\"all\"/>\r\n<item type=\"noti\" key=\"alerts\" value=\"" + block + "\" id=\"1\"/>"));
+            Assert.True(RemoteFixture.Eventually(() => remote.Read(remote.UserFolder, RemoteFixture.R("IBWINSERVERINI"), RemoteFixture.R("ELMERAIDRIVE"), "MSPALERTBLOCK") == block, 60));
         }
 
         [Fact]
