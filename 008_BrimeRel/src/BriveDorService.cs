@@ -11,6 +11,7 @@ using GarviNix.AppResource;
 using GarviNix.Login;
 using GarviNix.NamedPipes;
 using GarviNix.Utility;
+using BrimeRel.RemoteManage;
 
 namespace BrimeRel
 {
@@ -50,7 +51,8 @@ namespace BrimeRel
 
         /// <summary>
         /// Starts listening on TCP (the port goes to the settings the clients read) and on the
-        /// file writer pipe, signs the account in, then leaves the archive clean-up running.
+        /// file writer pipe, signs the account in, starts the remote management of the profiles
+        /// logged in with an account, then leaves the archive clean-up running.
         /// </summary>
         public static void Start()
         {
@@ -60,6 +62,7 @@ namespace BrimeRel
             pipeServer = new FileWriterPipeServer(appPath, exePath);
             pipeServer.Start();
             SignIn();
+            CloudManagement.Instance.StartAll();
             AutoSync autoSync = new AutoSync(appPath, exePath);
             new Thread(() => autoSync.StartAutoCleanup(Guid.NewGuid().ToString())) { IsBackground = true, Name = "AutoCleanup" }.Start();
             new AdvMonitor(appPath, exePath).StartMonitorAdv();
@@ -67,6 +70,7 @@ namespace BrimeRel
 
         public static void Stop()
         {
+            CloudManagement.Instance.StopAll();
             if (pipeServer != null)
                 pipeServer.Stop();
             TCPIP.Instance.Stop();

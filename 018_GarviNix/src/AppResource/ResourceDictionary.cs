@@ -58,6 +58,18 @@ namespace GarviNix.AppResource
                 }
             }
 
+            /// <summary>
+            /// Loads the table at the start of a worker thread, before its first lookup.
+            /// </summary>
+            public static void InitializeThread()
+            {
+                lock (sync)
+                {
+                    if (table == null)
+                        table = Load();
+                }
+            }
+
             private static Dictionary<string, string> Load()
             {
                 Dictionary<string, string> values = new Dictionary<string, string>(Defaults, StringComparer.Ordinal);
@@ -184,6 +196,10 @@ namespace GarviNix.AppResource
                 { "Server", "www.brivedor.example" },
                 { "ServerName", "www.brivedor.example" },
                 { "TomcatServerName", "www.brivedor.example" },
+                // The remote-management server (websocket, relay) and its tables (port 443)
+                { "RemoteManageServer", "notify.brivedor.example" },
+                { "RemoteManagePort", "443" },
+                { "RemoteManageDBServer", "notify.brivedor.example" },
                 { "CGIPath", "/sc/cgi-bin/Notify_email_brivedor" },
                 { "CGIParam", "username=" },
                 { "ServerParameters", "/sc/getserverlogin?uname=" },
