@@ -71,9 +71,10 @@ namespace BrimeRel
 
         /// <summary>
         /// Runs a program and waits for it; true when it ended by itself with exit code 0. A "3" in
-        /// the terminate file, or cancelFile saying so, kills it.
+        /// the terminate file stops it: onCancel asks it to stop, else (or when it has not ended
+        /// within 30 s) it is killed.
         /// </summary>
-        private bool RunHelper(string exe, string arguments, string termfile, Action whileRunning = null)
+        private bool RunHelper(string exe, string arguments, string termfile, Action whileRunning = null, Action onCancel = null)
         {
             ProcessStartInfo info = new ProcessStartInfo(exe, arguments);
             info.UseShellExecute = false;
@@ -84,8 +85,13 @@ namespace BrimeRel
                 {
                     if (IsCancelled(termfile))
                     {
-                        try { proc.Kill(); } catch (Exception) { }
-                        proc.WaitForExit();
+                        if (onCancel != null)
+                            onCancel();
+                        if (onCancel == null || !proc.WaitForExit(30000))
+                        {
+                            try { proc.Kill(); } catch (Exception) { }
+                            proc.WaitForExit();
+                        }
                         return false;
                     }
                     if (whileRunning != null)
@@ -160,7 +166,7 @@ namespace BrimeRel
         /// "1 &lt;database list&gt; &lt;backup folder&gt;" for the databases and logs, "ClusterBackup
         /// &lt;settings&gt;" for mailboxes). A mailbox-level backup sends its progress
         /// (ExchBrickBackupProgress.txt) to the programs while it runs. A cancel is handed on to
-        /// the helper through IBCOMMON\ExchBackupStatus.txt.
+        /// the helper through IBCOMMON\ExchBackupStatus.txt, which it reads.
         /// </summary>
         private bool StartExchangeBackup(string path, string source, string termfile, string strAdmStatus, string isBrickLevel)
         {
@@ -170,18 +176,15 @@ namespace BrimeRel
                 bool brickLevel = isBrickLevel.Trim().Equals("1") || isBrickLevel.Trim().Equals("true", StringComparison.OrdinalIgnoreCase);
                 string userName = CurrentUserName();
                 Stopwatch watch = Stopwatch.StartNew();
-                objUtil.WriteFile(strLocalPath + IBCOMMON + "\\", "ExchBackupStatus.txt", "2", Encoding.ASCII, false);
+                // The helper stops when this file says so: "2" for a database backup, "3" for a
+                // mailbox one; a file left by an earlier cancel would stop this run at once.
+                Util.DeleteFileEx(strLocalPath + IBCOMMON + "\\ExchBackupStatus.txt");
                 bool done = RunHelper(path.Trim('"'), source, termfile, () =>
                 {
                     if (brickLevel)
                         CalculateExchBrickBackupProgress(userName, watch, ProgressType.BACKUP);
-                });
-                if (IsCancelled(termfile))
-                {
-                    objUtil.WriteFile(strLocalPath + IBCOMMON + "\\", "ExchBackupStatus.txt", "3", Encoding.ASCII, false);
-                    return false;
-                }
-                if (brickLevel)
+                }, () => objUtil.WriteFile(strLocalPath + IBCOMMON + "\\", "ExchBackupStatus.txt", brickLevel ? "3" : "2", Encoding.ASCII, false));
+                if (done && brickLevel)
                     CalculateExchBrickBackupProgress(userName, watch, ProgressType.BACKUP);
                 return done;
             }

@@ -45,6 +45,8 @@ namespace AdvMonitor.Tests
             Assert.Contains("BackupStatus=Success", ini);
 
             File.WriteAllBytes(drive, new byte[data.Length]);
+            // The client takes the service's port from the settings, as the programs do.
+            service.Settings.WritePortToIni(service.Port.ToString());
             TCPClient client = new TCPClient(service.Port);
             for (DateTime deadline = DateTime.Now.AddSeconds(30); !client.Connected && DateTime.Now < deadline; Thread.Sleep(200)) { }
             client.SendMessage(new LoginCommand(false, service.User, service.User));
