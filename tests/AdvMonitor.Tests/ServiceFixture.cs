@@ -110,6 +110,10 @@ namespace AdvMonitor.Tests
         {
             BriveDorService.Stop();
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "ExchVersion", string.Empty);
+            foreach (string left in new[] { "tenant.txt", "user.txt", "token.txt", "state.xml" })
+                File.Delete(Native(CommonFolder + left));
+            try { Directory.Delete(Native(CommonFolder + "Snapshots"), true); } catch (IOException) { }
             try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
             try { Directory.Delete(Work, true); } catch (IOException) { }
         }
