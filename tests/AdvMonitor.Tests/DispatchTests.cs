@@ -57,7 +57,7 @@ namespace AdvMonitor.Tests
         [InlineData("Hyper-V", null, "AdvMonitor.StartHyperVBackup: IDHyperVBkset (10.0) 1 VM(s)", "FAILED")]
         public void Each_kind_reaches_its_backup(string kind, string exchangeVersion, string traced, string expected)
         {
-            service.Settings.WriteUserProfile(service.CommonFolder, ServiceFixture.R("IBWINIDRIVEINI"), ServiceFixture.R("ELMERAIDRIVE"), "ExchVersion", exchangeVersion ?? string.Empty);
+            service.Common["ExchVersion"] = exchangeVersion ?? string.Empty;
             service.SaveSet("IDSQLBkset(SRV01)", "Server=127.0.0.1,1\r\nUsername=sa\r\nPassword=" + Util.EncryptPwd("pw") + "\r\nLocalPath=" + service.Work + "/sql\r\nBackupType=inc\r\nSelectAll=0\r\nsales");
             service.SaveSet("IDHyperVBkset", service.Work + "/hyperv\r\n0\r\n0\r\nweb01\b\b" + Guid.Empty + "\b1024");
             string source = kind == "SQL Server" ? "IDSQLBkset(SRV01)" : kind == "Hyper-V" ? "IDHyperVBkset" : "-";

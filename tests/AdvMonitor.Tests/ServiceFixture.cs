@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -39,6 +40,9 @@ namespace AdvMonitor.Tests
             BriveDorService.Start();
             Port = int.Parse(Settings.ReadPortFromIni());
         }
+
+        /// <summary>Values of the common settings file (IBWinElmeRa.ini) the next requests read.</summary>
+        public readonly Dictionary<string, string> Common = new Dictionary<string, string>();
 
         /// <summary>The port of this service's TCP server.</summary>
         public int Port { get; private set; }
@@ -84,8 +88,11 @@ namespace AdvMonitor.Tests
             {
                 for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(200))
                 {
-                    // Test programs of this machine may sign other accounts in meanwhile.
+                    // Test programs of this machine may sign other accounts in meanwhile, and rewrite
+                    // the settings file.
                     Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+                    foreach (KeyValuePair<string, string> setting in Common)
+                        Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), setting.Key, setting.Value);
                     if (File.Exists(status) && string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
                     {
                         Thread.Sleep(300);
