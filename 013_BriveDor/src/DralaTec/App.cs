@@ -1,6 +1,6 @@
 using GarviNix.AppResource;
 using GarviNix.Utility;
-using BriveDorViewModels.ViewModelServices;
+using BriveDor.ViewModels.ViewModelServices;
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;

@@ -1,5 +1,5 @@
-using BriveDorViewModels.Utility;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels.Utility;
+using BriveDor.ViewModels;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

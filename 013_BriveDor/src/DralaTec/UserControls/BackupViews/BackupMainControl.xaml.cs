@@ -1,10 +1,7 @@
-using BriveDorViewModels.EVSOperations;
-using BriveDorViewModels.ComponentModels;
-using BriveDorViewModels.DataContexts;
-using BriveDorViewModels.Helpers;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels.EVSOperations;
+using BriveDor.ViewModels;
 using DralaTec.UserControls.ShellViews;
-using BriveDorViewModels.ViewModelServices;
+using BriveDor.ViewModels.ViewModelServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

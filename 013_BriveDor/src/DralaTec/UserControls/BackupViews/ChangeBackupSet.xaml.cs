@@ -1,6 +1,5 @@
-using BriveDorViewModels.EVSOperations;
-using BriveDorViewModels.Helpers;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels.EVSOperations;
+using BriveDor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,4 @@
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;

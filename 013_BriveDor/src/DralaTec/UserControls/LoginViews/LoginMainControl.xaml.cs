@@ -1,9 +1,9 @@
 #pragma warning disable CC0021
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using static BriveDorViewModels.ViewModels.ShellViewModel;
+using static BriveDor.ViewModels.ShellViewModel;
 
 namespace DralaTec.UserControls.LoginViews
 {

@@ -1,8 +1,8 @@
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using static BriveDorViewModels.ViewModels.ShellViewModel;
+using static BriveDor.ViewModels.ShellViewModel;
 
 namespace DralaTec.UserControls.LoginViews
 {

@@ -1,4 +1,4 @@
-using Aga.Controls.Tree;
+using TreeControls.Tree;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,7 +1,6 @@
-using BriveDorViewModels.EVSOperations;
-using BriveDorViewModels.Helpers;
+using BriveDor.ViewModels.EVSOperations;
 using DralaTec.UserControls.ShellViews;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

@@ -1,5 +1,5 @@
-using Aga.Controls.Tree;
-using BriveDorViewModels.ViewModels;
+using TreeControls.Tree;
+using BriveDor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DralaTec.CustomControls;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using BriveDorMessageBox;
 
 namespace DralaTec.UserControls.SchedulerViews

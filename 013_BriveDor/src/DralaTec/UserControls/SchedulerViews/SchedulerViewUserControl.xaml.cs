@@ -1,4 +1,4 @@
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using System.Windows.Controls;
 
 namespace DralaTec.UserControls.SchedulerViews

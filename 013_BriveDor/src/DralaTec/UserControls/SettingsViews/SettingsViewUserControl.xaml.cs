@@ -9,8 +9,8 @@ using System.Windows.Shapes;
 using System.Windows.Input;
 using DralaTec.CustomControls;
 using DralaTec.CustomControls.TreeView;
-using BriveDorViewModels.ViewModels;
-using BriveDorViewModels.Utility;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.Utility;
 
 namespace DralaTec.UserControls.SettingsViews
 {

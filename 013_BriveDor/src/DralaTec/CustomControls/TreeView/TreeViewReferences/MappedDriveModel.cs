@@ -8,8 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using GarviNix.AppResource;
 using GarviNix.Utility;
-using BriveDorViewModels.Theme_Management;
-using BriveDorViewModels.Utility;
+using BriveDor.ViewModels.Utility;
 using TreeViewControl.Tree;
 
 namespace DralaTec.CustomControls.TreeView.TreeViewReferences

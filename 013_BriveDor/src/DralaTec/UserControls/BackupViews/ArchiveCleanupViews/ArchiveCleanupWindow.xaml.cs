@@ -1,5 +1,5 @@
 using BriveDorConstants;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels;
 using DralaTec.UserControls.BackupViews.DeleteViews;
 using Microsoft.Xaml.Behaviors.Input;
 using System.Windows;

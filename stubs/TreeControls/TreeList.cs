@@ -1,0 +1,215 @@
+// Stand-in for the outside WPF tree-list library (TreeControls.Tree): the tree list control.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows.Controls;
+using TreeControls.Util;
+
+namespace TreeControls.Tree
+{
+    /// <summary>
+    /// A list view that shows a tree: the rows are the visible nodes, indented by Level. Root is
+    /// a hidden node whose children are the top rows. When a node is expanded for the first time
+    /// the Model is asked for its children, which it hands back with SetChildren.
+    /// </summary>
+    public class TreeList : ListView
+    {
+        private readonly ObservableCollection<TreeNode> rows = new ObservableCollection<TreeNode>();
+        private ITreeModel model;
+
+        /// <summary>
+        /// Raised when children were set (the listing reached the list).
+        /// </summary>
+        public event EventHandler TreelistLoaded;
+
+        public TreeList()
+        {
+            Root = new TreeNode(this, null, new TreeDetails { Name = string.Empty, FullPath = "/", ResType = TreeDetails.ResourceType.Root });
+            Root.IsExpandedOnce = true;
+            Root.HasChildren = true;
+            ItemsSource = rows;
+        }
+
+        public TreeNode Root { get; private set; }
+
+        /// <summary>
+        /// The top nodes (the root's children).
+        /// </summary>
+        public ObservableCollection<TreeNode> Nodes
+        {
+            get { return Root.Children; }
+        }
+
+        public OperationStatus OperationStatus { get; set; }
+
+        public ITreeModel Model
+        {
+            get { return model; }
+            set
+            {
+                model = value;
+                ClearItems();
+            }
+        }
+
+        public TreeNode SelectedNode
+        {
+            get { return SelectedItem as TreeNode; }
+        }
+
+        /// <summary>
+        /// The checked nodes whose parent is not checked as a whole.
+        /// </summary>
+        public List<TreeNode> CheckedNodes
+        {
+            get
+            {
+                return Root.Descendants().Where(n => n != Root && n.IsChecked == true && (n.ParentNode == null || n.ParentNode == Root || n.ParentNode.IsChecked != true)).ToList();
+            }
+        }
+
+        /// <summary>
+        /// Makes the items the children of parent (the root when null); each becomes expandable
+        /// when the model says it has children (all folders when the model is not set).
+        /// </summary>
+        public void SetChildren(TreeNode parent, IEnumerable<TreeDetails> items, bool keepExisting)
+        {
+            parent = parent ?? Root;
+            if (!keepExisting)
+                ClearChildren(parent);
+            foreach (TreeDetails item in items)
+                AddNode(parent, item, parent.IsChecked == true);
+            OperationStatus = OperationStatus.ItemsAvailable;
+            TreelistLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// SetChildren for a selection list: the items named in unselected (by full path) stay
+        /// unchecked, the others are checked.
+        /// </summary>
+        public void SetChildren(TreeNode parent, IEnumerable<TreeDetails> items, Dictionary<string, string> unselected)
+        {
+            parent = parent ?? Root;
+            ClearChildren(parent);
+            foreach (TreeDetails item in items)
+                AddNode(parent, item, unselected == null || !unselected.ContainsKey(item.FullPath));
+            OperationStatus = OperationStatus.ItemsAvailable;
+            TreelistLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void AddChildren(TreeNode parent, IEnumerable<TreeDetails> items)
+        {
+            SetChildren(parent, items, true);
+        }
+
+        /// <summary>
+        /// Checks the given children of parent by what the model remembers of their paths.
+        /// </summary>
+        public void UpdateChildStatus(TreeNode parent, IEnumerable<TreeNode> children, bool? previouslyChecked, bool updateChildren, bool updateParent)
+        {
+            foreach (TreeNode child in children)
+                child.SetIsChecked(previouslyChecked ?? (model != null ? model.IsItemPreviouslyChecked(child.Tag.FullPath) : false), updateChildren, updateParent);
+        }
+
+        private void AddNode(TreeNode parent, TreeDetails item, bool isChecked)
+        {
+            TreeNode node = new TreeNode(this, parent, item);
+            node.HasChildren = model != null ? model.HasChildren(item) : item.ResType != TreeDetails.ResourceType.File;
+            node.SetIsChecked(isChecked, false, false);
+            parent.Children.Add(node);
+            if (parent == Root || (parent.IsExpanded && rows.Contains(parent)))
+                rows.Insert(IndexAfter(parent), node);
+        }
+
+        private int IndexAfter(TreeNode parent)
+        {
+            if (parent == Root)
+                return rows.Count;
+            int index = rows.IndexOf(parent) + 1;
+            while (index < rows.Count && rows[index].Level > parent.Level)
+                index++;
+            return index;
+        }
+
+        private void ClearChildren(TreeNode parent)
+        {
+            foreach (TreeNode child in parent.Children.ToList())
+            {
+                foreach (TreeNode node in child.Descendants())
+                    rows.Remove(node);
+            }
+            parent.Children.Clear();
+        }
+
+        /// <summary>
+        /// Removes every row and the root's children.
+        /// </summary>
+        public void ClearItems()
+        {
+            rows.Clear();
+            Root.Children.Clear();
+            Root.SetIsChecked(false, false, false);
+            OperationStatus = OperationStatus.WaitingItemsAvailable;
+        }
+
+        public void ClearRootNodeChildren()
+        {
+            ClearChildren(Root);
+        }
+
+        /// <summary>
+        /// Removes the checked nodes (and what is under them) from the tree.
+        /// </summary>
+        public void DeleteCheckedItems()
+        {
+            foreach (TreeNode node in CheckedNodes)
+            {
+                TreeNode parent = node.ParentNode ?? Root;
+                parent.RemoveChildAt(parent.Children.IndexOf(node));
+            }
+        }
+
+        internal void OnExpandedChanged(TreeNode node)
+        {
+            if (node == Root)
+                return;
+            if (node.IsExpanded)
+            {
+                int index = rows.IndexOf(node) + 1;
+                foreach (TreeNode visible in VisibleUnder(node))
+                    rows.Insert(index++, visible);
+                if (!node.IsExpandedOnce)
+                {
+                    node.IsExpandedOnce = true;
+                    OperationStatus = OperationStatus.WaitingItemsAvailable;
+                    model?.GetChildren(node, this, true);
+                }
+            }
+            else
+            {
+                foreach (TreeNode descendant in node.Descendants().Skip(1))
+                    rows.Remove(descendant);
+            }
+        }
+
+        private static IEnumerable<TreeNode> VisibleUnder(TreeNode node)
+        {
+            foreach (TreeNode child in node.Children)
+            {
+                yield return child;
+                if (child.IsExpanded)
+                {
+                    foreach (TreeNode visible in VisibleUnder(child))
+                        yield return visible;
+                }
+            }
+        }
+
+        internal void OnNodeRemoved(TreeNode node)
+        {
+            foreach (TreeNode descendant in node.Descendants())
+                rows.Remove(descendant);
+        }
+    }
+}
