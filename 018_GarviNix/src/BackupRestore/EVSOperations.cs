@@ -24,6 +24,12 @@ namespace GarviNix.BackupRestore
         private string ELMERAIDRIVE = string.Empty;
         private string CMD_EXE_NAME = string.Empty;
 
+        /// <summary>
+        /// Each line the engine writes to its standard output, for the operations that list there
+        /// (auth-list, device list, snapshot).
+        /// </summary>
+        public event EVSLaunch.AuthListOutputHandler AuthListOutputReceived;
+
         /// <summary>Port used when a retried call goes to the alternate port.</summary>
         public const string EVS_RETRY_PORT = "4437";
 
@@ -120,6 +126,7 @@ namespace GarviNix.BackupRestore
                 bool bRetryWithIP = param is bool && (bool)param;
                 object launchParam = param is bool ? null : param;
                 EVSLaunch objLaunch = new EVSLaunch(APPDATA_PATH, EXEPATH, RSYNC_ARCHITECTURE, APIParameters.sProfileUser);
+                objLaunch.AuthListOutputReceived += line => AuthListOutputReceived?.Invoke(line);
                 EVSError objError = new EVSError(APPDATA_PATH, EXEPATH);
                 int nMaxRuns = APIParameters.bSimpleExecute ? 1 : Math.Max(1, APIParameters.nRetryCnt);
 

@@ -12,7 +12,15 @@ namespace NetworkResourceEnumerator
         AuthorizationFailed,
         NotaStorage,
         CannotAccessWifiShare,
-        ErrorOccurred
+        ErrorOccurred,
+        // The results of a Wi-Fi storage device's sign-in and share mapping (GarviNix.Wifi).
+        SUCCESS,
+        ALREADY_CONNECTED,
+        ALREADY_MAPPED,
+        WRONG_USERNAME_OR_PASSWORD,
+        CANNOT_ACCESS,
+        NOT_A_STORAGE_DEVICE,
+        FAILED
     }
 
     /// <summary>

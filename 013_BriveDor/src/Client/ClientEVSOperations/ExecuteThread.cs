@@ -36,6 +36,14 @@ namespace Client.ClientEVSOperations
         /// <summary>Output file of the last operation, in the operation's temp folder.</summary>
         public string sOutData = string.Empty;
 
+        public delegate void AuthListOutputHandler(Dictionary<string, string> authlist, bool bNeedDateTimeConversiontoLocal = false);
+
+        /// <summary>
+        /// One entry of a listing the engine writes to its standard output (auth-list, device
+        /// list, snapshot): the attributes of its &lt;item .../&gt; line by name.
+        /// </summary>
+        public event AuthListOutputHandler AuthListOutputReceived;
+
         /// <summary>Cancels the operation: the engine run is told to stop through OPER_CANCEL.</summary>
         public CancellationTokenSource CancelSource = new CancellationTokenSource();
 
@@ -98,6 +106,7 @@ namespace Client.ClientEVSOperations
             m_objGlobal.DeviceId = GlobalOp.deviceID;
             using (CancelSource.Token.Register(() => m_objGlobal.OPER_CANCEL = true))
             {
+                objEVS.AuthListOutputReceived += OnEngineOutputLine;
                 sOutData = GlobalOp.sOutputLog;
                 EVSAPIParameters APIParameters = new EVSAPIParameters();
                 APIParameters.IntialiseEVSAPIParameters(m_objGlobal, strucOptType, strucSearch, strucRename, GlobalOp.sUsername, GlobalOp.sPassword,
@@ -116,6 +125,49 @@ namespace Client.ClientEVSOperations
                 GlobalOp.sErrors = result.errors;
             }
             return result;
+        }
+
+        /// <summary>
+        /// Names the operation's files in the temp folder (arguments, stop file, output, errors,
+        /// list of items) after the operation, and sets the retry count.
+        /// </summary>
+        public static void PrepareFiles(GlobalOperation GlobalOp, Util objUtil, string sName)
+        {
+            string fileName = string.Empty;
+            objUtil.VerifyAndReassignFileName(GlobalOp.sAppPath, sName + "_Args", ".txt", ref fileName);
+            GlobalOp.sArgsFile = fileName;
+            fileName = string.Empty;
+            objUtil.VerifyAndReassignFileName(GlobalOp.sAppPath, sName + "_term_" + Util.CurrentUser(GlobalOp.sAppPath), ".txt", ref fileName);
+            GlobalOp.sTerminateFile = fileName;
+            fileName = string.Empty;
+            objUtil.VerifyAndReassignFileName(GlobalOp.sAppPath, "OutputFile_" + sName, ".txt", ref fileName);
+            GlobalOp.sOutputLog = fileName;
+            fileName = string.Empty;
+            objUtil.VerifyAndReassignFileName(GlobalOp.sAppPath, "ErrorFile_" + sName, ".txt", ref fileName);
+            GlobalOp.sErrorLog = fileName;
+            fileName = string.Empty;
+            objUtil.VerifyAndReassignFileName(GlobalOp.sAppPath, sName + "File", ".txt", ref fileName);
+            GlobalOp.sFilesFrom = fileName;
+            GlobalOp.nTotRetryCount = 4;
+            GlobalOp.pWinProcess = Process.GetCurrentProcess();
+        }
+
+        private void OnEngineOutputLine(string line)
+        {
+            if (AuthListOutputReceived == null || line == null || !line.TrimStart().StartsWith("<item"))
+                return;
+            try
+            {
+                XElement item = XElement.Parse(line.Trim());
+                Dictionary<string, string> attributes = new Dictionary<string, string>();
+                foreach (XAttribute attribute in item.Attributes())
+                    attributes[attribute.Name.LocalName] = attribute.Value;
+                AuthListOutputReceived(attributes);
+            }
+            catch (Exception)
+            {
+                // A line that is no complete item (a partial write) carries no entry.
+            }
         }
 
         /// <summary>

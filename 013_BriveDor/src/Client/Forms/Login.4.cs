@@ -669,34 +669,6 @@ namespace Client.Forms
         #endregion
 
         #region Textbox events
-        private void textBox_PvtKeyClick(object sender, KeyEventArgs e)
-        {
-            try
-            {
-                textBox_PvtKey.ForeColor = Color.Black;
-                Application.DoEvents();
-                // The placeholder text is cleared on first input, so it is never taken as a key.
-                if (textBox_PvtKey.Text == "Encryption Key")
-                {
-                    textBox_PvtKey.Text = "";
-                }
-                // Pasting more than 255 characters with Ctrl+V is blocked, and the box is cleared.
-                // Text pasted any other way is still checked by ValidatePrivateKey.
-                if (e.Control && e.KeyCode == Keys.V && Clipboard.ContainsText() && Clipboard.GetText().Length > 255)
-                {
-                    e.Handled = true;
-                    e.SuppressKeyPress = true;
-                    UserControls.MessageBoxForm.Show(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_PVTKEYCANTEXCEED255"), "", UserControls.MessageBoxFormButtons.OK);
-                    textBox_PvtKey.Text = "";
-                }
-                Application.DoEvents();
-            }
-            catch (Exception Ex)
-            {
-                objUtil.Write_Trace("Error in Login.textBox_PvtKeyClick: " + Ex.Message);
-            }
-        }
-
         private void textBox_PvtKeyCnf_MouseDown(object sender, MouseEventArgs e)
         {
             try

@@ -406,7 +406,7 @@ namespace Client.Forms
         /// screens, where "private" asks for the key once and ForcePrivateKey without it also asks
         /// for a confirmation.
         /// </summary>
-        public override void InitialPanelSettings(string strWinType, string encSet)
+        public override void InitialPanelSettings(string strWinType, string encSet = "")
         {
             try
             {

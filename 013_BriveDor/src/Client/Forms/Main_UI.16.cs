@@ -380,10 +380,10 @@ namespace Client.Forms {
                     Sch_LV_Restoreset_Ctrl.Cursor = System.Windows.Forms.Cursors.Default;
                     m_OperComplete.IsGetPropertiesComplete = true;
                 }
-                if (!m_OperComplete.IsGetQuatoComplete) {
+                if (!m_OperComplete.IsGetQuotaComplete) {
                     WriteTerminateFile("GetQuota_term_" + Util.StripSpecialChars(UserDetails.GetUserDetailsObj().sProfilename) + ".txt", "3");
                     Sch_LV_Restoreset_Ctrl.Cursor = System.Windows.Forms.Cursors.Default;
-                    m_OperComplete.IsGetQuatoComplete = true;
+                    m_OperComplete.IsGetQuotaComplete = true;
                 }
                 if (!m_OperComplete.IsMTOComplete) {
                     WriteTerminateFile("mto_term_" + Util.StripSpecialChars(UserDetails.GetUserDetailsObj().sProfilename) + ".txt", "3");

@@ -625,8 +625,8 @@ namespace Client.Forms
             {
                 if (_treeView_Remote == null)
                     return;
-                m_RemoteBrowser = new LocalBrowse("Remote");
-                _treeView_Remote.Model = m_RemoteBrowser;
+                m_FBModel = new FolderBrowserModel("Remote") { DeviceID = _treeView_Remote.DeviceID, bIsLocalBackup = IsLocalTreeview };
+                _treeView_Remote.Model = m_FBModel;
                 _treeView_Remote.Refresh();
             }
             catch (Exception ex)

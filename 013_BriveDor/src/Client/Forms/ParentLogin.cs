@@ -54,7 +54,7 @@ namespace Client.Forms
         /// </summary>
         /// <param name="strWinType"></param>
         /// <param name="encSet"></param>
-        public abstract void InitialPanelSettings(String strWinType, String encSet);
+        public abstract void InitialPanelSettings(String strWinType, String encSet = "");
 
         /// <summary>
         /// Setting the login details

@@ -40,6 +40,32 @@ namespace Client.Utility
         public bool bRsyncEncStorage;
         public bool bPrivateCloud;
 
+        /// <summary>Editions of the product, as IDRIVEAPPLICATION holds them.</summary>
+        public enum BriveDorApplications
+        {
+            BriveDor = 1,
+            BriveDorOLB = 4,
+            BriveDorDataVault = 5,
+            BriveDorBusiness = 6
+        }
+
+        /// <summary>Who runs the program: the account's own client, or a portable drive's user.</summary>
+        public enum ApplicationType
+        {
+            ELMERA = 1,
+            ELMERAUSER = 2,
+            USERADMIN = 3,
+            _DRCADMIN = 4
+        }
+
+        /// <summary>Online edition, and the portable (local drive) editions.</summary>
+        public enum application
+        {
+            Online = 1,
+            Portable = 2,
+            OldPortable = 3
+        }
+
         private UserDetails()
         {
         }
@@ -163,6 +189,8 @@ namespace Client.Utility
         public bool isTrashRestore;
         public bool org_loc_restore;
 
+        public bool IsSystemVersionRestore;
+        public bool IsSearchRestore;
         public bool IsSnapShotRestore { get; set; }
         public bool IsImpersonationRequired { get; set; }
 

@@ -1,7 +1,7 @@
 using Microsoft.Win32;
 using System;
 using System.Windows.Forms;
-using CommonUtilities;
+using System.Drawing;
 using Client.Utility;
 using System.Web;
 using GarviNix.Connect;
@@ -9,10 +9,7 @@ using UserControls;
 
 namespace Client.Forms
 {
-    /// <summary> 
-    /// Summary description for Login.
-    /// </summary>
-    public partial class Login : System.Windows.Forms.Form
+    public partial class LoginThinClient
     {
 		/// <summary>
 		/// Checking the response of Authentication server while login.
@@ -340,6 +337,34 @@ namespace Client.Forms
             catch (Exception ex)
             {
                 oUtil.Write_Trace("Error in Login.btnContinue_Click: " + ex.Message);
+            }
+        }
+
+        private void textBox_PvtKeyClick(object sender, KeyEventArgs e)
+        {
+            try
+            {
+                textBox_PvtKey.ForeColor = Color.Black;
+                Application.DoEvents();
+                // The placeholder text is cleared on first input, so it is never taken as a key.
+                if (textBox_PvtKey.Text == "Encryption Key")
+                {
+                    textBox_PvtKey.Text = "";
+                }
+                // Pasting more than 255 characters with Ctrl+V is blocked, and the box is cleared.
+                // Text pasted any other way is still checked by ValidatePrivateKey.
+                if (e.Control && e.KeyCode == Keys.V && Clipboard.ContainsText() && Clipboard.GetText().Length > 255)
+                {
+                    e.Handled = true;
+                    e.SuppressKeyPress = true;
+                    UserControls.MessageBoxForm.Show(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_PVTKEYCANTEXCEED255"), "", UserControls.MessageBoxFormButtons.OK);
+                    textBox_PvtKey.Text = "";
+                }
+                Application.DoEvents();
+            }
+            catch (Exception Ex)
+            {
+                objUtil.Write_Trace("Error in Login.textBox_PvtKeyClick: " + Ex.Message);
             }
         }
 	}
