@@ -1,4 +1,4 @@
-using BriveDorMessageBox;
+using IDUserControlLib.ViewModels.MessageBoxServices;
 using BriveDor.ViewModels;
 using BriveDor.ViewModels.LoginProcess.AdoptPC;
 using BriveDor.ViewModels.BaseViewModels;
@@ -12,17 +12,14 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
-using Client.Globals;
 using System.Windows.Media.Animation;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Threading;
 using System.Windows.Threading;
 using DralaTec.UserControls.LoginViews;
-using DralaTec.UserControls.LoginViews.MWP; 
 using BriveDor.ViewModels.TCP;
 using Client.Utility;
-using Client.Business;
 using DralaTec.UserControls.ShellViews; 
 
 namespace DralaTec

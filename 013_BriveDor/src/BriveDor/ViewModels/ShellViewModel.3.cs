@@ -14,17 +14,13 @@ using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.ViewModels.ServerBackup;
 
 using IDUserControlLib.ViewModels.MessageBoxServices;
-using IDUserControlLib.ViewModels.Window_Services;
 
-using IDUserControlLib.Views.UserControls;
 using IDUserControlLib.ViewModels.Utility;
 using Client.Utility;
-using BriveDor.ViewModels.RestoreProgress;
 using System.Windows.Controls;
 using BriveDor.Models.RestoreModels;
 using GarviNix.Utility.NetworkManager;
 using System.Diagnostics;
-using BriveDor.ViewModels.Activity;
 
 namespace BriveDor.ViewModels
 {

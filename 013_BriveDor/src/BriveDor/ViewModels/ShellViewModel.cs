@@ -13,13 +13,9 @@ namespace BriveDor.ViewModels
     using GarviNix.Utility;
     using GarviNix;
     using BriveDor.ViewModels.BaseViewModels;
-    using IDUserControlLib.Request;
-    using IDUserControlLib.Response;
-    using IDUserControlLib.Utility;
     using IDUserControlLib.ViewModels.Commands;
     using IDUserControlLib.ViewModels.Utility;
     using BriveDor.ViewModels.LoginProcess;
-    using BriveDor.ViewModels.LoginProcess.Passphrase;
     using BriveDor.ViewModels.ServerBackup;
     using BriveDor.ViewModels.ViewModelServices;
     using BriveDor.Models;

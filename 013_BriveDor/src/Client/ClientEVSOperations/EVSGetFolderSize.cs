@@ -6,15 +6,11 @@ using Client.Utility;
 using System.Threading.Tasks;
 using GarviNix;
 using GarviNix.Utility;
-using GarviNix.Components;
-using BriveDor.Tree;
 using IDUserControlLib.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using BriveDor.ViewModels.LoginProcess;
-using BriveDor.ViewModels.RestoreViewModel;
 using static GarviNix.Utility.Util;
-using IDUserControlLib.ViewModels.RestoreViewModel;
 
 
 namespace Client.ClientEVSOperations

@@ -10,7 +10,6 @@ using BriveDor.ViewModels.ServerBackup.VMWare;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
-using IDUserControlLib.TreeViewControl;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.Windows.Threading;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.ViewModels.Messaging;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.Commands;

@@ -7,7 +7,7 @@ namespace BriveDor.ViewModels.EVSOperations
     using System.Threading;
     using System.Threading.Tasks;
     using System.Web;
-    using Backup.Utility;
+    using global::Backup.Utility;
     using Client.ClientEVSOperations;
     using Client.Utility;
     using GarviNix.AppResource;

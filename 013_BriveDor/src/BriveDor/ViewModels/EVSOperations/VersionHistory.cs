@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BriveDorModels.RestoreModel;
 using Client.Utility;
-using static Client.ClientEVSOperations;
+using Client.ClientEVSOperations;
 using GarviNix.AppResource;
 
 namespace BriveDor.ViewModels.EVSOperations

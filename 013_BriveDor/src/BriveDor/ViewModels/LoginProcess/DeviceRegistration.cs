@@ -11,8 +11,6 @@ namespace BriveDor.ViewModels.LoginProcess
     using GarviNix.MFTEnumeration;
     using GarviNix.TCP;
     using GarviNix.Utility;
-    using BriveDorQS.Modules;
-    using BriveDorQS.Modules.ViewModels;
     using BriveDor.ViewModels.EVSOperations;
     using BriveDor.ViewModels.Utility;
     using BriveDor.ViewModels.ViewModelServices;

@@ -7,13 +7,10 @@ using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.ViewModels.BaseViewModels;
 using IDUserControlLib.ViewModels.Commands;
-using IDUserControlLib.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.Utility;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using GarviNix;
-using IDUserControlLib.ViewModels.Stores;
 using GarviNix.Utility;
-using GarviNix.Localization.Stores;
 
 namespace BriveDor.ViewModels.LoginProcess
 {

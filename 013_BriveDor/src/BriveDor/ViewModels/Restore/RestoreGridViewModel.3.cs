@@ -1,5 +1,4 @@
 using GarviNix;
-using GarviNix.Interfaces;
 using BriveDor.ViewModels;
 using BriveDor.ViewModels.BaseViewModels;
 using IDUserControlLib.ViewModels;
@@ -9,20 +8,14 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using TreeControls.Tree;
 using Client.Utility;
-using DataBuffer.DataModel;
-using GarviNix.Utility.GlobalType;
+using static GarviNix.Utility.GlobalType;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.EVSOperations;
-using TreeControls.Tree.Interfaces;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.Utility;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using GarviNix.TCP;
-using System.Text.Ex;
-using BriveDor.ViewModels.Managers;
-using BriveDor.Helpers;
-using TreeControls.Tree.ViewModels;
 
 namespace BriveDor.ViewModels.Restore
 {

@@ -4,15 +4,12 @@ namespace BriveDor.ViewModels.Restore
 
     using GarviNix;
     using GarviNix.Utility;
-    using BriveDor.UIThemes;
     using BriveDor.ViewModels.Backup;
     using BriveDor.ViewModels.BaseViewModels;
     using BriveDor.ViewModels.EVSOperations;
     using BriveDor.ViewModels.LoginProcess;
-    using BriveDor.ViewModels.UserOptions;
     using BriveDor.ViewModels.Utility;
     using BriveDor.ViewModels.ViewModelServices;
-    using IDUserControlLib.ProgressBar;
     using IDUserControlLib.ViewModels.Commands;
     using IDUserControlLib.ViewModels.MessageBoxServices;
     using IDUserControlLib.ViewModels.Utility;

@@ -4,8 +4,6 @@ using GarviNix.TCP;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.EVSoperations.Manager;
-using BriveDor.ViewModels.Interface;
 using BriveDor.ViewModels.LoginProcess;
 using BriveDor.ViewModels.ServerBackup;
 using BriveDor.ViewModels.ServerBackup.Hyperv;

@@ -1,6 +1,5 @@
 using GarviNix;
 using GarviNix.Utility;
-using BriveDor.Utilities;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Utility;
@@ -20,7 +19,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using GarviNix.Wimlib;
-using BriveDor.ViewModels.DedupeAppVSS;
 using LocalizationUtility = IDUserControlLib.ViewModels.Utility.LocalizationUtility;
 
 namespace BriveDor.ViewModels.Restore

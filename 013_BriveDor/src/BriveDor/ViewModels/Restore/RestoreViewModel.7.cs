@@ -1,16 +1,9 @@
 using BriveDor.Models;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.ViewModels.ContentTabs;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.EVSOperations.NonUI;
 using BriveDor.ViewModels.Utility;
-using BriveDor.ViewModels.ViewModelBase;
 using BriveDor.ViewModels.ViewModelServices;
-using BriveDor.AddOn;
-using BriveDor.ViewModels.EVSOperations.CustomEventArgs;
-using BriveDor.ViewModels.FlashViewModels;
 using BriveDor.Views.MessageViews;
-using IDUserControlLib.ViewModels.ViewModelBase;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
 using System;
@@ -20,9 +13,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using UtilDedup = GarviNix.Utility.UtilDedup;
 using Util = GarviNix.Utility.Util;
-using Client.CommonUtilityServices.Logger;
 using Client.Utility;
-using BriveDor.ViewModels.EVSOperations.ApiUtilities;
 
 namespace BriveDor.ViewModels.Restore
 {

@@ -5,10 +5,8 @@ using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
-using IDUserControlLib.Utility;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.Utility;
-using IDUserControlLib.Views.MessageUserControl;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -17,10 +15,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using TreeControls.ViewModels;
-using static GarviNix.Utility;
-using static GarviNix.Utility.CommonOp;
-using static GarviNix.Utility.GlobalOp;
+using GarviNix.Utility;
 namespace BriveDor.ViewModels.Restore
 {
     public partial class RestoreViewModel : BaseViewModel

@@ -1,7 +1,5 @@
-using BriveDor.ViewModels.ServerBackup.System_Image.Common;
 using BriveDor.ViewModels.Utility;
 using GarviNix.Utility;
-using IDUserControlLib.Models;
 using IDUserControlLib.ViewModels.Utility;
 using System;
 using System.Collections.Concurrent;

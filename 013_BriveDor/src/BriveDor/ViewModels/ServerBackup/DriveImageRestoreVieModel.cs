@@ -20,7 +20,6 @@ using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using BriveDor.ViewModels.ViewUtility;
 using BriveDor.DiskImageBackup;
 using static BriveDor.DiskImageBackup.RestoreUtil;
 using static IDUserControlLib.ViewModels.Utility.LocalizationUtility;

@@ -1,5 +1,3 @@
-using GarviNix.Constants;
-using GarviNix.DirectoryOperation;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.Utility;
@@ -7,20 +5,14 @@ using System;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using BriveDor.ViewModels.Services;
 using GarviNix.TCP;
 using Microsoft.Win32;
 using GarviNix;
 using System.Linq;
-using BriveDor.ViewModels.Logs;
-using GarviNix.XmlStructures;
-using GarviNix.Models;
 using System.Windows;
 using BriveDor.ViewModels.ViewModelServices;
 using System.Windows.Controls;
-using GarviNix.CancelOperation;
 using BriveDor.Views.ReportsView;
-using BriveDor.ViewModels.DataQuota;
 using BriveDor.Views.BackupsetManagerView;
 using System.Management;
 

@@ -1,11 +1,7 @@
 using csharp_aes;
 using GarviNix;
-using GarviNix.Client;
-using GarviNix.Constants;
 using GarviNix.Utility;
 using GarviNix.Utility.UNC;
-using BriveDor.Configs;
-using BriveDor.Logging;
 using BriveDor.Models;
 using BriveDor.ViewModels.BaseViewModels;
 using IDUserControlLib;

@@ -10,16 +10,9 @@ using GarviNix.TCP;
 using GarviNix.Utility;
 using GarviNix.MFTEnumeration;
 using Client.Utility;
-using Client.ViewModels;
-using IDUserControlLib.Customcontrols;
-using BriveDor.ViewModels.Tabs.SettingsTab.ViewModel;
 using LordeRex.Classes;
-using GarviNix.Tabs.Backup;
-using GarviNix.Tabs.BackupSets;
 using System.Threading;
 using System.Windows.Controls;
-using EmailBackup.Utility;
-using Backup_Client.ViewModels;
 
 namespace BriveDor.ViewModels.TCP
 {

@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows;
 using Client;
 using Client.ClientEVSOperations;
-using Client.Properties;
 using Client.Utility;
 using GarviNix.Utility;
 using BriveDorModels.RestoreModel;
@@ -16,7 +15,6 @@ using BriveDor.ViewModels.ViewModelServices;
 using GarviNix.Connect;
 using Newtonsoft.Json.Linq;
 using GarviNix.Wimlib;
-using GarviNix.Feed;
 
 namespace BriveDor.ViewModels.Utility
 {

@@ -1,5 +1,4 @@
 using BriveDor.ViewModels.ViewModelServices;
-using BriveDor.ViewModels.ViewModels.PlanValidity;
 using GarviNix;
 using GarviNix.Connect;
 using GarviNix.Utility;

@@ -7,16 +7,9 @@ using IDUserControlLib.ViewModels.Utility;
 using IDUserControlLib.Views.Windows.NetworkPathBox;
 using BriveDor.ViewModels.Backup;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.ViewModels.DataServices;
-using BriveDor.ViewModels.Exchange;
-using BriveDor.ViewModels.Plugins.Backup;
-using BriveDor.ViewModels.Plugins.OracleDBBackup;
-using BriveDor.ViewModels.Plugins.VMWare;
 using BriveDor.ViewModels.Restore;
 using BriveDor.ViewModels.Utility;
 using BriveDorModels;
-using ServerLib;
-using ServerLib.ValueTypes;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +18,6 @@ using System.Security.AccessControl;
 using System.Threading.Tasks;
 using System.Windows;
 using static GarviNix.Utility.Constants;
-using static BriveDor.ViewModels.Utility.Common;
 using static BriveDor.ViewModels.Utility.CurrentUserData;
 
 namespace BriveDor.ViewModels.ViewModelServices

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ServerBackup;
-using BriveDor.ViewModels.ServerBackup.General;
 using BriveDor.ViewModels.Utility;
 using TreeControls.Tree;
 using BriveDor.ViewModels.ServerBackup.CommonControls;

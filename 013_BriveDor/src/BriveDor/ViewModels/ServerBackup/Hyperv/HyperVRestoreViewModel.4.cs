@@ -1,26 +1,19 @@
-using CommonLibrary.Utilities;
 using GarviNix.AdvanceBackup.HyperV;
 using GarviNix.Utility;
 using BriveDor.Models;
 using BriveDor.Models.DTO;
 using BriveDor.Properties;
-using BriveDor.ViewModels.BackupOperations;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.ViewModels.Commands;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.ModuleProperty;
-using BriveDor.ViewModels.RestoreSourceMachine;
 using BriveDor.ViewModels.ServerBackup.VMWare;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.Views;
 using BriveDor.Views.ServerBackup_Views.Hyperv;
 using IDUserControlLib;
-using IDUserControlLib.UserControls.Backup_Source_UserControl;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
-using IDUserControlLib.Views.Backup_Source_UserControl;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -39,8 +32,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using TreeControls;
 using TreeControls.Tree;
-using Microsoft.Xaml.Behaviors;
-using Microsoft.Xaml.Behaviors.Core;
 using Drawing = System.Drawing;
 
 

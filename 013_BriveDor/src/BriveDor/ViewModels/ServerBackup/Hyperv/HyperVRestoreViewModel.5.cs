@@ -6,13 +6,10 @@ using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Restore;
 using BriveDor.ViewModels.ServerBackup.VMWare;
-using BriveDor.ViewModels.StartupServices.StartupServices;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib;
-using IDUserControlLib.Interfaces;
-using IDUserControlLib.UControls.DialogBox;
 using IDUserControlLib.ViewModels;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
@@ -30,9 +27,7 @@ using System.Windows;
 using TreeControls.Tree;
 using System.Windows.Input;
 using System.Globalization;
-using BriveDor.CustomControls.Utility;
 using BriveDor.Models.ServerBackup.Oracle;
-using BriveDor.ViewModels.ServerBackup.Oracle;
 
 namespace BriveDor.ViewModels.ServerBackup.Hyperv
 {

@@ -1,8 +1,6 @@
-using GarviNix.Models;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.Logout;
 using BriveDor.ViewModels.Restore;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.Utility;

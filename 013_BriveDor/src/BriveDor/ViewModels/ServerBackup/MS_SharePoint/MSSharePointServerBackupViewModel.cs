@@ -21,7 +21,6 @@ using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.FolderSelection;
-using GarviNix.Utility.Modal;
 using BriveDorModels;
 using static GarviNix.Utility.Constants;
 using IDUserControlLib;

@@ -1,4 +1,3 @@
-using Microsoft.Xaml.Behaviors.Core;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,7 +12,6 @@ using BriveDor.ViewModels.BaseViewModels;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.Utility;
 using IDUserControlLib.ViewModels.MessageBoxServices;
-using BriveDor.Themes;
 
 using TreeControls.Tree;
 using BriveDor;
@@ -30,11 +28,9 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using BriveDor.ViewModels.EVSOperations;
 using FileInfo = System.IO.FileInfo;
-using BriveDor.RestoreGridImages;
 using System.Runtime.InteropServices;
 using System.IO.Compression;
 using System.Reflection.Emit;
-using OracleBackup;
 
 namespace BriveDor.ViewModels.ServerBackup.VMWare
 {

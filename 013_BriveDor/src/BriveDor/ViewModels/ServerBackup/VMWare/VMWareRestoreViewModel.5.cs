@@ -1,11 +1,9 @@
 using GarviNix.Utility;
 
-using BriveDor.ViewModels.BaseViewModels.Command;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 
-using IDUserControlLib.UserControls;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
 
@@ -24,8 +22,6 @@ using System.IO;
 using static VmwareBackup.VmwareStreamingClient;
 using TreeControls.Tree;
 using System.Timers;
-using BriveDor.ViewModels.BaseViewModels.BaseViewModels;
-using GarviNix.ObjLog;
 using GarviNix.AppResource;
 using System.ServiceProcess;
 using System.Collections;

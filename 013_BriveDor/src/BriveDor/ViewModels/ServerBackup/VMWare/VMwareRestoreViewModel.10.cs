@@ -4,7 +4,6 @@ using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Restore;
 using BriveDor.ViewModels.Utility;
-using IDUserControlLib.StyleDictionary.Custom_Controls;
 using IDUserControlLib.ViewModels.Utility;
 using System;
 using System.Collections.Generic;

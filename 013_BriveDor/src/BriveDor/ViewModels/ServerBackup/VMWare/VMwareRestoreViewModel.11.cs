@@ -1,5 +1,4 @@
 using Client.ClientEVSOperations;
-using Client.BackUpEngine;
 using Client.Utility;
 using GarviNix;
 using GarviNix.TCP;
@@ -20,7 +19,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using VmwareBackup;
-using static BriveDor.ViewModels.ServerBackup.SQLViewModel;
 using TreeControls.Tree;
 namespace BriveDor.ViewModels.ServerBackup.VMWare
 {

@@ -3,10 +3,8 @@
 using Client;
 using GarviNix;
 using GarviNix.Utility;
-using BriveDor.Helper;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.Messages;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;

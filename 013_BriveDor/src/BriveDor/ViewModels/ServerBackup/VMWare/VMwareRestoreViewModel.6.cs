@@ -17,9 +17,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using TreeControls.Tree;
-using VMWareViewModel;
+using static BriveDor.ViewModels.ServerBackup.VMWare.VMWareViewModel;
 using VmwareBackup;
-using VmwareBackup.VmwareStreamingClient;
+using static VmwareBackup.VmwareStreamingClient;
 
 namespace BriveDor.ViewModels.ServerBackup.VMWare
 {

@@ -2,7 +2,6 @@ using AdvanceBackup;
 using GarviNix;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using BriveDorBurn.ViewModels.Controls.ServerBackup.ServerBackup;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;

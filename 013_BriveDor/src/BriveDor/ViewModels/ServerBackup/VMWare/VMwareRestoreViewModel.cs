@@ -1,6 +1,3 @@
-using GarviNix.Communication;
-using GarviNix.Models;
-using GarviNix.Models.Configuration.ConfigRoot;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;
@@ -14,8 +11,6 @@ using BriveDor.Views.Windows.Server_Backup.Restore.Bare;
 using BriveDor.Views.Windows.Server_Backup.VMWare;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.Utility;
-using IDUserControlLib.Views.Controls;
-using IDUserControlLib.Views.Controls.Bare;
 using Newtonsoft.Json;
 using Sync.RestoreAndForgetPassword;
 using System;
@@ -35,9 +30,8 @@ using System.Windows.Interop;
 using System.Xml;
 using TreeControls.Tree;
 using VmwareBackup;
-using VmwareBackup.VmwareStreamingClient;
+using static VmwareBackup.VmwareStreamingClient;
 using static GarviNix.Utility.Util;
-using static BriveDor.ViewModels.ServerBackup.ServerBackupOperation;
 using static BriveDor.ViewModels.ServerBackup.VMWare.VMWareViewModel;
 
 namespace BriveDor.ViewModels.ServerBackup.VMWare

@@ -1,16 +1,13 @@
 using System;
 using IDUserControlLib.ViewModels;
-using IDUserControlLib.ViewModels.Helpers;
 using IDUserControlLib.ViewModels.Commands;
 using System.Windows;
 using System.Windows.Media.Animation;
-using BriveDorColorTheme;
 using BriveDor.Views;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.ViewModels.ServerBackup.VMWare;
 using System.Windows.Threading;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.Helpers;
 
 
 namespace BriveDor.ViewModels.ServerBackup.VMWare

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using TreeViewControl.Tree;
+using TreeView.Controls.Tree;
 
 namespace DralaTec.CustomControls.TreeView.TreeViewReferences
 {

@@ -9,7 +9,7 @@ using System.Windows.Forms;
 using GarviNix.AppResource;
 using GarviNix.Utility;
 using BriveDor.ViewModels.Utility;
-using TreeViewControl.Tree;
+using TreeView.Controls.Tree;
 
 namespace DralaTec.CustomControls.TreeView.TreeViewReferences
 {

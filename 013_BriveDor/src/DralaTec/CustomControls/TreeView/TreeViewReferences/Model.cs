@@ -6,7 +6,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using GarviNix.Utility;
 using System.IO;
-using TreeViewControl.Tree;
+using TreeView.Controls.Tree;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GarviNix.AppResource;

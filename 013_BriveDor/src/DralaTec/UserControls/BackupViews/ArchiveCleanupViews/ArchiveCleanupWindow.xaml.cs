@@ -1,7 +1,4 @@
-using BriveDorConstants;
 using BriveDor.ViewModels;
-using DralaTec.UserControls.BackupViews.DeleteViews;
-using Microsoft.Xaml.Behaviors.Input;
 using System.Windows;
 using System.Windows.Controls;
 
