@@ -10,8 +10,8 @@ namespace TreeControls.Tree
 {
     /// <summary>
     /// A list view that shows a tree: the rows are the visible nodes, indented by Level. Root is
-    /// a hidden node whose children are the top rows. When a node is expanded for the first time
-    /// the Model is asked for its children, which it hands back with SetChildren.
+    /// a hidden node (without item) whose children are the top rows. When a node is expanded for
+    /// the first time the Model is asked for its children, which it hands back with SetChildren.
     /// </summary>
     public class TreeList : ListView
     {
@@ -25,7 +25,7 @@ namespace TreeControls.Tree
 
         public TreeList()
         {
-            Root = new TreeNode(this, null, new TreeDetails { Name = string.Empty, FullPath = "/", ResType = TreeDetails.ResourceType.Root });
+            Root = new TreeNode(this, null, null);
             Root.IsExpandedOnce = true;
             Root.HasChildren = true;
             ItemsSource = rows;
@@ -101,6 +101,30 @@ namespace TreeControls.Tree
         public void AddChildren(TreeNode parent, IEnumerable<TreeDetails> items)
         {
             SetChildren(parent, items, true);
+        }
+
+        /// <summary>
+        /// Puts existing nodes (with what is under them) under parent, in the given order.
+        /// </summary>
+        public void AddChildren(TreeNode parent, IEnumerable<TreeNode> nodes)
+        {
+            parent = parent ?? Root;
+            foreach (TreeNode node in nodes)
+            {
+                node.ParentNode = parent;
+                node.Tree = this;
+                parent.Children.Add(node);
+                if (parent == Root || (parent.IsExpanded && rows.Contains(parent)))
+                {
+                    int index = IndexAfter(parent);
+                    rows.Insert(index++, node);
+                    if (node.IsExpanded)
+                    {
+                        foreach (TreeNode visible in VisibleUnder(node))
+                            rows.Insert(index++, visible);
+                    }
+                }
+            }
         }
 
         /// <summary>

@@ -301,5 +301,18 @@ namespace Client.Utility
         public string fUserName = string.Empty;
         public string WimIndexes = string.Empty;
         public string wlib = string.Empty;
+        // Progress of a running backup or restore (the service's progress item), as the WPF
+        // app's progress views read it.
+        public string FileName = string.Empty;
+        public string FileSize = string.Empty;
+        public string FileCompletedSize = string.Empty;
+        public string FileRemainingSize = string.Empty;
+        public string FileTotalPercentage = string.Empty;
+        public string FileTotalElapse = string.Empty;
+        public string FileTotalLeft = string.Empty;
+        public long FileBackedupFilesCount = 0;
+        public long FileRemainingFilesCount = 0;
+        public string DiskImageCompFiles = string.Empty;
+        public string DiskImageRemFiles = string.Empty;
     }
 }

@@ -313,6 +313,8 @@ namespace BriveDor.ViewModels.Restore
         {
             try
             {
+                if (allowAddElement)
+                    LoadChildren(parent as TreeNode, treeList);
                 string Restoreset;
                 bool bRestoresetExists;
                 StringBuilder builder = new StringBuilder();
@@ -358,7 +360,7 @@ namespace BriveDor.ViewModels.Restore
                     {
                         // The file name comes from RestoreFileName, which AssignTreeviewType sets
                         // for each view.
-                        Restoreset = Path.Combine(ObjUtil.AppPath, ObjUtil.IBCOMMON, ObjUtil.Username, RestoreFileName + ".txt");
+                        Restoreset = Path.Combine(CurrentUserData.AppPath, ObjUtil.IBCOMMON, CurrentUserData.Username, RestoreFileName + ".txt");
                         bRestoresetExists = File.Exists(Restoreset);
                         if (bRestoresetExists)
                         {

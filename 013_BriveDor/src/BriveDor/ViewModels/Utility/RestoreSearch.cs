@@ -99,7 +99,7 @@ namespace BriveDor.ViewModels.Utility
         /// <param name="start"></param>
         /// <param name="frestype"></param>
         /// <param name="FromPrevButton"></param>
-        public async void cont_Search(bool IsLocalSearch, string start = "0", string frestype = "", bool FromPrevButton = false)
+        public async System.Threading.Tasks.Task cont_Search(bool IsLocalSearch, string start = "0", string frestype = "", bool FromPrevButton = false)
         {
             ExecuteThread exeThread = new ExecuteThread();    // ExecuteThread CLass Object for Calling ExecuteThreadMethods
             GlobalOperation glbOperation = new GlobalOperation();    // GlobalOperation CLass Object for Calling Methods

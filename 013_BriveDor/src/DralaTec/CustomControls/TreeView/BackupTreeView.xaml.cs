@@ -1,5 +1,6 @@
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Backup;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

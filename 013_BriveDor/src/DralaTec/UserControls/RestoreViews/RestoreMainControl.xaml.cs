@@ -1,6 +1,7 @@
 using BriveDor.ViewModels.EVSOperations;
 using DralaTec.UserControls.ShellViews;
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Restore;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

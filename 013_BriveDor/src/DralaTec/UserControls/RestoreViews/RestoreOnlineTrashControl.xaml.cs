@@ -1,5 +1,6 @@
 using TreeControls.Tree;
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Restore;
 using System.Windows;
 using System.Windows.Controls;
 

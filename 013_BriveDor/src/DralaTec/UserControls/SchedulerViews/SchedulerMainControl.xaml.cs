@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DralaTec.CustomControls;
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Scheduler;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 
 namespace DralaTec.UserControls.SchedulerViews

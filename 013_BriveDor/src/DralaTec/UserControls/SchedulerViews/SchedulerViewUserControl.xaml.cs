@@ -1,4 +1,5 @@
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Scheduler;
 using System.Windows.Controls;
 
 namespace DralaTec.UserControls.SchedulerViews

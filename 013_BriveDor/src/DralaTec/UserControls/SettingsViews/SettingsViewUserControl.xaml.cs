@@ -10,6 +10,7 @@ using System.Windows.Input;
 using DralaTec.CustomControls;
 using DralaTec.CustomControls.TreeView;
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Settings;
 using BriveDor.ViewModels.Utility;
 
 namespace DralaTec.UserControls.SettingsViews

@@ -10,6 +10,7 @@ using GarviNix.AppResource;
 using GarviNix.Utility;
 using BriveDor.ViewModels.Utility;
 using TreeView.Controls.Tree;
+using BriveDor.ViewModels.Settings;
 
 namespace DralaTec.CustomControls.TreeView.TreeViewReferences
 {

@@ -1,4 +1,5 @@
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.Backup;
 using System.Windows;
 using System.Windows.Controls;
 
