@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Reflection;
 using System.Windows.Input;
@@ -32,6 +33,14 @@ namespace BriveDor.ViewModels
             if (key >= Key.NumPad0 && key <= Key.NumPad9)
                 return ((char)('0' + (key - Key.NumPad0))).ToString();
             return string.Empty;
+        }
+    
+        /// <summary>
+        /// An empty collection in place of the list (the bound view drops its rows at once).
+        /// </summary>
+        public static ObservableCollection<T> ClearAllItems<T>(this ObservableCollection<T> items)
+        {
+            return new ObservableCollection<T>();
         }
     }
 }

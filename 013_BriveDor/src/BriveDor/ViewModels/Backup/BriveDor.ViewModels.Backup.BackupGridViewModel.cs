@@ -97,7 +97,7 @@ namespace BriveDor.ViewModels.Backup
 			{
 				treeViewWindow = new TreeViewWindow(LocalizationUtility.GetLocalizedMessage("LBLSELECTFILESFORBKP"), "", true, true, true, null, FolderSelectionType.All, false, this.SelectedTreeViewItems.ToList<string>(), FileSelectionType.None, true, "");
 			}
-			this.ModifyBackupSet(treeViewWindow, obj);
+			this.ModifyBackupSetExecute(obj, treeViewWindow);
 		}
 
 		private List<string> CreateDefaultBackupset()
