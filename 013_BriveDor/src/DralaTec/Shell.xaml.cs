@@ -54,10 +54,10 @@ namespace DralaTec
             // Removing the handler before adding it stops LaunchAdoptPCWindow from being
             // subscribed twice, so one request cannot open two dialogs.
             viewModel.LaunchAdoptPC -= LaunchAdoptPCWindow;
-            viewModel.OTPWindowOpenRecieved += ViewModel_OTPWindowOpenRecieved;
+            viewModel.OTPWindowOpenReceived += ViewModel_OTPWindowOpenRecieved;
             viewModel.BarCodeWindowOpenReceived += ViewModel_BarCodeWindowOpenReceived;
             viewModel.LaunchAdoptPC += LaunchAdoptPCWindow;
-            viewModel.NormalizWindowEvent += ViewModel_NormalizWindowEvent;
+            viewModel.NormalizeWindowEvent += ViewModel_NormalizWindowEvent;
 
             // Captured on the constructing (UI) thread. The view model events may fire on other
             // threads, and Send marshals them back here synchronously.

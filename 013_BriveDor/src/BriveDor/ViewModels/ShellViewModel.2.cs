@@ -962,7 +962,7 @@ namespace BriveDor.ViewModels
         /// <summary>
         /// singleton object of the shell view model
         /// </summary>
-        public static ShellViewModel Instance(string[] args)
+        public static ShellViewModel Instance(string[] args = null)
         {
             // Only the first call creates the instance; args passed on later calls are ignored.
             if (instance == null)

@@ -20,7 +20,6 @@ using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.Views.BusinessAccount;
 using IDUserControlLib.ViewModels;
-using IDUserControlLib.ViewModels.BaseViewModels;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
 using Newtonsoft.Json.Linq;

@@ -539,7 +539,7 @@ param;
             }
         }
 
-        public async void UserQuotaCommandExecute(object o)
+        public async void CloudDriveQuotaCommandExecute(object o)
         {
 
             try
@@ -558,7 +558,7 @@ param;
             }
             catch (Exception exception)
             {
-                objUtil.Write_UITrace("Error in ShellViewModel.UserQuotaCommandExecute: " + exception.Message.ToString());
+                objUtil.Write_UITrace("Error in ShellViewModel.CloudDriveQuotaCommandExecute: " + exception.Message.ToString());
             }
         }
 
