@@ -34,7 +34,7 @@ namespace BriveDor.ViewModels.Backup
     /// with the shared view model services and the background service. Its many event subscriptions
     /// are made in the constructor and are never removed here.
     /// </summary>
-    public class BackupViewModel : BaseViewModel
+    public partial class BackupViewModel : BaseViewModel
     {
         public RelayCommand SelectBackupLocationCommand { get; set; }
         public RelayCommand NextScheduleEventCommand { get; set; }

@@ -12,6 +12,9 @@ namespace BriveDor.ViewModels.Utility
         #region public constants
         #region Schedule files
         public const string IBCOMMON = "IBCOMMON";
+        public const string BACKSLASH = "\\";
+        public const string USERNAME = "UserName";
+        public const string LocalPortableDrive = "LocalPortableDrive";
         /// <summary>
         /// The internal setter lets this assembly replace the default file name; other assemblies
         /// can only read it.

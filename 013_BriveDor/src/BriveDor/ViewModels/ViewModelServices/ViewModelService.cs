@@ -32,7 +32,7 @@ namespace BriveDor.ViewModels.ViewModelServices
     /// other code changes its properties to trigger them. Many bool setters work as one-shot
     /// triggers rather than stored state, so read each setter before relying on the getter.
     /// </summary>
-    public sealed class ViewModelService : BaseViewModel
+    public sealed partial class ViewModelService : BaseViewModel
     {
         static readonly object padlock = new object();
         private static ViewModelService instance = null;
