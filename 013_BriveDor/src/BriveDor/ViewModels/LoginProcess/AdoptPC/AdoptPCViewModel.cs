@@ -17,7 +17,7 @@ using GarviNix.TCP;
 
 namespace BriveDor.ViewModels.LoginProcess.AdoptPC
 {
-    public class AdoptPCViewModel : BaseViewModel, IAdoptViewModel
+    public partial class AdoptPCViewModel : BaseViewModel, IAdoptViewModel
     {
         public event ChangeViewEventHandler ChangeView;
         public event CloseWindowEventHandler CloseWindow;
