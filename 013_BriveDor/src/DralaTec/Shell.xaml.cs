@@ -4,8 +4,6 @@ using BriveDor.ViewModels.LoginProcess.AdoptPC;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.Utility;
 using DralaTec.UserControls.ShellViews.OTPVerificationWindow;
-using DralaTec.UserControls.ShellViews.SerialNumber;
-using DralaTec.UserControls.ShellViews.UserNameCheckWindow;
 using DralaTec.UserPreferences;
 using System;
 using System.ComponentModel;
@@ -19,6 +17,8 @@ using System.Threading;
 using System.Windows.Threading;
 using DralaTec.UserControls.LoginViews;
 using BriveDor.ViewModels.TCP;
+using BriveDor.ViewModels.Settings;
+using IDUserControlLib.ViewModels.Utility;
 using Client.Utility;
 using DralaTec.UserControls.ShellViews; 
 

@@ -43,7 +43,7 @@ namespace BriveDor.ViewModels.Backup
         SyncdeletePopUp frmSyncDelete;
         long nFileCount;
 
-        public ArchiveCleanupViewModel(List<string> lstSelectedItems)
+        public ArchiveCleanupViewModel(List<string> lstSelectedItems = null)
         {
             bgwArchiveCleanup = new BackgroundWorker();
             this.CleanUpNowButtonContent = LocalizationUtility.GetLocalizedMessage("MSG_BTN_CLEANUP").TrimStart('&');

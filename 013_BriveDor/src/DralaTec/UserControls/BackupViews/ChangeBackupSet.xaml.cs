@@ -15,7 +15,7 @@ namespace DralaTec.UserControls.BackupViews
             InitializeComponent();
             // Binds to the same singleton BackupViewModel as the backup screen, so edits here show
             // there at once.
-            this.DataContext = BriveDorViewModels.ViewModelServices.ViewModelService.Instance.BackupViewModel;
+            this.DataContext = BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.BackupViewModel;
         }
     }
 }
