@@ -67,7 +67,7 @@ namespace IDUserControlLib
         /// <param name="driveFilters">paths checked when the window opens</param>
         /// <param name="searchEnabled">a box where a path can be typed</param>
         /// <param name="searchText">path highlighted (and typed in the box) when the window opens</param>
-        public TreeViewWindow(string title, string defaultName, bool folderMode, bool mapDrive, bool folderOnly, DirectoryNodeViewModel dirNodeViewModel,
+        public TreeViewWindow(string title, string defaultName, bool folderMode, bool mapDrive, bool folderOnly = false, DirectoryNodeViewModel dirNodeViewModel = null,
             FolderSelectionType folderSelectionType = FolderSelectionType.Standard, bool searchEnabled = false, List<string> driveFilters = null,
             FileSelectionType fileSelectionType = FileSelectionType.None, bool independentFileSearchEnabled = false, string searchText = "")
         {

@@ -13,9 +13,9 @@ namespace IDUserControlLib.ViewModels.MessageBoxServices
         // success
         Success, SuccessMessageAlert,
         // warning
-        W, Warning, WARNING, PopupWarning, WarningPopup, WarningMessageAlert, Exclamation,
+        W, W0007, Warning, WARNING, PopupWarning, WarningPopup, WarningMessageAlert, Exclamation,
         // error
-        E, Error, ERROR, ERROR_DIALOG, ERROR_POPUP, ErrorMessage, InfoError, Failed, SaveFailed,
+        E, E0001, Error, ERROR, ERROR_DIALOG, ERROR_POPUP, ErrorMessage, InfoError, Failed, SaveFailed,
         DeviceErrorPopup,
         // questions (Yes / No)
         Ask, Question, QUESTION, YesNo, YES_NO, WARNING_YES_NO, Confirmation, OkCancel, Delete,
@@ -50,7 +50,7 @@ namespace IDUserControlLib.ViewModels.MessageBoxServices
         ConfirmationPopup, Confirm, QuestionType, OK, OKONLY, OK_ONLY, Int, Localize, FormSize,
         Danger, ERROR, Error, Warning, Notify, Tray, TOPMOST, RotatingLoader, VIEWLOGTIP,
         ErrorReportWindow, Backup, BackupRestore, Restore, Schedule, Scheduler, Settings,
-        SettingView, Preferences, TileView
+        SettingView, Preferences, TileView, FormSize24NoHeader
     }
 
     /// <summary>
