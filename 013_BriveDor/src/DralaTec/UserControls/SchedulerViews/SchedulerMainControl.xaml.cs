@@ -2,8 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DralaTec.CustomControls;
-using BriveDorViewModels.ViewModels;
-using BriveDorMessageBox;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.Scheduler;
+using IDUserControlLib.ViewModels.MessageBoxServices;
 
 namespace DralaTec.UserControls.SchedulerViews
 {
