@@ -314,5 +314,7 @@ namespace Client.Utility
         public long FileRemainingFilesCount = 0;
         public string DiskImageCompFiles = string.Empty;
         public string DiskImageRemFiles = string.Empty;
+        public string FileTotalQuota = string.Empty;
+        public string FileUsedQuota = string.Empty;
     }
 }

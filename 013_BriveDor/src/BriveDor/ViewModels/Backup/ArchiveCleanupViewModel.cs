@@ -16,6 +16,7 @@ using IDUserControlLib.ViewModels.Utility;
 using System.Threading;
 using System.Threading.Tasks;
 using BriveDor.Views.UserControls.Settings;
+using DralaTec;
 
 namespace BriveDor.ViewModels.Backup
 {

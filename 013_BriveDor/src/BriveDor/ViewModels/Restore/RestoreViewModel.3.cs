@@ -31,6 +31,7 @@ using BriveDor.ViewModels;
 using System.Security.Cryptography;
 
 using ExchDBBkp;
+using DralaTec;
 #endregion
 
 namespace BriveDor.ViewModels.Restore

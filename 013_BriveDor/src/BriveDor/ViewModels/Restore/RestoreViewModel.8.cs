@@ -10,6 +10,7 @@ using IDUserControlLib.ViewModels.Utility;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using DralaTec;
 
 namespace BriveDor.ViewModels.Restore
 {

@@ -30,6 +30,7 @@ using Forms = System.Windows.Forms;
 using System.Windows.Input;
 using static System.Windows.Window;
 using MessageBox = IDUserControlLib.ViewModels.MessageBoxServices.BriveDorMessageBoxForm;
+using DralaTec;
 
 namespace BriveDor.ViewModels.Settings
 {

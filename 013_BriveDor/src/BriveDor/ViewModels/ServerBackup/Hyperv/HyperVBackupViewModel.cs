@@ -30,7 +30,7 @@ using Util = GarviNix.Utility.Util;
 using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 using CurrentUserData = BriveDor.ViewModels.Utility.CurrentUserData;
 using ProgressParser = BriveDor.ViewModels.Utility.ProgressParser;
-using AttributeDetails = BriveDor.ViewModels.Utility.AttributeDetails;
+using AttributeDetails = Client.Utility.AttributeDetails;
 
 namespace BriveDor.ViewModels.ServerBackup.Hyperv
 {

@@ -2787,7 +2787,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
             {
                 string messageArr;
 
-                BriveDor.ViewModels.Utility.AttributeDetails backUpSetDetails = ProgressParser.GetAttributeDetailsFromXml(response.Contents.Split(new string[] { "::" }, StringSplitOptions.None), "backup");
+                Client.Utility.AttributeDetails backUpSetDetails = ProgressParser.GetAttributeDetailsFromXml(response.Contents.Split(new string[] { "::" }, StringSplitOptions.None), "backup");
                 if (backUpSetDetails.fDesc == "MSG_RETRYING")
                 {
                     string desc = LocalizationUtility.GetLocalizationString(backUpSetDetails.fDesc);

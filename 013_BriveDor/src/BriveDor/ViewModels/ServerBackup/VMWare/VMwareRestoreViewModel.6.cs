@@ -395,7 +395,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
                         try
                         {
-                            BriveDor.ViewModels.Utility.AttributeDetails attrDetails = BriveDor.ViewModels.Utility.ProgressParser.GetAttributeDetailsFromXml(arrContents, "backup");
+                            Client.Utility.AttributeDetails attrDetails = BriveDor.ViewModels.Utility.ProgressParser.GetAttributeDetailsFromXml(arrContents, "backup");
                             // The backup type is worked out from the set name's prefix or suffix,
                             // or from the numeric progress code in the first field: 23 means
                             // Express, 5 means Local, 1 means Online. If the first field is not a
