@@ -18,6 +18,8 @@ namespace GarviNix.BackupRestore
         public string OS { get; set; }
         public string Location { get; set; }
         public string UID { get; set; }
+        public string CreationTime { get; set; }
+        public string IPAddress { get; set; }
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 
 namespace GarviNix.TCP
@@ -17,6 +18,14 @@ namespace GarviNix.TCP
             this.username = username;
             this.profilename = profile;
         }
+
+        /// <summary>With the cleanup settings as name and value (the remote manager's, or the settings tab's).</summary>
+        public RemoteManagArchiveCleanupCommand(string username, string profile, string contents, IDictionary<string, string> settings) : this(username, profile, contents)
+        {
+            JObjectContent = settings;
+        }
+
+        public IDictionary<string, string> JObjectContent { get; set; }
 
         public string UserName
         {

@@ -26,6 +26,15 @@ namespace GarviNix.TCP
             this.SchContent = content;
         }
 
+        /// <summary>With the schedules that were deleted, which the service removes.</summary>
+        public RemoteManageSchCommand(string usernme, string bckupSetName, string content, string profile, string contents, string deletedContents)
+            : this(usernme, bckupSetName, content, profile, contents)
+        {
+            DeletedSchContent = deletedContents;
+        }
+
+        public string DeletedSchContent { get; set; }
+
         public string UserName
         {
             get

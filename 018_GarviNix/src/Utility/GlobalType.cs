@@ -444,6 +444,11 @@ namespace GarviNix.Utility
             public bool delete;
 
             public bool snapshotSize;
+
+            /// <summary>Kind of the last result of the page before (paged search), and whether
+            /// the search runs again after a delete.</summary>
+            public string frestype;
+            public bool fromsearchdelete;
         }
         /// <summary>
         /// An unset field here holds DateTime.MinValue rather than null, unlike the string pair in

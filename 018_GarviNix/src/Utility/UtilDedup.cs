@@ -47,6 +47,9 @@ namespace GarviNix.Utility
         /// Set from outside; nothing in this class reads or writes it.
         /// </summary>
         public bool IsDedupServer { get; set; }
+
+        /// <summary>Whether the signed-in account's storage is its cloud drive (set by the client).</summary>
+        public bool IsCloudDrive { get; set; }
         
         /// <summary>
         /// AutoResetEvent releases one waiter per Set and then resets, so each wait consumes one

@@ -84,11 +84,11 @@ namespace GarviNix.Wifi
         }
 
         /// <summary>
-        /// Joins a wireless network by its stored profile.
+        /// Reaches the device at a server path (\\address) without signing in.
         /// </summary>
-        public bool ConnectToWifiDevice(string ssid)
+        public ConnectionStatus ConnectToWifiDevice(string serverPath)
         {
-            return Netsh("wlan connect name=\"" + ssid + "\"").Any(l => l.IndexOf("success", StringComparison.OrdinalIgnoreCase) >= 0);
+            return ToStatus(ConnectionManager.ConnectToUncPath(serverPath, null, null, ConnectionMode.Temporary));
         }
 
         /// <summary>

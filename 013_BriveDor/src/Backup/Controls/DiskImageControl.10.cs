@@ -10,6 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using BriveDor.DiskImageBackup;
 using Client.Utility;
+using Client.Forms;
 using GarviNix.AdvanceBackup.DiskImage;
 using GarviNix.AppResource;
 using GarviNix.TCP;

@@ -322,7 +322,7 @@ namespace Backup.Forms
 
                 // The stored computer name and the TCP nickname update are written only when the
                 // server reports success. Both use the trimmed, upper-case name.
-                if (objBMgmt.CreateNewBucket_API(objGlobal.sUsername, nickName, osFullVersion, objGlobal.sprofilename, out bucketInfo, out bucketCreationError))
+                if (objBMgmt.CreateNewBucket_API(objGlobal.sUsername, nickName, osFullVersion, objGlobal.sprofilename, ref bucketInfo, ref bucketCreationError))
                 {
                     this.objUtil.SetCompName(objGlobal.sUsername, nickName.Trim().ToUpperInvariant(), false);
                     GarviNix.TCP.TCPClientWrapper.Instance.SendMessage(new GarviNix.TCP.UpdateNickName(objGlobal.sUsername, nickName.Trim().ToUpperInvariant(), ""));

@@ -826,7 +826,7 @@ namespace Client.ClientEVSOperations
                                                         // The estimate is 136 divided by the rate in Mb/s,
                                                         // divided by 60 to give minutes. Example: at 4 Mb/s,
                                                         // 136 / 240 = 0.5666, rounded to 0.57 minutes.
-                                                        decimal fMin = Decimal.Div(136, fSize * 60);
+                                                        decimal fMin = Decimal.Divide(136, fSize * 60);
                                                         fMin = Math.Round(fMin, 2);
                                                         // The whole minutes and the leftover seconds are
                                                         // split from the rounded value. Example: 0.57 gives

@@ -13,6 +13,7 @@ using System.Management;
 using Client.Forms;
 using GarviNix.Utility;
 using Client.Utility;
+using BriveDor.ViewModels.EVSOperations;
 
 namespace Client.ClientEVSOperations
 {

@@ -26,7 +26,9 @@ namespace AdvanceBackup
         SystemRestore,
         VMwareBackup,
         VMwareRestore,
-        Office
+        Office,
+        Office365Backup,
+        Office365Restore
     }
 
     /// <summary>The signed-in account the screens work for.</summary>

@@ -13,6 +13,9 @@ namespace Client.Forms
     {
         public bool isDisconnectEnabled;
 
+        /// <summary>The arrow at the window's top that points at what it belongs to.</summary>
+        public PictureBox pictArrowCap = new PictureBox();
+
         public DisconnectForm()
         {
             FormBorderStyle = FormBorderStyle.None;
@@ -20,6 +23,8 @@ namespace Client.Forms
             StartPosition = FormStartPosition.Manual;
             BackColor = Color.White;
             Name = "DisconnectForm";
+            pictArrowCap.SetBounds(20, 0, 16, 10);
+            Controls.Add(pictArrowCap);
             Deactivate += DisconnectForm_Deactivate;
         }
 

@@ -12,6 +12,7 @@ using System.Linq;
 using Client.Utility;
 using GarviNix.Connect;
 using UserControls.Utility;
+using AppResource = GarviNix.AppResource;
 
 namespace Client.Forms
 {

@@ -599,7 +599,7 @@ namespace Client.Forms
 
                 // The result is not used. Only the side effects of the encode call count, and
                 // errors are traced and then swallowed.
-                sResult = mthEVSEncode.cont_EVSEncode();
+                sResult = mthEVSEncode.cont_EVSEncode().ToString();
             }
             catch (Exception ex)
             {

@@ -97,16 +97,16 @@ namespace Client.Forms
                 strLdap = "";
                 // The display name prefers the e-mail login name. It falls back to the stored user
                 // name when the e-mail name is blank.
-                util.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "EmailUserName", ref strLdap);
+                util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "EmailUserName", ref strLdap);
                 strUserName = "";
-                util.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "UserName", ref strUserName);
+                util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref strUserName);
                 if (strLdap.Trim() == "")
                     strLdap = strUserName;
-                util.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "StatusKey", ref saveStatus);
+                util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "StatusKey", ref saveStatus);
                 // The SSO flag is read from the application path, but RemoteLogout is read from
                 // the log path. Both use the same user subfolder.
-                util.ReadUserProfile(globalOperation.sAppPath + LoginThinClient.IBCOMMON + "\\" + strUserName + "\\", LoginThinClient.IBWINSERVERINI, LoginThinClient.ELMERAIDRIVE, "ISSSOACCOUNT", ref IsItSSO);
-                util.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\" + strUserName + "\\", LoginThinClient.IBWINSERVERINI, LoginThinClient.ELMERAIDRIVE, "RemoteLogout", ref RemoteLogout);
+                util.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\" + strUserName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISSSOACCOUNT", ref IsItSSO);
+                util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\" + strUserName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "RemoteLogout", ref RemoteLogout);
                 Size = new System.Drawing.Size(630, 470);
                 if (IsItSSO == "1")
                 {
@@ -134,7 +134,7 @@ namespace Client.Forms
                     lblCommonHeader.Text = "Sign in to BriveDor";
                     lblSwitchAcc.Visible = false;
 
-                    util.Read_File(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\" + strUserName.Trim() + "\\", strUserName.Trim() + ".txt", ref UserPass);
+                    util.Read_File(globalOperation.sLogPath + IBCOMMON + "\\" + strUserName.Trim() + "\\", strUserName.Trim() + ".txt", ref UserPass);
                     UserPass = GarviNix.Utility.Util.DecryptPwd(UserPass);
                     textBox_Username.Text = strLdap;
                     textBox_Username.Enabled = false;
@@ -168,7 +168,7 @@ namespace Client.Forms
                 }
                 m_mainUI.LoginLocation(this);
                 OnSaveStatusUpdated();
-                util.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "UserName", ref strUserName);
+                util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref strUserName);
                 // After a remote logout the window has to be shown here, because no user action
                 // opened it.
                 if (RemoteLogout == "1")
@@ -521,9 +521,9 @@ namespace Client.Forms
             {
                 string sTime = string.Empty;
                 if (!bIsPvtKey)
-                    objUtil.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "LTRYTIME_" + sUsername, ref sTime);
+                    objUtil.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LTRYTIME_" + sUsername, ref sTime);
                 else
-                    objUtil.ReadUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "PTRYTIME_" + sUsername, ref sTime);
+                    objUtil.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PTRYTIME_" + sUsername, ref sTime);
 
                 if (!string.IsNullOrEmpty(sTime))
                 {
@@ -553,7 +553,7 @@ namespace Client.Forms
                 // no stamp writes its start time under the password key. Hour, minute and second
                 // are written without padding. The reader parses each field as a number, so that
                 // is fine.
-                objUtil.WriteUserProfile(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "LTRYTIME_" + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
+                objUtil.WriteUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LTRYTIME_" + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
 
                 // A return of 0 means the window has just started. Callers should read it as "no
                 // time elapsed yet", not as "no lockout".
@@ -597,7 +597,7 @@ namespace Client.Forms
                     Client.Utility.GlobalOperation globalOperation = new Client.Utility.GlobalOperation();
                     // The value "3" is written to the scheduler terminate file when the user
                     // switches account.
-                    objUtil.WriteintoUTF8file(globalOperation.sAppPath, LoginThinClient.SCH_TERM_FILE, "3", true);
+                    objUtil.WriteintoUTF8file(globalOperation.sAppPath, SCH_TERM_FILE, "3", true);
                     this.lbl_SSO.Visible = (APP_ID == "1") ? true : false;
                     this.lbl_SSO.Enabled = true;
                     if (OtpWindowNote.Visible)
@@ -710,7 +710,7 @@ namespace Client.Forms
                 {
                     string sRetValue = string.Empty;
                     Client.Utility.GlobalOperation globalOperation = new Client.Utility.GlobalOperation();
-                    objUtil.ReadFromIni(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", "AutoComp.ini", "AppLoginWifi", "UserName", ref sRetValue);
+                    objUtil.ReadFromIni(globalOperation.sLogPath + IBCOMMON + "\\", "AutoComp.ini", "AppLoginWifi", "UserName", ref sRetValue);
                     // Previously used Wi-Fi user names are kept as one comma-separated INI value.
                     // A name is appended only if it is not already there, and leading or trailing
                     // commas are trimmed before saving.
@@ -718,7 +718,7 @@ namespace Client.Forms
                     if (!prevValues.Contains(txtWifiUsername.Text))
                     {
                         sRetValue = sRetValue + "," + txtWifiUsername.Text;
-                        objUtil.WriteIntoIni(globalOperation.sLogPath + LoginThinClient.IBCOMMON + "\\", "AutoComp.ini", "AppLoginWifi", "UserName", sRetValue.Trim(','));
+                        objUtil.WriteIntoIni(globalOperation.sLogPath + IBCOMMON + "\\", "AutoComp.ini", "AppLoginWifi", "UserName", sRetValue.Trim(','));
                     }
                     this.txtWifiUsername.Invalidate();
                     // The autocomplete source is replaced only when at least one name is stored.
@@ -744,8 +744,8 @@ namespace Client.Forms
         {
             string strMachineName = string.Empty;
             Client.Utility.GlobalOperation globalOperation = new Client.Utility.GlobalOperation();
-            objUtil.ReadUserProfile(globalOperation.sAppPath + LoginThinClient.IBCOMMON + "\\", LoginThinClient.IBWINIDRIVEINI, LoginThinClient.ELMERAIDRIVE, "UserName", ref strMachineName);
-            objUtil.ReadUserProfile(globalOperation.sAppPath + LoginThinClient.IBCOMMON + "\\" + strMachineName + "\\", LoginThinClient.IBWINSERVERINI, LoginThinClient.ELMERAIDRIVE, "ISSSOACCOUNT", ref IsItSSO);
+            objUtil.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref strMachineName);
+            objUtil.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\" + strMachineName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISSSOACCOUNT", ref IsItSSO);
 
             // The user name and password are captured before pictDisconnect_MouseUp clears the
             // form, so they can be put back afterwards. An empty name falls back to the stored

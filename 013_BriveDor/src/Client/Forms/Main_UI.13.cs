@@ -469,7 +469,7 @@ namespace Client.Forms
                             {
                                 // Snapshot restores pass the snapshot date range and always run as
                                 // non-search.
-                                objUIRestore.cont_Restore(otherRestore, sWriteRestoreSet, version, false, this.isTrashRestoreClicked, this.IsSnapshotSearch, cibDeviceId.DeviceID, new GarviNix.Utility.GlobalType.SnapshotDetail { startDate = this.SnapShotStartDate, endDate = this.SnapShotEndDate }, issearchrestore:false);
+                                objUIRestore.cont_Restore(otherRestore, sWriteRestoreSet, version, false, this.isTrashRestoreClicked, this.IsSnapshotSearch, cibDeviceId.DeviceID, new GarviNix.Utility.GlobalType.SnapshotDetail { startDate = this.SnapShotStartDate, endDate = this.SnapShotEndDate }, IssearchRestore:false);
                             }
                             else
                             {

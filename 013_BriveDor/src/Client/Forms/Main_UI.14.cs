@@ -385,7 +385,7 @@ namespace Client.Forms
                 }
                 else
                 {
-                    Main_UI.ShowNotSelected(Util.MessageBoxOperation.Delete);
+                    ShowNotSelected(Util.MessageBoxOperation.Delete);
                 }
             }
             catch (Exception ex)

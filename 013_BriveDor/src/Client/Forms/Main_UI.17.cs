@@ -26,6 +26,7 @@ using GarviNix.Connect;
 using GarviNix.MFTEnumeration;
 using GarviNix.Utility;
 using GarviNix.AppResource;
+using BriveDor.ViewModels.TCP;
 
 namespace Client.Forms
 {

@@ -263,6 +263,15 @@ namespace Client.Forms
         /// </returns>
         public static bool ContainsString(this ComboBox.ObjectCollection collecton, string item, bool ignoreCase) => collecton.Cast<object>().Any(entry => entry is string i && string.Compare(i, item, ignoreCase) == 0);
 
+        /// <summary>Runs the action on the combo box's own thread.</summary>
+        public static void InvokeIfRequired(this ComboBox comboBox, MethodInvoker action)
+        {
+            if (comboBox.InvokeRequired)
+                comboBox.Invoke(action);
+            else
+                action();
+        }
+
         #endregion AllMethods
     }
 

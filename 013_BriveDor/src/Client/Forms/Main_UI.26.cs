@@ -734,7 +734,7 @@ namespace Client.Forms
             pnl_DiskImgProgress.Visible = false;
             try
             {
-                diskImageForm.DiskImageControl.BckupStopped();
+                diskImageForm.DiskImageControl.BckupStopped = true;
             }
             catch
             {

@@ -673,12 +673,12 @@ namespace Client.Forms
             GetMyFilesSet();
         }
 
-        private void updateRefID(string refid)
+        internal void updateRefID(string refid)
         {
             SearchRefIds.Add(refid);
         }
 
-        private void updatefrestype(string frestype)
+        internal void updatefrestype(string frestype)
         {
             SearchFrestypes.Add(frestype);
         }
@@ -738,7 +738,7 @@ namespace Client.Forms
 
         private void UpdateSearchBarText(string sKey)
         {
-            SearchBar.WaterMarkText = LocalizationUtility.GetLocalizedMessage(sKey);
+            toolTips.SetToolTip(SearchBar.m_RoundTextbox, LocalizationUtility.GetLocalizedMessage(sKey));
         }
 
         private void SearchBar_txt_KeyPress(object sender, KeyPressEventArgs e)

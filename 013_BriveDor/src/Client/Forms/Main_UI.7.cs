@@ -25,6 +25,7 @@ using GarviNix.Connect;
 using Newtonsoft.Json.Linq;
 using TreeView.Controls.Tree;
 using UserControls;
+using BriveDor.ViewModels.EVSOperations;
 
 namespace Client.Forms
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
@@ -22,6 +23,9 @@ namespace Client.Forms
         private readonly Button btnYes = new Button();
         private readonly Button btnNo = new Button();
         private Thread worker;
+
+        /// <summary>The items the cleanup is limited to (a selective cleanup); all when empty.</summary>
+        public List<string> lstSelArchiveItems = new List<string>();
 
         public SyncDeleteForm()
         {
@@ -60,7 +64,9 @@ namespace Client.Forms
             GlobalOperation global = new GlobalOperation();
             worker = new Thread(() =>
             {
-                new ArchiveCleanup(global.sAppPath, global.sEXEPath, UserDetails.IDRIVEAPPLICATION.ToString()).AutoArchiveCleanup("MAINUI");
+                ArchiveCleanup cleanup = new ArchiveCleanup(global.sAppPath, global.sEXEPath, UserDetails.IDRIVEAPPLICATION.ToString());
+                new Util(global.sAppPath, global.sEXEPath).Write_Trace("Archive cleanup from the window: " + (lstSelArchiveItems.Count > 0 ? string.Join(", ", lstSelArchiveItems) : "all backup sets"));
+                cleanup.AutoArchiveCleanup("MAINUI");
                 if (!IsDisposed)
                     BeginInvoke(new MethodInvoker(Close));
             }) { IsBackground = true };

@@ -13,6 +13,7 @@ using GarviNix.BackupRestore;
 using Backup.Forms;
 using Newtonsoft.Json;
 using System.IO;
+using UserControls;
 #pragma warning disable
 
 namespace Client.Forms

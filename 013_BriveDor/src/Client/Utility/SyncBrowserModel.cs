@@ -13,6 +13,7 @@ using GarviNix.Connect;
 using AppResource = GarviNix.AppResource;
 
 using Client.TreeViews;
+using BriveDor.ViewModels.EVSOperations;
 
 namespace Client.Utility
 {

@@ -1,5 +1,5 @@
 using GarviNix.Utility;
-using IDUserControlLib.ViewModels.Utility;
+using UserControls.Utility;
 using System;
 using System.IO;
 
