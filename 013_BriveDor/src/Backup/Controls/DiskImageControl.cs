@@ -27,7 +27,7 @@ namespace Backup.Controls
                 {
                     objUtil.Write_Trace("DiskImageControl.DiskImgCheckForCancel: Check for cancel to hide progress.");
                     string sBackupCancelled = string.Empty;
-                    Util.FileReadLineAll(GlobalOp.sLogPath, "sch_term_diskimg.txt", true, System.Text.Encoding.UTF8, 1, out sBackupCancelled);
+                    Util.FileReadLineAll(GlobalOp.sLogPath, "sch_term_diskimg.txt", true, System.Text.Encoding.UTF8, 1, ref sBackupCancelled);
                     // Only the exact value "3", ignoring surrounding whitespace, counts as a
                     // cancelled backup. Any other content leaves the progress panel as it is.
                     if (sBackupCancelled.Trim() == "3")
