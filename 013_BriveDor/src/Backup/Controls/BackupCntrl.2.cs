@@ -12,6 +12,8 @@ using Client.Utility;
 using UserControls;
 using UserControls.Utility;
 using GarviNix.MFTEnumeration;
+using BriveDor.ViewModels.TCP;
+using BriveDor.ViewModels.Utility;
 namespace Backup.Controls
 {
     public partial class BackupCntrl : UserControl

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using GarviNix.Utility;
+using GarviNix.Utility.TaskBarAnimator;
 using Client.Utility;
 using UserControls.Utility;
 using GarviNix.TCP;
@@ -120,7 +121,7 @@ namespace Backup.Controls
 
                 TCPClientWrapper.Instance.SendMessage(new BkpRestStopCommand(glb.sUsername, true, "1"));
                 ShowBackupProgressPanel(false);
-                TaskBarAnimator.TaskBarHelper.ShowStatus("0");
+                TaskBarHelper.ShowStatus("0");
 
                 if (bDiskImageRunning == DiskImageOpType.CrossPlatform)
                 {
@@ -667,9 +668,9 @@ namespace Backup.Controls
                     sPassword = savedWifiDetails.Password;
                 }
                 else sUserName = "admin";
-                // The connect result is overwritten straight away by the authenticate result, so
-                // only the second call's status drives the switch below.
-                iRetStatus = WifiManager.Instance.ConnectToWifiDevice(sServerIP);
+                // Only the authenticate call's status drives the switch below; the connect
+                // call's own result is not looked at.
+                WifiManager.Instance.ConnectToWifiDevice(sServerIP);
                 iRetStatus = WifiManager.Instance.AuthenicateWifiDevice(sServerIP, sUserName, sPassword, out lstRemoteFolder);
             }
             switch (iRetStatus)

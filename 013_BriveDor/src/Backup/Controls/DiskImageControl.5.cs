@@ -22,6 +22,7 @@ using UserControls.Utility;
 using AdvanceBackup;
 
 using Client.Utility;
+using Backup.Forms;
 using System.Diagnostics.Eventing.Reader;
 using System.Xml;
 using System.Runtime.CompilerServices;

@@ -10,6 +10,7 @@ using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Client.Utility;
+using Backup.Forms;
 using BriveDor.DiskImageBackup;
 using UserControls;
 using UserControls.Utility;

@@ -606,7 +606,7 @@ namespace Backup.Controls.SettingsTabControls
                 if (bCanContinue)
                 {
                     SaveExcludes();
-                    Backup.Client.Forms.Main_UI oMain = (Backup.Client.Forms.Main_UI)Application.OpenForms["Main_UI"];
+                    Client.Forms.Main_UI oMain = (Client.Forms.Main_UI)Application.OpenForms["Main_UI"];
                     oMain.DisplaySaveChangesPopup(true);
                     oMain.ShowHideRestoreLoc();
                     TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.GetUserQuota, string.Empty));

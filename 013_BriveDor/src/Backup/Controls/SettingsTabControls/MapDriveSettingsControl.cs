@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GarviNix;
 using GarviNix.Utility;
 using GarviNix.Utility.UNC;
 using System.Windows.Forms;
