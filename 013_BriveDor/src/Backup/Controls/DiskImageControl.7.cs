@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using Backup.Forms;
+using Client.Forms;
 using GarviNix.Utility;
 using UserControls;
 
