@@ -15,6 +15,7 @@ using GarviNix.AdvanceBackup.DiskImage;
 using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
+using GarviNix.Utility.TaskBarAnimator;
 using Newtonsoft.Json;
 using UserControls;
 using UserControls.Utility;
