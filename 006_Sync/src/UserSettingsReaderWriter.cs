@@ -35,9 +35,12 @@ namespace Sync
 
         /// <summary>
         /// Replaces the key's line, or adds it; the file and its folder are made when missing.
+        /// An empty path (no user signed in, PathEngine) names no file: nothing is written.
         /// </summary>
         public static void SetConfigurationValue(string sFilePath, string sKey, string sValue)
         {
+            if (string.IsNullOrEmpty(sFilePath))
+                return;
             lock (fileLock)
             {
                 List<string> lines = File.Exists(sFilePath) ? new List<string>(File.ReadAllLines(sFilePath, Encoding.UTF8)) : new List<string>();

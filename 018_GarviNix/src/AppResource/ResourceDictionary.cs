@@ -112,7 +112,7 @@ namespace GarviNix.AppResource
                 { "DumpPath", "IBDump" },
                 { "ImgThumbFileName", "ImgThumbDump.txt" },
                 { "VideoThumbFileName", "VideoThumbDump.txt" },
-                { "StrPortable", "Portable" },
+                { "StrPortable", "ElmeRa" },
                 { "StrPortablePath", "ElmeRaPortable" },
                 { "MenuVersionFileNamePrefix", "Version_" },
                 { "BackupNowSetName", "BackupNow" },

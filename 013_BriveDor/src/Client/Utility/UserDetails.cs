@@ -295,6 +295,8 @@ namespace Client.Utility
         public string fBkupstart = string.Empty;
         public string fDesc = string.Empty;
         public string fCount = string.Empty;
+        public string DiskImageCompFiles = string.Empty;
+        public string DiskImageRemFiles = string.Empty;
         public string fTotalQuota = string.Empty;
         public string fUsedQuota = string.Empty;
         public string fQuotaError = string.Empty;

@@ -124,7 +124,7 @@ namespace UserControls.Utility
             string text = manager.resourceManager.GetString(name.ToUpperInvariant(), manager.CurrentCulture);
             if (text == null)
                 return null;
-            return text.Contains("{0}") ? string.Format(text, Util.ProductName) : text;
+            return text.Replace("{0}", Util.ProductName);
         }
     }
 }
