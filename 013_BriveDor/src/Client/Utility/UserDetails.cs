@@ -314,8 +314,6 @@ namespace Client.Utility
         public string FileTotalLeft = string.Empty;
         public long FileBackedupFilesCount = 0;
         public long FileRemainingFilesCount = 0;
-        public string DiskImageCompFiles = string.Empty;
-        public string DiskImageRemFiles = string.Empty;
         public string FileTotalQuota = string.Empty;
         public string FileUsedQuota = string.Empty;
     }
