@@ -8,7 +8,7 @@ namespace GarviNix.AppResource
     /// Holds only public const strings, so every value is compiled into each referencing assembly;
     /// changing a text here needs those assemblies rebuilt to see it.
     /// </summary>
-    public class MKeys
+    public partial class MKeys
     {
         public const string MENU_SYNC_STATUS_PAUSE = "Pause";
         public const string MENU_SYNC_STATUS_RESTORE = "Restore";
