@@ -81,6 +81,14 @@ namespace GarviNix
             return text;
         }
 
+        /// <summary>
+        /// The tray's messages by number: 5, the system proxy is off (auto-detect found none).
+        /// </summary>
+        public static string ShowMessage(int messageId)
+        {
+            return messageId == 5 ? GarviNix.Localization.LocalizationResourceManager.GetLocalizedMessage(RKeys.MSG_PROXYSETTINGSDISABLED) : string.Empty;
+        }
+
         private static bool IsElmeRa
         {
             get

@@ -332,6 +332,8 @@ namespace GarviNix.AppResource
         public const string MSG_USER_DETAILS_REMOVE_WARNING                 = "Warning: Please note that except for the {0} account you are currently logged in with, your scheduled backup jobs from other accounts will no longer happen in this computer.";
         public const string MSG_SETTINGS_CHANGED                            = "Would you like to save the changes made?";
         public const string MSG_PVTKEYVERIFICATIONFAILED                    = "Unable to continue the operation as the private encryption key verification has failed.";
+        public const string EVS_ERR_DEVICE_DEL_REPLCAE_PVTKEYFAIL           = " The private encryption key verification has failed, as this computer was deleted or replaced in your account. Sign in again to continue.";
+        public const string EVS_ERR_DEVICE_DEL_REPLCAE_PVTKEYFAIL_NON_DEDUP = " The private encryption key verification has failed, as the encryption key of your account was changed. Sign in again with the new key to continue.";
         public const string MSG_DELETESELECTED                              = "Would you like to remove the selected item(s)?";
         public const string MSG_FORCEBACKUPRESTART                          = "Backupset content is changed during ongoing backup operation. Do you like to restart with backup with existing change?";
         public const string MSG_DELETE_ALLITEMS                             = "Would you like to remove all item(s)?";

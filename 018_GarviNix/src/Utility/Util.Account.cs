@@ -459,13 +459,13 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Sends the error report form (name, e-mail, phone, message) for the account.
+        /// Sends the error report form (e-mail, phone, subject, message) for the account.
         /// </summary>
-        public bool SendErrorReport(string userName, string name, string email, string phone, string message)
+        public bool SendErrorReport(string userName, string email, string phone, string subject, string message)
         {
             string reply = PostToServer("error_report", new NameValueCollection
             {
-                { "uid", userName }, { "name", name }, { "email", email }, { "phone", phone }, { "message", message },
+                { "uid", userName }, { "email", email }, { "phone", phone }, { "subject", subject }, { "message", message },
                 { "os", GetOperatingSystem() }, { "version", GetAppVersion() }
             });
             return reply != null;
