@@ -2,17 +2,14 @@ namespace LorsaRel.ViewModels
 {
 	using GarviNix;
 	using GarviNix.AppResource;
-	using GarviNix.Base;
 	using GarviNix.Connect;
 	using GarviNix.Log;
 	using GarviNix.Scheduler;
-	using GarviNix.Selective;
 	using GarviNix.Utility;
 	using IDUserControlLib.ViewModels.BaseViewModels;
 	using IDUserControlLib.ViewModels.Commands;
 	using IDUserControlLib.ViewModels.MessageBoxServices;
 	using IDUserControlLib.ViewModels.Utility;
-	using IDUserControlLib.Views.Utility;
 	using Ionic.Zip;
 	using System;
 	using System.Collections.Generic;
@@ -1469,7 +1466,7 @@ namespace LorsaRel.ViewModels
 			{
 				string sServerAddress = ResourceDictionary.Resources.GetResource("Server");
 				HttpConnect httpCon = new HttpConnect(this.AppPath, this.AppPath);
-				if (httpCon.ExecutePost(sServerAddress, @"/brivedor/app/getRemoteIP", string.Empty, false, "POST", ref sResponse, "application/x-www-form-urlencoded"))
+				if (httpCon.ExecutePost(sServerAddress, @"/brivedor/app/getRemoteIP", string.Empty, false, "POST", out sResponse, "application/x-www-form-urlencoded"))
 				{
 					this.ObjUtil.Write_Trace("Gateway: " + sResponse);
 
@@ -1764,7 +1761,7 @@ namespace LorsaRel.ViewModels
 				}
 
 				HttpConnect httpCon = new HttpConnect(this.AppPath, this.ExePath);
-				if (httpCon.ExecutePost(strServerAddress, strPageName, strArgument, false, "POST", ref strResponse, "application/x-www-form-urlencoded"))
+				if (httpCon.ExecutePost(strServerAddress, strPageName, strArgument, false, "POST", out strResponse, "application/x-www-form-urlencoded"))
 				{
 					return true;
 				}

@@ -1,14 +1,9 @@
 using GarviNix;
-using GarviNix.ApplicationConstants;
 using GarviNix.AppResource;
-using GarviNix.CommonServices.Dedup;
 using GarviNix.Connect;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using GarviNix.Utility.NetworkManager;
-using GarviNix.Utility.Scheduler;
-using GarviNix.Utility.StorageUtil;
-using BriveDorTheme.ViewModels;
 using LorsaRel.View_Models;
 using LorsaRel.ViewModels.TCP;
 using LorsaRel.ViewModels.Utility;
@@ -2992,7 +2987,7 @@ namespace LorsaRel.ViewModels
                 }
                 bProxyStatus = this.GetProxyStatus();
                 HttpConnect objCom = new HttpConnect(this.AppPath, this.ExePath);
-                if (objCom.ExecutePost(strServerName, strParam, "", bProxyStatus, "POST", ref ErrorMsg, "application/x-www-form-urlencoded"))
+                if (objCom.ExecutePost(strServerName, strParam, "", bProxyStatus, "POST", out ErrorMsg, "application/x-www-form-urlencoded"))
                 {
                     //Success
                     ErrorMsg = ErrorMsg.Trim(new char[] { '\n', '\r' });
@@ -4472,7 +4467,7 @@ namespace LorsaRel.ViewModels
                 // and "version" from the JSON reply. A reply whose version text carries the
                 // server's "enter application name" or "no application with the given name"
                 // wording is treated as no update.
-                objHttpCon.ExecutePost("www.updates.example", "/brivedor/app/getAppVersionAndSetup?", "appname=" + HttpUtility.UrlEncode(AppName), bProxyStatus, "POST", ref strResult, "application/x-www-form-urlencoded");
+                objHttpCon.ExecutePost("www.updates.example", "/brivedor/app/getAppVersionAndSetup?", "appname=" + HttpUtility.UrlEncode(AppName), bProxyStatus, "POST", out strResult, "application/x-www-form-urlencoded");
                 strResult = strResult.Trim();
                 ObjUtil.Write_TrayTrace("CheckForNewVersion call: " + strResult.Trim());
                 strSetupName = Util.GetJsonAttribValue("setupname", strResult);

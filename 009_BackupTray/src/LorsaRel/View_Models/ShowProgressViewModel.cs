@@ -1,13 +1,10 @@
 using GarviNix;
 using GarviNix.AppResource;
 using GarviNix.Localization;
-using GarviNix.Services;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using LorsaRel.ViewModels.TCP;
 using LorsaRel.ViewModels.Utility;
-using IDUserControlLib.Lib;
-using IDUserControlLib.Utils;
 using IDUserControlLib.ViewModels.BaseViewModels;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.MessageBoxServices;

@@ -11,8 +11,6 @@ using System.Windows;
 using System.Globalization;
 using LorsaRel.View_Models;
 using System.Threading;
-using GarviNix.Schedule;
-using GarviNix.BriveDorScheduleTask;
 using GarviNix.AppResource;
 
 namespace LorsaRel.ViewModels.Utility
