@@ -24,6 +24,12 @@ namespace LorsaRel.View_Models
             disablequotatray
         }
 
+        /// <summary>
+        /// A named delegate (not Action&lt;DesktopNotification&gt;), so that the service loads
+        /// without the window's WPF base.
+        /// </summary>
+        public delegate void GridVisibilityHandler(DesktopNotification window);
+
         private static readonly object _lock = new object();
         private static TrayViewModelService _instance;
 
@@ -70,7 +76,7 @@ namespace LorsaRel.View_Models
         public event Action<string> UpdateSyncUpdateStatusEvent;
         // Told by the notification window.
         public event Action ShowUpgradeWindowEvent;
-        public event Action<DesktopNotification> SetGridVisibilityEvent;
+        public event GridVisibilityHandler SetGridVisibilityEvent;
         public event Action<string> UpdateScheduledTimeEvent;
         public event Action<bool> BackupStatusVisible;
 
