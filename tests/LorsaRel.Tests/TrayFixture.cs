@@ -19,7 +19,7 @@ namespace LorsaRel.Tests
     public class TrayCollection : ICollectionFixture<TrayFixture> { }
 
     /// <summary>
-    /// The tray as its app starts it, in this process: signed in as User, its helpers made on a UI
+    /// The tray as its app starts it, in this process: signed in as User (also its profile), its helpers made on a UI
     /// thread whose dispatcher runs (the tray's), linked to the service's TCP server; the main
     /// program is a second client of that server (MainProgram). The cloud stand-in is the product's
     /// server (named by the resource override file).
@@ -36,6 +36,9 @@ namespace LorsaRel.Tests
 
         public TrayFixture()
         {
+            // The tray runs for its Windows profile (TrayViewModel sets it); one of its own keeps the
+            // service's clients of this test apart from other programs' on this machine.
+            Util.SetCurrentProfileUser(User);
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;

@@ -99,7 +99,7 @@ namespace LorsaRel.Tests
             try
             {
                 service.QuotaHelper.QuotaTimerExecute(true);
-                Assert.True(TrayFixture.Eventually(() => { lock (icons) return icons.Count >= 2; }, 15), "the icon did not change");
+                Assert.True(TrayFixture.Eventually(() => { lock (icons) return icons.Count >= 2; }), "the icon did not change");
                 service.QuotaHelper.QuotaTimerExecute(false);
                 int count;
                 lock (icons)
