@@ -728,7 +728,7 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Whether a program runs under the given profile (its processes' owner).
+        /// Whether the program runs under the given profile (its process owner).
         /// </summary>
         public static bool IsExeRunning(string exeName, string profileName)
         {
