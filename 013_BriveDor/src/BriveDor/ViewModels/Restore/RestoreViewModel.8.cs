@@ -1,27 +1,16 @@
 using GarviNix;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using BriveDor.Services;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.ViewModels.Bindabletest;
-using BriveDor.ViewModels.ClickOnce;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.Exchange;
-using BriveDor.ViewModels.HelperServices;
-using BriveDor.ViewModels.LiveBackup;
-using BriveDor.ViewModels.OracleUserControl;
-using BriveDor.ViewModels.RestoreRTO;
-using BriveDor.ViewModels.SharePoint3;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.Commands;
-using IDUserControlLib.ViewModels.CommonCMWindow;
-using IDUserControlLib.ViewModels.MenuUserControl;
 using IDUserControlLib.ViewModels.MessageBoxServices;
-using IDUserControlLib.ViewModels.ProductCustomization;
 using IDUserControlLib.ViewModels.Utility;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using DralaTec;
 
 namespace BriveDor.ViewModels.Restore
 {

@@ -8,9 +8,9 @@ using System.Threading;
 using System.Windows.Forms;
 using GarviNix.AppResource;
 using GarviNix.Utility;
-using BriveDorViewModels.Theme_Management;
-using BriveDorViewModels.Utility;
-using TreeViewControl.Tree;
+using BriveDor.ViewModels.Utility;
+using TreeView.Controls.Tree;
+using BriveDor.ViewModels.Settings;
 
 namespace DralaTec.CustomControls.TreeView.TreeViewReferences
 {
