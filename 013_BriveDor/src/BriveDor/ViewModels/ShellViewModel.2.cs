@@ -5,21 +5,11 @@ using GarviNix.Localization;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using GarviNix.Utility.NetworkManager;
-using BriveDor.ViewModels.BackupModule.BackgroundOperations.RestoreOperations;
 using BriveDor.ViewModels.BaseViewModels;
-using BriveDor.ViewModels.Commands;
-using BriveDor.ViewModels.Configuration;
-using BriveDor.ViewModels.LoginModule;
 using BriveDor.ViewModels.LoginProcess;
-using BriveDor.ViewModels.PopupViews;
 using BriveDor.ViewModels.TCP;
-using BriveDor.ViewModels.ThemeModule;
-using BriveDor.ViewModels.UpgradeProcess;
 using BriveDor.ViewModels.Utility;
-using BriveDor.ViewModels.ViewModelAdapters;
-using BriveDor.ViewModels.ViewModelMessaging;
 using BriveDor.ViewModels.ViewModelServices;
-using BriveDor.ViewModels.WindowStateObjects.OBC;
 using IDUserControlLib.ViewModels.Commands;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -35,7 +25,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using static BriveDor.ViewModels.BackupModule.BackgroundOperations.RestoreOperations.RestoreExclusionWithFolderStructure;
 using static BriveDor.ViewModels.ViewModelServices.ViewModelService;
 using RelayCommand = IDUserControlLib.ViewModels.Commands.RelayCommand;
 
@@ -973,7 +962,7 @@ namespace BriveDor.ViewModels
         /// <summary>
         /// singleton object of the shell view model
         /// </summary>
-        public static ShellViewModel Instance(string[] args)
+        public static ShellViewModel Instance(string[] args = null)
         {
             // Only the first call creates the instance; args passed on later calls are ignored.
             if (instance == null)

@@ -40,6 +40,32 @@ namespace Client.Utility
         public bool bRsyncEncStorage;
         public bool bPrivateCloud;
 
+        /// <summary>Editions of the product, as IDRIVEAPPLICATION holds them.</summary>
+        public enum BriveDorApplications
+        {
+            BriveDor = 1,
+            BriveDorOLB = 4,
+            BriveDorDataVault = 5,
+            BriveDorBusiness = 6
+        }
+
+        /// <summary>Who runs the program: the account's own client, or a portable drive's user.</summary>
+        public enum ApplicationType
+        {
+            ELMERA = 1,
+            ELMERAUSER = 2,
+            USERADMIN = 3,
+            _DRCADMIN = 4
+        }
+
+        /// <summary>Online edition, and the portable (local drive) editions.</summary>
+        public enum application
+        {
+            Online = 1,
+            Portable = 2,
+            OldPortable = 3
+        }
+
         private UserDetails()
         {
         }
@@ -163,6 +189,8 @@ namespace Client.Utility
         public bool isTrashRestore;
         public bool org_loc_restore;
 
+        public bool IsSystemVersionRestore;
+        public bool IsSearchRestore;
         public bool IsSnapShotRestore { get; set; }
         public bool IsImpersonationRequired { get; set; }
 
@@ -267,11 +295,26 @@ namespace Client.Utility
         public string fBkupstart = string.Empty;
         public string fDesc = string.Empty;
         public string fCount = string.Empty;
+        public string DiskImageCompFiles = string.Empty;
+        public string DiskImageRemFiles = string.Empty;
         public string fTotalQuota = string.Empty;
         public string fUsedQuota = string.Empty;
         public string fQuotaError = string.Empty;
         public string fUserName = string.Empty;
         public string WimIndexes = string.Empty;
         public string wlib = string.Empty;
+        // Progress of a running backup or restore (the service's progress item), as the WPF
+        // app's progress views read it.
+        public string FileName = string.Empty;
+        public string FileSize = string.Empty;
+        public string FileCompletedSize = string.Empty;
+        public string FileRemainingSize = string.Empty;
+        public string FileTotalPercentage = string.Empty;
+        public string FileTotalElapse = string.Empty;
+        public string FileTotalLeft = string.Empty;
+        public long FileBackedupFilesCount = 0;
+        public long FileRemainingFilesCount = 0;
+        public string FileTotalQuota = string.Empty;
+        public string FileUsedQuota = string.Empty;
     }
 }

@@ -3,7 +3,6 @@ using LordeRex;
 using GarviNix;
 using GarviNix.Utility;
 using BriveDor.Models;
-using BriveDor.Utility;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.Views;
@@ -13,10 +12,7 @@ using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
-using IDUserControlLib.Views.FolderSelection;
 using BriveDor.ViewModels.Backup;
-using BriveDor.ViewModels.Dashboard;
-using IDUserControlLib.Utility;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -34,6 +30,7 @@ using Forms = System.Windows.Forms;
 using System.Windows.Input;
 using static System.Windows.Window;
 using MessageBox = IDUserControlLib.ViewModels.MessageBoxServices.BriveDorMessageBoxForm;
+using DralaTec;
 
 namespace BriveDor.ViewModels.Settings
 {

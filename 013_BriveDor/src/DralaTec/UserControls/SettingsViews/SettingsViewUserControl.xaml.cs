@@ -9,8 +9,9 @@ using System.Windows.Shapes;
 using System.Windows.Input;
 using DralaTec.CustomControls;
 using DralaTec.CustomControls.TreeView;
-using BriveDorViewModels.ViewModels;
-using BriveDorViewModels.Utility;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.Settings;
+using BriveDor.ViewModels.Utility;
 
 namespace DralaTec.UserControls.SettingsViews
 {
