@@ -86,7 +86,7 @@ namespace AdvMonitor.Tests
             File.WriteAllText(trigger, "1");
             try
             {
-                for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(200))
+                for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(50))
                 {
                     // Test programs of this machine may sign other accounts in meanwhile, and rewrite
                     // the settings file.
