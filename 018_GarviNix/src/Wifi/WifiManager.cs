@@ -92,6 +92,31 @@ namespace GarviNix.Wifi
         }
 
         /// <summary>
+        /// Joins a wireless network: a WLAN profile with its name and key (WPA2 personal, or open
+        /// without a key) is stored first.
+        /// </summary>
+        public bool ConnectToWifiNetwork(string ssid, string key)
+        {
+            string profile = Path.Combine(Path.GetTempPath(), "wlan_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                string security = string.IsNullOrEmpty(key)
+                    ? "<authEncryption><authentication>open</authentication><encryption>none</encryption><useOneX>false</useOneX></authEncryption>"
+                    : "<authEncryption><authentication>WPA2PSK</authentication><encryption>AES</encryption><useOneX>false</useOneX></authEncryption>"
+                      + "<sharedKey><keyType>passPhrase</keyType><protected>false</protected><keyMaterial>" + System.Security.SecurityElement.Escape(key) + "</keyMaterial></sharedKey>";
+                File.WriteAllText(profile, "<?xml version=\"1.0\"?><WLANProfile xmlns=\"http://www.microsoft.com/networking/WLAN/profile/v1\"><name>" + System.Security.SecurityElement.Escape(ssid)
+                    + "</name><SSIDConfig><SSID><name>" + System.Security.SecurityElement.Escape(ssid) + "</name></SSID></SSIDConfig><connectionType>ESS</connectionType><connectionMode>manual</connectionMode><MSM><security>"
+                    + security + "</security></MSM></WLANProfile>");
+                Netsh("wlan add profile filename=\"" + profile + "\"");
+                return Netsh("wlan connect name=\"" + ssid + "\"").Any(l => l.IndexOf("success", StringComparison.OrdinalIgnoreCase) >= 0);
+            }
+            finally
+            {
+                try { File.Delete(profile); } catch (Exception) { }
+            }
+        }
+
+        /// <summary>
         /// Signs in to the device at a server path (\\address) and lists its shares.
         /// </summary>
         public ConnectionStatus AuthenicateWifiDevice(string serverPath, string userName, string password, out List<string> sharedFolders)
