@@ -668,9 +668,9 @@ namespace Backup.Controls
                     sPassword = savedWifiDetails.Password;
                 }
                 else sUserName = "admin";
-                // Only the authenticate call's status drives the switch below; the connect
-                // call's own result is not looked at.
-                WifiManager.Instance.ConnectToWifiDevice(sServerIP);
+                // The connect result is overwritten straight away by the authenticate result, so
+                // only the second call's status drives the switch below.
+                iRetStatus = WifiManager.Instance.ConnectToWifiDevice(sServerIP);
                 iRetStatus = WifiManager.Instance.AuthenicateWifiDevice(sServerIP, sUserName, sPassword, out lstRemoteFolder);
             }
             switch (iRetStatus)
