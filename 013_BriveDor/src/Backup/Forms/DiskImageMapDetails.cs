@@ -44,6 +44,8 @@ namespace Backup.Forms
         public string UNCPath { get; set; }
         public string UserName { get; set; }
         public string Password { get; set; }
+        /// <summary>Set when the drive is mapped for a disk image restore (DiskImageControl).</summary>
+        public bool bDiskImageRestore { get; set; }
 
         public event EventHandler<Util.StatusEventArgs> StopServicePolling;
 
