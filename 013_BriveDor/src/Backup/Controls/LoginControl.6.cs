@@ -1396,6 +1396,9 @@ return net45check;
                     utilObj.WriteUserProfile(objGO.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "Loggedin", "0");
                     objMainForm.EnableControls(false);
                 }
+                // The window follows the signed-in state (its tabs open after a sign-in).
+                if (LoginStatusChanged != null)
+                    LoginStatusChanged(bLogin);
                 try
                 {
                     string storageKey = string.Empty;

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BrimeRel;
+using Client.Forms;
+using GarviNix.AppResource;
+using GarviNix.Utility;
+using Xunit;
+
+namespace Client.Tests
+{
+    [CollectionDefinition("Client")]
+    public class ClientCollection : ICollectionFixture<ClientFixture> { }
+
+    /// <summary>
+    /// The client's main window in this process, with the service started here as its program
+    /// starts it and the cloud stand-in (named by the resource override file); the engine
+    /// stand-in sits beside the program as id_evs.exe.
+    /// </summary>
+    public class ClientFixture : IDisposable
+    {
+        public const string Password = "Secret123";
+        public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
+        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string ExePath = Application.StartupPath;
+        public readonly Util Settings;
+        private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+        private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
+        private readonly List<string> accounts = new List<string>();
+
+        public ClientFixture()
+        {
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Cloud.Start(port);
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            Settings = new Util(AppPath, ExePath);
+            previousUser = Common("UserName");
+            previousLoggedIn = Common("Loggedin");
+            BriveDorService.Start();
+        }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        public string CommonFolder
+        {
+            get { return AppPath + R("IBCOMMON") + "\\"; }
+        }
+
+        /// <summary>An account the stand-in knows, as an e-mail address.</summary>
+        public string NewAccount()
+        {
+            string user = "wf" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            accounts.Add(user);
+            lock (Cloud.State)
+                Cloud.Get<Dictionary<string, string>>("accounts")[user] = Password;
+            return user;
+        }
+
+        public string Common(string key)
+        {
+            string value = string.Empty;
+            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), key, ref value);
+            return value;
+        }
+
+        public void SetCommon(string key, string value)
+        {
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), key, value);
+        }
+
+        /// <summary>
+        /// The main window as the program opens it (Client.Program: the argument and the
+        /// one-per-profile mutex), shown, with nobody signed in unless the profile says so.
+        /// </summary>
+        public Main_UI OpenWindow(string argument)
+        {
+            Main_UI window = new Main_UI(argument, new Mutex(false));
+            window.Show();
+            Pump(() => false, 3);
+            return window;
+        }
+
+        /// <summary>Runs the window's messages until the condition holds or the time is up.</summary>
+        public static bool Pump(Func<bool> until, int seconds)
+        {
+            for (DateTime deadline = DateTime.Now.AddSeconds(seconds); DateTime.Now < deadline; Thread.Sleep(20))
+            {
+                Application.DoEvents();
+                if (until())
+                    return true;
+            }
+            return until();
+        }
+
+        public static T Field<T>(object owner, string name)
+        {
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
+        }
+
+        public void Dispose()
+        {
+            BriveDorService.Stop();
+            SetCommon("UserName", previousUser);
+            SetCommon("Loggedin", previousLoggedIn);
+            Cloud.Dispose();
+            foreach (string user in accounts)
+                try { Directory.Delete((CommonFolder + user).Replace('\\', '/'), true); } catch (IOException) { }
+            File.Delete(overrideFile);
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.Utility;
+using GarviNix.Utility;
+using UserControls.Utility;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The main window's start and its sign-in, as a user runs them: the program's arguments,
+    /// e-mail and password, the code's messages for empty fields and a wrong password, and the
+    /// block after ten failed tries.
+    /// </summary>
+    [Collection("Client")]
+    public class MainWindowTests
+    {
+        private readonly ClientFixture client;
+
+        public MainWindowTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+
+        [Fact]
+        public void The_window_opens_on_the_sign_in_panel_and_an_install_start_marks_the_install()
+        {
+            client.SetCommon("Install", string.Empty);
+            client.SetCommon("ShowLocalBkpDemo", string.Empty);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                Assert.True(window.frmLogin.Visible);
+                Assert.Same(ClientFixture.Field<Panel>(window, "dynamicPanel"), window.frmLogin.Parent);
+                Assert.Equal(string.Empty, client.Common("Install"));
+            }
+
+            using (Main_UI window = client.OpenWindow("1"))
+            {
+                Assert.True(window.frmLogin.Visible);
+                Assert.Equal("1", client.Common("ShowLocalBkpDemo"));
+                Assert.Equal(Util.StripSpecialChars(Util.GetCurrentProfilename()), client.Common("Install"));
+                Assert.Equal(new Util().FormatDate(), client.Common("INSTALLEDDATE"));
+            }
+        }
+
+        [Fact]
+        public void Signing_in_with_email_and_password_shows_the_account_and_the_settings_tab_asked_for()
+        {
+            string user = client.NewAccount();
+            using (Main_UI window = client.OpenWindow("settings"))
+            {
+                SignIn(window.frmLogin, user, ClientFixture.Password);
+                Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 90));
+
+                Assert.Equal(user, UserDetails.GetUserDetailsObj().sUsername);
+                Assert.Equal(user, client.Common("UserName"));
+                Assert.Equal("1", client.Common("Loggedin"));
+                Assert.Equal(user, ClientFixture.Field<Label>(window, "lbl_UserName").Tag);
+                TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                Assert.True(ClientFixture.Pump(() => tabs.SelectedTab == ClientFixture.Field<TabPage>(window, "Settingstabpage"), 15), "selected: " + tabs.SelectedTab.Name);
+                string stored = string.Empty;
+                client.Settings.Read_File(client.CommonFolder + user + "\\", user + ".txt", ref stored);
+                Assert.Equal(ClientFixture.Password, Util.DecryptPwd(stored));
+            }
+        }
+
+        [Fact]
+        public void Empty_fields_a_wrong_password_and_too_many_tries_give_the_codes_messages()
+        {
+            string user = client.NewAccount();
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                LoginControl login = window.frmLogin;
+                LinkLabel message = ClientFixture.Field<LinkLabel>(login, "lblMessage_Loginfrm");
+
+                SignIn(login, string.Empty, string.Empty);
+                Assert.False(string.IsNullOrEmpty(message.Text));
+                Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
+
+                SignIn(login, user, "not-the-password");
+                Assert.StartsWith(LocalizationUtility.GetLocalizedMessage("MSG_UNABLE_CON"), message.Text);
+                Assert.Equal("1", client.Common("LTRY_" + user));
+                Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
+
+                // The tenth failure a minute ago: the account is blocked for five minutes,
+                // whatever the password.
+                client.SetCommon("LTRY_" + user, "10");
+                DateTime stamp = DateTime.Now.AddMinutes(-1);
+                client.SetCommon("LTRYTIME_" + user, stamp.ToString("MM/dd/yyyy") + "/" + stamp.Hour + "/" + stamp.Minute + "/" + stamp.Second);
+                SignIn(login, user, ClientFixture.Password);
+                Assert.Contains(LocalizationUtility.GetLocalizedMessage("MSG_TOO_MANY_SIGNIN_ATTEMPTS"), message.Text);
+                Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
+            }
+        }
+
+        private static void SignIn(LoginControl login, string user, string password)
+        {
+            ClientFixture.Field<TextBox>(login, "textBox_Username").Text = user;
+            login.textBox_Password.Text = password;
+            login.Login_Click(Client.Forms.LoginSource.FROM_LOGIN_BUTTON);
+            ClientFixture.Pump(() => false, 1);
+        }
+    }
+}
