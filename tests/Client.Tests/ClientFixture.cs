@@ -27,12 +27,10 @@ namespace Client.Tests
     {
         public const string Password = "Secret123";
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
-        public readonly string AppPath = Util.GetLocalPath();
+        public string AppPath { get { return Util.GetLocalPath(); } }
         public readonly string ExePath = Application.StartupPath;
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
-        private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
-        private readonly List<string> accounts = new List<string>();
 
         public ClientFixture()
         {
@@ -42,12 +40,26 @@ namespace Client.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Cloud.Start(port);
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
+            // A data folder of the tests' own (the program's folder name is a resource): the
+            // other suites on this machine sign their own accounts in and out of the shared one.
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            DeleteDataFolder();
             Settings = new Util(AppPath, ExePath);
-            previousUser = Common("UserName");
-            previousLoggedIn = Common("Loggedin");
             BriveDorService.Start();
+        }
+
+        public const string DataFolder = "ElmeRaClientTests";
+
+        private void DeleteDataFolder()
+        {
+            string folder = AppPath.Replace('\\', '/').Replace("//", "/");
+            if (!folder.TrimEnd('/').EndsWith("/" + DataFolder))
+                throw new InvalidOperationException("not the tests' data folder: " + folder);
+            try { Directory.Delete(folder, true); }
+            catch (IOException) { }
+            catch (UnauthorizedAccessException) { }
         }
 
         public static string R(string key)
@@ -64,7 +76,6 @@ namespace Client.Tests
         public string NewAccount()
         {
             string user = "wf" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            accounts.Add(user);
             lock (Cloud.State)
                 Cloud.Get<Dictionary<string, string>>("accounts")[user] = Password;
             return user;
@@ -120,11 +131,8 @@ namespace Client.Tests
         public void Dispose()
         {
             BriveDorService.Stop();
-            SetCommon("UserName", previousUser);
-            SetCommon("Loggedin", previousLoggedIn);
             Cloud.Dispose();
-            foreach (string user in accounts)
-                try { Directory.Delete((CommonFolder + user).Replace('\\', '/'), true); } catch (IOException) { }
+            // The data folder stays for a look at its trace until the next run.
             File.Delete(overrideFile);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }

@@ -26,7 +26,7 @@ namespace GarviNix.Utility
         {
 
 
-            string Assemblylocation = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\";
+            string Assemblylocation = System.IO.Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? typeof(DeleteComputerUtil).Assembly).Location) + "\\";
             Util _objutil = new Util(Util.GetAppDataPath(), Assemblylocation, profilename);
             try
             {
@@ -64,7 +64,7 @@ namespace GarviNix.Utility
         {
 
 
-            string Assemblylocation = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\";
+            string Assemblylocation = System.IO.Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? typeof(DeleteComputerUtil).Assembly).Location) + "\\";
             Util _objutil = new Util(Util.GetAppDataPath(), Assemblylocation, profilename);
             _objutil.Write_Trace("Delete computer called for profile : " + profilename);
             try
@@ -120,7 +120,7 @@ namespace GarviNix.Utility
         /// </summary>
         public static bool DeleteUserProfileInfo(string username, string profilename, bool isDeleteCompleteUser = false)
         {
-            string Assemblylocation = System.IO.Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\";
+            string Assemblylocation = System.IO.Path.GetDirectoryName((Assembly.GetEntryAssembly() ?? typeof(DeleteComputerUtil).Assembly).Location) + "\\";
             Util _objutil = new Util(Util.GetAppDataPath(), Assemblylocation, profilename);
             try
             {

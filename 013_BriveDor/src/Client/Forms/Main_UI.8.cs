@@ -447,8 +447,9 @@ namespace Client.Forms
                     ShowLoginScreen("LoginUsername", "");
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                objUtil.Write_Trace("Error in AutoLogin: " + ex.Message);
                 lbl_UserName.Text = LocalizationUtility.GetLocalizedMessage("MSG_LOGIN_URACCT");
                 CreateDefaultBackupsetforsplfolder();
                 LoadBackupSet(null);

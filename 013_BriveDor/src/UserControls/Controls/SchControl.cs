@@ -171,6 +171,18 @@ namespace UserControls
             return row;
         }
 
+        /// <summary>
+        /// A value the host sets (its designer or its own code) is no edit of the user's: it
+        /// leaves bSettingsChanged as it is.
+        /// </summary>
+        private void Load(Action set)
+        {
+            bool wasLoading = loading;
+            loading = true;
+            try { set(); }
+            finally { loading = wasLoading; }
+        }
+
         private void Changed(object sender, EventArgs e)
         {
             if (!loading)
@@ -225,13 +237,13 @@ namespace UserControls
         public DateTime SchDateTime
         {
             get { return dtpSchTime.Value; }
-            set { dtpSchTime.Value = value; }
+            set { Load(() => dtpSchTime.Value = value); }
         }
 
         public DateTime CutoffTime
         {
             get { return dtpCutoff.Value; }
-            set { dtpCutoff.Value = value; }
+            set { Load(() => dtpCutoff.Value = value); }
         }
 
         /// <summary>
@@ -240,19 +252,19 @@ namespace UserControls
         public string EmailNotification
         {
             get { return txtEmail.Text; }
-            set { txtEmail.Text = value ?? string.Empty; }
+            set { Load(() => txtEmail.Text = value ?? string.Empty); }
         }
 
         public bool DesktopNotify
         {
             get { return chkDesktopNotify.Checked; }
-            set { chkDesktopNotify.Checked = value; }
+            set { Load(() => chkDesktopNotify.Checked = value); }
         }
 
         public bool MissedBackup
         {
             get { return chkMissedBackup.Checked; }
-            set { chkMissedBackup.Checked = value; }
+            set { Load(() => chkMissedBackup.Checked = value); }
         }
 
         private bool showBackupsetCmbBox;

@@ -1,0 +1,77 @@
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.Utility;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The window's start with a saved account (Main_UI.AutoLogin): Remember me keeps the
+    /// account signed in across starts, without it the sign-in panel comes back.
+    /// </summary>
+    [Collection("Client")]
+    public class AutoSignInTests
+    {
+        private readonly ClientFixture client;
+
+        public AutoSignInTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+
+        [Fact]
+        public void With_remember_me_the_next_start_signs_the_account_in_by_itself()
+        {
+            string user = client.NewAccount();
+            SignInAndClose(user, true);
+            Assert.Equal("1", client.Common("StatusKey"));
+
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 90), "not signed in by itself");
+                Assert.Equal(user, UserDetails.GetUserDetailsObj().sUsername);
+                Assert.Equal(ClientFixture.Password, UserDetails.GetUserDetailsObj().sPassword);
+                Assert.Equal(user, ClientFixture.Field<Label>(window, "lbl_UserName").Tag);
+                Assert.False(window.frmLogin.Visible);
+            }
+        }
+
+        [Fact]
+        public void Without_remember_me_the_next_start_stays_on_the_sign_in_panel_for_the_same_account()
+        {
+            string user = client.NewAccount();
+            SignInAndClose(user, false);
+            Assert.Equal("0", client.Common("StatusKey"));
+
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 5);
+                Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
+                Assert.True(window.frmLogin.Visible);
+                TextBox name = ClientFixture.Field<TextBox>(window.frmLogin, "textBox_Username");
+                Assert.Equal(user, name.Text);
+                Assert.False(name.Enabled);
+                Assert.True(ClientFixture.Field<PictureBox>(window.frmLogin, "picSwitchUser").Visible);
+            }
+        }
+
+        private void SignInAndClose(string user, bool remember)
+        {
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                LoginControl login = window.frmLogin;
+                ClientFixture.Field<TextBox>(login, "textBox_Username").Text = user;
+                login.textBox_Password.Text = ClientFixture.Password;
+                ClientFixture.Field<CheckBox>(login, "checkBox_RememberMe_Lgn").Checked = remember;
+                login.Login_Click(LoginSource.FROM_LOGIN_BUTTON);
+                Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 90), "first sign-in");
+            }
+            // The window is gone; the next start reads only what the profile keeps.
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+    }
+}
