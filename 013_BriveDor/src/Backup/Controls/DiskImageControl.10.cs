@@ -197,7 +197,7 @@ namespace Backup.Controls
             try
             {
                 string selected = cmbbox_Drives.Text;
-                List<DriveInfoDetails> drives = new DiskImageUtil().FillDrivesListView();
+                List<DriveInfoDetails> drives = new DiskImageUtil().FillDrivesListView() ?? new List<DriveInfoDetails>();
                 cmbbox_Drives.SelectedIndexChanged -= cmbbox_Drives_SelectedIndexChanged;
                 cmbbox_Drives.Items.Clear();
                 cmbbox_Drives.Items.Add("--");
@@ -238,7 +238,7 @@ namespace Backup.Controls
             {
                 string selected = cmbTargetDestDrive.Text;
                 cmbTargetDestDrive.Items.Clear();
-                foreach (DriveInfoDetails drive in new DiskImageUtil().FillDrivesListView())
+                foreach (DriveInfoDetails drive in new DiskImageUtil().FillDrivesListView() ?? new List<DriveInfoDetails>())
                     cmbTargetDestDrive.Items.Add(drive.DriveName);
                 int index = cmbTargetDestDrive.FindStringExact(selected);
                 if (index >= 0)
