@@ -34,7 +34,14 @@ namespace Client.Tests
 
         public ClientFixture()
         {
-            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            // The user's folders as a profile has them (the default backup set is made of them).
+            foreach (Environment.SpecialFolder folder in new[] { Environment.SpecialFolder.UserProfile, Environment.SpecialFolder.Desktop,
+                Environment.SpecialFolder.MyDocuments, Environment.SpecialFolder.MyMusic, Environment.SpecialFolder.MyPictures, Environment.SpecialFolder.MyVideos })
+            {
+                string path = Environment.GetFolderPath(folder);
+                if (path.Length > 0)
+                    Directory.CreateDirectory(path);
+            }
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;

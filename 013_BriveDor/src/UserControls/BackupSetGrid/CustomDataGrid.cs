@@ -207,9 +207,16 @@ namespace UserControls
             OnItemsRemoved(e.collection.ToList());
         }
 
+        /// <summary>
+        /// Clearing the list is the host's reload of the set (BackupCntrl.LoadBackupSet clears it
+        /// before reading the set again), as replacing Items is: no user change, so nothing is
+        /// reported for saving — the set on disk would be emptied before it is read.
+        /// </summary>
         private void Items_ItemsCleared(object sender, EventArgs e)
         {
-            OnItemsRemoved(pathCollection.Select(p => p.Path).ToList());
+            pathCollection.Clear();
+            ShowRows();
+            StartSizeCalculation();
         }
 
         private void BeginInvokeIfCreated(Action action)
