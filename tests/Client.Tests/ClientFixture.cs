@@ -95,6 +95,14 @@ namespace Client.Tests
             return value;
         }
 
+        /// <summary>A key of the account's own settings (IBWinServer.ini in its folder).</summary>
+        public string Common(string key, string user)
+        {
+            string value = string.Empty;
+            Settings.ReadUserProfile(CommonFolder + user + "\\", R("IBWINSERVERINI"), R("ELMERAIDRIVE"), key, ref value);
+            return value;
+        }
+
         public void SetCommon(string key, string value)
         {
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), key, value);

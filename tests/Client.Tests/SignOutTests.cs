@@ -90,6 +90,26 @@ namespace Client.Tests
             }
         }
 
+        [Fact]
+        public void A_computer_deleted_from_the_web_dashboard_while_signed_in_is_signed_out()
+        {
+            string user = client.NewAccount();
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                SignIn(window, user);
+                // The service's remote management deletes this computer as the dashboard asks
+                // and tells the window.
+                string profile = UserDetails.GetUserDetailsObj().sProfilename;
+                System.Threading.Tasks.Task<bool> deletion = System.Threading.Tasks.Task.Run(() => GarviNix.Utility.DeleteComputerUtil.DeleteComputer(user, profile));
+                Assert.True(ClientFixture.Pump(() => !UserDetails.GetUserDetailsObj().bLogedin, 60), "still signed in");
+                Assert.True(deletion.Result);
+                Assert.True(window.frmLogin.Visible);
+                Assert.Equal("You have been logged out as this computer has been deleted or replaced by another computer.",
+                    ClientFixture.Field<LinkLabel>(window.frmLogin, "lblMessage_Loginfrm").Text);
+                Assert.Equal("1", client.Common("IsComputerDeleted", user));
+            }
+        }
+
         private static void SignIn(Main_UI window, string user, bool remember = false)
         {
             LoginControl login = window.frmLogin;
