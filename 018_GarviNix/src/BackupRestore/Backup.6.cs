@@ -49,6 +49,12 @@ namespace GarviNix.BackupRestore
                 EXEPATH = STRUCT_PARAM.sExePath;
             if (string.IsNullOrEmpty(STRUCT_PARAM.OpName))
                 STRUCT_PARAM.OpName = STRUCT_PARAM.sOpType;
+            // A job read from the client's command XML lacks these; InitializeStructParams'
+            // defaults stand for them.
+            if (STRUCT_PARAM.sUtilityUploadType == null)
+                STRUCT_PARAM.sUtilityUploadType = "0";
+            if (STRUCT_PARAM.sSSLExeName == null)
+                STRUCT_PARAM.sSSLExeName = string.Empty;
 
             Util objUtil = new Util(APPDATA_PATH, EXEPATH, STRUCT_PARAM.sProfileUser);
             objGlobal = new EVSGlobals();

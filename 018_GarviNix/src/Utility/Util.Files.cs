@@ -156,13 +156,14 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Creates the folder and every missing parent.
+        /// Creates every missing folder of the path up to its last separator: a folder path ends
+        /// with one, and a file path gets the folders it needs.
         /// </summary>
         public static bool CreateDirStructure(string folderPath)
         {
             try
             {
-                Directory.CreateDirectory(LongPath(folderPath));
+                Directory.CreateDirectory(LongPath(folderPath.Substring(0, folderPath.LastIndexOfAny(new[] { '\\', '/' }) + 1)));
                 return true;
             }
             catch
@@ -216,7 +217,7 @@ namespace GarviNix.Utility
             {
                 if (bCreate && !FolderExists(folderPath))
                 {
-                    CreateDirStructure(folderPath);
+                    CreateDirStructure(folderPath.TrimEnd('\\', '/') + "\\");
                 }
                 return HasWritePermission(folderPath);
             });
@@ -233,7 +234,7 @@ namespace GarviNix.Utility
         public bool CheckUserWritePermission(string module)
         {
             string folder = APPDATA_PATH + IBCOMMON;
-            CreateDirStructure(folder);
+            CreateDirStructure(folder + "\\");
             return HasWritePermission(folder);
         }
 
@@ -282,7 +283,7 @@ namespace GarviNix.Utility
 
         /// <summary>
         /// Size of a file, or of a folder with everything below it (bFolderSize); tempDirName
-        /// gets the folder part of the path.
+        /// gets its last-modified time, as the backup records it in the local database.
         /// </summary>
         public void GetFileFolderDetails(bool bFolderSize, string path, string filter, out long totalSize, out string tempDirName)
         {
@@ -294,11 +295,11 @@ namespace GarviNix.Utility
                 if (File.Exists(local))
                 {
                     totalSize = new FileInfo(local).Length;
-                    tempDirName = Path.GetDirectoryName(local);
+                    tempDirName = File.GetLastWriteTime(local).ToString("yyyy/MM/dd HH:mm:ss");
                 }
                 else if (Directory.Exists(local))
                 {
-                    tempDirName = local;
+                    tempDirName = Directory.GetLastWriteTime(local).ToString("yyyy/MM/dd HH:mm:ss");
                     if (bFolderSize)
                     {
                         totalSize = new DirectoryInfo(local).GetFiles(string.IsNullOrEmpty(filter) ? "*" : filter, SearchOption.AllDirectories).Sum(f => f.Length);

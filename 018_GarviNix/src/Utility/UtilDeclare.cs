@@ -117,6 +117,10 @@ namespace GarviNix.Utility
 
         private static string StripLongPathPrefix(string path)
         {
+            // The native call reads the name up to its terminating null, as callers append one.
+            int end = path.IndexOf('\0');
+            if (end >= 0)
+                path = path.Substring(0, end);
             if (path.StartsWith(@"\\?\"))
                 path = path.Substring(4);
             return path.Replace('\\', Path.DirectorySeparatorChar);
