@@ -130,6 +130,13 @@ namespace GarviNix.BackupRestore
                         string srcPath = parent.Length > 0 ? Util.ConvertToUnixPath(parent).TrimEnd('/') + "/" : string.Empty;
                         EnumerateFolder(objGlobal, isFile ? path : path.TrimEnd('\\'), searchCriteria, isFile, objEngine, srcPath, objEngine.sDestPath, string.Empty, false);
                     }
+                    // Items of the set that are gone are told in the session log.
+                    foreach (string missing in objGlobal.HSH_FILE_FOLDER_NOT_FOUND)
+                    {
+                        objGlobal.FILE_FOLDER_NOT_FOUND = true;
+                        if (!objEngine.bNoLog)
+                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, "[" + missing + "]" + MKeys.MSG_LOG_PATH_NOT_FOUND, (int)objUtil.LogType.ERROR_LOG);
+                    }
                     FlushLists(objGlobal, objEngine, dumpFolder, isRestore);
                 }
                 catch (Exception ex)

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using GarviNix.TCP;
+using GarviNix.Utility;
+using Xunit;
+
+namespace GarviNix.Tests
+{
+    /// <summary>
+    /// The service's side in this process: its TCP server (TCPIP.Instance, as the service runs it)
+    /// with the job classes behind it, and a client registered as the main window ("MAINUI") that
+    /// sends the jobs and gets their progress and results. The engine it starts is the stand-in
+    /// (id_evs.exe beside the tests), storing the accounts under Storage.
+    /// </summary>
+    public sealed class ServiceHarness : IDisposable
+    {
+        public readonly string Root = Path.Combine(Path.GetTempPath(), "sj" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        public readonly string Profile = Util.CurrentUser(Util.GetLocalPath());
+        public readonly Util Util;
+        public string Storage { get { return Path.Combine(Root, "storage"); } }
+
+        private readonly BlockingCollection<TCPMessage> received = new BlockingCollection<TCPMessage>();
+        private readonly TCPClient client;
+
+        public ServiceHarness()
+        {
+            Directory.CreateDirectory(Root);
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
+            Util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, Profile);
+
+            TCPIP.Instance.Start();
+            int port = int.Parse(Util.ReadPortFromIni());
+            // The service's own progress goes out through its client of this server.
+            TCPClientWrapper.Instance.Connected = false;
+            Assert.NotNull(TCPClientWrapper.Instance);
+            Thread.Sleep(1000);
+            client = new TCPClient(port);
+            client.MessageReceived += (sender, message) => received.Add(message);
+            DateTime deadline = DateTime.Now.AddSeconds(30);
+            TCPMessage echo = null;
+            while (echo == null && DateTime.Now < deadline)
+            {
+                client.SendMessage(new TCPCommand(Commands.ServiceAlive, "ping"));
+                received.TryTake(out echo, 500);
+            }
+            Assert.NotNull(echo);
+            client.SendMessage(new TCPCommand(Commands.REGISTERCLIENT, "MAINUI"));
+        }
+
+        public void Dispose()
+        {
+            client.StopListening();
+            TCPClientWrapper.Instance.Connected = false;
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+
+        /// <summary>
+        /// A new account signed in on this profile, with a folder of files to back up.
+        /// </summary>
+        public Account SignIn()
+        {
+            Account account = new Account(this, "sj" + Guid.NewGuid().ToString("N").Substring(0, 10));
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "ACCTYPE", "ibwin");
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "RSYNCSERVER", "127.0.0.1");
+            Send(new LoginCommand(false, account.User, account.User));
+            Thread.Sleep(300);
+            return account;
+        }
+
+        public void Send(TCPMessage message)
+        {
+            client.SendMessage(message);
+        }
+
+        /// <summary>
+        /// Sends the job and collects what the service sends back until its result.
+        /// </summary>
+        public List<TCPMessage> Run(ApplicationCommands command, GlobalType.StructParams job)
+        {
+            Drain();
+            Send(new ApplicationCommand("MAINUI", command, new CommandBuilder(job).ToString(), Process.GetCurrentProcess().Id, job.sBksetName));
+            return Collect(TimeSpan.FromSeconds(120));
+        }
+
+        public List<TCPMessage> Collect(TimeSpan timeout)
+        {
+            List<TCPMessage> messages = new List<TCPMessage>();
+            DateTime deadline = DateTime.Now + timeout;
+            TCPMessage message;
+            while (DateTime.Now < deadline)
+            {
+                if (!received.TryTake(out message, 200))
+                    continue;
+                messages.Add(message);
+                if (message is BackupRestoreResult)
+                    return messages;
+            }
+            throw new TimeoutException("no result; got " + string.Join(", ", messages.Select(m => m.GetType().Name)));
+        }
+
+        public void Drain()
+        {
+            TCPMessage message;
+            while (received.TryTake(out message)) { }
+        }
+    }
+
+    public sealed class Account
+    {
+        private readonly ServiceHarness service;
+        public readonly string User;
+        public readonly string Folder;
+        public string Source { get { return Path.Combine(Folder, "src"); } }
+        public string DefaultSet { get { return "Default BackupSet_" + service.Profile; } }
+
+        public Account(ServiceHarness service, string user)
+        {
+            this.service = service;
+            User = user;
+            Folder = Path.Combine(service.Root, user);
+            Directory.CreateDirectory(Source);
+        }
+
+        public string Write(string relative, string content)
+        {
+            string path = Path.Combine(Source, relative);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, content);
+            return path;
+        }
+
+        /// <summary>
+        /// The account's stored copy of a local file.
+        /// </summary>
+        public string Stored(string localPath)
+        {
+            return Path.Combine(service.Storage, User, "home") + localPath;
+        }
+
+        public string SetFile(string set)
+        {
+            return Util.GetLocalPath() + "IBCOMMON\\" + User + "\\" + service.Util.GetBackupsetFilename(set, User, false) + ".txt";
+        }
+
+        public void DefineSet(string set, BackupSetType type, params string[] items)
+        {
+            service.Util.WriteBackupSetXML(set, User, service.Profile, type);
+            service.Util.WriteBackupSetContent(set, User, items);
+        }
+
+        /// <summary>
+        /// The job as the client's command XML carries it (CommandBuilder).
+        /// </summary>
+        public GlobalType.StructParams Job(string opType, string set, string itemFile, string destination)
+        {
+            GlobalType.StructParams job = new GlobalType.StructParams();
+            job.sUsername = User;
+            job.sPassword = "password";
+            job.sPvtKey = "DEFAULTACCOUNT";
+            job.sSourcePath = string.Empty;
+            job.sDestination = destination;
+            job.nRetryCnt = 3;
+            job.sCLUTempPath = service.Profile + "\\IDTEMP";
+            job.sOpType = opType;
+            job.OpName = opType;
+            job.sCLUCloseFile = service.Profile + "_term.txt";
+            job.sAppDataPath = Util.GetLocalPath();
+            job.sExePath = AppDomain.CurrentDomain.BaseDirectory;
+            job.sBWFile = service.Profile + "_bw.txt";
+            job.nAppID = 1;
+            job.sPortablePath = string.Empty;
+            job.sSessionFile = "LOGFILE_" + Guid.NewGuid().ToString("N") + ".txt";
+            job.sPortNum = "443";
+            job.sBksetFile = itemFile;
+            job.sProfileUser = service.Profile;
+            job.sBksetName = set;
+            job.deviceId = string.Empty;
+            job.DeviceName = string.Empty;
+            return job;
+        }
+
+        /// <summary>
+        /// A restore list: the account paths to fetch, one a line, as the restore screen writes it.
+        /// </summary>
+        public string RestoreList(params string[] accountPaths)
+        {
+            string file = Path.Combine(Folder, "restore" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".txt");
+            File.WriteAllText(file, string.Join("\r\n", accountPaths), Encoding.Unicode);
+            return file;
+        }
+
+        public string SessionLog(GlobalType.StructParams job)
+        {
+            return File.ReadAllText((Util.GetLocalPath() + "IBCOMMON\\" + service.Profile + "\\Session\\" + job.sOpType + "\\" + job.sSessionFile).Replace('\\', Path.DirectorySeparatorChar));
+        }
+    }
+
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceHarness>
+    {
+    }
+}
