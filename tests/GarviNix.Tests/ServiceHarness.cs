@@ -104,6 +104,16 @@ namespace GarviNix.Tests
             throw new TimeoutException("no result; got " + string.Join(", ", messages.Select(m => m.GetType().Name)));
         }
 
+        /// <summary>What has come in so far.</summary>
+        public List<TCPMessage> Take()
+        {
+            List<TCPMessage> messages = new List<TCPMessage>();
+            TCPMessage message;
+            while (received.TryTake(out message))
+                messages.Add(message);
+            return messages;
+        }
+
         public void Drain()
         {
             TCPMessage message;

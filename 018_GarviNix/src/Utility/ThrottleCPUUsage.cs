@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using GarviNix.AppResource;
 
 namespace GarviNix.Utility
@@ -27,7 +29,7 @@ namespace GarviNix.Utility
                 processName = ResourceDictionary.Resources.GetResource("CmdLineEXEName");
             processName = Path.GetFileNameWithoutExtension(processName);
 
-            foreach (Process process in Process.GetProcessesByName(processName))
+            foreach (Process process in Find(processName))
             {
                 try
                 {
@@ -42,6 +44,35 @@ namespace GarviNix.Utility
                     process.Dispose();
                 }
             }
+        }
+
+        /// <summary>
+        /// The running processes of the program; under Mono a program runs as "mono" with its exe
+        /// named in the command line.
+        /// </summary>
+        private static IEnumerable<Process> Find(string processName)
+        {
+            List<Process> found = Process.GetProcessesByName(processName).ToList();
+            if (Environment.OSVersion.Platform != PlatformID.Unix || !Directory.Exists("/proc"))
+                return found;
+            foreach (string folder in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                if (!int.TryParse(Path.GetFileName(folder), out pid) || found.Any(p => p.Id == pid))
+                    continue;
+                try
+                {
+                    string[] args = File.ReadAllText(Path.Combine(folder, "cmdline")).Split('\0');
+                    if (args.Length > 1 && Path.GetFileNameWithoutExtension(args[0]).StartsWith("mono", StringComparison.Ordinal) &&
+                        args.Skip(1).Any(a => string.Equals(Path.GetFileNameWithoutExtension(a.Replace('\\', '/')), processName, StringComparison.OrdinalIgnoreCase)))
+                        found.Add(Process.GetProcessById(pid));
+                }
+                catch (Exception)
+                {
+                    // The process ended meanwhile.
+                }
+            }
+            return found;
         }
 
         public static ProcessPriorityClass PriorityFor(int percentage)

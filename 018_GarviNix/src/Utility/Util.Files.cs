@@ -659,7 +659,9 @@ namespace GarviNix.Utility
         /// <summary>
         /// Reads what the engine added to its output log (APPDATA_PATH + sIBTemp + "\" +
         /// sOutputLog) since the last call: complete lines go to sResult, a trailing partial line
-        /// waits in sRemainPart, and nLPrevFileLength moves to the end of what was read.
+        /// waits in sRemainPart, and nLPrevFileLength moves to the end of what was read. bEof is
+        /// set once the engine has stopped (iStatus) and all its output is read, which frees the
+        /// engine slot for the next file list.
         /// </summary>
         public void ReadFilefromeNPos(ref GlobalType.ENGINE objEngine, Util objUtil, out string sResult)
         {
@@ -675,12 +677,14 @@ namespace GarviNix.Utility
                 {
                     if (objEngine.nLPrevFileLength >= fs.Length)
                     {
+                        objEngine.bEof = !objEngine.iStatus;
                         return;
                     }
                     fs.Seek(objEngine.nLPrevFileLength, SeekOrigin.Begin);
                     byte[] buffer = new byte[Math.Min(fs.Length - objEngine.nLPrevFileLength, 1024 * 1024)];
                     int read = fs.Read(buffer, 0, buffer.Length);
                     objEngine.nLPrevFileLength += read;
+                    objEngine.bEof = !objEngine.iStatus && objEngine.nLPrevFileLength >= fs.Length;
                     string text = (objEngine.sRemainPart ?? string.Empty) + Encoding.UTF8.GetString(buffer, 0, read);
                     int lastBreak = text.LastIndexOf('\n');
                     if (lastBreak < 0)
