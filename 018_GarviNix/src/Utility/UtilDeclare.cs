@@ -54,7 +54,7 @@ namespace GarviNix.Utility
                 return NativeFindFirstFile(lpFileName, out lpFindFileData);
 
             lpFindFileData = new WIN32_FIND_DATA();
-            string path = StripLongPathPrefix(lpFileName);
+            string path = StripLongPathPrefix(lpFileName).TrimEnd('\0');
             string directory = Path.GetDirectoryName(path);
             string pattern = Path.GetFileName(path);
             if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
@@ -109,7 +109,7 @@ namespace GarviNix.Utility
         {
             if (IsWindows)
                 return NativeGetFileAttributes(lpFileName);
-            string path = StripLongPathPrefix(lpFileName);
+            string path = StripLongPathPrefix(lpFileName).TrimEnd('\0');
             if (!File.Exists(path) && !Directory.Exists(path))
                 return INVALID_FILE_ATTRIBUTES;
             return (uint)File.GetAttributes(path);
@@ -117,10 +117,6 @@ namespace GarviNix.Utility
 
         private static string StripLongPathPrefix(string path)
         {
-            // The native call reads the name up to its terminating null, as callers append one.
-            int end = path.IndexOf('\0');
-            if (end >= 0)
-                path = path.Substring(0, end);
             if (path.StartsWith(@"\\?\"))
                 path = path.Substring(4);
             return path.Replace('\\', Path.DirectorySeparatorChar);
