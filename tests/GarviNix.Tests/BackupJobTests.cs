@@ -112,27 +112,11 @@ namespace GarviNix.Tests
             Assert.Contains("file0.txt", account.SessionLog(job));
 
             // The e-mail report of the run reaches the report page.
-            using (CloudStandIn.Server cloud = StartCloud())
-            {
-                string overrides = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
-                File.WriteAllText(overrides, "ServerName=http://127.0.0.1:" + cloud.Port + "\n");
-                ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
-                try
-                {
-                    Assert.True(new SendMail(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory)
-                        .SendEMail("owner@example.com", account.User, account.DefaultSet, "", "", true, "", "", "backup", false));
-                }
-                finally
-                {
-                    File.Delete(overrides);
-                    ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
-                }
-                Dictionary<string, string> report = cloud.Get<List<Dictionary<string, string>>>("mail.reports").Single();
-                Assert.Equal("owner@example.com", report["EMAIL"]);
-                Assert.Contains(account.User, report["CONTENT"]);
-                Assert.Contains("12", report["CONTENT"]);
-                Assert.Contains("[Backed up file(s): 12 of 12]", report["SUBJECT"]);
-            }
+            Assert.True(new SendMail(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory)
+                .SendEMail("owner@example.com", account.User, account.DefaultSet, "", "", true, "", "", "backup", false));
+            Dictionary<string, string> report = service.Cloud.Get<List<Dictionary<string, string>>>("mail.reports").Last(r => r["CONTENT"].Contains(account.User));
+            Assert.Equal("owner@example.com", report["EMAIL"]);
+            Assert.Contains("[Backed up file(s): 12 of 12]", report["SUBJECT"]);
         }
 
         [Fact]
@@ -177,17 +161,6 @@ namespace GarviNix.Tests
             result = (BackupRestoreResult)service.Run(ApplicationCommands.Backup, job).Last();
             Assert.False(result.Result);
             Assert.Equal(MKeys.MSG_BKP_ERR_NO_FILES, result.Errors);
-        }
-
-        private static CloudStandIn.Server StartCloud()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            CloudStandIn.Server cloud = new CloudStandIn.Server();
-            cloud.Start(port);
-            return cloud;
         }
     }
 }

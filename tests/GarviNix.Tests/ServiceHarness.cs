@@ -4,8 +4,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using BrimeRel;
+using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Xunit;
@@ -13,10 +17,11 @@ using Xunit;
 namespace GarviNix.Tests
 {
     /// <summary>
-    /// The service's side in this process: its TCP server (TCPIP.Instance, as the service runs it)
-    /// with the job classes behind it, and a client registered as the main window ("MAINUI") that
-    /// sends the jobs and gets their progress and results. The engine it starts is the stand-in
-    /// (id_evs.exe beside the tests), storing the accounts under Storage.
+    /// The service started in this process as its program starts it (BriveDorService.Start: its
+    /// TCP server with the job classes behind it, signed in to the cloud stand-in), and a client
+    /// registered as the main window ("MAINUI") that sends the jobs and gets their progress and
+    /// results. The engine the jobs start is the stand-in (id_evs.exe beside the tests), storing
+    /// the accounts under Storage.
     /// </summary>
     public sealed class ServiceHarness : IDisposable
     {
@@ -24,6 +29,9 @@ namespace GarviNix.Tests
         public readonly string Profile = Util.CurrentUser(Util.GetLocalPath());
         public readonly Util Util;
         public string Storage { get { return Path.Combine(Root, "storage"); } }
+        public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
+        private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+        private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
 
         private readonly BlockingCollection<TCPMessage> received = new BlockingCollection<TCPMessage>();
         private readonly TCPClient client;
@@ -34,7 +42,25 @@ namespace GarviNix.Tests
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
             Util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, Profile);
 
-            TCPIP.Instance.Start();
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int cloudPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Cloud.Start(cloudPort);
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + cloudPort + "\n");
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+
+            // The account the programs left signed in, for the service's own sign-in.
+            string common = Util.GetLocalPath() + "IBCOMMON\\";
+            Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", ref previousUser);
+            Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", ref previousLoggedIn);
+            string serviceUser = "sj" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Cloud.Get<Dictionary<string, string>>("accounts")[serviceUser] = "password";
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", serviceUser);
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", "1");
+            Util.WriteFile(common + serviceUser + "\\", serviceUser + ".txt", Util.EncryptPwd("password"), Encoding.Unicode);
+
+            BriveDorService.Start();
             int port = int.Parse(Util.ReadPortFromIni());
             // The service's own progress goes out through its client of this server.
             TCPClientWrapper.Instance.Connected = false;
@@ -57,6 +83,13 @@ namespace GarviNix.Tests
         {
             client.StopListening();
             TCPClientWrapper.Instance.Connected = false;
+            BriveDorService.Stop();
+            string common = Util.GetLocalPath() + "IBCOMMON\\";
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", previousUser);
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", previousLoggedIn);
+            Cloud.Dispose();
+            File.Delete(overrideFile);
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
 
