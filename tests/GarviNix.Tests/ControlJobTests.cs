@@ -50,26 +50,6 @@ namespace GarviNix.Tests
             return Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0;
         }
 
-        /// <summary>The engine stand-in's processes (Mono runs it as "mono ... id_evs.exe").</summary>
-        private static List<int> EngineProcesses()
-        {
-            string exe = ResourceDictionary.Resources.GetResource("CmdLineEXEName");
-            List<int> pids = new List<int>();
-            foreach (string folder in Directory.GetDirectories("/proc"))
-            {
-                int pid;
-                try
-                {
-                    if (int.TryParse(Path.GetFileName(folder), out pid) && File.ReadAllText(Path.Combine(folder, "cmdline")).Contains(exe))
-                        pids.Add(pid);
-                }
-                catch (IOException)
-                {
-                }
-            }
-            return pids;
-        }
-
         [Fact]
         public void APausedBackupWaitsAndGoesOnWhenResumedUnderTheCpuLimit()
         {
@@ -92,7 +72,7 @@ namespace GarviNix.Tests
                 Assert.True(held < 3000);
 
                 // The throttle reaches the engine's process while it waits.
-                List<int> engines = EngineProcesses();
+                List<int> engines = ServiceHarness.EngineProcesses();
                 Assert.NotEmpty(engines);
                 service.Send(new ThrottleCPUUsageCommand(30));
                 Thread.Sleep(1000);

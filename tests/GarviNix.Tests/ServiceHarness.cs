@@ -8,7 +8,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using BrimeRel;
 using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
@@ -17,11 +16,10 @@ using Xunit;
 namespace GarviNix.Tests
 {
     /// <summary>
-    /// The service started in this process as its program starts it (BriveDorService.Start: its
-    /// TCP server with the job classes behind it, signed in to the cloud stand-in), and a client
-    /// registered as the main window ("MAINUI") that sends the jobs and gets their progress and
-    /// results. The engine the jobs start is the stand-in (id_evs.exe beside the tests), storing
-    /// the accounts under Storage.
+    /// The service program (BriveDorService.exe /console, beside the tests with the engine
+    /// stand-in id_evs.exe) running as its own process, signed in to the cloud stand-in run
+    /// here, and a client registered as the main window ("MAINUI") that sends the jobs and gets
+    /// their progress and results. The engine keeps the accounts' storage under Storage.
     /// </summary>
     public sealed class ServiceHarness : IDisposable
     {
@@ -32,6 +30,7 @@ namespace GarviNix.Tests
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
+        private readonly Process serviceProcess;
 
         private readonly BlockingCollection<TCPMessage> received = new BlockingCollection<TCPMessage>();
         private readonly TCPClient client;
@@ -39,7 +38,6 @@ namespace GarviNix.Tests
         public ServiceHarness()
         {
             Directory.CreateDirectory(Root);
-            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
             Util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, Profile);
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -60,15 +58,30 @@ namespace GarviNix.Tests
             Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", "1");
             Util.WriteFile(common + serviceUser + "\\", serviceUser + ".txt", Util.EncryptPwd("password"), Encoding.Unicode);
 
-            BriveDorService.Start();
-            int port = int.Parse(Util.ReadPortFromIni());
-            // The service's own progress goes out through its client of this server.
-            TCPClientWrapper.Instance.Connected = false;
-            Assert.NotNull(TCPClientWrapper.Instance);
-            Thread.Sleep(1000);
-            client = new TCPClient(port);
+            // No saved port: the service takes a free one and saves it.
+            Util.WritePortToIni("0");
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe");
+            bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
+            ProcessStartInfo start = new ProcessStartInfo(windows ? exe : "mono", (windows ? string.Empty : "\"" + exe + "\" ") + "/console")
+            {
+                UseShellExecute = false,
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            start.EnvironmentVariables["ENGINE_STANDIN_ROOT"] = Storage;
+            serviceProcess = Process.Start(start);
+            serviceProcess.OutputDataReceived += (sender, e) => { };
+            serviceProcess.ErrorDataReceived += (sender, e) => { };
+            serviceProcess.BeginOutputReadLine();
+            serviceProcess.BeginErrorReadLine();
+
+            // The service writes the port it listens on where the programs read it.
+            DateTime deadline = DateTime.Now.AddSeconds(60);
+            while (Util.ReadPortFromIni() == "0" && DateTime.Now < deadline)
+                Thread.Sleep(200);
+            client = new TCPClient(int.Parse(Util.ReadPortFromIni()));
             client.MessageReceived += (sender, message) => received.Add(message);
-            DateTime deadline = DateTime.Now.AddSeconds(30);
             TCPMessage echo = null;
             while (echo == null && DateTime.Now < deadline)
             {
@@ -82,8 +95,13 @@ namespace GarviNix.Tests
         public void Dispose()
         {
             client.StopListening();
-            TCPClientWrapper.Instance.Connected = false;
-            BriveDorService.Stop();
+            serviceProcess.Kill();
+            serviceProcess.WaitForExit(10000);
+            // Engines the service left (a held job) end with it.
+            foreach (int pid in EngineProcesses())
+            {
+                try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
+            }
             string common = Util.GetLocalPath() + "IBCOMMON\\";
             Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", previousUser);
             Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", previousLoggedIn);
@@ -91,6 +109,28 @@ namespace GarviNix.Tests
             File.Delete(overrideFile);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+
+        /// <summary>The engine stand-ins started from this folder (Mono runs them as "mono ... id_evs.exe").</summary>
+        public static List<int> EngineProcesses()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.GetResource("CmdLineEXEName"));
+            List<int> pids = new List<int>();
+            if (!Directory.Exists("/proc"))
+                return pids;
+            foreach (string folder in Directory.GetDirectories("/proc"))
+            {
+                int pid;
+                try
+                {
+                    if (int.TryParse(Path.GetFileName(folder), out pid) && File.ReadAllText(Path.Combine(folder, "cmdline")).Replace('\\', '/').Contains(exe.Replace('\\', '/')))
+                        pids.Add(pid);
+                }
+                catch (IOException)
+                {
+                }
+            }
+            return pids;
         }
 
         /// <summary>
@@ -101,6 +141,7 @@ namespace GarviNix.Tests
             Account account = new Account(this, "sj" + Guid.NewGuid().ToString("N").Substring(0, 10));
             Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "ACCTYPE", "ibwin");
             Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "RSYNCSERVER", "127.0.0.1");
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "KEYTYPE", "DEFAULT");
             Send(new LoginCommand(false, account.User, account.User));
             Thread.Sleep(300);
             return account;
