@@ -38,6 +38,9 @@ namespace GarviNix.Tests
         public ServiceHarness()
         {
             Directory.CreateDirectory(Root);
+            // The engine runs from the service and, for the clients' calls, from here; both keep
+            // the accounts in one place.
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
             Util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, Profile);
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -69,7 +72,6 @@ namespace GarviNix.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
-            start.EnvironmentVariables["ENGINE_STANDIN_ROOT"] = Storage;
             serviceProcess = Process.Start(start);
             serviceProcess.OutputDataReceived += (sender, e) => { };
             serviceProcess.ErrorDataReceived += (sender, e) => { };
