@@ -27,6 +27,8 @@ namespace GarviNix.Tests
         public readonly string Profile = Util.CurrentUser(Util.GetLocalPath());
         public readonly Util Util;
         public string Storage { get { return Path.Combine(Root, "storage"); } }
+        /// <summary>The home folder of the service's user (its profile).</summary>
+        public string ServiceHome { get { return Path.Combine(Root, "home", Profile); } }
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
@@ -72,6 +74,8 @@ namespace GarviNix.Tests
                 RedirectStandardOutput = true,
                 RedirectStandardError = true
             };
+            start.EnvironmentVariables["HOME"] = ServiceHome;
+            Directory.CreateDirectory(ServiceHome);
             serviceProcess = Process.Start(start);
             serviceProcess.OutputDataReceived += (sender, e) => { };
             serviceProcess.ErrorDataReceived += (sender, e) => { };

@@ -58,6 +58,10 @@ namespace GarviNix.BackupRestore
 
             Util objUtil = new Util(APPDATA_PATH, EXEPATH, STRUCT_PARAM.sProfileUser);
             objGlobal = new EVSGlobals();
+            // The AI assistants' data folders, as they are now, for the walk and the restore.
+            AiAssistantProviderBootstrapper.RegisterAll();
+            foreach (string provider in AiAssistantPathScanner.GetRegisteredProviderNames())
+                AiAssistantPathScanner.RefreshFolders(provider);
             messageDispatcher = new ServiceMessageDispatcher();
             string sOpType = (STRUCT_PARAM.sOpType ?? string.Empty).ToLowerInvariant();
             bool bEmptySet = false;
@@ -272,8 +276,26 @@ namespace GarviNix.BackupRestore
             {
                 objUtil.Write_Trace("Error in FinishJob - " + ex.ToString());
             }
+            if (bRestore && nStatus == JOB_SUCCESS && STRUCT_PARAM.org_loc_restore)
+                FixRestoredAiAssistantPaths(objUtil, STRUCT_PARAM);
             OPER_START = false;
             return nStatus == JOB_SUCCESS;
+        }
+
+        /// <summary>
+        /// After a restore to the original place, each AI assistant whose data came back fixes the
+        /// paths in it that name the machine it was backed up from.
+        /// </summary>
+        private void FixRestoredAiAssistantPaths(Util objUtil, GlobalType.StructParams STRUCT_PARAM)
+        {
+            List<string> items = new List<string>();
+            objUtil.ReadBackupSetData(STRUCT_PARAM.sUsername, string.Empty, ref items, STRUCT_PARAM.sBksetFile, true);
+            foreach (string provider in AiAssistantPathScanner.GetRegisteredProviderNames())
+            {
+                AiAssistantPathScanner.RefreshFolders(provider);
+                if (items.Any(item => AiAssistantPathScanner.IsAiAssistantPath(provider, item) || AiAssistantPathScanner.IsAncestorOfAiAssistantPath(provider, item)))
+                    AiAssistantPathScanner.PostRestoreExecute(provider);
+            }
         }
     }
 }

@@ -250,7 +250,10 @@ namespace GarviNix.BackupRestore
         {
             if ((sOpName ?? string.Empty).ToLowerInvariant().Contains("restore"))
                 return false;
-            return ExcludedItems.Instance.IsExcluded(sPath);
+            // Within an AI assistant's data folders its own exclusions apply too.
+            string native = sPath.Replace('\\', Path.DirectorySeparatorChar).TrimEnd(Path.DirectorySeparatorChar);
+            return ExcludedItems.Instance.IsExcluded(sPath) || AiAssistantPathScanner.GetRegisteredProviderNames().Any(provider =>
+                AiAssistantPathScanner.IsAiAssistantPath(provider, native) && AiAssistantPathScanner.IsExcludedItem(provider, native));
         }
 
         /// <summary>
