@@ -61,7 +61,7 @@ namespace CloudStandIn
                 {
                     reply["status"] = "SUCCESS";
                     reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : "ibwin";
-                    reply["webdavserver"] = context.Request.Url.Authority;
+                    reply["webdavserver"] = "http://" + context.Request.Url.Authority;
                     reply["dedup"] = "0";
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";

@@ -33,6 +33,7 @@ namespace GarviNix.Tests
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
         private readonly Process serviceProcess;
+        private readonly string serviceUser;
 
         private readonly BlockingCollection<TCPMessage> received = new BlockingCollection<TCPMessage>();
         private readonly TCPClient client;
@@ -57,11 +58,9 @@ namespace GarviNix.Tests
             string common = Util.GetLocalPath() + "IBCOMMON\\";
             Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", ref previousUser);
             Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", ref previousLoggedIn);
-            string serviceUser = "sj" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            Cloud.Get<Dictionary<string, string>>("accounts")[serviceUser] = "password";
-            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", serviceUser);
+            serviceUser = "sj" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            SignInHere(null);
             Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", "1");
-            Util.WriteFile(common + serviceUser + "\\", serviceUser + ".txt", Util.EncryptPwd("password"), Encoding.Unicode);
 
             // No saved port: the service takes a free one and saves it.
             Util.WritePortToIni("0");
@@ -82,20 +81,28 @@ namespace GarviNix.Tests
             serviceProcess.BeginOutputReadLine();
             serviceProcess.BeginErrorReadLine();
 
-            // The service writes the port it listens on where the programs read it.
-            DateTime deadline = DateTime.Now.AddSeconds(60);
-            while (Util.ReadPortFromIni() == "0" && DateTime.Now < deadline)
-                Thread.Sleep(200);
-            client = new TCPClient(int.Parse(Util.ReadPortFromIni()));
-            client.MessageReceived += (sender, message) => received.Add(message);
-            TCPMessage echo = null;
-            while (echo == null && DateTime.Now < deadline)
+            try
             {
-                client.SendMessage(new TCPCommand(Commands.ServiceAlive, "ping"));
-                received.TryTake(out echo, 500);
+                // The service writes the port it listens on where the programs read it.
+                DateTime deadline = DateTime.Now.AddSeconds(60);
+                while (Util.ReadPortFromIni() == "0" && DateTime.Now < deadline)
+                    Thread.Sleep(200);
+                client = new TCPClient(int.Parse(Util.ReadPortFromIni()));
+                client.MessageReceived += (sender, message) => received.Add(message);
+                TCPMessage echo = null;
+                while (echo == null && DateTime.Now < deadline)
+                {
+                    client.SendMessage(new TCPCommand(Commands.ServiceAlive, "ping"));
+                    received.TryTake(out echo, 500);
+                }
+                Assert.NotNull(echo);
+                client.SendMessage(new TCPCommand(Commands.REGISTERCLIENT, "MAINUI"));
             }
-            Assert.NotNull(echo);
-            client.SendMessage(new TCPCommand(Commands.REGISTERCLIENT, "MAINUI"));
+            catch
+            {
+                serviceProcess.Kill();
+                throw;
+            }
         }
 
         public void Dispose()
@@ -151,6 +158,20 @@ namespace GarviNix.Tests
             Send(new LoginCommand(false, account.User, account.User));
             Thread.Sleep(300);
             return account;
+        }
+
+        /// <summary>
+        /// Leaves the account signed in on this machine as the client's sign-in does (its stored
+        /// password, the current account and profile); null puts the service's own account back.
+        /// </summary>
+        public void SignInHere(Account account)
+        {
+            string common = Util.GetLocalPath() + "IBCOMMON\\";
+            string user = account == null ? serviceUser : account.User;
+            Cloud.Get<Dictionary<string, string>>("accounts")[user] = "password";
+            Util.WriteFile(common + user + "\\", user + ".txt", Util.EncryptPwd("password"), Encoding.Unicode);
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", user);
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "AppProfileUser", Profile);
         }
 
         public void Send(TCPMessage message)
