@@ -171,9 +171,10 @@ namespace EngineStandIn
                     output.Error("rsync: send_files failed to open \"" + file.Item1 + "\": " + ex.Message);
                     continue;
                 }
+                // With masked names (a local backup) the file is named by its folder and its name there.
                 output.Item("trf_type", type, "fname", name, "size", src.Length, "per", "100%", "rate_trf", rate,
                     "tot_sz", total, "tottrf_sz", transferred, "file_ver", store.VersionCount(rel), "mod_time", ServerTime(src.LastWriteTimeUtc),
-                    "enc_name", Paths.Name(name));
+                    "enc_name", Paths.Name(name), "folder_id", cmd.Has("--mask-name") ? Paths.Parent(name) : null);
             }
             return Result();
         }

@@ -49,6 +49,8 @@ namespace EngineStandIn
             StringBuilder sb = new StringBuilder("<item");
             for (int i = 0; i + 1 < pairs.Length; i += 2)
             {
+                if (pairs[i + 1] == null)
+                    continue;
                 string value = Convert.ToString(pairs[i + 1], CultureInfo.InvariantCulture) ?? string.Empty;
                 sb.Append(' ').Append(pairs[i]).Append("=\"").Append(SecurityElement.Escape(value)).Append('"');
             }

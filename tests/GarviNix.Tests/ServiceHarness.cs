@@ -27,6 +27,8 @@ namespace GarviNix.Tests
         public readonly string Profile = Util.CurrentUser(Util.GetLocalPath());
         public readonly Util Util;
         public string Storage { get { return Path.Combine(Root, "storage"); } }
+        /// <summary>The Wi-Fi storage device's volume (its web storage on the cloud stand-in).</summary>
+        public string WifiDevice { get { return Path.Combine(Root, "wifidevice"); } }
         /// <summary>The home folder of the service's user (its profile).</summary>
         public string ServiceHome { get { return Path.Combine(Root, "home", Profile); } }
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
@@ -51,7 +53,9 @@ namespace GarviNix.Tests
             int cloudPort = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Cloud.Start(cloudPort);
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + cloudPort + "\n");
+            // The cloud servers and the Wi-Fi storage device's fixed address, pointed at the stand-in.
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + cloudPort + "\nWifiDriveUri=http://127.0.0.1:" + cloudPort + "/data/UsbDisk1/Volume1/\n");
+            Environment.SetEnvironmentVariable("WIFIDRIVE_STANDIN_ROOT", WifiDevice);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
 
             // The account the programs left signed in, for the service's own sign-in.

@@ -128,12 +128,48 @@ namespace GarviNix.BackupRestore
                 long fileCurrentIndex = 0;
                 List<string> LstIndexFile = new List<string>();
 
+                // A local backup to a Wi-Fi storage device sends its small files there in batches
+                // through the device's web storage (WifelmeRaThread).
+                if (STRUCT_PARAM.bIsLocalBackup && sOpType == ENG_OP_BACKUP && (STRUCT_PARAM.sDestination ?? string.Empty).Length >= 3)
+                {
+                    objUtil.GetDriveFormat(STRUCT_PARAM.sDestination.Substring(0, 3));
+                    portableType = objUtil.PortableDriveType;
+                }
+                if (portableType == DriveConnectionType.WifiMap)
+                {
+                    Util.CreateTimeStampFile(ref sWiFiSessionFile);
+                    wifelmera = new WifelmeRaThread(STRUCT_PARAM, objGlobal, objUtil.GetCompName(STRUCT_PARAM.sUsername));
+                    wifelmera.WifiFileBackupProgress += wifelmera_WifiFileBackupProgress;
+                    wifelmera.StartUnZiptoWifiDiskThread();
+                }
+
                 if (EnumerateBackupSet(sOpType, objUtil, objEnumThread, strucSearch, strucRename, strucOptType, objExecute, objEngineA, ref hwnd))
                 {
                     BackupOperation(objEnumThread, ref objBThreadA, ref objBThreadB, ref objBThreadC, ref objBThreadD, objUtil,
                                     ref objEngineA, ref objEngineB, ref objEngineC, ref objEngineD, ref fileDumpIndex, ref fileCurrentIndex,
                                     ref LstIndexFile, strucSearch, strucRename, strucOptType, ref objExecute, ref STRUCT_PARAM, hwnd,
                                     ref objEVSError, pWinProcess, false, false);
+                    if (wifelmera != null && objEnumThread.IsEThZipFile && !objGlobal.OPER_ABORT && !objGlobal.OPER_CANCEL)
+                    {
+                        if (dbrecords.Count > 0)
+                            FlushPendingDBRecords(objUtil, objEngineA);
+                        fileDumpIndex = 0;
+                        fileCurrentIndex = 0;
+                        BackupOperation(objEnumThread, ref objBThreadA, ref objBThreadB, ref objBThreadC, ref objBThreadD, objUtil,
+                                        ref objEngineA, ref objEngineB, ref objEngineC, ref objEngineD, ref fileDumpIndex, ref fileCurrentIndex,
+                                        ref LstIndexFile, strucSearch, strucRename, strucOptType, ref objExecute, ref STRUCT_PARAM, hwnd,
+                                        ref objEVSError, pWinProcess, false, true);
+                        // The last batch, smaller than the ones the parser hands on.
+                        SaveZipFile(APPDATA_PATH + IBCOMMON + "\\" + objEngineA.sUsername + "\\WiFiZip\\" + objUtil.GetCompName(objEngineA.sUsername) + "\\",
+                                    APPDATA_PATH + objEngineA.sIBTemp + "\\WiFiOutLog\\", objEngineA, new List<RecordDetails>(dbrecords));
+                        dbrecords.Clear();
+                    }
+                }
+                if (wifelmera != null)
+                {
+                    wifelmera.Stop = true;
+                    while (wifelmera.IsUnzipthreadRunning())
+                        System.Threading.Thread.Sleep(100);
                 }
                 else if (!objGlobal.OPER_CANCEL && (objEnumThread.IsEThEmptySet || (objEnumThread.IsThreadComplete && objGlobal.TotalFileCnt == 0)))
                 {

@@ -404,6 +404,9 @@ namespace GarviNix.BackupRestore
             MapDetails cMapDetails = objUtil.GetWifiDetails();
             WebClient client = new WebClient();
             string sBaseUri = "http://10.10.10.254/data/UsbDisk1/Volume1/";
+            // Where the device answers at another address, the setting WifiDriveUri names it.
+            if (!string.IsNullOrEmpty(AppResources.Resources.GetResource("WifiDriveUri")))
+                sBaseUri = AppResources.Resources.GetResource("WifiDriveUri");
             string sUri = string.Empty;
             string sFolderName = string.Empty;
 

@@ -413,12 +413,31 @@ namespace GarviNix.Utility
                     return string.Empty;
                 }
                 PortableDriveType = drive.DriveType == DriveType.Network ? DriveConnectionType.Network : DriveConnectionType.Default;
+                if (IsWifiMapDrive(path))
+                {
+                    PortableDriveType = DriveConnectionType.WifiMap;
+                }
                 return drive.DriveFormat;
             }
             catch
             {
                 return string.Empty;
             }
+        }
+
+        /// <summary>
+        /// Whether path is on the local backup drive that was mapped from a Wi-Fi storage device
+        /// (PortableType "WifiMap" with the drive in LocalPortableDrive). Off Windows the drive is a
+        /// folder, and callers give the first characters of a path on it.
+        /// </summary>
+        private bool IsWifiMapDrive(string path)
+        {
+            string type = string.Empty, drive = string.Empty;
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, ELMERAIDRIVE, "PortableType", ref type);
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, ELMERAIDRIVE, "LocalPortableDrive", ref drive);
+            string root = path.TrimEnd('\\', '/', ':');
+            return type.Trim() == DriveConnectionType.WifiMap.ToString() && root.Length > 0 &&
+                drive.TrimEnd('\\', '/', ':').StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
         public bool IsRemovableDrive(string path)
