@@ -16,8 +16,12 @@
 //       backup): --type --bw-file=<"-1" = paused> [--no-versions] [--nick-name= --device-id=]
 //       --files-from=<local paths> <source root> user@host::home/<destination>.
 //       Out: <item trf_type="FULL|INCREMENTAL|FILE IN SYNC" fname="C/dir/f" size per="100%"
-//       rate_trf tot_sz tottrf_sz file_ver .../> per file (018 Backup.BackupOutputParser).
-//     - Restore (Backup.DoBackup for 013 UIRestore, UtilLDB.DoLDBFileRestore): --type [--trash]
+//       rate_trf tot_sz tottrf_sz file_ver enc_name .../> per file (018 Backup.BackupOutputParser);
+//       with --mask-name (a local backup) also folder_id, the stored file's folder, which the Wi-Fi
+//       drive backup joins with enc_name to find the copy it uploads.
+//     - Restore (Backup.DoBackup for 013 UIRestore, UtilLDB.DoLDBFileRestore; the listing
+//       /filelist_final.ldb that the latter fetches is written by the cloud stand-in's storage
+//       server page, stubs/CloudStandIn/StorageRoutes.cs): --type [--trash]
 //       [--no-relative | --relative --comp-name=<computer> --restore-orgloc]
 //       --files-from=<stored paths, "_IBVERnnn" = a version, ":size" after> user@host::home/<root>
 //       <local destination>. Out: the same progress items.

@@ -251,20 +251,18 @@ namespace GarviNix.BackupRestore
                 p.RedirectStandardOutput = true;
                 ps = Process.Start(p);
 
-                // For these three operation types the call blocks until the engine exits before
-                // output reading starts, so any output produced while it runs is not delivered
-                // through the event; other operation types return at once and rely on the async
-                // reader attached below.
+                // Only standard output is redirected, so the error handler never receives data
+                // here.
+                ps.ErrorDataReceived += new DataReceivedEventHandler(ps_OutputDataReceived);
+                ps.OutputDataReceived += new DataReceivedEventHandler(ps_OutputDataReceived);
+                ps.BeginOutputReadLine();
+                // For these three operation types the call blocks until the engine exits and its
+                // output has been delivered through the event; other operation types return at
+                // once.
                 if(OPER_TYPE=="getdevicelist" || OPER_TYPE =="authlist" || OPER_TYPE == "snap-shot")
                 {
                     ps.WaitForExit();
                 }
-                // Both handlers are attached and BeginOutputReadLine is called after a possible
-                // WaitForExit; only standard output is redirected, so the error handler never
-                // receives data here.
-                ps.ErrorDataReceived += new DataReceivedEventHandler(ps_OutputDataReceived);
-                ps.OutputDataReceived += new DataReceivedEventHandler(ps_OutputDataReceived);
-                ps.BeginOutputReadLine();
 
                 return true;
             }
