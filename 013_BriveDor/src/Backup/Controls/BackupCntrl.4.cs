@@ -13,14 +13,12 @@ using Backup.Utility;
 using GarviNix.AppResource;
 using Client;
 using Client.Utility;
-using GarviNix.Exceptions;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using UserControls;
 using UserControls.Utility;
-using Wifi = GarviNix.Wifi.Wifi;
 using WifiDetails = GarviNix.Wifi.WifiDetails;
 
 namespace Backup.Controls
@@ -154,7 +152,6 @@ namespace Backup.Controls
             AlignLocalBackupControls();
         }
 
-        public delegate void BackupTypeChangedHandler(bool isOnlineOrLocal);
         public event BackupTypeChangedHandler BackupTypeChanged;
 
         /// <summary>
@@ -588,8 +585,6 @@ namespace Backup.Controls
             }
         }
 
-        delegate void delegateLoadBkSet();
-        object lockObject = new Object();
         /// <summary>
         /// Can be called from any thread. Off the UI thread it re-enters itself on the grid's
         /// thread through Invoke, and a failed Invoke is swallowed. On the UI thread, TryEnter

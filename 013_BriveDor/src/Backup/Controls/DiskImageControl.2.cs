@@ -1,4 +1,3 @@
-using Backup.Controls.Utility;
 using Client.Utility;
 using GarviNix.TCP;
 using GarviNix.Utility;
@@ -12,7 +11,6 @@ using System.Linq;
 using System.Management;
 using System.Threading;
 using System.Windows.Forms;
-using TreeCtrl;
 using UserControls;
 using UserControls.Utility;
 namespace Backup.Controls
@@ -852,7 +850,7 @@ namespace Backup.Controls
 				GarviNix.TCP.AdvanceBackupResponse msgobj = message as GarviNix.TCP.AdvanceBackupResponse;
 				switch (msgobj.CommandType)
 				{
-					case AdvanceCommands.NETUSE:
+					case AdvanceCommands.NetUse:
 						// While the mapping window is open, the net-use result is not processed
 						// here, but its arrival is still recorded.
 						if (!DiskImgMapWinShown)

@@ -7,10 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using GarviNix;
 using GarviNix.AppResource;
-using GarviNix.Base;
-using GarviNix.Common;
-using GarviNix.Manager;
-using GarviNix.Model;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Client.Utility;
@@ -674,7 +670,7 @@ namespace Backup.Controls
                     // it once the work is done.
                     NewUNCList.Add(strNewUNC);
                     // Once restore is completed, need to disconnect all these connections
-                    NetworkView objFrmBrows = new NetworkView(true, true, false);
+                    NetworkView objFrmBrows = new NetworkView(true, true);
                     objFrmBrows.DrawNetworkTree(sUserEnteredUNC);
                     NetworkView.strNewUNC = strNewUNC;
                     NetworkView.strUserEnteredPath = sUserEnteredUNC;

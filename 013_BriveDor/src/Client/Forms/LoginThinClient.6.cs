@@ -20,18 +20,12 @@ using GarviNix.Utility;
 using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Connect;
-using GarviNix.APIConnectors;
 using Client;
 using Client.Utility;
 using Client.ClientEVSOperations;
 using GarviNix.Localization;
-using GarviNix.ResumableFTP;
-using AnimatedGif;
-using csharp_aes;
 using Newtonsoft.Json.Linq;
 using System.Web;
-using GarviNix.Utility.BConfig;
-using GarviNix.Forms;
 
 namespace Client.Forms
 {
@@ -547,7 +541,7 @@ namespace Client.Forms
             string strPwdStatus = "";
             try
             {
-                Login objLogin;
+                Backup.Controls.LoginControl objLogin;
                 Main_UI frmMain = (Main_UI)System.Windows.Forms.Application.OpenForms["Main_UI"];
                 frmMain.WriteTerminateFile("BWTest_term.txt", "0");
                 EVSBWTest objBWTest = new EVSBWTest();
@@ -565,7 +559,7 @@ namespace Client.Forms
                     if (strSpeed.ToLowerInvariant().LastIndexOf("encryption key verification has failed".ToLowerInvariant()) > 0)
                     {
                         System.Windows.Forms.Application.DoEvents();
-                        objLogin = new Login();
+                        objLogin = frmMain.frmLogin;
                         MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_PVTKEYVERIFICATIONFAILED"), "", MessageBoxFormButtons.OK);
                         objUtil.ReadUserProfile(objGlobalDetails.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "StatusKey", ref strPwdStatus);
                         if (strPwdStatus == "1" || strPwdStatus == "" || strPwdStatus == null)
