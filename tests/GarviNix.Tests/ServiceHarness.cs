@@ -24,7 +24,8 @@ namespace GarviNix.Tests
     public sealed class ServiceHarness : IDisposable
     {
         public readonly string Root = Path.Combine(Path.GetTempPath(), "sj" + Guid.NewGuid().ToString("N").Substring(0, 8));
-        public readonly string Profile = Util.CurrentUser(Util.GetLocalPath());
+        /// <summary>The profile the jobs run for (this process's messages carry it).</summary>
+        public readonly string Profile = "sjobs";
         public readonly Util Util;
         public string Storage { get { return Path.Combine(Root, "storage"); } }
         /// <summary>The Wi-Fi storage device's volume (its web storage on the cloud stand-in).</summary>
@@ -43,6 +44,7 @@ namespace GarviNix.Tests
         public ServiceHarness()
         {
             Directory.CreateDirectory(Root);
+            Util.SetCurrentProfileUser(Profile);
             // The engine runs from the service and, for the clients' calls, from here; both keep
             // the accounts in one place.
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
@@ -125,6 +127,7 @@ namespace GarviNix.Tests
             Cloud.Dispose();
             File.Delete(overrideFile);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            Util.SetCurrentProfileUser(string.Empty);
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
 

@@ -165,15 +165,15 @@ namespace GarviNix.BackupRestore
                         dbrecords.Clear();
                     }
                 }
+                else if (!objGlobal.OPER_CANCEL && (objEnumThread.IsEThEmptySet || (objEnumThread.IsThreadComplete && objGlobal.TotalFileCnt == 0)))
+                {
+                    bEmptySet = true;
+                }
                 if (wifelmera != null)
                 {
                     wifelmera.Stop = true;
                     while (wifelmera.IsUnzipthreadRunning())
                         System.Threading.Thread.Sleep(100);
-                }
-                else if (!objGlobal.OPER_CANCEL && (objEnumThread.IsEThEmptySet || (objEnumThread.IsThreadComplete && objGlobal.TotalFileCnt == 0)))
-                {
-                    bEmptySet = true;
                 }
 
                 if (dbrecords.Count > 0)
