@@ -69,6 +69,9 @@ namespace GarviNix.Tests
                 for (DateTime deadline = DateTime.Now.AddSeconds(120); !status.StartsWith("1<<"); Thread.Sleep(1000))
                 {
                     Assert.True(DateTime.Now < deadline, "not rebuilt: " + status);
+                    // The re-creation gives up when another account signs in meanwhile (the
+                    // machine's other programs share the setting).
+                    service.Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", "ElmeRa", "UserName", account.User);
                     service.Util.ReadUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", "ElmeRa", "ReCalculate_" + account.User, ref status);
                 }
                 for (DateTime deadline = DateTime.Now.AddSeconds(20); Count(account) != 3; Thread.Sleep(200))
