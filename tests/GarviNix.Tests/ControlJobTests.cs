@@ -50,6 +50,23 @@ namespace GarviNix.Tests
             return Directory.Exists(folder) ? Directory.GetFiles(folder).Length : 0;
         }
 
+        /// <summary>
+        /// Sends the job and returns what came until the client was told it is held (the
+        /// bandwidth value -1 the job gives the engine).
+        /// </summary>
+        private List<TCPMessage> StartHeld(GlobalType.StructParams job)
+        {
+            service.Drain();
+            service.Send(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, new CommandBuilder(job).ToString(), Process.GetCurrentProcess().Id, job.sBksetName));
+            List<TCPMessage> early = new List<TCPMessage>();
+            for (DateTime deadline = DateTime.Now.AddSeconds(60); !early.OfType<ProgressResponse>().Any(p => p.Contents == (int)ProgressType.BackupBandwidthThrottle + "::-1"); Thread.Sleep(200))
+            {
+                Assert.True(DateTime.Now < deadline, "not held: " + string.Join(", ", early.Select(m => m.Contents)));
+                early.AddRange(service.Take());
+            }
+            return early;
+        }
+
         [Fact]
         public void APausedBackupWaitsAndGoesOnWhenResumedUnderTheCpuLimit()
         {
@@ -59,15 +76,11 @@ namespace GarviNix.Tests
             SetPause(account, true);
             try
             {
-                service.Drain();
-                service.Send(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, new CommandBuilder(job).ToString(), Process.GetCurrentProcess().Id, job.sBksetName));
-                Thread.Sleep(5000);
-
-                List<TCPMessage> early = service.Take();
+                List<TCPMessage> early = StartHeld(job);
                 Assert.DoesNotContain(early, m => m is BackupRestoreResult);
-                Assert.Contains(early.OfType<ProgressResponse>(), p => p.Contents == (int)ProgressType.BackupBandwidthThrottle + "::-1");
-                int held = StoredCount(account);
                 Thread.Sleep(1000);
+                int held = StoredCount(account);
+                Thread.Sleep(2000);
                 Assert.Equal(held, StoredCount(account));
                 Assert.True(held < 3000);
 
@@ -99,9 +112,7 @@ namespace GarviNix.Tests
             string terminate = (Util.GetLocalPath() + job.sCLUCloseFile).Replace('\\', Path.DirectorySeparatorChar);
             try
             {
-                service.Drain();
-                service.Send(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, new CommandBuilder(job).ToString(), Process.GetCurrentProcess().Id, job.sBksetName));
-                Thread.Sleep(3000);
+                StartHeld(job);
                 File.WriteAllText(terminate, "3");
 
                 BackupRestoreResult result = (BackupRestoreResult)service.Collect(TimeSpan.FromSeconds(60)).Last();
