@@ -63,6 +63,8 @@ namespace CloudStandIn
                     reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : "ibwin";
                     reply["webdavserver"] = "http://" + context.Request.Url.Authority;
                     reply["dedup"] = "0";
+                    // The account's encryption: the default key (the engine is given DEFAULTACCOUNT).
+                    reply["keytype"] = "DEFAULT";
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";
                 }

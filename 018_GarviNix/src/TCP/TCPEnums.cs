@@ -309,14 +309,16 @@ namespace GarviNix.TCP
 
     public enum BackupType
     {
-        OnlineBackup,
-        LocalBackup,
-        NetworkBackup,
-        RegularBackup,
-        Backup,
         ONLINE_BACKUP,
         LOCAL_DRIVE,
-        NETWORK_DRIVE
+        NETWORK_DRIVE,
+        // The main window's other names for the running backup's kind (set under one, read
+        // under another).
+        OnlineBackup = ONLINE_BACKUP,
+        RegularBackup = ONLINE_BACKUP,
+        Backup = ONLINE_BACKUP,
+        LocalBackup = LOCAL_DRIVE,
+        NetworkBackup = NETWORK_DRIVE
     }
 
     public enum PauseType

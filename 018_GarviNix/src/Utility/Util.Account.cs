@@ -669,19 +669,12 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Local backup destination of the account: its folder on the backup drive, then the
-        /// device's server root on a dedup server or the computer name, then the no-mirror
-        /// source folder when one is given.
+        /// Online backup destination in the account (its only caller is the window's online
+        /// backup, UElmeRa): the account's root, or the folder a no-mirror backup goes to.
         /// </summary>
         public string BuildBackupDestination(string userName, bool bRsync, ref string encryption, string compName, string noMirrorPath)
         {
-            string target = UtilDedup.Instance.IsDedupServer ? GetDeviceInfo(userName).ServerRoot : compName;
-            string destination = GetPortablePath(APPDATA_PATH, BackupSetType.LocalBackup) + userName + "\\" + target + "\\";
-            if (!string.IsNullOrEmpty(noMirrorPath))
-            {
-                destination += ConvertToWinPath(noMirrorPath).Trim('\\') + "\\";
-            }
-            return destination;
+            return string.IsNullOrEmpty(noMirrorPath) ? "/" : noMirrorPath;
         }
 
         /// <summary>

@@ -33,20 +33,22 @@ namespace GarviNix.Utility
             ONLINE,
             LOCAL,
             EXPRESS,
-            Cloud,
-            Both,
             Backup,
-            OnlineBackup,
-            LocalBackup,
-            NetworkBackup,
-            PortableBackup,
-            MappedDrive,
-            MappedDriveBackup,
             BackupOnlineBackupSet,
             BackupLocalBackupSet,
-            GeneralIN,
-            LocalIN,
-            NetworkIN
+            // The WinForms client's other names for its three backup panels (the main window sets
+            // one, the panel reads others): online, local (a drive or folder), mapped drive.
+            Cloud = Online,
+            OnlineBackup = Online,
+            GeneralIN = Online,
+            Both = Local,
+            LocalBackup = Local,
+            PortableBackup = Local,
+            LocalIN = Local,
+            NetworkBackup = Network,
+            MappedDrive = Network,
+            MappedDriveBackup = Network,
+            NetworkIN = Network
         }
 
         /// <summary>

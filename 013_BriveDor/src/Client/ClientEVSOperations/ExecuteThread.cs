@@ -59,7 +59,8 @@ namespace Client.ClientEVSOperations
             Util objUtil = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
             try
             {
-                if (GlobalOp.OpType.Trim().ToLowerInvariant() == "restore")
+                string opType = GlobalOp.OpType.Trim().ToLowerInvariant();
+                if (opType == "restore" || opType == "backup")
                 {
                     RunRestore(GlobalOp, otherRestore, param);
                     return true;
@@ -171,25 +172,34 @@ namespace Client.ClientEVSOperations
         }
 
         /// <summary>
-        /// The whole restore job goes to the service (ApplicationCommands.Restore), which runs it
-        /// and reports its progress and its end (ProgressResponse, BackupRestoreResult) to the
-        /// window; the window is told here only when the job could not be handed on.
+        /// The whole restore or backup job goes to the service (ApplicationCommands.Restore or
+        /// Backup, a backup of the window's current set), which runs it and reports its progress
+        /// and its end (ProgressResponse, BackupRestoreResult) to the window; the window is told
+        /// here only when the job could not be handed on.
         /// </summary>
         private void RunRestore(GlobalOperation GlobalOp, bool otherRestore, object param)
         {
             Util objUtil = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
+            Main_UI m_UIForm = (Main_UI)Application.OpenForms["Main_UI"];
+            bool bBackup = GlobalOp.OpType.Trim().ToLowerInvariant() == "backup";
             try
             {
                 GlobalType.SnapshotDetail? snapshot = param as GlobalType.SnapshotDetail?;
+                if (bBackup)
+                {
+                    string sBackupSet = m_UIForm.m_CurrentBackupSet;
+                    string sBackup = GetCommandXml(GlobalOp, "backup", GlobalOp.OpName, sBackupSet);
+                    TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, sBackup, Process.GetCurrentProcess().Id, sBackupSet));
+                    return;
+                }
                 string sCommand = GetCommandXml(GlobalOp, "restore", GlobalOp.OpName, string.Empty, snapshot);
                 TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Restore, sCommand, Process.GetCurrentProcess().Id));
             }
             catch (Exception ex)
             {
                 objUtil.Write_Trace("ExecuteThread.RunRestore: " + ex.ToString());
-                Main_UI m_UIForm = (Main_UI)Application.OpenForms["Main_UI"];
                 if (m_UIForm != null)
-                    m_UIForm.BeginInvoke(new MethodInvoker(() => m_UIForm.RestoreEnd()));
+                    m_UIForm.BeginInvoke(new MethodInvoker(() => { if (bBackup) m_UIForm.BackupEnd(); else m_UIForm.RestoreEnd(); }));
             }
         }
 

@@ -65,7 +65,8 @@ namespace Client.Forms
         }
 
         /// <summary>
-        /// Starts the backup of the current set through the service.
+        /// Starts the backup of the current set through the service (UElmeRa, the online
+        /// counterpart of UILocalBackup).
         /// </summary>
         private void pictBackup_Now()
         {
@@ -73,19 +74,8 @@ namespace Client.Forms
             Util util = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
             try
             {
-                string sBackupSet = string.IsNullOrEmpty(m_CurrentBackupSet) ? DEFAULT_BKPSET : m_CurrentBackupSet;
-                string sessionFile = string.Empty;
-                Util.CreateTimeStampFile(ref sessionFile);
-                GlobalOp.OpType = "backup";
-                GlobalOp.OpName = "backup";
-                GlobalOp.nTotRetryCount = 26;
-                GlobalOp.sSessionFile = sessionFile;
-                GlobalOp.sTerminateFile = "backup_term_" + GlobalOp.sUsername + ".txt";
-                GlobalOp.sLocalTemp = Util.CurrentUser(GlobalOp.sAppPath) + "\\BackupTemp";
-                GlobalOp.sVSSTempPath = GlobalOp.sLogPath;
-                GlobalOp.IsMappedDriveBackup = bkptype == GarviNix.TCP.BackupType.NetworkBackup;
-                GlobalOp.nPortable = UserDetails.IDRIVEAPPLICATION;
-                WriteTerminateFile(GlobalOp.sTerminateFile, "0");
+                m_CurrentBackupSet = string.IsNullOrEmpty(m_CurrentBackupSet) ? DEFAULT_BKPSET : m_CurrentBackupSet;
+                WriteTerminateFile("backup_term_" + GlobalOp.sUsername + ".txt", "0");
 
                 bBackupIsRunning = true;
                 bbkpstopclicked = false;
@@ -96,8 +86,7 @@ namespace Client.Forms
                 timer_BkpElapsed.Enabled = true;
                 ShowBackupProgress();
 
-                string sCommand = ExecuteThread.GetCommandXml(GlobalOp, "backup", "backup", sBackupSet);
-                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, sCommand, Process.GetCurrentProcess().Id, sBackupSet));
+                new UElmeRa(Handle.ToInt64(), string.Empty).cont_Backup();
             }
             catch (Exception ex)
             {
