@@ -846,7 +846,7 @@ namespace Client.Forms
                         else if (message is RemoteManagArchiveCleanupCommand)
                         {
                             RemoteManagArchiveCleanupCommand remoteManageArchiveCleanupCommand = message as RemoteManagArchiveCleanupCommand;
-                            settingsControl.UpdateArchiveCleanupfromRemoteManage(remoteManageArchiveCleanupCommand.JObjectContent);
+                            settingsControl.UpdateArchiveCleanupfromRemoteManage(remoteManageArchiveCleanupCommand.Data);
                         }
                         #endregion
                          
