@@ -258,7 +258,7 @@ namespace AdvanceBackup.SQLServer
                     {
                         AdvanceBackupResponse response2 = message as AdvanceBackupResponse;
                         AdvanceCommands commandType = response2.CommandType;
-                        if (commandType == AdvanceCommands.AdvanceBackupParameters)
+                        if (commandType == AdvanceCommands.SQLLogin)
                         {
                             // Marks that the parameters reply arrived, even when it reports
                             // failure.
@@ -298,7 +298,7 @@ namespace AdvanceBackup.SQLServer
                         {
                             // Each DMPDetails adds one dump file row to the restore list and fills
                             // the detail fields from the latest one.
-                            case AdvanceCommands.ExchangeDBMBoxBackup:
+                            case AdvanceCommands.SQLParseDMP:
                                 {
                                     if (!(response3.Response is DMPDetails))
                                     {
@@ -389,7 +389,7 @@ namespace AdvanceBackup.SQLServer
                                     }
                                     break;
                                 }
-                            case AdvanceCommands.ExchangeDBMBoxRestore:
+                            case AdvanceCommands.SQLRestore:
                                 this.bgWorkerRestore_RunWorkerCompleted();
                                 break;
                         }

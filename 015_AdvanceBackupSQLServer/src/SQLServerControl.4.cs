@@ -12,6 +12,7 @@ using System.Text;
 using System.Collections;
 using UserControls.Utility;
 using Microsoft.Win32;
+using Backup.Forms;
 
 namespace AdvanceBackup.SQLServer
 {

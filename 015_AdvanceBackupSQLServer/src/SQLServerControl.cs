@@ -8,20 +8,15 @@ namespace AdvanceBackup.SQLServer
     using System.Windows.Forms;
     using System.Timers;
     using System.Collections.Generic;
-    using GarviNix.MiscWindows;
     using GarviNix.Utility;
-    using GarviNix.Backup;
     using GarviNix.TCP;
     using GarviNix.AdvanceBackup.SQLUserDefinedTypes;
     using System.ComponentModel;
     using Microsoft.Win32;
-    using GarviNix.FlatFileParser;
-    using GarviNix.UserControls;
     using GarviNix.AppResource;
     using UserControls.Utility;
     using UserControls;
-    using IB_Components.Utility;
-    using GarviNix.DiskImageProgress;
+    using Backup.Forms;
 
     #region PUBLIC CLASS - SQLServerControl
     public partial class SQLServerControl : UserControl

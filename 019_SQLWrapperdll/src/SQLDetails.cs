@@ -52,7 +52,7 @@ public partial class SQLDetails
             if (username.Length >= 1 && password.Length >= 1)
             {
                 connectionString = String.Format(
-           "server={0};uid={1};pwd={2};Integrated Security=SSPI", servername, username, password);
+           "server={0};uid={1};pwd={2}", servername, username, password);
                 writetrace("Connection string with username  " + username, sApploc);
 
             }
@@ -173,7 +173,7 @@ public partial class SQLDetails
                 if (username.Length >= 1 && password.Length >= 1)
                 {
                     connectionString = String.Format(
-               "server={0};uid={1};pwd={2};Integrated Security=SSPI", servername, username, password);
+               "server={0};uid={1};pwd={2}", servername, username, password);
                     writetrace("Connection string with username  " + username, sApploc);
 
                 }
@@ -2602,10 +2602,11 @@ public partial class SQLDetails
 
                 System.Text.StringBuilder sval1 = new System.Text.StringBuilder(1020);
                 int iseq = 1;
-                 GetPrivateProfileString(sServerName + "->" + sDatabase, "Count", "", sval1, 1020, sDestPath + "\\Sqlbackup.ini");
+                 GetPrivateProfileString("Backup", "Count", "", sval1, 1020, sDestPath + "\\" + sServerName.Replace("\\", " ") + "\\" + sDatabase + "\\Sqldb.ini");
 
                 // The sequence number read here names the file the tool must produce: "[db]_3.log"
-                // for a count of 3.
+                // for a count of 3. It is the set's Count in Sqldb.ini, which WriteDBdetails raises
+                // after each backup.
                 if (sval1.ToString() != "") iseq = System.Convert.ToInt32(sval1.ToString());
 
                string sfile = iseq.ToString();
@@ -3242,6 +3243,12 @@ public partial class SQLDetails
                   nchkcancel = false;
                   DoDIffBackup(servername, database, username, password, backuppath, ref bsuccess);
                   writetrace("Returned from DoDIffBackup", sApploc);
+              }
+              else if ((sstatus.ToLower() != "fullbackup") && (schduletype.ToLower() == "inc"))
+              {
+                  nchkcancel = false;
+                  DoINCBackup(servername, database, username, password, backuppath, ref bsuccess);
+                  writetrace("Returned from DoINCBackup", sApploc);
               }
                        
         }

@@ -179,7 +179,7 @@ namespace GarviNix.AdvanceBackup
                                     SQLRestore objSqlRestore = advcommand as SQLRestore;
                                     resp.Response = objSqlRestore.DMPFile;
 
-                                    resp.IsSuccess = objSqlInst.ResotreSQLDB(objSqlRestore.CommandParams, objSqlRestore.OriginalUncPath);
+                                    resp.IsSuccess = objSqlInst.ResotreSQLDB(objSqlRestore.CommandParams, objSqlRestore.OriginalUncPath, objSqlRestore.DMPDetailsList, objSqlRestore.DBCollection);
                                 }
                                 catch (Exception exc)
                                 {

@@ -161,7 +161,7 @@ namespace GarviNix.AppResource
                 { "IBIDORACLELOG", "OracleBackup.log" },
                 { "IBIDSHAREPOINTSERVERBKSET", "SharePointServerBackupSet" },
                 { "IBIDSHAREPOINTBKSET", "IDSharePoint" },
-                { "IBIDSQLSERVERBKSET", "SQLServerBackupSet" },
+                { "IBIDSQLSERVERBKSET", "IDSQLServerBkset" },
                 { "IBIDSQLBACKUP", "IDSQLServer" },
 
                 // Programs

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using GarviNix.AdvanceBackup.SQLUserDefinedTypes;
 
 namespace GarviNix.TCP
 {
@@ -214,6 +216,21 @@ namespace GarviNix.TCP
             this.dmpfile = dmpfile;
             this.originalUncPath = origUncPath;
         }
+
+        /// <summary>
+        /// The restore the SQL Server screen asks for: the login (cmdparams), the .dmp files it
+        /// loaded with their restore names and places, and the ones checked for the restore.
+        /// </summary>
+        public SQLRestore(string cmdparams, List<DMPDetails> dmpDetails, List<string> dbCollection)
+            : this(null, cmdparams, null)
+        {
+            DMPDetailsList = dmpDetails;
+            DBCollection = dbCollection;
+        }
+
+        public List<DMPDetails> DMPDetailsList { get; set; }
+
+        public List<string> DBCollection { get; set; }
 
         /// <summary>
         /// Passed on to the restore as they stand, with no parsing or validation here.

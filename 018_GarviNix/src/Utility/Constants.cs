@@ -102,6 +102,8 @@ namespace GarviNix.Utility
         public const string ORC_Cancel_False = "false";
         public static string ORACLE_BACKUP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDORACLEBACKUP");
         public static string OFFICE365_BKPSET = AppResource.ResourceDictionary.Resources.GetResource("IBIDOFFICE365BKSET");
+        /// <summary>The product's name, as the message boxes title it.</summary>
+        public static string PRODUCT_NAME = AppResource.ResourceDictionary.Resources.GetResource(AppResource.RKeys.SAPPNAME);
         public static string SQL_BKPSET = AppResource.ResourceDictionary.Resources.GetResource("IBIDSQLSERVERBKSET");
         public static string SQL_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDSQLBACKUP");
         public static string OFFICE365_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDOFFICE365BACKUP");

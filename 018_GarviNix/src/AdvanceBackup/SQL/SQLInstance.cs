@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Microsoft.Win32;
 using GarviNix.AdvanceBackup.SQLUserDefinedTypes;
 using GarviNix.AppResource;
 using GarviNix.Utility;
+using SQLWrapperdll;
 
 namespace GarviNix.AdvanceBackup.SQL
 {
@@ -19,7 +21,6 @@ namespace GarviNix.AdvanceBackup.SQL
     public class SQLInstance
     {
         private const char FIELD_SEPARATOR = '\b';
-        private DMPDetails lastDmpDetails = null;
 
         public string ServerName { get; set; }
         public string Username { get; set; }
@@ -68,8 +69,8 @@ namespace GarviNix.AdvanceBackup.SQL
         }
 
         /// <summary>
-        /// Connects and writes the user databases with their size, one "name\bsize" line each, to
-        /// the output log.
+        /// Connects and writes the user databases with their size in KB, one "name\bsize" line each,
+        /// to the output log.
         /// </summary>
         public void GetDatabaseFromDLL()
         {
@@ -79,7 +80,7 @@ namespace GarviNix.AdvanceBackup.SQL
                 using (SqlConnection connection = new SqlConnection(GetConnectionString()))
                 {
                     connection.Open();
-                    string query = "SELECT d.name, SUM(CAST(mf.size AS bigint)) * 8192 FROM sys.databases d " +
+                    string query = "SELECT d.name, SUM(CAST(mf.size AS bigint)) * 8 FROM sys.databases d " +
                                    "JOIN sys.master_files mf ON d.database_id = mf.database_id WHERE d.name <> 'tempdb' GROUP BY d.name ORDER BY d.name";
                     using (SqlCommand command = new SqlCommand(query, connection))
                     using (SqlDataReader reader = command.ExecuteReader())
@@ -135,7 +136,7 @@ namespace GarviNix.AdvanceBackup.SQL
                         using (SqlDataReader reader = header.ExecuteReader())
                         {
                             if (reader.Read())
-                                details.sRstDataBaseName = Convert.ToString(reader["DatabaseName"]);
+                                details.sRstDataBaseName = "[" + Convert.ToString(reader["DatabaseName"]) + "]";
                         }
                     }
                     using (SqlCommand filelist = new SqlCommand("RESTORE FILELISTONLY FROM DISK = @dmp", connection))
@@ -161,7 +162,6 @@ namespace GarviNix.AdvanceBackup.SQL
                         }
                     }
                 }
-                lastDmpDetails = details;
                 File.WriteAllText(PathOf(OutputLog), string.Join(Environment.NewLine, new string[] { details.sRstDataBaseName, details.sDMPDataName,
                     details.sDMPDataPath, details.sDMPLogName, details.sDMPLogPath }), Encoding.UTF8);
                 return details;
@@ -174,12 +174,18 @@ namespace GarviNix.AdvanceBackup.SQL
         }
 
         /// <summary>
-        /// Restores the .dmp file read last. commandParams: server, user, password, local flag, then
-        /// optionally the new database name, data file path and log file path, separated by '\b';
-        /// empty ones keep the values read from the file.
+        /// Restores the checked .dmp files (selected, by file name) of the ones the screen loaded
+        /// (dmpDetails, with the name and folders each goes to) through SQLDetails: the full dump,
+        /// with the differential its set holds, to its database, or to a new name and place.
+        /// commandParams: server, user, password, local flag, separated by '\b'. While it runs,
+        /// IBCOMMON holds sqlrst.txt and the restore's files and statuses (dmpDetailsList.bin,
+        /// DbCollection.bin), and each file's status goes to the screen; a file's failure is
+        /// added to IBCOMMON\SQLRestoreError.txt. True when every file was restored.
         /// </summary>
-        public bool ResotreSQLDB(string commandParams, string originalUncPath)
+        public bool ResotreSQLDB(string commandParams, string originalUncPath, List<DMPDetails> dmpDetails, List<string> selected)
         {
+            string common = LocalAppPath + "\\";
+            Util util = new Util(Util.GetLocalPath(), System.Windows.Forms.Application.StartupPath);
             try
             {
                 string[] fields = (commandParams ?? string.Empty).Split(FIELD_SEPARATOR);
@@ -189,49 +195,81 @@ namespace GarviNix.AdvanceBackup.SQL
                     Username = fields[1];
                     Password = fields[2];
                 }
-                DMPDetails details = lastDmpDetails;
-                if (details == null)
+                if (dmpDetails == null || selected == null || selected.Count == 0)
                 {
                     SetError("No backup file has been selected for the restore.");
                     return false;
                 }
-                string databaseName = GetField(fields, 4, details.sRstDataBaseName);
-                string dataPath = GetField(fields, 5, details.sRstDataPath);
-                string logPath = GetField(fields, 6, details.sRstLogPath);
-
-                using (SqlConnection connection = new SqlConnection(GetConnectionString()))
+                string userName = string.Empty;
+                util.ReadUserProfile(common, ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "UserName", ref userName);
+                List<SQLRestoreStatus> statuses = selected.ConvertAll(dmp => new SQLRestoreStatus { DBName = dmp, Status = string.Empty });
+                File.WriteAllText(common + "sqlrst.txt", DateTime.Now.Ticks.ToString());
+                Save(common + "dmpDetailsList.bin", dmpDetails);
+                SQLDetails sqlDetails = new SQLDetails();
+                string toolError = sqlDetails.getlocalapp() + "\\IBCOMMON\\SQLErrorAttachFile.txt";
+                DateTime started = DateTime.Now;
+                bool restored = true;
+                for (int i = 0; i < statuses.Count; i++)
                 {
-                    connection.Open();
-                    string query = "RESTORE DATABASE @db FROM DISK = @dmp WITH REPLACE";
-                    if (!string.IsNullOrEmpty(details.sDMPDataName) && !string.IsNullOrEmpty(dataPath))
-                        query += ", MOVE @dataName TO @dataPath";
-                    if (!string.IsNullOrEmpty(details.sDMPLogName) && !string.IsNullOrEmpty(logPath))
-                        query += ", MOVE @logName TO @logPath";
-                    using (SqlCommand restore = new SqlCommand(query, connection))
+                    DMPDetails details = dmpDetails.Find(dmp => dmp.sDMPName == statuses[i].DBName);
+                    statuses[i].Status = "Restoring";
+                    Save(common + "DbCollection.bin", statuses);
+                    SendRestoreProgress(userName, statuses[i], i, statuses.Count, started);
+                    // The backup folder holds <server>\<database>\[<database>].dmp.
+                    string setFolder = statuses[i].DBName.Substring(0, statuses[i].DBName.LastIndexOf('\\'));
+                    string database = setFolder.Substring(setFolder.LastIndexOf('\\') + 1);
+                    string newName = string.IsNullOrEmpty(details?.sRstDataBaseName) ? database : details.sRstDataBaseName.TrimStart('[').TrimEnd(']');
+                    string dataFolder = FolderOf(details?.sRstDataPath), logFolder = FolderOf(details?.sRstLogPath);
+                    bool otherPlace = newName != database || dataFolder != FolderOf(details?.sDMPDataPath) || logFolder != FolderOf(details?.sDMPLogPath);
+                    sqlDetails.Restoredatabase(ServerName, Username, Password, database, setFolder.Substring(0, setFolder.LastIndexOf('\\')), dataFolder, logFolder, newName, otherPlace);
+                    if (File.Exists(toolError))
                     {
-                        restore.CommandTimeout = 0;
-                        restore.Parameters.AddWithValue("@db", databaseName);
-                        restore.Parameters.AddWithValue("@dmp", GetDiskPath(string.IsNullOrEmpty(originalUncPath) ? details.sOriginalUncPath : originalUncPath));
-                        restore.Parameters.AddWithValue("@dataName", details.sDMPDataName ?? string.Empty);
-                        restore.Parameters.AddWithValue("@dataPath", dataPath ?? string.Empty);
-                        restore.Parameters.AddWithValue("@logName", details.sDMPLogName ?? string.Empty);
-                        restore.Parameters.AddWithValue("@logPath", logPath ?? string.Empty);
-                        restore.ExecuteNonQuery();
+                        restored = false;
+                        statuses[i].Status = "Failed";
+                        File.AppendAllText(common + "SQLRestoreError.txt", statuses[i].DBName + ": " + File.ReadAllText(toolError) + Environment.NewLine);
                     }
+                    else
+                    {
+                        statuses[i].Status = "Restored";
+                    }
+                    Save(common + "DbCollection.bin", statuses);
+                    SendRestoreProgress(userName, statuses[i], i + 1, statuses.Count, started);
+                    WriteTrace("Restore of " + statuses[i].DBName + " to database " + newName + ": " + statuses[i].Status);
                 }
-                WriteTrace("Restored " + Database + " to database " + databaseName);
-                return true;
+                return restored;
             }
             catch (Exception ex)
             {
                 SetError("Error while restoring SQL database. " + ex.Message);
                 return false;
             }
+            finally
+            {
+                Util.Delete(false, common + "sqlrst.txt");
+            }
         }
 
-        private static string GetField(string[] fields, int index, string defaultValue)
+        /// <summary>A file's restore status and the restore's progress, as the SQL Server screen reads them.</summary>
+        private static void SendRestoreProgress(string userName, SQLRestoreStatus status, int done, int count, DateTime started)
         {
-            return fields.Length > index && !string.IsNullOrEmpty(fields[index]) ? fields[index] : defaultValue;
+            TimeSpan elapsed = DateTime.Now - started;
+            string item = string.Format("<item desc=\"SQLProgress\" dmpname=\"{0}\" restorestatus=\"{1}\" totpers=\"{2}\" telapse=\"{3:hh\\:mm\\:ss}\" tleft=\"\" " +
+                "completedfiles=\"{4}\" remainingfiles=\"{5}\" fname=\"{6}\"/>", status.DBName, status.Status, done * 100 / count, elapsed, done, count - done, status.DBName);
+            TCPIP.Instance.SendMessage(new TCP.ProgressResponse(string.Empty, TCP.ProgressType.DatabaseProgres + "::" + item, TCP.OpType.SQLProgress, userName, string.Empty));
+        }
+
+        private static void Save(string file, object value)
+        {
+            using (Stream stream = File.Create(file))
+                new BinaryFormatter().Serialize(stream, value);
+        }
+
+        /// <summary>The folder of a file path, or the path itself when it ends in '\'.</summary>
+        private static string FolderOf(string path)
+        {
+            if (string.IsNullOrEmpty(path))
+                return string.Empty;
+            return path.EndsWith("\\") ? path.TrimEnd('\\') : path.Substring(0, Math.Max(0, path.LastIndexOf('\\')));
         }
 
         /// <summary>
@@ -260,7 +298,6 @@ namespace GarviNix.AdvanceBackup.SQL
 
         private void SetError(string message)
         {
-            Error = message;
             WriteTrace(message);
             try
             {

@@ -1,5 +1,6 @@
 namespace GarviNix.AdvanceBackup.SQLUserDefinedTypes
 {
+    [System.Serializable]
     public class SQLRestoreStatus
     {
         public string DBName;
