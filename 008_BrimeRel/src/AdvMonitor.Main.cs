@@ -214,14 +214,18 @@ namespace BrimeRel
                 Util.CreateDirStructure(backupPath.TrimEnd('\\') + "\\");
                 SQLWrapperdll.SQLDetails sql = new SQLWrapperdll.SQLDetails();
                 bool allDone = true;
+                DateTime started = DateTime.Now;
+                GarviNix.AdvanceBackup.SQL.SQLInstance.SendBackupProgress(userName, source, null, 0, databases.Count, started);
                 foreach (string database in databases)
                 {
+                    GarviNix.AdvanceBackup.SQL.SQLInstance.WaitWhilePaused(userName, () => IsCancelled(termfile));
                     if (IsCancelled(termfile))
                         return false;
                     bool done = false;
                     sql.SQLDBbackup(server, set["Username"] as string ?? string.Empty, Util.DecryptPwd(set["Password"] as string ?? string.Empty),
                         database, backupPath.TrimEnd('\\'), set["BackupType"] as string ?? "inc", ref done);
                     allDone &= done;
+                    GarviNix.AdvanceBackup.SQL.SQLInstance.SendBackupProgress(userName, source, database, databases.IndexOf(database) + 1, databases.Count, started);
                 }
                 return allDone;
             }

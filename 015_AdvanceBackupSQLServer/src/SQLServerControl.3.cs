@@ -118,10 +118,11 @@ namespace AdvanceBackup.SQLServer
                                 {
                                     localEncrypt = true;
                                 }
-                                // Restore progress, and backup progress that is not a disk or
-                                // system image backup, drive the backup progress display. Pure SQL
-                                // progress goes to the restore list instead.
-                                if ((response.OpType == OpType.SQLRestoreProgress) || (((response.OpType == OpType.Backup)
+                                // Restore progress, the SQL backup's own (local or both), and
+                                // backup progress that is not a disk or system image backup, drive
+                                // the backup progress display. Pure SQL progress goes to the
+                                // restore list instead.
+                                if ((response.OpType == OpType.SQLRestoreProgress) || (response.OpType == OpType.SQLLocal) || (response.OpType == OpType.SQLBoth) || (((response.OpType == OpType.Backup)
                                                                                         && !response.Contents.Contains
                                                                                                 ("IDDiskImageBkset"))
                                                                                        && (

@@ -274,6 +274,8 @@ namespace AdvanceBackup.SQLServer
             {
                 if (rbLocalBkp.Checked)
                     strLocal = "[Local]";
+                else if (rbBothBackup.Checked)
+                    strLocal = "[Both]";
 
                 string bkpSetName = string.Format("{0}({1}){2}",
                     GarviNix.Utility.Constants.SQL_BKPSET,

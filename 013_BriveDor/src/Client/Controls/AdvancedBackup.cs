@@ -90,11 +90,11 @@ namespace AdvanceBackup
             lblHeader.Font = new Font("Arial", 14F, FontStyle.Bold, GraphicsUnit.Pixel);
             pnlHome.Dock = DockStyle.Fill;
             pnlHome.Padding = new Padding(20);
-            foreach (AdvanceScreen screen in new[] { AdvanceScreen.MsSqlBackup, AdvanceScreen.ExchangeBackup, AdvanceScreen.SharePointBackup, AdvanceScreen.OracleBackup,
+            foreach (AdvanceScreen screen in new[] { AdvanceScreen.MsSqlBackup, AdvanceScreen.MsSqlRestore, AdvanceScreen.ExchangeBackup, AdvanceScreen.SharePointBackup, AdvanceScreen.OracleBackup,
                                                      AdvanceScreen.HyperVBackup, AdvanceScreen.VMwareBackup, AdvanceScreen.Office, AdvanceScreen.SystemBackup })
             {
                 AdvanceScreen target = screen;
-                Button open = new Button { Width = 160, Height = 60, Tag = target, Text = ScreenTitle(target) };
+                Button open = new Button { Width = 160, Height = 60, Tag = target, Text = ScreenTitle(target) + (target == AdvanceScreen.MsSqlRestore ? " restore" : string.Empty) };
                 open.Click += (s, e) => CurrentScreen = target;
                 pnlHome.Controls.Add(open);
             }
@@ -132,7 +132,40 @@ namespace AdvanceBackup
                     VersionInfoVisibleChanged(this, new VersionInfoArgs(!IsHomeScreenVisible));
                 if (Navigated != null)
                     Navigated(value);
+                ShowSqlServer(value == AdvanceScreen.MsSqlBackup || value == AdvanceScreen.MsSqlRestore);
             }
+        }
+
+        /// <summary>The SQL Server screen, made when first opened.</summary>
+        public SQLServer.SQLServerControl SqlServerControl { get; private set; }
+
+        /// <summary>
+        /// Shows the SQL Server screen (backup or restore, as CurrentScreen says), which asks for
+        /// the SQL login first; back to the home page when it is not opened. Hides it otherwise.
+        /// </summary>
+        private void ShowSqlServer(bool show)
+        {
+            if (!show)
+            {
+                if (SqlServerControl != null)
+                    SqlServerControl.Visible = false;
+                return;
+            }
+            if (SqlServerControl == null)
+            {
+                SqlServerControl = new SQLServer.SQLServerControl { Dock = DockStyle.Fill, Visible = false };
+                SqlServerControl.LaunchSchedulerScreen += e => { if (LaunchSchedulerScreen != null) LaunchSchedulerScreen(e); };
+                SqlServerControl.RefreshSchedulerScreen += () => { if (RefreshSchedulerScreen != null) RefreshSchedulerScreen(); };
+                SqlServerControl.VersionInfoVisibleChanged += (s, e) => { if (VersionInfoVisibleChanged != null) VersionInfoVisibleChanged(this, e); };
+                SqlServerControl.StopServicePolling += (s, e) => { if (StopServicePolling != null) StopServicePolling(this, e); };
+                Controls.Add(SqlServerControl);
+                SqlServerControl.BringToFront();
+            }
+            SqlServerControl.ApplicationDetails = ApplicationDetails;
+            SqlServerControl.Reset();
+            SqlServerControl.Visible = true;
+            if (!SqlServerControl.Launch(currentScreen == AdvanceScreen.MsSqlBackup, IsFromLocalBackup))
+                CurrentScreen = AdvanceScreen.HomePage;
         }
 
         /// <summary>Back to the home page (the tab was opened anew).</summary>

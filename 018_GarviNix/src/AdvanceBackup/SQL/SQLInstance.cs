@@ -8,6 +8,7 @@ using System.Text;
 using Microsoft.Win32;
 using GarviNix.AdvanceBackup.SQLUserDefinedTypes;
 using GarviNix.AppResource;
+using GarviNix.TCP;
 using GarviNix.Utility;
 using SQLWrapperdll;
 
@@ -255,7 +256,42 @@ namespace GarviNix.AdvanceBackup.SQL
             TimeSpan elapsed = DateTime.Now - started;
             string item = string.Format("<item desc=\"SQLProgress\" dmpname=\"{0}\" restorestatus=\"{1}\" totpers=\"{2}\" telapse=\"{3:hh\\:mm\\:ss}\" tleft=\"\" " +
                 "completedfiles=\"{4}\" remainingfiles=\"{5}\" fname=\"{6}\"/>", status.DBName, status.Status, done * 100 / count, elapsed, done, count - done, status.DBName);
-            TCPIP.Instance.SendMessage(new TCP.ProgressResponse(string.Empty, TCP.ProgressType.DatabaseProgres + "::" + item, TCP.OpType.SQLProgress, userName, string.Empty));
+            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, ProgressType.DatabaseProgres + "::" + item, OpType.SQLProgress, userName, string.Empty));
+        }
+
+        /// <summary>
+        /// A SQL backup set's progress as the SQL Server screen reads it: the start ("MSG_ADV_SQL_BKPPROG",
+        /// done 0), then the database being dumped and how many of the set's are done. A local set's
+        /// backup is SQLLocal; others are SQLBoth (their dumps go on to the cloud).
+        /// </summary>
+        public static void SendBackupProgress(string userName, string setName, string database, int done, int count, DateTime started)
+        {
+            TimeSpan elapsed = DateTime.Now - started;
+            string item = string.Format("<item desc=\"{0}\" bkset=\"{1}\" fname=\"{2}\" totpers=\"{3}\" telapse=\"{4:hh\\:mm\\:ss}\" tleft=\"\" " +
+                "backedupFilesCount=\"{5}\" remainingFilesCount=\"{6}\"/>", done == 0 && database == null ? "MSG_ADV_SQL_BKPPROG" : "SQL Server backup",
+                setName, database, count == 0 ? 0 : done * 100 / count, elapsed, done, count - done);
+            OpType type = setName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase) ? OpType.SQLLocal : OpType.SQLBoth;
+            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, ProgressType.DatabaseProgres + "::" + item, type, userName, string.Empty));
+        }
+
+        /// <summary>
+        /// Waits while the SQL Server screen has the backup paused (PAUSEBACKUP_SCH, or the user's
+        /// PAUSEBACKUP), until it is resumed or cancelled says stop.
+        /// </summary>
+        public static void WaitWhilePaused(string userName, Func<bool> cancelled)
+        {
+            Util util = new Util(Util.GetLocalPath(), System.Windows.Forms.Application.StartupPath);
+            string common = Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\";
+            string ini = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), section = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+            while (!cancelled())
+            {
+                string scheduled = string.Empty, user = string.Empty;
+                util.ReadUserProfile(common, ini, section, "PAUSEBACKUP_SCH", ref scheduled);
+                util.ReadUserProfile(common + userName + "\\", ResourceDictionary.Resources.GetResource("IBWINSERVERINI"), section, "PAUSEBACKUP", ref user);
+                if (scheduled != "1" && user != "1")
+                    return;
+                System.Threading.Thread.Sleep(500);
+            }
         }
 
         private static void Save(string file, object value)
