@@ -37,7 +37,11 @@ namespace AdvMonitor.Tests
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             Directory.CreateDirectory(Native(UserFolder));
             BriveDorService.Start();
+            Port = int.Parse(Settings.ReadPortFromIni());
         }
+
+        /// <summary>The port of this service's TCP server.</summary>
+        public int Port { get; private set; }
 
         public static string R(string key)
         {
@@ -74,14 +78,14 @@ namespace AdvMonitor.Tests
             string trigger = Native(CommonFolder + R("admadv")), status = Native(CommonFolder + R("admstatus"));
             File.Delete(status);
             File.Delete(Native(AppPath + TermFile));
-            // Other programs of this machine may have signed another account in meanwhile.
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", lines);
             File.WriteAllText(trigger, "1");
             try
             {
                 for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(200))
                 {
+                    // Test programs of this machine may sign other accounts in meanwhile.
+                    Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
                     if (File.Exists(status) && string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
                     {
                         Thread.Sleep(300);
