@@ -21,11 +21,11 @@ namespace AdvanceBackup.SQLServer
 
         public event EventHandler<Util.StatusEventArgs> StopServicePolling;
 
-        private readonly TextBox txtServer = new TextBox();
-        private readonly TextBox txtUserName = new TextBox();
-        private readonly TextBox txtPassword = new TextBox { UseSystemPasswordChar = true };
-        private readonly CustomButton btnLogin = new CustomButton { Text = "Login" };
-        private readonly CustomButton btnCancel = new CustomButton { Text = "Cancel" };
+        private readonly TextBox txtServer = new TextBox { Name = "txtServer" };
+        private readonly TextBox txtUserName = new TextBox { Name = "txtUserName" };
+        private readonly TextBox txtPassword = new TextBox { Name = "txtPassword", UseSystemPasswordChar = true };
+        private readonly CustomButton btnLogin = new CustomButton { Name = "btnLogin", Text = "Login" };
+        private readonly CustomButton btnCancel = new CustomButton { Name = "btnCancel", Text = "Cancel" };
 
         public SQLLogin()
         {

@@ -391,7 +391,8 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// key=value settings of an advanced backup set (its "_bkpdata.txt").
+        /// key=value settings of an advanced backup set (its "_bkpdata.txt"); its other lines (a SQL
+        /// Server set's databases) under "Databases", as a string[].
         /// </summary>
         public Hashtable GetSQLBackupsetContent(string userName, string name)
         {
@@ -401,6 +402,7 @@ namespace GarviNix.Utility
             {
                 return result;
             }
+            List<string> items = new List<string>();
             foreach (string line in text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int pos = line.IndexOf('=');
@@ -408,7 +410,12 @@ namespace GarviNix.Utility
                 {
                     result[line.Substring(0, pos).Trim()] = line.Substring(pos + 1).Trim();
                 }
+                else
+                {
+                    items.Add(line.Trim());
+                }
             }
+            result["Databases"] = items.ToArray();
             return result;
         }
 

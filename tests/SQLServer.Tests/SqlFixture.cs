@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using BrimeRel;
+using GarviNix.AppResource;
+using GarviNix.TCP;
+using GarviNix.Utility;
+using Xunit;
+
+namespace SQLServer.Tests
+{
+    [CollectionDefinition("SQL")]
+    public class SqlCollection : ICollectionFixture<SqlFixture> { }
+
+    /// <summary>
+    /// A SQL Server (the stand-in, on a port of this machine) with the databases sales (full
+    /// recovery) and hr (simple), the service started in this process as its program starts it,
+    /// for a signed-in account, and the client's link to the service as the main window makes it.
+    /// </summary>
+    public class SqlFixture : IDisposable
+    {
+        public const string Login = "sa", Password = "Stand-in1";
+        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string ExePath = Application.StartupPath;
+        public readonly string User = "sql" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly string Work = Path.Combine(Path.GetTempPath(), "SQLServerTests", Guid.NewGuid().ToString("N"));
+        public readonly string Instance;
+        public readonly int Port;
+        public readonly Util Settings;
+        private readonly string previousUser = string.Empty;
+        private readonly string localAppFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IBLocalAppPath.txt");
+
+        public SqlFixture()
+        {
+            Instance = Path.Combine(Work, "instance");
+            Directory.CreateDirectory(Instance);
+            File.WriteAllText(Path.Combine(Instance, "logins.txt"), Login + "=" + Password + "\n");
+            Database("sales", "FULL", 5);
+            Database("hr", "SIMPLE", 2);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            SqlServerStandIn.Program.Start(Instance, Port);
+
+            // The program data folder, named beside the programs as the installer leaves it.
+            File.WriteAllText(localAppFile, AppPath);
+            Settings = new Util(AppPath, ExePath);
+            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+            Directory.CreateDirectory(Native(UserFolder));
+            BriveDorService.Start();
+
+            // The main window's link: registered as MAINUI of the signed-in user.
+            ManualResetEvent connected = new ManualResetEvent(false);
+            TCPClient client = TCPClientWrapper.Instance;
+            client.clientConnected += (s, e) =>
+            {
+                client.SendMessage(new TCPCommand(Commands.PROCESSNAME, "MAINUI"));
+                client.SendMessage(new LoginCommand(false, User, User));
+                connected.Set();
+            };
+            Assert.True(connected.WaitOne(TimeSpan.FromSeconds(30)), "no link to the service");
+        }
+
+        public string Server
+        {
+            get { return "localhost," + Port; }
+        }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        public static string Native(string path)
+        {
+            return path.Replace('\\', '/');
+        }
+
+        public string CommonFolder
+        {
+            get { return AppPath + R("IBCOMMON") + "\\"; }
+        }
+
+        public string UserFolder
+        {
+            get { return CommonFolder + User + "\\"; }
+        }
+
+        /// <summary>A database of the instance, its data file of so many 8 KB pages (and a one-page log).</summary>
+        public void Database(string name, string recoveryModel, int pages)
+        {
+            string folder = Path.Combine(Instance, name);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "database.txt"), "recovery_model=" + recoveryModel + "\nstate=ONLINE\n");
+            byte[] data = new byte[pages * 8192];
+            new Random(name.GetHashCode()).NextBytes(data);
+            File.WriteAllBytes(Path.Combine(folder, name + ".mdf"), data);
+            File.WriteAllBytes(Path.Combine(folder, name + "_log.ldf"), new byte[8192]);
+        }
+
+        /// <summary>
+        /// Asks the service for the backup of an advanced backup set, as a program asks it (the
+        /// command in AdvanceBackupInterface.AdvanceCmdParameters, the trigger IBCOMMON\admadv),
+        /// and returns the status file it will write.
+        /// </summary>
+        public string RequestBackup(string setName)
+        {
+            string status = Native(CommonFolder + R("admstatus"));
+            File.Delete(status);
+            File.Delete(Native(AppPath + R("scheduletermfile")));
+            AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", "-", setName, R("scheduletermfile"), "SQL Server", "2019");
+            File.WriteAllText(Native(CommonFolder + R("admadv")), "1");
+            return status;
+        }
+
+        /// <summary>The status the service left for the request, once it is done with it.</summary>
+        public string BackupStatus(string status)
+        {
+            if (!File.Exists(status) || !string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
+                return null;
+            File.Delete(Native(CommonFolder + R("admadv")));
+            return File.ReadAllText(status).Trim();
+        }
+
+        public void Dispose()
+        {
+            BriveDorService.Stop();
+            SqlServerStandIn.Program.Stop();
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
+            File.Delete(localAppFile);
+            try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
+            try { Directory.Delete(Work, true); } catch (IOException) { }
+        }
+    }
+}
