@@ -116,6 +116,7 @@ namespace SQLServer.Tests
             for (DateTime deadline = DateTime.Now.AddSeconds(seconds); DateTime.Now < deadline; Thread.Sleep(50))
             {
                 Application.DoEvents();
+                fixture.KeepSignedIn();
                 if (condition())
                     return true;
             }

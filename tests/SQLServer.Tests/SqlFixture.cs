@@ -16,8 +16,8 @@ namespace SQLServer.Tests
     public class SqlCollection : ICollectionFixture<SqlFixture> { }
 
     /// <summary>
-    /// A SQL Server (the stand-in, on a port of this machine) with the databases sales (full
-    /// recovery) and hr (simple), the service started in this process as its program starts it,
+    /// A SQL Server (the stand-in, on a port of this machine) with the databases crm and sales
+    /// (full recovery) and hr (simple), the service started in this process as its program starts it,
     /// for a signed-in account, and the client's link to the service as the main window makes it.
     /// </summary>
     public class SqlFixture : IDisposable
@@ -38,8 +38,9 @@ namespace SQLServer.Tests
             Instance = Path.Combine(Work, "instance");
             Directory.CreateDirectory(Instance);
             File.WriteAllText(Path.Combine(Instance, "logins.txt"), Login + "=" + Password + "\n");
-            Database("sales", "FULL", 5);
+            Database("crm", "FULL", 3);
             Database("hr", "SIMPLE", 2);
+            Database("sales", "FULL", 5);
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -113,6 +114,8 @@ namespace SQLServer.Tests
             string status = Native(CommonFolder + R("admstatus"));
             File.Delete(status);
             File.Delete(Native(AppPath + R("scheduletermfile")));
+            // Other programs of this machine may have signed another account in meanwhile.
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", "-", setName, R("scheduletermfile"), "SQL Server", "2019");
             File.WriteAllText(Native(CommonFolder + R("admadv")), "1");
             return status;
@@ -125,6 +128,18 @@ namespace SQLServer.Tests
                 return null;
             File.Delete(Native(CommonFolder + R("admadv")));
             return File.ReadAllText(status).Trim();
+        }
+
+        /// <summary>
+        /// Signs this account in again when another program of this machine signed another in (the
+        /// service reads the signed-in account from the shared settings).
+        /// </summary>
+        public void KeepSignedIn()
+        {
+            string signedIn = string.Empty;
+            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref signedIn);
+            if (signedIn != User)
+                Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
         }
 
         public void Dispose()

@@ -36,8 +36,8 @@ namespace SQLServer.Tests
 
                 ListViewControl databases = tab.Find<ListViewControl>("lvwBkpDatabases");
                 Assert.Empty(tab.Unexpected);
-                Assert.Equal(new[] { "hr", "sales" }, Rows(databases, 0));
-                Assert.Equal(new[] { "24.00 KB", "48.00 KB" }, Rows(databases, 1));
+                Assert.Equal(new[] { "crm", "hr", "sales" }, Rows(databases, 0));
+                Assert.Equal(new[] { "32.00 KB", "24.00 KB", "48.00 KB" }, Rows(databases, 1));
             }
         }
 
@@ -113,6 +113,186 @@ namespace SQLServer.Tests
                 }
                 Assert.Empty(tab.Unexpected);
                 Assert.Empty(Sets());
+            }
+        }
+            private static string[] Entries(string archive)
+        {
+            using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(archive))
+                return zip.Entries.Select(e => e.FileName).OrderBy(n => n, StringComparer.Ordinal).ToArray();
+        }
+
+        /// <summary>Saves the online set from the screen, then has the service back it up.</summary>
+        private string BackUp(ServerTab tab, string destination, bool log, params string[] databases)
+        {
+            Choose(tab, "rbOnlineBkp", destination, databases);
+            tab.Find<RadioButton>(log ? "rbInc" : "rbDiff").Checked = true;
+            tab.Find<Button>("btnSqlBkpSchNow").PerformClick();
+            return fixture.RequestBackup(SetName(""));
+        }
+
+        private string Finish(ServerTab tab, string status)
+        {
+            string result = null;
+            Assert.True(tab.WaitFor(() => (result = fixture.BackupStatus(status)) != null, 120), "the service did not end the backup");
+            Assert.Empty(tab.Unexpected);
+            return result;
+        }
+
+        [Fact]
+        public void Databases_back_up_full_then_differential_or_log_by_recovery_model_with_pause_resume_and_stop()
+        {
+            string destination = Path.Combine(fixture.Work, "backup", Constants.SQL_BKP_FOLDER);
+            string set = Path.Combine(destination, fixture.Server);
+            Directory.CreateDirectory(destination);
+            using (ServerTab tab = new ServerTab(fixture))
+            {
+                tab.ExpectLogin();
+                tab.Tab.CurrentScreen = AdvanceScreen.MsSqlBackup;
+                Label percent = tab.Find<Label>("lblBkpProgressPerc_BkpCtrl");
+
+                // A first backup is full: each database's dump beside its set archive.
+                Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, false, "hr", "sales")));
+                Assert.True(File.Exists(Path.Combine(set, "sales", "[sales].dmp")));
+                Assert.True(File.Exists(Path.Combine(set, "hr", "[hr].dmp")));
+                Assert.Equal(new[] { "Sqldb.ini" }, Entries(Path.Combine(set, "sales", "sales.linc")));
+                Assert.True(tab.WaitFor(() => tab.Find<Panel>("pnlProgress").Visible && percent.Text == "100%", 10), percent.Text);
+
+                // Then a differential, into the set archive, for full and simple recovery alike.
+                Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, false, "hr", "sales")));
+                Assert.Equal(new[] { "Sqldb.ini", "[sales]_1.dmp" }, Entries(Path.Combine(set, "sales", "sales.linc")));
+                Assert.Equal(new[] { "Sqldb.ini", "[hr]_1.dmp" }, Entries(Path.Combine(set, "hr", "hr.linc")));
+
+                // A log backup is refused for a database in simple recovery; sales gets a full
+                // backup for its new kind of set, then a log backup.
+                List<string> refused = new List<string>();
+                tab.ExpectMessage(DialogResult.OK, refused);
+                Choose(tab, "rbOnlineBkp", destination, "hr", "sales");
+                tab.Find<RadioButton>("rbInc").Checked = true;
+                tab.Find<Button>("btnSqlBkpSchNow").PerformClick();
+                Assert.Contains("Simple recovery model", refused.Single());
+                Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, true, "sales")));
+                Assert.Equal(new[] { "Sqldb.ini" }, Entries(Path.Combine(set, "sales", "sales.linc")));
+                Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, true, "sales")));
+                Assert.Equal(new[] { "Sqldb.ini", "[sales]_1.log" }, Entries(Path.Combine(set, "sales", "sales.linc")));
+
+                // Paused after the first database, the next waits until resumed.
+                string status = BackUp(tab, destination, false, "crm", "hr", "sales");
+                PictureBox pause = tab.Find<PictureBox>("pictpauseresume");
+                Assert.True(tab.WaitFor(() => pause.Visible && percent.Text == "66%", 60), "pause " + percent.Text);
+                pause.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(pause, new object[] { EventArgs.Empty });
+                Assert.True(tab.WaitFor(() => percent.Text == "83%", 30), "paused at " + percent.Text);
+                Assert.False(tab.WaitFor(() => fixture.BackupStatus(status) != null || percent.Text != "83%", 5));
+                pause.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(pause, new object[] { EventArgs.Empty });
+                Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, status));
+                Assert.True(tab.WaitFor(() => percent.Text == "100%", 10), percent.Text);
+
+                // Stopped, the backup ends unfinished and the progress goes away.
+                status = BackUp(tab, destination, false, "crm", "hr", "sales");
+                Assert.True(tab.WaitFor(() => tab.Find<Panel>("pnlProgress").Visible && percent.Text == "0%", 60), "stop " + percent.Text);
+                tab.Find<Button>("btnStop").PerformClick();
+                Assert.False(tab.Find<Panel>("pnlProgress").Visible);
+                Assert.Equal(Constants.ADMBKPFAILED, Finish(tab, status));
+                Assert.Empty(tab.Unexpected);
+            }
+        }
+            /// <summary>A folder as the screen names it: '\\' between folders.</summary>
+        private static string Windows(string path)
+        {
+            return path.Replace('/', '\\');
+        }
+
+        private string DataFile(string database)
+        {
+            return Path.Combine(fixture.Instance, database, database + ".mdf");
+        }
+
+        /// <summary>
+        /// The restore screen after the SQL login, on a backup folder (IDSQLServer) holding a full
+        /// backup of crm and a differential after its data changed; crm's data changes again after.
+        /// Returns crm's data as the differential holds it.
+        /// </summary>
+        private byte[] OpenRestore(ServerTab tab, string backup)
+        {
+            Directory.CreateDirectory(backup);
+            SQLWrapperdll.SQLDetails details = new SQLWrapperdll.SQLDetails();
+            bool done = false;
+            details.SQLDBbackup(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", backup, "diff", ref done);
+            Assert.True(done);
+            File.WriteAllBytes(DataFile("crm"), Enumerable.Repeat((byte)1, 3 * 8192).ToArray());
+            details.SQLDBbackup(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", backup, "diff", ref done);
+            Assert.True(done);
+            byte[] differential = File.ReadAllBytes(DataFile("crm"));
+            File.WriteAllBytes(DataFile("crm"), Enumerable.Repeat((byte)2, 3 * 8192).ToArray());
+
+            tab.ExpectLogin();
+            tab.ExpectBrowse(Windows(backup));
+            tab.Tab.CurrentScreen = AdvanceScreen.MsSqlRestore;
+            ListViewControl files = tab.Find<ListViewControl>("lvwRstDatabases");
+            Assert.True(tab.WaitFor(() => files.m_ListViewControl.Items.Count == 1, 30));
+            Assert.Equal(Windows(Path.Combine(backup, fixture.Server, "crm", "[crm].dmp")), files.m_ListViewControl.Items[0].Text);
+            Assert.Equal("crm", tab.Find<TextBox>("txtDatabaseName").Text);
+            Assert.Equal(Windows(DataFile("crm")), tab.Find<TextBox>("txtDataFileName").Text);
+            files.m_ListViewControl.Items[0].Selected = true;
+            return differential;
+        }
+
+        /// <summary>Restores the checked files and waits until the screen has the service's answer.</summary>
+        private static string Restore(ServerTab tab)
+        {
+            ListViewControl files = tab.Find<ListViewControl>("lvwRstDatabases");
+            tab.Find<Button>("btnRestore").PerformClick();
+            Assert.True(tab.WaitFor(() => tab.Find<Button>("btnRestore").Enabled, 120));
+            return files.m_ListViewControl.Items[0].SubItems[3].Text;
+        }
+
+        [Fact]
+        public void A_dump_restores_to_its_database_or_to_a_new_name_and_place()
+        {
+            string backup = Path.Combine(fixture.Work, "restore", Constants.SQL_BKP_FOLDER);
+            string place = Path.Combine(fixture.Work, "restore", "new place");
+            Directory.CreateDirectory(place);
+            using (ServerTab tab = new ServerTab(fixture))
+            {
+                byte[] differential = OpenRestore(tab, backup);
+
+                Assert.Equal("Restored", Restore(tab));
+                Assert.Equal(differential, File.ReadAllBytes(DataFile("crm")));
+
+                tab.Find<TextBox>("txtDatabaseName").Text = "crm_copy";
+                tab.Find<TextBox>("txtRstLogFileName").Text = Windows(place);
+                tab.ExpectBrowse(Windows(place));
+                tab.Find<Button>("btnDataBrowse").PerformClick();
+                Assert.Equal("Restored", Restore(tab));
+                Assert.Equal(differential, File.ReadAllBytes(Path.Combine(place, "crm_copy.mdf")));
+                Assert.True(File.Exists(Path.Combine(place, "crm_copy_log.ldf")));
+                Assert.Contains("state=ONLINE", File.ReadAllText(Path.Combine(fixture.Instance, "crm_copy", "database.txt")));
+                Assert.False(tab.Find<Button>("BTNVIEWERRORLOG").Visible);
+                Assert.Empty(tab.Unexpected);
+            }
+        }
+
+        [Fact]
+        public void A_failed_restore_leaves_the_servers_error_in_the_error_log_the_screen_opens()
+        {
+            string backup = Path.Combine(fixture.Work, "failed", Constants.SQL_BKP_FOLDER);
+            string notAFolder = Path.Combine(fixture.Work, "failed", "file");
+            using (ServerTab tab = new ServerTab(fixture))
+            {
+                OpenRestore(tab, backup);
+                File.WriteAllText(notAFolder, string.Empty);
+                tab.Find<TextBox>("txtDatabaseName").Text = "crm_elsewhere";
+                tab.Find<TextBox>("txtRstLogFileName").Text = Windows(Path.Combine(notAFolder, "log"));
+                tab.ExpectBrowse(Windows(Path.Combine(notAFolder, "data")));
+                tab.Find<Button>("btnDataBrowse").PerformClick();
+
+                Assert.Equal("Failed", Restore(tab));
+                Button viewErrorLog = tab.Find<Button>("BTNVIEWERRORLOG");
+                Assert.True(viewErrorLog.Visible);
+                string log = File.ReadAllText(SqlFixture.Native(fixture.CommonFolder + "SQLRestoreError.txt"));
+                Assert.StartsWith(Windows(Path.Combine(backup, fixture.Server, "crm", "[crm].dmp")) + ": ", log);
+                Assert.Contains(notAFolder, log);
+                viewErrorLog.PerformClick();
+                Assert.Empty(tab.Unexpected);
             }
         }
     }

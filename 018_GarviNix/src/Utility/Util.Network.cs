@@ -752,7 +752,7 @@ namespace GarviNix.Utility
 
         /// <summary>
         /// UNC path behind a path on a mapped drive ("Z:\x" gives "\\srv\share\x"): asked from
-        /// the system, else from the saved mapped drives. "" when it is not a mapped drive.
+        /// the system, else from the saved mapped drives. Any other path is its own.
         /// </summary>
         public string GetUNCPath(string path)
         {
@@ -769,7 +769,7 @@ namespace GarviNix.Utility
                     unc = info.UNCPath.TrimEnd('\\') + "\\" + path.Substring(2).TrimStart('\\');
                 }
             }
-            return unc;
+            return string.IsNullOrEmpty(unc) ? path : unc;
         }
 
         /// <summary>
@@ -778,6 +778,10 @@ namespace GarviNix.Utility
         public bool GetUNCPath(string path, ref string server, ref string share, bool bIPAddress)
         {
             string unc = path != null && path.StartsWith("\\\\") ? path : GetUNCPath(path);
+            if (unc == null || !unc.StartsWith("\\\\"))
+            {
+                return false;
+            }
             string[] parts = (unc ?? string.Empty).TrimStart('\\').Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length < 2)
             {
@@ -797,7 +801,8 @@ namespace GarviNix.Utility
             {
                 return string.Empty;
             }
-            return GetUNCPath(driveLetter.Substring(0, 1) + ":\\").TrimEnd('\\');
+            string unc = GetUNCPath(driveLetter.Substring(0, 1) + ":\\");
+            return unc.StartsWith("\\\\") ? unc.TrimEnd('\\') : string.Empty;
         }
 
         /// <summary>
