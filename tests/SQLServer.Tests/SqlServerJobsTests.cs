@@ -236,13 +236,17 @@ namespace SQLServer.Tests
             return differential;
         }
 
-        /// <summary>Restores the checked files and waits until the screen has the service's answer.</summary>
+        /// <summary>
+        /// Restores the checked file and waits until the screen has the service's answer and the
+        /// file's last status (each message of the service is handled on a thread of its own).
+        /// </summary>
         private static string Restore(ServerTab tab)
         {
             ListViewControl files = tab.Find<ListViewControl>("lvwRstDatabases");
+            Func<string> status = () => files.m_ListViewControl.Items[0].SubItems[3].Text;
             tab.Find<Button>("btnRestore").PerformClick();
-            Assert.True(tab.WaitFor(() => tab.Find<Button>("btnRestore").Enabled, 120));
-            return files.m_ListViewControl.Items[0].SubItems[3].Text;
+            Assert.True(tab.WaitFor(() => tab.Find<Button>("btnRestore").Enabled && status() != string.Empty && status() != "Restoring", 120), status());
+            return status();
         }
 
         [Fact]
