@@ -16,8 +16,9 @@ namespace GarviNix.AdvanceBackup.SQL
 {
     /// <summary>
     /// The SQL Server the user logged in to from the SQL backup screen: its instances, its
-    /// databases, the content of a .dmp (backup) file and the restore of one. Results go to the
-    /// output log and failures to the error log (both under AppPath), which the screen reads.
+    /// databases, the content of a .dmp (backup) file and the restore of the screen's files; the
+    /// SQL backup's progress and pause for the service. Results go to the output log and failures
+    /// to the error log (both under AppPath), which the service reads.
     /// </summary>
     public class SQLInstance
     {
