@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
@@ -39,6 +40,9 @@ namespace AdvMonitor.Tests
             BriveDorService.Start();
             Port = int.Parse(Settings.ReadPortFromIni());
         }
+
+        /// <summary>Values of the common settings file (IBWinElmeRa.ini) the next requests read.</summary>
+        public readonly Dictionary<string, string> Common = new Dictionary<string, string>();
 
         /// <summary>The port of this service's TCP server.</summary>
         public int Port { get; private set; }
@@ -82,10 +86,13 @@ namespace AdvMonitor.Tests
             File.WriteAllText(trigger, "1");
             try
             {
-                for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(200))
+                for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(50))
                 {
-                    // Test programs of this machine may sign other accounts in meanwhile.
+                    // Test programs of this machine may sign other accounts in meanwhile, and rewrite
+                    // the settings file.
                     Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+                    foreach (KeyValuePair<string, string> setting in Common)
+                        Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), setting.Key, setting.Value);
                     if (File.Exists(status) && string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
                     {
                         Thread.Sleep(300);
@@ -110,6 +117,10 @@ namespace AdvMonitor.Tests
         {
             BriveDorService.Stop();
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "ExchVersion", string.Empty);
+            foreach (string left in new[] { "tenant.txt", "user.txt", "token.txt", "state.xml" })
+                File.Delete(Native(CommonFolder + left));
+            try { Directory.Delete(Native(CommonFolder + "Snapshots"), true); } catch (IOException) { }
             try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
             try { Directory.Delete(Work, true); } catch (IOException) { }
         }

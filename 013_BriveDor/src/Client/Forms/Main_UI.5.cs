@@ -846,7 +846,7 @@ namespace Client.Forms
                         else if (message is RemoteManagArchiveCleanupCommand)
                         {
                             RemoteManagArchiveCleanupCommand remoteManageArchiveCleanupCommand = message as RemoteManagArchiveCleanupCommand;
-                            settingsControl.UpdateArchiveCleanupfromRemoteManage(remoteManageArchiveCleanupCommand.Data);
+                            settingsControl.UpdateArchiveCleanupfromRemoteManage(remoteManageArchiveCleanupCommand.JObjectContent);
                         }
                         #endregion
                          

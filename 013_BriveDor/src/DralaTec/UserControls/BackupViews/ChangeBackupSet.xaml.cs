@@ -1,6 +1,5 @@
-using BriveDorViewModels.EVSOperations;
-using BriveDorViewModels.Helpers;
-using BriveDorViewModels.ViewModels;
+using BriveDor.ViewModels.EVSOperations;
+using BriveDor.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -16,7 +15,7 @@ namespace DralaTec.UserControls.BackupViews
             InitializeComponent();
             // Binds to the same singleton BackupViewModel as the backup screen, so edits here show
             // there at once.
-            this.DataContext = BriveDorViewModels.ViewModelServices.ViewModelService.Instance.BackupViewModel;
+            this.DataContext = BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.BackupViewModel;
         }
     }
 }

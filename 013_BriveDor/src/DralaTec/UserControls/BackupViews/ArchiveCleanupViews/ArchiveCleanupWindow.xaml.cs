@@ -1,7 +1,5 @@
-using BriveDorConstants;
-using BriveDorViewModels.ViewModels;
-using DralaTec.UserControls.BackupViews.DeleteViews;
-using Microsoft.Xaml.Behaviors.Input;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.Backup;
 using System.Windows;
 using System.Windows.Controls;
 
