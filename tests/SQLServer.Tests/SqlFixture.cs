@@ -113,12 +113,18 @@ namespace SQLServer.Tests
         {
             string status = Native(CommonFolder + R("admstatus"));
             File.Delete(status);
-            File.Delete(Native(AppPath + R("scheduletermfile")));
+            ClearStop();
             // Other programs of this machine may have signed another account in meanwhile.
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", "-", setName, R("scheduletermfile"), "SQL Server", "2019");
             File.WriteAllText(Native(CommonFolder + R("admadv")), "1");
             return status;
+        }
+
+        /// <summary>Takes back a stop ("3" in the terminate file), as a new backup's start does.</summary>
+        public void ClearStop()
+        {
+            File.Delete(Native(AppPath + R("scheduletermfile")));
         }
 
         /// <summary>The status the service left for the request, once it is done with it.</summary>

@@ -214,6 +214,7 @@ namespace SQLServer.Tests
         private byte[] OpenRestore(ServerTab tab, string backup)
         {
             Directory.CreateDirectory(backup);
+            fixture.ClearStop();
             SQLWrapperdll.SQLDetails details = new SQLWrapperdll.SQLDetails();
             bool done = false;
             details.SQLDBbackup(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", backup, "diff", ref done);
