@@ -114,6 +114,8 @@ namespace GarviNix.AppResource
                 { "schDataFile", "schedule.xml" },
                 { "scheduletermfile", "sch_term.txt" },
                 { "schedulerestoretermfile", "sch_restore_term.txt" },
+                { "admadv", "admadv.txt" },
+                { "admstatus", "admstatus.txt" },
                 { "PvtKeyFile", "PvtKey.txt" },
                 { "TraceFileName", "Trace.txt" },
                 { "UNCFile", "\\UNCDetails.txt" },
@@ -124,7 +126,7 @@ namespace GarviNix.AppResource
                 { "DumpPath", "IBDump" },
                 { "ImgThumbFileName", "ImgThumbDump.txt" },
                 { "VideoThumbFileName", "VideoThumbDump.txt" },
-                { "StrPortable", "Portable" },
+                { "StrPortable", "ElmeRa" },
                 { "StrPortablePath", "ElmeRaPortable" },
                 { "MenuVersionFileNamePrefix", "Version_" },
                 { "BackupNowSetName", "BackupNow" },
@@ -159,7 +161,7 @@ namespace GarviNix.AppResource
                 { "IBIDORACLELOG", "OracleBackup.log" },
                 { "IBIDSHAREPOINTSERVERBKSET", "SharePointServerBackupSet" },
                 { "IBIDSHAREPOINTBKSET", "IDSharePoint" },
-                { "IBIDSQLSERVERBKSET", "SQLServerBackupSet" },
+                { "IBIDSQLSERVERBKSET", "IDSQLServerBkset" },
                 { "IBIDSQLBACKUP", "IDSQLServer" },
 
                 // Programs

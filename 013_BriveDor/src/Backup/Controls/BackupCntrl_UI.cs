@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using GarviNix.Utility;
+using GarviNix.Utility.TaskBarAnimator;
 using Client.Utility;
 using UserControls.Utility;
 using GarviNix.TCP;
@@ -120,7 +121,7 @@ namespace Backup.Controls
 
                 TCPClientWrapper.Instance.SendMessage(new BkpRestStopCommand(glb.sUsername, true, "1"));
                 ShowBackupProgressPanel(false);
-                TaskBarAnimator.TaskBarHelper.ShowStatus("0");
+                TaskBarHelper.ShowStatus("0");
 
                 if (bDiskImageRunning == DiskImageOpType.CrossPlatform)
                 {

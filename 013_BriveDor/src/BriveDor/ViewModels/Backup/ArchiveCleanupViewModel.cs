@@ -16,6 +16,7 @@ using IDUserControlLib.ViewModels.Utility;
 using System.Threading;
 using System.Threading.Tasks;
 using BriveDor.Views.UserControls.Settings;
+using DralaTec;
 
 namespace BriveDor.ViewModels.Backup
 {
@@ -43,7 +44,7 @@ namespace BriveDor.ViewModels.Backup
         SyncdeletePopUp frmSyncDelete;
         long nFileCount;
 
-        public ArchiveCleanupViewModel(List<string> lstSelectedItems)
+        public ArchiveCleanupViewModel(List<string> lstSelectedItems = null)
         {
             bgwArchiveCleanup = new BackgroundWorker();
             this.CleanUpNowButtonContent = LocalizationUtility.GetLocalizedMessage("MSG_BTN_CLEANUP").TrimStart('&');
