@@ -26,7 +26,8 @@ namespace GarviNix.Utility
         MappedDriveOnline,
         NAS,
         Online,
-        OnlineBackup,
+        // The main window names its online panel's set type so; the panel reads Online.
+        OnlineBackup = Online,
         Portable,
         Server,
         Sync,

@@ -224,7 +224,8 @@ namespace Client.Forms
         }
 
         /// <summary>
-        /// Loads the named backup set into the online backup panel.
+        /// The backup panels take the signed-in user and read their sets again; a named set
+        /// becomes the online panel's (null: the sets they have).
         /// </summary>
         private void LoadBackupSet(string sBackupSetName)
         {
@@ -233,8 +234,14 @@ namespace Client.Forms
                 Invoke(new MethodInvoker(() => LoadBackupSet(sBackupSetName)));
                 return;
             }
-            m_CurrentBackupSet = sBackupSetName;
-            OnlineBackupControl.LoadBackupSet(sBackupSetName);
+            if (!string.IsNullOrEmpty(sBackupSetName))
+            {
+                m_CurrentBackupSet = sBackupSetName;
+                OnlineBackupControl.BackupSetName = sBackupSetName;
+            }
+            OnlineBackupControl.InitializeBackupControl();
+            LocalBackupControl.InitializeBackupControl();
+            NetworkBackupControl.InitializeBackupControl();
         }
 
         /// <summary>
