@@ -79,7 +79,7 @@ namespace Client.Tests
             return value;
         }
 
-        private static void SignIn(Main_UI window, string user)
+        internal static void SignIn(Main_UI window, string user)
         {
             LoginControl login = window.frmLogin;
             TextBox name = ClientFixture.Field<TextBox>(login, "textBox_Username");

@@ -607,10 +607,10 @@ namespace Client.ClientEVSOperations
 
                 objThreadExecute.ThreadInterface(GlobalOp, objSearch, objRename, ref sVerificationCheck, false, null);
 
-                // After the run, the tree selection returns to the first child of the root. This
-                // throws if the root has no children, and the catch then ends the backup on the
-                // form.
-                form.TreeView_Remote.m_treeViewAdv.SelectedNode = form.TreeView_Remote.m_treeViewAdv.Root.Children[0];
+                // The tree selection returns to the first child of the root, where it has one (the
+                // service runs the backup; its end comes back to the form).
+                if (form.TreeView_Remote.m_treeViewAdv.Root.Children.Count > 0)
+                    form.TreeView_Remote.m_treeViewAdv.SelectedNode = form.TreeView_Remote.m_treeViewAdv.Root.Children[0];
                 string sSummaryBuf = "";
                 objUtil.ReadUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "BKPSUMMARYMSG", ref sSummaryBuf);
             }

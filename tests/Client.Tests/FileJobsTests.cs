@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.Utility;
+using UserControls;
+using GarviNix.Utility;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The main window's file jobs (issue 9) as a user runs them, with the service, the cloud
+    /// stand-in and the engine stand-in (the account's storage in its folder) on files made here.
+    /// </summary>
+    [Collection("Client")]
+    public class FileJobsTests
+    {
+        private readonly ClientFixture client;
+        private readonly string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public FileJobsTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+            Directory.CreateDirectory(data + "/docs/sub");
+            File.WriteAllText(data + "/docs/a.txt", "first file");
+            File.WriteAllText(data + "/docs/sub/b.txt", new string('b', 3000000));
+        }
+
+        private static string Stored(string user, string name)
+        {
+            string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT");
+            root = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "EngineStandIn") : root, user.ToLowerInvariant());
+            return Directory.Exists(root) ? Directory.GetFiles(root, name, SearchOption.AllDirectories).FirstOrDefault(f => !f.Contains("/.evs_")) : null;
+        }
+
+        private static void Click(Main_UI window, string handler)
+        {
+            window.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Invoke(window, new object[] { window, EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Answers every message window of the window while the test runs, as the user would,
+        /// and keeps what they said.
+        /// </summary>
+        private static List<string> Answer(DialogResult answer)
+        {
+            List<string> said = new List<string>();
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms)
+                {
+                    MessageBoxForm box = form as MessageBoxForm;
+                    if (box != null && box.Visible && box.DialogResult == DialogResult.None)
+                    {
+                        said.Add(string.Join(" ", box.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).Select(c => c.Text)));
+                        box.DialogResult = answer;
+                    }
+                }
+            };
+            timer.Start();
+            return said;
+        }
+
+        /// <summary>One look at the screen while a job runs (CLIENT_TESTS_SHOT names the file).</summary>
+        private static bool Shot(Func<bool> when)
+        {
+            string file = Environment.GetEnvironmentVariable("CLIENT_TESTS_SHOT");
+            if (file == null || !when())
+                return false;
+            Process.Start("import", "-window root -display " + Environment.GetEnvironmentVariable("DISPLAY") + " " + file).WaitForExit();
+            return true;
+        }
+
+        [Fact]
+        public void Back_up_now_sends_the_set_to_the_storage_with_its_progress_and_end()
+        {
+            string user = client.NewAccount();
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+                client.Settings.WriteBackupSetContent(set, user, new[] { data + "/docs" });
+                List<string> said = Answer(DialogResult.No);
+                Click(window, "btnBackupNow_Click");
+                Assert.True(ClientFixture.Field<bool>(window, "bBackupIsRunning"), "running");
+                bool shot = false;
+                Assert.True(ClientFixture.Pump(() =>
+                {
+                    shot = shot || Shot(() => ClientFixture.Field<Panel>(window, "panelBackupProg").Visible);
+                    return said.Count > 0;
+                }, 120), "backup end");
+                Assert.False(ClientFixture.Field<bool>(window, "bBackupIsRunning"));
+                Assert.Contains("MSG_BACKUP_COMPLETED", said[0]);
+            }
+            Assert.Equal("first file", File.ReadAllText(Stored(user, "a.txt")));
+            Assert.Equal(3000000, new FileInfo(Stored(user, "b.txt")).Length);
+        }
+    }
+}
