@@ -7,7 +7,9 @@ using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
+using Client.TreeViews;
 using Client.Utility;
+using TreeView.Controls.Tree;
 using UserControls;
 using GarviNix.Utility;
 using Xunit;
@@ -42,6 +44,11 @@ namespace Client.Tests
             return Directory.Exists(root) ? Directory.GetFiles(root, name, SearchOption.AllDirectories).FirstOrDefault(f => !f.Contains("/.evs_")) : null;
         }
 
+        private static string Found(string folder, string name)
+        {
+            return Directory.Exists(folder) ? Directory.GetFiles(folder, name, SearchOption.AllDirectories).FirstOrDefault() : null;
+        }
+
         private static void Click(Main_UI window, string handler)
         {
             window.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
@@ -58,7 +65,7 @@ namespace Client.Tests
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form form in Application.OpenForms)
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     MessageBoxForm box = form as MessageBoxForm;
                     if (box != null && box.Visible && box.DialogResult == DialogResult.None)
@@ -105,6 +112,70 @@ namespace Client.Tests
             }
             Assert.Equal("first file", File.ReadAllText(Stored(user, "a.txt")));
             Assert.Equal(3000000, new FileInfo(Stored(user, "b.txt")).Length);
+        }
+    
+        /// <summary>Signs the account in and backs the test's folder up from the window.</summary>
+        private Main_UI BackedUp(string user, List<string> said)
+        {
+            Main_UI window = client.OpenWindow(string.Empty);
+            FirstSignInTests.SignIn(window, user);
+            string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+            client.Settings.WriteBackupSetContent(set, user, new[] { data + "/docs" });
+            Click(window, "btnBackupNow_Click");
+            Assert.True(ClientFixture.Pump(() => said.Count > 0, 120), "backup end");
+            said.Clear();
+            return window;
+        }
+
+        /// <summary>Opens the restore tree down to a backed-up path, as the user clicks through it.</summary>
+        private static TreeNodeAdv Open(Main_UI window, string path)
+        {
+            TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote");
+            if (tree.Root.Children.Count == 0)
+                window.GetType().GetMethod("InitializeRemoteTree", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
+            Assert.True(ClientFixture.Pump(() => tree.Root.Children.Count > 0, 20), "tree");
+            TreeNodeAdv node = tree.Root.Children[0];
+            while (node.Tag.ToString() != path)
+            {
+                node.Expand();
+                TreeNodeAdv parent = node;
+                Assert.True(ClientFixture.Pump(() => (node = parent.Children.FirstOrDefault(c => path.StartsWith(c.Tag.ToString().TrimEnd('/') + "/") || c.Tag.ToString() == path)) != null, 20), path + " under " + parent.Tag + ": " + string.Join(", ", parent.Children.Select(c => c.Tag + "/" + c.Tag.GetType().Name)));
+            }
+            return node;
+        }
+
+        [Fact]
+        public void The_restore_tree_browses_the_backed_up_folders_down_to_their_files()
+        {
+            string user = client.NewAccount();
+            List<string> said = Answer(DialogResult.No);
+            using (Main_UI window = BackedUp(user, said))
+            {
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                TreeNodeAdv file = Open(window, data + "/docs/sub/b.txt");
+                Assert.True(((BaseItem)file.Tag).IsFile);
+                Assert.Equal(new[] { data + "/docs/a.txt", data + "/docs/sub" }, file.Parent.Parent.Children.Select(c => c.Tag.ToString()).OrderBy(p => p));
+            }
+        }
+
+        [Fact]
+        public void Restore_puts_the_checked_files_back_to_another_folder()
+        {
+            string user = client.NewAccount();
+            List<string> said = Answer(DialogResult.No);
+            using (Main_UI window = BackedUp(user, said))
+            {
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                TreeNodeAdv docs = Open(window, data + "/docs");
+                ((BaseItem)docs.Tag).IsChecked = CheckState.Checked;
+                window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(docs, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = false;
+                ClientFixture.Field<TextBox>(window, "txtbox_RestoreDestination").Text = data + "/elsewhere";
+                Click(window, "btnRestoreNow_Click");
+                Assert.True(ClientFixture.Pump(() => Found(data + "/elsewhere", "b.txt") != null && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 120), "restore end: " + string.Join(" | ", said));
+            }
+            Console.WriteLine(Found(data + "/elsewhere", "a.txt"));
+            Assert.Equal("first file", File.ReadAllText(Found(data + "/elsewhere", "a.txt")));
         }
     }
 }
