@@ -4,7 +4,8 @@
 // "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines
 // "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server.
 // The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
-// blocked, which refuses its sign-in, or mobileonly (plan "MOBILEONLY"). Each sign-in's form is
+// blocked, which refuses its sign-in, mobileonly (plan "MOBILEONLY") or newkey (no encryption key
+// set yet; the account's key and its set-up are SignInRoutes'). Each sign-in's form is
 // kept in the state "signins", mailed reports in "mail.reports", one form (EMAIL, SUBJECT,
 // CONTENT) each.
 using System;
@@ -44,6 +45,9 @@ namespace CloudStandIn
                 form.TryGetValue("pwd", out password);
                 bool valid;
                 lock (accounts) valid = user != null && accounts.TryGetValue(user, out known) && known == password;
+                // A single sign-on's secret (SignInRoutes) stands for the password.
+                var secrets = server.Get<Dictionary<string, string>>("sso.secrets");
+                lock (secrets) valid = valid || (user != null && password != null && secrets.TryGetValue(user, out known) && known == password);
                 if (valid)
                     lock (states) states.TryGetValue(user, out state);
                 var reply = new Dictionary<string, string> { { "username", user ?? "" } };
@@ -65,6 +69,9 @@ namespace CloudStandIn
                     reply["dedup"] = "0";
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";
+                    reply["configstatus"] = AccountKeys.Type(user, server);
+                    reply["keytype"] = AccountKeys.Kind(user);
+                    reply["quotaserver"] = "http://" + context.Request.Url.Authority;
                 }
                 else
                 {

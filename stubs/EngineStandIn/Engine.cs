@@ -45,6 +45,11 @@ namespace EngineStandIn
             Target target = new Target(cmd, remote);
             if (!target.Portable)
                 output.Line("connection established");
+            if (!target.Portable && !KeyMatches(target.Store))
+            {
+                output.Error("encryption verification failed");
+                return 13;
+            }
 
             if (cmd.Has("--emb-deletestatus") || cmd.Has("--emb-deleteindicator") || cmd.Has("--emb-verifypath"))
                 return MachineBackupStatus(target);
@@ -87,6 +92,23 @@ namespace EngineStandIn
                 // Only EVSLaunch's backup command carries the bandwidth file.
                 return cmd.Has("--bw-file") ? Upload(target, local) : Download(target, local);
             return NotServed("this switch set (" + string.Join(" ", cmd.Options.Keys) + ")");
+        }
+
+        /// <summary>
+        /// A private-key account takes only its key: .evs_key in its folder holds "PRIVATE" and
+        /// the Base64 SHA-256 of the key (the cloud stand-in writes it when the key is set);
+        /// default-key accounts are not checked.
+        /// </summary>
+        private bool KeyMatches(Store store)
+        {
+            string file = store.Meta(".evs_key");
+            if (!File.Exists(file))
+                return true;
+            string[] record = File.ReadAllText(file).Trim().Split('\t');
+            if (record[0] != "PRIVATE")
+                return true;
+            using (System.Security.Cryptography.SHA256 sha = System.Security.Cryptography.SHA256.Create())
+                return record.Length > 1 && record[1] == Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(cmd.PrivateKey)));
         }
 
         private static bool IsRemote(string arg)

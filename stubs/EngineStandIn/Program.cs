@@ -2,8 +2,10 @@
 // real on a local folder standing for the account's storage (Storage.cs: ENGINE_STANDIN_ROOT, per
 // user) and writes the lines the project's parsers read. Installed as id_evs.exe (ResourceDictionary
 // "CmdLineEXEName") in the program folder, and as id_evs.exe and idevsutil.exe in cmd_sutil\ and
-// cmd_sdutil\ beside it (the build puts all five there). Sign-in and keys are the cloud
-// stand-in's business: passwords and keys are taken as given, not checked.
+// cmd_sdutil\ beside it (the build puts all five there). Sign-in is the cloud stand-in's
+// business: passwords are taken as given. A private-key account's key, which the cloud stand-in
+// keeps in the account's folder when it is set (.evs_key), is checked: another --pvt-key gives
+// "encryption verification failed".
 //
 // Where the project starts the engine, and what it hands over and reads back:
 //  1. 018 EVSOperations.EVS_API_EXECUTE -> EVSLaunch.ExecuteCmd: "<program>\id_evs.exe

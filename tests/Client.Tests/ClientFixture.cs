@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -49,8 +50,12 @@ namespace Client.Tests
             Cloud.Start(port);
             // A data folder of the tests' own (the program's folder name is a resource): the
             // other suites on this machine sign their own accounts in and out of the shared one.
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
-                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
+            // The sign-in's servers that the code names by fixed names are pointed at it too.
+            string cloud = "http://127.0.0.1:" + port;
+            File.WriteAllText(overrideFile, "ServerName=" + cloud + "\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n"
+                + string.Concat(new[] { "www.backup-service.example", "www.backupservice.example", "www.cloudbackup.example", "www.cloudvendor.example" }
+                    .Select(name => name + "=" + cloud + "\n")));
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             DeleteDataFolder();
             Settings = new Util(AppPath, ExePath);

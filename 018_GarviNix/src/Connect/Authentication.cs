@@ -8,9 +8,11 @@ namespace GarviNix.Connect
 {
     /// <summary>
     /// Signs a user in to the account server (ServerName, page ValidateAccountPage) and records
-    /// the account's state in the profile: the account type, WebDAV server and dedup flag on
-    /// success, AccErr (C cancelled, E expired, M maintenance) and ACCBLOCKED when the server
-    /// refuses. The server answers with a JSON object; see the fields read below.
+    /// the account's state in the profile: the account type, WebDAV server, dedup flag, the
+    /// encryption key's state and type (KEYSTATUS SET or NOT SET, KEYTYPE PRIVATE or DEFAULT)
+    /// and the server that configures the key (QUOTASERVER) on success, AccErr (C cancelled,
+    /// E expired, M maintenance) and ACCBLOCKED when the server refuses. The server answers with
+    /// a JSON object; see the fields read below.
     /// </summary>
     public class Authentication
     {
@@ -112,6 +114,8 @@ namespace GarviNix.Connect
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "WEBDAVSERVER", Value(result, "webdavserver"));
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "IsDedupServer", Value(result, "dedup") == "1" ? "1" : "0");
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "KEYTYPE", Value(result, "keytype"));
+                objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "KEYSTATUS", Value(result, "configstatus"));
+                objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", Value(result, "quotaserver"));
 
                 if (loginOutData == null)
                     loginOutData = new SyncLoginOutData();

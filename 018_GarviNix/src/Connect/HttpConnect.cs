@@ -292,7 +292,13 @@ namespace GarviNix.Connect
         {
             string url = server ?? string.Empty;
             if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
-                url = (string.IsNullOrEmpty(scheme) ? "https://" : scheme) + url;
+            {
+                // A server name the code names itself is reached where the setting of that name
+                // points ("www.example.com=http://127.0.0.1:8085" in the resource override file).
+                int end = url.IndexOf('/');
+                string moved = ResourceDictionary.Resources.GetResource(end < 0 ? url : url.Substring(0, end));
+                url = moved.Length > 0 ? moved.TrimEnd('/') + (end < 0 ? string.Empty : url.Substring(end)) : (string.IsNullOrEmpty(scheme) ? "https://" : scheme) + url;
+            }
             if (!string.IsNullOrEmpty(page))
             {
                 if (url.EndsWith("/") && page.StartsWith("/"))

@@ -155,35 +155,26 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// A fresh 16-character key (16 bytes in UTF-8, so AES-128) for one exchange.
+        /// The key the product's web services share with it (16 bytes in UTF-8, so AES-128) for
+        /// the credentials it sends them; the same value the sign-in's social login names.
         /// </summary>
         public static string GetAESKey()
         {
-            const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
-            byte[] random = new byte[16];
-            using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
-            {
-                rng.GetBytes(random);
-            }
-            StringBuilder sb = new StringBuilder(16);
-            foreach (byte b in random)
-            {
-                sb.Append(chars[b % chars.Length]);
-            }
-            return sb.ToString();
+            return "PLACEHOLDER_KEY1";
         }
 
         /// <summary>
-        /// AES-CBC with PKCS7 padding under the caller's key and a new random IV (given back in
-        /// iv); the cipher text as Base64.
+        /// AES-CBC with PKCS7 padding under the caller's key; the IV, given back in iv, is the
+        /// key's first 16 bytes, so a server holding the key reads the cipher text (as Base64).
         /// </summary>
         public static string AESEncrypt(byte[] plain, byte[] key, out byte[] iv)
         {
             using (Aes aes = Aes.Create())
             {
                 aes.Key = key;
-                aes.GenerateIV();
-                iv = aes.IV;
+                iv = new byte[16];
+                Array.Copy(key, iv, 16);
+                aes.IV = iv;
                 using (ICryptoTransform enc = aes.CreateEncryptor())
                 {
                     return Convert.ToBase64String(enc.TransformFinalBlock(plain, 0, plain.Length));

@@ -87,6 +87,8 @@ namespace Client.Forms
 
         private void Main_UI_Shown(object sender, EventArgs e)
         {
+            // Sign-ins from here on ask for the two-step code and start the background work.
+            IsLoadComplete = true;
             this.Activate();
             if (IsSettingsTabOpen && UserDetails.GetUserDetailsObj().bLogedin)
             {
