@@ -118,10 +118,11 @@ namespace AdvanceBackup.SQLServer
                                 {
                                     localEncrypt = true;
                                 }
-                                // Restore progress, and backup progress that is not a disk or
-                                // system image backup, drive the backup progress display. Pure SQL
-                                // progress goes to the restore list instead.
-                                if ((response.OpType == OpType.SQLRestoreProgress) || (((response.OpType == OpType.Backup)
+                                // Restore progress, the SQL backup's own (local or both), and
+                                // backup progress that is not a disk or system image backup, drive
+                                // the backup progress display. Pure SQL progress goes to the
+                                // restore list instead.
+                                if ((response.OpType == OpType.SQLRestoreProgress) || (response.OpType == OpType.SQLLocal) || (response.OpType == OpType.SQLBoth) || (((response.OpType == OpType.Backup)
                                                                                         && !response.Contents.Contains
                                                                                                 ("IDDiskImageBkset"))
                                                                                        && (
@@ -258,7 +259,7 @@ namespace AdvanceBackup.SQLServer
                     {
                         AdvanceBackupResponse response2 = message as AdvanceBackupResponse;
                         AdvanceCommands commandType = response2.CommandType;
-                        if (commandType == AdvanceCommands.AdvanceBackupParameters)
+                        if (commandType == AdvanceCommands.SQLLogin)
                         {
                             // Marks that the parameters reply arrived, even when it reports
                             // failure.
@@ -298,7 +299,7 @@ namespace AdvanceBackup.SQLServer
                         {
                             // Each DMPDetails adds one dump file row to the restore list and fills
                             // the detail fields from the latest one.
-                            case AdvanceCommands.ExchangeDBMBoxBackup:
+                            case AdvanceCommands.SQLParseDMP:
                                 {
                                     if (!(response3.Response is DMPDetails))
                                     {
@@ -389,7 +390,7 @@ namespace AdvanceBackup.SQLServer
                                     }
                                     break;
                                 }
-                            case AdvanceCommands.ExchangeDBMBoxRestore:
+                            case AdvanceCommands.SQLRestore:
                                 this.bgWorkerRestore_RunWorkerCompleted();
                                 break;
                         }
