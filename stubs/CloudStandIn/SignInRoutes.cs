@@ -72,10 +72,14 @@ namespace CloudStandIn
             server.Map("/account/login/trusted/check/ip", TrustedAddress);
         }
 
+        /// <summary>The account's password, or its single sign-on secret, which stands for it.</summary>
         private bool Known(string user, string password)
         {
             string stored;
-            lock (accounts) return user != null && accounts.TryGetValue(user, out stored) && stored == password;
+            lock (accounts)
+                if (user != null && accounts.TryGetValue(user, out stored) && stored == password)
+                    return true;
+            return password != null && password.Length > 0 && Lookup("sso.secrets", user) == password;
         }
 
         private string Lookup(string state, string key)

@@ -62,7 +62,8 @@ namespace Client.Tests
             BriveDorService.Start();
         }
 
-        public const string DataFolder = "ElmeRaClientTests";
+        // CLIENT_TESTS_DATA names another one, for runs of several worktrees on one machine.
+        public static readonly string DataFolder = Environment.GetEnvironmentVariable("CLIENT_TESTS_DATA") ?? "ElmeRaClientTests";
 
         private void DeleteDataFolder()
         {

@@ -569,7 +569,7 @@ namespace Backup.Controls
                         && (tokenUri.Scheme == Uri.UriSchemeHttps || tokenUri.Scheme == Uri.UriSchemeHttp))
                     {
                         objUtil.Write_Trace("[result1] : " + Util.EncryptContent(strServer));
-                        System.Diagnostics.Process.Start(tokenUri.AbsoluteUri);
+                        Util.OpenServerUrl(tokenUri.AbsoluteUri);
                         Thread.Sleep(3000);
                         currentTime = DateTime.Now;
                         AutoResetEvent autoEvent = new AutoResetEvent(false);
@@ -827,13 +827,7 @@ return net45check;
                         if (!string.IsNullOrEmpty(strServer))
                         {
                             string url = strServer;
-                            Process myProcess = new Process();
-                            ProcessStartInfo myProcessStartInfo = new ProcessStartInfo();
-
-                            myProcessStartInfo.FileName = url;
-                            myProcessStartInfo.UseShellExecute = true;
-                            myProcess.StartInfo = myProcessStartInfo;
-                            myProcess.Start();
+                            GarviNix.Utility.Util.OpenServerUrl(url);
 
                             strServer = strServer.Replace("https://", "");
                             objUtil.Write_Trace("Started Waiting for Google Login!");
