@@ -2,7 +2,8 @@
 // (Authentication.Cont_login, page /evs/validateAccount) and the e-mail report page
 // (SendMail, /sc/cgi-bin/Notify_email_brivedor). Accounts live in memory, in the state
 // "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines
-// "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server.
+// "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server
+// unless its state is dedup.
 // The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
 // blocked, which refuses its sign-in, mobileonly (plan "MOBILEONLY") or newkey (no encryption key
 // set yet; the account's key and its set-up are SignInRoutes'). Each sign-in's form is
@@ -66,7 +67,7 @@ namespace CloudStandIn
                     reply["status"] = "SUCCESS";
                     reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : "ibwin";
                     reply["webdavserver"] = "http://" + context.Request.Url.Authority;
-                    reply["dedup"] = "0";
+                    reply["dedup"] = state == "dedup" ? "1" : "0";
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";
                     reply["configstatus"] = AccountKeys.Type(user, server);

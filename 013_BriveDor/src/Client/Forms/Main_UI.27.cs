@@ -589,7 +589,16 @@ namespace Client.Forms
         {
             try
             {
-                GetDeviceList(true);
+                // On a dedup server a computer with no backup location yet links to one first (a
+                // new one, or one of the account's that it adopts).
+                string user = UserDetails.GetUserDetailsObj().sUsername;
+                if (UtilDedup.Instance.IsDedupServerUser(user) && string.IsNullOrEmpty(objUtil.GetDeviceInfo(user).DeviceID))
+                {
+                    LinkComputer();
+                    InitializeRemoteTree();
+                }
+                else
+                    GetDeviceList(true);
             }
             catch (Exception ex)
             {
