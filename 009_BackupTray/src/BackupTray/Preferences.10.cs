@@ -8,11 +8,9 @@ using Microsoft.Win32;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using Sync;
-using GarviNix.Configuration;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using UserControls;
-using UserControls.Preferences;
 using BackupTray.Properties;
 using System.Web;
 using System.Net.Sockets;
@@ -43,7 +41,6 @@ namespace BackupTray
         private delegate void RemoteLoadDelegate(GarviNix.TCP.TCPCommand command);
         private delegate int Win32WndProc(int hWnd, int msg, IntPtr Wparam, IntPtr lparam);
         private delegate void delegateAddcmbItems();
-        private delegate void delegateLoadPref();
     }
 
     public class AttributeDetails

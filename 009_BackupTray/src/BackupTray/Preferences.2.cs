@@ -7,7 +7,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using BackupTray.Properties;
-using BackupTray.Utility;
 using System.IO;
 using System.Threading;
 using System.Net.Security;
@@ -49,7 +48,6 @@ namespace BackupTray
 
         bool ServiceStopped;
 
-        public static string strData;
 
         /// <summary>
         /// Dispatches engine messages by type. Order matters: the specific TCPCommand commands are

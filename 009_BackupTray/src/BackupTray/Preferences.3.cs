@@ -7,33 +7,18 @@ using System.Windows.Forms;
 
 using System.ServiceProcess;
 using System.Web.Security;
-using ICSharpCode.SharpZipLib.Zip;
 using GarviNix;
-using GarviNix.MSP_Protocol;
-using GarviNix.MSP_Protocol.SOAP;
-using GarviNix.OAuth;
 using GarviNix.Utility;
 using UserControls;
-using IServer = GarviNix.MSP_Protocol.IServer;
 using UserControls.Utility;
-using MessageBox = UserControls.MessageBox;
 using GarviNix.AppResource;
-using GarviNix.ItemList;
-using ZipEntry = GarviNix.ZipEntry;
-using ZipFile = ICSharpCode.SharpZipLib.Zip.ZipFile;
 using System.Net.NetworkInformation;
 
 using CSNamedPipeClient;
 using System.Linq;
 
-using BriveDorService;
-using static GarviNix.Utility.NetworkPc.NetworkConstants;
-using static GarviNix.Utility.NetworkPc.NetworkLogWriter;
-using RestoreViewForPC;
-using RestoreViewForPC.MSP;
 using GarviNix.TCP;
 using UserControls.Properties;
-using static GarviNix.MSP_Protocol.JsonHelper;
 using Sync;
 
 

@@ -15,14 +15,10 @@ using System.Xml.XPath;
 using System.Linq;
 using Microsoft.Win32;
 using GarviNix.AppResource;
-using GarviNix.Backupsets;
-using GarviNix.Constants;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using GarviNix.Wrapper;
 using UserControls;
 using UserControls.Utility;
-using GarviNix.IPC;
 
 namespace BackupTray
 {

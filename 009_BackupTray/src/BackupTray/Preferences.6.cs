@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Diagnostics;
 using Microsoft.Win32;
 using UserControls;
-using Style;
 using System.Security.Principal;
 using System.Net.Sockets;
 using GarviNix;
@@ -15,13 +14,10 @@ using GarviNix.Scheduler;
 using GarviNix.Connect;
 using GarviNix.TCP;
 using GarviNix.AppResource;
+using AppResource = GarviNix.AppResource;
 using GarviNix.Utility;
 using GarviNix.Localization;
-using SQLite_BO;
-using Sync.Backup;
-using SQLite_OP;
 using UserControls.Utility;
-using GarviNix.RemoteAccess;
 using System.Threading;
 
 
@@ -728,7 +724,7 @@ namespace BackupTray
                 // The POST goes to the host chosen above with the link built from the resources.
                 // Only a true return with a "SUCCESS:" body opens the account page; every other
                 // outcome falls back to the home link.
-                Boolean boolResp = objHttpConnect.ExecutePost(sDomainname, strSuccessLink, "", bProxyStatus, "POST", ref sResult, "application/json");
+                Boolean boolResp = objHttpConnect.ExecutePost(sDomainname, strSuccessLink, "", bProxyStatus, "POST", out sResult, "application/json");
 
                 if (boolResp)
                 {

@@ -13,18 +13,13 @@ using System.Resources;
 using GarviNix;
 using Microsoft.Win32;
 using Sync;
-using GarviNix.Common;
 using UserControls;
 using GarviNix.TCP;
 using BackupTray.Properties;
 using System.Security.Cryptography;
 using GarviNix.Utility;
-using Sync.Source;
 using BackupTray.Forms;
-using GarviNix.Exceptions;
 using System.Web;
-using GarviNix.Update;
-using GarviNix.Usability;
 
 namespace BackupTray
 {

@@ -19,11 +19,8 @@ using System.Xml.Serialization;
 
 using Microsoft.Win32;
 
-using PluginRemover;
 using BackupTray.Properties;
 
-using SynchToolStatus;
-using IDCommon;
 
 namespace BackupTray
 {
@@ -230,6 +227,7 @@ namespace BackupTray
             this.mnuResumeBackup,
             this.mnuHelp,
             this.toolStripMenuItem3,
+            this.mnuLogout,
             this.mnuQuit});
             this.mnuTray.Name = "mnuTray";
             this.mnuTray.Size = new System.Drawing.Size(209, 446);

@@ -687,6 +687,8 @@ namespace GarviNix.AppResource
 		public const string MSG_SEND_ERR_REP_SUB							= " Windows error report";
 		public const string MSG_TICKET										= " Ticket :" ;
 		public const string MSG_SEND_FEDBK_RPT								= "Sending the feedback report ..." ;
+		public const string MSG_ERR_REPORT_SENT								= "Your error report has been sent.";
+		public const string MSG_ERR_REPORT_FAILED							= "Unable to send the error report. Try again.";
 		public const string MSG_LOCID										= "Locale ID: ";
 		public const string MSG_COUNTRY										= "Country: ";
 		public const string MSG_LANG										= "Language: ";

@@ -151,7 +151,7 @@ namespace GarviNix.AppResource
                 { "IBIDSQLBACKUP", "IDSQLServer" },
 
                 // Programs
-                { "GUI_EXE_NAME", "BriveDor.exe" },
+                { "GUI_EXE_NAME", "Client.exe" },
                 { "ONLINEAPPEXE", "BriveDor.exe" },
                 { "PREV_ONLINEAPPEXE", "ElmeRa.exe" },
                 { "StrTrayExeName", "BriveDorTray.exe" },

@@ -79,7 +79,6 @@ namespace GarviNix.TCP
         IsAppRemoteManage,
         IsChecksumcalculationInProgress,
         IsRsyncUser,
-        ISSERVERACTIVE,
         LANGUAGECHANGED,
         LAUNCH_PREFERENCE,
         LaunchIdleStateProcess,
@@ -180,12 +179,13 @@ namespace GarviNix.TCP
         WM_MNGALLSCH,
         WM_START,
         // Names the programs send for the same requests: a client registering (its name in the
-        // contents) and the alive check that the service echoes.
+        // contents) and the alive check that the service echoes (the tray's is ISSERVERACTIVE).
         PROCESSNAME = REGISTERCLIENT,
         TRAYREGISTER = REGISTERCLIENT,
         SERVERTEST = ServiceAlive,
         ServiceExeTest = ServiceAlive,
-        HeartBeat = ServiceAlive
+        HeartBeat = ServiceAlive,
+        ISSERVERACTIVE = ServiceAlive
     }
 
     /// <summary>

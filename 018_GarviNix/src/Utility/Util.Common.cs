@@ -727,6 +727,14 @@ namespace GarviNix.Utility
             return IsExeRunning(exeName, false);
         }
 
+        /// <summary>
+        /// Whether the program runs under the given profile (its process owner).
+        /// </summary>
+        public static bool IsExeRunning(string exeName, string profileName)
+        {
+            return GetProcessOwners(exeName).Any(o => string.Equals(o, profileName, StringComparison.OrdinalIgnoreCase));
+        }
+
         private static List<Process> FindProcesses(string exeName)
         {
             string name = ProcessName(exeName);

@@ -54,6 +54,26 @@ namespace GarviNix.Utility
         [DllImport("user32.dll", EntryPoint = "SetForegroundWindow")]
         private static extern bool NativeSetForegroundWindow(int hWnd);
 
+        [StructLayout(LayoutKind.Sequential)]
+        public struct RECT
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+        }
+
+        [DllImport("user32.dll", EntryPoint = "GetWindowRect")]
+        private static extern bool NativeGetWindowRect(HandleRef hWnd, ref RECT lpRect);
+
+        /// <summary>
+        /// The window's screen rectangle; off Windows FindWindow finds no window, so there is none.
+        /// </summary>
+        public static bool GetWindowRect(HandleRef hWnd, ref RECT lpRect)
+        {
+            return IsWindows && NativeGetWindowRect(hWnd, ref lpRect);
+        }
+
         /// <summary>
         /// The window's handle, or 0 when none has that title; off Windows there are no such
         /// windows to find, so it is 0.

@@ -183,7 +183,7 @@ namespace BackupTray.Forms
                     terminationFilePath, "", "", outputFilesPath, sErrorFilesPath, "",
                     configFile, "", sTempFilePath, "", "", sPvtKey,
                     1, false, 0, true, "", "", "mdt-check", false,
-                    "443", "", false, "", "", 0, false, GarviNix.Utility.Util.CurrentUser(sAppPath), false, GarviNix.Utility.UtilDedup.Instance.IsDedupServerUser(sUserName), GarviNix.Utility.UtilDedup.Instance.IsDedupServerEnabledUser(sUserName)
+                    "443", "", false, "", "", 0, false, GarviNix.Utility.Util.CurrentUser(sAppPath), false, GarviNix.Utility.UtilDedup.Instance.IsDedupServerUser(sUserName), GarviNix.Utility.UtilDedup.Instance.IsDedupServerEnabledUser(sUserName), false
                         );
 
                 EVSAPI.EVS_API_EXECUTE(evsApiParam, false, null, "");

@@ -278,6 +278,14 @@ namespace UserControls
 
         private bool showSchListview;
 
+        /// <summary>
+        /// The list of scheduled jobs (the tray's window of all scheduled jobs clears and fills it).
+        /// </summary>
+        public ListView Sch_list_lv
+        {
+            get { return lvwSchedules; }
+        }
+
         public bool ShowSchListview
         {
             get { return showSchListview; }
