@@ -137,12 +137,6 @@ namespace BackupTray
                         mnuWebManagement.Checked = command.Contents == "1";
                         mnuWebManagement.Image = (Image)resourceManager.GetObject(ResourceDictionary.Resources.GetResource(mnuWebManagement.Checked ? "IMG_TRAYMNU_REMOTEMNG_CLK" : "IMG_TRAYMNU_REMOTEMNG_NOR"));
                         break;
-                    case Commands.ChangeTrayLogo:
-                        ShowQuotaLimitNotification(command.Contents);
-                        break;
-                    case Commands.GetUserStatus:
-                        SetResetSyncStatus(command.Contents);
-                        break;
                     case Commands.InteractiveStarted:
                         AddToIniParams("InteractiveRunning", command.Contents);
                         break;
