@@ -322,11 +322,11 @@ namespace GarviNix.Utility
 
         /// <summary>
         /// Records why an operation of type opType ("backup", "schbackup", "restore",
-        /// "schrestore") was stopped, as a reason code the progress reader reports.
+        /// "schrestore") was stopped, under the ABORT_REASON_ key its report reads.
         /// </summary>
         public bool WriteAbortReason(string opType, string reasonCode)
         {
-            return WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "AbortReason_" + opType, reasonCode);
+            return WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "ABORT_REASON_" + (opType == "schbackup" ? "sch" : opType), reasonCode);
         }
     }
 
