@@ -1,32 +1,25 @@
-using BriveDorMessageBox;
-using BriveDorViewModels;
-using BriveDorViewModels.Globals;
-using BriveDorViewModels.ViewModels;
-using BriveDorViewModels.ViewModels.AdoptPC;
-using BriveDorViewModels.BaseViewModels;
-using BriveDorViewModels.Utility;
+using IDUserControlLib.ViewModels.MessageBoxServices;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.LoginProcess.AdoptPC;
+using BriveDor.ViewModels.BaseViewModels;
+using BriveDor.ViewModels.Utility;
 using DralaTec.UserControls.ShellViews.OTPVerificationWindow;
-using DralaTec.UserControls.ShellViews.SerialNumber;
-using DralaTec.UserControls.ShellViews.UserNameCheckWindow;
 using DralaTec.UserPreferences;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
-using Client.Globals;
 using System.Windows.Media.Animation;
-using BriveDorViewModels.DataModels;
 using System.Drawing;
 using System.Windows.Controls;
 using System.Threading;
 using System.Windows.Threading;
 using DralaTec.UserControls.LoginViews;
-using BriveDorViewModels.ViewModels.MWPViewModels;
-using DralaTec.UserControls.LoginViews.MWP; 
-using BriveDorViewModels.TCP;
+using BriveDor.ViewModels.TCP;
+using BriveDor.ViewModels.Settings;
+using IDUserControlLib.ViewModels.Utility;
 using Client.Utility;
-using Client.Business;
 using DralaTec.UserControls.ShellViews; 
 
 namespace DralaTec
@@ -61,10 +54,10 @@ namespace DralaTec
             // Removing the handler before adding it stops LaunchAdoptPCWindow from being
             // subscribed twice, so one request cannot open two dialogs.
             viewModel.LaunchAdoptPC -= LaunchAdoptPCWindow;
-            viewModel.OTPWindowOpenRecieved += ViewModel_OTPWindowOpenRecieved;
+            viewModel.OTPWindowOpenReceived += ViewModel_OTPWindowOpenRecieved;
             viewModel.BarCodeWindowOpenReceived += ViewModel_BarCodeWindowOpenReceived;
             viewModel.LaunchAdoptPC += LaunchAdoptPCWindow;
-            viewModel.NormalizWindowEvent += ViewModel_NormalizWindowEvent;
+            viewModel.NormalizeWindowEvent += ViewModel_NormalizWindowEvent;
 
             // Captured on the constructing (UI) thread. The view model events may fire on other
             // threads, and Send marshals them back here synchronously.

@@ -49,9 +49,19 @@ namespace GarviNix.BackupRestore
                 EXEPATH = STRUCT_PARAM.sExePath;
             if (string.IsNullOrEmpty(STRUCT_PARAM.OpName))
                 STRUCT_PARAM.OpName = STRUCT_PARAM.sOpType;
+            // A job read from the client's command XML lacks these; InitializeStructParams'
+            // defaults stand for them.
+            if (STRUCT_PARAM.sUtilityUploadType == null)
+                STRUCT_PARAM.sUtilityUploadType = "0";
+            if (STRUCT_PARAM.sSSLExeName == null)
+                STRUCT_PARAM.sSSLExeName = string.Empty;
 
             Util objUtil = new Util(APPDATA_PATH, EXEPATH, STRUCT_PARAM.sProfileUser);
             objGlobal = new EVSGlobals();
+            // The AI assistants' data folders, as they are now, for the walk and the restore.
+            AiAssistantProviderBootstrapper.RegisterAll();
+            foreach (string provider in AiAssistantPathScanner.GetRegisteredProviderNames())
+                AiAssistantPathScanner.RefreshFolders(provider);
             messageDispatcher = new ServiceMessageDispatcher();
             string sOpType = (STRUCT_PARAM.sOpType ?? string.Empty).ToLowerInvariant();
             bool bEmptySet = false;
@@ -118,16 +128,52 @@ namespace GarviNix.BackupRestore
                 long fileCurrentIndex = 0;
                 List<string> LstIndexFile = new List<string>();
 
+                // A local backup to a Wi-Fi storage device sends its small files there in batches
+                // through the device's web storage (WifelmeRaThread).
+                if (STRUCT_PARAM.bIsLocalBackup && sOpType == ENG_OP_BACKUP && (STRUCT_PARAM.sDestination ?? string.Empty).Length >= 3)
+                {
+                    objUtil.GetDriveFormat(STRUCT_PARAM.sDestination.Substring(0, 3));
+                    portableType = objUtil.PortableDriveType;
+                }
+                if (portableType == DriveConnectionType.WifiMap)
+                {
+                    Util.CreateTimeStampFile(ref sWiFiSessionFile);
+                    wifelmera = new WifelmeRaThread(STRUCT_PARAM, objGlobal, objUtil.GetCompName(STRUCT_PARAM.sUsername));
+                    wifelmera.WifiFileBackupProgress += wifelmera_WifiFileBackupProgress;
+                    wifelmera.StartUnZiptoWifiDiskThread();
+                }
+
                 if (EnumerateBackupSet(sOpType, objUtil, objEnumThread, strucSearch, strucRename, strucOptType, objExecute, objEngineA, ref hwnd))
                 {
                     BackupOperation(objEnumThread, ref objBThreadA, ref objBThreadB, ref objBThreadC, ref objBThreadD, objUtil,
                                     ref objEngineA, ref objEngineB, ref objEngineC, ref objEngineD, ref fileDumpIndex, ref fileCurrentIndex,
                                     ref LstIndexFile, strucSearch, strucRename, strucOptType, ref objExecute, ref STRUCT_PARAM, hwnd,
                                     ref objEVSError, pWinProcess, false, false);
+                    if (wifelmera != null && objEnumThread.IsEThZipFile && !objGlobal.OPER_ABORT && !objGlobal.OPER_CANCEL)
+                    {
+                        if (dbrecords.Count > 0)
+                            FlushPendingDBRecords(objUtil, objEngineA);
+                        fileDumpIndex = 0;
+                        fileCurrentIndex = 0;
+                        BackupOperation(objEnumThread, ref objBThreadA, ref objBThreadB, ref objBThreadC, ref objBThreadD, objUtil,
+                                        ref objEngineA, ref objEngineB, ref objEngineC, ref objEngineD, ref fileDumpIndex, ref fileCurrentIndex,
+                                        ref LstIndexFile, strucSearch, strucRename, strucOptType, ref objExecute, ref STRUCT_PARAM, hwnd,
+                                        ref objEVSError, pWinProcess, false, true);
+                        // The last batch, smaller than the ones the parser hands on.
+                        SaveZipFile(APPDATA_PATH + IBCOMMON + "\\" + objEngineA.sUsername + "\\WiFiZip\\" + objUtil.GetCompName(objEngineA.sUsername) + "\\",
+                                    APPDATA_PATH + objEngineA.sIBTemp + "\\WiFiOutLog\\", objEngineA, new List<RecordDetails>(dbrecords));
+                        dbrecords.Clear();
+                    }
                 }
                 else if (!objGlobal.OPER_CANCEL && (objEnumThread.IsEThEmptySet || (objEnumThread.IsThreadComplete && objGlobal.TotalFileCnt == 0)))
                 {
                     bEmptySet = true;
+                }
+                if (wifelmera != null)
+                {
+                    wifelmera.Stop = true;
+                    while (wifelmera.IsUnzipthreadRunning())
+                        System.Threading.Thread.Sleep(100);
                 }
 
                 if (dbrecords.Count > 0)
@@ -266,8 +312,26 @@ namespace GarviNix.BackupRestore
             {
                 objUtil.Write_Trace("Error in FinishJob - " + ex.ToString());
             }
+            if (bRestore && nStatus == JOB_SUCCESS && STRUCT_PARAM.org_loc_restore)
+                FixRestoredAiAssistantPaths(objUtil, STRUCT_PARAM);
             OPER_START = false;
             return nStatus == JOB_SUCCESS;
+        }
+
+        /// <summary>
+        /// After a restore to the original place, each AI assistant whose data came back fixes the
+        /// paths in it that name the machine it was backed up from.
+        /// </summary>
+        private void FixRestoredAiAssistantPaths(Util objUtil, GlobalType.StructParams STRUCT_PARAM)
+        {
+            List<string> items = new List<string>();
+            objUtil.ReadBackupSetData(STRUCT_PARAM.sUsername, string.Empty, ref items, STRUCT_PARAM.sBksetFile, true);
+            foreach (string provider in AiAssistantPathScanner.GetRegisteredProviderNames())
+            {
+                AiAssistantPathScanner.RefreshFolders(provider);
+                if (items.Any(item => AiAssistantPathScanner.IsAiAssistantPath(provider, item) || AiAssistantPathScanner.IsAncestorOfAiAssistantPath(provider, item)))
+                    AiAssistantPathScanner.PostRestoreExecute(provider);
+            }
         }
     }
 }

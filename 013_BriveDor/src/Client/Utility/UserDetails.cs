@@ -295,11 +295,26 @@ namespace Client.Utility
         public string fBkupstart = string.Empty;
         public string fDesc = string.Empty;
         public string fCount = string.Empty;
+        public string DiskImageCompFiles = string.Empty;
+        public string DiskImageRemFiles = string.Empty;
         public string fTotalQuota = string.Empty;
         public string fUsedQuota = string.Empty;
         public string fQuotaError = string.Empty;
         public string fUserName = string.Empty;
         public string WimIndexes = string.Empty;
         public string wlib = string.Empty;
+        // Progress of a running backup or restore (the service's progress item), as the WPF
+        // app's progress views read it.
+        public string FileName = string.Empty;
+        public string FileSize = string.Empty;
+        public string FileCompletedSize = string.Empty;
+        public string FileRemainingSize = string.Empty;
+        public string FileTotalPercentage = string.Empty;
+        public string FileTotalElapse = string.Empty;
+        public string FileTotalLeft = string.Empty;
+        public long FileBackedupFilesCount = 0;
+        public long FileRemainingFilesCount = 0;
+        public string FileTotalQuota = string.Empty;
+        public string FileUsedQuota = string.Empty;
     }
 }

@@ -10,7 +10,6 @@ using BriveDor.ViewModels.ServerBackup.VMWare;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
-using IDUserControlLib.TreeViewControl;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;
@@ -35,7 +34,7 @@ namespace BriveDor.ViewModels.Backup
     /// with the shared view model services and the background service. Its many event subscriptions
     /// are made in the constructor and are never removed here.
     /// </summary>
-    public class BackupViewModel : BaseViewModel
+    public partial class BackupViewModel : BaseViewModel
     {
         public RelayCommand SelectBackupLocationCommand { get; set; }
         public RelayCommand NextScheduleEventCommand { get; set; }

@@ -19,9 +19,7 @@ using GarviNix.TCP;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib;
 using GarviNix;
-using BriveDor.ViewModels.ViewModelServices.ShellCommand;
 using BriveDor.ViewModels.EVSOperations;
-using BriveDor.ViewModels.ViewModelServices.EVSOperations;
 using System.Management;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -33,6 +31,7 @@ using BriveDor.ViewModels;
 using System.Security.Cryptography;
 
 using ExchDBBkp;
+using DralaTec;
 #endregion
 
 namespace BriveDor.ViewModels.Restore

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BrimeRel;
+using GarviNix.AppResource;
+using GarviNix.Utility;
+using Xunit;
+
+namespace AdvMonitor.Tests
+{
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture> { }
+
+    /// <summary>
+    /// The service started in this process as its program starts it, for an account the programs
+    /// stored; advanced backups are asked of it as a program asks them: the command in
+    /// AdvanceBackupInterface.AdvanceCmdParameters and the trigger file IBCOMMON\admadv.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        /// <summary>The terminate file the requests name ("3" in it stops the backup).</summary>
+        public const string TermFile = "advmonitor_term.txt";
+        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string ExePath = Application.StartupPath;
+        public readonly string User = "adv" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        public readonly string Work = Path.Combine(Path.GetTempPath(), "AdvMonitorTests", Guid.NewGuid().ToString("N"));
+        public readonly Util Settings;
+        private readonly string previousUser = string.Empty;
+
+        public ServiceFixture()
+        {
+            Directory.CreateDirectory(Work);
+            Settings = new Util(AppPath, ExePath);
+            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+            Directory.CreateDirectory(Native(UserFolder));
+            BriveDorService.Start();
+            Port = int.Parse(Settings.ReadPortFromIni());
+        }
+
+        /// <summary>Values of the common settings file (IBWinElmeRa.ini) the next requests read.</summary>
+        public readonly Dictionary<string, string> Common = new Dictionary<string, string>();
+
+        /// <summary>The port of this service's TCP server.</summary>
+        public int Port { get; private set; }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        public static string Native(string path)
+        {
+            return path.Replace('\\', '/');
+        }
+
+        public string CommonFolder
+        {
+            get { return AppPath + R("IBCOMMON") + "\\"; }
+        }
+
+        public string UserFolder
+        {
+            get { return CommonFolder + User + "\\"; }
+        }
+
+        /// <summary>An advanced backup set's settings file (_bkpdata.txt), as its screen saves it.</summary>
+        public void SaveSet(string setName, string content)
+        {
+            Settings.WriteFile(UserFolder, Settings.GetBackupsetFilename(setName, User, false) + "_bkpdata.txt", content, Encoding.Unicode, false);
+        }
+
+        /// <summary>
+        /// Asks the service for an advanced backup (the command's lines: path, source, terminate
+        /// file, kind, kind's value) and waits for the status it leaves in IBCOMMON\admstatus.
+        /// </summary>
+        public string Request(params string[] lines)
+        {
+            string trigger = Native(CommonFolder + R("admadv")), status = Native(CommonFolder + R("admstatus"));
+            File.Delete(status);
+            File.Delete(Native(AppPath + TermFile));
+            AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", lines);
+            File.WriteAllText(trigger, "1");
+            try
+            {
+                for (DateTime deadline = DateTime.Now.AddSeconds(90); DateTime.Now < deadline; Thread.Sleep(50))
+                {
+                    // Test programs of this machine may sign other accounts in meanwhile, and rewrite
+                    // the settings file.
+                    Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+                    foreach (KeyValuePair<string, string> setting in Common)
+                        Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), setting.Key, setting.Value);
+                    if (File.Exists(status) && string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
+                    {
+                        Thread.Sleep(300);
+                        return File.ReadAllText(status).Trim();
+                    }
+                }
+                return null;
+            }
+            finally
+            {
+                File.Delete(trigger);
+            }
+        }
+
+        public string Trace()
+        {
+            string trace = Native(CommonFolder + "Trace/Trace.txt");
+            return File.Exists(trace) ? File.ReadAllText(trace) : string.Empty;
+        }
+
+        public void Dispose()
+        {
+            BriveDorService.Stop();
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "ExchVersion", string.Empty);
+            foreach (string left in new[] { "tenant.txt", "user.txt", "token.txt", "state.xml" })
+                File.Delete(Native(CommonFolder + left));
+            try { Directory.Delete(Native(CommonFolder + "Snapshots"), true); } catch (IOException) { }
+            try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
+            try { Directory.Delete(Work, true); } catch (IOException) { }
+        }
+    }
+}
