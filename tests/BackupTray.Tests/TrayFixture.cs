@@ -34,7 +34,7 @@ namespace BackupTray.Tests
     {
         public const string Password = "secret";
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
-        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string AppPath;
         public readonly string BinPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         public readonly string User;
         public readonly Util Settings;
@@ -54,8 +54,12 @@ namespace BackupTray.Tests
             CloudPort = FreePort();
             Cloud.Start(CloudPort);
             overrideFile = Path.Combine(BinPath, ResourceDictionary.Resources.OVERRIDE_FILE);
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + CloudPort + "\nTomcatServerName=http://127.0.0.1:" + CloudPort + "\n");
+            // A data folder of the tests' own (the program's folder name is a resource): the
+            // other suites on this machine sign their own accounts in and out of the shared one.
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + CloudPort + "\nTomcatServerName=http://127.0.0.1:" + CloudPort + "\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            AppPath = Util.GetLocalPath();
 
             Settings = new Util(AppPath, BinPath);
             Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
@@ -86,6 +90,8 @@ namespace BackupTray.Tests
             // host's: they sit beside the tests.
             SetField("FILEPATHNAME", BinPath);
         }
+
+        public const string DataFolder = "ElmeRaTrayTests";
 
         public static string R(string key)
         {
