@@ -88,19 +88,21 @@ namespace BackupTray.Tests
                 Assert.Equal(hidden.Length, loaded() - before);
 
                 // Modes that open the window (the proxy settings) before it loads.
+                // (Other programs on the display may show windows of the same title.)
+                int others = X11Windows.Shown(Util.ProductName);
                 foreach (string mode in new[] { "pref", "proxytab", "excltab" })
                 {
                     Process tray = f.StartProgram("BriveDorTray.exe", mode);
                     try
                     {
-                        Assert.True(TrayFixture.WaitUntil(() => X11Windows.Shown(Util.ProductName) == 1, 60), "the tray's window shows in mode " + mode);
+                        Assert.True(TrayFixture.WaitUntil(() => X11Windows.Shown(Util.ProductName) == others + 1, 60), "the tray's window shows in mode " + mode);
                     }
                     finally
                     {
                         tray.Kill();
                         tray.WaitForExit();
                     }
-                    Assert.True(TrayFixture.WaitUntil(() => X11Windows.Shown(Util.ProductName) == 0, 30));
+                    Assert.True(TrayFixture.WaitUntil(() => X11Windows.Shown(Util.ProductName) == others, 30));
                 }
             }
             finally
