@@ -363,10 +363,10 @@ namespace GarviNix.TCP
         DiskImage,
         RestartBackup,
         BackupStatus,
-        COMMAND_LINE,
-        ExecuteCommands,
         LoginProgress,
-        PAUSE_OPERATION
+        PAUSE_OPERATION,
+        COMMAND_LINE = DiskImage,
+        ExecuteCommands = DiskImage
     }
 
     public enum AdvanceCommands
