@@ -56,8 +56,8 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// Answers every message window of the window while the test runs, as the user would,
-        /// and keeps what they said.
+        /// Answers every message window of the window while the test runs, as the user would
+        /// (the log after a backup is not opened), and keeps what they said.
         /// </summary>
         private static List<string> Answer(DialogResult answer)
         {
@@ -70,8 +70,9 @@ namespace Client.Tests
                     MessageBoxForm box = form as MessageBoxForm;
                     if (box != null && box.Visible && box.DialogResult == DialogResult.None)
                     {
-                        said.Add(string.Join(" ", box.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).Select(c => c.Text)));
-                        box.DialogResult = answer;
+                        string text = string.Join(" ", box.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).Select(c => c.Text));
+                        said.Add(text);
+                        box.DialogResult = text.Contains("MSG_VIEW_LOG") ? DialogResult.No : answer;
                     }
                 }
             };
@@ -98,7 +99,7 @@ namespace Client.Tests
                 FirstSignInTests.SignIn(window, user);
                 string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
                 client.Settings.WriteBackupSetContent(set, user, new[] { data + "/docs" });
-                List<string> said = Answer(DialogResult.No);
+                List<string> said = Answer(DialogResult.Yes);
                 Click(window, "btnBackupNow_Click");
                 Assert.True(ClientFixture.Field<bool>(window, "bBackupIsRunning"), "running");
                 bool shot = false;
@@ -114,68 +115,83 @@ namespace Client.Tests
             Assert.Equal(3000000, new FileInfo(Stored(user, "b.txt")).Length);
         }
     
-        /// <summary>Signs the account in and backs the test's folder up from the window.</summary>
+        /// <summary>Signs the account in (a trusted computer) and backs the test's folder up from the window.</summary>
         private Main_UI BackedUp(string user, List<string> said)
         {
+            // The account trusts this computer's address: restores ask for no two-step code.
+            lock (client.Cloud.State)
+                client.Cloud.Get<Dictionary<string, string>>("trusted.ips")[user] = "127.0.0.1";
             Main_UI window = client.OpenWindow(string.Empty);
             FirstSignInTests.SignIn(window, user);
             string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
             client.Settings.WriteBackupSetContent(set, user, new[] { data + "/docs" });
             Click(window, "btnBackupNow_Click");
-            Assert.True(ClientFixture.Pump(() => said.Count > 0, 120), "backup end");
+            Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("MSG_BACKUP_COMPLETED")), 120), "backup end: " + string.Join(" | ", said));
             said.Clear();
             return window;
         }
 
-        /// <summary>Opens the restore tree down to a backed-up path, as the user clicks through it.</summary>
+        /// <summary>
+        /// Opens the restore tree down to a backed-up path, as the user clicks through it (again
+        /// when the window lists the tree anew meanwhile, as after the sign-in's device list).
+        /// </summary>
         private static TreeNodeAdv Open(Main_UI window, string path)
         {
             TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote");
             if (tree.Root.Children.Count == 0)
                 window.GetType().GetMethod("InitializeRemoteTree", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null);
-            Assert.True(ClientFixture.Pump(() => tree.Root.Children.Count > 0, 20), "tree");
-            TreeNodeAdv node = tree.Root.Children[0];
-            while (node.Tag.ToString() != path)
+            for (int tries = 0; ; tries++)
             {
-                node.Expand();
-                TreeNodeAdv parent = node;
-                Assert.True(ClientFixture.Pump(() => (node = parent.Children.FirstOrDefault(c => path.StartsWith(c.Tag.ToString().TrimEnd('/') + "/") || c.Tag.ToString() == path)) != null, 20), path + " under " + parent.Tag + ": " + string.Join(", ", parent.Children.Select(c => c.Tag + "/" + c.Tag.GetType().Name)));
+                Assert.True(ClientFixture.Pump(() => tree.Root.Children.Count > 0, 20), "tree");
+                TreeNodeAdv top = tree.Root.Children[0], node = top;
+                while (node.Tag.ToString() != path)
+                {
+                    node.Expand();
+                    TreeNodeAdv parent = node;
+                    Assert.True(ClientFixture.Pump(() => (node = parent.Children.FirstOrDefault(c => path.StartsWith(c.Tag.ToString().TrimEnd('/') + "/") || c.Tag.ToString() == path)) != null, 20), path + " under " + parent.Tag);
+                }
+                ClientFixture.Pump(() => false, 2);
+                if (tree.Root.Children.Count > 0 && tree.Root.Children[0] == top || tries == 3)
+                    return node;
             }
-            return node;
         }
 
         [Fact]
-        public void The_restore_tree_browses_the_backed_up_folders_down_to_their_files()
+        public void The_backed_up_files_are_browsed_and_restored_to_another_folder_with_the_codes_messages_without_a_choice_or_a_folder()
         {
             string user = client.NewAccount();
-            List<string> said = Answer(DialogResult.No);
+            List<string> said = Answer(DialogResult.Yes);
             using (Main_UI window = BackedUp(user, said))
             {
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                // Browsing: the tree opens the backed-up folders down to their files.
                 TreeNodeAdv file = Open(window, data + "/docs/sub/b.txt");
                 Assert.True(((BaseItem)file.Tag).IsFile);
-                Assert.Equal(new[] { data + "/docs/a.txt", data + "/docs/sub" }, file.Parent.Parent.Children.Select(c => c.Tag.ToString()).OrderBy(p => p));
-            }
-        }
+                TreeNodeAdv docs = file.Parent.Parent;
+                Assert.Equal(new[] { data + "/docs/a.txt", data + "/docs/sub" }, docs.Children.Select(c => c.Tag.ToString()).OrderBy(p => p));
+                Click(window, "btnRestoreNow_Click");
+                Assert.True(ClientFixture.Pump(() => said.Count > 0, 10), "nothing chosen");
+                Assert.Contains("MSG_NOFILESSELECTEDFORRESTORE", said[0]);
 
-        [Fact]
-        public void Restore_puts_the_checked_files_back_to_another_folder()
-        {
-            string user = client.NewAccount();
-            List<string> said = Answer(DialogResult.No);
-            using (Main_UI window = BackedUp(user, said))
-            {
-                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
-                TreeNodeAdv docs = Open(window, data + "/docs");
                 ((BaseItem)docs.Tag).IsChecked = CheckState.Checked;
                 window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(docs, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                // The restore set beside the tree: the folder, or the top one that holds only it.
+                Assert.StartsWith(Assert.Single(ClientFixture.Field<ListView>(window, "Sch_LV_Restoreset").Items.Cast<ListViewItem>()).Text, data + "/docs/");
                 ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = false;
                 ClientFixture.Field<TextBox>(window, "txtbox_RestoreDestination").Text = data + "/elsewhere";
+                said.Clear();
+                Click(window, "btnRestoreNow_Click");
+                Assert.True(ClientFixture.Pump(() => said.Count > 0, 10), "no folder");
+                Assert.Contains("Restore location", said[0]);
+                Assert.False(Directory.Exists(data + "/elsewhere"));
+
+                Directory.CreateDirectory(data + "/elsewhere");
+                said.Clear();
                 Click(window, "btnRestoreNow_Click");
                 Assert.True(ClientFixture.Pump(() => Found(data + "/elsewhere", "b.txt") != null && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 120), "restore end: " + string.Join(" | ", said));
             }
-            Console.WriteLine(Found(data + "/elsewhere", "a.txt"));
             Assert.Equal("first file", File.ReadAllText(Found(data + "/elsewhere", "a.txt")));
+            Assert.Equal(3000000, new FileInfo(Found(data + "/elsewhere", "b.txt")).Length);
         }
     }
 }

@@ -631,10 +631,14 @@ namespace Client.Forms
             try
             {
                 breststopclicked = bStop;
-                WriteTerminateFile("restore_term_" + GlobalOp.sUsername + ".txt", "3");
+                // Before a new restore (bStop false) the terminate file is reset, so that the new
+                // run is not stopped by the last one's mark.
+                WriteTerminateFile("restore_term_" + GlobalOp.sUsername + ".txt", bStop ? "3" : "0");
+                if (!bStop)
+                    return;
                 if (bRestoreSchedule)
                     util.WriteintoUTF8file(GlobalOp.sLogPath, SCH_RESTORE_TERM_FILE, "3", true);
-                TCPClientWrapper.Instance.SendMessage(new BkpRestStopCommand(GlobalOp.sUsername, false, bStop ? "1" : "0"));
+                TCPClientWrapper.Instance.SendMessage(new BkpRestStopCommand(GlobalOp.sUsername, false, "1"));
             }
             catch (Exception ex)
             {

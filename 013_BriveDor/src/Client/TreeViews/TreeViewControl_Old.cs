@@ -185,7 +185,8 @@ namespace Client.TreeViews
                         content.Append(Environment.NewLine);
                     content.Append(Util.ConvertToUnixPath(path));
                 }
-                return objUtil.WriteintoUTF8file(global.sAppPath + objUtil.IBCOMMON + "\\" + global.sUsername, file, content.ToString(), true);
+                // UTF-16, as the window's other restore sets (WriteDataToRestoreFile): the restore reads it so.
+                return objUtil.WriteFile(global.sAppPath + objUtil.IBCOMMON + "\\" + global.sUsername + "\\", file, content.ToString(), Encoding.Unicode);
             }
             catch (Exception ex)
             {

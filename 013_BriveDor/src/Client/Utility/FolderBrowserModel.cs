@@ -183,8 +183,9 @@ namespace Client.Utility
             globalOp.deviceID = DeviceID;
             globalOp.bIsLocalBackup = bIsLocalBackup;
             globalOp.sSourcePath = folder.EndsWith("/") ? folder : folder + "/";
-            // The engine lists the folder named as the listing's destination (as the WPF tree's).
-            globalOp.sDestPath = globalOp.sSourcePath;
+            // The engine lists the folder named as the listing's destination (as the WPF tree's);
+            // none names the account's top.
+            globalOp.sDestPath = globalOp.sSourcePath == "/" ? string.Empty : globalOp.sSourcePath;
             string fileName = string.Empty;
             objUtil.VerifyAndReassignFileName(globalOp.sAppPath, "OutputFile_AuthList", ".txt", ref fileName);
             globalOp.sOutputLog = fileName;
