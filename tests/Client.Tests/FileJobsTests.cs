@@ -59,10 +59,15 @@ namespace Client.Tests
         /// Answers every message window of the window while the test runs, as the user would
         /// (the log after a backup is not opened), and keeps what they said.
         /// </summary>
+        private static Timer answering;
+
         private static List<string> Answer(DialogResult answer)
         {
             List<string> said = new List<string>();
-            Timer timer = new Timer { Interval = 100 };
+            // One answerer at a time: an earlier test's would take this one's messages.
+            if (answering != null)
+                answering.Dispose();
+            Timer timer = answering = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
