@@ -1,7 +1,7 @@
 // Stand-in routes (not the product's code) for the account's backup locations (buckets), which a
 // computer links to at its first sign-in (018 BucketManagement, on ServerName; form uname, pwd
 // [pvt_key]): /evs/createBucket (nick_name, os, profile) makes a new one, /evs/adoptBucket
-// (device_id, server_root, nick_name, os) gives an existing one to this computer under its name,
+// (device_id as listed, server_root, nick_name, os) gives an existing one to this computer under its name,
 // /evs/updateBucketName (device_id, nick_name) renames one. A location is the device's folder in
 // the engine stand-in's storage of the account (<root>/<user>/home/<device id>, its name in
 // .evs_devices/<device id>), which the engine's --list-device lists. Answers
@@ -53,6 +53,9 @@ namespace CloudStandIn
         private Dictionary<string, object> Adopt(string user, Dictionary<string, string> form)
         {
             string device = Value(form, "device_id");
+            // The client wraps the device id it listed in "5c0b" ... "4b5z" (as the engine reads it).
+            if (device.Length > 8 && device.StartsWith("5c0b", StringComparison.Ordinal) && device.EndsWith("4b5z", StringComparison.Ordinal))
+                device = device.Substring(4, device.Length - 8);
             if (!Devices(user).Contains(device))
                 return Failure("DEVICE_NOT_FOUND");
             string nick = Value(form, "nick_name");

@@ -803,7 +803,8 @@ namespace EngineStandIn
                 string nickFile = target.Store.Meta(".evs_devices/" + dir.Name).Replace('/', Path.DirectorySeparatorChar);
                 string nick = File.Exists(nickFile) ? File.ReadAllText(nickFile, Encoding.UTF8).Trim() : dir.Name;
                 long created = (long)(dir.CreationTimeUtc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-                output.Item("device_id", dir.Name, "nick_name", nick, "server_root", dir.Name, "bucket_type", "D", "bucket_ctime", created);
+                output.Item("device_id", dir.Name, "nick_name", nick, "server_root", dir.Name, "bucket_type", "D", "bucket_ctime", created,
+                    "loc", "na", "uid", Path.GetFileName(target.Store.Base));
             }
             return Result();
         }

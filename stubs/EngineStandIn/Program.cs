@@ -53,7 +53,8 @@
 //       usedquota files_count/>; --quota-fromfile -> <item quota_used="<bytes> <files>" files_count/>.
 //     - Database kind (013 EVSDBStatus): --db-type2 -> <item db_type="old db" n_acc fast_search/>.
 //     - Devices (013 RestorePCDetails): --list-device -> <item device_id nick_name server_root
-//       bucket_type bucket_ctime/> per device (the folders under home/).
+//       bucket_type bucket_ctime loc uid/> per device (the folders under home/; location "na", uid the
+//       account).
 //     - Last file index (018 LastIndexFinder): --fileindex-last -> <item index/>; file indexes:
 //       --file-index64=n --app-index64 -> <item index fname size/> after n.
 //     - Dedup links (018 CreateFileLink): --dedup-check --files-from=<"file\ttarget\t..." lines>.

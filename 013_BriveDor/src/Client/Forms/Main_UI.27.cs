@@ -494,6 +494,12 @@ namespace Client.Forms
                         DeviceID = "5c0b" + deviceId + "4b5z",
                         NickName = nick,
                         ServerRoot = a["server_root"] != null ? a["server_root"].Value : string.Empty,
+                        OperatingSystem = a["os"] != null ? a["os"].Value : string.Empty,
+                        BucketCreationTime = a["bucket_ctime"] != null ? a["bucket_ctime"].Value : string.Empty,
+                        IpAddress = a["ip"] != null ? a["ip"].Value : string.Empty,
+                        Location = a["loc"] != null ? a["loc"].Value : string.Empty,
+                        UID = a["uid"] != null ? a["uid"].Value : string.Empty,
+                        IsDesktopBucket = a["bucket_type"] != null && a["bucket_type"].Value == "D",
                         Text = nick,
                         Value = "5c0b" + deviceId + "4b5z"
                     });
