@@ -67,6 +67,8 @@ namespace CloudStandIn
         public int LongPollSeconds = 20;
         public int TimeoutSeconds = 30;
         public int HeartbeatMilliseconds = 500;
+        /// <summary>The programs' settings folder name (their ELMERAIDRIVE), which their content key is derived from.</summary>
+        public static string ProductFolder = "ElmeRa";
         public readonly List<Session> Sessions = new List<Session>();
         public readonly List<Dictionary<string, string>> StatusPushes = new List<Dictionary<string, string>>();
         public readonly Dictionary<string, string> Groups = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -256,7 +258,7 @@ namespace CloudStandIn
                 byte[] all = Convert.FromBase64String(text.Replace(' ', '+').Trim());
                 if (all.Length < 32 || all.Length % 16 != 0)
                     return text;
-                using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(Encoding.UTF8.GetBytes("ElmeRa|secrets"), Encoding.UTF8.GetBytes("GarviNix.Util.Store"), 1000))
+                using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(Encoding.UTF8.GetBytes(ProductFolder + "|secrets"), Encoding.UTF8.GetBytes("GarviNix.Util.Store"), 1000))
                 using (Aes aes = Aes.Create())
                 {
                     aes.Key = derive.GetBytes(32);

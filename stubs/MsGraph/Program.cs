@@ -13,8 +13,14 @@ namespace MsGraph
     {
         public static int Main(string[] args)
         {
-            // The product's common data folder (ResourceDictionary's ELMERAIDRIVE and IBCOMMON).
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "ElmeRa", "IBCOMMON");
+            // The product's common data folder (ResourceDictionary's ELMERAIDRIVE, which the
+            // resource override file beside the program may replace, and IBCOMMON). Started as
+            // "...\Package_graph\msgraph.exe", its folder ends at the last separator of either kind.
+            string name = "ElmeRa", overrides = Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', '/')), "GarviNix.Resources.ini");
+            foreach (string line in File.Exists(overrides) ? File.ReadAllLines(overrides) : new string[0])
+                if (line.StartsWith("ELMERAIDRIVE="))
+                    name = line.Substring("ELMERAIDRIVE=".Length).Trim();
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), name, "IBCOMMON");
             // The tenant's store, as stubs/office365lib keeps it.
             string store = Environment.GetEnvironmentVariable("OFFICE365_STANDIN_STORE");
             if (string.IsNullOrEmpty(store))

@@ -23,18 +23,27 @@ namespace AdvMonitor.Tests
     {
         /// <summary>The terminate file the requests name ("3" in it stops the backup).</summary>
         public const string TermFile = "advmonitor_term.txt";
-        public readonly string AppPath = Util.GetLocalPath();
+        public string AppPath { get { return Util.GetLocalPath(); } }
         public readonly string ExePath = Application.StartupPath;
         public readonly string User = "adv" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly string Work = Path.Combine(Path.GetTempPath(), "AdvMonitorTests", Guid.NewGuid().ToString("N"));
         public readonly Util Settings;
-        private readonly string previousUser = string.Empty;
+        private const string DataFolder = "ElmeRaAdvMonitorTests";
+        // The resource override files beside the programs: the service (this folder) and the Graph helper.
+        private readonly string[] overrideFiles = { AppDomain.CurrentDomain.BaseDirectory, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Package_graph") };
 
         public ServiceFixture()
         {
             Directory.CreateDirectory(Work);
+            // A data folder of the tests' own (the other suites on this machine sign their own
+            // accounts in and out of theirs), cleared before the service starts.
+            foreach (string folder in overrideFiles)
+                File.WriteAllText(Path.Combine(folder, ResourceDictionary.Resources.OVERRIDE_FILE), "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolder);
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
             Settings = new Util(AppPath, ExePath);
-            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             Directory.CreateDirectory(Native(UserFolder));
             BriveDorService.Start();
@@ -116,13 +125,11 @@ namespace AdvMonitor.Tests
         public void Dispose()
         {
             BriveDorService.Stop();
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "ExchVersion", string.Empty);
-            foreach (string left in new[] { "tenant.txt", "user.txt", "token.txt", "state.xml" })
-                File.Delete(Native(CommonFolder + left));
-            try { Directory.Delete(Native(CommonFolder + "Snapshots"), true); } catch (IOException) { }
-            try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
+            // The data folder stays for a look at its trace until the next run.
             try { Directory.Delete(Work, true); } catch (IOException) { }
+            foreach (string folder in overrideFiles)
+                File.Delete(Path.Combine(folder, ResourceDictionary.Resources.OVERRIDE_FILE));
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }
     }
 }

@@ -27,12 +27,12 @@ namespace LorsaRel.Tests
     public class TrayFixture : IDisposable
     {
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
-        public readonly TCPServer Service = new TCPServer(0);
+        public readonly TCPServer Service;
         public readonly string User = "lorsarel" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly Util Settings;
         public readonly ServiceClient MainProgram;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
-        private readonly string previousUser = string.Empty;
+        private const string DataFolder = "ElmeRaLorsaRelTests";
 
         public TrayFixture()
         {
@@ -44,12 +44,18 @@ namespace LorsaRel.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Cloud.Start(port);
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
+            // A data folder of the tests' own (the other suites on this machine sign their own
+            // accounts in and out of theirs, and their services leave their ports there).
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolder);
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
 
             Settings = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory);
-            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
             SetCommon("UserName", User);
+            Service = new TCPServer(0);
             Service.Start();
 
             using (ManualResetEventSlim made = new ManualResetEventSlim())
@@ -105,8 +111,8 @@ namespace LorsaRel.Tests
             MainProgram.Dispose();
             Service.Stop();
             Cloud.Dispose();
-            SetCommon("UserName", previousUser);
             File.Delete(overrideFile);
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }
     }
 

@@ -29,7 +29,7 @@ namespace RemoteManagement.Tests
         public const string Password = "secret";
         public readonly Server Cloud = new Server();
         public readonly RemoteManageServer Remote;
-        public readonly string AppPath = Util.GetLocalPath();
+        public string AppPath { get { return Util.GetLocalPath(); } }
         public readonly string ExePath = Application.StartupPath;
         public readonly string User = "rm" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly string Profile = Environment.UserName;
@@ -39,17 +39,26 @@ namespace RemoteManagement.Tests
         public RemoteFixture()
         {
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            // The runsettings' TMPDIR holds the file writer pipe of this suite's service.
+            Directory.CreateDirectory(Path.GetTempPath());
             Process.Start(new ProcessStartInfo("cert-sync", "--quiet --user \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RemoteManageServer.pem") + "\"") { UseShellExecute = false }).WaitForExit();
             int port = FreePort(), tlsPort = FreePort();
             Cloud.Start(port);
             Remote = Cloud.Get<RemoteManageServer>("remotemanage");
             Remote.LongPollSeconds = 2;
             Remote.TimeoutSeconds = 4;
+            RemoteManageServer.ProductFolder = DataFolder;
             Remote.StartFront(tlsPort);
             Cloud.Get<Dictionary<string, string>>("accounts")[User] = Password;
             File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\nTomcatServerName=http://127.0.0.1:" + port +
-                "\nRemoteManageServer=localhost\nRemoteManagePort=" + tlsPort + "\nRemoteManageDBServer=http://127.0.0.1:" + port + "/tables\n");
+                "\nRemoteManageServer=localhost\nRemoteManagePort=" + tlsPort + "\nRemoteManageDBServer=http://127.0.0.1:" + port + "/tables\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            // A data folder of the tests' own (the other suites on this machine sign their own
+            // accounts in and out of theirs), cleared before the service starts.
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolder);
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
 
             Settings = new Util(AppPath, ExePath);
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
@@ -60,6 +69,7 @@ namespace RemoteManagement.Tests
         }
 
         private readonly Process service;
+        private const string DataFolder = "ElmeRaRemoteManagementTests";
 
         private static int FreePort()
         {
@@ -155,8 +165,6 @@ namespace RemoteManagement.Tests
         {
             service.Kill();
             service.WaitForExit();
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), "ProfileUsers", Profile, string.Empty);
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", string.Empty);
             Remote.StopFronts();
             Cloud.Dispose();
             File.Delete(overrideFile);

@@ -23,18 +23,26 @@ namespace SQLServer.Tests
     public class SqlFixture : IDisposable
     {
         public const string Login = "sa", Password = "Stand-in1";
-        public readonly string AppPath = Util.GetLocalPath();
+        public string AppPath { get { return Util.GetLocalPath(); } }
         public readonly string ExePath = Application.StartupPath;
         public readonly string User = "sql" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly string Work = Path.Combine(Path.GetTempPath(), "SQLServerTests", Guid.NewGuid().ToString("N"));
         public readonly string Instance;
         public readonly int Port;
         public readonly Util Settings;
-        private readonly string previousUser = string.Empty;
+        private const string DataFolder = "ElmeRaSQLServerTests";
+        private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly string localAppFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IBLocalAppPath.txt");
 
         public SqlFixture()
         {
+            // A data folder of the tests' own (the other suites on this machine sign their own
+            // accounts in and out of theirs), cleared before the service starts.
+            File.WriteAllText(overrideFile, "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolder);
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
             Instance = Path.Combine(Work, "instance");
             Directory.CreateDirectory(Instance);
             File.WriteAllText(Path.Combine(Instance, "logins.txt"), Login + "=" + Password + "\n");
@@ -50,7 +58,6 @@ namespace SQLServer.Tests
             // The program data folder, named beside the programs as the installer leaves it.
             File.WriteAllText(localAppFile, AppPath);
             Settings = new Util(AppPath, ExePath);
-            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             Directory.CreateDirectory(Native(UserFolder));
             BriveDorService.Start();
@@ -152,10 +159,11 @@ namespace SQLServer.Tests
         {
             BriveDorService.Stop();
             SqlServerStandIn.Program.Stop();
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
             File.Delete(localAppFile);
-            try { Directory.Delete(Native(UserFolder), true); } catch (IOException) { }
+            // The data folder stays for a look at its trace until the next run.
             try { Directory.Delete(Work, true); } catch (IOException) { }
+            File.Delete(overrideFile);
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }
     }
 }

@@ -25,28 +25,32 @@ namespace Service.Tests
     {
         public const string Password = "secret";
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
-        public readonly string AppPath = Util.GetLocalPath();
+        public string AppPath { get { return Util.GetLocalPath(); } }
         public readonly string ExePath = Application.StartupPath;
         public readonly string User;
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
-        private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
-        private readonly List<string> accounts = new List<string>();
 
         public ServiceFixture()
         {
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            // The runsettings' TMPDIR holds the file writer pipe of this suite's service.
+            Directory.CreateDirectory(Path.GetTempPath());
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Cloud.Start(port);
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
+            // A data folder of the tests' own (the other suites on this machine sign their own
+            // accounts in and out of theirs).
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolder);
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
 
             Settings = new Util(AppPath, ExePath);
-            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", ref previousUser);
-            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "Loggedin", ref previousLoggedIn);
             User = NewAccount(null);
             StoreAccount(User, Password, "1");
             Settings.WriteUserProfile(UserFolder(User), R("IBWINSERVERINI"), R("ELMERAIDRIVE"), "AUTOSYNC", "1");
@@ -56,6 +60,8 @@ namespace Service.Tests
         }
 
         public DateTime Started { get; private set; }
+
+        private const string DataFolder = "ElmeRaServiceTests";
 
         public static string R(string key)
         {
@@ -76,7 +82,6 @@ namespace Service.Tests
         public string NewAccount(string state)
         {
             string user = "svc" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            accounts.Add(user);
             Cloud.Get<Dictionary<string, string>>("accounts")[user] = Password;
             if (state != null)
                 Cloud.Get<Dictionary<string, string>>("account.states")[user] = state;
@@ -117,12 +122,8 @@ namespace Service.Tests
         public void Dispose()
         {
             BriveDorService.Stop();
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), "ProfileUsers", "ServiceTests", string.Empty);
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", previousUser);
-            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "Loggedin", previousLoggedIn);
             Cloud.Dispose();
-            foreach (string user in accounts)
-                try { Directory.Delete(UserFolder(user).Replace('\\', '/'), true); } catch (IOException) { }
+            // The data folder stays for a look at its trace until the next run.
             File.Delete(overrideFile);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }
