@@ -71,8 +71,8 @@ namespace GarviNix.Tests
                     Assert.True(DateTime.Now < deadline, "not rebuilt: " + status);
                     // The re-creation gives up when another account signs in meanwhile (the
                     // machine's other programs share the setting).
-                    service.Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", "ElmeRa", "UserName", account.User);
-                    service.Util.ReadUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", "ElmeRa", "ReCalculate_" + account.User, ref status);
+                    service.Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", ServiceHarness.Section, "UserName", account.User);
+                    service.Util.ReadUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", ServiceHarness.Section, "ReCalculate_" + account.User, ref status);
                 }
                 for (DateTime deadline = DateTime.Now.AddSeconds(20); Count(account) != 3; Thread.Sleep(200))
                     Assert.True(DateTime.Now < deadline, "records: " + Count(account));

@@ -28,7 +28,7 @@ namespace GarviNix.Tests
 
         private void SetPause(Account account, bool paused)
         {
-            service.Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "PAUSEBACKUP", paused ? "1" : "0");
+            service.Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", ServiceHarness.Section, "PAUSEBACKUP", paused ? "1" : "0");
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace GarviNix.Tests
         public string ServiceHome { get { return Path.Combine(Root, "home", Profile); } }
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
-        private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
+        private const string DataFolder = "ElmeRaGarviNixTests";
         private readonly Process serviceProcess;
         private readonly string serviceUser;
 
@@ -48,25 +48,29 @@ namespace GarviNix.Tests
             // The engine runs from the service and, for the clients' calls, from here; both keep
             // the accounts in one place.
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
-            Util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, Profile);
 
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int cloudPort = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Cloud.Start(cloudPort);
-            // The cloud servers and the Wi-Fi storage device's fixed address, pointed at the stand-in.
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + cloudPort + "\nWifiDriveUri=http://127.0.0.1:" + cloudPort + "/data/UsbDisk1/Volume1/\n");
+            // The cloud servers and the Wi-Fi storage device's fixed address, pointed at the stand-in,
+            // and a data folder of the tests' own (the other suites on this machine sign their own
+            // accounts in and out of theirs), cleared before the service starts.
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + cloudPort + "\nWifiDriveUri=http://127.0.0.1:" + cloudPort + "/data/UsbDisk1/Volume1/\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             Environment.SetEnvironmentVariable("WIFIDRIVE_STANDIN_ROOT", WifiDevice);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            string data = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), DataFolder);
+            if (Directory.Exists(data))
+                Directory.Delete(data, true);
+            Util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, Profile);
 
-            // The account the programs left signed in, for the service's own sign-in.
+            // The account signed in here, for the service's own sign-in.
             string common = Util.GetLocalPath() + "IBCOMMON\\";
-            Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", ref previousUser);
-            Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", ref previousLoggedIn);
             serviceUser = "sj" + Guid.NewGuid().ToString("N").Substring(0, 10);
             SignInHere(null);
-            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", "1");
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", Section, "Loggedin", "1");
 
             // No saved port: the service takes a free one and saves it.
             Util.WritePortToIni("0");
@@ -121,15 +125,16 @@ namespace GarviNix.Tests
             {
                 try { Process.GetProcessById(pid).Kill(); } catch (Exception) { }
             }
-            string common = Util.GetLocalPath() + "IBCOMMON\\";
-            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", previousUser);
-            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "Loggedin", previousLoggedIn);
+            // The data folder stays for a look at its trace until the next run.
             Cloud.Dispose();
             File.Delete(overrideFile);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             Util.SetCurrentProfileUser(string.Empty);
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
+
+        /// <summary>The settings files' section (the data folder's name).</summary>
+        public static string Section { get { return ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"); } }
 
         /// <summary>The engine stand-ins started from this folder (Mono runs them as "mono ... id_evs.exe").</summary>
         public static List<int> EngineProcesses()
@@ -159,9 +164,9 @@ namespace GarviNix.Tests
         public Account SignIn()
         {
             Account account = new Account(this, "sj" + Guid.NewGuid().ToString("N").Substring(0, 10));
-            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "ACCTYPE", "ibwin");
-            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "RSYNCSERVER", "127.0.0.1");
-            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", "ElmeRa", "KEYTYPE", "DEFAULT");
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", Section, "ACCTYPE", "ibwin");
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", Section, "RSYNCSERVER", "127.0.0.1");
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", Section, "KEYTYPE", "DEFAULT");
             Send(new LoginCommand(false, account.User, account.User));
             Thread.Sleep(300);
             return account;
@@ -177,8 +182,8 @@ namespace GarviNix.Tests
             string user = account == null ? serviceUser : account.User;
             Cloud.Get<Dictionary<string, string>>("accounts")[user] = "password";
             Util.WriteFile(common + user + "\\", user + ".txt", Util.EncryptPwd("password"), Encoding.Unicode);
-            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "UserName", user);
-            Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "AppProfileUser", Profile);
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", Section, "UserName", user);
+            Util.WriteUserProfile(common, "IBWinElmeRa.ini", Section, "AppProfileUser", Profile);
         }
 
         public void Send(TCPMessage message)

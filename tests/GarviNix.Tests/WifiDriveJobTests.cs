@@ -37,9 +37,9 @@ namespace GarviNix.Tests
             Directory.CreateDirectory(drive);
             string common = Util.GetLocalPath() + "IBCOMMON\\";
             string[] keys = { "PortableType", "LocalPortableDrive" };
-            string[] previous = keys.Select(k => { string v = string.Empty; service.Util.ReadUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", k, ref v); return v; }).ToArray();
-            service.Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "PortableType", "WifiMap");
-            service.Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", "LocalPortableDrive", drive);
+            string[] previous = keys.Select(k => { string v = string.Empty; service.Util.ReadUserProfile(common, "IBWinElmeRa.ini", ServiceHarness.Section, k, ref v); return v; }).ToArray();
+            service.Util.WriteUserProfile(common, "IBWinElmeRa.ini", ServiceHarness.Section, "PortableType", "WifiMap");
+            service.Util.WriteUserProfile(common, "IBWinElmeRa.ini", ServiceHarness.Section, "LocalPortableDrive", drive);
             service.Util.SaveWifiDetails(new MapDetails("Office Wi-Fi", "\\\\10.10.10.254\\UsbDisk1", "admin", string.Empty, 1));
             try
             {
@@ -61,7 +61,7 @@ namespace GarviNix.Tests
             finally
             {
                 for (int i = 0; i < keys.Length; i++)
-                    service.Util.WriteUserProfile(common, "IBWinElmeRa.ini", "ElmeRa", keys[i], previous[i]);
+                    service.Util.WriteUserProfile(common, "IBWinElmeRa.ini", ServiceHarness.Section, keys[i], previous[i]);
             }
         }
     }

@@ -39,8 +39,6 @@ namespace RemoteManagement.Tests
         public RemoteFixture()
         {
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
-            // The runsettings' TMPDIR holds the file writer pipe of this suite's service.
-            Directory.CreateDirectory(Path.GetTempPath());
             Process.Start(new ProcessStartInfo("cert-sync", "--quiet --user \"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RemoteManageServer.pem") + "\"") { UseShellExecute = false }).WaitForExit();
             int port = FreePort(), tlsPort = FreePort();
             Cloud.Start(port);

@@ -34,8 +34,6 @@ namespace Service.Tests
         public ServiceFixture()
         {
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
-            // The runsettings' TMPDIR holds the file writer pipe of this suite's service.
-            Directory.CreateDirectory(Path.GetTempPath());
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
