@@ -4,8 +4,8 @@
 // its user and op_type), the encryption key set-up of an account (/sc/evs/configureAccount: uid,
 // pwd, enctype default or private with pvtkey; once per account, kept in "account.keys"), and,
 // under the notify page, the version check (check_version: the release in the state "release",
-// version and link; without one the caller's own version) and the error report (error_report:
-// each form kept in "error.reports").
+// version and link; without one the caller's own version). The error report under the notify page
+// is AccountRoutes' mailed report.
 using System;
 using System.Collections.Generic;
 
@@ -19,7 +19,6 @@ namespace CloudStandIn
             var tokens = server.Get<List<Dictionary<string, string>>>("web.tokens");
             var keys = server.Get<Dictionary<string, string>>("account.keys");
             var release = server.Get<Dictionary<string, string>>("release");
-            var reports = server.Get<List<Dictionary<string, string>>>("error.reports");
 
             Func<string, string, bool> known = (user, password) =>
             {
@@ -86,12 +85,6 @@ namespace CloudStandIn
                     release.TryGetValue("link", out link);
                 }
                 Server.Reply(context, 200, "<item version=\"" + version + "\" link=\"" + link + "\"/>", "text/xml");
-            });
-
-            server.Map("/sc/cgi-bin/notify_email_brivedor/error_report", context =>
-            {
-                lock (reports) reports.Add(Server.Form(context, Server.Body(context)));
-                Server.Reply(context, 200, "SUCCESS");
             });
         }
     }

@@ -330,7 +330,7 @@ namespace BackupTray.Tests
                 box("txtMessage").Text = "The scheduled backup did not run.";
             });
             Assert.Equal(Text("MSG_ERR_REPORT_SENT"), f.Answer(() => send.PerformClick(), DialogResult.OK));
-            Dictionary<string, string> sent = f.Cloud.Get<List<Dictionary<string, string>>>("error.reports").Last();
+            Dictionary<string, string> sent = f.Cloud.Get<List<Dictionary<string, string>>>("mail.reports").Last();
             Assert.Equal(f.User, sent["uid"]);
             Assert.Equal("The scheduled backup did not run.", sent["message"]);
             Assert.Contains("[#4711]", sent.Values.First(v => v.Contains("error report")));

@@ -346,7 +346,7 @@ namespace GarviNix.Utility
             }
             // The fallback is returned whether or not it exists; callers check existence before
             // use.
-            return Path.Combine(localAppData, "Packages\\Claude_pzs8sxrjxfjjc");
+            return Path.Combine(localAppData, "Packages", "Claude_pzs8sxrjxfjjc");
         }
 
         private static string GetClaudeDataFolder(string localAppData)
