@@ -213,5 +213,13 @@ namespace DralaTec
                 throw;
             }
         }
+
+        /// <summary>
+        /// The view models find the main window among the application's windows by this name.
+        /// </summary>
+        public override string ToString()
+        {
+            return "BriveDor.Shell";
+        }
     }
 }

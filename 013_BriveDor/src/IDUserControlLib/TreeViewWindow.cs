@@ -10,14 +10,21 @@ using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.Utility;
 using IDUserControlLib.Views.Windows;
 using IDUserControlLib.Views.Windows.NetworkPathBox;
+using BriveDor.ViewModels.FolderSelection;
 
-namespace IDUserControlLib
+namespace BriveDor.ViewModels.FolderSelection
 {
     /// <summary>
-    /// What a TreeViewWindow was opened with and what it answers beside the tree.
+    /// What a TreeViewWindow was opened with and what it answers beside the tree (the window's
+    /// data context).
     /// </summary>
-    public class TreeViewWindowViewModel
+    public class FileFolderSelectionViewModel
     {
+        /// <summary>
+        /// The window picks where a restore goes (set by the restore screen while it is open).
+        /// </summary>
+        public bool IsRestoreButtonVisible { get; set; }
+
         /// <summary>
         /// Name proposed for a new folder.
         /// </summary>
@@ -33,7 +40,10 @@ namespace IDUserControlLib
         /// </summary>
         public string SearchText { get; set; }
     }
+}
 
+namespace IDUserControlLib
+{
     /// <summary>
     /// The folder-selection window: the computer's drives (and, where the selection allows it,
     /// the network) as a tree of folders and, for file selections, files. With folderMode the
@@ -46,7 +56,7 @@ namespace IDUserControlLib
 
         public FolderTreeControl CustomTree { get; private set; }
         public ObservableCollection<DirectoryNodeViewModel> TreeNodes { get; private set; }
-        public TreeViewWindowViewModel windowContext { get; private set; }
+        public FileFolderSelectionViewModel windowContext { get; private set; }
 
         /// <summary>
         /// Checked paths (folderMode), after OK.
@@ -74,7 +84,8 @@ namespace IDUserControlLib
             this.folderMode = folderMode;
             Title = title;
             ResizeMode = ResizeMode.CanResize;
-            windowContext = new TreeViewWindowViewModel { DefaultName = defaultName, SearchText = searchText };
+            windowContext = new FileFolderSelectionViewModel { DefaultName = defaultName, SearchText = searchText };
+            DataContext = windowContext;
             SelectedItems = new List<string>();
             DirectoryNodeViewModel.SelectedList = driveFilters != null ? driveFilters.ToList() : new List<string>();
 

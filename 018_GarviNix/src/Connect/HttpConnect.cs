@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
@@ -191,6 +192,52 @@ namespace GarviNix.Connect
         private static string RequestDescription(string method, string host, string page)
         {
             return method + " " + host + page;
+        }
+
+        public delegate void AuthListOutputHandler(Dictionary<string, string> authlist, bool bNeedDateTimeConversiontoLocal = false);
+
+        /// <summary>
+        /// Each entry of a REST listing, as its attributes (ExecuteRESTAPI).
+        /// </summary>
+        public event AuthListOutputHandler AuthListOutputReceived;
+
+        /// <summary>
+        /// As ExecutePost; the server is reached by its address when one is given.
+        /// </summary>
+        public bool ExecutePostWithIP(string server, string serverIP, string page, string parameters, bool proxy, string method, ref string response, string contentType)
+        {
+            string answer;
+            bool result = ExecutePost(string.IsNullOrEmpty(serverIP) ? server : serverIP, page, parameters, proxy, method, out answer, contentType);
+            response = answer;
+            return result;
+        }
+
+        /// <summary>
+        /// Posts a listing request (json=yes) and hands on every entry of the JSON answer (the
+        /// objects of its first array) to AuthListOutputReceived; false when the call failed.
+        /// </summary>
+        public bool ExecuteRESTAPI(string server, string serverIP, string page, string parameters, bool proxy, string profileName, bool bNeedDateTimeConversiontoLocal)
+        {
+            string response = string.Empty;
+            if (!ExecutePostWithIP(server, serverIP, page, parameters, proxy, "POST", ref response, "application/x-www-form-urlencoded"))
+                return false;
+            try
+            {
+                Newtonsoft.Json.Linq.JToken root = Newtonsoft.Json.Linq.JToken.Parse(response);
+                Newtonsoft.Json.Linq.JArray items = root as Newtonsoft.Json.Linq.JArray
+                    ?? root.Children<Newtonsoft.Json.Linq.JProperty>().Select(p => p.Value).OfType<Newtonsoft.Json.Linq.JArray>().FirstOrDefault();
+                foreach (Newtonsoft.Json.Linq.JObject item in items == null ? Enumerable.Empty<Newtonsoft.Json.Linq.JObject>() : items.OfType<Newtonsoft.Json.Linq.JObject>())
+                {
+                    Dictionary<string, string> attributes = item.Properties().ToDictionary(p => p.Name, p => p.Value.ToString());
+                    AuthListOutputReceived?.Invoke(attributes, bNeedDateTimeConversiontoLocal);
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                objUtil.Write_Trace("HttpConnect.ExecuteRESTAPI (" + profileName + "): " + ex.Message);
+                return false;
+            }
         }
     }
 }

@@ -12,7 +12,7 @@ namespace GarviNix.TCP
         /// <summary>
         /// The stop request is aimed at one user and profile.
         /// </summary>
-        public RemoteManageStopCommand(string username, string profile, string contents) : base(contents, MessageType.Command)
+        public RemoteManageStopCommand(string username, string profile, string contents = "") : base(contents, MessageType.Command)
         {
             this.username = username;
             this.profilename = profile;

@@ -155,6 +155,14 @@ namespace GarviNix.TCP
 
 
 
+        /// <summary>
+        /// Connects to the service, unless this client does already (its constructor starts it).
+        /// </summary>
+        public void StartClientConnection()
+        {
+            StartListening();
+        }
+
         public void StartListening()
         {
             try
@@ -496,7 +504,7 @@ namespace GarviNix.TCP
     public class TCPCommand : TCPMessage
     {
         private Commands _command;
-        public TCPCommand(Commands command, string contents)
+        public TCPCommand(Commands command, string contents = "")
             : base(contents, MessageType.Command)
         {
             _command = command;
@@ -579,7 +587,7 @@ namespace GarviNix.TCP
     {
         private string username;
         private bool isbackup;
-        public BkpRestStopCommand(string usernme, bool isbkp, string contents)
+        public BkpRestStopCommand(string usernme, bool isbkp, string contents = "")
             : base(contents, MessageType.Command)
         {
             this.username = usernme;
@@ -940,6 +948,11 @@ namespace GarviNix.TCP
             get { return _usernme; }
             set { _usernme = value; }
         }
+
+        /// <summary>
+        /// The result is of a continuous (CDP) backup.
+        /// </summary>
+        public bool IsCDP { get; set; }
 
     }
 

@@ -106,6 +106,9 @@ namespace GarviNix.Utility
         public static string SQL_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDSQLBACKUP");
         public static string OFFICE365_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDOFFICE365BACKUP");
         public static string VMWARE_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDVMWAREBACKUP");
+        // The folders a VMware backup set is kept in: its backup, and its two-step copy.
+        public static string VMWARE_BKP_FOLDER_BKP = VMWARE_BKP_FOLDER + "BKP";
+        public static string VMWARE_BKP_FOLDER_TWO_STEP = VMWARE_BKP_FOLDER + "TwoStep";
         public static string SYS_BACKUP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDSYSTEMSTATEDATA");
 
         //BriveDor Windows service named pipe name
@@ -171,6 +174,8 @@ namespace GarviNix.Utility
         public const string TEMPDB_STRING = "tempdb";
         public static string HYPV_BKP_EXE = AppResource.ResourceDictionary.Resources.GetResource("IB_ID_HYPERVBKPEXE");
         public static string HYPV_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDHYPERVDATA");
+        // The Hyper-V backups of a local (disk-image) destination, beside the online folder.
+        public static string HYPV_BKP_LOCAL_FOLDER = HYPV_BKP_FOLDER + "Local";
 
         // Installation
         public const string NTBKP_EXE = "NTBACKUP ";

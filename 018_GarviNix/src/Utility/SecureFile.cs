@@ -32,8 +32,13 @@ namespace GarviNix.Utility
 
         public static void AppendAllText(string path, string contents)
         {
-            Run(() => File.AppendAllText(path, contents),
-                () => FileMessage(FileWriterCommand.AppendFile, path, contents, new UTF8Encoding(false)));
+            AppendAllText(path, contents, new UTF8Encoding(false));
+        }
+
+        public static void AppendAllText(string path, string contents, Encoding encoding)
+        {
+            Run(() => File.AppendAllText(path, contents, encoding),
+                () => FileMessage(FileWriterCommand.AppendFile, path, contents, encoding));
         }
 
         public static void CreateEmptyFile(string path)

@@ -226,11 +226,13 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// A new session log name from the current time, e.g. "LOGFILE_05-31-2024_14-03-59-123.txt".
+        /// A new session log name from the current time, e.g. "LOGFILE_05-31-2024_14-03-59-123.txt";
+        /// true once it is made.
         /// </summary>
-        public static void CreateTimeStampFile(ref string fileName)
+        public static bool CreateTimeStampFile(ref string fileName)
         {
             fileName = "LOGFILE_" + DateTime.Now.ToString("MM-dd-yyyy_HH-mm-ss-fff", CultureInfo.InvariantCulture) + ".txt";
+            return true;
         }
 
         /// <summary>

@@ -48,6 +48,12 @@ namespace GarviNix.Utility
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, EntryPoint = "GetFileAttributesW", SetLastError = true)]
         private static extern uint NativeGetFileAttributes(string lpFileName);
 
+        /// <summary>
+        /// The folder of a CSIDL id (14: My Videos).
+        /// </summary>
+        [DllImport("shell32.dll", EntryPoint = "SHGetSpecialFolderPath", CharSet = CharSet.Unicode)]
+        public static extern bool SHGetSpecialFolderPath(IntPtr hwndOwner, [Out] System.Text.StringBuilder lpszPath, int nFolder, bool fCreate);
+
         [DllImport("user32.dll", EntryPoint = "FindWindow")]
         private static extern int NativeFindWindow(string lpClassName, string lpWindowName);
 

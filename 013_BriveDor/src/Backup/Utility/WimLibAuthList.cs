@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using GarviNix.Models;
 using GarviNix.Wimlib;
 using TreeControls.Tree;
 using BackupSetType = GarviNix.Utility.BackupSetType;

@@ -9,5 +9,6 @@ namespace Client.Constants
         public const int BRIVEDOR = 1;
         public const int CLOUDBACKUP = 7;
         public const int SHADOWPROTECT = 8;
+        public const int BriveDor360 = 9;
     }
 }

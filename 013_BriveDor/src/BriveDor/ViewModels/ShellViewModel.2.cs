@@ -14,7 +14,6 @@ using IDUserControlLib.ViewModels.Commands;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using Sync;
-using Sync.ElmeRaJobManager;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -18,7 +18,6 @@ using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
 using Client.Utility;
 using System.Windows.Controls;
-using BriveDor.Models.RestoreModels;
 using GarviNix.Utility.NetworkManager;
 using System.Diagnostics;
 

@@ -18,7 +18,6 @@ using BriveDor.ViewModels.LoginProcess;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
-using BriveDor.Views.BusinessAccount;
 using IDUserControlLib.ViewModels;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;

@@ -23,7 +23,6 @@ namespace BriveDor.ViewModels
     using global::BriveDor.ViewModels.EVSOperations;
     using global::BriveDor.ViewModels.BaseViewModels;
     using Newtonsoft.Json;
-    using global::Client.Common;
     using System.Collections.Generic;
     using System.Text;
     using System.Threading.Tasks;

@@ -18,7 +18,6 @@ namespace BriveDor.ViewModels
     using BriveDor.ViewModels.LoginProcess;
     using BriveDor.ViewModels.ServerBackup;
     using BriveDor.ViewModels.ViewModelServices;
-    using BriveDor.Models;
 
     /// <summary>
     /// This is the ViewModel of ShellView which was first view.

@@ -11,6 +11,7 @@ using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using BriveDor.ViewModels.LoginProcess;
 using static GarviNix.Utility.Util;
+using AppResource = GarviNix.AppResource;
 
 
 namespace Client.ClientEVSOperations

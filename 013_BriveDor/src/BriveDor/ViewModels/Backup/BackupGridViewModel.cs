@@ -184,7 +184,7 @@ namespace BriveDor.ViewModels.Backup
                         // report "not connected" without asking the user to sign in.
                         if (driveDetails.DriveConnectionType == DriveConnectionType.NetworkDrive)
                         {
-                            if (!NetworkManager.NetworkManager.IsAvailable)
+                            if (!GarviNix.Utility.NetworkManager.NetworkManager.IsAvailable)
                             {
                                 BriveDorMessageBoxForm.Show(Util.GetMsg("Connection cannot be established to unc path.",
                                     driveDetails.DisplayName), PopupType.INFO, WindowType.Main);

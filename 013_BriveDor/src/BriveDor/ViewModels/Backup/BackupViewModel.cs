@@ -499,7 +499,7 @@ namespace BriveDor.ViewModels.Backup
                     }
                 }
 
-                Scheduler scheduler = new Scheduler(AppPath);
+                GarviNix.Scheduler.Scheduler scheduler = new GarviNix.Scheduler.Scheduler(AppPath);
                 string fullPath = null;
                 string schedulerName = null;
                 string nextScheduleTime = string.Empty;
@@ -1170,8 +1170,8 @@ namespace BriveDor.ViewModels.Backup
                         {
                             // Stored credentials are looked up by the full path first and then by
                             // the server alone. For example, "\\srv\share\x" falls back to "srv".
-                            MapDriveUNCInfo networkCredetials = ObjUtil.ReadMapInformation(string.Empty, drvdetails.Path, exactPathMatch: false, isForRestoreOrMappedDrive: true) ??
-                                ObjUtil.ReadMapInformation(string.Empty, drvdetails.Path.Trim(@"\".ToCharArray()).Split('\\')[0], exactPathMatch: false, isForRestoreOrMappedDrive: true);
+                            MapDriveUNCInfo networkCredetials = ObjUtil.ReadMapInformation(string.Empty, drvdetails.Path, false, true) ??
+                                ObjUtil.ReadMapInformation(string.Empty, drvdetails.Path.Trim(@"\".ToCharArray()).Split('\\')[0], false, true);
                             // Without both a user name and a password the user is asked to verify
                             // the path. A failed or cancelled check ends the command before
                             // anything is saved.

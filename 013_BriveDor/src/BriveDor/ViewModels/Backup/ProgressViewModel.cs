@@ -10,6 +10,7 @@ using IDUserControlLib.ViewModels.Utility;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using GarviNix.AppResource;
+using Client.Utility;
 
 namespace BriveDor.ViewModels.Backup
 {

@@ -9,6 +9,7 @@ using Client.ClientEVSOperations;
 using Client.Utility;
 using System.Diagnostics;
 using GarviNix.AppResource;
+using Application = Client.Constants.ApplicationType;
 
 namespace BriveDor.ViewModels.EVSOperations
 {

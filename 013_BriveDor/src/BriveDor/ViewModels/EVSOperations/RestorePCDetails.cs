@@ -13,6 +13,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Xml;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 
 namespace BriveDor.ViewModels.EVSOperations
 {

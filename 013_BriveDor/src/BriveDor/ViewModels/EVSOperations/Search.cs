@@ -33,7 +33,7 @@ namespace BriveDor.ViewModels.EVSOperations {
         private const int FILE_SEARCH_SET = 5000;
         private long NEXT_SEACH_PAGE_NO = 0;
 
-        public Search(SearchType searchtype, ComboBoxItemDeviceID deviceid)
+        public Search(SearchType searchtype, ComboBoxItemDeviceID deviceid = null)
         {
             AppPath = CurrentUserData.AppPath;
             ExePath = CurrentUserData.ExePath;
@@ -52,7 +52,7 @@ namespace BriveDor.ViewModels.EVSOperations {
         /// Searches from the root with pages of 1000 starting at startindex. On engine error, or on
         /// any exception, it returns an empty list, or whatever was read before the exception.
         /// </summary>
-        public async System.Threading.Tasks.Task<List<TreeDetails>> cont_Search(long startindex)
+        public async System.Threading.Tasks.Task<List<TreeDetails>> cont_Search(long startindex = 0)
         {
             GlobalType.SearchMethods strucSearch = new GlobalType.SearchMethods();
             Parser psr = new Parser();

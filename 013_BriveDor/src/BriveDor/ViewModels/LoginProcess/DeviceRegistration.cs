@@ -16,6 +16,11 @@ namespace BriveDor.ViewModels.LoginProcess
     using BriveDor.ViewModels.ViewModelServices;
 
     /// <summary>
+    /// Raised to show the encryption key screen, and when the computer's bucket is ready.
+    /// </summary>
+    public delegate void ShowPvtEncViewHandler();
+
+    /// <summary>
     /// Handles the computer registration - device id
     /// </summary>
     public class DeviceRegistration

@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using AppResource = GarviNix.AppResource;
 
 namespace BriveDor.ViewModels.LoginProcess
 {

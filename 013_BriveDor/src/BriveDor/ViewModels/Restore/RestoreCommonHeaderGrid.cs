@@ -1141,8 +1141,8 @@ namespace BriveDor.ViewModels.Restore
                 string driveName = string.Empty;
                 // The local drive letter and name/type are read from the user's ini profile and
                 // combined to build the backup root.
-                ObjUtil.ReadUserProfile(ObjUtil.AppPath + ObjUtil.IBCOMMON + "\\", ObjUtil.IBWINIDRIVEINI, ObjUtil.ELMERAIDRIVE, ClientConstants.LocalPortableDrive, ref driveLetter);
-                ObjUtil.ReadUserProfile(ObjUtil.AppPath + ObjUtil.IBCOMMON + "\\", ObjUtil.IBWINIDRIVEINI, ObjUtil.ELMERAIDRIVE, "LocalPortableNameAndType", ref driveName);
+                ObjUtil.ReadUserProfile(ObjUtil.APPDATA_PATH + ObjUtil.IBCOMMON + "\\", ObjUtil.IBWINIDRIVEINI, ObjUtil.ELMERAIDRIVE, ClientConstants.LocalPortableDrive, ref driveLetter);
+                ObjUtil.ReadUserProfile(ObjUtil.APPDATA_PATH + ObjUtil.IBCOMMON + "\\", ObjUtil.IBWINIDRIVEINI, ObjUtil.ELMERAIDRIVE, "LocalPortableNameAndType", ref driveName);
                 DriveDetails localDriveDetails = DriveDetails.ParseDriveString(driveLetter, driveName);
                 // The account path depends on the drive type. For example, a drive path of "E:"
                 // gives "E:\BriveDorLocal"; a non-drive path such as a share gives

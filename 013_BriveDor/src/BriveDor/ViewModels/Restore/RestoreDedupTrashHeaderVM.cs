@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using TreeControls.Tree;
+using Client.Utility;
 
 namespace BriveDor.ViewModels.Restore
 {

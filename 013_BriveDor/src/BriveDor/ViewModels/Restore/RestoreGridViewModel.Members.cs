@@ -18,6 +18,8 @@ using TreeControls.Tree;
 
 namespace BriveDor.ViewModels.Restore
 {
+    public delegate void DefaultEventHandler();
+
     /// <summary>
     /// The state of one restore tree (online, express, local disk image or trash): its tree list,
     /// the listing that fills it, the search results shown in its place, the trash pages, and the
@@ -25,8 +27,6 @@ namespace BriveDor.ViewModels.Restore
     /// </summary>
     public partial class RestoreGridViewModel : BaseViewModel, ITreeModel
     {
-        public delegate void DefaultEventHandler();
-
         public event IsRestoreTreeAnyItemIsChecked IsRestoreTreeAnyItemIsCheckedEvent;
         public event IsRestoreTreeLoadComplete IsRestoreTreeLoadCompleted;
         public event GridViewResetHandler GridViewReset;

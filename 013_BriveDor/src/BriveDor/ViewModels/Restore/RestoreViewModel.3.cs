@@ -30,7 +30,6 @@ using System.Web;
 using BriveDor.ViewModels;
 using System.Security.Cryptography;
 
-using ExchDBBkp;
 using DralaTec;
 #endregion
 

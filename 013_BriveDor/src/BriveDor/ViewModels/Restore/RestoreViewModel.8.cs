@@ -27,10 +27,6 @@ namespace BriveDor.ViewModels.Restore
         }
         #endregion
 
-        #region public events
-        public delegate void IsViewLogClick();
-        #endregion
-
         #region Private methods
 
         /// <summary>

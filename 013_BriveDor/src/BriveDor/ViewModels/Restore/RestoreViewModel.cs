@@ -1,6 +1,4 @@
 using GarviNix;
-using BriveDor.Models;
-using BriveDor.Models.EVS;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Utility;

@@ -1321,12 +1321,12 @@ namespace BriveDor.ViewModels.Scheduler
                 {
                     // Immediate and Hourly take priority over any weekday selection. Hourly's
                     // first run is one hour after the moment of saving.
-                    schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(DateTime.Now));
+                    schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(DateTime.Now));
                     schedulerModel.ScheduleFrequency = "Immediate";
                 }
                 else if (IsHourlyScheduleChecked)
                 {
-                    schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(DateTime.Now.AddHours(1)));
+                    schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(DateTime.Now.AddHours(1)));
                     schedulerModel.ScheduleFrequency = "Hourly";
                 }
                 else if (CustomTime != DateTime.MinValue && IsAnyDayChecked())
@@ -1358,7 +1358,7 @@ namespace BriveDor.ViewModels.Scheduler
 
                     if (days.Count() == 1)
                     {
-                        schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(resultTime));
+                        schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(resultTime));
                     }
                     else
                     {
@@ -1374,11 +1374,11 @@ namespace BriveDor.ViewModels.Scheduler
                                 resultTime = datetemp;
                             }
                         }
-                        schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(resultTime));
+                        schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(resultTime));
                     }
                 }
 
-                schedulerModel.ScheduleTime = Math.Round(Util.DatetimeToLong(DateTime.Now));
+                schedulerModel.ScheduleTime = Math.Round((double)Util.DatetimeToLong(DateTime.Now));
                 string strdrive = string.Empty;
                 strdrive = UpdateDriveForScheduler();
                 if (!string.IsNullOrEmpty(strdrive))
@@ -1453,12 +1453,12 @@ namespace BriveDor.ViewModels.Scheduler
 
                 if (IsImmediateBackupChecked)
                 {
-                    schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(DateTime.Now));
+                    schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(DateTime.Now));
                     schedulerModel.ScheduleFrequency = "Immediate";
                 }
                 else if (IsHourlyScheduleChecked)
                 {
-                    schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(DateTime.Now.AddHours(1)));
+                    schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(DateTime.Now.AddHours(1)));
                     schedulerModel.ScheduleFrequency = "Hourly";
                 }
                 else if (CustomTime != DateTime.MinValue && IsAnyDayChecked())
@@ -1480,7 +1480,7 @@ namespace BriveDor.ViewModels.Scheduler
 
                     if (days.Count() == 1)
                     {
-                        schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(resultTime));
+                        schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(resultTime));
                     }
                     else
                     {
@@ -1493,11 +1493,11 @@ namespace BriveDor.ViewModels.Scheduler
                                 resultTime = datetemp;
                             }
                         }
-                        schedulerModel.NextTransferTime = Math.Round(Util.DatetimeToLong(resultTime));
+                        schedulerModel.NextTransferTime = Math.Round((double)Util.DatetimeToLong(resultTime));
                     }
                 }
 
-                schedulerModel.ScheduleTime = Math.Round(Util.DatetimeToLong(DateTime.Now));
+                schedulerModel.ScheduleTime = Math.Round((double)Util.DatetimeToLong(DateTime.Now));
 
                 string mirror;
 

@@ -82,7 +82,7 @@ namespace BriveDor.ViewModels.Settings
 
         private void PasswordChangedExecute(object o)
         {
-            PasswordSetEvent?.Invoke();
+            PasswordSetEvent?.Invoke(password);
         }
 
         private void SaveSettingsCommand(object obj)
@@ -529,7 +529,7 @@ namespace BriveDor.ViewModels.Settings
             {
                 var stuV5
                             = new BucketManagement(System.Environment.UserName);
-                var mpcResponse = stuV5.UpdateMPCName(strUserName, GetInitialSettings("BackUpLocation"), ref createDeviceErr);
+                var mpcResponse = stuV5.UpdateMPCName(strUserName, GetInitialSettings("BackUpLocation"), out createDeviceErr);
             }
             catch (Exception)
             {

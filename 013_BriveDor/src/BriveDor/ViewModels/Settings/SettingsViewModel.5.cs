@@ -20,6 +20,7 @@ using Uri = System.Uri;
 using Newtonsoft.Json;
 using WinForms = System.Windows.Forms;
 using Screen = System.Windows.Forms.Screen;
+using ApplicationCommands = GarviNix.TCP.ApplicationCommands;
 
 namespace BriveDor.ViewModels.Settings
 {

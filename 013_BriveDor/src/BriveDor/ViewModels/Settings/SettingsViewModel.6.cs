@@ -12,8 +12,6 @@ using System.Linq;
 using System.Windows;
 using BriveDor.ViewModels.ViewModelServices;
 using System.Windows.Controls;
-using BriveDor.Views.ReportsView;
-using BriveDor.Views.BackupsetManagerView;
 using System.Management;
 
 namespace BriveDor.ViewModels.Settings

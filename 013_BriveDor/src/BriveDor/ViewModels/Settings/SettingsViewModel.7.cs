@@ -2,7 +2,6 @@ using Client.Utility;
 using LordeRex;
 using GarviNix;
 using GarviNix.Utility;
-using BriveDor.Models;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.Views;

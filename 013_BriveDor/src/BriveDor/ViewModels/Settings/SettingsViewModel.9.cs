@@ -1,8 +1,6 @@
-using csharp_aes;
 using GarviNix;
 using GarviNix.Utility;
 using GarviNix.Utility.UNC;
-using BriveDor.Models;
 using BriveDor.ViewModels.BaseViewModels;
 using IDUserControlLib;
 using IDUserControlLib.ViewModels.Utility;
@@ -27,7 +25,7 @@ namespace BriveDor.ViewModels.Settings
         public delegate void FocusUserNameHandler();
         public delegate void SyncDeleteWindowOpenHandler(bool status);
         public delegate void SetFocus();
-        public delegate void PasswordSet();
+        public delegate void PasswordSet(string password);
         public delegate List<string> OpenInsertFileBrowserCommand();
 
         #endregion Delegates

@@ -10,7 +10,6 @@ namespace BriveDor.ViewModels.Settings
     public partial class SettingsViewModel : BaseViewModel
     {
         public delegate string OpenFileBrowserCommand();
-        public delegate List<string> OpenInsertFileBrowserCommand();
         public delegate void CloseApplication();
 
         /// <summary>

@@ -28,8 +28,6 @@ using MessageBox = System.Windows.MessageBox;
 using MessageBoxOptions = System.Windows.MessageBoxOptions;
 using Client.Utility;
 using Sync;
-using BriveDor.Views.UserControls.Settings;
-using BriveDor.Models;
 using System.Runtime.InteropServices;
 using System.Media;
 using LordeRex;

@@ -18,7 +18,6 @@ using GarviNix;
 using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using BriveDorModels.Models.Settings;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib;
@@ -178,7 +177,7 @@ namespace BriveDor.ViewModels.Settings
                     // here. The refresh and restart steps below run even when the save failed.
                     await Task.Run(() => SaveExcludes());
                     TCPClientOperations.Instance.SendMessage(new TCPCommand(Commands.REFRESHEXCLUDEDITEM, string.Empty));
-                    MFTEnumeration.ExcludedItems.Instance.RefreshExcludedItemsLists();
+                    GarviNix.MFTEnumeration.ExcludedItems.Instance.RefreshExcludedItemsLists();
                     // In case of Dedup Server don't refresh backupSet. We don't depend on client backupset to perform Dedup backup
                     if (!UtilDedup.Instance.IsDedupServer)
                         ViewModelService.Instance.IsBackupSetRefreshRequested = true;

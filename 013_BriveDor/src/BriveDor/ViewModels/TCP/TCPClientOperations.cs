@@ -10,7 +10,6 @@ using GarviNix.TCP;
 using GarviNix.Utility;
 using GarviNix.MFTEnumeration;
 using Client.Utility;
-using LordeRex.Classes;
 using System.Threading;
 using System.Windows.Controls;
 
@@ -257,7 +256,7 @@ namespace BriveDor.ViewModels.TCP
                     if (progRespMsg.OpType == OpType.Metadata && progRespMsg.Contents.Contains("MSG_RETRYING"))
                     {
                         string[] progRespArray = progRespMsg.Contents.Split(new string[] { @"::" }, StringSplitOptions.None);
-                        string Status = ProgressParser.GetAttributeDetailsFromXml(progRespArray, "backup");
+                        var Status = ProgressParser.GetAttributeDetailsFromXml(progRespArray, "backup");
 
                         // Enum.Parse throws if the first part is not a ProgressType name. The
                         // outer catch logs that exception, and the rest of this message is then

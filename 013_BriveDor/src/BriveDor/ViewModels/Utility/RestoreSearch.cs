@@ -15,6 +15,7 @@ using BriveDor.ViewModels.ViewModelServices;
 using GarviNix.Connect;
 using Newtonsoft.Json.Linq;
 using GarviNix.Wimlib;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 
 namespace BriveDor.ViewModels.Utility
 {

@@ -42,7 +42,7 @@ namespace BriveDor.ViewModels.Utility
         /// message is "SUCCESS", and in that case it also stores the returned email. Timeouts,
         /// empty replies and exceptions all return false.
         /// </summary>
-        public bool SendOtp(bool isresend)
+        public bool SendOtp(bool isresend = false)
         {
             string strOutVal = string.Empty;
             try

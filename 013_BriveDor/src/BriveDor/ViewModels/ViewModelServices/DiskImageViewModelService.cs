@@ -19,6 +19,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using static GarviNix.Utility.Constants;
 using static BriveDor.ViewModels.Utility.CurrentUserData;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 
 namespace BriveDor.ViewModels.ViewModelServices
 {

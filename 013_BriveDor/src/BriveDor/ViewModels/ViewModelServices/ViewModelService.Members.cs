@@ -21,7 +21,7 @@ namespace BriveDor.ViewModels.ViewModelServices
         /// </summary>
         public BackupViewModel BackupViewModel
         {
-            get { return backupViewModel ?? (backupViewModel = new BackupViewModel()); }
+            get { return backupViewModel ?? (backupViewModel = new BackupViewModel(null)); }
         }
 
         public bool IsMicrocentreAccount

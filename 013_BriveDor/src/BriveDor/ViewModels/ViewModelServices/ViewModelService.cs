@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using Client;
 using Client.Utility;
 using GarviNix.AppResource;
-using BriveDor.Application.IB;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.LoginProcess;
@@ -20,10 +19,9 @@ using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using BriveDorModels.DiskImage;
 using Newtonsoft.Json;
-using EventName = BriveDor.Application.IB.EventName;
-using Localization = BriveDor.ViewModels.LoginProcess.Localization;
 using GarviNix.Utility;
 using GarviNix.Localization;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 
 namespace BriveDor.ViewModels.ViewModelServices
 {

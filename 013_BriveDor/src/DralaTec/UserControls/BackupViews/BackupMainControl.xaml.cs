@@ -26,7 +26,7 @@ namespace DralaTec.UserControls.BackupViews
             
             // Subscribes to a singleton, which keeps every created control alive and makes each
             // one open its own log window.
-            ViewModelService.Instance.BackupViewModel.IsViewLogClickRaised += BackupViewModel_IsViewLogClickRaised;
+            ViewModelService.Instance.IsViewLogClickRaised += BackupViewModel_IsViewLogClickRaised;
         }
 
         void BackupViewModel_IsViewLogClickRaised()

@@ -10,7 +10,7 @@ namespace IDUserControlLib.ViewModels.Folder_Selection
 {
     /// <summary>
     /// Opens a connection to a network path (\\server\share) with the user's credentials, which
-    /// are then saved with the mapped drives (by path). Status is true once connected.
+    /// are then saved (NetworkWindowViewModel). Status is true once connected.
     /// </summary>
     public class VerifyNetworkPathWindowViewModel : BaseViewModel
     {
@@ -82,25 +82,7 @@ namespace IDUserControlLib.ViewModels.Folder_Selection
                 ErrorMessage = LocalizationUtility.GetLocalizedMessage(status == ConnectionStatus.InvalidCredentials ? "MSG_WIFI_INVALID_CREDENTIALS" : "MSG_NO_CONNECTION");
                 return false;
             }
-            string folder = ObjUtil.APPDATA_PATH + IBCOMMON;
-            List<MapDriveJsonEntry> entries = Util.ReadMapDriveEntries(ObjUtil, folder);
-            Util.UpsertMapDriveEntry(entries,
-                e => string.IsNullOrEmpty(e.Drive) && string.Equals((e.Unc ?? string.Empty).TrimEnd('\\'), path, StringComparison.OrdinalIgnoreCase),
-                e =>
-                {
-                    e.UserName = Username;
-                    e.Password = Util.EncryptPwd(Password);
-                },
-                () => new MapDriveJsonEntry
-                {
-                    Drive = string.Empty,
-                    Unc = path,
-                    Authunticate = "1",
-                    Machine = string.Empty,
-                    UserName = Username,
-                    Password = Util.EncryptPwd(Password)
-                }, false);
-            Util.WriteMapDriveEntries(ObjUtil, folder, entries);
+            new NetworkWindowViewModel().SaveMapDetails(path, Username, Password, string.Empty, false);
             UNCPath = path;
             strNewUNC = path;
             Status = true;

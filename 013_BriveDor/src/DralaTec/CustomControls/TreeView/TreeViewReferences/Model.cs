@@ -362,7 +362,7 @@ namespace DralaTec.CustomControls.TreeView.TreeViewReferences
         /// </summary>
         private bool CheckForPartitionDiskInfo(string driveLetter, bool retVal)
         {
-            foreach (var info in BriveDorViewModels.ViewModels.DiskInformation.Instance.info)
+            foreach (var info in BriveDor.ViewModels.DiskInformation.Instance.info)
             {
                 if (driveLetter.ToLowerInvariant().Equals(info.DeviceID))
                 {
