@@ -950,9 +950,14 @@ namespace GarviNix.TCP
         }
 
         /// <summary>
-        /// The result is of a continuous (CDP) backup.
+        /// The result of a continuous (CDP) backup pass.
         /// </summary>
         public bool IsCDP { get; set; }
+
+        /// <summary>
+        /// The backup went to the local image store (wimlib).
+        /// </summary>
+        public bool IsWimlibBackup { get; set; }
 
     }
 

@@ -873,7 +873,7 @@ namespace BriveDor.ViewModels.EVSOperations
             }
         }
 
-        private void m_threadExecute_AuthListOutputReceived(string authlist)
+        private void m_threadExecute_AuthListOutputReceived(string authlist, bool bNeedDateTimeConversiontoLocal = false)
         {
             Client.Utility.Parser objParser = new Client.Utility.Parser();
             new GlobalOperation();
