@@ -583,7 +583,7 @@ namespace Sync
         /// </summary>
         /// <param name="SyncConfigPath">Path to the user sync configuration file.</param>
         /// <returns>Formatted proxy string (empty if no proxy).</returns>
-        private static string MakeProxyString(string SyncConfigPath)
+        internal static string MakeProxyString(string SyncConfigPath)
         {
             string proxySettings = UserSettingsReaderWriter.GetConfigurationValue(SyncConfigPath, ConfigurationKey.ProxySettings);
 
@@ -623,7 +623,7 @@ namespace Sync
         /// <param name="strValue">Value to encode.</param>
         /// <param name="sEVSCLUPath">Path to EVS executable.</param>
         /// <returns>Encoded string output.</returns>
-        private static string GetEncodedString(string sConfigurationfilepath, string strValue, string sEVSCLUPath)
+        internal static string GetEncodedString(string sConfigurationfilepath, string strValue, string sEVSCLUPath)
         {
             // The value is encrypted in process first, and then encoded by the utility, which
             // reads it from a UTF-8 argument file.

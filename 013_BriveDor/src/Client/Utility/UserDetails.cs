@@ -22,6 +22,8 @@ namespace Client.Utility
         public bool bDeviceList;
         public static string strPortable;
         public static string strPortablePath;
+        /// <summary>The password of the local backup's network (NAS) destination.</summary>
+        public static string strPassword = string.Empty;
         public static string strPrefWindow;
         public static string strTrayExeName;
         public static bool IsOptimizedDB { get; set; }
@@ -141,6 +143,12 @@ namespace Client.Utility
     /// </summary>
     public class GlobalOperation
     {
+        /// <summary>The signed-in account.</summary>
+        public static string CurrUser
+        {
+            get { return UserDetails.GetUserDetailsObj().sUsername; }
+        }
+
         public String sCancelFile = "Cancel.txt";
         public string sDestPath = "";
         public string sErrorLog = "ErrorFile.txt";

@@ -11,6 +11,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using DralaTec;
+using Network = GarviNix.Network;
 
 namespace BriveDor.ViewModels.Restore
 {

@@ -4,6 +4,10 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using BriveDor.ViewModels.BaseViewModels;
+using BriveDor.ViewModels.Utility;
+using GarviNix.MFTEnumeration;
+using GarviNix.TCP;
+using GarviNix.Utility;
 
 namespace BriveDor.ViewModels.Settings
 {
@@ -43,6 +47,19 @@ namespace BriveDor.ViewModels.Settings
         /// The computer's drives by kind, for the backup tree.
         /// </summary>
         public Dictionary<string, DriveType> DrivesInfo { get; private set; } = new Dictionary<string, DriveType>();
+
+        /// <summary>
+        /// Asks the service to check the default backup set's selection against this computer (it
+        /// enumerates the set again).
+        /// </summary>
+        private void OnVerifyBackupSetSelected()
+        {
+            TCPClientWrapper.Instance.SendMessage(new BackupSetContentChanged(GlobalOp.sUsername, ViewModelUtility.DefaultBackupSetName, false,
+                BackupSetChangeType.ADDORREMOVE, new List<string>(), string.Empty, EnumRequestSource.UI)
+            {
+                ProfileName = Util.StripSpecialChars(Util.GetCurrentProfilename())
+            });
+        }
 
         public void UpdateDrivesInfo()
         {

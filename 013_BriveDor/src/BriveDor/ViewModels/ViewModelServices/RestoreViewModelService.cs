@@ -40,7 +40,7 @@ namespace BriveDor.ViewModels.ViewModelServices
 
         private RestoreViewModelService()
         {
-            WimVersions = new List<string>();
+            WimVersions = new Dictionary<string, string>();
             WimlibVersionList = new ObservableCollection<string>();
         }
 
@@ -75,8 +75,11 @@ namespace BriveDor.ViewModels.ViewModelServices
         /// </summary>
         public DateTime? SnapshotSelectedDate { get; set; }
 
-        public List<string> WimVersions { get; private set; }
-        public ObservableCollection<string> WimlibVersionList { get; private set; }
+        /// <summary>
+        /// The local image versions, by the backup time shown (to their UTC ticks).
+        /// </summary>
+        public Dictionary<string, string> WimVersions { get; private set; }
+        public ObservableCollection<string> WimlibVersionList { get; set; }
         public string SelectedWimVersion { get; set; }
         public object SelectedWimRestoreOption { get; set; }
         public bool IsVersionUIVisible { get; set; }
