@@ -101,8 +101,25 @@ namespace BriveDor.ViewModels
         {
             IsItLoading = false;
             if (loginStatus && ContinueSuccessfulLogin(userName, passWord))
+            {
+                ShowMainScreen();
                 return;
+            }
             SetLoginFail();
+        }
+
+        /// <summary>
+        /// Signed in: the sign-in screens give way to the backup screen, or to the settings when
+        /// the program was started for them ("settings", from the tray).
+        /// </summary>
+        private void ShowMainScreen()
+        {
+            IsLoginSuccessful = true;
+            ViewModelService.Instance.LoginStatus = true;
+            if (ViewModelService.Instance.IsSettingsLaunchedFromTray)
+                IsSettingsTabSelected = true;
+            else
+                IsBackupTabSelected = true;
         }
 
         private void Login_ErrorMessageReceived(string errorMessage)
