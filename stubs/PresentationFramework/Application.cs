@@ -1,5 +1,5 @@
 // Stand-in for WPF's application object and resources (PresentationFramework), not Microsoft's
-// code: only the members the product calls, no windows. The application holds its resource
+// code: only the members the product calls (its windows are in Controls.cs). The application holds its resource
 // dictionary; a dictionary looks a key up in itself, then in its merged dictionaries (the last
 // merged first) and lets a derived dictionary see each value it gives out. XAML is read through
 // System.Xaml. This host has no high-contrast scheme.
@@ -17,6 +17,8 @@ namespace System.Windows
 {
     public class Application : DispatcherObject
     {
+        internal readonly WindowCollection windows = new WindowCollection();
+
         public Application()
         {
             Current = this;
@@ -27,6 +29,50 @@ namespace System.Windows
         public ResourceDictionary Resources { get; set; } = new ResourceDictionary();
 
         public event ExitEventHandler Exit;
+
+        /// <summary>
+        /// The first window shown, unless set.
+        /// </summary>
+        public Window MainWindow { get; set; }
+
+        /// <summary>
+        /// The windows shown and not closed.
+        /// </summary>
+        public WindowCollection Windows => this.windows;
+
+        public Uri StartupUri { get; set; }
+
+        protected virtual void OnStartup(StartupEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Starts the application (OnStartup with the program's arguments) and works its
+        /// dispatcher's queue until Shutdown.
+        /// </summary>
+        public int Run()
+        {
+            string[] args = Environment.GetCommandLineArgs();
+            this.OnStartup(new StartupEventArgs(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1))));
+            Threading.Dispatcher.Run();
+            return 0;
+        }
+
+        public void Shutdown()
+        {
+            this.Exit?.Invoke(this, new ExitEventArgs());
+            this.Dispatcher.InvokeShutdown();
+        }
+    }
+
+    public class StartupEventArgs : EventArgs
+    {
+        public StartupEventArgs(string[] args)
+        {
+            this.Args = args;
+        }
+
+        public string[] Args { get; }
     }
 
     public delegate void ExitEventHandler(object sender, ExitEventArgs e);
