@@ -4,7 +4,9 @@
 // "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines
 // "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server.
 // The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
-// blocked, which refuses its sign-in, or mobileonly (plan "MOBILEONLY"). Each sign-in's form is
+// blocked, which refuses its sign-in, or mobileonly (plan "MOBILEONLY"). The state
+// "account.keytypes" (user -> DEFAULT or PRIVATE) is the encryption its account was configured
+// with (none: not configured yet). Each sign-in's form is
 // kept in the state "signins", mailed reports in "mail.reports", one form (EMAIL, SUBJECT,
 // CONTENT) each.
 using System;
@@ -22,6 +24,7 @@ namespace CloudStandIn
             var accounts = server.Get<Dictionary<string, string>>("accounts");
             var states = server.Get<Dictionary<string, string>>("account.states");
             var signins = server.Get<List<Dictionary<string, string>>>("signins");
+            var keyTypes = server.Get<Dictionary<string, string>>("account.keytypes");
             string seed = Environment.GetEnvironmentVariable("ACCOUNT_STANDIN_FILE");
             if (!string.IsNullOrEmpty(seed) && File.Exists(seed))
             {
@@ -65,6 +68,9 @@ namespace CloudStandIn
                     reply["dedup"] = "0";
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";
+                    string keyType;
+                    lock (keyTypes) keyTypes.TryGetValue(user, out keyType);
+                    reply["keytype"] = keyType ?? "";
                 }
                 else
                 {

@@ -37,7 +37,8 @@ namespace DralaTec
         {
             this.InitializeComponent();
 
-            viewModel = new ShellViewModel(App.CommandLineArgs);
+            viewModel = ShellViewModel.Instance(App.CommandLineArgs);
+            viewModel.ShellWindow = this;
             this.DataContext = viewModel;
             
             //Intialize window restore properties.

@@ -732,7 +732,7 @@ namespace BriveDor.ViewModels
                     // Events are registered inside the task and removed in the finally block, so
                     // handlers are attached only while AuthenticatePrivateKey runs.
                     this.RegisterLoginEvents();
-                    this.LoginBaseObject.AuthenticatePrivateKey(UserName.ToLowerInvariant(), this.PassWord, this.PrivateKey, "", false);
+                    this.AuthenticatePrivateKey(UserName.ToLowerInvariant(), this.PassWord, this.PrivateKey, "", false);
                 });
             }
             catch (Exception ex)
@@ -807,7 +807,7 @@ namespace BriveDor.ViewModels
                     this.RegisterLoginEvents();
                     // Both the key and its confirmation are passed, together with the default-key
                     // choice.
-                    this.LoginBaseObject.AuthenticatePrivateKey(UserName.ToLowerInvariant(), this.PassWord, this.PrivateKey, this.ConfirmPrivateKey, IsDefaultPvtKeyChecked);
+                    this.AuthenticatePrivateKey(UserName.ToLowerInvariant(), this.PassWord, this.PrivateKey, this.ConfirmPrivateKey, IsDefaultPvtKeyChecked);
                 });
             }
             catch (Exception ex)

@@ -88,7 +88,8 @@ namespace BriveDor.ViewModels
                 {
                     return WriteEnodedUsername(userName);
                 });
-                LoginBaseObject.CommonThreadStart(ReadWriteLoginDetails);
+                // The third-party sign-in's first-login steps (the password sign-in, Login, took its own).
+                LoginBaseObject?.CommonThreadStart(ReadWriteLoginDetails);
                 this.UpdateRememberMeStatus();
 
                 // The default of "0" means that a missing or unreadable key turns dedup off. Only

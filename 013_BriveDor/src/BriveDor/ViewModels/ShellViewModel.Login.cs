@@ -48,6 +48,18 @@ namespace BriveDor.ViewModels
         }
 
         /// <summary>
+        /// The encryption key the user gave, for the sign-in in progress: the third-party
+        /// sign-in's (LoginBaseObject), else the password sign-in's (Login).
+        /// </summary>
+        private void AuthenticatePrivateKey(string userName, string password, string privateKey, string confirmPrivateKey, bool isDefaultPvtKeyChecked)
+        {
+            if (LoginBaseObject != null)
+                LoginBaseObject.AuthenticatePrivateKey(userName, password, privateKey, confirmPrivateKey, isDefaultPvtKeyChecked);
+            else
+                login.AuthenticatePrivateKey(userName, password, privateKey, confirmPrivateKey, isDefaultPvtKeyChecked);
+        }
+
+        /// <summary>
         /// Signs in with the remembered credentials once the window is idle (AutoLogin()).
         /// </summary>
         private void Continue_AutoLogin(object sender, EventArgs e)

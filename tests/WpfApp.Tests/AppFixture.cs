@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Windows;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.Utility;
+using GarviNix.AppResource;
+using GarviNix.Utility;
+using Xunit;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
+
+namespace WpfApp.Tests
+{
+    [CollectionDefinition("WpfApp")]
+    public class AppCollection : ICollectionFixture<AppFixture> { }
+
+    /// <summary>
+    /// The WPF program's world: the service running as its own program (BriveDorService.exe
+    /// /console, as the programs look for it), the cloud stand-in named by the resource override
+    /// file, the engine stand-in over a folder of its own, and the program's UI thread (an
+    /// application whose dispatcher works its queue), where the view models live.
+    /// </summary>
+    public class AppFixture : IDisposable
+    {
+        public const string Password = "Secret-123";
+        public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
+        public readonly string EngineRoot = Path.Combine(Path.GetTempPath(), "WpfAppTests_engine_" + Guid.NewGuid().ToString("N"));
+        public readonly string AppPath = Util.GetLocalPath();
+        public readonly Util Settings;
+        private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+        private readonly Process service;
+        private readonly List<string> accounts = new List<string>();
+
+        public AppFixture()
+        {
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            Directory.CreateDirectory(EngineRoot);
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", EngineRoot);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Cloud.Start(port);
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            Settings = new Util(AppPath, AppDomain.CurrentDomain.BaseDirectory);
+
+            service = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory
+            });
+            string line;
+            while ((line = service.StandardOutput.ReadLine()) != null && !line.EndsWith(" started"))
+            {
+            }
+            Assert.NotNull(line);
+
+            using (ManualResetEventSlim started = new ManualResetEventSlim())
+            {
+                new Thread(() =>
+                {
+                    new Application();
+                    started.Set();
+                    System.Windows.Threading.Dispatcher.Run();
+                }) { IsBackground = true, Name = "UI" }.Start();
+                started.Wait();
+            }
+        }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        public string CommonFolder
+        {
+            get { return AppPath + R("IBCOMMON") + "\\"; }
+        }
+
+        /// <summary>
+        /// An account the cloud stand-in knows, configured with the default encryption key, as a
+        /// sign-in on this computer left it (its key is set).
+        /// </summary>
+        public string NewAccount()
+        {
+            string user = "wpf" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            accounts.Add(user);
+            Dictionary<string, string> known = Cloud.Get<Dictionary<string, string>>("accounts");
+            lock (known)
+                known[user] = Password;
+            Dictionary<string, string> keyTypes = Cloud.Get<Dictionary<string, string>>("account.keytypes");
+            lock (keyTypes)
+                keyTypes[user] = "DEFAULT";
+            Settings.WriteUserProfile(CommonFolder + user + "\\", R("IBWINSERVERINI"), R("ELMERAIDRIVE"), "KEYSTATUS", "SET");
+            return user;
+        }
+
+        /// <summary>A value of the profile's settings (IBCOMMON\IBWinIDrive.ini).</summary>
+        public string Common(string key)
+        {
+            string value = string.Empty;
+            Settings.ReadUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), key, ref value);
+            return value;
+        }
+
+        /// <summary>Runs on the program's UI thread.</summary>
+        public T OnUi<T>(Func<T> work)
+        {
+            return Application.Current.Dispatcher.Invoke(work);
+        }
+
+        public void OnUi(Action work)
+        {
+            Application.Current.Dispatcher.Invoke(work);
+        }
+
+        public static void WaitUntil(Func<bool> condition, int seconds)
+        {
+            for (DateTime deadline = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(200))
+            {
+                if (DateTime.Now > deadline)
+                    throw new TimeoutException("Still waiting after " + seconds + " s.");
+            }
+        }
+
+        /// <summary>
+        /// Signs a new account in through the shell's login command, as the login screen does.
+        /// </summary>
+        public ShellViewModel SignIn(out string user)
+        {
+            string account = NewAccount();
+            ShellViewModel shell = OnUi(() => ShellViewModel.Instance(new string[0]));
+            OnUi(() =>
+            {
+                shell.UserName = account;
+                shell.PassWord = Password;
+                shell.LoginCommand.Execute(null);
+            });
+            WaitUntil(() => shell.IsLoginSuccessful || !string.IsNullOrEmpty(shell.ErrorMessage), 60);
+            Assert.Equal(string.Empty, shell.ErrorMessage ?? string.Empty);
+            user = account;
+            return shell;
+        }
+
+        public void Dispose()
+        {
+            try { service.Kill(); } catch (InvalidOperationException) { }
+            service.Dispose();
+            Cloud.Dispose();
+            File.Delete(overrideFile);
+            ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            foreach (string user in accounts)
+                try { Directory.Delete((CommonFolder + user).Replace('\\', '/'), true); } catch (IOException) { }
+            try { Directory.Delete(EngineRoot, true); } catch (IOException) { }
+        }
+    }
+}
