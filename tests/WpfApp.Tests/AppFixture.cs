@@ -130,23 +130,34 @@ namespace WpfApp.Tests
             }
         }
 
+        private ShellViewModel shell;
+
+        /// <summary>The account signed in (Shell).</summary>
+        public string User { get; private set; }
+
         /// <summary>
-        /// Signs a new account in through the shell's login command, as the login screen does.
+        /// The shell, with a new account signed in through its login command as the login screen
+        /// does (once for all the tests).
         /// </summary>
-        public ShellViewModel SignIn(out string user)
+        public ShellViewModel Shell
         {
-            string account = NewAccount();
-            ShellViewModel shell = OnUi(() => ShellViewModel.Instance(new string[0]));
-            OnUi(() =>
+            get
             {
-                shell.UserName = account;
-                shell.PassWord = Password;
-                shell.LoginCommand.Execute(null);
-            });
-            WaitUntil(() => shell.IsLoginSuccessful || !string.IsNullOrEmpty(shell.ErrorMessage), 60);
-            Assert.Equal(string.Empty, shell.ErrorMessage ?? string.Empty);
-            user = account;
-            return shell;
+                if (shell != null)
+                    return shell;
+                string account = NewAccount();
+                ShellViewModel signingIn = OnUi(() => ShellViewModel.Instance(new string[0]));
+                OnUi(() =>
+                {
+                    signingIn.UserName = account;
+                    signingIn.PassWord = Password;
+                    signingIn.LoginCommand.Execute(null);
+                });
+                WaitUntil(() => signingIn.IsLoginSuccessful || !string.IsNullOrEmpty(signingIn.ErrorMessage), 60);
+                Assert.Equal(string.Empty, signingIn.ErrorMessage ?? string.Empty);
+                User = account;
+                return shell = signingIn;
+            }
         }
 
         public void Dispose()

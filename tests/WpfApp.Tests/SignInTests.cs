@@ -17,8 +17,8 @@ namespace WpfApp.Tests
         [Fact]
         public void Signing_in_with_the_accounts_password_opens_the_backup_screen()
         {
-            string user;
-            ShellViewModel shell = app.SignIn(out user);
+            ShellViewModel shell = app.Shell;
+            string user = app.User;
             Assert.True(shell.IsLoginSuccessful);
             Assert.True(shell.IsBackupGridVisible);
             // What the service and the other programs read: the account signed in on this profile.
