@@ -18,8 +18,17 @@ namespace VmwareBackup
     {
         NONE,
         ESXI,
-        VCENTER
-
+        VCENTER,
+        // The names the WPF client's VMware screens give the same values.
+        Unknown = NONE,
+        DEFAULT = NONE,
+        ESX = ESXI,
+        Esx = ESXI,
+        Vcenter = VCENTER,
+        // Also named there: the login saved from the restore screen's backup step, and the
+        // value a caller sets before GetVmwareServiceInsance answers the host type.
+        BACKUP = 3,
+        VMWARE = 4
     }
 
     public partial class VmwareStreamingClient

@@ -8,6 +8,11 @@ namespace TreeControls.Tree
     /// Fills a tree list: the children of a node (handed to the list with SetChildren when they
     /// are ready), whether a node can have children, and whether a path was checked before.
     /// </summary>
+    /// <summary>
+    /// Whether the item at a path was checked before the listing (null: nothing remembered).
+    /// </summary>
+    public delegate bool? IItemPreviouslyChecked(string nodeLocation);
+
     public interface ITreeModel
     {
         void GetChildren(object parent, TreeList treeList, bool allowAddElement);

@@ -45,6 +45,11 @@ namespace TreeControls.Tree
         /// </summary>
         public object Tag { get; set; }
 
+        /// <summary>
+        /// The item is a part of a large file kept in parts (or a folder holding such parts).
+        /// </summary>
+        public bool IsFilePart { get; set; }
+
         public override string ToString()
         {
             return Name;

@@ -136,6 +136,23 @@ namespace TreeControls.Tree
                 child.SetIsChecked(previouslyChecked ?? (model != null ? model.IsItemPreviouslyChecked(child.Tag.FullPath) : false), updateChildren, updateParent);
         }
 
+        /// <summary>
+        /// Makes the items the children of parent (a node, else the root), each checked as
+        /// previouslyChecked answers for its path (the parent's mark when it answers nothing).
+        /// </summary>
+        public void UpdateChildStatus(object parent, IEnumerable<TreeDetails> items, IItemPreviouslyChecked previouslyChecked, bool updateChildren, bool updateParent)
+        {
+            TreeNode parentNode = parent as TreeNode ?? Root;
+            ClearChildren(parentNode);
+            foreach (TreeDetails item in items)
+            {
+                bool? remembered = previouslyChecked?.Invoke(item.FullPath);
+                AddNode(parentNode, item, remembered ?? parentNode.IsChecked == true);
+            }
+            OperationStatus = OperationStatus.ItemsAvailable;
+            TreelistLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
         private void AddNode(TreeNode parent, TreeDetails item, bool isChecked)
         {
             TreeNode node = new TreeNode(this, parent, item);

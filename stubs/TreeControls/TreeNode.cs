@@ -80,6 +80,23 @@ namespace TreeControls.Tree
             }
         }
 
+        /// <summary>
+        /// The check mark itself, set without passing it to children or parents.
+        /// </summary>
+        public bool? _isChecked
+        {
+            get { return isChecked; }
+            set { isChecked = value; }
+        }
+
+        /// <summary>
+        /// Opens or closes the node; a node already asked for its children is not asked again.
+        /// </summary>
+        public void AssignIsExpanded(bool value)
+        {
+            IsExpanded = value;
+        }
+
         public bool? IsChecked
         {
             get { return isChecked; }

@@ -347,6 +347,8 @@ namespace GarviNix.Utility
             public bool stringencodepswd;
             public bool stringencodekey;
             public bool stringencodersynckey;                                              //string encode rsync key
+            public bool stringencodeuname;                                                 //string encode user name
+            public bool getsessionID;                                                      //session id of a restore
             public bool snapshots;
             public bool exists;
             public bool download;

@@ -5,7 +5,7 @@ namespace BriveDor.Properties
     /// <summary>
     /// Texts of the view models, from the message table.
     /// </summary>
-    public static class Resources
+    public static partial class Resources
     {
         public static string CACHE_FOLDER_SELECTION_DIALOG_TITLE
         {

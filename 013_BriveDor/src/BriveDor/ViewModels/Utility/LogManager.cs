@@ -8,7 +8,7 @@ namespace BriveDor.ViewModels.Utility
     /// <summary>
     /// Reads the session logs of backups and restores.
     /// </summary>
-    public class LogManager
+    public partial class LogManager
     {
         public static LogManager Instance { get; } = new LogManager();
 

@@ -11,7 +11,6 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
     using BriveDor.ViewModels.ServerBackup.CommonControls;
     using BriveDor.ViewModels.Utility;
     using BriveDor.ViewModels.ViewModelServices;
-    using BriveDor.Views.CommonControls;
     using BriveDor.Views.Windows;
     using BriveDor.Views.Windows.Restore;
     using IDUserControlLib.ViewModels;

@@ -1,7 +1,6 @@
 using GarviNix.AdvanceBackup.HyperV;
 using GarviNix.Utility;
 using BriveDor.Models;
-using BriveDor.Models.DTO;
 using BriveDor.Properties;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
@@ -9,7 +8,6 @@ using BriveDor.ViewModels.ServerBackup.VMWare;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using BriveDor.Views;
-using BriveDor.Views.ServerBackup_Views.Hyperv;
 using IDUserControlLib;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;

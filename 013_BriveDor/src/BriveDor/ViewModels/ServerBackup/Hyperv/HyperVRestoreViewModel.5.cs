@@ -1,7 +1,6 @@
 using Client.Utility;
 using GarviNix.TCP;
 using GarviNix.Utility;
-using BriveDor.Models.ServerBackup.Hyperv;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Restore;
@@ -27,7 +26,7 @@ using System.Windows;
 using TreeControls.Tree;
 using System.Windows.Input;
 using System.Globalization;
-using BriveDor.Models.ServerBackup.Oracle;
+using static BriveDor.ViewModels.ServerBackup.VMWare.VMwareRestoreViewModel;
 
 namespace BriveDor.ViewModels.ServerBackup.Hyperv
 {
@@ -315,7 +314,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
         /// <returns></returns>
         public async Task<ObservableCollection<ComboBoxItemDeviceID>> GetDeviceList()
         {
-            if (RestoreTreeType == Models.EBackupRestoreType.Online)
+            if (RestoreTreeType == AuthListType.OnlineTreeview)
             {
                 return await GetOnlineDevicelist();
             }
@@ -451,189 +450,6 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
         public bool IsNodeExpanded()
         {
             return false;
-        }
-
-        /// <summary>
-        /// It is used to start the restore process
-        /// </summary>
-        internal async Task RestoreNow()
-        {
-            try
-            {
-                StreamingRestoreInterface restoreInterface = new StreamingRestoreInterface();
-                HyperVBackupInterface backupInterface = new HyperVBackupInterface();
-                backupInterface.SelectedVMNames = SelectedVMs?.Select(v => v.GridEntryName)?.ToList() ?? new System.Collections.Generic.List<string>();
-
-                RestoreType restoreType = IsHyperManagerRestoreSelected ? RestoreType.FromCloudHyperVManager : RestoreType.FromLocalHyperVManager;
-                EVSCmdType BkpType = EVSCmdType.Hyperv;
-
-                string expectedSessionID;
-
-                if (ViewModelService.Instance.IsRestoreFromLocal)
-                {
-                    SelectedVMs = VMDetails.Where(v => v.IsVMSelected).ToList();
-                    if (SelectedVMs.Count == 0)
-                    {
-                        BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("SELECT_A_VM"), PopupType.Information, WindowType.Warning);
-                        IsLocalVMRestoreRestoreErrorVisible = true;
-                        return;
-                    }
-
-                    restoreType = RestoreType.FromLocalHyperVManager;
-                    StreamingExpressRestore = IsExpressRestore();
-                    // The suffix "6" is appended for local restores and "2" for cloud restores to
-                    // form the expected session ID.
-                    expectedSessionID = ViewModelService.Instance.iRestoresessionID.ToString() + "6";
-                }
-                else
-                {
-                    SelectedVMs = VMDetails.Where(v => v.IsVMSelected).ToList();
-                    // A cloud restore needs both selected VMs and a non-empty snapshot selection.
-                    // The snapshot tree belongs to the freshly created backupInterface.
-                    if (SelectedVMs.Count == 0 || backupInterface.SnapshotTree == null || backupInterface.SnapshotTree.SelectedNodeList == null || backupInterface.SnapshotTree.SelectedNodeList?.Count == 0)
-                    {
-                        BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("SELECT_VIRTUAL_MACHINE_SNAPSHOT"), PopupType.Information, WindowType.Warning);
-                        IsServerCloudVMRestoreToCloudRestoreErrorVisible = true;
-                        return;
-                    }
-
-                    restoreType = RestoreType.FromCloudHyperVManager;
-                    StreamingExpressRestore = IsExpressRestore();
-
-                    expectedSessionID = ViewModelService.Instance.iRestoresessionID.ToString() + "2";
-                    IsRestoreFromCloud = true;
-                }
-
-                // Error banners from an earlier attempt are cleared only in the mode where they no
-                // longer apply.
-                if (IsServerCloudVMRestoreToCloudRestoreErrorVisible && IsStreamingExpressRestore)
-                {
-                    IsServerCloudVMRestoreToCloudRestoreErrorVisible = false;
-                }
-
-                if (IsLocalVMRestoreRestoreErrorVisible && !IsStreamingExpressRestore)
-                {
-                    IsLocalVMRestoreRestoreErrorVisible = false;
-                }
-
-                RestoreDetails.RestoreType = RestoreType;
-                RestoreDetails.EVSCmdType = BkpType;
-                // The restore mode follows the local/cloud flag, while the EVS type mode takes the
-                // restore type chosen above.
-                RestoreDetails.RestoreMode = ViewModelService.Instance.IsRestoreFromLocal ? RestoreMode.HyperVLocalVM : RestoreMode.HyperVCloudVM;XmlExtensions.BackupDetails.EVSTypeMode = restoreType;
-                ServerBackupRestoreModel serverRestoreModel = DalServerBackupRestore.GetServerBackupRestoreModel(restoreType);
-
-                if (StreamingExpressRestore)
-                {
-                    swStopWatch = new Stopwatch();
-                }
-
-                string backupParameters = getBackUpParameters(ref restoreInterface);
-                IsHyperVRestoreButtonEnabled = false;
-
-                IsStreamingBackupProcessAlreadyRunning();
-                BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(true, LocalizationUtility.GetLocalizationString("RESTORE_START"));
-
-                BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.FileReplace = serverRestoreModel.RestoreSettingsModel.FileRestore.FileReplace.Replace(RestoreModel.RestoreVerbsName);
-                BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.DirStructure = serverRestoreModel.RestoreSettingsModel.FileRestore.DirStructure.Replace(RestoreModel.RestoreVerbsDirStructure);
-                // The engine's exit code decides what follows. Zero and the listed non-fatal codes
-                // go on to request the restore sets, -1 means the engine could not start, and any
-                // other code is reported as corrupted.
-                restoreInterface.RestorePCContents(backupParameters, RestoreType.FromLocalHyperVManager);
-
-                if (TCPClientOperations.Instance.TCPCommunicationStatus && (restoreInterface.iExitCode == 0 || restoreInterface.iExitCode == (int)ErrorCodes.NoFailedItems || restoreInterface.iExitCode == (int)ErrorCodes.JobTerminatedByUser || restoreInterface.iExitCode == (int)ErrorCodes.DuplicateJobMessage || restoreInterface.iExitCode == (int)ErrorCodes.SnapshotDoesNotExist || restoreInterface.iExitCode == (int)ErrorCodes.CryptoKeyNotSetOnEngine || restoreInterface.iExitCode == (int)ErrorCodes.PasswordManuallyEntered))
-                {
-                    // If a streaming process is already running, this run stops here with the
-                    // button enabled again and no event subscriptions.
-                    if (IsStreamingBackupProcessAlreadyRunning())
-                    {
-                        IsHyperVRestoreButtonEnabled = true;
-                        return;
-                    }
-                    string dataSourceVM = BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreFromLocal ? serverRestoreModel.RestoreSettingsModel.DatabaseRestore.RestoreFromOtherVM : serverRestoreModel.RestoreSettingsModel.DatabaseRestore.RestoreFromCloudVM;
-                    try
-                    {
-                        var jsonStringTask = TCPClientOperations.Instance.SendAndReceiveMessageAsync(XmlDataFormationForEVS.RestoreSetDataRequest(serverRestoreModel), dataSourceVM, serverRestoreModel, TCPMessageEncryption.Required, TCPMessageCompression.NotRequired);
-
-                        // The restore-set request is abandoned after ServerRestoreSetDataTimeout
-                        // seconds. The task itself is not cancelled, but its late result is
-                        // ignored.
-                        if (await Task.WhenAny(jsonStringTask, Task.Delay(StartupServices.startUpSettings.Default.ServerRestoreSetDataTimeout * 1000)) == jsonStringTask)
-                        {
-                            var responseData = await jsonStringTask;
-                            List<RestoreVMSetDataResponseModel> restoreVMSetDataResponse = JsonConvert.DeserializeObject<List<RestoreVMSetDataResponseModel>>(responseData);
-
-                            // A null deserialization result, for example from a "null" response,
-                            // counts as a failed restore.
-                            if (restoreVMSetDataResponse == null)
-                            {
-                                BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("HYPERV_RESTORE_FAILED"), PopupType.Error, WindowType.Danger);
-                                BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
-                                IsHyperVRestoreButtonEnabled = true;
-                                return;
-                            }
-
-                            if (!IsStreamingBackupProcessAlreadyRunning())
-                            {
-                                IsRestoreProgressTabVisible = true;
-                            }
-
-                            // Progress and completion handlers are attached only after a valid
-                            // response. RestoreCompletedMessageReceived detaches both, so each
-                            // restore subscribes exactly once.
-                            TCPClientOperations.Instance.RestoreProgressResponseReceived += RestoreProgressResponseReceived;
-                            TCPClientOperations.Instance.RestoreCompletedMessageReceived += RestoreCompletedMessageReceived;
-                            IsRestoreGridEnabled = false;
-                            LogRestoreDetailsToFile();
-                        }
-                        else
-                        {
-                            ObjUtil.Write_UITrace("Timeout while retrieving the Restore Sets");
-                            BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
-                            BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("HYPERV_RESTORE_FAILED"), PopupType.Error, WindowType.Warning);
-                            IsHyperVRestoreButtonEnabled = true;
-                            ResetViewForFailedRestore();
-                            return;
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        ObjUtil.Write_UITrace("Error While retrieveing the JSON: " + ex.Message);
-                        BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
-                        BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("HYPERV_RESTORE_FAILED"), PopupType.Error, WindowType.Warning);
-                        IsHyperVRestoreButtonEnabled = true;
-                        return;
-                    }
-                }
-                else if (!TCPClientOperations.Instance.TCPCommunicationStatus)
-                {
-                    ObjUtil.Write_UITrace("TCP Communication was not established with EVS service.");
-                    BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("EVS_FAILED_COMMUNICATION_STATUS"), PopupType.Error, WindowType.Danger);
-                    BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
-                    IsHyperVRestoreButtonEnabled = true;
-                    return;
-                }
-                else if (TCPClientOperations.Instance.TCPCommunicationStatus && restoreInterface.iExitCode == -1)
-                {
-                    //If EVS already in progress or any other issues then it will be -1
-                    ObjUtil.Write_UITrace("EVS is not able to start backup. Please contact BriveDor support team.");
-                    BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("EVS_STREAMING_BACKUP_ERROR"), PopupType.Error, WindowType.Danger);
-                    BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
-                    IsHyperVRestoreButtonEnabled = true;
-                    return;
-                }
-                else if (TCPClientOperations.Instance.TCPCommunicationStatus && restoreInterface.iExitCode != 0)
-                {
-                    string popupText = LocalizationUtility.GetLocalizationString("EVS_BACKUP_CORRUPTED") + " " + LocalizationUtility.GetLocalizationString("EVS_CONTACT_CUSTOMER_SUPPORT");
-                    ObjUtil.Write_UITrace(popupText);
-                    BriveDorMessageBoxForm.Show(popupText, PopupType.Error, WindowType.Danger);
-                    BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
-                    IsHyperVRestoreButtonEnabled = true;
-
-                    return;
-                }
-            }
-            catch (System.Exception objEx) { ObjUtil.Write_UITrace("Error in HyperVRestoreViewModel.Restore: " + objEx.Message); }
         }
 
         /// <summary>

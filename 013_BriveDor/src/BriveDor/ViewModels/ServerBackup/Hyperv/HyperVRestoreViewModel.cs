@@ -4,6 +4,7 @@ using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Restore;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.Utility;
+using BriveDor.ViewModels.ServerBackup.VMWare;
 using BriveDor.Views.Windows.Server_Backup.HyperV;
 using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.MessageBoxServices;
@@ -139,10 +140,8 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
 
         public RelayCommand HelpCommand { get; private set; }
 
-        public delegate void SnapShotViewHandler();
         public event SnapShotViewHandler SnapShotViewClosed;
         public event SnapShotViewHandler SnapShotViewOpened;
-        public delegate void GridViewColumnWidthHandler(double treeViewColWidth, double tableViewColWidth);
         public event GridViewColumnWidthHandler GridViewColumnWidth;
 
         public BriveDor.ViewModels.ServerBackup.CommonControls.ServerBackupProgressViewModel HyperVRestoreProgressInstance
@@ -209,7 +208,6 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
         /// </summary>
         public bool IsSelectedVMsQuerying => _activeSearchCount > 0;
 
-        public delegate void GridViewResetHandler();
         public event GridViewResetHandler GridViewReset;
         public RelayCommand SnapShotsCommand { get; set; }
         public RelayCommand BackupSetFileBrowserCommand { get; set; }
@@ -911,10 +909,8 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
         public BriveDor.ViewModels.EVSOperations.AuthListType RestoreType { get; set; }
 
         SynchronizationContext uiContext;
-        public delegate void IsRestoreTreeLoadComplete(object sender, bool success);
         public event IsRestoreTreeLoadComplete IsRestoreTreeLoadCompleted;
 
-        public delegate void IsRestoreTreeAnyItemIsChecked(object sender, bool status);
         public event IsRestoreTreeAnyItemIsChecked IsRestoreTreeAnyItemIsCheckedEvent; 
 
         public TreeList _treeList1;

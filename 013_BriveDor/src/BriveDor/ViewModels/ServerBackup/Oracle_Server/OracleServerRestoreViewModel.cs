@@ -18,13 +18,11 @@ using IDUserControlLib.ViewModels.Utility;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.ViewModelServices;
-using BriveDor.Views.ServerBackup;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GarviNix.TCP;
 using System.Management;
 using BriveDor.Models;
-using BriveDor.Models.TreeData;
 using BriveDor.Models.ServerBackup.Oracle_Server;
 
 namespace BriveDor.ViewModels.ServerBackup.Oracle_Server

@@ -255,7 +255,6 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         public bool MachineChangeDueToRefresh { get; set; }
 
         public event GridViewResetHandler GridViewReset;
-        public delegate void GridViewResetHandler(object sender, string Discription);
         public RelayCommand SnapShotsCommand { get; set; }
         /// <summary>
         /// The watermark is forced hidden while the tree is loading, whatever value is assigned.
@@ -280,10 +279,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         }
 
         public event IsRestoreTreeLoadComplete IsRestoreTreeLoadCompleted;
-        public delegate void IsRestoreTreeLoadComplete();
 
         public event IsRestoreTreeAnyItemIsChecked IsRestoreTreeAnyItemIsCheckedEvent;
-        public delegate void IsRestoreTreeAnyItemIsChecked();
 
         public AuthListType RestoreType { get; set; }
 

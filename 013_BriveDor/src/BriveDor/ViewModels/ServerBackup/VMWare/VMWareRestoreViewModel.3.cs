@@ -28,7 +28,6 @@ using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
-using BriveDorModels.ServerBackup.VMware;
 using IDUserControlLib;
 using IDUserControlLib.ViewModels;
 using IDUserControlLib.ViewModels.Commands;

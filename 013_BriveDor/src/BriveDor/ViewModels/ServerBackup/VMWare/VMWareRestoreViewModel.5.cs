@@ -2,6 +2,7 @@ using GarviNix.Utility;
 
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
+using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ViewModelServices;
 
 using IDUserControlLib.ViewModels.MessageBoxServices;

@@ -35,7 +35,6 @@ using IDUserControlLib.ViewModels.MessageBoxServices;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.Restore;
 using HypervBackup;
-using Vim2019Service25;
 using IDUserControlLib.ViewModels.FolderSelection;
 using LocalizationUtility = IDUserControlLib.ViewModels.Utility.LocalizationUtility;
 using RelayCommand = IDUserControlLib.ViewModels.Commands.RelayCommand;
@@ -2303,7 +2302,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
 		/// entry, then writes one encrypted line per dictionary entry. An explicit serverType takes
 		/// precedence over the vCenter checkbox.
 		/// </summary>
-		public void SaveVMWareLoginDetails(VMwareBackup.VMWARETYPE serverType = VMwareBackup.VMWARETYPE.DEFAULT)
+		public void SaveVMWareLoginDetails(VmwareBackup.VMWARETYPE serverType = VmwareBackup.VMWARETYPE.DEFAULT)
 		{
 			string AppendString = string.Empty;
 			string IPAdress = string.Empty;

@@ -28,7 +28,6 @@ using System.Net.NetworkInformation;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using static VmwareBackup.VmwareStreamingClient;
 using System.Net.Sockets;
-using VMware.Vim;
 using System.Threading;
 using System.Globalization;
 

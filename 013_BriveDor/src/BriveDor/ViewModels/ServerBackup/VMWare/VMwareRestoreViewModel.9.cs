@@ -21,7 +21,6 @@ using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using System.Data.SqlTypes;
-using BriveDorModels.Enums;
 using VmwareBackup;
 
 namespace BriveDor.ViewModels.ServerBackup.VMWare

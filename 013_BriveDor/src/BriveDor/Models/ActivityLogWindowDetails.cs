@@ -1,0 +1,4 @@
+namespace BriveDorModels.ActivityLog
+{
+    public class ActivityLogWindowDetails {}
+}

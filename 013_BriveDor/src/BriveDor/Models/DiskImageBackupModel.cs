@@ -1,0 +1,6 @@
+namespace BriveDorModels.DiskImage
+{
+    public class DiskImageBackupModel {}
+    public class DiskImgListViewDetails {}
+    public class SystemImgListViewDetails {}
+}

@@ -1,0 +1,4 @@
+namespace BriveDor.ViewModels.ServerBackup.BrickExchange
+{
+    public class ExchangeBrickLevelModel {}
+}

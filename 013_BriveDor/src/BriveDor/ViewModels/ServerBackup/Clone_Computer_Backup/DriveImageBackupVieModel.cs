@@ -1,0 +1,4 @@
+namespace BriveDor.ViewModels.ServerBackup.Clone_Computer_Backup
+{
+    public class DriveImageBackupVieModel : BriveDor.ViewModels.BaseViewModels.BaseViewModel {}
+}

@@ -1,0 +1,4 @@
+namespace BriveDor.ViewModels.ServerBackup.CommonControls
+{
+    public class EncryptionComboBoxitem {}
+}

@@ -1,0 +1,5 @@
+namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
+{
+    public class MSEXchangeServerDatabaseDetails {}
+    public class ExchangeParserResponse {}
+}

@@ -1,0 +1,4 @@
+namespace BriveDor.ViewModels.ServerBackup.Hyperv
+{
+    public class HyperVVMDBDetails {}
+}

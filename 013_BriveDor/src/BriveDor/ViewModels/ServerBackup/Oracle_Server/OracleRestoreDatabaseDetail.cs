@@ -1,0 +1,4 @@
+namespace BriveDor.Models.ServerBackup.Oracle_Server
+{
+    public class OracleRestoreDatabaseDetail {}
+}

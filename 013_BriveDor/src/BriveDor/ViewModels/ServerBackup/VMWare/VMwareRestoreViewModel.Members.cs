@@ -1,0 +1,12 @@
+using TreeControls.Tree;
+
+namespace BriveDor.ViewModels.ServerBackup.VMWare
+{
+    public partial class VMwareRestoreViewModel
+    {
+        public void GetChildren(object parent, TreeList treeList, bool allowAddElement)
+        {
+            // TODO
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace BriveDor.Views.Windows.Server_Backup.HyperV
+{
+    public class HyperVRestoreWindow : System.Windows.Window {}
+}
