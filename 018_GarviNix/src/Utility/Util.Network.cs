@@ -452,9 +452,18 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
+        /// Free bytes where path lies; 0 when it cannot be read.
+        /// </summary>
+        public static ulong GetDriveFreeSpace(string path)
+        {
+            long free = FreeSpaceOf(path);
+            return free < 0 ? 0 : (ulong)free;
+        }
+
+        /// <summary>
         /// Free bytes where path lies; -1 when it cannot be read.
         /// </summary>
-        public static long GetDriveFreeSpace(string path)
+        private static long FreeSpaceOf(string path)
         {
             ulong free = 0, total = 0, totalFree = 0;
             return GetDiskFreeSpaceEx(path, ref free, ref total, ref totalFree) ? (long)free : -1;
@@ -488,7 +497,7 @@ namespace GarviNix.Utility
         /// </summary>
         public long GetExpressFreeSpace(string path, string userName, List<string> sourceDrives)
         {
-            return GetDriveFreeSpace(path);
+            return FreeSpaceOf(path);
         }
 
         /// <summary>
@@ -496,7 +505,7 @@ namespace GarviNix.Utility
         /// </summary>
         public bool CheckDiskSpace(string userName, string destination)
         {
-            long free = GetDriveFreeSpace(destination);
+            long free = FreeSpaceOf(destination);
             return free < 0 || free > 100L * 1024 * 1024;
         }
 
