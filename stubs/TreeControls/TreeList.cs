@@ -98,6 +98,14 @@ namespace TreeControls.Tree
             TreelistLoaded?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// SetChildren for a parent given as the model received it (a node, else the root).
+        /// </summary>
+        public void SetChildren(object parent, IEnumerable<TreeDetails> items, bool keepExisting)
+        {
+            SetChildren(parent as TreeNode, items, keepExisting);
+        }
+
         public void AddChildren(TreeNode parent, IEnumerable<TreeDetails> items)
         {
             SetChildren(parent, items, true);

@@ -9,7 +9,7 @@ namespace GarviNix.AppResource
     /// rather than at run time. The class has no state and no methods; it only groups the
     /// constants.
     /// </summary>
-    public class LocalizationKeys
+    public partial class LocalizationKeys
     {
         /// <summary>
         /// These are const fields, so the compiler copies each string into every assembly that uses

@@ -409,6 +409,24 @@ namespace GarviNix.Utility
         public const long FAST_RESTORE_DEFAULT_DB_SIZE = 1073741824;
         #endregion
 
+        #region Separators the server backup screens build paths and texts with
+        public const string BACK_SLASH = "\\";
+        /// <summary>The separator of a VMware tree path (host\vm\disk).</summary>
+        public const string DOUBLE_BACKSLASH = "\\";
+        public const string COLON = ":";
+        public const string SPACE = " ";
+        public const string WHITE_SPACE = " ";
+        public const string STAR_DOT_STAR = "*.*";
+        /// <summary>
+        /// Separators of the VMware backup set's viminfo.ini: the older sets join names with "#"
+        /// and "-", those written with New_power=yes with the control characters 0x06 and 0x07.
+        /// </summary>
+        public const string SEPERATOR_OLD_POWER = "#";
+        public const string SEPERATOR_OLD_POWER_HYPEN = "-";
+        public const char SEPERATOR_NEW_POWER = '\u0006';
+        public const char SEPERATOR_NEW_POWER_HYPEN = '\u0007';
+        #endregion
+
     }
     #endregion
 }

@@ -422,11 +422,23 @@ namespace GarviNix.Utility
             List<VMListDetails> result = new List<VMListDetails>();
             int count;
             int.TryParse(settings["vmcount"] as string, out count);
+            Func<string, string> setting = key => settings[key] as string ?? string.Empty;
+            VMServerDetails server = new VMServerDetails
+            {
+                Server = setting("Server"),
+                Port = setting("Port"),
+                Username = setting("Username"),
+                Password = setting("Password").Trim('"'),
+                BackupPath = setting("BackupPath"),
+                LoginType = setting("LoginType"),
+                VMVersion = setting("VMVersion")
+            };
             for (int i = 1; i <= count; i++)
             {
                 Func<string, string> get = key => settings["vm" + i + "_" + key] as string ?? string.Empty;
                 result.Add(new VMListDetails
                 {
+                    VMServerDetails = server,
                     VMDataCentre = get("datacentre"),
                     VMIP = get("ip"),
                     VMName = get("name"),
@@ -442,6 +454,8 @@ namespace GarviNix.Utility
         /// </summary>
         public struct VMListDetails
         {
+            /// <summary>The set's server, its login (password encrypted) and backup path.</summary>
+            public VMServerDetails VMServerDetails { get; set; }
             public string VMDataCentre { get; set; }
             public string VMIP { get; set; }
             public string VMName { get; set; }

@@ -29,6 +29,10 @@ namespace GarviNix.AdvanceBackup.Office365
         public static string strAppDataPath { get; set; }
         public static string strExePath { get; set; }
 
+        /// <summary>The mails of the running local restore, and how many of them are written.</summary>
+        public int totalRestoreMailCount;
+        public int restoredMailCount;
+
         public Office365Util()
         { }
 
@@ -203,6 +207,13 @@ namespace GarviNix.AdvanceBackup.Office365
                     else if (strRestoreMode.Trim().ToLowerInvariant() == "RestoreToLocal".Trim().ToLowerInvariant())
                     {
                         objUtil.Write_Trace("Started Office365 Local Restore to the path: " + strBackupFilePath);
+                        restoredMailCount = 0;
+                        totalRestoreMailCount = 0;
+                        foreach (string filename in lstOFLFiles)
+                        {
+                            using (ZipFile zip = ZipFile.Read(filename))
+                                totalRestoreMailCount += zip.Count;
+                        }
                         foreach (string filename in lstOFLFiles)
                         {
                             objUtil.Write_Trace("Office365 Local Restore: Extracting - " + filename + " to the path: " + strBackupFilePath);
@@ -219,6 +230,7 @@ namespace GarviNix.AdvanceBackup.Office365
                                         if (IsEntryInsideFolder(strBackupFilePath, e1.FileName))
                                         {
                                             e1.Extract(strBackupFilePath, ExtractExistingFileAction.OverwriteSilently);
+                                            restoredMailCount++;
                                         }
                                         else
                                         {

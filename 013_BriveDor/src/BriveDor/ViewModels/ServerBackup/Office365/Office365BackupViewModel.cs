@@ -1,5 +1,6 @@
 using GarviNix;
 using GarviNix.AppResource;
+using AppMessages = GarviNix.AppResource.LocalizationKeys;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;

@@ -16,6 +16,7 @@ using System.Windows.Shell;
 using GarviNix;
 using GarviNix.AdvanceBackup.SQL;
 using VMwareBackup = VmwareBackup.VmwareStreamingClient;
+using AttributeDetails = Client.Utility.AttributeDetails;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using BriveDor.ViewModels;

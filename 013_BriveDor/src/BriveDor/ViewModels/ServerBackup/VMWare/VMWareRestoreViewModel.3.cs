@@ -34,6 +34,7 @@ using IDUserControlLib.ViewModels.Commands;
 using IDUserControlLib.ViewModels.FolderSelection;
 using IDUserControlLib.ViewModels.MessageBoxServices;
 using IDUserControlLib.ViewModels.Utility;
+using AttributeDetails = Client.Utility.AttributeDetails;
 
 namespace BriveDor.ViewModels.ServerBackup.VMWare
 {
@@ -537,7 +538,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
 
                 try
                 {
-                    var task = GetOnlineDevicelist();
+                    var task = RestorePCDetails();
                     // ConfigureAwait(false) means the code after it can run on a pool thread, so
                     // the collection is set through the dispatcher.
                     machines = await task.ConfigureAwait(false);

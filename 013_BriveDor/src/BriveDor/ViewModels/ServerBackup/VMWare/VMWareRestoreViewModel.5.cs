@@ -130,7 +130,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
 
                         StopRestoreTransfer(false);
-                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.RestoreNow());
+                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.StartRestore());
                     }
 
                     else if (IsVirtualDiskRestoreSelected)
@@ -174,7 +174,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
 
                         StopRestoreTransfer(false);
-                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.RestoreNow());
+                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.StartRestore());
                     }
                 }
                 else if (!IsRestoreFromCloud)

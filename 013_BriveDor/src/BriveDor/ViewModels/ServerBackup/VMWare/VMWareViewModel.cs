@@ -22,6 +22,7 @@ using GarviNix;
 using BriveDor.ViewModels.Settings;
 using TreeControls.Tree;
 using VmwareBackup;
+using AttributeDetails = Client.Utility.AttributeDetails;
 
 using IDUserControlLib.ViewModels;
 using IDUserControlLib.Views.Windows.NetworkPathBox;
@@ -340,7 +341,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
 		/// elapsed for 200 of 1000 bytes gives 40/200*800 = 160 s. A zero completed size throws a
 		/// divide-by-zero inside the try, so the method then returns 0.
 		/// </summary>
-		static decimal CalculateEstimatedTime(string strTotalSize, string strCompletedSize, TimeSpan ts)
+		internal static decimal CalculateEstimatedTime(string strTotalSize, string strCompletedSize, TimeSpan ts)
         {
             decimal estTimeInSeconds = 0;
             try
@@ -1013,7 +1014,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         /// <summary>
         /// A value of "3" in the terminate file means cancel. Read errors count as not cancelled.
         /// </summary>
-        private bool CheckForRestoreCancel()
+        internal bool CheckForRestoreCancel()
         {
             try
             {

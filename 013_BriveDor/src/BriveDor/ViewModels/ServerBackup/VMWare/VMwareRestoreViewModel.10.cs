@@ -624,7 +624,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
             // Only the restore tree view has an online device list; other views get an empty list.
             if (RestoreTreeType == AuthListType.RestoreTreeview)
             {
-                return await GetOnlineDevicelist();
+                return await RestorePCDetails();
             }
             return new ObservableCollection<ComboBoxItemDeviceID>();
         }

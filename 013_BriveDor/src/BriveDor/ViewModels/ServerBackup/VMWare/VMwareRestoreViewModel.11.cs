@@ -20,6 +20,7 @@ using System.Windows;
 using System.Windows.Controls;
 using VmwareBackup;
 using TreeControls.Tree;
+using Search = BriveDor.ViewModels.EVSOperations.Search;
 namespace BriveDor.ViewModels.ServerBackup.VMWare
 {
     public partial class VMwareRestoreViewModel : BaseViewModel, ITreeModel

@@ -1,6 +1,7 @@
 #region Namespaces
 
 using Client;
+using ClientEVSOperations = Client.ClientEVSOperations;
 using GarviNix;
 using GarviNix.Utility;
 using BriveDor.ViewModels.BaseViewModels;

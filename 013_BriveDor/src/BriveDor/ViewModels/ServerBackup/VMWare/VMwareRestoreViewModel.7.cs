@@ -2,6 +2,7 @@ using AdvanceBackup;
 using GarviNix;
 using GarviNix.TCP;
 using GarviNix.Utility;
+using GarviNix.Logging;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;

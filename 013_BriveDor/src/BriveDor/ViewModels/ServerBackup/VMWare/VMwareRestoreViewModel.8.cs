@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GarviNix.Utility;
+using GarviNix.AppResource;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Restore;
@@ -104,7 +105,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                                 catch { }
                                 ts = swStopWatch.Elapsed;
                                 string strElapstime = String.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
-                                estimatedts = TimeSpan.FromSeconds(Convert.ToDouble(CalculateEstimatedTime(vmSize.ToString(), CVMDKsize.ToString(), ts)));
+                                estimatedts = TimeSpan.FromSeconds(Convert.ToDouble(VMWareViewModel.CalculateEstimatedTime(vmSize.ToString(), CVMDKsize.ToString(), ts)));
                                 string strESttimelit = String.Format("{0:00}:{1:00}:{2:00}", estimatedts.Hours, estimatedts.Minutes, estimatedts.Seconds);
                                 try
                                 {
@@ -195,7 +196,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                     try
                     {
                         _isVMDKSuccessfull = true;
-                        if (CheckForRestoreCancel())
+                        if (VMWareViewModel.Instance.CheckForRestoreCancel())
                         {
                             bgwVMwareRestore.CancelAsync();
                             break;
@@ -406,7 +407,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
 
                             //RValues  : Updationg restore set backup.ini file
                             string sourceFile = System.IO.Path.Combine(Util.GetAppDataPath(), ApplicationConstants.IBCOMMON, GarviNixConstants.BKUPINI_PREFIX + GarviNixConstants.UNDERSCORE + strOrgVmName + ApplicationConstants.TEXT);
-                            RestoreBackupIni(sourceFile, Success_Message);
+                            VMWareViewModel.Instance.RestoreBackupIni(sourceFile, Success_Message);
 
 
                         }
@@ -416,7 +417,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
 
                         string sourceFilePath = System.IO.Path.Combine(Util.GetAppDataPath(), ApplicationConstants.IBCOMMON, GarviNixConstants.BKUPINI_PREFIX + GarviNixConstants.UNDERSCORE + strOrgVmName + ApplicationConstants.TEXT);
-                        RestoreBackupIni(sourceFilePath, Success_Message);
+                        VMWareViewModel.Instance.RestoreBackupIni(sourceFilePath, Success_Message);
                     }
                     catch (Exception ex)
                     {
