@@ -1,5 +1,6 @@
-// Stand-in for the product's native ExchangeAPI64.dll and ExchangeRestore64.dll (not their code):
-// the entry points the helper calls, in managed code, written from their callers. A backup copies a
+// Stand-in for the product's native ExchangeAPI64.dll, ExchangeRestore64.dll and (for the WPF
+// client) ExchangeAPI.dll (not their code): the entry points the callers use, in managed code,
+// written from their callers. A backup copies a
 // database's EDB out of the shadow copy into <backup>\<database>\ and its logs into
 // <backup>\<database>\Log Files\; a restore copies them back to the paths ExchBackupINI.ini holds
 // for the database (drive letters are the Exchange stand-in's volumes).
@@ -92,6 +93,56 @@ namespace ExchangeStandIn
             {
                 return false;
             }
+        }
+
+        // ExchangeAPI.dll (the WPF client's Exchange screens): which Exchange is installed, and the
+        // backup API of Exchange 2003 and 2007, which an Exchange 2010 server does not have.
+
+        /// <summary>2010 when the stand-in server is installed (its setup key), else 0.</summary>
+        public static long IsExchangeInstalled()
+        {
+            return Organization.InstalledRoot() != null ? 2010 : 0;
+        }
+
+        public static bool LoadExchangeDll()
+        {
+            return IsExchangeInstalled() != 0;
+        }
+
+        public static bool FreeExchangeDll()
+        {
+            return true;
+        }
+
+        public static bool SetPrivilegeBkp()
+        {
+            return true;
+        }
+
+        public static bool ReleasePrivilege()
+        {
+            return true;
+        }
+
+        /// <summary>Exchange 2003/2007 backup API calls: not registered on an Exchange 2010 server (non-zero error).</summary>
+        public static long GetServerName(string wszServername)
+        {
+            return 1;
+        }
+
+        public static long GetBackupRestoreRegistered(string wszServername, string wszRegisterApps)
+        {
+            return 1;
+        }
+
+        public static long GetInstanceNames(string wszServername, string wszAnnotation, string wszInstancenames)
+        {
+            return 1;
+        }
+
+        public static long GetDatabaseDisplaynames(string wszServername, string wszAnnotation, string wszInstancenames, string wszDatabasename)
+        {
+            return 1;
         }
 
         private static string Profile(string section, string key, string ini)

@@ -662,6 +662,12 @@ namespace GarviNix.TCP
 
 
 
+        /// <summary>A command of this process.</summary>
+        public ApplicationCommand(string clientid, ApplicationCommands cmd, string contents)
+            : this(clientid, cmd, contents, System.Diagnostics.Process.GetCurrentProcess().Id)
+        {
+        }
+
         public ApplicationCommand(string clientid, ApplicationCommands cmd, string contents, int processid, string bkpSetName = "")
             : base(contents, MessageType.Command)
         {
@@ -1176,14 +1182,18 @@ namespace GarviNix.TCP
         private string _uncPath;
         private string _username;
         private string _password;
-        public NetUseCommand(string driveLetter, string uncPath, string username, string password)
+        public NetUseCommand(string driveLetter, string uncPath, string username, string password, bool isDiskImageRestore = false)
             : base(AdvanceCommands.NetUse)
         {
             _driveLetter = driveLetter;
             _uncPath = uncPath;
             _username = username;
             _password = password;
+            IsDiskImageRestore = isDiskImageRestore;
         }
+
+        /// <summary>The share holds the image a disk image restore reads (the WPF restore screen's request).</summary>
+        public bool IsDiskImageRestore { get; set; }
 
         public string DriveLetter
         {

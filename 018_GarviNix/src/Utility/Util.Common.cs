@@ -108,12 +108,12 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Version of the operating system ("6.1"); osName gets its name.
+        /// Version of the operating system as major + minor / 10 (6.1); osName gets its name.
         /// </summary>
-        public string GetOsVersionEMB(ref string osName)
+        public double GetOsVersionEMB(ref string osName)
         {
             osName = Environment.OSVersion.VersionString;
-            return Environment.OSVersion.Version.Major + "." + Environment.OSVersion.Version.Minor;
+            return Environment.OSVersion.Version.Major + Environment.OSVersion.Version.Minor / 10.0;
         }
 
         /// <summary>

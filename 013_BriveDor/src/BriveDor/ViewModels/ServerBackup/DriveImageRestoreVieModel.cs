@@ -27,6 +27,7 @@ using System.Reflection;
 using BriveDor.ViewModels.ServerBackup.Clone_Computer_Backup;
 using BriveDor.ViewModels.Restore;
 using Client.Utility;
+using ApplicationCommands = GarviNix.TCP.ApplicationCommands;
 
 namespace BriveDor.ViewModels.ServerBackup
 {

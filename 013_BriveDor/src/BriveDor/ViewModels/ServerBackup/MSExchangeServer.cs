@@ -11,6 +11,10 @@ using ADODB;
 using System.Diagnostics;
 using System.Threading;
 using ExchDBBkp;
+#if !WIN32_NATIVE
+// Built without WIN32_NATIVE (as here), ExchangeAPI.dll's entry points are the Exchange stand-in's.
+using static ExchangeStandIn.ExchangeApi;
+#endif
 using System.ComponentModel;
 using IDUserControlLib.ViewModels;
 using BriveDor.ViewModels.ServerBackup.BrickExchange;
@@ -37,6 +41,7 @@ namespace BriveDor.ViewModels.ServerBackup
         string strRestoreMailBox = string.Empty;
 
         #region Implementation Imports
+#if WIN32_NATIVE
         //dll to check whether machine is hsing Exchnage
         [DllImport("ExchangeAPI.dll")]
         static extern long IsExchangeInstalled();
@@ -68,6 +73,7 @@ namespace BriveDor.ViewModels.ServerBackup
 
         [DllImport("ExchangeAPI.dll")]
         private static extern long GetDatabaseDisplaynames(string wszServername, string wszAnnotation, string wszInstancenames, [MarshalAs(UnmanagedType.LPWStr)] string wszDatabasename);
+#endif
 
         //This function retrieves a string value from the specified key in the specified file.
 
@@ -555,11 +561,11 @@ namespace BriveDor.ViewModels.ServerBackup
                 // longer than the normal MAX_PATH limit of 260.
                 if (sPathname.Length > 240)
                 {
-                    file_handle = UtilDeclare.FindFirstFile(sLongPathPrefix + sPathname, ref win32_find_data);
+                    file_handle = UtilDeclare.FindFirstFile(sLongPathPrefix + sPathname, out win32_find_data);
                 }
                 else
                 {
-                    file_handle = UtilDeclare.FindFirstFile(sPathname, ref win32_find_data);
+                    file_handle = UtilDeclare.FindFirstFile(sPathname, out win32_find_data);
                 }
                 if (file_handle != Invalid_file_Handle)
                 {
@@ -573,13 +579,13 @@ namespace BriveDor.ViewModels.ServerBackup
                         // "." and ".." are skipped; recursing into them would loop forever.
                         if (cFilename == "." || cFilename == "..")
                         {
-                            b_success = UtilDeclare.FindNextFile(file_handle, ref win32_find_data);
+                            b_success = UtilDeclare.FindNextFile(file_handle, out win32_find_data);
                             continue;
                         }
                         win32_find_data.cFileName = Util.StripNull(win32_find_data.cFileName, false);
                         if (win32_find_data.cFileName.CompareTo("") == 0)
                         {
-                            b_success = UtilDeclare.FindNextFile(file_handle, ref win32_find_data);
+                            b_success = UtilDeclare.FindNextFile(file_handle, out win32_find_data);
                             continue;
                         }
                         // When bFile is true, sFilename stays empty and sWorkpath already names
@@ -608,7 +614,7 @@ namespace BriveDor.ViewModels.ServerBackup
                                 m_enumFiles.Add(sWorkpath + sFilename);
                             }
                         }
-                        b_success = UtilDeclare.FindNextFile(file_handle, ref win32_find_data);
+                        b_success = UtilDeclare.FindNextFile(file_handle, out win32_find_data);
 
                     }
                     while (b_success);

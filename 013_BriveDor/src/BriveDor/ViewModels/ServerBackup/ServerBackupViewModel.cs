@@ -10,6 +10,8 @@ using BriveDor.ViewModels.ServerBackup.MS_SharePoint;
 using BriveDor.ViewModels.ServerBackup.Office365;
 using BriveDor.ViewModels.ServerBackup.Oracle_Server;
 using BriveDor.ViewModels.ServerBackup.VMWare;
+using BriveDor.ViewModels.ServerBackup.SQLServer;
+using BriveDor.ViewModels.ServerBackup.System_State;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
 using IDUserControlLib.ViewModels.Commands;

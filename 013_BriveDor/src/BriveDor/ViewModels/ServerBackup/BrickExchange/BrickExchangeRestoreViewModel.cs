@@ -23,6 +23,7 @@ using BriveDor.ViewModels.ServerBackup.ExchangeServer;
 using System.Linq;
 using GarviNix.Utility;
 using GarviNix.AppResource;
+using AppResource = GarviNix.AppResource;
 using System.Windows.Interop;
 using System.Web;
 using System.Windows;

@@ -765,7 +765,7 @@ namespace BriveDor.ViewModels.ServerBackup.CommonControls
                     }
                 }
 
-                Scheduler objScheduler = new Scheduler(AppPath);
+                GarviNix.Scheduler.Scheduler objScheduler = new GarviNix.Scheduler.Scheduler(AppPath);
                 string sch_name = null, strSchedulerTime = null;
                 string ProgessStatus = string.Empty;
                 string strBkpType = string.Empty;

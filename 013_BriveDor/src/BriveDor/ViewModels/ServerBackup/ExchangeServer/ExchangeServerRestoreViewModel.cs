@@ -3,6 +3,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
     using ExchDBBkp;
     using GarviNix;
     using GarviNix.AppResource;
+    using AppResource = GarviNix.AppResource;
     using GarviNix.Logging;
     using GarviNix.Utility;
     using BriveDor.Properties;

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ServerBackup;
 using GarviNix.Utility;
+using GarviNix.TCP;
 using GarviNix.AdvanceBackup.HyperV;
 using IDUserControlLib;
 using IDUserControlLib.ViewModels.FolderSelection;
@@ -54,7 +55,24 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
             get { return hyperVRestoreVM ?? (hyperVRestoreVM = new HyperVRestoreViewModel()); }
         }
 
-        public bool IsHyperVBackupTabChecked { get { return isHyperVBackupTabChecked; } set { SetProperty(ref isHyperVBackupTabChecked, value); } }
+        /// <summary>
+        /// Showing the backup tab asks the service for the host's machines (the backup tab's
+        /// view model receives the list).
+        /// </summary>
+        public bool IsHyperVBackupTabChecked
+        {
+            get { return isHyperVBackupTabChecked; }
+            set
+            {
+                SetProperty(ref isHyperVBackupTabChecked, value);
+                if (value && !IsHyperVListQuerying)
+                {
+                    IsHyperVListQuerying = true;
+                    HyperVBackupVM.IsTreeLoading = true;
+                    TCPClientWrapper.Instance.SendMessage(new HyperVList());
+                }
+            }
+        }
         public bool IsHyperVRestoreTabEnabled { get { return isHyperVRestoreTabEnabled; } set { SetProperty(ref isHyperVRestoreTabEnabled, value); } }
 
         /// <summary>

@@ -15,9 +15,6 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
     /// </summary>
     public class HyperVVMDBDetails : INotifyPropertyChanged
     {
-        /// <summary>The host's Hyper-V WMI namespace the lists are read from.</summary>
-        public const string HyperVScope = @"root\virtualization\v2";
-
         private bool ischecked;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -52,8 +49,8 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
         }
 
         /// <summary>
-        /// The disks of each machine (by id), with their size on disk: the hard disk images the
-        /// host's WMI gives for it.
+        /// The disks of each machine (by id), with their size on disk: the disk files the
+        /// service's listing gave for it (VHDFilePath, comma-separated).
         /// </summary>
         public static Dictionary<string, List<KeyValuePair<string, long>>> GetVirtualDiskSizes(List<VMDetails> machines)
         {
@@ -61,7 +58,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
             foreach (VMDetails machine in machines)
             {
                 List<KeyValuePair<string, long>> disks = new List<KeyValuePair<string, long>>();
-                foreach (string disk in HyperVUtil.GetVMMachines_Path(HyperVScope, machine.VMID))
+                foreach (string disk in (machine.VHDFilePath ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     long length = 0;
                     try

@@ -20,4 +20,12 @@ namespace BriveDor.ViewModels.ServerBackup
         Sucess = 1,
         Cancelled = 2
     }
+
+    /// <summary>
+    /// Characters the Exchange helper's files separate their entries with.
+    /// </summary>
+    public static class SpecialCharacters
+    {
+        public const char Backspace = '\b';
+    }
 }
