@@ -2,6 +2,7 @@ using GarviNix.Utility;
 
 using BriveDor.ViewModels.TCP;
 using BriveDor.ViewModels.Utility;
+using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.ViewModelServices;
 
 using IDUserControlLib.ViewModels.MessageBoxServices;
@@ -129,7 +130,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
 
                         StopRestoreTransfer(false);
-                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.RestoreNow());
+                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.StartRestore());
                     }
 
                     else if (IsVirtualDiskRestoreSelected)
@@ -173,7 +174,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
 
                         StopRestoreTransfer(false);
-                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.RestoreNow());
+                        Task obj_Task = Task.Run(() => VMWareViewModel.Instance.VMwareRestoreVM.StartRestore());
                     }
                 }
                 else if (!IsRestoreFromCloud)
