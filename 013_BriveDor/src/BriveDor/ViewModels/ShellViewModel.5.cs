@@ -68,7 +68,8 @@ namespace BriveDor.ViewModels
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.LaunchAdoptPCWindow -= RaiseLaunchAdoptPCWindow;
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.LaunchAdoptPCWindow += RaiseLaunchAdoptPCWindow;
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.ShowPvtKeyView += ShowPvtKeyView;
-                BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView += ShowPvtKeyView;
+                BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView -= OnLogoutShowPvtKeyView;
+                BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView += OnLogoutShowPvtKeyView;
                 CurrentUserData.Username = this.UserName;
                 CurrentUserData.Password = this.PassWord;
                 // Credentials are encoded before any other login state is saved. On failure,
@@ -491,6 +492,11 @@ namespace BriveDor.ViewModels
         /// <summary>
         /// The session is marked as not logged in before the private key prompt is shown.
         /// </summary>
+        private void OnLogoutShowPvtKeyView(object sender, EventArgs e)
+        {
+            ShowPvtKeyView();
+        }
+
         private void ShowPvtKeyView()
         {
             this.IsLoginSuccessful = false;

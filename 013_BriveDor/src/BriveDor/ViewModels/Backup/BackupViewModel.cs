@@ -720,8 +720,8 @@ namespace BriveDor.ViewModels.Backup
                     ObjUtil.Write_UITrace("Backup failed, logging off from account due to invalid device-id");
                     // Logout comes before the stop command. The stop command still uses
                     // CurrentUserData, so it is read after LogOffFromAccount returns.
-                    Logout logout = new Logout();
-                    logout.LogOffFromAccount(Logout.LogOffAccountReason.DeleteOrAdopted);
+                    AccountLogout logout = new AccountLogout();
+                    logout.LogOffFromAccount(AccountLogout.LogOffAccountReason.DeleteOrAdopted);
                     //sending stop command of cdp since we are logging off from the account
                     TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(CurrentUserData.Username, CurrentUserData.ProfileName, string.Empty));
                 }
@@ -732,8 +732,8 @@ namespace BriveDor.ViewModels.Backup
                     // does.
                     ObjUtil.Write_UITrace("Backup failed and logging off from account due to the device deleted from account");
                     ViewModelService.Instance.RaiseStopSync(); //To stop in progress sync.
-                    Logout logout = new Logout();
-                    logout.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                    AccountLogout logout = new AccountLogout();
+                    logout.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                     //sending stop command of cdp since we are logging off from the account
                     TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(CurrentUserData.Username, CurrentUserData.ProfileName, string.Empty));
                 }
@@ -742,8 +742,8 @@ namespace BriveDor.ViewModels.Backup
                     // Only Errors is lower-cased, so this branch matches only when the localized
                     // string is itself all lower case.
                     ObjUtil.Write_UITrace("Backup failed and logging off from account due to private key verification failure");
-                    Logout logout = new Logout();
-                    logout.LogOffFromAccount(Logout.LogOffAccountReason.ComputerAdopted);
+                    AccountLogout logout = new AccountLogout();
+                    logout.LogOffFromAccount(AccountLogout.LogOffAccountReason.ComputerAdopted);
                     //sending stop command of cdp since we are logging off from the account
                     TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(CurrentUserData.Username, CurrentUserData.ProfileName, string.Empty));
                 }
@@ -756,8 +756,8 @@ namespace BriveDor.ViewModels.Backup
                 {
                     // An exact, case-insensitive match on the whole message. Unlike the other
                     // logout branches, no stop command is sent here.
-                    Logout logout = new Logout();
-                    logout.LogOffFromAccount(Logout.LogOffAccountReason.AccountCANCELLED);
+                    AccountLogout logout = new AccountLogout();
+                    logout.LogOffFromAccount(AccountLogout.LogOffAccountReason.AccountCANCELLED);
                 }
             }
             catch (Exception ex)

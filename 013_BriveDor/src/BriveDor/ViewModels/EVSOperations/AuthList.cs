@@ -725,7 +725,7 @@ namespace BriveDor.ViewModels.EVSOperations
                     // rather than showing an empty tree.
                     if (sVerificationCheck.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                     {
-                        Logout saveLocalPassword = new Logout();
+                        AccountLogout saveLocalPassword = new AccountLogout();
                         saveLocalPassword.RaiseShowPvtKeyView();
                     }
                     return;

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace BriveDor.ViewModels.EVSOperations
 {
-    class EVSDBStatus
+    public class EVSDBStatus
     {
         private delegate void changeLabel();
         private delegate void valueDelegate();

@@ -271,7 +271,7 @@ namespace BriveDor.ViewModels.EVSOperations
                                 // private-key prompt instead of only being traced.
                                 if (objtaskResult.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                                 {
-                                    BriveDor.ViewModels.LoginProcess.Logout objLogout = new LoginProcess.Logout();
+                                    LoginProcess.AccountLogout objLogout = new LoginProcess.AccountLogout();
                                     objLogout.RaiseShowPvtKeyView();
                                 }
                             }

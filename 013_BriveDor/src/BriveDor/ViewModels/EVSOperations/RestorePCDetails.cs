@@ -269,7 +269,7 @@ namespace BriveDor.ViewModels.EVSOperations
                         if (tR.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                         {
                             objUtil.Write_UITrace(tR.errors);
-                            new Logout().LogOffFromAccount(Logout.LogOffAccountReason.DeleteOrAdopted);
+                            new AccountLogout().LogOffFromAccount(AccountLogout.LogOffAccountReason.DeleteOrAdopted);
                         }
                         deviceIDList = null;
                     }

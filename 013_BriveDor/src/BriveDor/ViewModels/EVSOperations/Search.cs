@@ -152,7 +152,7 @@ namespace BriveDor.ViewModels.EVSOperations {
                 else if (_TaskResult.errors != "")
                 {
                     objUtil.Write_UITrace(_TaskResult.errors);
-                    var logoffMode = new Logout();
+                    var logoffMode = new AccountLogout();
                     // This is an exact comparison of the lowercased error with the localized text,
                     // so it matches only when that text is itself lowercase.
                     if (_TaskResult.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
@@ -164,7 +164,7 @@ namespace BriveDor.ViewModels.EVSOperations {
                     // error. A deleted device logs the user off and also stops sync.
                     if (_TaskResult.errors.ToLowerInvariant().Contains("device deleted from account"))
                     {
-                        logoffMode.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                        logoffMode.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                         ViewModelService.Instance.RaiseStopSync();
                     }
                 }
@@ -280,7 +280,7 @@ namespace BriveDor.ViewModels.EVSOperations {
                 else if (_TaskResult.errors != "")
                 {
                     objUtil.Write_UITrace(_TaskResult.errors);
-                    var logoffMode = new Logout();
+                    var logoffMode = new AccountLogout();
                     if (_TaskResult.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                     {
                         logoffMode.RaiseShowPvtKeyView();
@@ -288,7 +288,7 @@ namespace BriveDor.ViewModels.EVSOperations {
 
                     if (_TaskResult.errors.ToLowerInvariant().Contains("device deleted from account"))
                     {
-                        logoffMode.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                        logoffMode.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                         ViewModelService.Instance.RaiseStopSync();
                     }
                 }

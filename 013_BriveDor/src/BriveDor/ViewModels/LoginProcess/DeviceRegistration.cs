@@ -144,7 +144,7 @@ namespace BriveDor.ViewModels.LoginProcess
                         if (readWriteLogin.IsMachineDetailsAvailable())
                         {
                             this.objUtil.Write_UITrace("Auto login aborted due to bucket delete");
-                            new Logout().LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                            new AccountLogout().LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                             // The stop command goes out after the log-off, with an empty third
                             // argument. The method then returns, but the finally block still runs,
                             // raising BucketCreationCompleted and setting

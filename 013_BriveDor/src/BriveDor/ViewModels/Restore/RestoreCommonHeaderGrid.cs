@@ -872,7 +872,7 @@ namespace BriveDor.ViewModels.Restore
                         ObjUtil.Write_UITrace(taskResult.errors);
                         if (taskResult.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                         {
-                            Logout logout = new Logout();
+                            AccountLogout logout = new AccountLogout();
                             logout.RaiseShowPvtKeyView();
                         }
                     }
@@ -1084,8 +1084,8 @@ namespace BriveDor.ViewModels.Restore
                             if (ViewModelService.Instance.IsBucketCreationCompleted && !String.IsNullOrEmpty(CurrentUserData.DeviceId))
                             {
                                 ObjUtil.Write_UITrace("Device listing failed as no device during refresh");
-                                Logout logout = new Logout();
-                                logout.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                                AccountLogout logout = new AccountLogout();
+                                logout.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                                 TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(GlobalOp.sUsername, GlobalOp.sprofilename, string.Empty));
                                 return;
                             }
@@ -1110,8 +1110,8 @@ namespace BriveDor.ViewModels.Restore
                         if (ViewModelService.Instance.IsBucketCreationCompleted && !String.IsNullOrEmpty(CurrentUserData.DeviceId))
                         {
                             ObjUtil.Write_UITrace("Device listing failed as no device during refresh");
-                            Logout logout = new Logout();
-                            logout.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                            AccountLogout logout = new AccountLogout();
+                            logout.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                             TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(GlobalOp.sUsername, GlobalOp.sprofilename, string.Empty));
                             return;
                         }

@@ -142,8 +142,8 @@ namespace BriveDor.ViewModels.Restore
                     if (e.Errors.Contains("replaced by another computer"))
                     {
                         ObjUtil.Write_UITrace("Restore failed, logging off from account due to invalid device-id");
-                        var objRestoreLogout = new Logout();
-                        objRestoreLogout.LogOffFromAccount(Logout.LogOffAccountReason.DeleteOrAdopted);
+                        var objRestoreLogout = new AccountLogout();
+                        objRestoreLogout.LogOffFromAccount(AccountLogout.LogOffAccountReason.DeleteOrAdopted);
                         // The stop is sent to the remote-manage side after the local logoff, so
                         // remote control ends for this user and profile.
                         TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(CurrentUserData.Username, CurrentUserData.ProfileName));
@@ -154,8 +154,8 @@ namespace BriveDor.ViewModels.Restore
                         // Sync is stopped before logoff so no sync keeps running against a deleted
                         // device.
                         ViewModelService.Instance.RaiseStopSync();
-                        var objRestoreLogout = new Logout();
-                        objRestoreLogout.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                        var objRestoreLogout = new AccountLogout();
+                        objRestoreLogout.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                         TCPClientWrapper.Instance.SendMessage(new RemoteManageStopCommand(CurrentUserData.Username, CurrentUserData.ProfileName));
                     }
                     else if (e.Errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
@@ -164,13 +164,13 @@ namespace BriveDor.ViewModels.Restore
                         // the private key view so the key can be entered again.
                         BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_PVTKEYVERIFICATIONFAILED"), PopupType.ErrorMessage, WindowType.Pop);
                         ObjUtil.Write_UITrace("Restore failed and logging off from account due to private key verification failure");
-                        var objRestoreLogout = new Logout();
+                        var objRestoreLogout = new AccountLogout();
                         objRestoreLogout.RaiseShowPvtKeyView();
                     }
                     else if (string.Compare(e.Errors, "account has been cancelled", true) == 0 || string.Compare(e.Errors, LocalizationUtility.GetLocalizationString("MSG_LOG_ACT_CANCELLED"), true) == 0)
                     {
-                        var objRestoreLogout = new Logout();
-                        objRestoreLogout.LogOffFromAccount(Logout.LogOffAccountReason.AccountCANCELLED);
+                        var objRestoreLogout = new AccountLogout();
+                        objRestoreLogout.LogOffFromAccount(AccountLogout.LogOffAccountReason.AccountCANCELLED);
                     }
                 }
                 #endregion

@@ -458,16 +458,16 @@ namespace BriveDor.ViewModels.TCP
                         // user. Commands meant for other users are ignored.
                         if ((message as RemoteManageAdoptionRequestCommand).UserName == CurrentUserData.Username)
                         {
-                            Logout l = new Logout();
-                            l.LogOffFromAccount(Logout.LogOffAccountReason.DeleteOrAdopted);
+                            AccountLogout l = new AccountLogout();
+                            l.LogOffFromAccount(AccountLogout.LogOffAccountReason.DeleteOrAdopted);
                         }
                     }
                     else if (message is RemoteManageDeleteComputer)
                     {
                         if ((message as RemoteManageDeleteComputer).UserName == CurrentUserData.Username)
                         {
-                            Logout l = new Logout();
-                            l.LogOffFromAccount(Logout.LogOffAccountReason.DashboardDelete);
+                            AccountLogout l = new AccountLogout();
+                            l.LogOffFromAccount(AccountLogout.LogOffAccountReason.DashboardDelete);
                         }
                     }
                     else if (message is RemoteManagBkpsetNameCommand)

@@ -345,7 +345,7 @@ namespace BriveDor.ViewModels.Utility
                     // opens the private key prompt.
                     if (exeResults.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                     {
-                        var logout = new BriveDor.ViewModels.LoginProcess.Logout();
+                        var logout = new BriveDor.ViewModels.LoginProcess.AccountLogout();
                         logout.RaiseShowPvtKeyView();
                     }
                 }

@@ -9,9 +9,11 @@ namespace BriveDor.ViewModels.LoginProcess
     /// <summary>
     /// Signs the user out of this computer when the account or the computer no longer allows the
     /// session (computer deleted, adopted elsewhere, account cancelled), or sends the user to the
-    /// encryption key screen when the stored key no longer opens the account.
+    /// encryption key screen when the stored key no longer opens the account. The key screen's
+    /// request is the one Logout (built with the WinForms client, whose engine-status code
+    /// EVSDBStatus both programs share) raises; the shell listens to Logout.ShowPvtKeyView.
     /// </summary>
-    public class Logout
+    public class AccountLogout
     {
         public enum LogOffAccountReason
         {
@@ -23,16 +25,9 @@ namespace BriveDor.ViewModels.LoginProcess
             AccountCANCELLED
         }
 
-        public delegate void ShowPvtKeyViewHandler();
-
-        /// <summary>
-        /// The shell shows the encryption key screen.
-        /// </summary>
-        public static event ShowPvtKeyViewHandler ShowPvtKeyView;
-
         public void RaiseShowPvtKeyView()
         {
-            ShowPvtKeyView?.Invoke();
+            new Logout().RaiseShowPvtKeyView();
         }
 
         /// <summary>
