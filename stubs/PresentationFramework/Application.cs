@@ -47,13 +47,14 @@ namespace System.Windows
         }
 
         /// <summary>
-        /// Starts the application (OnStartup with the program's arguments) and works its
-        /// dispatcher's queue until Shutdown.
+        /// Starts the application and works its dispatcher's queue until Shutdown: OnStartup,
+        /// with the program's arguments, is the queue's first work (so it runs with the
+        /// dispatcher's synchronization context, as in WPF).
         /// </summary>
         public int Run()
         {
             string[] args = Environment.GetCommandLineArgs();
-            this.OnStartup(new StartupEventArgs(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1))));
+            Threading.Dispatcher.CurrentDispatcher.BeginInvoke(Threading.DispatcherPriority.Normal, (Action)(() => this.OnStartup(new StartupEventArgs(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Skip(args, 1))))));
             Threading.Dispatcher.Run();
             return 0;
         }

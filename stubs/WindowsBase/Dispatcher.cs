@@ -20,7 +20,7 @@ namespace System.Windows.Threading
         private readonly Thread thread = Thread.CurrentThread;
         private readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
 
-        internal static Dispatcher CurrentDispatcher => current ?? (current = new Dispatcher());
+        public static Dispatcher CurrentDispatcher => current ?? (current = new Dispatcher());
 
         public static void Run()
         {
@@ -61,6 +61,11 @@ namespace System.Windows.Threading
         public DispatcherOperation BeginInvoke(Delegate method, DispatcherPriority priority, params object[] args)
         {
             return this.Queue(() => method.DynamicInvoke(args));
+        }
+
+        public DispatcherOperation BeginInvoke(DispatcherPriority priority, Delegate method)
+        {
+            return this.Queue(() => method.DynamicInvoke());
         }
 
         public DispatcherOperation InvokeAsync(Action callback)

@@ -30,7 +30,7 @@ namespace WpfApp.Tests
         public const string Password = "Secret-123";
         public readonly CloudStandIn.Server Cloud = new CloudStandIn.Server();
         public readonly string EngineRoot = Path.Combine(Path.GetTempPath(), "WpfAppTests_engine_" + Guid.NewGuid().ToString("N"));
-        public readonly string AppPath = Util.GetLocalPath();
+        public readonly string AppPath;
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly Process service;
@@ -46,8 +46,12 @@ namespace WpfApp.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Cloud.Start(port);
-            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
+            // A data folder of the tests' own (the program's folder name is a resource): the
+            // other suites on this machine sign their own accounts in and out of the shared one.
+            File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
+                + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
+            AppPath = Util.GetLocalPath();
             Settings = new Util(AppPath, AppDomain.CurrentDomain.BaseDirectory);
 
             service = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
@@ -73,6 +77,8 @@ namespace WpfApp.Tests
                 started.Wait();
             }
         }
+
+        public const string DataFolder = "ElmeRaWpfAppTests";
 
         public static string R(string key)
         {
