@@ -413,12 +413,31 @@ namespace GarviNix.Utility
                     return string.Empty;
                 }
                 PortableDriveType = drive.DriveType == DriveType.Network ? DriveConnectionType.Network : DriveConnectionType.Default;
+                if (IsWifiMapDrive(path))
+                {
+                    PortableDriveType = DriveConnectionType.WifiMap;
+                }
                 return drive.DriveFormat;
             }
             catch
             {
                 return string.Empty;
             }
+        }
+
+        /// <summary>
+        /// Whether path is on the local backup drive that was mapped from a Wi-Fi storage device
+        /// (PortableType "WifiMap" with the drive in LocalPortableDrive). Off Windows the drive is a
+        /// folder, and callers give the first characters of a path on it.
+        /// </summary>
+        private bool IsWifiMapDrive(string path)
+        {
+            string type = string.Empty, drive = string.Empty;
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, ELMERAIDRIVE, "PortableType", ref type);
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, ELMERAIDRIVE, "LocalPortableDrive", ref drive);
+            string root = path.TrimEnd('\\', '/', ':');
+            return type.Trim() == DriveConnectionType.WifiMap.ToString() && root.Length > 0 &&
+                drive.TrimEnd('\\', '/', ':').StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 
         public bool IsRemovableDrive(string path)
@@ -761,7 +780,7 @@ namespace GarviNix.Utility
 
         /// <summary>
         /// UNC path behind a path on a mapped drive ("Z:\x" gives "\\srv\share\x"): asked from
-        /// the system, else from the saved mapped drives. "" when it is not a mapped drive.
+        /// the system, else from the saved mapped drives. Any other path is its own.
         /// </summary>
         public string GetUNCPath(string path)
         {
@@ -778,7 +797,7 @@ namespace GarviNix.Utility
                     unc = info.UNCPath.TrimEnd('\\') + "\\" + path.Substring(2).TrimStart('\\');
                 }
             }
-            return unc;
+            return string.IsNullOrEmpty(unc) ? path : unc;
         }
 
         /// <summary>
@@ -787,6 +806,10 @@ namespace GarviNix.Utility
         public bool GetUNCPath(string path, ref string server, ref string share, bool bIPAddress)
         {
             string unc = path != null && path.StartsWith("\\\\") ? path : GetUNCPath(path);
+            if (unc == null || !unc.StartsWith("\\\\"))
+            {
+                return false;
+            }
             string[] parts = (unc ?? string.Empty).TrimStart('\\').Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length < 2)
             {
@@ -806,7 +829,8 @@ namespace GarviNix.Utility
             {
                 return string.Empty;
             }
-            return GetUNCPath(driveLetter.Substring(0, 1) + ":\\").TrimEnd('\\');
+            string unc = GetUNCPath(driveLetter.Substring(0, 1) + ":\\");
+            return unc.StartsWith("\\\\") ? unc.TrimEnd('\\') : string.Empty;
         }
 
         /// <summary>
