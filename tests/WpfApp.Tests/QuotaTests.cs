@@ -17,16 +17,13 @@ namespace WpfApp.Tests
         public void Quota_command_shows_the_accounts_space()
         {
             ShellViewModel shell = app.Shell;
-            // The first press reads the used space the engine keeps on file; with none stored yet
-            // it asks for a press to calculate, which asks the engine for the account's quota.
+            // The first press reads the used space the engine keeps on file (--quota-fromfile).
             string calculating = IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_CAL_QUOTA");
             app.OnUi(() => shell.UserQuotaCommand.Execute(null));
             AppFixture.WaitUntil(() => shell.UserQuota != calculating && !string.IsNullOrEmpty(shell.UserQuota), 60);
-            // The press to calculate comes a moment later (the stored time of the first is whole seconds).
-            System.Threading.Thread.Sleep(1500);
-            app.OnUi(() => shell.UserQuotaCommand.Execute(null));
-            AppFixture.WaitUntil(() => !string.IsNullOrEmpty(shell.QuotaPercent), 60);
-            Assert.Equal("", shell.UserQuota + " | " + shell.QuotaPercent);
+            // A new account: the engine's stored figures (quota_used "bytes files") say nothing used.
+            Assert.EndsWith("0 bytes", shell.UserQuota);
+            Assert.Equal("0%", shell.QuotaPercent);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace BriveDor.ViewModels.EVSOperations
                 m_GlobalOp.sAppPath = CurrentUserData.AppPath;
                 m_GlobalOp.sEXEPath = CurrentUserData.ExePath;
                 if (!quotafromfile)
-                    m_GlobalOp.OpType = "getquota";
+                    m_GlobalOp.OpType = "getquotasize";
                 else
                 {
                     double quotafrom = -1;
@@ -65,7 +65,7 @@ namespace BriveDor.ViewModels.EVSOperations
                     // query.
                     if (quotafrom >= 5 || quotafrom == 0)
                     {
-                        m_GlobalOp.OpType = "getquotafrom";
+                        m_GlobalOp.OpType = "getquotasizefrom";
                         objUtil.Write_UITrace("--quota-fromfile will be executed");
                         // The stamp is written as MM/dd/yyyy/H/m/s. GetQuotafromTimeDifferent
                         // splits it on '/' and reads the fields in that order, so both must change
@@ -77,7 +77,7 @@ namespace BriveDor.ViewModels.EVSOperations
                         // This is cleared so XMLParsing reads the reply as a plain quota reply
                         // rather than a file-based one.
                         quotafromfile = false;
-                        m_GlobalOp.OpType = "getquota";
+                        m_GlobalOp.OpType = "getquotasize";
                         objUtil.Write_UITrace("--get-quota will be executed");
                     }
                 }
