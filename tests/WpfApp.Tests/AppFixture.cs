@@ -166,6 +166,12 @@ namespace WpfApp.Tests
             }
         }
 
+        /// <summary>The account was signed out: the next test signs a new one in.</summary>
+        public void SignedOut()
+        {
+            shell = null;
+        }
+
         public void Dispose()
         {
             try { service.Kill(); } catch (InvalidOperationException) { }
