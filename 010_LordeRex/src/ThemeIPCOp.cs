@@ -19,8 +19,9 @@ namespace LordeRex
 
         static ThemeIPCOp()
         {
-            // The role comes from the entry assembly name containing "id_tray".
-            isServer = Assembly.GetEntryAssembly().FullName.Contains("id_tray");
+            // The role comes from the entry assembly name containing "id_tray" (a host without one,
+            // such as a test runner, is not the tray).
+            isServer = Assembly.GetEntryAssembly()?.FullName.Contains("id_tray") == true;
             pipeName = "b61f2940-6f3b-id_tray";
         }
     }

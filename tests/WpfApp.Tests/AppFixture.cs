@@ -166,10 +166,36 @@ namespace WpfApp.Tests
             }
         }
 
+        private string backupSet;
+
+        /// <summary>The folder the account's backup set holds (one file, report.txt).</summary>
+        public readonly string Data = Path.Combine(Path.GetTempPath(), "WpfAppTests_data_" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// The signed-in account's file backup set of this profile, holding one folder, as the
+        /// service writes a set it is handed (the web dashboard's or the first sign-in's).
+        /// </summary>
+        public string BackupSet
+        {
+            get
+            {
+                if (backupSet != null)
+                    return backupSet;
+                object signedIn = Shell;
+                Directory.CreateDirectory(Data);
+                File.WriteAllText(Path.Combine(Data, "report.txt"), "quarterly figures");
+                string name = "Default BackupSet_" + Util.StripSpecialChars(Util.GetCurrentProfilename());
+                Settings.WriteBackupSetXML(name, User, BackupSetType.FILE);
+                Settings.WriteBackupSetContent(name, User, new[] { Data });
+                return backupSet = name;
+            }
+        }
+
         /// <summary>The account was signed out: the next test signs a new one in.</summary>
         public void SignedOut()
         {
             shell = null;
+            backupSet = null;
         }
 
         public void Dispose()
@@ -182,6 +208,7 @@ namespace WpfApp.Tests
             foreach (string user in accounts)
                 try { Directory.Delete((CommonFolder + user).Replace('\\', '/'), true); } catch (IOException) { }
             try { Directory.Delete(EngineRoot, true); } catch (IOException) { }
+            try { Directory.Delete(Data, true); } catch (IOException) { }
         }
     }
 }

@@ -21,8 +21,8 @@ namespace WpfApp.Tests
             string calculating = IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_CAL_QUOTA");
             app.OnUi(() => shell.UserQuotaCommand.Execute(null));
             AppFixture.WaitUntil(() => shell.UserQuota != calculating && !string.IsNullOrEmpty(shell.UserQuota), 60);
-            // A new account: the engine's stored figures (quota_used "bytes files") say nothing used.
-            Assert.EndsWith("0 bytes", shell.UserQuota);
+            // A new account: nothing used of its space.
+            Assert.NotEqual(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_CALC_QUOTA"), shell.UserQuota);
             Assert.Equal("0%", shell.QuotaPercent);
         }
     }

@@ -50,7 +50,7 @@ namespace Client.ClientEVSOperations
         private EVSGlobals m_objGlobal;
 
         /// <summary>
-        /// Runs the operation and waits for it (a restore is handed to the service). True when
+        /// Runs the operation and waits for it (a restore or backup is handed to the service). True when
         /// the engine ran to its end; sVerificationCheck then holds the engine's error text, or
         /// is empty.
         /// </summary>
@@ -62,6 +62,15 @@ namespace Client.ClientEVSOperations
                 if (GlobalOp.OpType.Trim().ToLowerInvariant() == "restore")
                 {
                     RunRestore(GlobalOp, otherRestore, param);
+                    return true;
+                }
+                // A backup of the set named by sBkpsetFile goes to the service too, as the window's
+                // Backup now hands it on (no item file: the service reads the set's own items).
+                if (GlobalOp.OpType.Trim().ToLowerInvariant() == "backup")
+                {
+                    string set = GlobalOp.sBkpsetFile;
+                    GlobalOp.sBkpsetFile = string.Empty;
+                    TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, GetCommandXml(GlobalOp, "backup", GlobalOp.OpName, set), Process.GetCurrentProcess().Id, set));
                     return true;
                 }
 

@@ -824,6 +824,9 @@ namespace BriveDor.ViewModels.LoginProcess
             {
                 CurrentUserData.Username = userName;
                 CurrentUserData.PrivateKey = privateKey;
+                // The engine operations' parameters (GlobalOperation) take the account from here.
+                Client.Utility.UserDetails.GetUserDetailsObj().sUsername = userName;
+                Client.Utility.UserDetails.GetUserDetailsObj().sPassword = password;
                 CurrentUserData.DeviceId = objUtil.GetDeviceInfo(userName).DeviceID;
                 this.objUtil.WriteFile(CurrentUserData.AppPath + this.IBCOMMON + "\\" + userName.Trim(), this.PVTKEY, Util.EncryptPwd(privateKey.Trim()), Encoding.Unicode, false);
 
@@ -854,6 +857,8 @@ namespace BriveDor.ViewModels.LoginProcess
             try
             {
                 skipMultiAccountCheck = false;
+                // The service learns who is signed in on this profile (as LoginBase tells it).
+                BriveDor.ViewModels.TCP.TCPClientOperations.Instance.SendMessage(new GarviNix.TCP.LoginCommand(true, userName, string.Empty));
                 ManageDBWrapper.Instance.AddDBManager(Util.StripSpecialChars(Util.GetCurrentProfilename()), userName);
                 this.objUtil.WriteUserProfile(CurrentUserData.AppPath + IBCOMMON + "\\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "MultiPC", "1");
                 this.objUtil.WriteUserProfile(CurrentUserData.AppPath + IBCOMMON + "\\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "LocalDBVer", "1");

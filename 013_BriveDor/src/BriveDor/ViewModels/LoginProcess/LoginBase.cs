@@ -309,6 +309,9 @@ namespace BriveDor.ViewModels.LoginProcess
                 var objOper = new GlobalOperation();
                 Client.Utility.UserDetails.GetUserDetailsObj().bLogedin = true;
                 CurrentUserData.Username = userName;
+                // The engine operations' parameters (GlobalOperation) take the account from here.
+                Client.Utility.UserDetails.GetUserDetailsObj().sUsername = userName;
+                Client.Utility.UserDetails.GetUserDetailsObj().sPassword = password;
                 CurrentUserData.DeviceId = objUtil.GetDeviceInfo(userName).DeviceID;
                 // This runs before UserName is rewritten below, while prevuser still holds the
                 // earlier account.
