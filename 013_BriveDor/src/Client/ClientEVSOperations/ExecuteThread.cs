@@ -64,12 +64,11 @@ namespace Client.ClientEVSOperations
                     RunRestore(GlobalOp, otherRestore, param);
                     return true;
                 }
-                // A backup of the set named by sBkpsetFile goes to the service too, as the window's
-                // Backup now hands it on (no item file: the service reads the set's own items).
+                // A backup of a set (sBkpsetFile: its item file) goes to the service too, as the
+                // window's Backup now hands it on, with the set's name.
                 if (GlobalOp.OpType.Trim().ToLowerInvariant() == "backup")
                 {
-                    string set = GlobalOp.sBkpsetFile;
-                    GlobalOp.sBkpsetFile = string.Empty;
+                    string set = objUtil.GetBackupsetFilename(System.IO.Path.GetFileNameWithoutExtension(GlobalOp.sBkpsetFile.Replace('\\', '/')), GlobalOp.sUsername, true);
                     TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, GetCommandXml(GlobalOp, "backup", GlobalOp.OpName, set), Process.GetCurrentProcess().Id, set));
                     return true;
                 }

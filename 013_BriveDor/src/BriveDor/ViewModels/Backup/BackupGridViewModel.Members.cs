@@ -201,8 +201,7 @@ namespace BriveDor.ViewModels.Backup
             GlobalOperation globalOp = new GlobalOperation();
             globalOp.OpType = "Backup";
             globalOp.OpName = "backup";
-            globalOp.sSourcePath = "/";
-            globalOp.sBkpsetFile = backupSetName;
+            globalOp.sBkpsetFile = globalOp.sAppPath + IBCOMMON + "\\" + globalOp.sUsername + "\\" + ObjUtil.GetBackupsetFilename(backupSetName, globalOp.sUsername, false) + ".txt";
             globalOp.nTotRetryCount = 4;
             globalOp.sTerminateFile = "backup_term_" + globalOp.sUsername + ".txt";
             globalOp.sLocalTemp = Util.CurrentUser(globalOp.sAppPath) + "\\" + globalOp.sBackupTemp;
