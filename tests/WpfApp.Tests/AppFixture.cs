@@ -168,8 +168,11 @@ namespace WpfApp.Tests
 
         private string backupSet;
 
-        /// <summary>The folder the account's backup set holds (one file, report.txt).</summary>
-        public readonly string Data = Path.Combine(Path.GetTempPath(), "WpfAppTests_data_" + Guid.NewGuid().ToString("N"));
+        /// <summary>
+        /// The folder the account's backup set holds (one file, report.txt); beside the tests, as
+        /// the backup leaves out the temporary folder.
+        /// </summary>
+        public readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WpfAppTests_data_" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
         /// The signed-in account's file backup set of this profile, holding one folder, as the
