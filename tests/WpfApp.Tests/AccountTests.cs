@@ -3,7 +3,7 @@ using Xunit;
 
 namespace WpfApp.Tests
 {
-    /// <summary>Job 3: the account on this computer (log out).</summary>
+    /// <summary>Jobs 3 and 2: log out, and the login screen's user-name suggestions.</summary>
     [Collection("WpfApp")]
     public class AccountTests
     {
@@ -15,7 +15,7 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void Logging_out_returns_to_the_login_screen_and_tells_the_other_programs()
+        public void Logging_out_returns_to_the_login_screen_which_suggests_the_account_again()
         {
             ShellViewModel shell = app.Shell;
             try
@@ -24,6 +24,14 @@ namespace WpfApp.Tests
                 Assert.False(shell.IsLoginSuccessful);
                 Assert.Equal(string.Empty, shell.LoggedInUser);
                 Assert.Equal("0", app.Common("Loggedin"));
+                // The login screen suggests the account signed in before as its name is typed.
+                string user = app.User;
+                app.OnUi(() =>
+                {
+                    shell.UserName = user.Substring(0, 5);
+                    shell.Getusernames();
+                });
+                Assert.Contains(user, shell.AutoCompSource);
             }
             finally
             {
