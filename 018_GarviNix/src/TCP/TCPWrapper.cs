@@ -155,6 +155,14 @@ namespace GarviNix.TCP
 
 
 
+        /// <summary>
+        /// Connects to the service, unless this client does already (its constructor starts it).
+        /// </summary>
+        public void StartClientConnection()
+        {
+            StartListening();
+        }
+
         public void StartListening()
         {
             try
@@ -496,7 +504,7 @@ namespace GarviNix.TCP
     public class TCPCommand : TCPMessage
     {
         private Commands _command;
-        public TCPCommand(Commands command, string contents)
+        public TCPCommand(Commands command, string contents = "")
             : base(contents, MessageType.Command)
         {
             _command = command;
@@ -579,7 +587,7 @@ namespace GarviNix.TCP
     {
         private string username;
         private bool isbackup;
-        public BkpRestStopCommand(string usernme, bool isbkp, string contents)
+        public BkpRestStopCommand(string usernme, bool isbkp, string contents = "")
             : base(contents, MessageType.Command)
         {
             this.username = usernme;
@@ -653,6 +661,12 @@ namespace GarviNix.TCP
         private int procid;
 
 
+
+        /// <summary>A command of this process.</summary>
+        public ApplicationCommand(string clientid, ApplicationCommands cmd, string contents)
+            : this(clientid, cmd, contents, System.Diagnostics.Process.GetCurrentProcess().Id)
+        {
+        }
 
         public ApplicationCommand(string clientid, ApplicationCommands cmd, string contents, int processid, string bkpSetName = "")
             : base(contents, MessageType.Command)
@@ -1173,14 +1187,18 @@ namespace GarviNix.TCP
         private string _uncPath;
         private string _username;
         private string _password;
-        public NetUseCommand(string driveLetter, string uncPath, string username, string password)
+        public NetUseCommand(string driveLetter, string uncPath, string username, string password, bool isDiskImageRestore = false)
             : base(AdvanceCommands.NetUse)
         {
             _driveLetter = driveLetter;
             _uncPath = uncPath;
             _username = username;
             _password = password;
+            IsDiskImageRestore = isDiskImageRestore;
         }
+
+        /// <summary>The share holds the image a disk image restore reads (the WPF restore screen's request).</summary>
+        public bool IsDiskImageRestore { get; set; }
 
         public string DriveLetter
         {

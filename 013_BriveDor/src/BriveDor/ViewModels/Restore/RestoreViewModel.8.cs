@@ -11,6 +11,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using DralaTec;
+using Network = GarviNix.Network;
 
 namespace BriveDor.ViewModels.Restore
 {
@@ -25,10 +26,6 @@ namespace BriveDor.ViewModels.Restore
             HyperV = 1,
             VMware = 2
         }
-        #endregion
-
-        #region public events
-        public delegate void IsViewLogClick();
         #endregion
 
         #region Private methods
