@@ -6,7 +6,9 @@
 // unless its state is dedup.
 // The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
 // blocked, which refuses its sign-in, mobileonly (plan "MOBILEONLY") or newkey (no encryption key
-// set yet; the account's key and its set-up are SignInRoutes'). Each sign-in's form is
+// set yet; the account's key and its set-up are SignInRoutes'). The state "account.keytypes"
+// (user -> DEFAULT or PRIVATE) names the encryption an account was configured with, over
+// SignInRoutes' record of its key. Each sign-in's form is
 // kept in the state "signins", mailed reports in "mail.reports", one form (EMAIL, SUBJECT,
 // CONTENT) each.
 using System;
@@ -24,6 +26,7 @@ namespace CloudStandIn
             var accounts = server.Get<Dictionary<string, string>>("accounts");
             var states = server.Get<Dictionary<string, string>>("account.states");
             var signins = server.Get<List<Dictionary<string, string>>>("signins");
+            var keyTypes = server.Get<Dictionary<string, string>>("account.keytypes");
             string seed = Environment.GetEnvironmentVariable("ACCOUNT_STANDIN_FILE");
             if (!string.IsNullOrEmpty(seed) && File.Exists(seed))
             {
@@ -71,7 +74,9 @@ namespace CloudStandIn
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";
                     reply["configstatus"] = AccountKeys.Type(user, server);
-                    reply["keytype"] = AccountKeys.Kind(user);
+                    string keyType;
+                    lock (keyTypes) keyTypes.TryGetValue(user, out keyType);
+                    reply["keytype"] = keyType ?? AccountKeys.Kind(user);
                     reply["quotaserver"] = "http://" + context.Request.Url.Authority;
                 }
                 else

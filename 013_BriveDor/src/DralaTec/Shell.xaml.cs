@@ -37,7 +37,8 @@ namespace DralaTec
         {
             this.InitializeComponent();
 
-            viewModel = new ShellViewModel(App.CommandLineArgs);
+            viewModel = ShellViewModel.Instance(App.CommandLineArgs);
+            viewModel.ShellWindow = this;
             this.DataContext = viewModel;
             
             //Intialize window restore properties.
@@ -212,6 +213,14 @@ namespace DralaTec
                 // written to the trace log.
                 throw;
             }
+        }
+
+        /// <summary>
+        /// The view models find the main window among the application's windows by this name.
+        /// </summary>
+        public override string ToString()
+        {
+            return "BriveDor.Shell";
         }
     }
 }

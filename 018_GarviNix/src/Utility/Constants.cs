@@ -108,6 +108,9 @@ namespace GarviNix.Utility
         public static string SQL_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDSQLBACKUP");
         public static string OFFICE365_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDOFFICE365BACKUP");
         public static string VMWARE_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDVMWAREBACKUP");
+        // The folders a VMware backup set is kept in: its backup, and its two-step copy.
+        public static string VMWARE_BKP_FOLDER_BKP = VMWARE_BKP_FOLDER + "BKP";
+        public static string VMWARE_BKP_FOLDER_TWO_STEP = VMWARE_BKP_FOLDER + "TwoStep";
         public static string SYS_BACKUP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDSYSTEMSTATEDATA");
 
         //BriveDor Windows service named pipe name
@@ -173,6 +176,8 @@ namespace GarviNix.Utility
         public const string TEMPDB_STRING = "tempdb";
         public static string HYPV_BKP_EXE = AppResource.ResourceDictionary.Resources.GetResource("IB_ID_HYPERVBKPEXE");
         public static string HYPV_BKP_FOLDER = AppResource.ResourceDictionary.Resources.GetResource("IBIDHYPERVDATA");
+        // The Hyper-V backups of a local (disk-image) destination, beside the online folder.
+        public static string HYPV_BKP_LOCAL_FOLDER = HYPV_BKP_FOLDER + "Local";
 
         // Installation
         public const string NTBKP_EXE = "NTBACKUP ";
@@ -407,6 +412,24 @@ namespace GarviNix.Utility
         /// 1 GiB in bytes: 1024 × 1024 × 1024 = 1073741824.
         /// </summary>
         public const long FAST_RESTORE_DEFAULT_DB_SIZE = 1073741824;
+        #endregion
+
+        #region Separators the server backup screens build paths and texts with
+        public const string BACK_SLASH = "\\";
+        /// <summary>The separator of a VMware tree path (host\vm\disk).</summary>
+        public const string DOUBLE_BACKSLASH = "\\";
+        public const string COLON = ":";
+        public const string SPACE = " ";
+        public const string WHITE_SPACE = " ";
+        public const string STAR_DOT_STAR = "*.*";
+        /// <summary>
+        /// Separators of the VMware backup set's viminfo.ini: the older sets join names with "#"
+        /// and "-", those written with New_power=yes with the control characters 0x06 and 0x07.
+        /// </summary>
+        public const string SEPERATOR_OLD_POWER = "#";
+        public const string SEPERATOR_OLD_POWER_HYPEN = "-";
+        public const char SEPERATOR_NEW_POWER = '\u0006';
+        public const char SEPERATOR_NEW_POWER_HYPEN = '\u0007';
         #endregion
 
     }

@@ -23,7 +23,6 @@ namespace BriveDor.ViewModels
     using global::BriveDor.ViewModels.EVSOperations;
     using global::BriveDor.ViewModels.BaseViewModels;
     using Newtonsoft.Json;
-    using global::Client.Common;
     using System.Collections.Generic;
     using System.Text;
     using System.Threading.Tasks;
@@ -69,7 +68,8 @@ namespace BriveDor.ViewModels
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.LaunchAdoptPCWindow -= RaiseLaunchAdoptPCWindow;
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.LaunchAdoptPCWindow += RaiseLaunchAdoptPCWindow;
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.ShowPvtKeyView += ShowPvtKeyView;
-                BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView += ShowPvtKeyView;
+                BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView -= OnLogoutShowPvtKeyView;
+                BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView += OnLogoutShowPvtKeyView;
                 CurrentUserData.Username = this.UserName;
                 CurrentUserData.Password = this.PassWord;
                 // Credentials are encoded before any other login state is saved. On failure,
@@ -89,7 +89,8 @@ namespace BriveDor.ViewModels
                 {
                     return WriteEnodedUsername(userName);
                 });
-                LoginBaseObject.CommonThreadStart(ReadWriteLoginDetails);
+                // The third-party sign-in's first-login steps (the password sign-in, Login, took its own).
+                LoginBaseObject?.CommonThreadStart(ReadWriteLoginDetails);
                 this.UpdateRememberMeStatus();
 
                 // The default of "0" means that a missing or unreadable key turns dedup off. Only
@@ -491,6 +492,11 @@ namespace BriveDor.ViewModels
         /// <summary>
         /// The session is marked as not logged in before the private key prompt is shown.
         /// </summary>
+        private void OnLogoutShowPvtKeyView(object sender, EventArgs e)
+        {
+            ShowPvtKeyView();
+        }
+
         private void ShowPvtKeyView()
         {
             this.IsLoginSuccessful = false;

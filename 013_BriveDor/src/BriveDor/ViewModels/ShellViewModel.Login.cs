@@ -48,6 +48,18 @@ namespace BriveDor.ViewModels
         }
 
         /// <summary>
+        /// The encryption key the user gave, for the sign-in in progress: the third-party
+        /// sign-in's (LoginBaseObject), else the password sign-in's (Login).
+        /// </summary>
+        private void AuthenticatePrivateKey(string userName, string password, string privateKey, string confirmPrivateKey, bool isDefaultPvtKeyChecked)
+        {
+            if (LoginBaseObject != null)
+                LoginBaseObject.AuthenticatePrivateKey(userName, password, privateKey, confirmPrivateKey, isDefaultPvtKeyChecked);
+            else
+                login.AuthenticatePrivateKey(userName, password, privateKey, confirmPrivateKey, isDefaultPvtKeyChecked);
+        }
+
+        /// <summary>
         /// Signs in with the remembered credentials once the window is idle (AutoLogin()).
         /// </summary>
         private void Continue_AutoLogin(object sender, EventArgs e)
@@ -101,8 +113,25 @@ namespace BriveDor.ViewModels
         {
             IsItLoading = false;
             if (loginStatus && ContinueSuccessfulLogin(userName, passWord))
+            {
+                ShowMainScreen();
                 return;
+            }
             SetLoginFail();
+        }
+
+        /// <summary>
+        /// Signed in: the sign-in screens give way to the backup screen, or to the settings when
+        /// the program was started for them ("settings", from the tray).
+        /// </summary>
+        private void ShowMainScreen()
+        {
+            IsLoginSuccessful = true;
+            ViewModelService.Instance.LoginStatus = true;
+            if (ViewModelService.Instance.IsSettingsLaunchedFromTray)
+                IsSettingsTabSelected = true;
+            else
+                IsBackupTabSelected = true;
         }
 
         private void Login_ErrorMessageReceived(string errorMessage)

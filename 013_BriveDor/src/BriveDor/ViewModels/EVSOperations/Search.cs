@@ -33,7 +33,7 @@ namespace BriveDor.ViewModels.EVSOperations {
         private const int FILE_SEARCH_SET = 5000;
         private long NEXT_SEACH_PAGE_NO = 0;
 
-        public Search(SearchType searchtype, ComboBoxItemDeviceID deviceid)
+        public Search(SearchType searchtype, ComboBoxItemDeviceID deviceid = null)
         {
             AppPath = CurrentUserData.AppPath;
             ExePath = CurrentUserData.ExePath;
@@ -52,7 +52,7 @@ namespace BriveDor.ViewModels.EVSOperations {
         /// Searches from the root with pages of 1000 starting at startindex. On engine error, or on
         /// any exception, it returns an empty list, or whatever was read before the exception.
         /// </summary>
-        public async System.Threading.Tasks.Task<List<TreeDetails>> cont_Search(long startindex)
+        public async System.Threading.Tasks.Task<List<TreeDetails>> cont_Search(long startindex = 0)
         {
             GlobalType.SearchMethods strucSearch = new GlobalType.SearchMethods();
             Parser psr = new Parser();
@@ -152,7 +152,7 @@ namespace BriveDor.ViewModels.EVSOperations {
                 else if (_TaskResult.errors != "")
                 {
                     objUtil.Write_UITrace(_TaskResult.errors);
-                    var logoffMode = new Logout();
+                    var logoffMode = new AccountLogout();
                     // This is an exact comparison of the lowercased error with the localized text,
                     // so it matches only when that text is itself lowercase.
                     if (_TaskResult.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
@@ -164,7 +164,7 @@ namespace BriveDor.ViewModels.EVSOperations {
                     // error. A deleted device logs the user off and also stops sync.
                     if (_TaskResult.errors.ToLowerInvariant().Contains("device deleted from account"))
                     {
-                        logoffMode.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                        logoffMode.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                         ViewModelService.Instance.RaiseStopSync();
                     }
                 }
@@ -280,7 +280,7 @@ namespace BriveDor.ViewModels.EVSOperations {
                 else if (_TaskResult.errors != "")
                 {
                     objUtil.Write_UITrace(_TaskResult.errors);
-                    var logoffMode = new Logout();
+                    var logoffMode = new AccountLogout();
                     if (_TaskResult.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                     {
                         logoffMode.RaiseShowPvtKeyView();
@@ -288,7 +288,7 @@ namespace BriveDor.ViewModels.EVSOperations {
 
                     if (_TaskResult.errors.ToLowerInvariant().Contains("device deleted from account"))
                     {
-                        logoffMode.LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                        logoffMode.LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                         ViewModelService.Instance.RaiseStopSync();
                     }
                 }

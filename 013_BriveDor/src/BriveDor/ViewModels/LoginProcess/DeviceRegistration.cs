@@ -16,6 +16,11 @@ namespace BriveDor.ViewModels.LoginProcess
     using BriveDor.ViewModels.ViewModelServices;
 
     /// <summary>
+    /// Raised to show the encryption key screen, and when the computer's bucket is ready.
+    /// </summary>
+    public delegate void ShowPvtEncViewHandler();
+
+    /// <summary>
     /// Handles the computer registration - device id
     /// </summary>
     public class DeviceRegistration
@@ -139,7 +144,7 @@ namespace BriveDor.ViewModels.LoginProcess
                         if (readWriteLogin.IsMachineDetailsAvailable())
                         {
                             this.objUtil.Write_UITrace("Auto login aborted due to bucket delete");
-                            new Logout().LogOffFromAccount(Logout.LogOffAccountReason.CloudDelete);
+                            new AccountLogout().LogOffFromAccount(AccountLogout.LogOffAccountReason.CloudDelete);
                             // The stop command goes out after the log-off, with an empty third
                             // argument. The method then returns, but the finally block still runs,
                             // raising BucketCreationCompleted and setting

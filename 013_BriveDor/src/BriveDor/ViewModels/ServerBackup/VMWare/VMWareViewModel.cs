@@ -22,6 +22,7 @@ using GarviNix;
 using BriveDor.ViewModels.Settings;
 using TreeControls.Tree;
 using VmwareBackup;
+using AttributeDetails = Client.Utility.AttributeDetails;
 
 using IDUserControlLib.ViewModels;
 using IDUserControlLib.Views.Windows.NetworkPathBox;
@@ -35,7 +36,6 @@ using IDUserControlLib.ViewModels.MessageBoxServices;
 using BriveDor.ViewModels.ServerBackup.CommonControls;
 using BriveDor.ViewModels.Restore;
 using HypervBackup;
-using Vim2019Service25;
 using IDUserControlLib.ViewModels.FolderSelection;
 using LocalizationUtility = IDUserControlLib.ViewModels.Utility.LocalizationUtility;
 using RelayCommand = IDUserControlLib.ViewModels.Commands.RelayCommand;
@@ -341,7 +341,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
 		/// elapsed for 200 of 1000 bytes gives 40/200*800 = 160 s. A zero completed size throws a
 		/// divide-by-zero inside the try, so the method then returns 0.
 		/// </summary>
-		static decimal CalculateEstimatedTime(string strTotalSize, string strCompletedSize, TimeSpan ts)
+		internal static decimal CalculateEstimatedTime(string strTotalSize, string strCompletedSize, TimeSpan ts)
         {
             decimal estTimeInSeconds = 0;
             try
@@ -1014,7 +1014,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         /// <summary>
         /// A value of "3" in the terminate file means cancel. Read errors count as not cancelled.
         /// </summary>
-        private bool CheckForRestoreCancel()
+        internal bool CheckForRestoreCancel()
         {
             try
             {
@@ -2303,7 +2303,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
 		/// entry, then writes one encrypted line per dictionary entry. An explicit serverType takes
 		/// precedence over the vCenter checkbox.
 		/// </summary>
-		public void SaveVMWareLoginDetails(VMwareBackup.VMWARETYPE serverType = VMwareBackup.VMWARETYPE.DEFAULT)
+		public void SaveVMWareLoginDetails(VmwareBackup.VMWARETYPE serverType = VmwareBackup.VMWARETYPE.DEFAULT)
 		{
 			string AppendString = string.Empty;
 			string IPAdress = string.Empty;
