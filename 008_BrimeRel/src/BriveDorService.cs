@@ -1,6 +1,7 @@
 // The backup service's program start (new; 008 holds the service's pieces, 018 its classes): the
 // local TCP server the programs talk to, the file writer pipe for their privileged writes, the
-// account's sign-in with the setup after a first sign-in, and the daily archive clean-up.
+// account's sign-in with the setup after a first sign-in, the daily archive clean-up and the
+// advanced-backup dispatcher.
 using System;
 using System.ServiceProcess;
 using System.Threading;
@@ -10,6 +11,7 @@ using GarviNix.AppResource;
 using GarviNix.Login;
 using GarviNix.NamedPipes;
 using GarviNix.Utility;
+using BrimeRel.RemoteManage;
 
 namespace BrimeRel
 {
@@ -49,7 +51,8 @@ namespace BrimeRel
 
         /// <summary>
         /// Starts listening on TCP (the port goes to the settings the clients read) and on the
-        /// file writer pipe, signs the account in, then leaves the archive clean-up running.
+        /// file writer pipe, signs the account in, starts the remote management of the profiles
+        /// logged in with an account, then leaves the archive clean-up running.
         /// </summary>
         public static void Start()
         {
@@ -59,12 +62,15 @@ namespace BrimeRel
             pipeServer = new FileWriterPipeServer(appPath, exePath);
             pipeServer.Start();
             SignIn();
+            CloudManagement.Instance.StartAll();
             AutoSync autoSync = new AutoSync(appPath, exePath);
             new Thread(() => autoSync.StartAutoCleanup(Guid.NewGuid().ToString())) { IsBackground = true, Name = "AutoCleanup" }.Start();
+            new AdvMonitor(appPath, exePath).StartMonitorAdv();
         }
 
         public static void Stop()
         {
+            CloudManagement.Instance.StopAll();
             if (pipeServer != null)
                 pipeServer.Stop();
             TCPIP.Instance.Stop();

@@ -39,7 +39,8 @@ namespace GarviNix.BackupRestore
     {
         Full,
         Incremental,
-        None
+        None,
+        NonApplicable
     }
   public  enum EnumerationStatus
     {

@@ -19,13 +19,16 @@ namespace GarviNix.TCP
             this.profilename = profile;
         }
 
-        /// <summary>With the cleanup settings as name and value (the remote manager's, or the settings tab's).</summary>
-        public RemoteManagArchiveCleanupCommand(string username, string profile, string contents, IDictionary<string, string> settings) : this(username, profile, contents)
+        /// <summary>
+        /// As above, with the clean-up values the console set (arch_cleanup_checked, freq_days,
+        /// freq_percent).
+        /// </summary>
+        public RemoteManagArchiveCleanupCommand(string username, string profile, string contents, IDictionary<string, string> data) : this(username, profile, contents)
         {
-            JObjectContent = settings;
+            JObjectContent = data == null ? null : new Dictionary<string, string>(data);
         }
 
-        public IDictionary<string, string> JObjectContent { get; set; }
+        public Dictionary<string, string> JObjectContent { get; set; }
 
         public string UserName
         {

@@ -70,13 +70,15 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Settings the remote management locked for the account (SETTINGSLOCK).
+        /// Settings the remote management locked for the account: the lock string the console
+        /// sends (IBCOMMON\&lt;user&gt;\adminall, one '0'/'1' a setting); all unlocked without one.
         /// </summary>
         public string GetRemoteManageLockSettings(string userName)
         {
             string value = string.Empty;
-            ReadUserServerProfile(userName, "SETTINGSLOCK", ref value);
-            return value;
+            Read_File(APPDATA_PATH + IBCOMMON + "\\" + userName + "\\", "adminall", ref value);
+            value = value.Trim();
+            return string.IsNullOrEmpty(value) ? new string('0', 40) : value;
         }
 
         /// <summary>
@@ -459,13 +461,13 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Sends the error report form (name, e-mail, phone, message) for the account.
+        /// Sends the error report form (e-mail, phone, subject, message) for the account.
         /// </summary>
-        public bool SendErrorReport(string userName, string name, string email, string phone, string message)
+        public bool SendErrorReport(string userName, string email, string phone, string subject, string message)
         {
             string reply = PostToServer("error_report", new NameValueCollection
             {
-                { "uid", userName }, { "name", name }, { "email", email }, { "phone", phone }, { "message", message },
+                { "uid", userName }, { "email", email }, { "phone", phone }, { "subject", subject }, { "message", message },
                 { "os", GetOperatingSystem() }, { "version", GetAppVersion() }
             });
             return reply != null;

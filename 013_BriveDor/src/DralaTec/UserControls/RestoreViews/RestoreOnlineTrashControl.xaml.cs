@@ -1,5 +1,6 @@
-using Aga.Controls.Tree;
-using BriveDorViewModels.ViewModels;
+using TreeControls.Tree;
+using BriveDor.ViewModels;
+using BriveDor.ViewModels.Restore;
 using System.Windows;
 using System.Windows.Controls;
 
