@@ -47,18 +47,29 @@ namespace GarviNix.MFTEnumeration
             ExcludePlanItems plan = new ExcludePlanItems { Folders = new List<string>(), PartialFilesRegex = new List<Regex>() };
             try
             {
-                string file = Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\ExcludeItems.json";
+                string folder = Util.GetLocalPath() + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\";
+                string file = folder + "ExcludeItems.json";
+                List<string> items = new List<string>();
                 if (File.Exists(file))
                 {
                     Dictionary<string, HashSet<string>> groups = JsonConvert.DeserializeObject<Dictionary<string, HashSet<string>>>(File.ReadAllText(file, Encoding.UTF8));
-                    foreach (string item in (groups ?? new Dictionary<string, HashSet<string>>()).Values.Where(g => g != null).SelectMany(g => g).Where(i => !string.IsNullOrWhiteSpace(i)))
-                    {
-                        string entry = item.Trim();
-                        if (entry.Contains(":") || entry.StartsWith("\\") || entry.StartsWith("/"))
-                            plan.Folders.Add(entry.Replace('/', '\\').TrimEnd('\\'));
-                        else
-                            plan.PartialFilesRegex.Add(new Regex("^" + Regex.Escape(entry).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase));
-                    }
+                    items.AddRange((groups ?? new Dictionary<string, HashSet<string>>()).Values.Where(g => g != null).SelectMany(g => g));
+                }
+                // The WinForms client's and the tray's exclusion tab keep their lists one item a
+                // line, the last character 1 for a checked (excluding) item.
+                foreach (string list in new[] { "ExcludeOption.txt", "ExcludeFileFullpath.txt", "ExcludeWldFld.txt", "ExcludeWldFile.txt" })
+                {
+                    if (File.Exists(folder + list))
+                        items.AddRange(File.ReadAllText(folder + list, Encoding.Unicode).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                            .Where(line => line.EndsWith("1")).Select(line => line.Substring(0, line.Length - 1)));
+                }
+                foreach (string item in items.Where(i => !string.IsNullOrWhiteSpace(i)))
+                {
+                    string entry = item.Trim();
+                    if (entry.Contains(":") || entry.StartsWith("\\") || entry.StartsWith("/"))
+                        plan.Folders.Add(entry.Replace('/', '\\').TrimEnd('\\'));
+                    else
+                        plan.PartialFilesRegex.Add(new Regex("^" + Regex.Escape(entry).Replace("\\*", ".*").Replace("\\?", ".") + "$", RegexOptions.IgnoreCase));
                 }
             }
             catch (Exception ex)
