@@ -31,7 +31,7 @@ namespace GarviNix.Localization
 
         private LocalizationResourceManager()
         {
-            UserChosenLanguage = "en";
+            UserChosenLanguage = "en-US";
             UserChosenPrevLanguage = string.Empty;
             resourceManager = new MessageResourceManager();
         }

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using Backup.Controls.SettingsTabControls;
+using GarviNix.Utility;
+using UserControls;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The general settings and the settings menu of the window: notifications kept for the
+    /// service's alerts, the local database asked of the service, the exclusion list
+    /// opened in the tray, and a new language (asked first; Yes saves it and restarts the
+    /// program through cmd).
+    /// </summary>
+    [Collection("Client")]
+    public class GeneralSettingsTests
+    {
+        private readonly ClientFixture client;
+
+        public GeneralSettingsTests(ClientFixture client)
+        {
+            this.client = client;
+        }
+
+        [Fact]
+        public void Notifications_database_exclusions_and_language()
+        {
+            string tray = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ClientFixture.R("StrTrayExeName"));
+            string programs = Path.Combine(Path.GetTempPath(), "gen" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string started = Path.Combine(programs, "started.txt");
+            Directory.CreateDirectory(programs);
+            // The tray and cmd record how they were started.
+            File.WriteAllText(tray, "#!/bin/sh\necho tray \"$@\" >> " + started + "\n");
+            File.WriteAllText(Path.Combine(programs, "cmd.exe"), "#!/bin/sh\necho cmd \"$@\" >> " + started + "\n");
+            Process("chmod", "+x " + tray + " " + Path.Combine(programs, "cmd.exe"));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", programs + ":" + path);
+            try
+            {
+                using (SettingsWindow settings = new SettingsWindow(client))
+                {
+                    GeneralSettingsControl general = settings.Tab<GeneralSettingsControl>("generalSettings");
+                    NumericUpDown days = ClientFixture.Field<NumericUpDown>(general, "UpDnNotify");
+                    days.Value = 7;
+                    SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
+                    Assert.Equal("7", Server(settings.User, "NoofDays"));
+
+                    // The service starts building the database again (from the server's listing).
+                    SettingsWindow.Call(settings.Window, "mnu_RecreateDB_Click", null, EventArgs.Empty);
+                    Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started");
+
+                    SettingsWindow.Call(settings.Window, "mnuViewExclusions_Click", null, EventArgs.Empty);
+                    Assert.True(ClientFixture.Pump(() => File.Exists(started) && File.ReadAllText(started).Contains("tray excltab"), 10), "tray started");
+
+                    ComboBox languages = ClientFixture.Field<ComboBox>(general, "cmbChooseLanguages");
+                    Assert.Equal("en-US", languages.SelectedValue);
+                    SettingsWindow.Answer<MessageBoxForm>(box => box.DialogResult = DialogResult.No);
+                    languages.SelectedValue = "fr-FR";
+                    Assert.Equal("en-US", languages.SelectedValue);
+                    Assert.Equal(string.Empty, client.Common("CurrentLanguage"));
+
+                    SettingsWindow.Answer<MessageBoxForm>(box => box.DialogResult = DialogResult.Yes);
+                    languages.SelectedValue = "de-DE";
+                    Assert.Equal("de-DE", client.Common("CurrentLanguage"));
+                    Assert.True(ClientFixture.Pump(() => File.ReadAllText(started).Contains("cmd /C ping 127.0.0.1 -n 2 && " + Application.ExecutablePath), 10), File.ReadAllText(started));
+                    Assert.False(settings.Window.Visible);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                File.Delete(tray);
+                GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                client.SetCommon("CurrentLanguage", string.Empty);
+            }
+        }
+
+        private string Server(string user, string key)
+        {
+            string value = string.Empty;
+            client.Settings.ReadUserProfile(client.CommonFolder + user + "\\", ClientFixture.R("IBWINSERVERINI"), ClientFixture.R("ELMERAIDRIVE"), key, ref value);
+            return value;
+        }
+
+        private static void Process(string program, string arguments)
+        {
+            using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(program, arguments))
+                process.WaitForExit();
+        }
+    }
+}
