@@ -2,7 +2,8 @@
 // dd-style copier that the service's disk image job (018 DiskImageBackup) starts with
 //   if=<input> [iflag=coe] of=<output> [oflag=coe] [bs=<block size>] [count=<blocks>]
 // A device \\.\X: (or \\?\X:, X:) is the Windows drive X this machine stands in for: the disk
-// image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes). Other names are
+// image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes); a volume device
+// \\.\Volume{id} is the drive whose volume id stubs/WmiStandIn gives (MSFT_Volume). Other names are
 // files. It copies count blocks of bs bytes (all when count is missing, and never past the end
 // of the input) from the start of the input to the start of the output; a device keeps its
 // size, a file is written anew. coe (continue on error) has nothing to do here. The exit code is
@@ -10,6 +11,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
 
 namespace DiskImageTool
@@ -60,6 +63,10 @@ namespace DiskImageTool
         private static string Resolve(string name, out bool isDevice)
         {
             Match drive = Regex.Match(name, @"^(?:\\\\[.?]\\)?([A-Za-z]):\\?$");
+            // The volume device's backslashes as they come: Mono hands arguments on by shell rules.
+            Match volume = Regex.Match(name, @"^[\\.?]*Volume(\{[0-9a-fA-F-]+\})\\?$");
+            if (volume.Success)
+                return VolumeImage(volume.Groups[1].Value, out isDevice);
             isDevice = drive.Success;
             if (!isDevice)
                 return Path.DirectorySeparatorChar == '\\' ? name : name.Replace('\\', '/');
@@ -67,6 +74,27 @@ namespace DiskImageTool
             if (string.IsNullOrEmpty(image) || !File.Exists(image))
                 throw new IOException("No disk image stands for " + name);
             return image;
+        }
+
+        /// <summary>
+        /// The image of the drive whose volume id is id: the GUID of the MD5 of the drive's full
+        /// path, as the WMI stand-in makes it.
+        /// </summary>
+        private static string VolumeImage(string id, out bool isDevice)
+        {
+            isDevice = true;
+            for (char letter = 'A'; letter <= 'Z'; letter++)
+            {
+                string image = Environment.GetEnvironmentVariable("WINDOWS_DRIVE_" + letter);
+                if (string.IsNullOrEmpty(image) || !File.Exists(image))
+                    continue;
+                using (MD5 md5 = MD5.Create())
+                {
+                    if (new Guid(md5.ComputeHash(Encoding.UTF8.GetBytes(Path.GetFullPath(image)))).ToString("B").Equals(id, StringComparison.OrdinalIgnoreCase))
+                        return image;
+                }
+            }
+            throw new IOException("No disk image stands for volume " + id);
         }
     }
 }

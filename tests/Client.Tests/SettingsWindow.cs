@@ -56,14 +56,18 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// Answers the next modal window of type T (found among the open forms while it shows).
+        /// Answers the next modal window of type T (found among the open forms while it shows)
+        /// that opens within 30 seconds.
         /// </summary>
         public static void Answer<T>(Action<T> answer) where T : Form
         {
             Timer timer = new Timer { Interval = 100 };
+            DateTime end = DateTime.Now.AddSeconds(30);
             timer.Tick += (sender, e) =>
             {
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form == null && DateTime.Now > end)
+                    timer.Dispose();
                 if (form == null)
                     return;
                 timer.Dispose();

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using GarviNix.AppResource;
+using GarviNix.TCP;
 using GarviNix.Utility;
+using Newtonsoft.Json;
 
 namespace GarviNix.BackupRestore
 {
@@ -11,6 +14,7 @@ namespace GarviNix.BackupRestore
     /// one field per line: operation, image tool, tool arguments, image path, disk number, disk
     /// type, original image path, system-image flag, disk label or device id. When the arguments
     /// are empty the tool gets the image path, disk number, disk type and original image path.
+    /// The programs' disk image screens get its progress (at the start and the end) and its result.
     /// </summary>
     public class DiskImageBackup
     {
@@ -40,20 +44,35 @@ namespace GarviNix.BackupRestore
                 objUtil.Write_Log(sessionLog, "Username: " + username, 0);
                 objUtil.Write_Log(sessionLog, operation + " started for " + (fields[3] ?? string.Empty), 0);
                 DateTime startTime = DateTime.Now;
+                bool restore = operation.StartsWith(Constants.DiskRestore);
+                OpType opType = restore ? (operation.EndsWith("HDD") ? OpType.RestoreHDD : OpType.Restore) : (operation.EndsWith("HDD") ? OpType.BackupHDD : OpType.Backup);
+                Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 0);
 
                 ProcessStartInfo info = new ProcessStartInfo(fields[1].Trim('"'), arguments);
                 info.UseShellExecute = false;
                 info.CreateNoWindow = true;
                 int exitCode;
-                using (Process tool = Process.Start(info))
+                try
                 {
-                    tool.WaitForExit();
-                    exitCode = tool.ExitCode;
+                    using (Process tool = Process.Start(info))
+                    {
+                        tool.WaitForExit();
+                        exitCode = tool.ExitCode;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // The screens still get the failed result.
+                    objUtil.Write_Trace("[Disk Image]: " + fields[1] + " could not be started: " + ex.Message);
+                    exitCode = -1;
                 }
 
                 bool success = exitCode == 0;
                 objUtil.Write_Log(sessionLog, operation + (success ? " completed." : " failed with code " + exitCode + "."), success ? 1 : 2);
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
+                if (success)
+                    Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 100);
+                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? string.Empty : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
                 return success;
             }
             catch (Exception ex)
@@ -61,6 +80,21 @@ namespace GarviNix.BackupRestore
                 objUtil.Write_Trace("Error in DiskImageBackup.DoBackupRestore: " + ex);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// A progress report of the imaging tool, as the disk image screens read it.
+        /// </summary>
+        private static void Report(OpType opType, string username, string profilename, bool restore, string source, string destination, int percent)
+        {
+            string progress = JsonConvert.SerializeObject(new Dictionary<string, string>
+            {
+                { "ProgressStatus", restore ? "Disk image restore in progress..." : "Disk image backup is in progress..." },
+                { "ProgressPercentage", percent.ToString() },
+                { "SourceDrive", source ?? string.Empty },
+                { "DestinationDrive", destination ?? string.Empty }
+            });
+            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, (int)ProgressType.DiskImageConsoleOutput + "::" + progress, opType, username, string.Empty) { ProfileName = profilename });
         }
     }
 }

@@ -380,8 +380,9 @@ namespace GarviNix.TCP
         HyperVList,
         HyperVRestore,
         NetUse,
-        NETUSE,
-        NetUseCommand,
+        // The same command under the names its callers give it (the service answers NetUse).
+        NETUSE = NetUse,
+        NetUseCommand = NetUse,
         NetUserData,
         Office365Login,
         Office365Restore,

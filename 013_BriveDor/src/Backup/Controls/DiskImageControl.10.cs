@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Management;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -263,11 +264,11 @@ namespace Backup.Controls
         {
             try
             {
-                string drive = driveLetter.Substring(0, 1) + ":";
-                using (var searcher = new System.Management.ManagementObjectSearcher("SELECT DeviceID FROM Win32_Volume WHERE DriveLetter = '" + drive + "'"))
+                ManagementScope storage = new ManagementScope(@"\\.\root\Microsoft\Windows\Storage");
+                using (var searcher = new ManagementObjectSearcher(storage, new ObjectQuery("SELECT Path FROM MSFT_Volume WHERE DriveLetter = '" + driveLetter.Substring(0, 1) + "'")))
                 {
-                    foreach (System.Management.ManagementObject volume in searcher.Get())
-                        return Convert.ToString(volume["DeviceID"]);
+                    foreach (ManagementObject volume in searcher.Get())
+                        return Convert.ToString(volume["Path"]);
                 }
             }
             catch (Exception ex)
@@ -282,14 +283,40 @@ namespace Backup.Controls
         /// </summary>
         private long GetRequiredSize()
         {
+            List<DriveInfoDetails> drives = new DiskImageUtil().FillDrivesListView() ?? new List<DriveInfoDetails>();
             long size = 0;
             foreach (ListViewItem item in listView_DrivesList.m_ListViewControl.CheckedItems)
             {
-                DriveInfo drive = new DriveInfo(item.Text.Substring(0, 1));
-                if (drive.IsReady)
-                    size += drive.TotalSize - drive.TotalFreeSpace;
+                DriveInfoDetails drive = drives.FirstOrDefault(d => d.DriveName.Equals(item.Text.Trim(), StringComparison.OrdinalIgnoreCase));
+                if (drive != null)
+                    size += drive.TotalSize - drive.FreeSpace;
             }
             return size;
+        }
+
+        /// <summary>
+        /// A drive by its name ("E" or "E:\\"), as DriveInfo gives it: on Windows its own; elsewhere
+        /// a drive of the disk image list (fixed, ready, of that size), and an unknown name throws
+        /// as DriveInfo does.
+        /// </summary>
+        private sealed class Volume
+        {
+            private readonly DriveInfo drive;
+            private readonly DriveInfoDetails details;
+
+            public Volume(string name)
+            {
+                if (Path.DirectorySeparatorChar == '\\')
+                    drive = new DriveInfo(name);
+                else
+                    details = (new DiskImageUtil().FillDrivesListView() ?? new List<DriveInfoDetails>()).FirstOrDefault(d => char.ToUpperInvariant(d.DriveName[0]) == char.ToUpperInvariant(name[0]));
+                if (drive == null && details == null)
+                    throw new ArgumentException("The drive name does not exist", "name");
+            }
+
+            public bool IsReady { get { return drive == null || drive.IsReady; } }
+            public long TotalSize { get { return drive == null ? details.TotalSize : drive.TotalSize; } }
+            public DriveType DriveType { get { return drive == null ? DriveType.Fixed : drive.DriveType; } }
         }
 
         /// <summary>
@@ -466,7 +493,12 @@ namespace Backup.Controls
                 string setName = Constants.DISKIMG_BKPSET + (rbLocalBkp.Checked ? "[Local]" : string.Empty);
                 bdiskimagerunning = DiskImageOpType.Backup;
                 EnableDisableCtrls(false);
-                string sCommand = string.Format("DiskBackup\r\n{0}\r\n{1}\r\n{2}\r\n{3}", strDestination, strSourceDrive, strDriveId, bFullBackup ? "full" : "incremental");
+                // The service's disk image request: operation, tool, its arguments (a dd-style copy of
+                // the drive into the image), image, disk, disk type, image folder, system flag, device.
+                string folder = strDestination.TrimEnd('\\') + "\\" + IBIDDISKIMAGEDATA;
+                string image = folder + "\\" + strSourceDrive.Substring(0, 1) + ".img";
+                string sCommand = string.Join("\r\n", "DiskBackup", "\"" + Application.StartupPath + "\\" + IBID_DISKIMAGEBACKUPEXE + "\"",
+                    "if=" + strSourceDrive.Substring(0, 1) + ": iflag=coe of=\"" + image + "\" oflag=coe bs=4096", image, "0", "GPT", folder, "false", strDriveId);
                 TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.DiskImage, sCommand, Process.GetCurrentProcess().Id, setName));
             }
             catch (Exception ex)
@@ -799,12 +831,18 @@ namespace Backup.Controls
         #region Event handlers
 
         /// <summary>
-        /// The first showing lists drives and disks; a restore path received before then is
-        /// applied now.
+        /// Each showing takes the signed-in user; the first lists drives and disks, and a
+        /// restore path received before then is applied now.
         /// </summary>
         private void DiskImageControl_VisibleChanged(object sender, EventArgs e)
         {
-            if (!Visible || launched)
+            if (!Visible)
+                return;
+            // The signed-in user's details: the control is made before anyone signs in.
+            GlobalOp = new GlobalOperation();
+            sTempUserName = GlobalOp.sUsername;
+            restoreUtil = new RestoreUtil(GlobalOp.sUsername, Util.StripSpecialChars(Util.GetCurrentProfilename()));
+            if (launched)
                 return;
             launched = true;
             this.Cursor = Cursors.WaitCursor;

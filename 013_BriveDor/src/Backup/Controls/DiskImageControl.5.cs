@@ -83,7 +83,7 @@ namespace Backup.Controls
                 // folder with a trailing separator. For "E:\Img\disk.img" it gives "E:\Img\"; if
                 // the path has no backslash, LastIndexOf returns -1 and the result is empty.
                 string imgFilePathNoPrefix = imgFilePath.Substring(0, imgFilePath.LastIndexOf('\\') + 1);
-                string drvsysdirdrive = Path.GetPathRoot(Environment.SystemDirectory).Trim();
+                string drvsysdirdrive = Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar).Trim(); // off Windows (no system folder): the root
                 string strImgFileName = string.Empty;
                 string backupIniFile = string.Empty;
                 // Resets the elapsed-time stopwatch, timer and start offset, so the progress
@@ -294,7 +294,7 @@ namespace Backup.Controls
 
                 if (RestoreTab) 
                 {
-                    DriveInfo dInfo = new DriveInfo(sRestoreDriveLetter);
+                    Volume dInfo = new Volume(sRestoreDriveLetter);
                     if (!dInfo.IsReady)
                     {
                         MessageBoxForm.Show(string.Format(LocalizationUtility.GetLocalizedMessage("DISKIMG_SEL_DRIVE_NOT_READY"), sRestoreDriveLetter), ELMERAIDRIVE);
@@ -352,7 +352,7 @@ namespace Backup.Controls
                 // keeps the original lettered path for the message.
                 if (char.IsLetter(drive, 0))
                 {
-                    DriveInfo dInfo = new DriveInfo(drive);
+                    Volume dInfo = new Volume(drive);
                     if (dInfo.DriveType == DriveType.Network)
                     {
                         string unc = objUtil.LetterToUNCPath(drive);
@@ -553,7 +553,7 @@ namespace Backup.Controls
                 }
 
                 objUtil.Write_Trace("[Disk Image]: Sent TCP message from client.");
-                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.COMMAND_LINE, strTCPMessage, System.Diagnostics.Process.GetCurrentProcess().Id));
+                TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.DiskImage, strTCPMessage, System.Diagnostics.Process.GetCurrentProcess().Id));
             }
             catch (Exception eX)
             {

@@ -210,7 +210,7 @@ namespace Backup.Controls
                             {
                                 try
                                 {
-                                    DriveInfo di = new DriveInfo(targetDestLetter);
+                                    Volume di = new Volume(targetDestLetter);
                                     if (di.IsReady)
                                     {
                                         objUtil.WriteUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "DISKIMGLOCALBACKUPPATH", cmbTargetDestDrive.Text);
@@ -243,7 +243,7 @@ namespace Backup.Controls
                     if (sDestDriveLetter != @"\")
                     {
                         objUtil.Write_Trace("Inside ***5");
-                        DriveInfo driveInfo = new DriveInfo(sDestDriveLetter);
+                        Volume driveInfo = new Volume(sDestDriveLetter);
                         objUtil.Write_Trace("Inside ***6");
                         // A mapped network drive is replaced by its UNC path plus a trailing
                         // separator. The mapping details dialog must then be confirmed with OK, or
@@ -358,7 +358,7 @@ namespace Backup.Controls
                     // that case both the temporary local drive and the destination must have room.
                     if (rbLocalBkp.Checked && cmbLocalEncrypt.SelectedIndex == 1)
                     {
-                        string windowsDriveLetter = Path.GetPathRoot(Environment.SystemDirectory).Trim();
+                        string windowsDriveLetter = Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar).Trim(); // off Windows (no system folder): the root
                         string message = string.Empty;
                         // The temporary drive's free space is measured for the chosen source
                         // drives. A negative result means the drive is not ready or not connected.

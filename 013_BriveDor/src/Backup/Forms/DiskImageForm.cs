@@ -26,6 +26,8 @@ namespace Backup.Forms
             this.Text = GarviNix.Utility.Util.ProductName;
             this.Icon = Properties.Resources.form_icon;
             this.Owner = mainUI;
+            // A saved set goes on to the main window's scheduler, which this window would cover.
+            diskImageControl.LaunchSchedulerScreen += e => Hide();
         }
 
         public DiskImageControl DiskImageControl
@@ -90,8 +92,9 @@ namespace Backup.Forms
             // 
             // DiskImageForm
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            // The control lays its panels out from its own size (DiskImageControl_Resize); no
+            // font scaling after that.
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(984, 661);
             this.Controls.Add(this.diskImageControl);
