@@ -206,6 +206,10 @@ namespace UserControls
             catch (InvalidOperationException)
             {
             }
+            catch (System.Net.Sockets.SocketException)
+            {
+                // Mono's answer for a name that does not resolve.
+            }
             return !IsWindows && Directory.Exists("//" + host);
         }
 
