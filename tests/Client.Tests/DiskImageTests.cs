@@ -36,6 +36,9 @@ namespace Client.Tests
             File.WriteAllText(Path.Combine(folder, "Backup.ini"), "[DiskBackup]\nBackupStatus=Success\nImageSize=4096\n");
             Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", Path.Combine(work, "e.img"));
             Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", Path.Combine(work, "f"));
+            // The window names the imaging program in its own program folder.
+            string tool = Path.Combine(Application.StartupPath, "id_diskimage.exe");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_diskimage.exe"), tool, true);
             try
             {
                 using (SettingsWindow settings = new SettingsWindow(client))
@@ -79,6 +82,7 @@ namespace Client.Tests
             {
                 Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", null);
                 Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", null);
+                File.Delete(tool);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using GarviNix.AppResource;
 using GarviNix.TCP;
@@ -48,7 +49,7 @@ namespace GarviNix.BackupRestore
                 OpType opType = restore ? (operation.EndsWith("HDD") ? OpType.RestoreHDD : OpType.Restore) : (operation.EndsWith("HDD") ? OpType.BackupHDD : OpType.Backup);
                 Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 0);
 
-                ProcessStartInfo info = new ProcessStartInfo(fields[1].Trim('"'), arguments);
+                ProcessStartInfo info = new ProcessStartInfo(fields[1].Trim('"').Replace('\\', Path.DirectorySeparatorChar), arguments);
                 info.UseShellExecute = false;
                 info.CreateNoWindow = true;
                 int exitCode;
