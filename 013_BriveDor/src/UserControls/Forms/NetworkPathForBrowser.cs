@@ -210,7 +210,8 @@ namespace UserControls
             {
                 // Mono's answer for a name that does not resolve.
             }
-            return !IsWindows && Directory.Exists("//" + host);
+            // Mono takes "//host" for a network root it cannot see: the folder is "/host".
+            return !IsWindows && Directory.Exists("/" + host);
         }
 
         /// <summary>
