@@ -949,6 +949,19 @@ namespace GarviNix.TCP
                         {
                             ThrottleCPUUsage.ThrottleProcessCPU((message as ThrottleCPUUsageCommand).ThrottlePercentage, "");
                         }
+                        else if (message is VerifyMapConnectionCommand)
+                        {
+                            // The settings' mapped drive check: the drive's share connected with
+                            // its credentials (when it has them), then let go as NetUseCommand does.
+                            VerifyMapConnectionCommand verify = message as VerifyMapConnectionCommand;
+                            List<string> errors = new List<string>();
+                            string unc = string.Empty, error = string.Empty;
+                            bool authenticate = verify.AuthenticationRequired == 1;
+                            bool connected = objUtil.CheckNetUseCommand(verify.DrivePath, authenticate ? verify.Username : string.Empty, authenticate ? verify.Password : string.Empty, ref errors, ref unc, string.Empty);
+                            if (connected)
+                                objUtil.CheckNetUse_Delete(unc, ref error, string.Empty);
+                            this.SendMessage(client, new VerifyMapConnectionResponse(connected, connected ? string.Empty : objUtil.GetErrorByPriority(errors), string.Empty, unc));
+                        }
                         else if (message is AdvanceBackupCommand)
                         {
                             try
