@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using GarviNix.TCP;
 using Xunit;
 
 namespace Client.Tests
@@ -76,9 +77,25 @@ namespace Client.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// The window and the forms it opened are closed; the program has one window, so their
+        /// controls also stop listening to the one TCP client (some never let go of it).
+        /// </summary>
         public void Dispose()
         {
             Window.Dispose();
+            Form diskImage = Application.OpenForms["DiskImageForm"];
+            if (diskImage != null)
+                diskImage.Dispose();
+            TCPClient tcp = TCPClientWrapper.Instance;
+            FieldInfo field = typeof(TCPClient).GetField("MessageReceived", BindingFlags.Instance | BindingFlags.NonPublic);
+            Delegate handlers = (Delegate)field.GetValue(tcp);
+            foreach (Delegate handler in handlers == null ? new Delegate[0] : handlers.GetInvocationList())
+            {
+                Control control = handler.Target as Control;
+                if (control != null && control.IsDisposed)
+                    field.SetValue(tcp, Delegate.Remove((Delegate)field.GetValue(tcp), handler));
+            }
         }
     }
 }
