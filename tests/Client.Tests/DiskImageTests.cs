@@ -64,7 +64,8 @@ namespace Client.Tests
                     // The restore: the image, the drive to overwrite, Yes to the warning.
                     SettingsWindow.Call(settings.Window, "pic_DiskImage_Click", null, EventArgs.Empty);
                     SettingsWindow.Call(image, "pictRestoreTab_Click", null, EventArgs.Empty);
-                    ClientFixture.Field<TextBox>(image, "txtDiskImgFilePath").Text = Path.Combine(folder, "E.img").Replace('/', '\\');
+                    // The image by its path on this system (a path starting with a backslash is a network one).
+                    ClientFixture.Field<TextBox>(image, "txtDiskImgFilePath").Text = Path.Combine(folder, "E.img");
                     drives.Items[0].Selected = true;
                     SettingsWindow.Answer<MessageBoxForm>(box => box.DialogResult = DialogResult.Yes);
                     SettingsWindow.Call(image, "btnResore_Click", null, EventArgs.Empty);
@@ -73,7 +74,7 @@ namespace Client.Tests
                     // ends the restore on the window.
                     Assert.True(ClientFixture.Pump(() => Traced("Contents: DiskRestore"), 20), "restore asked");
                     string request = File.ReadAllText(TraceFile);
-                    Assert.Matches(@"if=""\\tmp\\[^""]+\\E\.img"" iflag=coe of=\\\\\.\\Volume\{[0-9a-f-]+\} oflag=coe bs=4096 count=4096", request);
+                    Assert.Matches(@"if=""/tmp/[^""]+/E\.img"" iflag=coe of=\\\\\.\\Volume\{[0-9a-f-]+\} oflag=coe bs=4096 count=4096", request);
                     SettingsWindow.Answer<MessageBoxForm>(box => box.DialogResult = DialogResult.OK);
                     Assert.True(ClientFixture.Pump(() => image.bDiskImageRunning == DiskImageOpType.None && ClientFixture.Field<Button>(image, "btnResore").Enabled, 20), "restore ended");
                 }
