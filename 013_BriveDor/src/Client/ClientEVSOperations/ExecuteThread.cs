@@ -50,7 +50,7 @@ namespace Client.ClientEVSOperations
         private EVSGlobals m_objGlobal;
 
         /// <summary>
-        /// Runs the operation and waits for it (a restore is handed to the service). True when
+        /// Runs the operation and waits for it (a restore or backup is handed to the service). True when
         /// the engine ran to its end; sVerificationCheck then holds the engine's error text, or
         /// is empty.
         /// </summary>
@@ -63,6 +63,14 @@ namespace Client.ClientEVSOperations
                 if (opType == "restore" || opType == "backup")
                 {
                     RunRestore(GlobalOp, otherRestore, param);
+                    return true;
+                }
+                // A backup of a set (sBkpsetFile: its item file) goes to the service too, as the
+                // window's Backup now hands it on, with the set's name.
+                if (GlobalOp.OpType.Trim().ToLowerInvariant() == "backup")
+                {
+                    string set = objUtil.GetBackupsetFilename(System.IO.Path.GetFileNameWithoutExtension(GlobalOp.sBkpsetFile.Replace('\\', '/')), GlobalOp.sUsername, true);
+                    TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, GetCommandXml(GlobalOp, "backup", GlobalOp.OpName, set), Process.GetCurrentProcess().Id, set));
                     return true;
                 }
 

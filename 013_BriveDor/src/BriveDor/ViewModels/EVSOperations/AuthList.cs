@@ -725,7 +725,7 @@ namespace BriveDor.ViewModels.EVSOperations
                     // rather than showing an empty tree.
                     if (sVerificationCheck.errors.ToLowerInvariant() == LocalizationUtility.GetLocalizationString("EVS_LOGIN_ERR_ENC_V_FAILED"))
                     {
-                        Logout saveLocalPassword = new Logout();
+                        AccountLogout saveLocalPassword = new AccountLogout();
                         saveLocalPassword.RaiseShowPvtKeyView();
                     }
                     return;
@@ -873,7 +873,7 @@ namespace BriveDor.ViewModels.EVSOperations
             }
         }
 
-        private void m_threadExecute_AuthListOutputReceived(string authlist)
+        private void m_threadExecute_AuthListOutputReceived(string authlist, bool bNeedDateTimeConversiontoLocal = false)
         {
             Client.Utility.Parser objParser = new Client.Utility.Parser();
             new GlobalOperation();

@@ -3,6 +3,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
     using ExchDBBkp;
     using GarviNix;
     using GarviNix.AppResource;
+    using AppResource = GarviNix.AppResource;
     using GarviNix.Logging;
     using GarviNix.Utility;
     using BriveDor.Properties;
@@ -11,7 +12,6 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
     using BriveDor.ViewModels.ServerBackup.CommonControls;
     using BriveDor.ViewModels.Utility;
     using BriveDor.ViewModels.ViewModelServices;
-    using BriveDor.Views.CommonControls;
     using BriveDor.Views.Windows;
     using BriveDor.Views.Windows.Restore;
     using IDUserControlLib.ViewModels;
