@@ -71,7 +71,8 @@ namespace TreeControls.Tree
 
         /// <summary>
         /// Makes the items the children of parent (the root when null); each becomes expandable
-        /// when the model says it has children (all folders when the model is not set).
+        /// when the model says it has children (all folders when the model is not set), and is
+        /// checked when the parent is or the model remembers it checked.
         /// </summary>
         public void SetChildren(TreeNode parent, IEnumerable<TreeDetails> items, bool keepExisting)
         {
@@ -79,7 +80,7 @@ namespace TreeControls.Tree
             if (!keepExisting)
                 ClearChildren(parent);
             foreach (TreeDetails item in items)
-                AddNode(parent, item, parent.IsChecked == true);
+                AddNode(parent, item, parent.IsChecked == true || model?.IsItemPreviouslyChecked(item.FullPath) == true);
             OperationStatus = OperationStatus.ItemsAvailable;
             TreelistLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -202,9 +203,13 @@ namespace TreeControls.Tree
             OperationStatus = OperationStatus.WaitingItemsAvailable;
         }
 
+        /// <summary>
+        /// Removes what is under the root node (the first top node, such as "select all"), which stays.
+        /// </summary>
         public void ClearRootNodeChildren()
         {
-            ClearChildren(Root);
+            if (Root.Children.Count > 0)
+                ClearChildren(Root.Children[0]);
         }
 
         /// <summary>

@@ -42,14 +42,14 @@ namespace System.Windows.Threading
         public object Invoke(DispatcherPriority priority, Delegate method)
         {
             object result = null;
-            this.Invoke(() => result = method.DynamicInvoke());
+            this.Invoke((Action)(() => result = method.DynamicInvoke()));
             return result;
         }
 
         public TResult Invoke<TResult>(Func<TResult> callback)
         {
             TResult result = default(TResult);
-            this.Invoke(() => result = callback());
+            this.Invoke((Action)(() => result = callback()));
             return result;
         }
 

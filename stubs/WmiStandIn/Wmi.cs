@@ -196,11 +196,14 @@ namespace System.Management
 
         public object this[string propertyName]
         {
-            get => Values.TryGetValue(propertyName, out object value) ? value : throw new ManagementException("Not found: " + ClassName + "." + propertyName);
+            get => Values.TryGetValue(propertyName, out object value) ? value : string.Equals(propertyName, "__CLASS", StringComparison.OrdinalIgnoreCase) ? ClassName : throw new ManagementException("Not found: " + ClassName + "." + propertyName);
             set => Values[propertyName] = value;
         }
 
         public PropertyDataCollection Properties => new PropertyDataCollection(this);
+
+        /// <summary>The system properties: __CLASS.</summary>
+        public PropertyDataCollection SystemProperties => new PropertyDataCollection(new ManagementBaseObject { ClassName = ClassName, Values = { ["__CLASS"] = ClassName } });
 
         public object GetPropertyValue(string propertyName) => this[propertyName];
 

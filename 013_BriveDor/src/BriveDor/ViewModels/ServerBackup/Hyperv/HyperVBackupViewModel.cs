@@ -2289,7 +2289,8 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
             {
                 return;
             }
-            ICollection<TreeNode> checkedNodes = _treeList.CheckedNodes;
+            // A checked node stands for the rows under it (all VMs when "select all" is checked).
+            ICollection<TreeNode> checkedNodes = _treeList.CheckedNodes.SelectMany(node => node.Descendants()).ToList();
             foreach (var data in HyperVVMDetails)
             {
                 data.Ischecked = false;

@@ -175,7 +175,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
             }
             catch (Exception ex)
             {
-                ObjUtil.Write_UITrace("Error in HyperVRestoreViewModel.HyperVRestoreNowCommandExecute: " + ex.Message);
+                ObjUtil.Write_UITrace("Error in HyperVRestoreViewModel.HyperVRestoreNowCommandExecute: " + ex);
             }
         }
 

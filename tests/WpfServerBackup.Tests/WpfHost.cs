@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using BriveDor.ViewModels.ViewModelServices;
+using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
+using GarviNix.Utility;
+using Xunit;
+
+namespace WpfServerBackup.Tests
+{
+    [CollectionDefinition("Wpf")]
+    public class WpfCollection : ICollectionFixture<WpfHost> { }
+
+    /// <summary>
+    /// The WPF program as its App starts it, headless: the resources, the application on a UI
+    /// thread working its dispatcher, a signed-in account (as the sign-in leaves it) and the
+    /// service's TCP server in this process. The popups shown are kept and answered with their
+    /// first button (OK, Yes).
+    /// </summary>
+    public class WpfHost : IDisposable
+    {
+        public readonly string User = "wpfsrv" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        public readonly BlockingCollection<string> Popups = new BlockingCollection<string>();
+        private readonly Thread ui;
+
+        public WpfHost()
+        {
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            ResourceDictionary.Resources.LoadResources(1);
+            using (var started = new ManualResetEventSlim())
+            {
+                ui = new Thread(() =>
+                {
+                    new Application();
+                    Application.Current.Dispatcher.InvokeAsync(() => ViewModelService.Instance.MainThread = SynchronizationContext.Current);
+                    started.Set();
+                    System.Windows.Threading.Dispatcher.Run();
+                }) { IsBackground = true };
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                started.Wait();
+            }
+            Window.DialogShown += (sender, e) =>
+            {
+                var panel = ((Window)sender).Content as Panel;
+                Popups.Add((panel?.Children.OfType<TextBlock>().FirstOrDefault()?.Text) ?? ((Window)sender).GetType().Name);
+                panel?.Children.OfType<Panel>().LastOrDefault()?.Children.OfType<Button>().FirstOrDefault()?.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
+            };
+            Type current = typeof(ViewModelService).Assembly.GetType("BriveDor.ViewModels.Utility.CurrentUserData");
+            current.GetProperty("Username").SetValue(null, User);
+            Directory.CreateDirectory(Util.GetAppDataPath() + "IBCOMMON\\" + User);
+            new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory).WriteUserProfile(Util.GetAppDataPath() + "IBCOMMON\\", R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
+            GarviNix.TCPIP.Instance.Start();
+        }
+
+        public static string R(string key)
+        {
+            return ResourceDictionary.Resources.GetResource(key);
+        }
+
+        /// <summary>Runs on the UI thread, as the views' bindings and commands do.</summary>
+        public void OnUi(Action action)
+        {
+            Application.Current.Dispatcher.Invoke(action);
+        }
+
+        public T OnUi<T>(Func<T> func)
+        {
+            return Application.Current.Dispatcher.Invoke(func);
+        }
+
+        /// <summary>Waits until the condition holds (checked on the UI thread).</summary>
+        public void WaitFor(Func<bool> condition, int seconds = 60)
+        {
+            DateTime deadline = DateTime.Now.AddSeconds(seconds);
+            while (!OnUi(condition))
+            {
+                Assert.True(DateTime.Now < deadline, "timed out");
+                Thread.Sleep(200);
+            }
+        }
+
+        /// <summary>The next popup shown (within seconds).</summary>
+        public string NextPopup(int seconds = 60)
+        {
+            string text;
+            Assert.True(Popups.TryTake(out text, seconds * 1000), "no popup");
+            return text;
+        }
+
+        public void Dispose()
+        {
+            GarviNix.TCPIP.Instance.Stop();
+            Application.Current.Dispatcher.InvokeShutdown();
+        }
+    }
+}
