@@ -130,6 +130,13 @@ namespace GarviNix.BackupRestore
                         string srcPath = parent.Length > 0 ? Util.ConvertToUnixPath(parent).TrimEnd('/') + "/" : string.Empty;
                         EnumerateFolder(objGlobal, isFile ? path : path.TrimEnd('\\'), searchCriteria, isFile, objEngine, srcPath, objEngine.sDestPath, string.Empty, false);
                     }
+                    // Items of the set that are gone are told in the session log.
+                    foreach (string missing in objGlobal.HSH_FILE_FOLDER_NOT_FOUND)
+                    {
+                        objGlobal.FILE_FOLDER_NOT_FOUND = true;
+                        if (!objEngine.bNoLog)
+                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, "[" + missing + "]" + MKeys.MSG_LOG_PATH_NOT_FOUND, (int)objUtil.LogType.ERROR_LOG);
+                    }
                     FlushLists(objGlobal, objEngine, dumpFolder, isRestore);
                 }
                 catch (Exception ex)
@@ -243,7 +250,10 @@ namespace GarviNix.BackupRestore
         {
             if ((sOpName ?? string.Empty).ToLowerInvariant().Contains("restore"))
                 return false;
-            return ExcludedItems.Instance.IsExcluded(sPath);
+            // Within an AI assistant's data folders its own exclusions apply too.
+            string native = sPath.Replace('\\', Path.DirectorySeparatorChar).TrimEnd(Path.DirectorySeparatorChar);
+            return ExcludedItems.Instance.IsExcluded(sPath) || AiAssistantPathScanner.GetRegisteredProviderNames().Any(provider =>
+                AiAssistantPathScanner.IsAiAssistantPath(provider, native) && AiAssistantPathScanner.IsExcludedItem(provider, native));
         }
 
         /// <summary>

@@ -25,18 +25,10 @@ namespace GarviNix.TCP
         /// </summary>
         public RemoteManagArchiveCleanupCommand(string username, string profile, string contents, IDictionary<string, string> data) : this(username, profile, contents)
         {
-            Data = data == null ? null : new Dictionary<string, string>(data);
+            JObjectContent = data == null ? null : new Dictionary<string, string>(data);
         }
 
-        public Dictionary<string, string> Data { get; set; }
-
-        /// <summary>
-        /// The same values, as the WinForms client's settings tab reads them.
-        /// </summary>
-        public IDictionary<string, string> JObjectContent
-        {
-            get { return Data; }
-        }
+        public Dictionary<string, string> JObjectContent { get; set; }
 
         public string UserName
         {
