@@ -12,6 +12,14 @@ using ResourceDictionary = GarviNix.AppResource.ResourceDictionary;
 using GarviNix.Utility;
 using Xunit;
 
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method, Inherited = false)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
 namespace WpfServerBackup.Tests
 {
     [CollectionDefinition("Wpf")]
@@ -32,19 +40,32 @@ namespace WpfServerBackup.Tests
         public WpfHost()
         {
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
+            // A data folder of the tests' own (the program's folder name is a resource).
+            File.WriteAllText(overrideFile, "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources(1);
             using (var started = new ManualResetEventSlim())
             {
+                Exception failed = null;
                 ui = new Thread(() =>
                 {
-                    new Application();
-                    Application.Current.Dispatcher.InvokeAsync(() => ViewModelService.Instance.MainThread = SynchronizationContext.Current);
+                    try
+                    {
+                        new Application();
+                        Application.Current.Dispatcher.InvokeAsync(() => ViewModelService.Instance.MainThread = SynchronizationContext.Current);
+                    }
+                    catch (Exception e)
+                    {
+                        failed = e;
+                    }
                     started.Set();
-                    System.Windows.Threading.Dispatcher.Run();
+                    if (failed == null)
+                        System.Windows.Threading.Dispatcher.Run();
                 }) { IsBackground = true };
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
                 started.Wait();
+                if (failed != null)
+                    throw new InvalidOperationException("UI thread", failed);
             }
             Window.DialogShown += (sender, e) =>
             {
@@ -57,6 +78,21 @@ namespace WpfServerBackup.Tests
             Directory.CreateDirectory(Util.GetAppDataPath() + "IBCOMMON\\" + User);
             new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory).WriteUserProfile(Util.GetAppDataPath() + "IBCOMMON\\", R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             GarviNix.TCPIP.Instance.Start();
+            // The shell, as the program's start makes it before any screen.
+            OnUi(() => BriveDor.ViewModels.ShellViewModel.Instance(new string[0]));
+        }
+
+        public const string DataFolder = "ElmeRaWpfServerTests";
+        private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+
+        /// <summary>
+        /// Mono's own WindowsBase in its global cache would win over the WPF stand-in beside the
+        /// tests: the stand-in is loaded before anything asks for WindowsBase.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void LoadWindowsBase()
+        {
+            Assembly.LoadFrom(Path.Combine(Path.GetDirectoryName(typeof(WpfHost).Assembly.Location), "WindowsBase.dll"));
         }
 
         public static string R(string key)
@@ -98,6 +134,7 @@ namespace WpfServerBackup.Tests
         {
             GarviNix.TCPIP.Instance.Stop();
             Application.Current.Dispatcher.InvokeShutdown();
+            File.Delete(overrideFile);
         }
     }
 }
