@@ -75,7 +75,7 @@ namespace WpfServerBackup.Tests
             };
             Type current = typeof(ViewModelService).Assembly.GetType("BriveDor.ViewModels.Utility.CurrentUserData");
             current.GetProperty("Username").SetValue(null, User);
-            Directory.CreateDirectory(Util.GetAppDataPath() + "IBCOMMON\\" + User);
+            Directory.CreateDirectory((Util.GetAppDataPath() + "IBCOMMON\\" + User).Replace('\\', '/'));
             new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory).WriteUserProfile(Util.GetAppDataPath() + "IBCOMMON\\", R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             GarviNix.TCPIP.Instance.Start();
             // The shell, as the program's start makes it before any screen.
