@@ -75,6 +75,8 @@ namespace WpfServerBackup.Tests
             };
             Type current = typeof(ViewModelService).Assembly.GetType("BriveDor.ViewModels.Utility.CurrentUserData");
             current.GetProperty("Username").SetValue(null, User);
+            // The program's folder ends in a separator when the program runs it (not in the runner's domain).
+            current.GetProperty("ExePath").SetValue(null, AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "/");
             Directory.CreateDirectory((Util.GetAppDataPath() + "IBCOMMON\\" + User).Replace('\\', '/'));
             new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory).WriteUserProfile(Util.GetAppDataPath() + "IBCOMMON\\", R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             GarviNix.TCPIP.Instance.Start();
