@@ -555,7 +555,14 @@ namespace System.Windows.Controls.Primitives
             remove { this.RemoveHandler(ClickEvent, value); }
         }
 
-        public ICommand Command { get; set; }
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(ButtonBase));
+
+        public ICommand Command
+        {
+            get { return (ICommand)this.GetValue(CommandProperty); }
+            set { this.SetValue(CommandProperty, value); }
+        }
+
         public object CommandParameter { get; set; }
 
         /// <summary>
