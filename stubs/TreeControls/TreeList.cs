@@ -59,13 +59,14 @@ namespace TreeControls.Tree
         }
 
         /// <summary>
-        /// The checked nodes whose parent is not checked as a whole.
+        /// Every checked node, in tree order (a checked parent and its checked children both;
+        /// the callers drop the children a checked parent covers).
         /// </summary>
         public List<TreeNode> CheckedNodes
         {
             get
             {
-                return Root.Descendants().Where(n => n != Root && n.IsChecked == true && (n.ParentNode == null || n.ParentNode == Root || n.ParentNode.IsChecked != true)).ToList();
+                return Root.Descendants().Where(n => n != Root && n.IsChecked == true).ToList();
             }
         }
 
@@ -80,7 +81,7 @@ namespace TreeControls.Tree
             if (!keepExisting)
                 ClearChildren(parent);
             foreach (TreeDetails item in items)
-                AddNode(parent, item, parent.IsChecked == true || model?.IsItemPreviouslyChecked(item.FullPath) == true);
+                AddNode(parent, item, parent.IsChecked == true || model?.IsItemPreviouslyChecked(Location(item)) == true);
             OperationStatus = OperationStatus.ItemsAvailable;
             TreelistLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -142,7 +143,7 @@ namespace TreeControls.Tree
         public void UpdateChildStatus(TreeNode parent, IEnumerable<TreeNode> children, bool? previouslyChecked, bool updateChildren, bool updateParent)
         {
             foreach (TreeNode child in children)
-                child.SetIsChecked(previouslyChecked ?? (model != null ? model.IsItemPreviouslyChecked(child.Tag.FullPath) : false), updateChildren, updateParent);
+                child.SetIsChecked(previouslyChecked ?? (model != null ? model.IsItemPreviouslyChecked(Location(child.Tag)) : false), updateChildren, updateParent);
         }
 
         /// <summary>
@@ -155,11 +156,21 @@ namespace TreeControls.Tree
             ClearChildren(parentNode);
             foreach (TreeDetails item in items)
             {
-                bool? remembered = previouslyChecked?.Invoke(item.FullPath);
+                bool? remembered = previouslyChecked?.Invoke(Location(item));
                 AddNode(parentNode, item, remembered ?? parentNode.IsChecked == true);
             }
             OperationStatus = OperationStatus.ItemsAvailable;
             TreelistLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Where the model finds a node: its path, and for an item without children (as the
+        /// program writes a file entry) the path and its size after a ':'.
+        /// </summary>
+        private string Location(TreeDetails item)
+        {
+            bool hasChildren = model != null ? model.HasChildren(item) : item.ResType != TreeDetails.ResourceType.File;
+            return hasChildren ? item.FullPath : item.FullPath + ":" + item.Size;
         }
 
         private void AddNode(TreeNode parent, TreeDetails item, bool isChecked)

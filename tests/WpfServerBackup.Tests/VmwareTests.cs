@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using BriveDor.ViewModels.ServerBackup;
 using BriveDor.ViewModels.ServerBackup.VMWare;
+using BriveDor.ViewModels.ViewModelServices;
 using GarviNix.Utility;
+using TreeControls.Tree;
 using Vim25Api;
 using VmwareBackup;
 using Xunit;
@@ -48,8 +50,8 @@ namespace WpfServerBackup.Tests
             Directory.Delete(root, true);
         }
 
-        [Fact]
-        public void The_saved_login_lists_the_hosts_machines()
+        /// <summary>Logs in with the saved credentials; the view's tree list is on the backup view model.</summary>
+        private VMWareViewModel LogIn(TreeList tree = null)
         {
             var util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory);
             util.Write_VMCredential("", true);
@@ -57,11 +59,52 @@ namespace WpfServerBackup.Tests
 
             host.OnUi(() => ServerBackupViewModel.Instance.VMWareViewCommand.Execute(null));
             VMWareViewModel login = VMWareViewModel.Instance;
+            if (tree != null)
+            {
+                // The list's view: filled again from the root when the model says so, every level open.
+                VMwareBackupViewModel backup = host.OnUi(() => login.VMwareBackupVM);
+                host.OnUi(() => tree.Model = backup);
+                backup.AddChildrenToTreeView += () =>
+                {
+                    backup.GetChildren(tree.Root, tree, true);
+                    tree.Nodes[0].IsExpanded = true;
+                    foreach (TreeNode node in tree.Nodes[0].Children)
+                        node.IsExpanded = true;
+                };
+            }
             Assert.Equal(Address, host.OnUi(() => login.VMWareIPAdress));
             host.OnUi(() => login.LogintoELXiCommand.Execute(null));
-
             host.WaitFor(() => ServerBackupViewModel.Instance.IsVMwareLoginSuccess);
+            if (tree != null)
+                host.WaitFor(() => tree.Nodes.Count > 0 && tree.Nodes[0].Children.Count > 0);
+            return login;
+        }
+
+        [Fact]
+        public void The_saved_login_lists_the_hosts_machines()
+        {
+            VMWareViewModel login = LogIn();
             Assert.Equal(new[] { "web01" }, host.OnUi(() => login.VMwareBackupVM.VMWareVirtualMachines.Select(vm => vm.strVMName).ToArray()));
+        }
+
+        [Fact]
+        public void The_checked_machine_is_saved_as_the_hosts_backup_set()
+        {
+            TreeList tree = host.OnUi(() => new TreeList());
+            VMwareBackupViewModel backup = LogIn(tree).VMwareBackupVM;
+            host.OnUi(() =>
+            {
+                tree.Nodes[0].Children.Single().Children.Single(n => n.Tag.Name == "web01").IsChecked = true;
+                backup.VMWareScheduleNowCommand.Execute(null);
+            });
+            host.WaitFor(() => ViewModelService.Instance.IsSchedulerVisible);
+
+            var util = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory);
+            string set = util.GetBackupsetFilename(string.Format("{0}({1})", Constants.VMWARE_BKPSET, Address), host.User, false);
+            string[] lines = File.ReadAllLines(Util.GetAppDataPath() + "IBCOMMON\\" + host.User + "\\" + set + "_bkpdata.txt");
+            Assert.Contains("vmcount=1", lines);
+            Assert.Contains("vm1_name=web01", lines);
+            Assert.Contains("vm1_vmxpath=[ds1] web01/web01.vmx", lines);
         }
     }
 }

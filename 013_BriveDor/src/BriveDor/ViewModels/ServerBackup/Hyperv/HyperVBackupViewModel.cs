@@ -2289,8 +2289,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
             {
                 return;
             }
-            // A checked node stands for the rows under it (all VMs when "select all" is checked).
-            ICollection<TreeNode> checkedNodes = _treeList.CheckedNodes.SelectMany(node => node.Descendants()).ToList();
+            ICollection<TreeNode> checkedNodes = _treeList.CheckedNodes;
             foreach (var data in HyperVVMDetails)
             {
                 data.Ischecked = false;
