@@ -94,7 +94,7 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
             this.IsServerPopupVisible = isServerPopupVisible;
         }
         /// <summary>
-        /// Only validate_credentials replies are handled; every other message is ignored.
+        /// Only Office365Login replies are handled; every other message is ignored.
         /// </summary>
         private void Instance_MessageReceived(object sender, TCPMessage message)
         {
@@ -103,7 +103,7 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
                 if (message is AdvanceBackupResponse)
                 {
                     AdvanceBackupResponse response = message as AdvanceBackupResponse;
-                    if (response.CommandType == AdvanceCommands.validate_credentials)
+                    if (response.CommandType == AdvanceCommands.Office365Login)
                     {
                         if (!response.IsSuccess)
                         {
