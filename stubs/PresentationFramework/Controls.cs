@@ -151,6 +151,22 @@ namespace System.Windows
             return new BindingExpressionBase(binding);
         }
 
+        /// <summary>
+        /// The value a binding of dp names: the property at its path on the binding's source, else
+        /// on the data context (null when unbound).
+        /// </summary>
+        internal object BoundValue(DependencyProperty dp)
+        {
+            BindingBase binding;
+            Binding named = this.bindings.TryGetValue(dp, out binding) ? binding as Binding : null;
+            object source = named?.Source ?? this.DataContext;
+            if (named?.Path == null || source == null)
+            {
+                return null;
+            }
+            return source.GetType().GetProperty(named.Path.Path)?.GetValue(source);
+        }
+
         public bool ApplyTemplate()
         {
             return false;
@@ -566,13 +582,14 @@ namespace System.Windows.Controls.Primitives
         public object CommandParameter { get; set; }
 
         /// <summary>
-        /// A click runs the command after the click handlers.
+        /// A click runs the command (set, or bound to the data context's) after the click handlers.
         /// </summary>
         protected override void OnEventRaised(RoutedEventArgs e)
         {
-            if (e.RoutedEvent == ClickEvent && this.Command != null && this.Command.CanExecute(this.CommandParameter))
+            ICommand command = this.Command ?? this.BoundValue(CommandProperty) as ICommand;
+            if (e.RoutedEvent == ClickEvent && command != null && command.CanExecute(this.CommandParameter))
             {
-                this.Command.Execute(this.CommandParameter);
+                command.Execute(this.CommandParameter);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using BriveDor.ViewModels.ServerBackup;
@@ -48,6 +49,42 @@ namespace WpfServerBackup.Tests
 
             Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_BKPSET_SAVE_SUCCESS"), host.NextPopup());
             Assert.Equal("DB02", File.ReadAllText((Util.GetAppDataPath() + "IBCOMMON/Online_TmpExchangeBackupSet.txt").Replace('\\', '/')));
+        }
+    
+        [Fact]
+        public void A_database_checked_in_a_backup_folder_is_restored_and_mounted()
+        {
+            // The backup as the service takes it: the Exchange helper's backup of DB01.
+            string backup = Path.Combine(root, "backup"), list = Path.Combine(root, "backup.txt");
+            File.WriteAllText(list, "DB01\b");
+            // The helper starts the shadow copy tool from System32, the stand-in's on this machine.
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "System32") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            using (Process helper = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_exchbackup2010.exe"), "1 \"" + list + "\" \"" + backup + "/\"") { UseShellExecute = false }))
+                Assert.True(helper.WaitForExit(180000));
+            string edb = Organization.LocalPath(root, "D:\\ExchangeDatabases\\DB01\\DB01.edb"), original = File.ReadAllText(edb);
+            Organization organization = Organization.Load();
+            organization.FindDatabase("DB01").Mounted = false;
+            organization.FindDatabase("DB01").AllowFileRestore = true;
+            organization.Save();
+            File.Delete(edb);
+            // The helper keeps its shadow copy script and metadata in IBCOMMON of the folder it runs in.
+            Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "IBCOMMON"));
+
+            host.OnUi(() => ServerBackupViewModel.Instance.ExchangeServerViewCommand.Execute(null));
+            ExchangeServerRestoreViewModel restore = host.OnUi(() => ExchangeServerControlViewModel.Instance.ExchangeServerRestoreVM);
+            host.OnUi(() =>
+            {
+                restore.MSExchangeServerServerBackupSetFolder = backup;
+                restore.MSExchangeServerOriginalLocation = true;
+                restore.MSExchangeServerRestoreDBDetails.Single(d => d.DBName == "DB01").Ischecked = true;
+                // The screen hands itself in (the steps window is owned by its window).
+                restore.MSExchangeServerRestoreNowCommand.Execute(new System.Windows.Controls.UserControl());
+            });
+
+            Assert.Equal("RestoreStepsWindow", host.NextPopup());
+            Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_EXCH_RESTORECOMPLETE"), host.NextPopup(180));
+            Assert.Equal(original, File.ReadAllText(edb));
+            Assert.True(Organization.Load().FindDatabase("DB01").Mounted);
         }
     }
 }

@@ -801,7 +801,7 @@ namespace BriveDor.ViewModels.ServerBackup
             {
                 string sAppData = Util.GetLocalPath();
                 string LogError = sAppData + "\\IBCOMMON\\VSS_status.txt";
-                string parameter = Util.GetShortPath(CurrentUserData.ExePath) + "\\" + ExeName;
+                string parameter = Path.Combine(Util.GetShortPath(CurrentUserData.ExePath), ExeName);
                 string restorefailure = sAppData + "\\IBCOMMON\\restorefailure.txt";
                 string mountfailure = sAppData + "\\IBCOMMON\\mountfailure.txt";
                 string mount = sAppData + "\\IBCOMMON\\mount.txt";
