@@ -2,11 +2,13 @@
 // (Authentication.Cont_login, page /evs/validateAccount) and the e-mail report page
 // (SendMail, /sc/cgi-bin/Notify_email_brivedor). Accounts live in memory, in the state
 // "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines
-// "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server.
+// "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server
+// unless its state is dedup.
 // The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
-// blocked, which refuses its sign-in, or mobileonly (plan "MOBILEONLY"). The state
-// "account.keytypes" (user -> DEFAULT or PRIVATE) is the encryption its account was configured
-// with (none: not configured yet). Each sign-in's form is
+// blocked, which refuses its sign-in, mobileonly (plan "MOBILEONLY") or newkey (no encryption key
+// set yet; the account's key and its set-up are SignInRoutes'). The state "account.keytypes"
+// (user -> DEFAULT or PRIVATE) names the encryption an account was configured with, over
+// SignInRoutes' record of its key. Each sign-in's form is
 // kept in the state "signins", mailed reports in "mail.reports", one form (EMAIL, SUBJECT,
 // CONTENT) each.
 using System;
@@ -47,6 +49,9 @@ namespace CloudStandIn
                 form.TryGetValue("pwd", out password);
                 bool valid;
                 lock (accounts) valid = user != null && accounts.TryGetValue(user, out known) && known == password;
+                // A single sign-on's secret (SignInRoutes) stands for the password.
+                var secrets = server.Get<Dictionary<string, string>>("sso.secrets");
+                lock (secrets) valid = valid || (user != null && password != null && secrets.TryGetValue(user, out known) && known == password);
                 if (valid)
                     lock (states) states.TryGetValue(user, out state);
                 var reply = new Dictionary<string, string> { { "username", user ?? "" } };
@@ -65,12 +70,14 @@ namespace CloudStandIn
                     reply["status"] = "SUCCESS";
                     reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : "ibwin";
                     reply["webdavserver"] = "http://" + context.Request.Url.Authority;
-                    reply["dedup"] = "0";
+                    reply["dedup"] = state == "dedup" ? "1" : "0";
                     reply["accstatus"] = "";
                     reply["blocked"] = "0";
+                    reply["configstatus"] = AccountKeys.Type(user, server);
                     string keyType;
                     lock (keyTypes) keyTypes.TryGetValue(user, out keyType);
-                    reply["keytype"] = keyType ?? "";
+                    reply["keytype"] = keyType ?? AccountKeys.Kind(user);
+                    reply["quotaserver"] = "http://" + context.Request.Url.Authority;
                 }
                 else
                 {

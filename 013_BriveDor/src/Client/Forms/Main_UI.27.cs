@@ -494,6 +494,12 @@ namespace Client.Forms
                         DeviceID = "5c0b" + deviceId + "4b5z",
                         NickName = nick,
                         ServerRoot = a["server_root"] != null ? a["server_root"].Value : string.Empty,
+                        OperatingSystem = a["os"] != null ? a["os"].Value : string.Empty,
+                        BucketCreationTime = a["bucket_ctime"] != null ? a["bucket_ctime"].Value : string.Empty,
+                        IpAddress = a["ip"] != null ? a["ip"].Value : string.Empty,
+                        Location = a["loc"] != null ? a["loc"].Value : string.Empty,
+                        UID = a["uid"] != null ? a["uid"].Value : string.Empty,
+                        IsDesktopBucket = a["bucket_type"] != null && a["bucket_type"].Value == "D",
                         Text = nick,
                         Value = "5c0b" + deviceId + "4b5z"
                     });
@@ -589,7 +595,16 @@ namespace Client.Forms
         {
             try
             {
-                GetDeviceList(true);
+                // On a dedup server a computer with no backup location yet links to one first (a
+                // new one, or one of the account's that it adopts).
+                string user = UserDetails.GetUserDetailsObj().sUsername;
+                if (UtilDedup.Instance.IsDedupServerUser(user) && string.IsNullOrEmpty(objUtil.GetDeviceInfo(user).DeviceID))
+                {
+                    LinkComputer();
+                    InitializeRemoteTree();
+                }
+                else
+                    GetDeviceList(true);
             }
             catch (Exception ex)
             {

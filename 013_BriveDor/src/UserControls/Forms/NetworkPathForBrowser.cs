@@ -206,7 +206,12 @@ namespace UserControls
             catch (InvalidOperationException)
             {
             }
-            return !IsWindows && Directory.Exists("//" + host);
+            catch (System.Net.Sockets.SocketException)
+            {
+                // Mono's answer for a name that does not resolve.
+            }
+            // Mono takes "//host" for a network root it cannot see: the folder is "/host".
+            return !IsWindows && Directory.Exists("/" + host);
         }
 
         /// <summary>
