@@ -59,19 +59,21 @@ namespace TreeControls.Tree
         }
 
         /// <summary>
-        /// The checked nodes whose parent is not checked as a whole.
+        /// Every checked node, in tree order (a checked parent and its checked children both;
+        /// the callers drop the children a checked parent covers).
         /// </summary>
         public List<TreeNode> CheckedNodes
         {
             get
             {
-                return Root.Descendants().Where(n => n != Root && n.IsChecked == true && (n.ParentNode == null || n.ParentNode == Root || n.ParentNode.IsChecked != true)).ToList();
+                return Root.Descendants().Where(n => n != Root && n.IsChecked == true).ToList();
             }
         }
 
         /// <summary>
         /// Makes the items the children of parent (the root when null); each becomes expandable
-        /// when the model says it has children (all folders when the model is not set).
+        /// when the model says it has children (all folders when the model is not set), and is
+        /// checked when the parent is or the model remembers it checked.
         /// </summary>
         public void SetChildren(TreeNode parent, IEnumerable<TreeDetails> items, bool keepExisting)
         {
@@ -79,7 +81,7 @@ namespace TreeControls.Tree
             if (!keepExisting)
                 ClearChildren(parent);
             foreach (TreeDetails item in items)
-                AddNode(parent, item, parent.IsChecked == true);
+                AddNode(parent, item, parent.IsChecked == true || model?.IsItemPreviouslyChecked(Location(item)) == true);
             OperationStatus = OperationStatus.ItemsAvailable;
             TreelistLoaded?.Invoke(this, EventArgs.Empty);
         }
@@ -141,7 +143,7 @@ namespace TreeControls.Tree
         public void UpdateChildStatus(TreeNode parent, IEnumerable<TreeNode> children, bool? previouslyChecked, bool updateChildren, bool updateParent)
         {
             foreach (TreeNode child in children)
-                child.SetIsChecked(previouslyChecked ?? (model != null ? model.IsItemPreviouslyChecked(child.Tag.FullPath) : false), updateChildren, updateParent);
+                child.SetIsChecked(previouslyChecked ?? (model != null ? model.IsItemPreviouslyChecked(Location(child.Tag)) : false), updateChildren, updateParent);
         }
 
         /// <summary>
@@ -154,11 +156,21 @@ namespace TreeControls.Tree
             ClearChildren(parentNode);
             foreach (TreeDetails item in items)
             {
-                bool? remembered = previouslyChecked?.Invoke(item.FullPath);
+                bool? remembered = previouslyChecked?.Invoke(Location(item));
                 AddNode(parentNode, item, remembered ?? parentNode.IsChecked == true);
             }
             OperationStatus = OperationStatus.ItemsAvailable;
             TreelistLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Where the model finds a node: its path, and for an item without children (as the
+        /// program writes a file entry) the path and its size after a ':'.
+        /// </summary>
+        private string Location(TreeDetails item)
+        {
+            bool hasChildren = model != null ? model.HasChildren(item) : item.ResType != TreeDetails.ResourceType.File;
+            return hasChildren ? item.FullPath : item.FullPath + ":" + item.Size;
         }
 
         private void AddNode(TreeNode parent, TreeDetails item, bool isChecked)
@@ -202,9 +214,13 @@ namespace TreeControls.Tree
             OperationStatus = OperationStatus.WaitingItemsAvailable;
         }
 
+        /// <summary>
+        /// Removes what is under the root node (the first top node, such as "select all"), which stays.
+        /// </summary>
         public void ClearRootNodeChildren()
         {
-            ClearChildren(Root);
+            if (Root.Children.Count > 0)
+                ClearChildren(Root.Children[0]);
         }
 
         /// <summary>
