@@ -31,7 +31,7 @@ namespace CloudStandIn
         }
 
         /// <summary>The account's files: the engine stand-in's "home" module of the user.</summary>
-        private static string Home(string user)
+        internal static string Home(string user)
         {
             return Path.Combine(Root, user.Trim().ToLowerInvariant(), "home");
         }
