@@ -26,7 +26,9 @@ namespace GarviNix.BackupRestore
     /// The account's backup locations at the cloud (ServerName): a new one for this computer, the
     /// adoption of an existing one by this computer, and its name. The account signs each request
     /// with its stored password and key; the location this computer uses is kept in the account's
-    /// settings (DeviceId, ServerRoot), where Util.GetDeviceInfo reads it.
+    /// settings (DeviceId, ServerRoot), where Util.GetDeviceInfo reads it. The error is set only
+    /// when a request fails: on success the caller's own starting value stays (the adopt forms
+    /// read that value as success).
     /// </summary>
     public class BucketManagement
     {
@@ -114,7 +116,6 @@ namespace GarviNix.BackupRestore
                 };
                 objUtil.WriteUserServerProfile("DeviceId", objUtil.AppendDeviceId(bucketInfo.DeviceId), userName);
                 objUtil.WriteUserServerProfile("ServerRoot", bucketInfo.ServerRoot, userName);
-                error = BucketCreationError.SUCCESS;
                 return true;
             }
             catch (Exception ex)
