@@ -73,10 +73,12 @@ namespace Client.Tests
 
         /// <summary>
         /// Signs the account in; each adoption form that shows gets the next click in turn, a
-        /// result form its OK. The location this computer got, as its settings keep it.
+        /// result form its OK (the flow ends at AdoptPCResult). The location this computer got, as its settings keep it.
         /// </summary>
         private string SignInAnswering(string user, params string[] clicks)
         {
+            bool answered = false;
+            DateTime giveUp = DateTime.Now.AddSeconds(60);
             Queue<string> steps = new Queue<string>(clicks);
             System.Windows.Forms.Timer driver = new System.Windows.Forms.Timer { Interval = 300 };
             driver.Tick += (sender, e) =>
@@ -85,11 +87,19 @@ namespace Client.Tests
                 if (shown == null)
                     return;
                 if (shown.Name == "AdoptPCResult" || shown.Name == "AdoptPCRename")
+                {
+                    answered |= shown.Name == "AdoptPCResult";
                     shown.DialogResult = DialogResult.Yes;
-                else if (steps.Count == 0 && shown.Name == "AdoptPCHome")
-                    // Back at the start with nothing left to click: the adoption failed; closing
-                    // it ends the test's wait instead of holding it in the dialog.
-                    shown.GetType().GetMethod("pict_CloseCancel_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shown, new object[] { shown, EventArgs.Empty });
+                }
+                else if (DateTime.Now > giveUp)
+                {
+                    // The flow is stuck: its forms are closed, so that the test fails instead of
+                    // waiting in the dialog for ever.
+                    FieldInfo closable = shown.GetType().GetField("isValidClosing", BindingFlags.Instance | BindingFlags.NonPublic);
+                    if (closable != null)
+                        closable.SetValue(shown, true);
+                    shown.Close();
+                }
                 else if (steps.Count > 0)
                 {
                     // Later, as a click that opens a dialog would hold this tick (Mono runs no tick within one).
@@ -114,6 +124,7 @@ namespace Client.Tests
                     Util util = new Util(client.AppPath, client.ExePath);
                     Assert.True(ClientFixture.Pump(() => util.GetDeviceInfo(user).DeviceID.Length > 0 && steps.Count == 0
                         && !Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.Name.StartsWith("AdoptPC")), 60), "adopted");
+                    Assert.True(answered, "the result shown");
                     ComboBox computers = ClientFixture.Field<ComboBox>(window, "cmbbox_DeviceList");
                     Assert.True(ClientFixture.Pump(() => computers.Items.Count > 0, 30), "the computers listed");
                     return util.GetDeviceId(user, true);
