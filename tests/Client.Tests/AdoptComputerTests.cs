@@ -102,7 +102,7 @@ namespace Client.Tests
                 }
                 else if (steps.Count > 0)
                 {
-                    // Later, as a click that opens a dialog would hold this tick (Mono runs no tick within one).
+                    // The click runs after this tick: one that opens a dialog would hold the tick (Mono runs no tick within a tick).
                     MethodInfo click = shown.GetType().GetMethod(steps.Dequeue(), BindingFlags.Instance | BindingFlags.NonPublic);
                     shown.BeginInvoke(new MethodInvoker(() => click.Invoke(shown, new object[] { shown, EventArgs.Empty })));
                 }
