@@ -84,6 +84,12 @@ namespace WpfServerBackup.Tests
             OnUi(() => BriveDor.ViewModels.ShellViewModel.Instance(new string[0]));
         }
 
+        /// <summary>Tells the service who the profile's account is, as the sign-in does.</summary>
+        public void SignInToService()
+        {
+            BriveDor.ViewModels.TCP.TCPClientOperations.Instance.SendMessage(new GarviNix.TCP.LoginCommand(true, User, string.Empty));
+        }
+
         public const string DataFolder = "ElmeRaWpfServerTests";
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
 

@@ -299,7 +299,7 @@ namespace Backup.Controls
         /// a drive of the disk image list (fixed, ready, of that size), and an unknown name throws
         /// as DriveInfo does.
         /// </summary>
-        private sealed class Volume
+        public sealed class Volume
         {
             private readonly DriveInfo drive;
             private readonly DriveInfoDetails details;

@@ -43,11 +43,11 @@ namespace BriveDorModels.DiskImage
         {
             try
             {
-                string drive = driveLetter.Substring(0, 1) + ":";
-                using (var searcher = new System.Management.ManagementObjectSearcher("SELECT DeviceID FROM Win32_Volume WHERE DriveLetter = '" + drive + "'"))
+                var storage = new System.Management.ManagementScope(@"\\.\root\Microsoft\Windows\Storage");
+                using (var searcher = new System.Management.ManagementObjectSearcher(storage, new System.Management.ObjectQuery("SELECT Path FROM MSFT_Volume WHERE DriveLetter = '" + driveLetter.Substring(0, 1) + "'")))
                 {
                     foreach (System.Management.ManagementObject volume in searcher.Get())
-                        return Convert.ToString(volume["DeviceID"]);
+                        return Convert.ToString(volume["Path"]);
                 }
             }
             catch (Exception ex)

@@ -28,6 +28,7 @@ using BriveDor.ViewModels.ServerBackup.Clone_Computer_Backup;
 using BriveDor.ViewModels.Restore;
 using Client.Utility;
 using ApplicationCommands = GarviNix.TCP.ApplicationCommands;
+using Volume = Backup.Controls.DiskImageControl.Volume;
 
 namespace BriveDor.ViewModels.ServerBackup
 {
@@ -330,7 +331,7 @@ namespace BriveDor.ViewModels.ServerBackup
                 long MaxSize = 0, bytesToRestore = 0;
                 string Cmdline = string.Empty, destinationDrive = string.Empty;
                 string imageFile = SelectedImageFile;
-                string sDestinationDriveLetter = Path.GetPathRoot(Environment.SystemDirectory).Trim();
+                string sDestinationDriveLetter = Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar).Trim(); // off Windows (no system folder): the root
                 string SystemBackedupImage = string.Empty;
                 if (string.IsNullOrEmpty(imageFile))
                 {
@@ -447,7 +448,7 @@ namespace BriveDor.ViewModels.ServerBackup
 
                     // Only the first character is passed, which DriveInfo accepts as a drive
                     // letter.
-                    bool IsDstDrivePendrive = new DriveInfo(destinationDrive.Substring(0, 1)).DriveType == DriveType.Removable;
+                    bool IsDstDrivePendrive = new Volume(destinationDrive.Substring(0, 1)).DriveType == DriveType.Removable;
                     bool isOsImage = IsOsImageFile(imageFile);
                     if (IsDstDrivePendrive && isOsImage)
                     {
@@ -564,7 +565,7 @@ namespace BriveDor.ViewModels.ServerBackup
                     // A drive that is ready is measured by its total size, not its free space,
                     // because the restore overwrites the whole drive. A locked BitLocker drive
                     // reports not-ready, so the size stored on the list row is used instead.
-                    DriveInfo dI = new DriveInfo(destinationDrive);
+                    Volume dI = new Volume(destinationDrive);
                     if (dI.IsReady)
                     {
                         MaxSize = dI.TotalSize;
@@ -627,7 +628,7 @@ namespace BriveDor.ViewModels.ServerBackup
                 // exchange.
                 if (char.IsLetter(destinationDriveLetter, 0))
                 {
-                    if (new DriveInfo(destinationDriveLetter).DriveType == DriveType.Network)
+                    if (new Volume(destinationDriveLetter).DriveType == DriveType.Network)
                     {
                         string appendedUNCPath = ObjUtil.LetterToUNCPath(destinationDriveLetter);
                         if (string.IsNullOrEmpty(appendedUNCPath.Trim()))

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using BriveDor.ViewModels.ServerBackup;
+using Xunit;
+
+namespace WpfServerBackup.Tests
+{
+    /// <summary>
+    /// The drive image restore screen (tab 3): the volume stand-in's drive E (an image file) is
+    /// overwritten from an image through the service's disk image command and id_diskimage.
+    /// </summary>
+    [Collection("Wpf")]
+    public class DiskImageTests
+    {
+        private readonly WpfHost host;
+
+        public DiskImageTests(WpfHost host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void A_drive_is_restored_from_its_image_through_the_service()
+        {
+            string work = Path.Combine(Path.GetTempPath(), "wpf-dimg-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string folder = Path.Combine(work, "f", "IDDriveImage"), drive = Path.Combine(work, "e.img");
+            byte[] image = Enumerable.Range(0, 4096).Select(i => (byte)i).ToArray();
+            Directory.CreateDirectory(folder);
+            File.WriteAllBytes(drive, new byte[4096]);
+            File.WriteAllBytes(Path.Combine(folder, "E.img"), image);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", drive);
+            // The screen names the imaging program in its own program folder.
+            string tool = Path.Combine(System.Windows.Forms.Application.StartupPath, "id_diskimage.exe");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_diskimage.exe"), tool, true);
+            try
+            {
+                host.SignInToService();
+                // The view makes the screen and loads its drive list.
+                DriveImageRestoreVieModel restore = host.OnUi(() => new DriveImageRestoreVieModel(3));
+                host.OnUi(() => restore.LoadInitalizations());
+                host.WaitFor(() => restore.DriveImageItemSource != null && restore.DriveImageItemSource.Any());
+                host.OnUi(() =>
+                {
+                    restore.SelectedImageFile = Path.Combine(folder, "E.img");
+                    restore.SelectedRow = restore.DriveImageItemSource.ToList().FindIndex(d => d.Name.StartsWith("E"));
+                    restore.RestoreNowCommand.Execute(null);
+                });
+                // Yes to the overwrite warning; the service runs the imaging program on E's volume.
+                Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
+                host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", null);
+                File.Delete(tool);
+            }
+        }
+    }
+}
