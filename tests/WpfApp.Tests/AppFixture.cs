@@ -49,6 +49,7 @@ namespace WpfApp.Tests
             // A data folder of the tests' own (the program's folder name is a resource): the
             // other suites on this machine sign their own accounts in and out of the shared one.
             File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
+                + "www.cloudbackup.example=http://127.0.0.1:" + port + "\n"
                 + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             AppPath = Util.GetLocalPath();
@@ -152,18 +153,25 @@ namespace WpfApp.Tests
                 if (shell != null)
                     return shell;
                 string account = NewAccount();
-                ShellViewModel signingIn = OnUi(() => ShellViewModel.Instance(new string[0]));
-                OnUi(() =>
-                {
-                    signingIn.UserName = account;
-                    signingIn.PassWord = Password;
-                    signingIn.LoginCommand.Execute(null);
-                });
-                WaitUntil(() => signingIn.IsLoginSuccessful || !string.IsNullOrEmpty(signingIn.ErrorMessage), 60);
+                ShellViewModel signingIn = SignIn(account);
                 Assert.Equal(string.Empty, signingIn.ErrorMessage ?? string.Empty);
                 User = account;
                 return shell = signingIn;
             }
+        }
+
+        /// <summary>The account signed in through the login command, as the login screen does.</summary>
+        public ShellViewModel SignIn(string account)
+        {
+            ShellViewModel signingIn = OnUi(() => ShellViewModel.Instance(new string[0]));
+            OnUi(() =>
+            {
+                signingIn.UserName = account;
+                signingIn.PassWord = Password;
+                signingIn.LoginCommand.Execute(null);
+            });
+            WaitUntil(() => signingIn.IsLoginSuccessful || !string.IsNullOrEmpty(signingIn.ErrorMessage), 60);
+            return signingIn;
         }
 
         private string backupSet;

@@ -5,6 +5,7 @@ using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.LoginProcess;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
+using IDUserControlLib.ViewModels.Utility;
 
 namespace BriveDor.ViewModels
 {
@@ -106,18 +107,42 @@ namespace BriveDor.ViewModels
 
         private void Login_LoginCompleted(bool loginStatus, string userName, string passWord)
         {
-            LoginBase_LoginCompleted(loginStatus, userName, passWord, false);
+            LoginBase_LoginCompleted(loginStatus, userName, passWord, true);
         }
 
         private void LoginBase_LoginCompleted(bool loginStatus, string userName, string passWord, bool is2faRequired)
         {
             IsItLoading = false;
-            if (loginStatus && ContinueSuccessfulLogin(userName, passWord))
+            if (loginStatus && (!is2faRequired || IsTwoStepVerified(userName, passWord)) && ContinueSuccessfulLogin(userName, passWord))
             {
                 ShowMainScreen();
                 return;
             }
             SetLoginFail();
+        }
+
+        /// <summary>
+        /// Two-step verification, as the WinForms sign-in asks it: unless this computer is trusted
+        /// for the account (TWOFA "0"), the server sends a code when the account has it on, and the
+        /// code window (OTPWindowOpenReceived) must accept it; a server that cannot tell stops the
+        /// sign-in, one that has it off lets it go on.
+        /// </summary>
+        private bool IsTwoStepVerified(string userName, string passWord)
+        {
+            string twoFA = objUtil.Get2FAValue(userName);
+            if (twoFA != "1" && !string.IsNullOrEmpty(twoFA))
+                return true;
+            CurrentUserData.Username = userName;
+            CurrentUserData.Password = passWord;
+            TwoFAServerCallHelper helper = new TwoFAServerCallHelper();
+            if (helper.Check2FAEnable())
+                return OTPWindowOpenReceived?.Invoke(helper.MailId, helper.OTPType) == true;
+            if (helper.errorMessage == TwoFAServerCallHelper.ErrorMessage.None || helper.errorMessage == TwoFAServerCallHelper.ErrorMessage.TwoFAdisabled
+                || helper.errorMessage == TwoFAServerCallHelper.ErrorMessage.TwoFAnullResponse)
+                return true;
+            if (helper.errorMessage != TwoFAServerCallHelper.ErrorMessage.TwoFAstatusZero)
+                ErrorMessage = LocalizationUtility.GetLocalizedMessage("MSG_UNABLE_TO_CONNECT");
+            return false;
         }
 
         /// <summary>
