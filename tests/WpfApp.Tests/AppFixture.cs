@@ -50,6 +50,7 @@ namespace WpfApp.Tests
             // other suites on this machine sign their own accounts in and out of the shared one.
             File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
                 + "www.cloudbackup.example=http://127.0.0.1:" + port + "\n"
+                + "www.brivedor.com=http://127.0.0.1:" + port + "\n"
                 + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             AppPath = Util.GetLocalPath();

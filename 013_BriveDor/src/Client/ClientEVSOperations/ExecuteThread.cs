@@ -60,7 +60,9 @@ namespace Client.ClientEVSOperations
             try
             {
                 string opType = GlobalOp.OpType.Trim().ToLowerInvariant();
-                if (opType == "restore" || opType == "backup")
+                // The window's backup (its current set); a backup without the window (the WPF
+                // grid's) names its set below.
+                if (opType == "restore" || (opType == "backup" && Application.OpenForms["Main_UI"] != null))
                 {
                     RunRestore(GlobalOp, otherRestore, param);
                     return true;

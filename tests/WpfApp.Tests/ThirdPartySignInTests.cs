@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using BriveDor.ViewModels;
+using GarviNix.Utility;
+using Xunit;
+
+namespace WpfApp.Tests
+{
+    /// <summary>Job 2: third-party (Google) sign-in through the account server's page.</summary>
+    [Collection("WpfApp")]
+    public class ThirdPartySignInTests
+    {
+        private readonly AppFixture app;
+
+        public ThirdPartySignInTests(AppFixture app)
+        {
+            this.app = app;
+        }
+
+        [Fact]
+        public void Google_signs_in_the_account_the_user_chose_on_the_page()
+        {
+            ShellViewModel shell = app.Shell;
+            app.OnUi(() => shell.LogoutCommand.Execute(null));
+            app.SignedOut();
+            string user = app.NewAccount();
+            Dictionary<string, string> google = app.Cloud.Get<Dictionary<string, string>>("google.accounts");
+            lock (google)
+                google[user] = "at-google";
+            // The desktop's browser (xdg-open, which the program starts with the page) notes the
+            // page; the test signs in on it, then wakes the program as its web launch does.
+            string browser = Path.Combine(Path.GetTempPath(), "browser-" + Guid.NewGuid().ToString("N"));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Directory.CreateDirectory(browser);
+            File.WriteAllText(Path.Combine(browser, "xdg-open"), "#!/bin/sh\necho \"$1\" >> \"" + browser + "/opened\"\n");
+            Process.Start("chmod", "+x " + Path.Combine(browser, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", browser + ":" + path);
+            // Signed out, the login screen asks before it switches the user: Yes.
+            EventHandler yes = (sender, e) => (((Window)sender).Content as Panel)?.Children.OfType<Panel>().LastOrDefault()?
+                .Children.OfType<Button>().FirstOrDefault()?.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
+            Window.DialogShown += yes;
+            try
+            {
+                Task page = Task.Run(() =>
+                {
+                    string opened = Path.Combine(browser, "opened");
+                    AppFixture.WaitUntil(() => File.Exists(opened) && File.ReadAllText(opened).Trim().Length > 0, 60);
+                    using (WebClient web = new WebClient())
+                    {
+                        web.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
+                        web.UploadString(File.ReadAllText(opened).Trim() + "/signin", "email=" + Uri.EscapeDataString(user) + "&password=at-google");
+                    }
+                    new EventWaitHandle(false, EventResetMode.ManualReset, "Global\\104ed8f7-62d4-451b-bc19-fdf5b5c4fd75" + Util.StripSpecialChars(Environment.UserName) + "WebLaunch").Set();
+                });
+                app.OnUi(() => shell.ThirdPartySignIn.Execute("0"));
+                page.Wait();
+                AppFixture.WaitUntil(() => shell.IsLoginSuccessful || !string.IsNullOrEmpty(shell.ErrorMessage), 60);
+                Assert.True(shell.IsLoginSuccessful, shell.ErrorMessage);
+                Assert.Equal(user, app.Common("UserName"));
+                string google1 = string.Empty;
+                app.Settings.ReadUserProfile(app.CommonFolder + user + "\\", AppFixture.R("IBWINSERVERINI"), AppFixture.R("ELMERAIDRIVE"), "ISGOOGLEACCOUNT", ref google1);
+                Assert.Equal("1", google1);
+            }
+            finally
+            {
+                Window.DialogShown -= yes;
+                Environment.SetEnvironmentVariable("PATH", path);
+                app.OnUi(() => shell.LogoutCommand.Execute(null));
+                try { Directory.Delete(browser, true); } catch (IOException) { }
+            }
+        }
+    }
+}
