@@ -10,12 +10,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using BriveDor.ViewModels;
+using BriveDor.ViewModels.LoginProcess.AdoptPC;
 using GarviNix.Utility;
 using Xunit;
 
 namespace WpfApp.Tests
 {
-    /// <summary>Job 2: third-party (Google) sign-in through the account server's page.</summary>
+    /// <summary>
+    /// Job 2: third-party (Google) sign-in through the account server's page; job 3: adopting
+    /// another computer's backup location at that sign-in.
+    /// </summary>
     [Collection("WpfApp")]
     public class ThirdPartySignInTests
     {
@@ -29,10 +33,59 @@ namespace WpfApp.Tests
         [Fact]
         public void Google_signs_in_the_account_the_user_chose_on_the_page()
         {
+            string user = app.NewAccount();
+            ShellViewModel shell = SignInWithGoogle(user, () => { });
+            Assert.Equal(user, app.Common("UserName"));
+            string google = string.Empty;
+            app.Settings.ReadUserProfile(app.CommonFolder + user + "\\", AppFixture.R("IBWINSERVERINI"), AppFixture.R("ELMERAIDRIVE"), "ISGOOGLEACCOUNT", ref google);
+            Assert.Equal("1", google);
+        }
+
+        [Fact]
+        public void Signing_in_on_a_new_computer_adopts_the_backup_location_of_the_one_it_replaces()
+        {
+            string user = app.NewAccount();
+            lock (app.Cloud.State)
+                app.Cloud.Get<Dictionary<string, string>>("account.states")[user] = "dedup";
+            string storage = Path.Combine(app.EngineRoot, user);
+            Directory.CreateDirectory(Path.Combine(storage, "home", "OLDPC1"));
+            Directory.CreateDirectory(Path.Combine(storage, ".evs_devices"));
+            File.WriteAllText(Path.Combine(storage, ".evs_devices", "OLDPC1"), "OLD-DESKTOP");
+            string nameFile = Path.Combine(storage, ".evs_devices", "OLDPC1");
+            List<string> offered = null;
+            ShellViewModel.LaunchWindowHandler adoptWindow = window =>
+            {
+                AdoptPCWindowViewModel adopt = (AdoptPCWindowViewModel)window;
+                adopt.Close = () => { };
+                app.OnUi(() => ((AdoptPCHomeViewModel)adopt.CurrentVM).ContinueCommand.Execute(null));
+                AdoptPCViewModel computers = (AdoptPCViewModel)adopt.CurrentVM;
+                offered = computers.ModelObj.DeviceIDs.Select(d => d.NickName).ToList();
+                app.OnUi(() => computers.ReplaceDevice(computers.ModelObj.DeviceIDs[0]));
+                AppFixture.WaitUntil(() => File.ReadAllText(nameFile) != "OLD-DESKTOP", 60);
+            };
+            ShellViewModel shell = app.OnUi(() => ShellViewModel.Instance(new string[0]));
+            shell.LaunchAdoptPC += adoptWindow;
+            try
+            {
+                SignInWithGoogle(user, () => AppFixture.WaitUntil(() => offered != null && File.ReadAllText(nameFile) != "OLD-DESKTOP", 90));
+                Assert.Equal(new[] { "OLD-DESKTOP" }, offered);
+                Assert.Equal(new Util(app.AppPath, AppDomain.CurrentDomain.BaseDirectory).GetCompName(user), File.ReadAllText(nameFile));
+            }
+            finally
+            {
+                shell.LaunchAdoptPC -= adoptWindow;
+            }
+        }
+
+        /// <summary>
+        /// Signs the account in with Google from the login screen (signed out first), then runs
+        /// <paramref name="signedIn"/> before signing out again.
+        /// </summary>
+        private ShellViewModel SignInWithGoogle(string user, Action signedIn)
+        {
             ShellViewModel shell = app.Shell;
             app.OnUi(() => shell.LogoutCommand.Execute(null));
             app.SignedOut();
-            string user = app.NewAccount();
             Dictionary<string, string> google = app.Cloud.Get<Dictionary<string, string>>("google.accounts");
             lock (google)
                 google[user] = "at-google";
@@ -65,10 +118,8 @@ namespace WpfApp.Tests
                 page.Wait();
                 AppFixture.WaitUntil(() => shell.IsLoginSuccessful || !string.IsNullOrEmpty(shell.ErrorMessage), 60);
                 Assert.True(shell.IsLoginSuccessful, shell.ErrorMessage);
-                Assert.Equal(user, app.Common("UserName"));
-                string google1 = string.Empty;
-                app.Settings.ReadUserProfile(app.CommonFolder + user + "\\", AppFixture.R("IBWINSERVERINI"), AppFixture.R("ELMERAIDRIVE"), "ISGOOGLEACCOUNT", ref google1);
-                Assert.Equal("1", google1);
+                signedIn();
+                return shell;
             }
             finally
             {
