@@ -49,7 +49,7 @@ namespace Client.Tests
             return Directory.Exists(folder) ? Directory.GetFiles(folder, name, SearchOption.AllDirectories).FirstOrDefault() : null;
         }
 
-        private static void Click(Main_UI window, string handler)
+        internal static void Click(Main_UI window, string handler)
         {
             window.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                 .Invoke(window, new object[] { window, EventArgs.Empty });
@@ -61,7 +61,7 @@ namespace Client.Tests
         /// </summary>
         private static Timer answering;
 
-        private static List<string> Answer(DialogResult answer)
+        internal static List<string> Answer(DialogResult answer)
         {
             List<string> said = new List<string>();
             // One answerer at a time: an earlier test's would take this one's messages.

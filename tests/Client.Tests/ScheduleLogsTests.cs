@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.Utility;
+using UserControls;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The main window's schedule, logs, quota, backup sets, local backup and the service's
+    /// pushed commands (issue 9, jobs 9 to 12, 1 and 3), with the service and the stand-ins.
+    /// </summary>
+    [Collection("Client")]
+    public class ScheduleLogsTests
+    {
+        private readonly ClientFixture client;
+
+        public ScheduleLogsTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+
+        private static void Click(object control, string handler)
+        {
+            control.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Invoke(control, new object[] { control, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void A_backup_set_scheduled_from_its_panel_is_saved_on_leaving_the_tab_shown_as_the_next_run_and_stopped()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                Click(ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl"), "pictBoxSchedule_Click");
+                Assert.Equal("Schtabpage", tabs.SelectedTab.Name);
+                SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
+                ((CheckBox)schedule.Controls.Find("chkDay3", true).Single()).Checked = true;
+                tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                Assert.Contains("save the changes", Assert.Single(said));
+                string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+                Assert.True(schedule.IsSchDataAvailable(user, set), File.ReadAllText(client.CommonFolder + "schedule.xml"));
+
+                Click(window, "timer_SchStatus_Tick");
+                Assert.StartsWith("Your next scheduled backup will start on ", ClientFixture.Field<Label>(window, "lbl_NxtSchTime").Text);
+
+                window.GetType().GetMethod("pic_SchStop_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(window, new object[] { window, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                Assert.Equal("3", File.ReadAllText(client.AppPath + "sch_term.txt").Trim('\uFEFF', ' ', '\r', '\n'));
+            }
+        }
+    }
+}
