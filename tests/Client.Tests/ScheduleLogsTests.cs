@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using GarviNix.Utility;
 using UserControls;
 using Xunit;
 
@@ -59,6 +60,35 @@ namespace Client.Tests
                 window.GetType().GetMethod("pic_SchStop_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(window, new object[] { window, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
                 Assert.Equal("3", File.ReadAllText(client.AppPath + "sch_term.txt").Trim('\uFEFF', ' ', '\r', '\n'));
+            }
+        }
+
+        [Fact]
+        public void View_logs_opens_the_newest_session_log_within_the_chosen_days()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.OK);
+            using (SignInWaysTests.Browser opener = new SignInWaysTests.Browser())
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                // This profile's session logs: one of ten days ago only.
+                string session = client.CommonFolder.Replace('\\', '/') + Util.StripSpecialChars(Util.GetCurrentProfilename()) + "/Session";
+                if (Directory.Exists(session))
+                    Directory.Delete(session, true);
+                Directory.CreateDirectory(session + "/backup");
+                string log = session + "/backup/LOGFILE_old.txt";
+                File.WriteAllText(log, "backup log");
+                File.SetLastWriteTime(log, DateTime.Now.AddDays(-10));
+                MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                MethodInfo view = window.GetType().GetMethod("pic_ViewLogs_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
+                ComboBox days = ClientFixture.Field<ComboBox>(window, "FilterLogFiles");
+                days.SelectedIndex = 0;
+                view.Invoke(window, new object[] { window, mouse });
+                Assert.Contains("MSG_NO_LOGS", Assert.Single(said));
+                days.SelectedIndex = 1;
+                view.Invoke(window, new object[] { window, mouse });
+                Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
             }
         }
     }

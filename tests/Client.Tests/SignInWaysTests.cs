@@ -144,7 +144,7 @@ namespace Client.Tests
         /// The desktop's browser: xdg-open, which Mono runs for a web address, on the PATH; it
         /// notes the address it is asked to open.
         /// </summary>
-        private sealed class Browser : IDisposable
+        internal sealed class Browser : IDisposable
         {
             private readonly string folder = Path.Combine(Path.GetTempPath(), "browser-" + Guid.NewGuid().ToString("N"));
             private readonly string path = Environment.GetEnvironmentVariable("PATH");

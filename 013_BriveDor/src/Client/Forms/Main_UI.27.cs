@@ -410,20 +410,21 @@ namespace Client.Forms
         }
 
         /// <summary>
-        /// Opens the newest log of the signed-in user from the last m_LogFilterDays days.
+        /// Opens the newest session log (backup or restore) of this profile from the last
+        /// m_LogFilterDays days.
         /// </summary>
         private void ShowLog()
         {
             try
             {
                 GlobalOperation GlobalOp = new GlobalOperation();
-                string sLogs = GlobalOp.sLogPath + IBCOMMON + "\\" + GlobalOp.sUsername + "\\Logs";
+                string sLogs = GlobalOp.sAppPath + IBCOMMON + "\\" + Util.StripSpecialChars(Util.GetCurrentProfilename()) + "\\Session";
                 if (!Directory.Exists(sLogs))
                 {
                     MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_NO_LOGS"), "", MessageBoxFormButtons.OK);
                     return;
                 }
-                FileInfo newest = new DirectoryInfo(sLogs).GetFiles()
+                FileInfo newest = new DirectoryInfo(sLogs).GetFiles("*.txt", SearchOption.AllDirectories)
                     .Where(f => f.LastWriteTime >= DateTime.Now.AddDays(-m_LogFilterDays))
                     .OrderByDescending(f => f.LastWriteTime).FirstOrDefault();
                 if (newest == null)
@@ -431,7 +432,7 @@ namespace Client.Forms
                     MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_NO_LOGS"), "", MessageBoxFormButtons.OK);
                     return;
                 }
-                Process.Start(newest.FullName);
+                Util.OpenServerUrl(newest.FullName);
             }
             catch (Exception ex)
             {
