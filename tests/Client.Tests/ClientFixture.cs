@@ -52,7 +52,7 @@ namespace Client.Tests
             // other suites on this machine sign their own accounts in and out of the shared one.
             // The sign-in's servers that the code names by fixed names are pointed at it too.
             string cloud = "http://127.0.0.1:" + port;
-            File.WriteAllText(overrideFile, "ServerName=" + cloud + "\n"
+            File.WriteAllText(overrideFile, "ServerName=" + cloud + "\nTomcatServerName=" + cloud + "\n"
                 + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n"
                 + string.Concat(new[] { "www.backup-service.example", "www.backupservice.example", "www.cloudbackup.example", "www.cloudvendor.example" }
                     .Select(name => name + "=" + cloud + "\n")));

@@ -91,5 +91,35 @@ namespace Client.Tests
                 Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
             }
         }
+
+        [Fact]
+        public void The_quota_bar_shows_the_storage_used_of_the_accounts_space_and_upgrade_signs_in_to_its_page()
+        {
+            string user = client.NewAccount();
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT") ?? Path.Combine(Path.GetTempPath(), "EngineStandIn");
+                Directory.CreateDirectory(Path.Combine(root, user.ToLowerInvariant(), "docs"));
+                File.WriteAllBytes(Path.Combine(root, user.ToLowerInvariant(), "docs", "big.bin"), new byte[3 * 1024 * 1024]);
+                window.GetType().GetMethod("CalculateQuota", BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(window, null);
+                Label quota = ClientFixture.Field<Label>(window, "lbl_Quota");
+                Assert.True(ClientFixture.Pump(() => quota.Text == "3.00 MB of 10.00 GB used", 20), quota.Text);
+                Assert.Equal((3 * 1024 * 1024).ToString(), client.Common("USPACEBYTES", user));
+
+                // Upgrade: the account's web sign-in for the upgrade page, which opens with its token.
+                using (SignInWaysTests.Browser browser = new SignInWaysTests.Browser())
+                {
+                    Click(window, "btnUpgrade_Click");
+                    List<Dictionary<string, string>> tokens = client.Cloud.Get<List<Dictionary<string, string>>>("web.tokens");
+                    Dictionary<string, string> token;
+                    lock (tokens)
+                        token = Assert.Single(tokens, t => t["user"] == user);
+                    Assert.Equal("upgrade", token["op_type"]);
+                    Assert.Contains("token=" + token["token"], browser.Opened(10));
+                }
+            }
+        }
     }
 }

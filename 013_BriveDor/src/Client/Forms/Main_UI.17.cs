@@ -134,7 +134,7 @@ namespace Client.Forms
                                     {
                                         // Only the part of the chosen language before the first
                                         // '-' is used, so a value such as "en-US" passes "en".
-                                        System.Diagnostics.Process.Start(string.Format(ResourceDictionary.Resources.GetResource("SuccessLink"), sServerResponse, LocalizationResourceManager.Instance.UserChosenLanguage.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries)[0]));
+                                        Util.OpenServerUrl(string.Format(ResourceDictionary.Resources.GetResource("SuccessLink"), sServerResponse, LocalizationResourceManager.Instance.UserChosenLanguage.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries)[0]));
                                     }
                                 }
                             }
