@@ -121,5 +121,46 @@ namespace Client.Tests
                 }
             }
         }
+
+        [Fact]
+        public void A_backup_set_added_from_the_panel_by_name_is_kept_and_removed_after_the_user_agrees()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                BackupCntrl online = ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl");
+                // The name dialog, answered as the user types a name and presses OK.
+                using (Timer naming = new Timer { Interval = 100 })
+                {
+                    naming.Tick += (s, e) =>
+                    {
+                        frmMultipleBackupset form = Application.OpenForms.OfType<frmMultipleBackupset>().FirstOrDefault(f => f.Visible);
+                        if (form == null)
+                            return;
+                        ClientFixture.Field<TextBox>(form, "txtBackupsetName").Text = "Work";
+                        Click(form, "btnOk_Click");
+                    };
+                    naming.Start();
+                    // The first adds the default set back (this product lists no sets in the
+                    // panel's choice); the next asks for a name.
+                    Click(online, "pic_BkpsetAdd_Click");
+                    Click(online, "pic_BkpsetAdd_Click");
+                }
+                ComboBox sets = ClientFixture.Field<ComboBox>(online, "cmbbox_BackupsetName");
+                Assert.Equal("Work", sets.Text);
+                List<string> kept = new List<string>();
+                client.Settings.ReadXMLBackupset(user, ref kept, -1);
+                Assert.Contains("Work", kept);
+
+                Click(online, "pic_BkpsetRemove_Click");
+                Assert.Contains("Work", Assert.Single(said));
+                Assert.DoesNotContain("Work", sets.Items.Cast<string>());
+                kept.Clear();
+                client.Settings.ReadXMLBackupset(user, ref kept, -1);
+                Assert.DoesNotContain("Work", kept);
+            }
+        }
     }
 }

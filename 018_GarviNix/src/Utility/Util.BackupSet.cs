@@ -154,7 +154,7 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Adds to names the sets of type nType ((int)BackupSetType) that are not in it yet.
+        /// Adds to names the sets of type nType ((int)BackupSetType; -1 any type) that are not in it yet.
         /// </summary>
         public bool ReadXMLBackupset(string userName, ref List<string> names, int nType)
         {
@@ -172,7 +172,7 @@ namespace GarviNix.Utility
             }
             foreach (XElement set in LoadBackupSetXml(userName).Elements("BackupSet"))
             {
-                if ((int)ParseSetType(set) != nType)
+                if (nType != -1 && (int)ParseSetType(set) != nType)
                 {
                     continue;
                 }

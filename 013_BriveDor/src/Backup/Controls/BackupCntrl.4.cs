@@ -502,7 +502,7 @@ namespace Backup.Controls
             if (cmbbox_BackupsetName.SelectedIndex >= 0 && (cmbbox_BackupsetName.Text.ToLowerInvariant() != DEFAULT_BKPSET.ToLowerInvariant() + "_" + Util.GetCurrentProfilename().ToLowerInvariant()))
             {
                 if (OnDeleteBackupSet != null)
-                    OnDeleteBackupSet(backupSetName);
+                    OnDeleteBackupSet(cmbbox_BackupsetName.Text);
             }
             else if (cmbbox_BackupsetName.Text.ToLowerInvariant() == DEFAULT_BKPSET.ToLowerInvariant() + "_" + Util.GetCurrentProfilename().ToLowerInvariant())
             {
