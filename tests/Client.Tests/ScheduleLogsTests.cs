@@ -162,5 +162,54 @@ namespace Client.Tests
                 Assert.DoesNotContain("Work", kept);
             }
         }
+
+        [Fact]
+        public void Files_and_folders_chosen_in_the_browse_dialog_join_the_backup_set()
+        {
+            string user = client.NewAccount();
+            string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(data + "/docs");
+            File.WriteAllText(data + "/docs/a.txt", "a");
+            File.WriteAllText(data + "/notes.txt", "n");
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                BackupCntrl online = ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl");
+                // The user opens the folders down to the test's and checks a folder and a file.
+                using (Timer choosing = new Timer { Interval = 100 })
+                {
+                    choosing.Tick += (s, e) =>
+                    {
+                        LocalFileBrowseDialog dialog = Application.OpenForms.OfType<LocalFileBrowseDialog>().FirstOrDefault(f => f.Visible);
+                        if (dialog == null)
+                            return;
+                        choosing.Stop();
+                        TreeNode node = ClientFixture.Field<System.Windows.Forms.TreeView>(dialog, "treeBrowse").Nodes.Cast<TreeNode>().First(n => (string)n.Tag == "/");
+                        foreach (string part in data.Trim('/').Split('/'))
+                        {
+                            node.Expand();
+                            node = node.Nodes.Cast<TreeNode>().First(n => Path.GetFileName((string)n.Tag) == part);
+                        }
+                        node.Expand();
+                        foreach (TreeNode item in node.Nodes)
+                            item.Checked = true;
+                        typeof(SystemBrowseDialog).GetMethod("btnOk_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                    };
+                    choosing.Start();
+                    Click(online, "cstbtnChangeBkpSet_Click");
+                }
+                string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+                List<string> items = new List<string>();
+                Assert.True(ClientFixture.Pump(() =>
+                {
+                    items.Clear();
+                    client.Settings.ReadBackupSetContent(set, user, ref items);
+                    return items.Count >= 2;
+                }, 10), string.Join(" | ", items));
+                Assert.Contains(data + "/docs", items);
+                Assert.Contains(data + "/notes.txt", items);
+            }
+        }
     }
 }
