@@ -281,6 +281,8 @@ namespace Client.Forms
             try
             {
                 GlobalOperation GlobalOp = new GlobalOperation();
+                // The settings read the lock file of the account they are told (CurrentUserName).
+                settingsControl.CurrentUserName = strUsername;
                 settingsControl.UpdatePreferencesLockSettings();
             }
             catch (Exception ex)
