@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -8,7 +9,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using BrimeRel;
 using Client.Forms;
 using GarviNix.AppResource;
 using GarviNix.Utility;
@@ -20,9 +20,9 @@ namespace Client.Tests
     public class ClientCollection : ICollectionFixture<ClientFixture> { }
 
     /// <summary>
-    /// The client's main window in this process, with the service started here as its program
-    /// starts it and the cloud stand-in (named by the resource override file); the engine
-    /// stand-in sits beside the program as id_evs.exe.
+    /// The client's main window in this process, with the service's program beside the tests
+    /// (BriveDorService.exe /console: the window looks for its process) and the cloud stand-in
+    /// (named by the resource override file); the engine stand-in sits beside the program as id_evs.exe.
     /// </summary>
     public class ClientFixture : IDisposable
     {
@@ -32,6 +32,7 @@ namespace Client.Tests
         public readonly string ExePath = Application.StartupPath;
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+        private readonly Process service;
 
         public ClientFixture()
         {
@@ -59,7 +60,21 @@ namespace Client.Tests
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             DeleteDataFolder();
             Settings = new Util(AppPath, ExePath);
-            BriveDorService.Start();
+            // The service's program with the suite's environment (its data folder by the override
+            // file, HOME and TMPDIR of the test host).
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            service = Process.Start(info);
+            // Its output is read on to the end (a full pipe would stop it).
+            ManualResetEvent started = new ManualResetEvent(false);
+            service.OutputDataReceived += (s, e) => { if (e.Data == null || e.Data.EndsWith(" started")) started.Set(); };
+            service.BeginOutputReadLine();
+            started.WaitOne(60000);
         }
 
         // CLIENT_TESTS_DATA names another one, for runs of several worktrees on one machine.
@@ -151,7 +166,9 @@ namespace Client.Tests
 
         public void Dispose()
         {
-            BriveDorService.Stop();
+            try { service.Kill(); }
+            catch (InvalidOperationException) { }
+            service.Dispose();
             Cloud.Dispose();
             // The data folder stays for a look at its trace until the next run.
             File.Delete(overrideFile);
