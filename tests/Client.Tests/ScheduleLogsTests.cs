@@ -2,11 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using GarviNix.TCP;
 using GarviNix.Utility;
 using UserControls;
 using Xunit;
@@ -213,39 +217,50 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void The_services_pushed_schedule_lock_and_block_reach_the_window()
+        public void The_commands_pushed_through_the_service_schedule_lock_and_block_reach_the_window()
         {
             string user = client.NewAccount();
             FileJobsTests.Answer(DialogResult.OK);
             using (Main_UI window = client.OpenWindow(string.Empty))
+            using (TcpClient program = new TcpClient())
             {
                 FirstSignInTests.SignIn(window, user);
                 string profile = UserDetails.GetUserDetailsObj().sProfilename;
-                // The service sends to the programs of the profile that have registered with it.
-                System.Collections.IDictionary registered = ClientFixture.Field<System.Collections.IDictionary>(GarviNix.TCPIP.Instance, "_clientsDictionary");
-                Assert.True(ClientFixture.Pump(() => registered.Contains(profile), 20), "registered");
+                // Another program of the profile (as the remote-management helper is) on the
+                // service's port: the service hands its commands on to the profile's other programs.
+                program.Connect(IPAddress.Loopback, int.Parse(client.Settings.ReadPortFromIni()));
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(program.GetStream(), new TCPCommand(Commands.REGISTERCLIENT, "REMOTEMANAGE"));
+                Func<TCPMessage, Func<bool>, bool> push = (message, done) =>
+                {
+                    // Again until the window has registered with the service too.
+                    for (int tries = 0; tries < 10 && !done(); tries++)
+                    {
+                        formatter.Serialize(program.GetStream(), message);
+                        ClientFixture.Pump(done, 2);
+                    }
+                    return done();
+                };
+
+                // The schedule of the set the tab shows, set at the dashboard (written as the
+                // service writes it).
                 SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
-                // The schedule of the set the tab shows, set at the dashboard, written as the
-                // service writes it, then pushed.
                 string shown = schedule.CurrentBackupsetName;
                 new GarviNix.Scheduler.SchBackup(client.AppPath, client.ExePath).WriteSchData(new GarviNix.Utility.GlobalType.Scheduledval
                 {
                     recordno = "1", BackupsetName = shown, username = user, Frequency = "5", Actualtransfer = "12-14-2026 9:30:00",
                     Nexttransfer = "12-17-2026 9:30:00", mailnoti = "0", ProfileUser = profile
                 }, user, false, true, false);
-                GarviNix.TCPIP.Instance.SendMessage(new GarviNix.TCP.RemoteManageSchCommand(user, shown, string.Empty, profile, "SchCmdtoMainUI") { ProfileName = profile, IsProfileSpecific = true });
                 CheckBox thursday = (CheckBox)schedule.Controls.Find("chkDay5", true).Single();
-                Assert.True(ClientFixture.Pump(() => thursday.Checked, 10), "schedule");
+                Assert.True(push(new RemoteManageSchCommand(user, shown, string.Empty, profile, "SchCmdtoMainUI") { ProfileName = profile }, () => thursday.Checked), "schedule");
 
-                // The settings lock (CDP first), in the account's lock file, then pushed.
+                // The settings lock (CDP first), in the account's lock file.
                 File.WriteAllText(client.CommonFolder.Replace('\\', '/') + user + "/adminall", "1" + new string('0', 39));
-                GarviNix.TCPIP.Instance.SendMessage(new GarviNix.TCP.RemoteManageLockCommand(user, "lockcmd") { ProfileName = profile, IsProfileSpecific = false });
                 PreferencesLockSettings locks = ClientFixture.Field<PreferencesLockSettings>(ClientFixture.Field<object>(window, "settingsControl"), "prefLockSettings_Instance");
-                Assert.True(ClientFixture.Pump(() => locks.IsCDPLocked, 10), "lock");
+                Assert.True(push(new RemoteManageLockCommand(user, "lockcmd") { ProfileName = profile }, () => locks.IsCDPLocked), "lock");
 
                 // The account blocked at the dashboard: the window signs out.
-                GarviNix.TCPIP.Instance.SendMessage(new GarviNix.TCP.RemoteManageStatusCommand(user, "<status block value=\"1\"/>") { ProfileName = profile, IsProfileSpecific = true });
-                Assert.True(ClientFixture.Pump(() => !UserDetails.GetUserDetailsObj().bLogedin, 10), "signed out");
+                Assert.True(push(new RemoteManageStatusCommand(user, "<status block value=\"1\"/>") { ProfileName = profile }, () => !UserDetails.GetUserDetailsObj().bLogedin), "signed out");
                 Assert.Equal("1", client.Common("TWOFA", user));
             }
         }
