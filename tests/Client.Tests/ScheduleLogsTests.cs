@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.Utility;
+using GarviNix.TCP;
+using GarviNix.Utility;
+using UserControls;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The main window's schedule, logs, quota, backup sets, local backup and the service's
+    /// pushed commands (issue 9, jobs 9 to 12, 1 and 3), with the service and the stand-ins.
+    /// </summary>
+    [Collection("Client")]
+    public class ScheduleLogsTests
+    {
+        private readonly ClientFixture client;
+
+        public ScheduleLogsTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+
+        private static void Click(object control, string handler)
+        {
+            control.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .Invoke(control, new object[] { control, EventArgs.Empty });
+        }
+
+        [Fact]
+        public void A_backup_set_scheduled_from_its_panel_is_saved_on_leaving_the_tab_shown_as_the_next_run_and_stopped()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                Click(ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl"), "pictBoxSchedule_Click");
+                Assert.Equal("Schtabpage", tabs.SelectedTab.Name);
+                SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
+                ((CheckBox)schedule.Controls.Find("chkDay3", true).Single()).Checked = true;
+                tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                Assert.Contains("save the changes", Assert.Single(said));
+                string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+                Assert.True(schedule.IsSchDataAvailable(user, set), File.ReadAllText(client.CommonFolder + "schedule.xml"));
+
+                Click(window, "timer_SchStatus_Tick");
+                Assert.StartsWith("Your next scheduled backup will start on ", ClientFixture.Field<Label>(window, "lbl_NxtSchTime").Text);
+
+                window.GetType().GetMethod("pic_SchStop_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(window, new object[] { window, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) });
+                Assert.Equal("3", File.ReadAllText(client.AppPath + "sch_term.txt").Trim('\uFEFF', ' ', '\r', '\n'));
+            }
+        }
+
+        [Fact]
+        public void View_logs_opens_the_newest_session_log_within_the_chosen_days()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.OK);
+            using (SignInWaysTests.Browser opener = new SignInWaysTests.Browser())
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                // This profile's session logs: one of ten days ago only.
+                string session = client.CommonFolder.Replace('\\', '/') + Util.StripSpecialChars(Util.GetCurrentProfilename()) + "/Session";
+                if (Directory.Exists(session))
+                    Directory.Delete(session, true);
+                Directory.CreateDirectory(session + "/backup");
+                string log = session + "/backup/LOGFILE_old.txt";
+                File.WriteAllText(log, "backup log");
+                File.SetLastWriteTime(log, DateTime.Now.AddDays(-10));
+                MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+                MethodInfo view = window.GetType().GetMethod("pic_ViewLogs_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
+                ComboBox days = ClientFixture.Field<ComboBox>(window, "FilterLogFiles");
+                days.SelectedIndex = 0;
+                view.Invoke(window, new object[] { window, mouse });
+                Assert.Contains("MSG_NO_LOGS", Assert.Single(said));
+                days.SelectedIndex = 1;
+                view.Invoke(window, new object[] { window, mouse });
+                Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
+            }
+        }
+
+        [Fact]
+        public void The_quota_bar_shows_the_storage_used_of_the_accounts_space_and_upgrade_signs_in_to_its_page()
+        {
+            string user = client.NewAccount();
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT") ?? Path.Combine(Path.GetTempPath(), "EngineStandIn");
+                Directory.CreateDirectory(Path.Combine(root, user.ToLowerInvariant(), "docs"));
+                File.WriteAllBytes(Path.Combine(root, user.ToLowerInvariant(), "docs", "big.bin"), new byte[3 * 1024 * 1024]);
+                window.GetType().GetMethod("CalculateQuota", BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(window, null);
+                Label quota = ClientFixture.Field<Label>(window, "lbl_Quota");
+                Assert.True(ClientFixture.Pump(() => quota.Text == "3.00 MB of 10.00 GB used", 20), quota.Text);
+                Assert.Equal((3 * 1024 * 1024).ToString(), client.Common("USPACEBYTES", user));
+
+                // Upgrade: the account's web sign-in for the upgrade page, which opens with its token.
+                using (SignInWaysTests.Browser browser = new SignInWaysTests.Browser())
+                {
+                    Click(window, "btnUpgrade_Click");
+                    List<Dictionary<string, string>> tokens = client.Cloud.Get<List<Dictionary<string, string>>>("web.tokens");
+                    Dictionary<string, string> token;
+                    lock (tokens)
+                        token = Assert.Single(tokens, t => t["user"] == user);
+                    Assert.Equal("upgrade", token["op_type"]);
+                    Assert.Contains("token=" + token["token"], browser.Opened(10));
+                }
+            }
+        }
+
+        [Fact]
+        public void A_backup_set_added_from_the_panel_by_name_is_kept_and_removed_after_the_user_agrees()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                BackupCntrl online = ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl");
+                // The name dialog, answered as the user types a name and presses OK.
+                using (Timer naming = new Timer { Interval = 100 })
+                {
+                    naming.Tick += (s, e) =>
+                    {
+                        frmMultipleBackupset form = Application.OpenForms.OfType<frmMultipleBackupset>().FirstOrDefault(f => f.Visible);
+                        if (form == null)
+                            return;
+                        ClientFixture.Field<TextBox>(form, "txtBackupsetName").Text = "Work";
+                        Click(form, "btnOk_Click");
+                    };
+                    naming.Start();
+                    // The first adds the default set back (this product lists no sets in the
+                    // panel's choice); the next asks for a name.
+                    Click(online, "pic_BkpsetAdd_Click");
+                    Click(online, "pic_BkpsetAdd_Click");
+                }
+                ComboBox sets = ClientFixture.Field<ComboBox>(online, "cmbbox_BackupsetName");
+                Assert.Equal("Work", sets.Text);
+                List<string> kept = new List<string>();
+                client.Settings.ReadXMLBackupset(user, ref kept, -1);
+                Assert.Contains("Work", kept);
+
+                Click(online, "pic_BkpsetRemove_Click");
+                Assert.Contains("Work", Assert.Single(said));
+                Assert.DoesNotContain("Work", sets.Items.Cast<string>());
+                kept.Clear();
+                client.Settings.ReadXMLBackupset(user, ref kept, -1);
+                Assert.DoesNotContain("Work", kept);
+            }
+        }
+
+        [Fact]
+        public void Files_and_folders_chosen_in_the_browse_dialog_join_the_backup_set()
+        {
+            string user = client.NewAccount();
+            string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(data + "/docs");
+            File.WriteAllText(data + "/docs/a.txt", "a");
+            File.WriteAllText(data + "/notes.txt", "n");
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                BackupCntrl online = ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl");
+                // The user opens the folders down to the test's and checks a folder and a file.
+                using (Timer choosing = new Timer { Interval = 100 })
+                {
+                    choosing.Tick += (s, e) =>
+                    {
+                        LocalFileBrowseDialog dialog = Application.OpenForms.OfType<LocalFileBrowseDialog>().FirstOrDefault(f => f.Visible);
+                        if (dialog == null)
+                            return;
+                        choosing.Stop();
+                        TreeNode node = ClientFixture.Field<System.Windows.Forms.TreeView>(dialog, "treeBrowse").Nodes.Cast<TreeNode>().First(n => (string)n.Tag == "/");
+                        foreach (string part in data.Trim('/').Split('/'))
+                        {
+                            node.Expand();
+                            node = node.Nodes.Cast<TreeNode>().First(n => Path.GetFileName((string)n.Tag) == part);
+                        }
+                        node.Expand();
+                        foreach (TreeNode item in node.Nodes)
+                            item.Checked = true;
+                        typeof(SystemBrowseDialog).GetMethod("btnOk_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                    };
+                    choosing.Start();
+                    Click(online, "cstbtnChangeBkpSet_Click");
+                }
+                string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+                List<string> items = new List<string>();
+                Assert.True(ClientFixture.Pump(() =>
+                {
+                    items.Clear();
+                    client.Settings.ReadBackupSetContent(set, user, ref items);
+                    return items.Count >= 2;
+                }, 10), string.Join(" | ", items));
+                Assert.Contains(data + "/docs", items);
+                Assert.Contains(data + "/notes.txt", items);
+            }
+        }
+
+        [Fact]
+        public void The_commands_pushed_through_the_service_schedule_lock_and_block_reach_the_window()
+        {
+            string user = client.NewAccount();
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            using (TcpClient program = new TcpClient())
+            {
+                FirstSignInTests.SignIn(window, user);
+                string profile = UserDetails.GetUserDetailsObj().sProfilename;
+                // Another program of the profile (as the remote-management helper is) on the
+                // service's port: the service hands its commands on to the profile's other programs.
+                program.Connect(IPAddress.Loopback, int.Parse(client.Settings.ReadPortFromIni()));
+                BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Serialize(program.GetStream(), new TCPCommand(Commands.REGISTERCLIENT, "REMOTEMANAGE"));
+                Func<TCPMessage, Func<bool>, bool> push = (message, done) =>
+                {
+                    // Again until the window has registered with the service too.
+                    for (int tries = 0; tries < 10 && !done(); tries++)
+                    {
+                        formatter.Serialize(program.GetStream(), message);
+                        ClientFixture.Pump(done, 2);
+                    }
+                    return done();
+                };
+
+                // The schedule of the set the tab shows, set at the dashboard (written as the
+                // service writes it).
+                SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
+                string shown = schedule.CurrentBackupsetName;
+                new GarviNix.Scheduler.SchBackup(client.AppPath, client.ExePath).WriteSchData(new GarviNix.Utility.GlobalType.Scheduledval
+                {
+                    recordno = "1", BackupsetName = shown, username = user, Frequency = "5", Actualtransfer = "12-14-2026 9:30:00",
+                    Nexttransfer = "12-17-2026 9:30:00", mailnoti = "0", ProfileUser = profile
+                }, user, false, true, false);
+                CheckBox thursday = (CheckBox)schedule.Controls.Find("chkDay5", true).Single();
+                Assert.True(push(new RemoteManageSchCommand(user, shown, string.Empty, profile, "SchCmdtoMainUI") { ProfileName = profile }, () => thursday.Checked), "schedule");
+
+                // The settings lock (CDP first), in the account's lock file.
+                File.WriteAllText(client.CommonFolder.Replace('\\', '/') + user + "/adminall", "1" + new string('0', 39));
+                PreferencesLockSettings locks = ClientFixture.Field<PreferencesLockSettings>(ClientFixture.Field<object>(window, "settingsControl"), "prefLockSettings_Instance");
+                Assert.True(push(new RemoteManageLockCommand(user, "lockcmd") { ProfileName = profile }, () => locks.IsCDPLocked), "lock");
+
+                // The account blocked at the dashboard: the window signs out.
+                Assert.True(push(new RemoteManageStatusCommand(user, "<status block value=\"1\"/>") { ProfileName = profile }, () => !UserDetails.GetUserDetailsObj().bLogedin), "signed out");
+                Assert.Equal("1", client.Common("TWOFA", user));
+            }
+        }
+    }
+}
