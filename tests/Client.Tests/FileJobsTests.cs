@@ -21,7 +21,7 @@ namespace Client.Tests
     /// stand-in and the engine stand-in (the account's storage in its folder) on files made here.
     /// </summary>
     [Collection("Client")]
-    public class FileJobsTests
+    public partial class FileJobsTests
     {
         private readonly ClientFixture client;
         private readonly string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);

@@ -35,6 +35,8 @@ namespace UserControls
             m_ListViewControl.Dock = DockStyle.Fill;
             m_ListViewControl.View = View.Details;
             m_ListViewControl.FullRowSelect = true;
+            // The lists are checked by default (the version and computer lists turn it off).
+            m_ListViewControl.CheckBoxes = true;
             m_ListViewControl.BorderStyle = BorderStyle.None;
             m_ListViewControl.Name = "m_ListViewControl";
             m_ListViewControl.ItemChecked += m_ListViewControl_ItemChecked;
