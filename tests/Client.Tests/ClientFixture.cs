@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,6 +8,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using BrimeRel;
 using Client.Forms;
 using GarviNix.AppResource;
 using GarviNix.Utility;
@@ -20,9 +20,9 @@ namespace Client.Tests
     public class ClientCollection : ICollectionFixture<ClientFixture> { }
 
     /// <summary>
-    /// The client's main window in this process, with the service's program beside the tests
-    /// (BriveDorService.exe /console: the window looks for its process) and the cloud stand-in
-    /// (named by the resource override file); the engine stand-in sits beside the program as id_evs.exe.
+    /// The client's main window in this process, with the service started here as its program
+    /// starts it and the cloud stand-in (named by the resource override file); the engine
+    /// stand-in sits beside the program as id_evs.exe.
     /// </summary>
     public class ClientFixture : IDisposable
     {
@@ -32,7 +32,6 @@ namespace Client.Tests
         public readonly string ExePath = Application.StartupPath;
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
-        private readonly Process service;
 
         public ClientFixture()
         {
@@ -55,26 +54,14 @@ namespace Client.Tests
             string cloud = "http://127.0.0.1:" + port;
             File.WriteAllText(overrideFile, "ServerName=" + cloud + "\nTomcatServerName=" + cloud + "\n"
                 + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n"
+                // The service runs in this process: the window's check for its program finds this one.
+                + "SERVICEEXE=" + Path.GetFileName(Environment.GetCommandLineArgs()[0]) + "\n"
                 + string.Concat(new[] { "www.backup-service.example", "www.backupservice.example", "www.cloudbackup.example", "www.cloudvendor.example" }
                     .Select(name => name + "=" + cloud + "\n")));
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             DeleteDataFolder();
             Settings = new Util(AppPath, ExePath);
-            // The service's program with the suite's environment (its data folder by the override
-            // file, HOME and TMPDIR of the test host).
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
-            {
-                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            service = Process.Start(info);
-            // Its output is read on to the end (a full pipe would stop it).
-            ManualResetEvent started = new ManualResetEvent(false);
-            service.OutputDataReceived += (s, e) => { if (e.Data == null || e.Data.EndsWith(" started")) started.Set(); };
-            service.BeginOutputReadLine();
-            started.WaitOne(60000);
+            BriveDorService.Start();
         }
 
         // CLIENT_TESTS_DATA names another one, for runs of several worktrees on one machine.
@@ -166,9 +153,7 @@ namespace Client.Tests
 
         public void Dispose()
         {
-            try { service.Kill(); }
-            catch (InvalidOperationException) { }
-            service.Dispose();
+            BriveDorService.Stop();
             Cloud.Dispose();
             // The data folder stays for a look at its trace until the next run.
             File.Delete(overrideFile);
