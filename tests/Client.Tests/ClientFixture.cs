@@ -11,6 +11,7 @@ using System.Windows.Forms;
 using BrimeRel;
 using Client.Forms;
 using GarviNix.AppResource;
+using GarviNix.TCP;
 using GarviNix.Utility;
 using Xunit;
 
@@ -123,6 +124,19 @@ namespace Client.Tests
         public Main_UI OpenWindow(string argument)
         {
             Main_UI window = new Main_UI(argument, new Mutex(false));
+            // A program has one window: a closed one's service probes and its handlers on the one
+            // link to the service go with it (a handler of a closed window would stop the others).
+            window.Disposed += (s, e) =>
+            {
+                Field<System.Timers.Timer>(window, "servicetestertimer").Stop();
+                Field<System.Timers.Timer>(window, "waittimer").Stop();
+                object link = TCPClientWrapper.Instance;
+                foreach (FieldInfo field in link.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && field.GetValue(link) != null)
+                        field.SetValue(link, ((Delegate)field.GetValue(link)).GetInvocationList()
+                            .Where(h => h.Target != window && !(h.Target is Control && ((Control)h.Target).IsDisposed))
+                            .Aggregate((Delegate)null, Delegate.Combine));
+            };
             window.Show();
             Pump(() => false, 3);
             return window;
