@@ -1,7 +1,7 @@
 // Stand-in routes (not the product's code) for the sign-in's other servers. The client names them
 // by fixed server names; each is reached through the setting of that name, pointed at this
 // server ("www.cloudbackup.example=http://127.0.0.1:8085" in GarviNix.Resources.ini):
-// - the account server's home page "/" (the sign-in's proxy check) and the key set-up
+// - the key set-up (the account server's home page "/", the sign-in's proxy check, is StorageRoutes')
 //   /evs/configureAccount, /sc/evs/configureAccount (uid, pwd, enctype=default|private, pvtkey;
 //   the account answer names this server as QUOTASERVER): sets the account's encryption key once
 //   and answers <tree message="SUCCESS|FAILURE" desc=".."/>. The key is kept in the engine
@@ -59,8 +59,6 @@ namespace CloudStandIn
         {
             this.server = server;
             accounts = server.Get<Dictionary<string, string>>("accounts");
-            server.Map("/", context => Server.Reply(context, context.Request.Url.AbsolutePath == "/" ? 200 : 404,
-                context.Request.Url.AbsolutePath == "/" ? "account server" : "no route " + context.Request.Url.AbsolutePath));
             server.Map("/evs/configureaccount", ConfigureAccount);
             server.Map("/sc/evs/configureaccount", ConfigureAccount);
             server.Map("/sso/token", SsoToken);

@@ -1,6 +1,7 @@
 // Stand-in routes (not the product's code) for an account's web storage and the storage
 // server's listing page, over the same folder the engine stand-in keeps the account's files in
 // (ENGINE_STANDIN_ROOT, else "EngineStandIn" in the temp folder; <root>/<user>/home/...):
+// - the account server's home page "/" (the sign-in's proxy check);
 // - WebDAV on /<user>/<path> (018 WebDavOperations: PROPFIND with Depth 0, DELETE; also GET, PUT,
 //   MKCOL), Basic sign-in with the account's password (state "accounts");
 // - POST /cgi-bin/localdb_list_files_server[_long].cgi (user, passwd), 018 UtilLDB.RecreateLDB:
@@ -66,7 +67,7 @@ namespace CloudStandIn
                     .Select(Uri.UnescapeDataString).ToArray();
                 if (parts.Length == 0 || parts.Any(p => p == ".." || p == ".") || !Directory.Exists(Home(parts[0])))
                 {
-                    Server.Reply(context, 404, "no route " + context.Request.Url.AbsolutePath);
+                    Server.Reply(context, parts.Length == 0 ? 200 : 404, parts.Length == 0 ? "account server" : "no route " + context.Request.Url.AbsolutePath);
                     return;
                 }
                 string signedIn = SignedIn(context, known);
