@@ -12,13 +12,16 @@ namespace GarviNix.Tests
 {
     /// <summary>
     /// The device's sign-in to the account server (the cloud stand-in on this machine, named by
-    /// the resource override file) and what it leaves in the user's profile.
+    /// the resource override file) and what it leaves in the user's profile. The override file and
+    /// the loaded resources are the service harness's too: the two take turns, and its file comes back.
     /// </summary>
+    [Collection("Service")]
     public class AuthenticationTests : IDisposable
     {
         private readonly string dataPath = Path.Combine(Path.GetTempPath(), "AuthTests_" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
         private readonly CloudStandIn.Server server = new CloudStandIn.Server();
+        private readonly string previous;
 
         public AuthenticationTests()
         {
@@ -29,6 +32,7 @@ namespace GarviNix.Tests
             probe.Stop();
             server.Start(port);
             server.Get<Dictionary<string, string>>("accounts")["alice"] = "secret";
+            previous = File.Exists(overrideFile) ? File.ReadAllText(overrideFile) : null;
             File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
         }
@@ -36,7 +40,10 @@ namespace GarviNix.Tests
         public void Dispose()
         {
             server.Dispose();
-            File.Delete(overrideFile);
+            if (previous == null)
+                File.Delete(overrideFile);
+            else
+                File.WriteAllText(overrideFile, previous);
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             Directory.Delete(dataPath, true);
         }

@@ -6,6 +6,8 @@ using Xunit;
 
 namespace GarviNix.Tests
 {
+    // The override file and the loaded resources are the service harness's too.
+    [Collection("Service")]
     public class ResourceDictionaryTests
     {
         [Fact]
@@ -29,6 +31,7 @@ namespace GarviNix.Tests
         public void TheOverrideFilePointsAServerAtThisMachine()
         {
             string file = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
+            string previous = File.Exists(file) ? File.ReadAllText(file) : null;
             File.WriteAllText(file, "; local servers\nServerName = http://127.0.0.1:8085\n");
             try
             {
@@ -38,7 +41,10 @@ namespace GarviNix.Tests
             }
             finally
             {
-                File.Delete(file);
+                if (previous == null)
+                    File.Delete(file);
+                else
+                    File.WriteAllText(file, previous);
                 ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             }
         }
