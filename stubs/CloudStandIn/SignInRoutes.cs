@@ -390,7 +390,7 @@ namespace CloudStandIn
     /// </summary>
     public static class AccountKeys
     {
-        private static string File(string user)
+        public static string File(string user)
         {
             string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT");
             root = string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "EngineStandIn") : root;

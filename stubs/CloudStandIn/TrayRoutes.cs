@@ -1,11 +1,9 @@
 // Stand-in routes (not the product's code) for the vendor pages the tray (009) calls: the web
 // sign-in token of the account links (/sc/getserverlogin, .../getserverloginrsync: uname, pwd,
 // op_type; "SUCCESS:<token>" for a known account, each token kept in the state "web.tokens" with
-// its user and op_type), the encryption key set-up of an account (/sc/evs/configureAccount: uid,
-// pwd, enctype default or private with pvtkey; once per account, kept in "account.keys"), and,
-// under the notify page, the version check (check_version: the release in the state "release",
+// its user and op_type) and, under the notify page, the version check (check_version: the release in the state "release",
 // version and link; without one the caller's own version). The error report under the notify page
-// is AccountRoutes' mailed report.
+// is AccountRoutes' mailed report; the encryption key set-up is SignInRoutes'.
 using System;
 using System.Collections.Generic;
 
@@ -17,7 +15,6 @@ namespace CloudStandIn
         {
             var accounts = server.Get<Dictionary<string, string>>("accounts");
             var tokens = server.Get<List<Dictionary<string, string>>>("web.tokens");
-            var keys = server.Get<Dictionary<string, string>>("account.keys");
             var release = server.Get<Dictionary<string, string>>("release");
 
             Func<string, string, bool> known = (user, password) =>
@@ -44,35 +41,6 @@ namespace CloudStandIn
             };
             server.Map("/sc/getserverlogin", webLogin);
             server.Map("/sc/getserverloginrsync", webLogin);
-
-            server.Map("/sc/evs/configureAccount", context =>
-            {
-                Dictionary<string, string> form = Server.Form(context, Server.Body(context));
-                string user, password, type, key;
-                form.TryGetValue("uid", out user);
-                form.TryGetValue("pwd", out password);
-                form.TryGetValue("enctype", out type);
-                form.TryGetValue("pvtkey", out key);
-                string reply;
-                if (!known(user, password))
-                    reply = "<tree message=\"ERROR\" desc=\"invalid username or password\"/>";
-                else if (type != "default" && (type != "private" || string.IsNullOrEmpty(key)))
-                    reply = "<tree message=\"ERROR\" desc=\"invalid encryption type\"/>";
-                else
-                {
-                    lock (keys)
-                    {
-                        if (keys.ContainsKey(user))
-                            reply = "<tree message=\"ERROR\" desc=\"account is already configured\"/>";
-                        else
-                        {
-                            keys[user] = type == "default" ? "DEFAULT" : "PRIVATE:" + key;
-                            reply = "<tree message=\"SUCCESS\" configstatus=\"SET\" configtype=\"" + (type == "default" ? "DEFAULT" : "PRIVATE") + "\"/>";
-                        }
-                    }
-                }
-                Server.Reply(context, 200, reply, "text/xml");
-            });
 
             server.Map("/sc/cgi-bin/notify_email_brivedor/check_version", context =>
             {

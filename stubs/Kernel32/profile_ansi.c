@@ -9,6 +9,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <unistd.h>
 
 static void native_path(const char *name, char *path, size_t size)
 {
@@ -148,9 +149,11 @@ int64_t WritePrivateProfileStringA(const char *app, const char *key, const char 
             while (insert_at > section + 1 && lines[insert_at - 1][0] == 0) insert_at--;
         }
     }
-    char path[4096];
+    char path[4096], temp[4200];
     native_path(file, path, sizeof(path));
-    FILE *f = fopen(path, "wb");
+    /* Written beside it and renamed over it, so a reader in another process never sees it half written. */
+    snprintf(temp, sizeof(temp), "%s.%d.tmp", path, (int)getpid());
+    FILE *f = fopen(temp, "wb");
     if (!f) { free_lines(lines, count); free(added); return 0; }
     for (long i = 0; i <= (long)count; i++) {
         if (i == insert_at && added) fprintf(f, "%s\r\n", added);
@@ -161,5 +164,5 @@ int64_t WritePrivateProfileStringA(const char *app, const char *key, const char 
     fclose(f);
     free_lines(lines, count);
     free(added);
-    return 1;
+    return rename(temp, path) == 0;
 }

@@ -89,6 +89,14 @@ namespace BackupTray.Tests
             // The tray finds its programs in the folder of the process's program, here the test
             // host's: they sit beside the tests.
             SetField("FILEPATHNAME", BinPath);
+            Assert.True(WaitUntil(() =>
+            {
+                GlobalType.Scheduledval record = new GlobalType.Scheduledval();
+                int count = 0;
+                GarviNix.Scheduler.SchBackup schedule = new GarviNix.Scheduler.SchBackup(AppPath, BinPath);
+                schedule.LoadSchData(ref record, true, false, false, ref count);
+                return schedule.m_schlist.Count > 0;
+            }, 60), "the service's first sign-in makes the default schedule");
         }
 
         public const string DataFolder = "ElmeRaTrayTests";

@@ -343,6 +343,9 @@ namespace BackupTray.Tests
             f.Account("KEYSTATUS", "NOT SET");
             f.Account("KEYTYPE", string.Empty);
             f.Account("QUOTASERVER", "http://127.0.0.1:" + f.CloudPort);
+            Dictionary<string, string> states = f.Cloud.Get<Dictionary<string, string>>("account.states");
+            lock (states) states[f.User] = "newkey";
+            File.Delete(CloudStandIn.AccountKeys.File(f.User));
             try
             {
                 f.Tray.BeginInvoke((Action)(() => f.Click("mnuEncryptionForm")));
@@ -356,7 +359,7 @@ namespace BackupTray.Tests
                     ((Button)form.Controls["btnContinue"]).PerformClick();
                 });
                 Assert.True(TrayFixture.WaitUntil(() => !f.UI(() => form.Visible), 20), "the form closes once the key is set");
-                Assert.Equal("PRIVATE:trayKey42", f.Cloud.Get<Dictionary<string, string>>("account.keys")[f.User]);
+                Assert.Equal("PRIVATE", CloudStandIn.AccountKeys.Kind(f.User));
                 Assert.Equal("SET", f.Account("KEYSTATUS"));
                 Assert.Equal("PRIVATE", f.Account("KEYTYPE"));
                 Assert.Equal("trayKey42", f.Client.WaitFor(Commands.LoginContinue).Contents);
@@ -368,6 +371,8 @@ namespace BackupTray.Tests
             {
                 f.Account("KEYSTATUS", "SET");
                 f.Account("KEYTYPE", "DEFAULT");
+                lock (states) states.Remove(f.User);
+                File.Delete(CloudStandIn.AccountKeys.File(f.User));
             }
 
             // The service finds the backup plan empty.

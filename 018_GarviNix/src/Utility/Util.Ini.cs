@@ -159,7 +159,17 @@ namespace GarviNix.Utility
                         lines.Insert(insertAt, newLine);
                     }
                 }
-                File.WriteAllLines(filePath, lines);
+                // Written beside it and put in its place, so another process never reads it half written.
+                string temp = filePath + "." + System.Diagnostics.Process.GetCurrentProcess().Id + ".tmp";
+                File.WriteAllLines(temp, lines);
+                if (File.Exists(filePath))
+                {
+                    File.Replace(temp, filePath, null);
+                }
+                else
+                {
+                    File.Move(temp, filePath);
+                }
             }
         }
 
