@@ -133,6 +133,40 @@ namespace WpfServerBackup.Tests
             Assert.Equal(1, ReadDisk(HyperVHost.Find(id).HardDrives[0].Path));
         }
 
+        [Fact]
+        public void An_express_backup_is_listed_by_its_machine_id_and_its_disk_restored_to_a_folder()
+        {
+            VirtualMachine vm = AddVm("wpfvm03");
+            string id = vm.Id.ToString().ToUpperInvariant(), error = "", snapshot = "";
+            string set = Path.Combine(Path.GetTempPath(), "wpf-hyperv-express-" + Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(set, "wpfvm03"), ini = Path.Combine(folder, "backup.ini"), target = Path.Combine(set, "out");
+            // An express backup: a folder named for the machine with its backup.ini and disks.
+            Directory.CreateDirectory(folder);
+            Directory.CreateDirectory(target);
+            Hyperv.vmbackup.CreateSnapshot_list(vm.Name, ini, ref snapshot);
+            Hyperv.vmbackup.WriteVmBackupIniInfo(vm.Name, id, ini, ref error);
+            var disks = new Hashtable();
+            Hyperv.vmbackup.GetVMMachinesvhdrecursive(vm.Name, id, ref disks);
+            new Hyperv.vmbackup().vm_backup(vm.Name, id, Path.Combine(folder, "vhd") + "/", ref error, new List<string> { vm.Name + "\b\b" + id }, false, disks, new Hyperv.HypervDiskData { snapshotId = snapshot }, Hyperv.BackupType.FULL, vm.Name);
+            Assert.Equal("", error);
+
+            HyperVRestoreViewModel restore = host.OnUi(() => HyperVControlViewModel.Instance.HyperVRestoreVM);
+            host.OnUi(() =>
+            {
+                restore.IsStreamingExpressRestore = true;
+                restore.HyperVBackupSetFolder = set;
+                restore.HyperVRestoreVMDetails.Single(m => m.Name == "wpfvm03" && m.VMID == id).Ischecked = true;
+                restore.RestoreMode = RestoreTargetMode.VirtualDisk;
+                restore.RestoreDiskPath = target;
+                restore.RestoreDiskExtension = ".vhd";
+                restore.HyperVRestoreNowCommand.Execute(null);
+            });
+
+            string summary = host.NextPopup(120);
+            Assert.Contains("wpfvm03", summary);
+            Assert.Equal(1, ReadDisk(Path.Combine(target, "wpfvm03.vhd")));
+        }
+
         private static string LocalizationUtility(string key)
         {
             return IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage(key);

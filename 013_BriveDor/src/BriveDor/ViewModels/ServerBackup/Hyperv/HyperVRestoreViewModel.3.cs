@@ -227,7 +227,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                             ObjUtil.Write_Trace("Restore ini file exists." + fromPath + "\\" + backUpVM.Name + "\\backup.ini");
                             try
                             {
-                                backUpVM.VMID = ObjUtil.ReadIniFile(fromPath + "\\" + Util.ConvertMachineNameForHyperVStatic(backUpVM.Name) + "\\backup.ini", backUpVM.Name, "GUID");
+                                backUpVM.VMID = ObjUtil.ReadIniFile(fromPath + "\\" + Util.ConvertMachineNameForHyperVStatic(backUpVM.Name) + "\\backup.ini", "VMDET", "VID");
                             }
                             catch (Exception exGetVMGUID)
                             {
@@ -242,7 +242,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                             ObjUtil.Write_Trace("Restore ini file exists" + fromPath + "\\" + backUpVM.Name + "\\backup.ini");
                             try
                             {
-                                backUpVM.VMID = ObjUtil.ReadIniFile(fromPath + "\\" + Util.ConvertMachineNameForHyperVStatic(backUpVM.Name) + "\\backup.ini", backUpVM.Name, "GUID");
+                                backUpVM.VMID = ObjUtil.ReadIniFile(fromPath + "\\" + Util.ConvertMachineNameForHyperVStatic(backUpVM.Name) + "\\backup.ini", "VMDET", "VID");
                             }
                             catch (Exception exGetVMGUID)
                             {

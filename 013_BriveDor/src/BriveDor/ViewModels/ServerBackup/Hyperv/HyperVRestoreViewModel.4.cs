@@ -806,8 +806,8 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                 global::Hyperv.vmbackup objHyperv = new global::Hyperv.vmbackup();
 
                 // In the express layout, every backup.ini anywhere under the folder marks one VM.
-                // The VM name is the name of the folder that holds the ini, and it is also the ini
-                // section where the GUID is read.
+                // The VM name is the name of the folder that holds the ini; its id is the VMDET
+                // section's VID that vmbackup writes there.
                 string[] filePaths = Directory.GetFiles(filePath, "backup.ini", SearchOption.AllDirectories);
 
                 foreach (var path in filePaths)
@@ -819,7 +819,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                         base.ObjUtil.Write_UITrace("Error in HyperVRestoreViewModel.UpdateHyperVRestoreExpressView: Ini file doesn't exist on the path");
                         continue;
                     }
-                    var vmID = objHyperv.ReadIniFile(path, VMName, "GUID");
+                    var vmID = objHyperv.ReadIniFile(path, "VMDET", "VID");
 
                     // A VM without a GUID in its ini cannot be listed and is skipped with a trace.
                     if (vmID == null || vmID == string.Empty)
