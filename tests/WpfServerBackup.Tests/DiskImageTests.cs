@@ -8,7 +8,8 @@ namespace WpfServerBackup.Tests
 {
     /// <summary>
     /// The drive image restore screen (tab 3): the volume stand-in's drive E (an image file) is
-    /// overwritten from an image through the service's disk image command and id_diskimage.
+    /// overwritten from an image through the service's disk image command and id_diskimage, and
+    /// the service's result ends the screen's run.
     /// </summary>
     [Collection("Wpf")]
     public class DiskImageTests
@@ -49,6 +50,8 @@ namespace WpfServerBackup.Tests
                 // Yes to the overwrite warning; the service runs the imaging program on E's volume.
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
+                // The service's result reaches the screen, which ends its run.
+                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 20);
             }
             finally
             {

@@ -70,7 +70,11 @@ namespace WpfServerBackup.Tests
             Window.DialogShown += (sender, e) =>
             {
                 var panel = ((Window)sender).Content as Panel;
-                Popups.Add((panel?.Children.OfType<TextBlock>().FirstOrDefault()?.Text) ?? ((Window)sender).GetType().Name);
+                string text = (panel?.Children.OfType<TextBlock>().FirstOrDefault()?.Text) ?? ((Window)sender).GetType().Name;
+                // The service runs in this process, so the screens' 30 s watch of the service's
+                // program finds it stopped and says so once: not a popup of the jobs under test.
+                if (!text.EndsWith(GarviNix.AppResource.MKeys.MSG_SERVICE_STOPPED.Substring(GarviNix.AppResource.MKeys.MSG_SERVICE_STOPPED.IndexOf('}') + 1)))
+                    Popups.Add(text);
                 panel?.Children.OfType<Panel>().LastOrDefault()?.Children.OfType<Button>().FirstOrDefault()?.RaiseEvent(new RoutedEventArgs(ButtonBase.ClickEvent));
             };
             Type current = typeof(ViewModelService).Assembly.GetType("BriveDor.ViewModels.Utility.CurrentUserData");
@@ -84,10 +88,15 @@ namespace WpfServerBackup.Tests
             OnUi(() => BriveDor.ViewModels.ShellViewModel.Instance(new string[0]));
         }
 
-        /// <summary>Tells the service who the profile's account is, as the sign-in does.</summary>
+        /// <summary>
+        /// Tells the service who the profile's account is, as the sign-in does, and waits until
+        /// the screens' client is registered with it (the client does that 5 s after it connects),
+        /// as it is long before anyone clicks: the service hands results to registered screens only.
+        /// </summary>
         public void SignInToService()
         {
             BriveDor.ViewModels.TCP.TCPClientOperations.Instance.SendMessage(new GarviNix.TCP.LoginCommand(true, User, string.Empty));
+            Assert.True(GarviNix.TCPIP.Instance.ClientDictionaryReadyEvent.WaitOne(30000), "the screens' client did not register");
         }
 
         public const string DataFolder = "ElmeRaWpfServerTests";

@@ -1096,7 +1096,7 @@ namespace BriveDor.ViewModels.ServerBackup
                                 GlobalOperation globalObj = new GlobalOperation();
                                 ObjUtil.ReadUserProfile($@"{globalObj.sAppPath}{IBCOMMON}\", IBWINIDRIVEINI, ELMERAIDRIVE, "AppProfileUser", ref AppProfileUser);
 
-                                if (backupRestoreResult.OpType == OpType.DiskRestore.ToString())
+                                if (backupRestoreResult.OpType == OpType.Restore.ToString())
                                 {
                                     if (backupRestoreResult.Result)
                                     {
@@ -1144,7 +1144,7 @@ namespace BriveDor.ViewModels.ServerBackup
                                     }
                                 }
 
-                                else if (backupRestoreResult.OpType == OpType.DiskRestoreHDD.ToString())
+                                else if (backupRestoreResult.OpType == OpType.RestoreHDD.ToString())
                                 {
                                     string diskExtractStatus = string.Empty;
                                     string BCDBootStatus = string.Empty;

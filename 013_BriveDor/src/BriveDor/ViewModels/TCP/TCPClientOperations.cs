@@ -290,8 +290,8 @@ namespace BriveDor.ViewModels.TCP
                     {
                         BackupRestoreResult BackupRestoreResult = message as BackupRestoreResult;
                         // The result's OpType is a string here. Backup and restore results are
-                        // matched by name ignoring case, while bare-metal results are matched
-                        // against the exact enum name.
+                        // matched by name ignoring case, while disk image results are matched
+                        // against the exact enum name (Restore, RestoreHDD: the service names disk image results so).
                         if ((BackupCompletedMessageReceived != null) && BackupRestoreResult.OpType.Equals("Backup", StringComparison.InvariantCultureIgnoreCase))
                         {
                             // Only scheduled or local backups mark the backup as stopped in the
@@ -310,7 +310,7 @@ namespace BriveDor.ViewModels.TCP
 
                         if (RestoreDiskImageCompletedMessageReceived != null)
                         {
-                            if ((BackupRestoreResult.OpType == OpType.BareMetalRestoreData.ToString() || BackupRestoreResult.OpType == OpType.BareMetalRestoreSystem.ToString()))
+                            if ((BackupRestoreResult.OpType == OpType.Restore.ToString() || BackupRestoreResult.OpType == OpType.RestoreHDD.ToString()))
                             {
                                 RestoreDiskImageCompletedMessageReceived(this, BackupRestoreResult);
                             }
