@@ -184,8 +184,9 @@ namespace WpfApp.Tests
         public readonly string Data = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WpfAppTests_data_" + Guid.NewGuid().ToString("N"));
 
         /// <summary>
-        /// The signed-in account's file backup set of this profile, holding one folder, as the
-        /// service writes a set it is handed (the web dashboard's or the first sign-in's).
+        /// The signed-in account's default backup set of this profile, holding one folder, as the
+        /// first sign-in writes it (PostLoginOperations: type Default, whose online backups fill the
+        /// archive clean-up's table); the folder ends in '\', as the clean-up reads a folder.
         /// </summary>
         public string BackupSet
         {
@@ -197,8 +198,8 @@ namespace WpfApp.Tests
                 Directory.CreateDirectory(Data);
                 File.WriteAllText(Path.Combine(Data, "report.txt"), "quarterly figures");
                 string name = "Default BackupSet_" + Util.StripSpecialChars(Util.GetCurrentProfilename());
-                Settings.WriteBackupSetXML(name, User, BackupSetType.FILE);
-                Settings.WriteBackupSetContent(name, User, new[] { Data });
+                Settings.WriteBackupSetXML(name, User, BackupSetType.Default);
+                Settings.WriteBackupSetContent(name, User, new[] { Data + "\\" });
                 return backupSet = name;
             }
         }

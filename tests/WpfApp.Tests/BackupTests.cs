@@ -21,7 +21,7 @@ namespace WpfApp.Tests
         {
             string set = app.BackupSet;
             BackupGridViewModel grid = app.OnUi(() => new BackupGridViewModel(BackupControlType.ONLINE, set));
-            Assert.Contains(grid.Items, item => item.FileName == app.Data && item.Type == 0);
+            Assert.Contains(grid.Items, item => item.FileName == app.Data + "\\" && item.Type == 0);
             app.OnUi(() => grid.BackupNowCommand.Execute(null));
             AppFixture.WaitUntil(() => Directory.GetFiles(app.EngineRoot, "report.txt", SearchOption.AllDirectories).Length > 0, 60);
             string stored = Directory.GetFiles(app.EngineRoot, "report.txt", SearchOption.AllDirectories)[0];
