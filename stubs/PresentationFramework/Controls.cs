@@ -894,21 +894,35 @@ namespace System.Windows.Controls
     }
 
     /// <summary>
-    /// The control's items: those added, or those of ItemsSource when it is set.
+    /// The control's items: those added, or those of ItemsSource when it is set. A collection
+    /// view, as the framework's (code built against it counts them through CollectionView).
     /// </summary>
-    public sealed class ItemCollection : IEnumerable
+    public sealed class ItemCollection : CollectionView
     {
         private readonly ItemsControl owner;
-        private readonly List<object> items = new List<object>();
+        private readonly List<object> items;
 
         internal ItemCollection(ItemsControl owner)
+            : this(owner, new List<object>())
+        {
+        }
+
+        private ItemCollection(ItemsControl owner, List<object> items)
+            : base(Source(owner, items))
         {
             this.owner = owner;
+            this.items = items;
+        }
+
+        private static IEnumerable<object> Source(ItemsControl owner, List<object> items)
+        {
+            foreach (object item in owner.ItemsSource ?? items)
+            {
+                yield return item;
+            }
         }
 
         private IList<object> Current => this.owner.ItemsSource == null ? this.items : this.owner.ItemsSource.Cast<object>().ToList();
-
-        public int Count => this.Current.Count;
 
         public object this[int index] => this.Current[index];
 
@@ -925,16 +939,6 @@ namespace System.Windows.Controls
         public void Clear()
         {
             this.items.Clear();
-        }
-
-        public int IndexOf(object item)
-        {
-            return this.Current.IndexOf(item);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return this.Current.GetEnumerator();
         }
     }
 

@@ -41,6 +41,9 @@ namespace WpfApp.Tests
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
             Directory.CreateDirectory(EngineRoot);
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", EngineRoot);
+            // The restore screen watches every drive's root with its subfolders (WatcherSystem):
+            // Mono's own watcher over "/" brings the process down, its managed one does not.
+            Environment.SetEnvironmentVariable("MONO_MANAGED_WATCHER", "disabled");
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
