@@ -42,7 +42,7 @@ namespace WpfApp.Tests
             Directory.CreateDirectory(EngineRoot);
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", EngineRoot);
             // The restore screen watches every drive's root with its subfolders (WatcherSystem):
-            // Mono's own watcher over "/" brings the process down, its managed one does not.
+            // Mono's watcher over "/" brings the process down, so file watching is off here.
             Environment.SetEnvironmentVariable("MONO_MANAGED_WATCHER", "disabled");
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
