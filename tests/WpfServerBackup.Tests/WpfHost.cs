@@ -40,8 +40,10 @@ namespace WpfServerBackup.Tests
         public WpfHost()
         {
             Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
-            // A data folder of the tests' own (the program's folder name is a resource).
-            File.WriteAllText(overrideFile, "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
+            // A data folder of the tests' own (the program's folder name is a resource); the service
+            // runs in this process, so the screens' check for the service's program looks for it.
+            File.WriteAllText(overrideFile, "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n"
+                + "SERVICEEXE=" + Path.GetFileName(Environment.GetCommandLineArgs()[0]) + "\n");
             ResourceDictionary.Resources.LoadResources(1);
             using (var started = new ManualResetEventSlim())
             {
