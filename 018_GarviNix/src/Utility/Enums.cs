@@ -26,8 +26,6 @@ namespace GarviNix.Utility
         MappedDriveOnline,
         NAS,
         Online,
-        // The main window names its online panel's set type so; the panel reads Online.
-        OnlineBackup = Online,
         Portable,
         Server,
         Sync,

@@ -811,7 +811,7 @@ namespace Client.Forms
                 // Each backup control gets its set name and type here. These come from the
                 // profile-suffixed names built above, so this wiring has to stay after that step.
                 OnlineBackupControl.BackupSetName = DEFAULT_BKPSET;
-                OnlineBackupControl.BackupsetType = BackupSetType.OnlineBackup;
+                OnlineBackupControl.BackupsetType = BackupSetType.Online;
                 OnlineBackupControl.setMappedBcksetExists += new BackupCntrl.MappedbkpsetExistsHandler(SetOnlineBkpHasMapDrive);
 
                
