@@ -70,6 +70,7 @@ namespace GarviNix.Tests
             string common = Util.GetLocalPath() + "IBCOMMON\\";
             serviceUser = "sj" + Guid.NewGuid().ToString("N").Substring(0, 10);
             SignInHere(null);
+            RemoteManageOff(serviceUser);
             Util.WriteUserProfile(common, "IBWinElmeRa.ini", Section, "Loggedin", "1");
 
             // No saved port: the service takes a free one and saves it.
@@ -167,9 +168,20 @@ namespace GarviNix.Tests
             Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", Section, "ACCTYPE", "ibwin");
             Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", Section, "RSYNCSERVER", "127.0.0.1");
             Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", "IBWinServer.ini", Section, "KEYTYPE", "DEFAULT");
+            RemoteManageOff(account.User);
             Send(new LoginCommand(false, account.User, account.User));
             Thread.Sleep(300);
             return account;
+        }
+
+        /// <summary>
+        /// Remote management off for the account (its setting): its server is not here, and each
+        /// message the service relays to it would hold the service's messages to the client for
+        /// the table server's retries.
+        /// </summary>
+        private void RemoteManageOff(string user)
+        {
+            Util.WriteUserProfile(Util.GetLocalPath() + "IBCOMMON\\" + user + "\\", "IBWinServer.ini", Section, "RemoteManage", "0");
         }
 
         /// <summary>
