@@ -47,13 +47,19 @@ namespace AdvMonitor.Tests
             File.WriteAllBytes(drive, new byte[data.Length]);
             // The client takes the service's port from the settings, as the programs do.
             service.Settings.WritePortToIni(service.Port.ToString());
-            TCPClient client = new TCPClient(service.Port);
-            for (DateTime deadline = DateTime.Now.AddSeconds(30); !client.Connected && DateTime.Now < deadline; Thread.Sleep(200)) { }
-            client.SendMessage(new LoginCommand(false, service.User, service.User));
-            client.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.DiskImage, string.Join("\r\n", "DiskRestore", tool,
-                "if=\"" + image + "\" iflag=coe of=E: oflag=coe bs=4096 count=" + data.Length, image, "E:", "\\\\.\\E:", image), Process.GetCurrentProcess().Id));
+            TCPClient client = ServiceFixture.Connect(service.Port);
+            try
+            {
+                client.SendMessage(new LoginCommand(false, service.User, service.User));
+                client.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.DiskImage, string.Join("\r\n", "DiskRestore", tool,
+                    "if=\"" + image + "\" iflag=coe of=E: oflag=coe bs=4096 count=" + data.Length, image, "E:", "\\\\.\\E:", image), Process.GetCurrentProcess().Id));
 
-            for (DateTime deadline = DateTime.Now.AddSeconds(60); DateTime.Now < deadline && !File.ReadAllBytes(drive).SequenceEqual(data); Thread.Sleep(500)) { }
+                for (DateTime deadline = DateTime.Now.AddSeconds(60); DateTime.Now < deadline && !File.ReadAllBytes(drive).SequenceEqual(data); Thread.Sleep(500)) { }
+            }
+            finally
+            {
+                client.StopListening();
+            }
             Assert.Equal(data, File.ReadAllBytes(drive));
         }
     }

@@ -68,14 +68,20 @@ namespace AdvMonitor.Tests
                     string port = before;
                     for (DateTime deadline = DateTime.Now.AddSeconds(30); port == before && DateTime.Now < deadline; Thread.Sleep(200))
                         port = service.Settings.ReadPortFromIni();
-                    TCPClient client = new TCPClient(int.Parse(port));
-                    BlockingCollection<AdvanceBackupResponse> responses = new BlockingCollection<AdvanceBackupResponse>();
-                    client.MessageReceived += (sender, message) => { if (message is AdvanceBackupResponse) responses.Add((AdvanceBackupResponse)message); };
-                    for (DateTime deadline = DateTime.Now.AddSeconds(30); !client.Connected && DateTime.Now < deadline; Thread.Sleep(200)) { }
-                    client.SendMessage(new Office365Restore(arguments, "admin@contoso.example", "tenant=" + Tenant));
-                    AdvanceBackupResponse response;
-                    Assert.True(responses.TryTake(out response, TimeSpan.FromSeconds(60)));
-                    return response;
+                    TCPClient client = ServiceFixture.Connect(int.Parse(port));
+                    try
+                    {
+                        BlockingCollection<AdvanceBackupResponse> responses = new BlockingCollection<AdvanceBackupResponse>();
+                        client.MessageReceived += (sender, message) => { if (message is AdvanceBackupResponse) responses.Add((AdvanceBackupResponse)message); };
+                        client.SendMessage(new Office365Restore(arguments, "admin@contoso.example", "tenant=" + Tenant));
+                        AdvanceBackupResponse response;
+                        Assert.True(responses.TryTake(out response, TimeSpan.FromSeconds(60)));
+                        return response;
+                    }
+                    finally
+                    {
+                        client.StopListening();
+                    }
                 }
                 finally
                 {

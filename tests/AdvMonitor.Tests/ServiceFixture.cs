@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Pipes;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using BrimeRel;
 using GarviNix.AppResource;
+using GarviNix.TCP;
 using GarviNix.Utility;
 using Xunit;
 
@@ -116,6 +118,22 @@ namespace AdvMonitor.Tests
             }
         }
 
+        /// <summary>
+        /// A client of the service on the port, once the service answers it (the client reads
+        /// what comes only some seconds after it connects).
+        /// </summary>
+        public static TCPClient Connect(int port)
+        {
+            TCPClient client = new TCPClient(port);
+            ManualResetEvent answered = new ManualResetEvent(false);
+            MessageReceivedEventHandler echo = (sender, message) => answered.Set();
+            client.MessageReceived += echo;
+            for (DateTime deadline = DateTime.Now.AddSeconds(30); !answered.WaitOne(500) && DateTime.Now < deadline; )
+                client.SendMessage(new TCPCommand(Commands.ServiceAlive, "ping"));
+            client.MessageReceived -= echo;
+            return client;
+        }
+
         public string Trace()
         {
             string trace = Native(CommonFolder + "Trace/Trace.txt");
@@ -125,6 +143,12 @@ namespace AdvMonitor.Tests
         public void Dispose()
         {
             BriveDorService.Stop();
+            // The file writer pipe's stop ends its accept loop at the next caller; without one the
+            // loop's thread stays in its wait and holds the test domain's unload.
+            using (NamedPipeClientStream caller = new NamedPipeClientStream(".", "BriveDorFileWriter_", PipeDirection.InOut))
+            {
+                try { caller.Connect(2000); } catch (Exception) { }
+            }
             // The data folder stays for a look at its trace until the next run.
             try { Directory.Delete(Work, true); } catch (IOException) { }
             foreach (string folder in overrideFiles)

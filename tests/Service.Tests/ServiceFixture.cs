@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Pipes;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -120,6 +121,12 @@ namespace Service.Tests
         public void Dispose()
         {
             BriveDorService.Stop();
+            // The file writer pipe's stop ends its accept loop at the next caller; without one the
+            // loop's thread stays in its wait and holds the test domain's unload.
+            using (NamedPipeClientStream caller = new NamedPipeClientStream(".", "BriveDorFileWriter_", PipeDirection.InOut))
+            {
+                try { caller.Connect(2000); } catch (Exception) { }
+            }
             Cloud.Dispose();
             // The data folder stays for a look at its trace until the next run.
             File.Delete(overrideFile);

@@ -47,33 +47,39 @@ namespace Service.Tests
             TCPClient client = TCPClientWrapper.Instance;
             BlockingCollection<TCPMessage> received = new BlockingCollection<TCPMessage>();
             client.MessageReceived += (sender, message) => received.Add(message);
-
-            // As the client program does once connected: register, name its user, test the service.
-            TCPCommand echo = null;
-            for (DateTime deadline = DateTime.Now.AddSeconds(30); echo == null && DateTime.Now < deadline;)
+            try
             {
-                client.SendMessage(new TCPCommand(Commands.PROCESSNAME, "MAINUI"));
-                client.SendMessage(new LoginCommand(false, service.User, service.User));
-                client.SendMessage(new TCPCommand(Commands.SERVERTEST, "alive at 10:00"));
-                echo = Next<TCPCommand>(received, command => command.Command == Commands.SERVERTEST, 1000);
+                // As the client program does once connected: register, name its user, test the service.
+                TCPCommand echo = null;
+                for (DateTime deadline = DateTime.Now.AddSeconds(30); echo == null && DateTime.Now < deadline;)
+                {
+                    client.SendMessage(new TCPCommand(Commands.PROCESSNAME, "MAINUI"));
+                    client.SendMessage(new LoginCommand(false, service.User, service.User));
+                    client.SendMessage(new TCPCommand(Commands.SERVERTEST, "alive at 10:00"));
+                    echo = Next<TCPCommand>(received, command => command.Command == Commands.SERVERTEST, 1000);
+                }
+                Assert.NotNull(echo);
+                Assert.Equal("alive at 10:00", echo.Contents);
+
+                TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, "<progress percent=\"40\"/>", OpType.InteractiveBackup, service.User, "int-service"));
+                ProgressResponse progress = Next<ProgressResponse>(received, p => !p.IsCached, 10000);
+                Assert.NotNull(progress);
+                Assert.Equal("<progress percent=\"40\"/>", progress.Contents);
+
+                client.SendMessage(new TCPCommand(Commands.GetLastInteractiveProgress, service.User));
+                ProgressResponse cached = Next<ProgressResponse>(received, p => p.IsCached, 10000);
+                Assert.NotNull(cached);
+                Assert.Equal(OpType.InteractiveBackup, cached.OpType);
+
+                TCPIP.Instance.SendMessage(new BackupRestoreResult(true, string.Empty, "session.txt", "Backup", false, false, service.User));
+                BackupRestoreResult result = Next<BackupRestoreResult>(received, r => true, 10000);
+                Assert.NotNull(result);
+                Assert.True(result.Result);
             }
-            Assert.NotNull(echo);
-            Assert.Equal("alive at 10:00", echo.Contents);
-
-            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, "<progress percent=\"40\"/>", OpType.InteractiveBackup, service.User, "int-service"));
-            ProgressResponse progress = Next<ProgressResponse>(received, p => !p.IsCached, 10000);
-            Assert.NotNull(progress);
-            Assert.Equal("<progress percent=\"40\"/>", progress.Contents);
-
-            client.SendMessage(new TCPCommand(Commands.GetLastInteractiveProgress, service.User));
-            ProgressResponse cached = Next<ProgressResponse>(received, p => p.IsCached, 10000);
-            Assert.NotNull(cached);
-            Assert.Equal(OpType.InteractiveBackup, cached.OpType);
-
-            TCPIP.Instance.SendMessage(new BackupRestoreResult(true, string.Empty, "session.txt", "Backup", false, false, service.User));
-            BackupRestoreResult result = Next<BackupRestoreResult>(received, r => true, 10000);
-            Assert.NotNull(result);
-            Assert.True(result.Result);
+            finally
+            {
+                client.StopListening();
+            }
         }
 
         private int RunProductProgram(params string[] args)
