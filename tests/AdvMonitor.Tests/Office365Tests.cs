@@ -60,8 +60,14 @@ namespace AdvMonitor.Tests
         private AdvanceBackupResponse RestoreThroughService(List<string> arguments)
         {
             string before = service.Settings.ReadPortFromIni();
-            using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
-            { UseShellExecute = false, RedirectStandardOutput = true }))
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
+            { UseShellExecute = false, RedirectStandardOutput = true };
+            // A temporary folder of its own: its file writer pipe there leaves the pipe of the
+            // service in this process in place (a pipe is a socket file of that folder).
+            string temp = Path.Combine(service.Work, "tmp");
+            Directory.CreateDirectory(temp);
+            start.EnvironmentVariables["TMPDIR"] = temp;
+            using (Process program = Process.Start(start))
             {
                 try
                 {
