@@ -18,9 +18,10 @@ namespace GarviNix.Tests
             BlockingCollection<TCPMessage> received = new BlockingCollection<TCPMessage>();
             server.MessageReceived += (sender, message) => received.Add(message);
             server.Start();
+            TCPClient client = null;
             try
             {
-                TCPClient client = TCPClientWrapper.Instance;
+                client = TCPClientWrapper.Instance;
                 RemoteManageStopCommand sent = new RemoteManageStopCommand("alice", "profile1", "stop backup");
 
                 TCPMessage arrived = null;
@@ -39,6 +40,8 @@ namespace GarviNix.Tests
             }
             finally
             {
+                if (client != null)
+                    client.StopListening();
                 server.Stop();
             }
         }

@@ -16,21 +16,25 @@ namespace GarviNix.Utility
     public partial class Util
     {
         /// <summary>
-        /// Key of the stored secrets, derived once from the product's settings folder name.
+        /// Key of the stored secrets, derived from the product's settings folder name.
         /// </summary>
         private static byte[] m_StoreKey;
+        private static string m_StoreKeyName;
 
         private static byte[] StoreKey
         {
             get
             {
-                if (m_StoreKey == null)
+                // Made again when the resources name another data folder (LoadResources).
+                string name = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+                if (m_StoreKey == null || m_StoreKeyName != name)
                 {
                     byte[] salt = Encoding.UTF8.GetBytes("GarviNix.Util.Store");
-                    using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(Encoding.UTF8.GetBytes(ResourceDictionary.Resources.GetResource("ELMERAIDRIVE") + "|secrets"), salt, 1000))
+                    using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(Encoding.UTF8.GetBytes(name + "|secrets"), salt, 1000))
                     {
                         m_StoreKey = derive.GetBytes(32);
                     }
+                    m_StoreKeyName = name;
                 }
                 return m_StoreKey;
             }
