@@ -60,22 +60,34 @@ namespace AdvMonitor.Tests
         private AdvanceBackupResponse RestoreThroughService(List<string> arguments)
         {
             string before = service.Settings.ReadPortFromIni();
-            using (Process program = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
-            { UseShellExecute = false, RedirectStandardOutput = true }))
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDorService.exe") + "\" /console")
+            { UseShellExecute = false, RedirectStandardOutput = true };
+            // A temporary folder of its own: its file writer pipe there leaves the pipe of the
+            // service in this process in place (a pipe is a socket file of that folder).
+            string temp = Path.Combine(service.Work, "tmp");
+            Directory.CreateDirectory(temp);
+            start.EnvironmentVariables["TMPDIR"] = temp;
+            using (Process program = Process.Start(start))
             {
                 try
                 {
                     string port = before;
                     for (DateTime deadline = DateTime.Now.AddSeconds(30); port == before && DateTime.Now < deadline; Thread.Sleep(200))
                         port = service.Settings.ReadPortFromIni();
-                    TCPClient client = new TCPClient(int.Parse(port));
-                    BlockingCollection<AdvanceBackupResponse> responses = new BlockingCollection<AdvanceBackupResponse>();
-                    client.MessageReceived += (sender, message) => { if (message is AdvanceBackupResponse) responses.Add((AdvanceBackupResponse)message); };
-                    for (DateTime deadline = DateTime.Now.AddSeconds(30); !client.Connected && DateTime.Now < deadline; Thread.Sleep(200)) { }
-                    client.SendMessage(new Office365Restore(arguments, "admin@contoso.example", "tenant=" + Tenant));
-                    AdvanceBackupResponse response;
-                    Assert.True(responses.TryTake(out response, TimeSpan.FromSeconds(60)));
-                    return response;
+                    TCPClient client = ServiceFixture.Connect(int.Parse(port));
+                    try
+                    {
+                        BlockingCollection<AdvanceBackupResponse> responses = new BlockingCollection<AdvanceBackupResponse>();
+                        client.MessageReceived += (sender, message) => { if (message is AdvanceBackupResponse) responses.Add((AdvanceBackupResponse)message); };
+                        client.SendMessage(new Office365Restore(arguments, "admin@contoso.example", "tenant=" + Tenant));
+                        AdvanceBackupResponse response;
+                        Assert.True(responses.TryTake(out response, TimeSpan.FromSeconds(60)));
+                        return response;
+                    }
+                    finally
+                    {
+                        client.StopListening();
+                    }
                 }
                 finally
                 {
