@@ -63,6 +63,8 @@ namespace Client.Tests
             DeleteDataFolder();
             Settings = new Util(AppPath, ExePath);
             BriveDorService.Start();
+            // What ends the test host, if anything does, is told in its output.
+            AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.Error.WriteLine("client tests: unhandled " + e.ExceptionObject);
         }
 
         // CLIENT_TESTS_DATA names another one, for runs of several worktrees on one machine.
@@ -124,12 +126,15 @@ namespace Client.Tests
         public Main_UI OpenWindow(string argument)
         {
             Main_UI window = new Main_UI(argument, new Mutex(false));
-            // A program has one window: a closed one's service probes and its handlers on the one
-            // link to the service go with it (a handler of a closed window would stop the others).
+            // A program has one window: a closed one's service probes, its disk image form and
+            // their handlers on the one link to the service go with it (a handler of a closed
+            // window would stop the others; the disk image forms of earlier windows, never shown,
+            // took every message of the service before the open window).
             window.Disposed += (s, e) =>
             {
                 Field<System.Timers.Timer>(window, "servicetestertimer").Stop();
                 Field<System.Timers.Timer>(window, "waittimer").Stop();
+                Field<Form>(window, "diskImageForm")?.Dispose();
                 object link = TCPClientWrapper.Instance;
                 foreach (FieldInfo field in link.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
                     if (typeof(Delegate).IsAssignableFrom(field.FieldType) && field.GetValue(link) != null)

@@ -21,7 +21,7 @@ namespace Client.Tests
     /// stand-in and the engine stand-in (the account's storage in its folder) on files made here.
     /// </summary>
     [Collection("Client")]
-    public partial class FileJobsTests
+    public partial class FileJobsTests : IDisposable
     {
         private readonly ClientFixture client;
         private readonly string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -83,6 +83,22 @@ namespace Client.Tests
             };
             timer.Start();
             return said;
+        }
+
+        /// <summary>
+        /// The answerer ends with its test: left on, it answered the message boxes of the tests
+        /// after it before their own answerers (Yes to a new language, OK to a drive's check).
+        /// </summary>
+        internal static void StopAnswering()
+        {
+            if (answering != null)
+                answering.Dispose();
+            answering = null;
+        }
+
+        public void Dispose()
+        {
+            StopAnswering();
         }
 
         /// <summary>One look at the screen while a job runs (CLIENT_TESTS_SHOT names the file).</summary>

@@ -38,10 +38,12 @@ namespace Client.Tests
             Process("chmod", "+x " + tray + " " + Path.Combine(programs, "cmd.exe"));
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", programs + ":" + path);
+            string user = null;
             try
             {
                 using (SettingsWindow settings = new SettingsWindow(client))
                 {
+                    user = settings.User;
                     GeneralSettingsControl general = settings.Tab<GeneralSettingsControl>("generalSettings");
                     NumericUpDown days = ClientFixture.Field<NumericUpDown>(general, "UpDnNotify");
                     days.Value = 7;
@@ -76,6 +78,11 @@ namespace Client.Tests
                 GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
                 client.SetCommon("CurrentLanguage", string.Empty);
+                // The recreation waits for the server's listing while the account is the profile's
+                // user: with nobody signed in it ends at its next look (every 30 seconds), here and
+                // not in a later test's window (its end's message box took that test's answers).
+                client.SetCommon("UserName", string.Empty);
+                ClientFixture.Pump(() => user == null || !ArchiveCleanupDBRecreation.Instance.GetStatus(user).IsInProgress, 45);
             }
         }
 

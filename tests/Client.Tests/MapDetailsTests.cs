@@ -38,11 +38,11 @@ namespace Client.Tests
                     File.Delete(saved);
                     string message = null;
                     SettingsWindow.Answer<MessageBoxForm>(box => { message = box.Controls.Find("lblMessage", true)[0].Text; box.DialogResult = DialogResult.OK; });
-                    Assert.NotEqual(DialogResult.OK, Map("Y", @"\\srv\missing" + share));
+                    Assert.NotEqual(DialogResult.OK, Map("Y", @"\\srv\missing" + share, () => message != null));
                     Assert.Contains(@"\\srv\missing" + share, message);
                     Assert.False(File.Exists(saved));
 
-                    Assert.Equal(DialogResult.OK, Map("Z", @"\\srv\" + share));
+                    Assert.Equal(DialogResult.OK, Map("Z", @"\\srv\" + share, () => false));
                     string entry = File.ReadAllText(saved, Encoding.Unicode);
                     Assert.StartsWith("<item drive=\"Z\" unc=\"\\\\srv\\" + share + "\" username=\"alice\" password=\"", entry);
                     Assert.DoesNotContain("Pa55word", entry);
@@ -55,8 +55,11 @@ namespace Client.Tests
             }
         }
 
-        /// <summary>Opens the map details of the drive and connects it as alice.</summary>
-        private static DialogResult Map(string drive, string unc)
+        /// <summary>
+        /// Opens the map details of the drive and connects it as alice; a refused share leaves the
+        /// form open, which is closed as its close button does once refused says so (or after 15 seconds).
+        /// </summary>
+        private static DialogResult Map(string drive, string unc, Func<bool> refused)
         {
             using (DiskImageMapDetails details = new DiskImageMapDetails(drive, unc))
             {
@@ -65,9 +68,16 @@ namespace Client.Tests
                     ClientFixture.Field<TextBox>(form, "txtMapUserName").Text = "alice";
                     ClientFixture.Field<TextBox>(form, "txtMapPassword").Text = "Pa55word";
                     SettingsWindow.Call(form, "btnAuthenticate_Click", null, EventArgs.Empty);
-                    // A refused share leaves the form open: it is closed as its close button does.
-                    Timer close = new Timer { Interval = 15000 };
-                    close.Tick += (sender, e) => { close.Dispose(); if (form.Visible) SettingsWindow.Call(form, "pic_Close_Click", null, EventArgs.Empty); };
+                    DateTime end = DateTime.Now.AddSeconds(15);
+                    Timer close = new Timer { Interval = 200 };
+                    close.Tick += (sender, e) =>
+                    {
+                        if (!refused() && DateTime.Now < end && form.Visible)
+                            return;
+                        close.Dispose();
+                        if (form.Visible)
+                            SettingsWindow.Call(form, "pic_Close_Click", null, EventArgs.Empty);
+                    };
                     close.Start();
                 });
                 return details.ShowDialog();

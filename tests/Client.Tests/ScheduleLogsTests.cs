@@ -22,7 +22,7 @@ namespace Client.Tests
     /// pushed commands (issue 9, jobs 9 to 12, 1 and 3), with the service and the stand-ins.
     /// </summary>
     [Collection("Client")]
-    public class ScheduleLogsTests
+    public class ScheduleLogsTests : IDisposable
     {
         private readonly ClientFixture client;
 
@@ -32,6 +32,11 @@ namespace Client.Tests
             client.SetCommon("UserName", string.Empty);
             client.SetCommon("Loggedin", "0");
             UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+
+        public void Dispose()
+        {
+            FileJobsTests.StopAnswering();
         }
 
         private static void Click(object control, string handler)
