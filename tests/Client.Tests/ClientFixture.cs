@@ -125,6 +125,31 @@ namespace Client.Tests
         /// </summary>
         public Main_UI OpenWindow(string argument)
         {
+            if (unanswered == null)
+            {
+                // A message box that no test answers would hold the run: after 20 seconds it is
+                // closed and named in the output (each test answers its own boxes).
+                Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
+                unanswered = new System.Windows.Forms.Timer { Interval = 1000 };
+                unanswered.Tick += (s, e) =>
+                {
+                    foreach (UserControls.MessageBoxForm box in Application.OpenForms.OfType<UserControls.MessageBoxForm>().ToList())
+                    {
+                        if (!box.Visible || box.DialogResult != DialogResult.None)
+                            continue;
+                        if (!seen.ContainsKey(box))
+                            seen[box] = DateTime.Now;
+                        else if (DateTime.Now - seen[box] > TimeSpan.FromSeconds(20))
+                        {
+                            Console.Error.WriteLine("client tests: unanswered message box closed: " + box.Controls.Find("lblMessage", true).Select(c => c.Text).FirstOrDefault());
+                            box.DialogResult = DialogResult.OK;
+                        }
+                    }
+                    foreach (Form gone in seen.Keys.Where(f => f.IsDisposed || !f.Visible).ToList())
+                        seen.Remove(gone);
+                };
+                unanswered.Start();
+            }
             Main_UI window = new Main_UI(argument, new Mutex(false));
             // A program has one window: a closed one's service probes, its disk image form and
             // their handlers on the one link to the service go with it (a handler of a closed
@@ -146,6 +171,8 @@ namespace Client.Tests
             Pump(() => false, 3);
             return window;
         }
+
+        private static System.Windows.Forms.Timer unanswered;
 
         /// <summary>Runs the window's messages until the condition holds or the time is up.</summary>
         public static bool Pump(Func<bool> until, int seconds)

@@ -39,6 +39,8 @@ namespace Client.Tests
                 Assert.Equal(string.Empty, client.Common("Install"));
             }
 
+            // The install start warns first (OK).
+            SettingsWindow.Answer<UserControls.MessageBoxForm>(box => box.DialogResult = DialogResult.OK);
             using (Main_UI window = client.OpenWindow("1"))
             {
                 Assert.True(window.frmLogin.Visible);
