@@ -200,6 +200,12 @@ namespace Client.Tests
         public void Dispose()
         {
             BriveDorService.Stop();
+            // The file writer pipe's stop ends its accept loop at the next caller; without one the
+            // loop's thread stays in its wait and holds the test domain's unload.
+            using (System.IO.Pipes.NamedPipeClientStream caller = new System.IO.Pipes.NamedPipeClientStream(".", "BriveDorFileWriter_", System.IO.Pipes.PipeDirection.InOut))
+            {
+                try { caller.Connect(2000); } catch (Exception) { }
+            }
             Cloud.Dispose();
             // The data folder stays for a look at its trace until the next run.
             File.Delete(overrideFile);
