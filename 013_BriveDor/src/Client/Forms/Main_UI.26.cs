@@ -614,6 +614,7 @@ namespace Client.Forms
             try
             {
                 bbkpstopclicked = bStop;
+                WriteTerminateFile("backup_term_" + GlobalOp.sUsername + ".txt", bStop ? "3" : "0");
                 if (bIsLocalBkp)
                     util.WriteintoUTF8file(GlobalOp.sLogPath, "local_term_" + Util.CurrentUser(GlobalOp.sAppPath) + ".txt", "3", true);
                 if (bIsLocalSchBackup || schStatus)
