@@ -156,7 +156,7 @@ namespace Client.Tests
         /// Opens the restore tree down to a backed-up path, as the user clicks through it (again
         /// when the window lists the tree anew meanwhile, as after the sign-in's device list).
         /// </summary>
-        private static TreeNodeAdv Open(Main_UI window, string path)
+        internal static TreeNodeAdv Open(Main_UI window, string path)
         {
             TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote");
             if (tree.Root.Children.Count == 0)

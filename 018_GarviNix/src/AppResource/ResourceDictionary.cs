@@ -128,7 +128,7 @@ namespace GarviNix.AppResource
                 { "VideoThumbFileName", "VideoThumbDump.txt" },
                 { "StrPortable", "ElmeRa" },
                 { "StrPortablePath", "ElmeRaPortable" },
-                { "MenuVersionFileNamePrefix", "Version_" },
+                { "MenuVersionFileNamePrefix", "" },
                 { "BackupNowSetName", "BackupNow" },
                 { "MappedDriveBackupsetName", "MappedDriveBackupSet" },
                 { "CDPLimit", "10000" },

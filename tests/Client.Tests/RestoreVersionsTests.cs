@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Client.Forms;
+using Client.Utility;
+using Client.TreeViews;
+using TreeView.Controls.Tree;
+using UserControls;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// A backed-up file's versions listed from the restore tree and the file restored to its original place (issue 9, job 5), with the service and the engine stand-in.
+    /// </summary>
+    [Collection("Client")]
+    public class RestoreVersionsTests : IDisposable
+    {
+        private readonly ClientFixture client;
+        private readonly string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public RestoreVersionsTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+            Directory.CreateDirectory(data + "/docs");
+            File.WriteAllText(data + "/docs/a.txt", "first file");
+        }
+
+        public void Dispose()
+        {
+            FileJobsTests.StopAnswering();
+        }
+
+        private static void BackUp(Main_UI window, List<string> said)
+        {
+            said.Clear();
+            FileJobsTests.Click(window, "btnBackupNow_Click");
+            Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("MSG_BACKUP_COMPLETED")), 120), "backup end: " + string.Join(" | ", said));
+            said.Clear();
+        }
+
+        [Fact]
+        public void A_files_versions_are_listed_and_it_is_restored_to_its_original_place()
+        {
+            string user = client.NewAccount();
+            lock (client.Cloud.State)
+                client.Cloud.Get<Dictionary<string, string>>("trusted.ips")[user] = "127.0.0.1";
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                client.Settings.WriteBackupSetContent(ClientFixture.Field<string>(window, "DEFAULT_BKPSET"), user, new[] { data + "/docs" });
+                BackUp(window, said);
+                File.WriteAllText(data + "/docs/a.txt", "the second version");
+                BackUp(window, said);
+
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                TreeNodeAdv file = FileJobsTests.Open(window, data + "/docs/a.txt");
+                ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote").SelectedNode = file;
+                FileJobsTests.Click(window, "mnu_Version_Click");
+                ListView versions = ClientFixture.Field<ListViewControl>(window, "listview_VersionHistory").m_ListViewControl;
+                Assert.True(ClientFixture.Pump(() => versions.Items.Count == 2, 30), "versions: " + versions.Items.Count);
+                Assert.Equal(new[] { "2", "1" }, versions.Items.Cast<ListViewItem>().Select(item => item.Text));
+
+                // The file restored to its own place from the tree (the newest version); the
+                // window's question about the original place is answered Yes.
+                File.Delete(data + "/docs/a.txt");
+                FileJobsTests.Click(window, "pict_CloseVerHistory_Click");
+                TreeNodeAdv docs = file.Parent;
+                ((BaseItem)docs.Tag).IsChecked = CheckState.Checked;
+                window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(docs, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = true;
+                Form place = ClientFixture.Field<Form>(window, "m_RestoreOrigLoc");
+                using (Timer yes = new Timer { Interval = 200 })
+                {
+                    yes.Tick += (s, e) => { if (place.Visible && place.DialogResult == DialogResult.None) place.DialogResult = DialogResult.Yes; };
+                    yes.Start();
+                    FileJobsTests.Click(window, "btnRestoreNow_Click");
+                    Assert.True(ClientFixture.Pump(() => File.Exists(data + "/docs/a.txt") && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 90), "restore: " + string.Join(" | ", said));
+                }
+                Assert.Equal("the second version", File.ReadAllText(data + "/docs/a.txt"));
+            }
+        }
+    }
+}
