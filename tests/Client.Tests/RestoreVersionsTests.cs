@@ -14,7 +14,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// A backed-up file's versions listed from the restore tree and the file restored to its original place (issue 9, job 5), with the service and the engine stand-in.
+    /// A backed-up file's versions listed from the restore tree and an older one restored to its original place (issue 9, job 5), with the service and the engine stand-in.
     /// </summary>
     [Collection("Client")]
     public class RestoreVersionsTests : IDisposable
@@ -46,7 +46,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void A_files_versions_are_listed_and_it_is_restored_to_its_original_place()
+        public void A_files_versions_are_listed_and_an_older_one_is_restored_to_its_original_place()
         {
             string user = client.NewAccount();
             lock (client.Cloud.State)
@@ -68,13 +68,9 @@ namespace Client.Tests
                 Assert.True(ClientFixture.Pump(() => versions.Items.Count == 2, 30), "versions: " + versions.Items.Count);
                 Assert.Equal(new[] { "2", "1" }, versions.Items.Cast<ListViewItem>().Select(item => item.Text));
 
-                // The file restored to its own place from the tree (the newest version); the
-                // window's question about the original place is answered Yes.
-                File.Delete(data + "/docs/a.txt");
-                FileJobsTests.Click(window, "pict_CloseVerHistory_Click");
-                TreeNodeAdv docs = file.Parent;
-                ((BaseItem)docs.Tag).IsChecked = CheckState.Checked;
-                window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(docs, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                // The older version, back in the file's own place (the window asks about the
+                // original place: Yes).
+                versions.Items[1].Selected = true;
                 ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = true;
                 Form place = ClientFixture.Field<Form>(window, "m_RestoreOrigLoc");
                 using (Timer yes = new Timer { Interval = 200 })
@@ -82,9 +78,8 @@ namespace Client.Tests
                     yes.Tick += (s, e) => { if (place.Visible && place.DialogResult == DialogResult.None) place.DialogResult = DialogResult.Yes; };
                     yes.Start();
                     FileJobsTests.Click(window, "btnRestoreNow_Click");
-                    Assert.True(ClientFixture.Pump(() => File.Exists(data + "/docs/a.txt") && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 90), "restore: " + string.Join(" | ", said));
+                    Assert.True(ClientFixture.Pump(() => File.ReadAllText(data + "/docs/a.txt") == "first file" && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 90), "restore: " + string.Join(" | ", said));
                 }
-                Assert.Equal("the second version", File.ReadAllText(data + "/docs/a.txt"));
             }
         }
     }

@@ -10,7 +10,7 @@ namespace Client.ClientEVSOperations
     /// <summary>
     /// A backed-up file's versions (the engine's --version-info) in the restore tab's version
     /// list: one row a version with its number, size and date, newest first; the panel is shown
-    /// when the list is filled.
+    /// when the list is filled (the window's ShowVersionHistory).
     /// </summary>
     public class VersionHistory
     {
@@ -68,11 +68,14 @@ namespace Client.ClientEVSOperations
                 }
                 rows.Sort((a, b) => ToInt(b.Text).CompareTo(ToInt(a.Text)));
                 m_ListView.m_ListViewControl.BeginUpdate();
+                // The list's three columns (version, size, date), named by the window's ShowVersionHistory.
+                while (m_ListView.m_ListViewControl.Columns.Count < 3)
+                    m_ListView.m_ListViewControl.Columns.Add(new ColumnHeader { Width = 150 });
                 m_ListView.m_ListViewControl.Items.Clear();
                 m_ListView.m_ListViewControl.Items.AddRange(rows.ToArray());
                 m_ListView.m_ListViewControl.EndUpdate();
-                m_Panel.Visible = true;
                 m_ListView.Visible = true;
+                (m_Panel.FindForm() as Client.Forms.Main_UI)?.ShowVersionHistory();
             }
             catch (Exception ex)
             {
