@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -7,6 +8,7 @@ using BriveDor.ViewModels.BaseViewModels;
 using BriveDor.ViewModels.EVSOperations;
 using BriveDor.ViewModels.Utility;
 using BriveDor.ViewModels.ViewModelServices;
+using BriveDorModels.RestoreModel;
 using Client.ClientEVSOperations;
 using Client.Utility;
 using GarviNix.TCP;
@@ -65,6 +67,25 @@ namespace BriveDor.ViewModels.Restore
         public string RestoreMessageInfo { get { return restoreMessageInfo; } set { SetProperty(ref restoreMessageInfo, value); } }
 
         public RelayCommand CloseVersionViewCOmmand { get; private set; }
+
+        /// <summary>
+        /// The versions panel's list: the versions of the file it was opened for.
+        /// </summary>
+        public ObservableCollection<VersionClass> Versions { get; } = new ObservableCollection<VersionClass>();
+
+        /// <summary>
+        /// Opens the versions panel and lists the versions of one backed-up file (VersionHistory);
+        /// a failed listing closes the panel.
+        /// </summary>
+        public void ShowVersions(string path, string deviceID)
+        {
+            ObservableCollection<VersionClass> versions = Versions;
+            EVSOperations.VersionHistory history = new EVSOperations.VersionHistory(ref versions, path, new EVSGlobals());
+            history.IsVersionLoadCompleted += p => { };
+            history.IsVersionLoadCompletedWitherror += () => IsVersionUIVisible = false;
+            IsVersionUIVisible = true;
+            history.cont_VersionHistory(authListType == AuthListType.LocalTreeview, deviceID, authListType == AuthListType.TrashTreeview);
+        }
         public RelayCommand ViewLogCommand { get; private set; }
 
         /// <summary>

@@ -76,6 +76,7 @@ namespace BriveDor.ViewModels.Restore
             RefreshCommand = new RelayCommand(o => RefreshCommandExecute());
             ContextMenuOpeningCommand = new RelayCommand(o => OnContextMenuOpeningHandler(o is bool && (bool)o));
             SaveRestoreSetCommand = new RelayCommand(o => SaveRestoreSet());
+            PreviousVersionCOmmand = new RelayCommand(o => RestoreViewModelService.Instance.RestoreVM.RestoreCommonGrid.ShowVersions(SelectedDetails.FullPath, SelectedMachine == null ? CurrentUserData.DeviceId : SelectedMachine.DeviceID), o => CanPreviousVersionCOmmandExecute());
         }
 
         #region Properties
@@ -220,6 +221,7 @@ namespace BriveDor.ViewModels.Restore
         public RelayCommand RefreshCommand { get; private set; }
         public RelayCommand ContextMenuOpeningCommand { get; private set; }
         public RelayCommand SaveRestoreSetCommand { get; private set; }
+        public RelayCommand PreviousVersionCOmmand { get; private set; }
 
         #endregion
 
