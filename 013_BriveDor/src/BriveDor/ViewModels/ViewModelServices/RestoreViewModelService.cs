@@ -161,6 +161,10 @@ namespace BriveDor.ViewModels.ViewModelServices
         {
             try
             {
+                // The trash of a non-dedup account is a list (NonDedupFileInfo), not the tree.
+                RestoreDedupTrashHeaderVM trash = RestoreVM == null ? null : RestoreVM.RestoreTrashHeaderVM;
+                if (type == AuthListType.TrashTreeview && trash != null && trash.IsNonDedupNonOptimisedDB && trash.NonDedupFileInfo != null)
+                    return trash.NonDedupFileInfo.CheckedItems == null ? 0 : trash.NonDedupFileInfo.CheckedItems.Count;
                 return GetCheckedItems(type).Count;
             }
             catch (Exception ex)
