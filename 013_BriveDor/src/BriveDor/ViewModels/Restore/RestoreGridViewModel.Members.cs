@@ -255,8 +255,9 @@ namespace BriveDor.ViewModels.Restore
             treeList.TreelistLoaded += TreelistLoaded;
             if (RestoreType == AuthListType.SnaphotTreeview && RestoreViewModelService.Instance.SnapshotSelectedDate.HasValue)
                 authlist.snapShotDetails = new EVSSnapshot(RestoreViewModelService.Instance.SnapshotSelectedDate.Value);
+            // RestoreType changes when the screen turns to the snapshot or trash tree.
             lock (_subscriptionLock)
-                _subscriptionCountByType[RestoreType]++;
+                _subscriptionCountByType[RestoreType] = (_subscriptionCountByType.TryGetValue(RestoreType, out int count) ? count : 0) + 1;
             authlist.GetAuthlistData(RestoreType, parentNode.Tag.ResType == TreeDetails.ResourceType.Root ? "/" : parentNode.Tag.FullPath);
         }
 
