@@ -76,6 +76,7 @@ namespace BriveDor.ViewModels.Restore
             RefreshCommand = new RelayCommand(o => RefreshCommandExecute());
             ContextMenuOpeningCommand = new RelayCommand(o => OnContextMenuOpeningHandler(o is bool && (bool)o));
             SaveRestoreSetCommand = new RelayCommand(o => SaveRestoreSet());
+            PreviousVersionCOmmand = new RelayCommand(o => RestoreViewModelService.Instance.RestoreVM.RestoreCommonGrid.ShowVersions(SelectedDetails.FullPath, SelectedMachine == null ? CurrentUserData.DeviceId : SelectedMachine.DeviceID), o => CanPreviousVersionCOmmandExecute());
         }
 
         #region Properties
@@ -220,6 +221,7 @@ namespace BriveDor.ViewModels.Restore
         public RelayCommand RefreshCommand { get; private set; }
         public RelayCommand ContextMenuOpeningCommand { get; private set; }
         public RelayCommand SaveRestoreSetCommand { get; private set; }
+        public RelayCommand PreviousVersionCOmmand { get; private set; }
 
         #endregion
 
@@ -253,8 +255,9 @@ namespace BriveDor.ViewModels.Restore
             treeList.TreelistLoaded += TreelistLoaded;
             if (RestoreType == AuthListType.SnaphotTreeview && RestoreViewModelService.Instance.SnapshotSelectedDate.HasValue)
                 authlist.snapShotDetails = new EVSSnapshot(RestoreViewModelService.Instance.SnapshotSelectedDate.Value);
+            // RestoreType changes when the screen turns to the snapshot or trash tree.
             lock (_subscriptionLock)
-                _subscriptionCountByType[RestoreType]++;
+                _subscriptionCountByType[RestoreType] = (_subscriptionCountByType.TryGetValue(RestoreType, out int count) ? count : 0) + 1;
             authlist.GetAuthlistData(RestoreType, parentNode.Tag.ResType == TreeDetails.ResourceType.Root ? "/" : parentNode.Tag.FullPath);
         }
 
