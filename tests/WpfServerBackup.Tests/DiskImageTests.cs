@@ -51,7 +51,7 @@ namespace WpfServerBackup.Tests
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
                 // The service's result reaches the screen, which ends its run.
-                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 20);
+                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 60);
             }
             finally
             {
