@@ -178,6 +178,21 @@ namespace WpfApp.Tests
             return signingIn;
         }
 
+        private BriveDor.ViewModels.Restore.RestoreViewModel restoreScreen;
+
+        /// <summary>
+        /// The program's one restore screen (RestoreMainControl makes it): every screen made
+        /// answers the trash and search events, and their listings would run side by side.
+        /// </summary>
+        public BriveDor.ViewModels.Restore.RestoreViewModel RestoreScreen
+        {
+            get
+            {
+                OnUi(() => BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.authlistType = BriveDor.ViewModels.EVSOperations.AuthListType.OnlineTreeview);
+                return restoreScreen ?? (restoreScreen = OnUi(() => new BriveDor.ViewModels.Restore.RestoreViewModel()));
+            }
+        }
+
         private string backupSet;
 
         /// <summary>

@@ -36,11 +36,7 @@ namespace WpfApp.Tests
             Directory.CreateDirectory(destination);
             try
             {
-                RestoreViewModel screen = app.OnUi(() =>
-                {
-                    ViewModelService.Instance.authlistType = AuthListType.OnlineTreeview;
-                    return new RestoreViewModel();
-                });
+                RestoreViewModel screen = app.RestoreScreen;
                 RestoreGridViewModel grid = screen.RestoreOnlineTreeVM;
                 TreeList tree = grid._treeList;
                 app.OnUi(() => grid.GetChildren(tree.Root, tree, true));

@@ -26,11 +26,7 @@ namespace WpfApp.Tests
             Directory.CreateDirectory(stored);
             File.WriteAllText(Path.Combine(stored, "meeting_minutes.txt"), "minutes");
             File.WriteAllText(Path.Combine(stored, "agenda.txt"), "agenda");
-            RestoreViewModel screen = app.OnUi(() =>
-            {
-                ViewModelService.Instance.authlistType = AuthListType.OnlineTreeview;
-                return new RestoreViewModel();
-            });
+            RestoreViewModel screen = app.RestoreScreen;
             app.OnUi(() => screen.SearchCommand.Execute("minutes"));
             RestoreGridViewModel grid = screen.RestoreOnlineTreeVM;
             AppFixture.WaitUntil(() => !grid.IsSearchInProgress, 30);

@@ -28,11 +28,7 @@ namespace WpfApp.Tests
             string trashed = Path.Combine(account, ".evs_trash", "home", "Old");
             Directory.CreateDirectory(trashed);
             File.WriteAllText(Path.Combine(trashed, "receipt.txt"), "the receipt");
-            RestoreViewModel screen = app.OnUi(() =>
-            {
-                ViewModelService.Instance.authlistType = AuthListType.OnlineTreeview;
-                return new RestoreViewModel();
-            });
+            RestoreViewModel screen = app.RestoreScreen;
             try
             {
                 app.OnUi(() => screen.RestoreCommonHeaderVM.ViewTrashCommand.Execute(null));

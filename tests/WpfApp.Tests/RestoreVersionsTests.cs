@@ -32,11 +32,7 @@ namespace WpfApp.Tests
             File.WriteAllText(Path.Combine(account, "home", "Notes", "draft.txt"), "second draft");
             Directory.CreateDirectory(Path.Combine(account, ".evs_versions", "home", "Notes", "draft.txt"));
             File.WriteAllText(Path.Combine(account, ".evs_versions", "home", "Notes", "draft.txt", "1"), "first");
-            RestoreViewModel screen = app.OnUi(() =>
-            {
-                ViewModelService.Instance.authlistType = AuthListType.OnlineTreeview;
-                return new RestoreViewModel();
-            });
+            RestoreViewModel screen = app.RestoreScreen;
             RestoreGridViewModel grid = screen.RestoreOnlineTreeVM;
             TreeList tree = grid._treeList;
             app.OnUi(() => grid.GetChildren(tree.Root, tree, true));
