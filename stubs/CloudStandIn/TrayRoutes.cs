@@ -1,7 +1,7 @@
 // Stand-in routes (not the product's code) for the vendor pages the tray (009) calls: the web
 // sign-in token of the account links (/sc/getserverlogin, .../getserverloginrsync: uname, pwd,
 // op_type; "SUCCESS:<token>" for a known account, each token kept in the state "web.tokens" with
-// its user and op_type) and, under the notify page, the version check (check_version: the release in the state "release",
+// its user, op_type and, for a share, the filePaths and folderPaths it links) and, under the notify page, the version check (check_version: the release in the state "release",
 // version and link; without one the caller's own version). The error report under the notify page
 // is AccountRoutes' mailed report; the encryption key set-up is SignInRoutes'.
 using System;
@@ -36,7 +36,10 @@ namespace CloudStandIn
                     return;
                 }
                 string token = Guid.NewGuid().ToString("N");
-                lock (tokens) tokens.Add(new Dictionary<string, string> { { "token", token }, { "user", user }, { "op_type", operation ?? "" } });
+                string files, folders;
+                form.TryGetValue("filePaths", out files);
+                form.TryGetValue("folderPaths", out folders);
+                lock (tokens) tokens.Add(new Dictionary<string, string> { { "token", token }, { "user", user }, { "op_type", operation ?? "" }, { "filePaths", files ?? "" }, { "folderPaths", folders ?? "" } });
                 Server.Reply(context, 200, "SUCCESS:" + token);
             };
             server.Map("/sc/getserverlogin", webLogin);

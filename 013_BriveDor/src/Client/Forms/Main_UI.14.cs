@@ -401,12 +401,46 @@ namespace Client.Forms
 
         private void mnu_CreateFolder_Click(object sender, EventArgs e)
         {
-
+            // Each new folder name starts empty, as in the local tree's Create Folder.
+            mnu_CreateDirTextbox.Text = "";
         }
 
         private void mnu_CreateDirTextbox_KeyPress(object sender, KeyPressEventArgs e)
         {
-
+            // The characters a folder name may not hold are dropped as they are typed (as in
+            // CreateLocalDirectory); Enter creates the folder under the selected one at the
+            // storage (the engine's createdir) and lists that folder again.
+            if (e.KeyChar == (char)15 || "/\\<>:*?|\".".IndexOf(e.KeyChar) >= 0)
+            {
+                e.Handled = true;
+                return;
+            }
+            BaseItem parent = _treeView_Remote.SelectedNode == null ? null : _treeView_Remote.SelectedNode.Tag as BaseItem;
+            if (e.KeyChar != '\r' || mnu_CreateDirTextbox.Text.Trim() == "" || parent == null || parent.IsFile)
+                return;
+            Menu_Restore.Hide();
+            GlobalOperation globalOp = new GlobalOperation();
+            Util objUtil = new Util(globalOp.sLogPath, globalOp.sEXEPath);
+            try
+            {
+                globalOp.OpType = "createdir";
+                globalOp.deviceID = _treeView_Remote.DeviceID;
+                globalOp.sSourcePath = "/";
+                ExecuteThread.PrepareFiles(globalOp, objUtil, "CreateDir");
+                GlobalType.RenameDetail folder = new GlobalType.RenameDetail { sNewName = (parent.IsRoot ? "" : parent.ItemPath.TrimEnd('/')) + "/" + mnu_CreateDirTextbox.Text.Trim() };
+                string sErrors = string.Empty;
+                if (new ExecuteThread().ThreadInterface(globalOp, new GlobalType.SearchMethods(), folder, ref sErrors) && string.IsNullOrEmpty(sErrors))
+                {
+                    m_FBModel.Refresh(parent);
+                    RefreshTree(_treeView_Remote);
+                }
+                else
+                    MessageBoxForm.Show(sErrors, string.Empty, MessageBoxFormButtons.OK);
+            }
+            catch (Exception ex)
+            {
+                Write_Trace("mnu_CreateDirTextbox_KeyPress: " + ex.Message);
+            }
         }
 
         private void mnu_RenameTextbox_KeyPress(object sender, KeyPressEventArgs e)

@@ -302,29 +302,29 @@ namespace Client.Forms
                         {
                             // Only the primary language tag is passed to the link: "en-US" becomes
                             // "en".
-                            Process.Start(string.Format(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("SuccessLink"), strResponseShare, LocalizationResourceManager.Instance.UserChosenLanguage.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries)[0]));
+                            Util.OpenServerUrl(string.Format(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("SuccessLink"), strResponseShare, LocalizationResourceManager.Instance.UserChosenLanguage.Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries)[0]));
                         }
                         else if (APP_ID == "4")
                         {
                             if (!string.IsNullOrEmpty(strAccType) && strAccType == "IBSYNC")
                             {
-                                Process.Start("https://" + host + GarviNix.AppResource.ResourceDictionary.Resources.GetResource("SuccessLink") + strResponseShare);
+                                Util.OpenServerUrl("https://" + host + GarviNix.AppResource.ResourceDictionary.Resources.GetResource("SuccessLink") + strResponseShare);
                             }
                             else if (!string.IsNullOrEmpty(strAccType) && strAccType == "IBWIN")
                             {
-                                Process.Start(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("SuccessLinkrsync") + strResponseShare);
+                                Util.OpenServerUrl(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("SuccessLinkrsync") + strResponseShare);
                             }
                         }
                     }
                     else if (GarviNix.AppResource.ResourceDictionary.Resources.GetResource("UpgradeLink").Length > 0)
                     {
-                        Process.Start(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("UpgradeLink"));
+                        Util.OpenServerUrl(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("UpgradeLink"));
                     }
 
                 }
                 else if (GarviNix.AppResource.ResourceDictionary.Resources.GetResource("UpgradeLink").Length > 0)
                 {
-                    Process.Start(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("UpgradeLink"));
+                    Util.OpenServerUrl(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("UpgradeLink"));
                 }
                 ShowProcessing(false, LocalizationUtility.GetLocalizedMessage("MSG_SHARING"));
             }//end of try block

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Client.Forms;
+using TreeView.Controls.Tree;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The restore tree's rename, create folder and share (issue 9, job 8) on the account's
+    /// backed-up files.
+    /// </summary>
+    public partial class FileJobsTests
+    {
+        private static void Type(Main_UI window, string box, string text, string handler)
+        {
+            ClientFixture.Field<ToolStripTextBox>(window, box).Text = text;
+            window.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { window, new KeyPressEventArgs('\r') });
+        }
+
+        [Fact]
+        public void A_backed_up_file_is_renamed_a_folder_made_beside_it_and_the_file_shared_by_a_link()
+        {
+            string user = client.NewAccount();
+            List<string> said = Answer(DialogResult.Yes);
+            using (Main_UI window = BackedUp(user, said))
+            {
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote");
+                TreeNodeAdv file = tree.SelectedNode = Open(window, data + "/docs/a.txt");
+                Shot(() => true);
+                Type(window, "mnu_RenameTextbox", "c.txt", "mnu_RenameTextbox_KeyPress");
+                Assert.Null(Stored(user, "a.txt"));
+                Assert.Equal("first file", File.ReadAllText(Stored(user, "c.txt")));
+                Assert.Equal(data + "/docs/c.txt", file.Tag.ToString());
+
+                // A folder made in docs stands at the storage and in the tree.
+                TreeNodeAdv docs = tree.SelectedNode = file.Parent;
+                Type(window, "mnu_CreateDirTextbox", "new", "mnu_CreateDirTextbox_KeyPress");
+                Assert.True(Directory.Exists(Path.GetDirectoryName(Stored(user, "c.txt")) + "/new"), "folder at the storage");
+                Assert.True(ClientFixture.Pump(() => docs.Children.Any(c => c.Tag.ToString() == data + "/docs/new"), 20), "folder in the tree");
+
+                // The share link is the cloud's token for the file, opened in the browser.
+                tree.SelectedNode = docs.Children.First(c => c.Tag.ToString() == data + "/docs/c.txt");
+                using (SignInWaysTests.Browser browser = new SignInWaysTests.Browser())
+                {
+                    Click(window, "shareToolStripMenuItem_Click");
+                    List<Dictionary<string, string>> tokens = client.Cloud.Get<List<Dictionary<string, string>>>("web.tokens");
+                    Dictionary<string, string> token;
+                    lock (tokens)
+                        token = Assert.Single(tokens, t => t["user"] == user);
+                    Assert.Equal("share", token["op_type"]);
+                    Assert.EndsWith(data + "/docs/c.txt", token["filePaths"]);
+                    Assert.Contains("token=" + token["token"], browser.Opened(10));
+                }
+            }
+        }
+    }
+}
