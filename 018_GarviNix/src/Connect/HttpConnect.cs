@@ -85,7 +85,7 @@ namespace GarviNix.Connect
                 if (hostHeader != null)
                     request.Host = hostHeader;
                 request.Timeout = TIMEOUT_MS;
-                request.Proxy = (proxy && AvoidProxy != "1") ? WebRequest.GetSystemWebProxy() : null;
+                request.Proxy = (proxy && AvoidProxy != "1") ? objUtil.GetProxy() : null;
                 request.ServerCertificateValidationCallback = delegate (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors)
                 {
                     return ValidateServerCertificate(host, cert, chain, errors, traceFailure);
@@ -149,7 +149,7 @@ namespace GarviNix.Connect
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                 request.Method = string.IsNullOrEmpty(method) ? "GET" : method.ToUpperInvariant();
                 request.Timeout = TIMEOUT_MS;
-                request.Proxy = (proxy && AvoidProxy != "1") ? WebRequest.GetSystemWebProxy() : null;
+                request.Proxy = (proxy && AvoidProxy != "1") ? objUtil.GetProxy() : null;
                 request.ServerCertificateValidationCallback = delegate (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors errors)
                 {
                     return ValidateServerCertificate(host, cert, chain, errors, false);

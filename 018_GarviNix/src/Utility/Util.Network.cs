@@ -1015,6 +1015,27 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
+        /// The proxy saved in the preferences (the Proxy section's server, port and user, and the
+        /// password file), as the engine gets it (--proxy=); the system's when no server is saved.
+        /// </summary>
+        public IWebProxy GetProxy()
+        {
+            string server = string.Empty, port = string.Empty, user = string.Empty, password = string.Empty;
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, "Proxy", "ProxyName", ref server);
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, "Proxy", "ProxyPort", ref port);
+            ReadUserProfile(CommonFolder, IBWINIDRIVEINI, "Proxy", "ProxyUser", ref user);
+            if (string.IsNullOrEmpty(server))
+                return WebRequest.GetSystemWebProxy();
+            WebProxy proxy = new WebProxy(server + (string.IsNullOrEmpty(port) ? string.Empty : ":" + port));
+            if (!string.IsNullOrEmpty(user))
+            {
+                Read_File(CommonFolder, "ibpwtemptxt", ref password);
+                proxy.Credentials = new NetworkCredential(user, DecryptPwd(password));
+            }
+            return proxy;
+        }
+
+        /// <summary>
         /// Connects to the product's server over TLS and reports whether that worked and which
         /// protocol version was agreed.
         /// </summary>
