@@ -149,6 +149,9 @@ namespace GarviNix.TCP
 
         public void StopBackup(string username, string profileName, string opType)
         {
+            Backup objBackup;
+            if (backupObjects.TryGetValue(new Tuple<string, string, string>(username, profileName, opType.ToLowerInvariant()), out objBackup))
+                objBackup.StopBackup();
         }
 
         /// <summary>
