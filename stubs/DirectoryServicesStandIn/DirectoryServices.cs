@@ -1,6 +1,7 @@
 // Stand-in for the Windows network's browse list (System.DirectoryServices, WinNT provider), not
 // Microsoft's code. "WinNT://<workgroup or domain>" holds this machine's computers: the names that
 // /etc/hosts gives to this machine's loopback addresses (the stand-in network has no other computer).
+// "LDAP://RootDSE" is the directory of this machine's user domain: its defaultNamingContext.
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,17 @@ namespace System.DirectoryServices
         public string Name { get; private set; }
         public string SchemaClassName { get; private set; }
 
+        public PropertyCollection Properties
+        {
+            get
+            {
+                var properties = new PropertyCollection();
+                if (path.Equals("LDAP://RootDSE", StringComparison.OrdinalIgnoreCase))
+                    properties.Add("defaultNamingContext", string.Join(",", Environment.UserDomainName.Split('.').Select(part => "DC=" + part)));
+                return properties;
+            }
+        }
+
         public DirectoryEntries Children
         {
             get
@@ -51,5 +63,30 @@ namespace System.DirectoryServices
         private readonly List<DirectoryEntry> entries;
         internal DirectoryEntries(List<DirectoryEntry> entries) { this.entries = entries; }
         public IEnumerator GetEnumerator() { return entries.GetEnumerator(); }
+    }
+
+    public class PropertyCollection
+    {
+        private readonly Dictionary<string, PropertyValueCollection> values = new Dictionary<string, PropertyValueCollection>(StringComparer.OrdinalIgnoreCase);
+
+        internal void Add(string name, object value) { this[name].Add(value); }
+
+        public PropertyValueCollection this[string propertyName]
+        {
+            get
+            {
+                PropertyValueCollection value;
+                if (!values.TryGetValue(propertyName, out value))
+                    values[propertyName] = value = new PropertyValueCollection();
+                return value;
+            }
+        }
+    }
+
+    public class PropertyValueCollection : CollectionBase
+    {
+        public object this[int index] { get { return List[index]; } set { List[index] = value; } }
+
+        public int Add(object value) { return List.Add(value); }
     }
 }

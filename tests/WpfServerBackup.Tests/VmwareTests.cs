@@ -106,5 +106,55 @@ namespace WpfServerBackup.Tests
             Assert.Contains("vm1_name=web01", lines);
             Assert.Contains("vm1_vmxpath=[ds1] web01/web01.vmx", lines);
         }
+            [Fact]
+        public void A_machine_checked_in_a_backup_folder_is_restored_to_the_host_as_a_new_machine()
+        {
+            // A backup folder as the restore reads it: <folder>\<host>\<machine> with the
+            // machine's backup.ini (its disks and sizes, settings and devices) and a folder per
+            // datastore holding the disks.
+            string folder = Path.Combine(root, Constants.VMWARE_BKP_FOLDER_BKP), machine = Path.Combine(folder, Address, "web01");
+            Directory.CreateDirectory(Path.Combine(machine, "ds1"));
+            byte[] disk = new byte[1 << 20];
+            new Random(3).NextBytes(disk);
+            File.WriteAllBytes(Path.Combine(machine, "ds1", "web01.vmdk"), disk);
+            File.WriteAllText(Path.Combine(machine, "backup.ini"), "Disks=[ds1] web01/web01.vmdk\r\n[ds1] web01/web01.vmdk=" + disk.Length +
+                "\r\n[web01]\r\nmemoryMB=512\r\nnumcpu=1\r\nguestId=otherGuest64\r\n[devices]\r\nSCSI controller 0=VirtualLsiLogicController\r\nHard disk 1=VirtualDisk\r\n" +
+                "[SCSI controller 0]\r\nisControllerDevice=True\r\nkey=1000\r\nbusNumber=0\r\n[Hard disk 1]\r\nisControllerDevice=False\r\nkey=2000\r\ncontrollerKeySpecified=True\r\n" +
+                "controllerKey=1000\r\nunitNumberSpecified=True\r\nunitNumber=0\r\nfilename=[ds1] web01/web01.vmdk\r\nsize=" + disk.Length + "\r\n");
+
+            host.OnUi(() => ServerBackupViewModel.Instance.VMWareViewCommand.Execute(null));
+            // The disk helper in the service's program folder (the service runs in this process),
+            // where the service looks before the restore.
+            string helper = Path.Combine(System.Windows.Forms.Application.StartupPath, "bin 6.5");
+            Directory.CreateDirectory(helper);
+            if (!File.Exists(Path.Combine(helper, "VmwareStreamingClient.exe")))
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bin 6.5", "VmwareStreamingClient.exe"), Path.Combine(helper, "VmwareStreamingClient.exe"));
+            VMwareRestoreViewModel restore = host.OnUi(() => VMWareViewModel.Instance.VMwareRestoreVM);
+            host.OnUi(() =>
+            {
+                ServerBackupViewModel.Instance.IsVMWareBackupRadioButton = false;
+                restore.IsRestoreFromLocal = true;
+                restore.IsRestoreFromBKPFolder = true;
+                restore.VMWareBackupSetFolder = folder;
+                restore.VMWareTreeRestoreData.Single().Children.Single(n => n.VMName == "web01").IsChecked = true;
+                restore.IsVSphereRestoreSelected = true;
+                restore.VMWareIPAdress = Address;
+                restore.VMWarePort = "443";
+                restore.VMWareUserName = User;
+                restore.VMWarePassword = Password;
+                restore.LogintoELXiCommand.Execute(null);
+            });
+            host.WaitFor(() => restore.SelectedDataStoreForRestore == "ds1" && restore.SelectedVMs.Count == 1);
+            host.OnUi(() =>
+            {
+                restore.SelectedVMs.Single().NewVMName = "web01r";
+                restore.VMWareRestoreNowCommand.Execute(null);
+            });
+
+            Assert.StartsWith(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("LBLMSG1"), host.NextPopup());
+            string summary = host.NextPopup(180);
+            Assert.Contains("web01r", summary);
+            Assert.Equal(disk, File.ReadAllBytes(Path.Combine(root, "ds1", "web01r", "web01.vmdk")));
+        }
     }
 }

@@ -278,8 +278,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
             {
                 string rootIP = ipgroup.Key;
 
-                // Grouping VM-level entries by VMName
-                var vmGroups = ipgroup.GroupBy(kvp => kvp.Value.Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries)[1])
+                // Grouping VM-level entries by VMName (the folder holding backup.ini)
+                var vmGroups = ipgroup.GroupBy(kvp => Path.GetFileName(Path.GetDirectoryName(kvp.Value)))
                                       .ToList();
 
                 // Processing each VM Node individually
