@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using BriveDor.ViewModels.ServerBackup;
+using BriveDor.ViewModels.ServerBackup.BrickExchange;
 using BriveDor.ViewModels.ServerBackup.ExchangeServer;
 using ExchangeStandIn;
 using GarviNix.Utility;
@@ -85,6 +86,29 @@ namespace WpfServerBackup.Tests
             Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_EXCH_RESTORECOMPLETE"), host.NextPopup(180));
             Assert.Equal(original, File.ReadAllText(edb));
             Assert.True(Organization.Load().FindDatabase("DB01").Mounted);
+        }
+            [Fact]
+        public void A_mailbox_is_restored_from_its_pst_file()
+        {
+            // A brick-level backup of Alice's mailbox: the PST file named after the mailbox.
+            string pst = Path.Combine(root, "pst");
+            Directory.CreateDirectory(pst);
+            File.WriteAllLines(Path.Combine(pst, "Alice.pst"), new[] { "Mailbox: corp.local/Users/Alice", "Inbox/Restored from the PST" });
+            new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory).WriteUserProfile(Util.GetAppDataPath() + "IBCOMMON\\", WpfHost.R("IBWINIDRIVEINI"), WpfHost.R("ELMERAIDRIVE"), "ExchVersion", "2010");
+
+            host.OnUi(() => ServerBackupViewModel.Instance.ExchangeServerViewCommand.Execute(null));
+            BrickExchangeRestoreViewModel restore = host.OnUi(() => BrickExchangeControlViewModel.Instance.BrickExchangeRestoreVM);
+            host.OnUi(() =>
+            {
+                BrickExchangeControlViewModel.Instance.IsBrickExchangeServerBackupTabChecked = false;
+                restore.ExchangeBrickLevelSelectedItem = restore.ExchangeBrickLevelRestoreData.Single().Children.Single(m => m.Name == "corp.local/Users/Alice");
+                // The file as the PST browser gives it (the folder tree joins names with '\\').
+                restore.ExchangeBrickLevelRestoreFilePath = pst + "\\Alice.pst";
+                restore.ExchangeBrickLevelRestoreNowCommand.Execute(null);
+            });
+
+            Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_BRICK_RESTORECOMPLETE"), host.NextPopup(180));
+            Assert.Contains("Inbox/Restored from the PST", Organization.Load().FindMailbox("Alice").Items);
         }
     }
 }

@@ -1415,7 +1415,7 @@ namespace BriveDor.ViewModels.ServerBackup
                 catch (Exception)
                 {
                 }
-                System.Diagnostics.ProcessStartInfo pInfo = new System.Diagnostics.ProcessStartInfo(Executepath, sCmdLine);
+                System.Diagnostics.ProcessStartInfo pInfo = new System.Diagnostics.ProcessStartInfo(Executepath.Trim('"'), sCmdLine);
                 pInfo.UseShellExecute = false;
                 pInfo.ErrorDialog = false;
                 pInfo.CreateNoWindow = true;
