@@ -169,11 +169,14 @@ namespace TreeView.Controls.Tree
                 if (child.Tag != null && !old.ContainsKey(child.Tag))
                     old[child.Tag] = child;
             }
+            // The children are read before the node is emptied: a model that tells of a change
+            // while it lists them (the client's names its root then) reads them in between.
+            TreePath path = GetPath(parentNode);
+            IEnumerable children = model != null ? model.GetChildren(path) : null;
             parentNode.Nodes.Clear();
             if (model != null)
             {
-                TreePath path = GetPath(parentNode);
-                foreach (object item in model.GetChildren(path) ?? new object[0])
+                foreach (object item in children ?? new object[0])
                 {
                     TreeNodeAdv node;
                     if (item != null && old.TryGetValue(item, out node))

@@ -1385,6 +1385,7 @@ namespace GarviNix.BackupRestore
                             cmd_param.Append(Util.ConvertToUnixPath(APPDATA_PATH + APIParameters.strIBTemp + "\\" + APIParameters.sErrorLog));
                             cmd_param.Append("\n");
                             cmd_param.Append(sModuleString);
+                            cmd_param.Append(Util.ConvertToUnixPath(APIParameters.sDestination));
                         }
                     }
                     else if (APIParameters.strucOptType.recur_list == true)

@@ -132,6 +132,12 @@ namespace Client.ClientEVSOperations
                 APIParameters.OpName = GlobalOp.OpName;
                 APIParameters.deviceId = GlobalOp.deviceID;
                 result.isExecuted = objEVS.EVS_API_EXECUTE(APIParameters, string.Empty, GlobalOp.deviceID, string.Empty, param);
+                // A dedup account's listing goes to the output file (EVSLaunch names one for it): its
+                // entries reach the listeners as those on standard output do.
+                string listed = GlobalOp.sAppPath + GlobalOp.sLocalTemp + "\\" + GlobalOp.sOutputLog;
+                if (strucOptType.authlist && APIParameters.IsDedupServer && System.IO.File.Exists(listed))
+                    foreach (string line in System.IO.File.ReadAllLines(listed))
+                        OnEngineOutputLine(line);
                 result.errors = APIParameters.sErrors ?? string.Empty;
                 GlobalOp.sErrors = result.errors;
             }

@@ -561,8 +561,14 @@ namespace Client.Forms
                 if (string.IsNullOrEmpty(item.Text))
                     item.Text = item.NickName;
                 cmbbox_DeviceList.Items.Add(item);
-                if (item.DeviceID == deviceId)
+                // The profile keeps this computer's id with the servers' prefix, the list in the engine's form.
+                if (item.DeviceID == deviceId || item.DeviceID == "5c0b" + objUtil.TruncateDeviceId(deviceId) + "4b5z")
+                {
+                    // This computer: the remote tree lists its backup.
                     cmbbox_DeviceList.SelectedItem = item;
+                    if (_treeView_Remote != null)
+                        _treeView_Remote.DeviceID = item.DeviceID;
+                }
             }
             if (cmbbox_DeviceList.SelectedIndex < 0 && cmbbox_DeviceList.Items.Count > 0)
                 cmbbox_DeviceList.SelectedIndex = 0;

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.TreeViews;
+using Client.Utility;
+using GarviNix.Utility;
+using TreeView.Controls.Tree;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// Another computer of the account chosen in the restore tab's computer list: the restore tree
+    /// browses that computer's backed-up files (issue 9, job 4).
+    /// </summary>
+    [Collection("Client")]
+    public class SwitchComputerTests : IDisposable
+    {
+        private readonly ClientFixture client;
+
+        public SwitchComputerTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+        }
+
+        public void Dispose()
+        {
+            FileJobsTests.StopAnswering();
+        }
+
+        [Fact]
+        public void Choosing_another_computer_browses_its_backed_up_files()
+        {
+            string user = client.NewAccount();
+            lock (client.Cloud.State)
+                client.Cloud.Get<Dictionary<string, string>>("account.states")[user] = "dedup";
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                ComboBox computers = ClientFixture.Field<ComboBox>(window, "cmbbox_DeviceList");
+                Assert.True(ClientFixture.Pump(() => computers.Items.Count == 1, 60), "this computer listed");
+
+                // Another computer's backup at the cloud, listed again from the refresh button.
+                string storage = Path.Combine(Path.GetTempPath(), "EngineStandIn", user.ToLowerInvariant());
+                Directory.CreateDirectory(Path.Combine(storage, "home", "20001234", "D", "work"));
+                File.WriteAllText(Path.Combine(storage, "home", "20001234", "D", "work", "old.txt"), "from the old computer");
+                File.WriteAllText(Path.Combine(storage, ".evs_devices", "20001234"), "OLD-PC");
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                FileJobsTests.Click(window, "pictRefreshDeviceList_Click");
+                Assert.True(ClientFixture.Pump(() => computers.Items.Count == 2, 60), "the computers: " + computers.Items.Count);
+
+                // This computer is the one chosen, and its backup is the one listed.
+                TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote");
+                Assert.NotEqual("OLD-PC", ((ComboBoxItemDeviceID)computers.SelectedItem).NickName);
+                Assert.Equal(((ComboBoxItemDeviceID)computers.SelectedItem).DeviceID, tree.DeviceID);
+
+                ITreeModel listed = tree.Model;
+                computers.SelectedItem = computers.Items.Cast<ComboBoxItemDeviceID>().Single(c => c.NickName == "OLD-PC");
+                Assert.True(ClientFixture.Pump(() => tree.Model != listed, 20), "listed anew");
+                Assert.Equal("5c0b200012344b5z", tree.DeviceID);
+                TreeNodeAdv file = FileJobsTests.Open(window, "/D/work/old.txt");
+                Assert.True(((BaseItem)file.Tag).IsFile);
+            }
+        }
+    }
+}
