@@ -711,6 +711,8 @@ namespace Client.Forms
             SearchRefIds.Clear();
             SearchFrestypes.Clear();
             SearchPages.Clear();
+            // The pages' running end counts start at 0, as the list is made.
+            SearchPages.Add("0");
             SearchRefIds.Add("0");
             SearchFrestypes.Add(string.Empty);
         }
