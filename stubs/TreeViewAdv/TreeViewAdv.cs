@@ -419,7 +419,9 @@ namespace TreeView.Controls.Tree
                     if (!node.IsExpanded)
                         g.DrawLine(SystemPens.ControlText, glyph.Left + 4, glyph.Top + 2, glyph.Left + 4, glyph.Bottom - 2);
                 }
-                Color fore = selected && Focused ? SystemColors.HighlightText : ForeColor;
+                // A see-through text colour (the client's restore panel hands one down) is drawn as
+                // the control's text colour.
+                Color fore = selected && Focused ? SystemColors.HighlightText : ForeColor.A == 0 ? SystemColors.ControlText : ForeColor;
                 foreach (KeyValuePair<NodeControl, Rectangle> part in ControlBounds(node, top - scroll.Y))
                 {
                     Rectangle bounds = part.Value;

@@ -102,7 +102,7 @@ namespace Client.Tests
         }
 
         /// <summary>One look at the screen while a job runs (CLIENT_TESTS_SHOT names the file).</summary>
-        private static bool Shot(Func<bool> when)
+        internal static bool Shot(Func<bool> when)
         {
             string file = Environment.GetEnvironmentVariable("CLIENT_TESTS_SHOT");
             if (file == null || !when())

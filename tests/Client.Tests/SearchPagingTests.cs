@@ -60,6 +60,7 @@ namespace Client.Tests
                 Assert.DoesNotContain(hits.Items.Cast<ListViewItem>(), item => item.Text == first);
                 Assert.Equal("1005", window.SearchTotalCount.Split(' ').Last());
                 Assert.False(ClientFixture.Field<PictureBox>(window, "pictSearchNext").Enabled);
+                FileJobsTests.Shot(() => true);
 
                 FileJobsTests.Click(window, "pictSearchPrev_Click");
                 Assert.True(ClientFixture.Pump(() => hits.Items.Count == 1000, 60), "previous page: " + hits.Items.Count);

@@ -68,6 +68,7 @@ namespace Client.Tests
                 Assert.Equal("5c0b200012344b5z", tree.DeviceID);
                 TreeNodeAdv file = FileJobsTests.Open(window, "/D/work/old.txt");
                 Assert.True(((BaseItem)file.Tag).IsFile);
+                FileJobsTests.Shot(() => true);
             }
         }
     }
