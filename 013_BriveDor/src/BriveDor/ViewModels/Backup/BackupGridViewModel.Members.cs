@@ -204,6 +204,8 @@ namespace BriveDor.ViewModels.Backup
             globalOp.sBkpsetFile = globalOp.sAppPath + IBCOMMON + "\\" + globalOp.sUsername + "\\" + ObjUtil.GetBackupsetFilename(backupSetName, globalOp.sUsername, false) + ".txt";
             globalOp.nTotRetryCount = 4;
             globalOp.sTerminateFile = "backup_term_" + globalOp.sUsername + ".txt";
+            ObjUtil.WriteintoUTF8file(globalOp.sAppPath, globalOp.sTerminateFile, "0", true);
+            globalOp.sBWfile = "Backup_BW_" + globalOp.sUsername + ".txt";
             globalOp.sLocalTemp = Util.CurrentUser(globalOp.sAppPath) + "\\" + globalOp.sBackupTemp;
             globalOp.sprofilename = Util.StripSpecialChars(Util.GetCurrentProfilename());
             return globalOp;

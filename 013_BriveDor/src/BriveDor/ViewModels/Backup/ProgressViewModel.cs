@@ -451,6 +451,8 @@ namespace BriveDor.ViewModels.Backup
                     IsBackupPaused = !(bool)o;
                 }
                 IsBackupPaused = !IsBackupPaused;
+                // The service holds the engine while the account's PAUSEBACKUP reads "1".
+                ObjUtil.WriteUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\" + CurrentUserData.Username + "\\", IBWINSERVERINI, ELMERAIDRIVE, "PAUSEBACKUP", IsBackupPaused ? "1" : "0");
 
                 var Paused = LocalizationUtility.GetLocalizationString("MSG_PROGRESS_PAUSED");
                 var InProgress = LocalizationUtility.GetLocalizationString("MSG_PROGRESS_IN_PROGRESS");
@@ -508,6 +510,8 @@ namespace BriveDor.ViewModels.Backup
                 // Cleared after RaiseStopBackup, so the next backup starts unpaused.
                 IsBackupPaused = false;
 
+                // The engine stops once the backup's terminate file reads "3".
+                ObjUtil.WriteintoUTF8file(GlobalOp.sAppPath, "backup_term_" + CurrentUserData.Username + ".txt", "3", true);
                 // The stop request is sent for the current user with the flag true and "1".
                 TCPClientWrapper.Instance.SendMessage(new BkpRestStopCommand(CurrentUserData.Username, true, "1"));
             }
