@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using BriveDor.ViewModels.Settings;
@@ -45,7 +46,7 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void Exclusions_cpu_battery_lock_and_language_are_saved_and_shown_again()
+        public void Exclusions_cpu_battery_lock_language_and_theme_are_saved_and_shown_again()
         {
             object shell = app.Shell;
             string skip = "/tmp/WpfAppTests_skip_" + Guid.NewGuid().ToString("N");
@@ -62,6 +63,7 @@ namespace WpfApp.Tests
                 AppFixture.WaitUntil(() => app.OnUi(() => settings.ExcludeItems != null && settings.ExcludeItems.Count > 0), 30);
                 Assert.False(settings.prefLockSettings_Instance.IsExcludeLocked);
                 Assert.True(settings.prefLockSettings_Instance.IsCDPLocked);
+                string theme = null;
                 int cpu = app.OnUi(() =>
                 {
                     settings.AddExcludeItemCommand.Execute(null);
@@ -71,6 +73,7 @@ namespace WpfApp.Tests
                     settings.BatteryPercentage = 35;
                     settings.SaveSettings.Execute(null);
                     settings.SelectedLanguage = "Deutsch";
+                    settings.SelectedTheme = theme = settings.SelectedTheme == "Dark" ? "Light" : "Dark";
                     ViewModelService.Instance.IsSettingsTabSelected = false;
                     return settings.CPUThrottleValue;
                 });
@@ -78,6 +81,7 @@ namespace WpfApp.Tests
                 Assert.Equal("1", app.Common("ConsiderBatteryLevel"));
                 Assert.Equal("35", app.Common("Power"));
                 Assert.Equal("de-DE", app.Common("CurrentLanguage"));
+                Assert.Equal(theme, new LordeRex.CustomSettingsProvider().LoadValue(new SettingsProperty("ThemeName")));
 
                 SettingsViewModel shown = app.OnUi(() => new SettingsViewModel());
                 app.OnUi(() => ViewModelService.Instance.IsSettingsTabSelected = true);
