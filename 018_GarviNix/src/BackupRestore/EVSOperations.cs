@@ -71,7 +71,8 @@ namespace GarviNix.BackupRestore
                     case "bandwidth_dn": OpType.bandwidth_dn = true; break;
                     case "getfoldersize": OpType.getfoldersize = true; break;
                     case "emptytrash": OpType.emptyTrash = true; break;
-                    case "snapshot": OpType.snapshot = true; break;
+                    case "snapshot":
+                    case "snap-shot": OpType.snapshot = true; break;
                     case "snapshots": OpType.snapshots = true; break;
                     case "getquotasize": OpType.getquotasize = true; break;
                     case "getquotasizefrom": OpType.getquotasizefrom = true; break;

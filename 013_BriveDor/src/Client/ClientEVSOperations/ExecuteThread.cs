@@ -132,6 +132,13 @@ namespace Client.ClientEVSOperations
                 APIParameters.OpName = GlobalOp.OpName;
                 APIParameters.deviceId = GlobalOp.deviceID;
                 result.isExecuted = objEVS.EVS_API_EXECUTE(APIParameters, string.Empty, GlobalOp.deviceID, string.Empty, param);
+                // A snapshot's listing is in its output file (only the auth list's comes on
+                // standard output), its entries without the closing count.
+                string output = string.Empty;
+                if (strucOptType.snapshot && new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath).ReadUTF8file(GlobalOp.sAppPath + "\\" + GlobalOp.sLocalTemp + "\\", GlobalOp.sOutputLog, ref output, 0))
+                    foreach (string line in output.Split('\n'))
+                        if (!line.Contains("<item items_count="))
+                            OnEngineOutputLine(line);
                 result.errors = APIParameters.sErrors ?? string.Empty;
                 GlobalOp.sErrors = result.errors;
             }

@@ -799,6 +799,8 @@ namespace BriveDor.ViewModels.EVSOperations
             new GlobalOperation();
             AttributeDetails m_attributeDetails = new AttributeDetails();
             m_GlobalOp.OpType = "authlist";
+            // A snapshot's entries come in the fname style, as the line form below reads them.
+            m_GlobalOp.IsSnapShotRestore = authListType == AuthListType.SnaphotTreeview;
             try
             {
                 if (authlist.Count > 0)
