@@ -138,6 +138,13 @@ namespace Client.ClientEVSOperations
                 if (strucOptType.authlist && APIParameters.IsDedupServer && System.IO.File.Exists(listed))
                     foreach (string line in System.IO.File.ReadAllLines(listed))
                         OnEngineOutputLine(line);
+                // A snapshot's listing is in its output file (only the auth list's comes on
+                // standard output), its entries without the closing count.
+                string output = string.Empty;
+                if (strucOptType.snapshot && new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath).ReadUTF8file(GlobalOp.sAppPath + "\\" + GlobalOp.sLocalTemp + "\\", GlobalOp.sOutputLog, ref output, 0))
+                    foreach (string line in output.Split('\n'))
+                        if (!line.Contains("<item items_count="))
+                            OnEngineOutputLine(line);
                 result.errors = APIParameters.sErrors ?? string.Empty;
                 GlobalOp.sErrors = result.errors;
             }
