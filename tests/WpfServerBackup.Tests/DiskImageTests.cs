@@ -9,7 +9,7 @@ namespace WpfServerBackup.Tests
     /// <summary>
     /// The drive image restore screen (tab 3): the volume stand-in's drive E (an image file) is
     /// overwritten from an image through the service's disk image command and id_diskimage, and
-    /// the service's result ends the screen's run.
+    /// the service's progress and result reach the screen, which shows them and ends its run.
     /// </summary>
     [Collection("Wpf")]
     public class DiskImageTests
@@ -50,8 +50,12 @@ namespace WpfServerBackup.Tests
                 // Yes to the overwrite warning; the service runs the imaging program on E's volume.
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
-                // The service's result reaches the screen, which ends its run.
+                // The service's result reaches the screen, which ends its run and tells of it by the
+                // destination the result names; the service's reports showed as the screen's progress.
                 host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 60);
+                Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
+                BriveDor.ViewModels.RestoreProgressViewModel progress = BriveDor.ViewModels.RestoreProgressViewModel.Instance;
+                Assert.Equal(new[] { "Drive image", "100%", Path.Combine(folder, "E.img") + "  >  E:\\" }, new[] { progress.ProgressTitle, progress.ProgressPercentage, progress.FileInProgress });
             }
             finally
             {

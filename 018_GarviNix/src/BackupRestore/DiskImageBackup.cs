@@ -41,6 +41,8 @@ namespace GarviNix.BackupRestore
                     ? fields[2]
                     : string.Join(" ", new string[] { fields[3], fields[4], fields[5], fields[6] }.Select(field => "\"" + (field ?? string.Empty) + "\""));
 
+                // The screens tell of the result only to the profile that ran the job.
+                objUtil.WriteUserProfile(objUtil.APPDATA_PATH + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "AppProfileUser", Util.StripSpecialChars(profilename));
                 objUtil.Write_Log(sessionLog, "[HEADER:]", 0);
                 objUtil.Write_Log(sessionLog, "Username: " + username, 0);
                 objUtil.Write_Log(sessionLog, operation + " started for " + (fields[3] ?? string.Empty), 0);
@@ -73,7 +75,7 @@ namespace GarviNix.BackupRestore
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
                 if (success)
                     Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 100);
-                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? string.Empty : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
+                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? (restore ? fields[3] + "\n" + fields[4] : string.Empty) : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
                 return success;
             }
             catch (Exception ex)

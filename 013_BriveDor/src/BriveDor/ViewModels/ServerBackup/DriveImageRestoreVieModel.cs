@@ -1113,7 +1113,7 @@ namespace BriveDor.ViewModels.ServerBackup
                                             // counts as success only for a BitLocker image,
                                             // because such a drive stays locked. Otherwise it
                                             // means the restore was terminated.
-                                            DriveInfo dI = new DriveInfo(selectedDiskPath);
+                                            Volume dI = new Volume(selectedDiskPath);
                                             if (dI.IsReady)
                                             {
                                                 if (AppProfileUser == Util.StripSpecialChars(globalObj.sprofilename))
@@ -1341,11 +1341,11 @@ namespace BriveDor.ViewModels.ServerBackup
 
                 if (attributeDetails != null)
                 {
-                    if (response.OpType == OpType.DiskRestore)
+                    if (response.OpType == OpType.Restore)
                     {
                         RestoreProgressViewModel.Instance.FillProgressDetails(attributeDetails, "", "Drive image ");
                     }
-                    else if (response.OpType == OpType.DiskRestoreHDD)
+                    else if (response.OpType == OpType.RestoreHDD)
                     {
                         RestoreProgressViewModel.Instance.FillProgressDetails(attributeDetails, "", "System image ");
                     }

@@ -242,8 +242,8 @@ namespace BriveDor.ViewModels.TCP
                     {
                         RestoreProgressResponseReceived.Invoke(this, progRespMsg);
                     }
-                    if ((progRespMsg.OpType == OpType.BareMetalRestoreData
-                        || progRespMsg.OpType == OpType.BareMetalRestoreSystem)
+                    if ((progRespMsg.OpType == OpType.Restore
+                        || progRespMsg.OpType == OpType.RestoreHDD) && progRespMsg.Contents.ToLowerInvariant().Contains("disk image")
                         && (RestoreDiskProgressResponseReceived != null))
                     {
 

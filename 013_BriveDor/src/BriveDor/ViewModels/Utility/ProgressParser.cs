@@ -7,7 +7,8 @@ namespace BriveDor.ViewModels.Utility
 {
     /// <summary>
     /// Reads a progress message of the service: "&lt;progress type&gt;::&lt;item .../&gt;", split on
-    /// "::"; the item's attributes (ProgressMessage.BuildXMLOutput) become an AttributeDetails.
+    /// "::"; the item's attributes (ProgressMessage.BuildXMLOutput), or a disk image job's JSON
+    /// report, become an AttributeDetails.
     /// </summary>
     public static class ProgressParser
     {
@@ -16,6 +17,28 @@ namespace BriveDor.ViewModels.Utility
         /// </summary>
         public static AttributeDetails GetAttributeDetailsFromXml(string[] words, string opType)
         {
+            // The disk image jobs report as JSON (the disk image windows' DiskImageParserResponse).
+            string json = words == null ? null : words.FirstOrDefault(w => w != null && w.TrimStart().StartsWith("{"));
+            if (!string.IsNullOrEmpty(json))
+            {
+                global::Backup.Controls.DiskImageParserResponse report;
+                try
+                {
+                    report = Newtonsoft.Json.JsonConvert.DeserializeObject<global::Backup.Controls.DiskImageParserResponse>(json);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+                return new AttributeDetails
+                {
+                    fDesc = report.ProgressStatus,
+                    FileName = report.SourceDrive + (string.IsNullOrEmpty(report.DestinationDrive) ? string.Empty : "  >  " + report.DestinationDrive),
+                    FileTotalPercentage = report.ProgressPercentage,
+                    FileTotalElapse = report.TotElapsedTime,
+                    FileTotalLeft = report.TotTimeLeft
+                };
+            }
             string xml = words == null ? null : words.FirstOrDefault(w => w != null && w.TrimStart().StartsWith("<"));
             if (string.IsNullOrEmpty(xml))
                 return null;
