@@ -38,7 +38,7 @@ namespace WpfServerBackup.Tests
             {
                 host.SignInToService();
                 // The view makes the screen and loads its drive list.
-                DriveImageRestoreVieModel restore = host.OnUi(() => new DriveImageRestoreVieModel(3));
+                DriveImageRestoreVieModel restore = host.DriveImageRestore;
                 host.OnUi(() => restore.LoadInitalizations());
                 host.WaitFor(() => restore.DriveImageItemSource != null && restore.DriveImageItemSource.Any());
                 host.OnUi(() =>

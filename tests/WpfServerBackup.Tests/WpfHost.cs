@@ -101,6 +101,17 @@ namespace WpfServerBackup.Tests
             Assert.True(GarviNix.TCPIP.Instance.ClientDictionaryReadyEvent.WaitOne(30000), "the screens' client did not register");
         }
 
+        /// <summary>
+        /// The drive image restore tab's view model, made once as its one view makes it (each one
+        /// made answers every disk image result).
+        /// </summary>
+        public BriveDor.ViewModels.ServerBackup.DriveImageRestoreVieModel DriveImageRestore
+        {
+            get { return driveImageRestore ?? (driveImageRestore = OnUi(() => new BriveDor.ViewModels.ServerBackup.DriveImageRestoreVieModel(3))); }
+        }
+
+        private BriveDor.ViewModels.ServerBackup.DriveImageRestoreVieModel driveImageRestore;
+
         public const string DataFolder = "ElmeRaWpfServerTests";
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
 

@@ -41,14 +41,17 @@ namespace GarviNix.BackupRestore
                     ? fields[2]
                     : string.Join(" ", new string[] { fields[3], fields[4], fields[5], fields[6] }.Select(field => "\"" + (field ?? string.Empty) + "\""));
 
-                // The screens tell of the result only to the profile that ran the job.
-                objUtil.WriteUserProfile(objUtil.APPDATA_PATH + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\", ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "AppProfileUser", Util.StripSpecialChars(profilename));
+                // The screens tell of the result only to the profile that ran the job, and open on
+                // the tab of the job that runs.
+                string common = objUtil.APPDATA_PATH + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\", ini = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), section = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+                objUtil.WriteUserProfile(common, ini, section, "AppProfileUser", Util.StripSpecialChars(profilename));
                 objUtil.Write_Log(sessionLog, "[HEADER:]", 0);
                 objUtil.Write_Log(sessionLog, "Username: " + username, 0);
                 objUtil.Write_Log(sessionLog, operation + " started for " + (fields[3] ?? string.Empty), 0);
                 DateTime startTime = DateTime.Now;
                 bool restore = operation.StartsWith(Constants.DiskRestore);
                 OpType opType = restore ? (operation.EndsWith("HDD") ? OpType.RestoreHDD : OpType.Restore) : (operation.EndsWith("HDD") ? OpType.BackupHDD : OpType.Backup);
+                objUtil.WriteUserProfile(common, ini, section, Constants.DiskImageOperationTypeKeyName, opType.ToString());
                 Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 0);
 
                 ProcessStartInfo info = new ProcessStartInfo(fields[1].Trim('"').Replace('\\', Path.DirectorySeparatorChar), arguments);
@@ -70,6 +73,7 @@ namespace GarviNix.BackupRestore
                     exitCode = -1;
                 }
 
+                objUtil.WriteUserProfile(common, ini, section, Constants.DiskImageOperationTypeKeyName, string.Empty);
                 bool success = exitCode == 0;
                 objUtil.Write_Log(sessionLog, operation + (success ? " completed." : " failed with code " + exitCode + "."), success ? 1 : 2);
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
