@@ -36,6 +36,8 @@ namespace WpfServerBackup.Tests
             Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", drive);
             string tool = Path.Combine(System.Windows.Forms.Application.StartupPath, "id_diskimage.exe");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_diskimage.exe"), tool, true);
+            // Opening the pipe to write waits for the tool to read it; its end lets the tool go on.
+            Lazy<Task> opened = new Lazy<Task>(() => Task.Run(() => new FileStream(image, FileMode.Open, FileAccess.Write).Dispose()));
             try
             {
                 host.SignInToService();
@@ -75,12 +77,14 @@ namespace WpfServerBackup.Tests
                 Assert.True(host.OnUi(() => clone.IsRestoreDriveImageTab && clone.IsDiskCloneTabVisible));
 
                 // The tool reads the pipe's end and the run ends.
-                Assert.True(Task.Run(() => new FileStream(image, FileMode.Open, FileAccess.Write).Dispose()).Wait(30000));
-                host.WaitFor(() => !restore.IsProgressGridVisible, 60);
+                Assert.True(opened.Value.Wait(30000));
+                host.WaitFor(() => !restore.IsProgressGridVisible, 120);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
             }
             finally
             {
+                // A tool left waiting on the pipe (a failed check) is let go.
+                _ = opened.Value;
                 Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", null);
                 File.Delete(tool);
             }

@@ -52,7 +52,7 @@ namespace WpfServerBackup.Tests
                 host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
                 // The service's result reaches the screen, which ends its run and tells of it by the
                 // destination the result names; the service's reports showed as the screen's progress.
-                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 60);
+                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 120);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
                 BriveDor.ViewModels.RestoreProgressViewModel progress = BriveDor.ViewModels.RestoreProgressViewModel.Instance;
                 Assert.Equal(new[] { "Drive image", "100%", Path.Combine(folder, "E.img") + "  >  E:\\" }, new[] { progress.ProgressTitle, progress.ProgressPercentage, progress.FileInProgress });

@@ -79,7 +79,7 @@ namespace GarviNix.BackupRestore
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
                 if (success)
                     Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 100);
-                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? (restore ? fields[3] + "\n" + fields[4] : string.Empty) : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
+                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? (opType == OpType.Restore ? fields[3] + "\n" + fields[4] : string.Empty) : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
                 return success;
             }
             catch (Exception ex)
