@@ -806,13 +806,31 @@ namespace Client.Forms
             search.cont_Search(bIsLocalBkp);
         }
 
-        private void pic_Snapshots_MouseUp(object sender, MouseEventArgs e)
+        private void pic_Snapshots_MouseUp(object sender, MouseEventArgs e) { }
+
+        /// <summary>
+        /// Snapshots (and the Change button beside the date): the day chosen, the restore tree lists the
+        /// selected computer's files as they were at its end (EVSSnapshot), and a restore from it is a
+        /// snapshot restore.
+        /// </summary>
+        private void pic_Snapshots_MouseDown(object sender, MouseEventArgs e)
         {
+            using (Form pick = new Form { Text = pic_Snapshots.Text, FormBorderStyle = FormBorderStyle.FixedDialog, StartPosition = FormStartPosition.CenterParent, MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false, AutoSize = true })
+            {
+                MonthCalendar calendar = new MonthCalendar { MaxSelectionCount = 1, MaxDate = DateTime.Today, Dock = DockStyle.Top };
+                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+                pick.Controls.Add(calendar);
+                pick.Controls.Add(ok);
+                pick.AcceptButton = ok;
+                if (pick.ShowDialog(this) != DialogResult.OK)
+                    return;
+                SnapShotStartDate = new DateTime(1980, 1, 1);
+                SnapShotEndDate = calendar.SelectionStart.Date.AddDays(1).AddSeconds(-1);
+            }
             IsSnapshotSearch = true;
-            UpdateTrashWindow(true);
-            pnl_TrashIcons.Visible = false;
-            ClientEVSOperations.Search search = new ClientEVSOperations.Search(string.Empty, "/", "0", ref listView_Search, 1, true, objGlobal, string.Empty, true);
-            search.cont_Search(bIsLocalBkp);
+            lbl_snapshotdate.Text = SnapShotEndDate.ToShortDateString();
+            btnChange.Visible = lbl_snapshotdate.Visible = true;
+            InitializeRemoteTree();
         }
 
         #endregion Search and trash
@@ -1024,7 +1042,6 @@ namespace Client.Forms
         private void pic_MultipleBackupset_MouseLeave(object sender, EventArgs e) { }
         private void pic_MultipleBackupset_MouseUp(object sender, MouseEventArgs e) { pic_MultipleBkpset_Click(sender, e); }
         private void pic_MultipleBackupset_VisibleChanged(object sender, EventArgs e) { pic_MultipleBkpset.Visible = pic_MultipleBackupset.Visible; }
-        private void pic_Snapshots_MouseDown(object sender, MouseEventArgs e) { }
         private void btnRestoreLocal_MouseHover(object sender, EventArgs e) { SetHoverTip(btnRestoreLocal, "TT_RESTORE_LOCATION"); }
         private void pic_QuotaAlert_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_QuotaAlert, "TT_QUOTA_ALERT"); }
         private void pic_QuotaAlert_MouseDown(object sender, MouseEventArgs e) { }

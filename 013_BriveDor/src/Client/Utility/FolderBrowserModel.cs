@@ -221,7 +221,17 @@ namespace Client.Utility
                     items.Add(child);
             };
             string sErrors = string.Empty;
-            Thread worker = new Thread(() => execute.ThreadInterface(globalOp, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), ref sErrors)) { IsBackground = true };
+            // In the window's snapshot view the folder is listed as it was then (EVSSnapshot).
+            Client.Forms.Main_UI window = Application.OpenForms["Main_UI"] as Client.Forms.Main_UI;
+            globalOp.IsSnapShotRestore = window != null && window.IsSnapshotSearch && !bIsLocalBackup;
+            GlobalType.SnapshotDetail snapshot = new GlobalType.SnapshotDetail { startDate = window == null ? DateTime.MinValue : window.SnapShotStartDate, endDate = window == null ? DateTime.MinValue : window.SnapShotEndDate };
+            Thread worker = new Thread(() =>
+            {
+                if (globalOp.IsSnapShotRestore)
+                    new EVSSnapshot().ExecuteSnapshotCommand(execute, folder, snapshot);
+                else
+                    execute.ThreadInterface(globalOp, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), ref sErrors);
+            }) { IsBackground = true };
             worker.Start();
             while (worker.IsAlive)
             {
