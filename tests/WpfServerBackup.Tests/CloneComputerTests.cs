@@ -76,9 +76,11 @@ namespace WpfServerBackup.Tests
                 });
                 Assert.True(host.OnUi(() => clone.IsRestoreDriveImageTab && clone.IsDiskCloneTabVisible));
 
-                // The tool reads the pipe's end and the run ends.
+                // The tool reads the pipe's end and the run ends (the service's result reaches the
+                // screens behind its relay to the remote-management server, unreachable here: in a
+                // whole run of the suites that took over two minutes).
                 Assert.True(opened.Value.Wait(30000));
-                host.WaitFor(() => !restore.IsProgressGridVisible, 120);
+                host.WaitFor(() => !restore.IsProgressGridVisible, 600);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
             }
             finally
