@@ -38,16 +38,13 @@ namespace RemoteManagement.Tests
             Assert.True(RemoteFixture.Eventually(() => { lock (remote.Remote.GroupRequests) return remote.Remote.GroupRequests.Any(r => r["uname"] == remote.User && r["pwd"].Length > 0 && r["auth"].Length > 0); }, 20));
             Assert.True(RemoteFixture.Eventually(() => Trace.Contains("Group Names: {\"grps\":\"Sales,Support\"}"), 20));
 
-            // On the link open then, again while the service's link is made anew (its reconnection
-            // after the abort can come after the first new one).
-            for (int tries = 0; tries < 3 && !Trace.Contains("Support group is deleted. GroupNames: Finance"); tries++)
-            {
-                RemoteManageServer.Session link = remote.Session();
-                link.Send("rename_group", new Dictionary<string, object> { { "groupname", "Sales" }, { "groupnewname", "Finance" } }, null);
-                link.Send("delete_group", new Dictionary<string, object> { { "deleted_group", "Support" } }, null);
-                RemoteFixture.Eventually(() => Trace.Contains("Support group is deleted. GroupNames: Finance"), 20);
-            }
-            Assert.Contains("Support group is deleted. GroupNames: Finance", Trace);
+            // One change at a time, as the console sends them (the service handles each message
+            // on its own thread, and both change the one list of groups).
+            RemoteManageServer.Session link = remote.Session();
+            link.Send("rename_group", new Dictionary<string, object> { { "groupname", "Sales" }, { "groupnewname", "Finance" } }, null);
+            Assert.True(RemoteFixture.Eventually(() => Trace.Contains("Group renamed from Sales to Finance"), 20));
+            link.Send("delete_group", new Dictionary<string, object> { { "deleted_group", "Support" } }, null);
+            Assert.True(RemoteFixture.Eventually(() => Trace.Contains("Support group is deleted. GroupNames: Finance"), 20));
         }
 
         /// <summary>An account of another profile of this computer, signed in here with password.</summary>
