@@ -99,6 +99,7 @@ namespace WpfApp.Tests
             finally
             {
                 Window.DialogShown -= user;
+                DirectoryHelper.RemoveNetworkPath(@"\\" + server + @"\docs");
             }
         }
 
@@ -109,7 +110,9 @@ namespace WpfApp.Tests
             string path = @"\\" + server + @"\media";
             List<string> shown = new List<string>();
             EventHandler note = (sender, e) => { lock (shown) shown.Add(((TextBlock)((Panel)((Window)sender).Content).Children[0]).Text); };
-            // The path as the network path window keeps it once connected, with the password since changed.
+            // The paths as the network path window keeps them once connected (the password since
+            // changed); the list holds both.
+            new NetworkWindowViewModel().SaveMapDetails(@"\\" + server + @"\docs", "alice", "old", string.Empty, false);
             new NetworkWindowViewModel().SaveMapDetails(path, "alice", "old", string.Empty, false);
             Window.DialogShown += note;
             try
@@ -143,6 +146,7 @@ namespace WpfApp.Tests
             {
                 Window.DialogShown -= note;
                 DirectoryHelper.RemoveNetworkPath(path);
+                DirectoryHelper.RemoveNetworkPath(@"\\" + server + @"\docs");
                 app.OnUi(() => ViewModelService.Instance.IsSettingsTabSelected = false);
             }
         }

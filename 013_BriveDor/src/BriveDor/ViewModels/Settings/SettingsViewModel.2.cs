@@ -306,6 +306,7 @@ namespace BriveDor.ViewModels.Settings
                             if (reader.GetAttribute("unc").ToLower().Equals(existUNCPath?.ToLower()))
                             {
 
+                                newNetworkItem = new MapDetails();
                                 newNetworkItem.sharepath = existUNCPath;
                                 newNetworkItem.driveletter = reader.GetAttribute("drive").ToLower();
                                 newNetworkItem.username = reader.GetAttribute("username");
@@ -313,9 +314,7 @@ namespace BriveDor.ViewModels.Settings
                                 strPassword = Util.DecryptPwd(strPassword);
                                 newNetworkItem.Password = strPassword;
                                 // A share already in the list is not added again, so a repeated
-                                // line in UNCIMDet.txt yields one entry. The same MapDetails
-                                // object is reused on every pass, so each added entry is that one
-                                // object.
+                                // line in UNCIMDet.txt yields one entry.
                                 if (!arrUNCDetails.Any(a => a.sharepath.Equals(newNetworkItem.sharepath)))
                                 {
                                     arrUNCDetails.Add(newNetworkItem);
