@@ -2,7 +2,7 @@
 // code: only the members the product calls (its windows are in Controls.cs). The application holds its resource
 // dictionary; a dictionary looks a key up in itself, then in its merged dictionaries (the last
 // merged first) and lets a derived dictionary see each value it gives out. XAML is read through
-// System.Xaml. This host has no high-contrast scheme.
+// System.Xaml. This host has no high-contrast scheme and a primary screen of 1920 x 1080.
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -42,6 +42,11 @@ namespace System.Windows
 
         public Uri StartupUri { get; set; }
 
+        /// <summary>
+        /// Kept only: this stand-in ends on Shutdown alone (as OnExplicitShutdown), whatever is set.
+        /// </summary>
+        public ShutdownMode ShutdownMode { get; set; }
+
         protected virtual void OnStartup(StartupEventArgs e)
         {
         }
@@ -75,6 +80,8 @@ namespace System.Windows
 
         public string[] Args { get; }
     }
+
+    public enum ShutdownMode { OnLastWindowClose, OnMainWindowClose, OnExplicitShutdown }
 
     public delegate void ExitEventHandler(object sender, ExitEventArgs e);
 
@@ -118,6 +125,13 @@ namespace System.Windows
     public static class SystemParameters
     {
         public static bool HighContrast => false;
+
+        /// <summary>
+        /// This host shows no windows: its primary screen is taken as 1920 x 1080.
+        /// </summary>
+        public static double PrimaryScreenWidth => 1920;
+
+        public static double PrimaryScreenHeight => 1080;
 
         public static event PropertyChangedEventHandler StaticPropertyChanged;
     }

@@ -331,6 +331,11 @@ namespace System.Windows
         protected override bool IsShown => this.shown;
 
         /// <summary>
+        /// The window shown last is taken as the active one.
+        /// </summary>
+        public bool IsActive => this.shown;
+
+        /// <summary>
         /// Set while it is a dialog, it closes the window.
         /// </summary>
         public bool? DialogResult
@@ -379,6 +384,15 @@ namespace System.Windows
                     application.MainWindow = this;
                 }
             }
+        }
+
+        /// <summary>
+        /// Hidden, not closed: it may be shown again.
+        /// </summary>
+        public void Hide()
+        {
+            this.shown = false;
+            this.SetIsVisible(false);
         }
 
         public bool? ShowDialog()

@@ -191,7 +191,17 @@ namespace System.Windows.Threading
 
         public TimeSpan Interval { get; set; }
 
-        public bool IsEnabled => this.timer != null;
+        public bool IsEnabled
+        {
+            get => this.timer != null;
+            set
+            {
+                if (value)
+                    this.Start();
+                else
+                    this.Stop();
+            }
+        }
 
         public void Start()
         {

@@ -48,7 +48,7 @@ namespace LorsaRel.ViewModels
         private bool IsMsgBoxShown = false;
         private bool IsSettingsCall = false;
         private bool IsManageScheduledJobsCall = false;
-        private static string appGuid = "80E7DE1D-E8EE-4491-8457-41E27EFB9CFD";
+        internal static string appGuid = "80E7DE1D-E8EE-4491-8457-41E27EFB9CFD";
         public static int appId = 1;
         public static string strFontName = "Arial";
         private bool bShowSyncToolTip;

@@ -260,6 +260,13 @@ namespace LorsaRel.ViewModels.TCP
                 case Commands.WM_ERR_REP:
                     SendErrorReportLaunchEventRecieved?.Invoke();
                     break;
+                case Commands.LOAD_SHELLVIEW:
+                    // The WPF program asks the running tray for the error report this way.
+                    if (command.Contents == "WM_ERR_REP")
+                    {
+                        SendErrorReportLaunchEventRecieved?.Invoke();
+                    }
+                    break;
                 case Commands.PREF:
                 case Commands.PREFPROXY:
                     PreferencestLaunchEventRecieved?.Invoke();
