@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -61,12 +62,24 @@ namespace WpfApp.Tests
         }
 
         /// <summary>The trays started from this folder, with their command lines.</summary>
-        private static System.Collections.Generic.Dictionary<int, string> Trays()
+        private static Dictionary<int, string> Trays()
         {
             return Process.GetProcessesByName("mono").Concat(Process.GetProcessesByName("mono-sgen"))
-                .Select(p => new { p.Id, Line = File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' ') })
+                .Select(p => new { p.Id, Line = CommandLine(p.Id) })
                 .Where(p => p.Line.Contains(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/')) && p.Line.Contains("id_tray.exe"))
                 .ToDictionary(p => p.Id, p => p.Line);
+        }
+
+        private static string CommandLine(int process)
+        {
+            try
+            {
+                return File.ReadAllText("/proc/" + process + "/cmdline").Replace('\0', ' ');
+            }
+            catch (IOException)
+            {
+                return string.Empty; // ended meanwhile
+            }
         }
 
         private static string TraceSince(string trace, long length)
