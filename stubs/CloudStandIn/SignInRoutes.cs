@@ -25,7 +25,8 @@
 //   (user -> code) as the mail that carries it;
 // - www.cloudvendor.example: POST /account/login/trusted/check/ip {"username","password"}
 //   (under the window's key): SUCCESS with is_trusted when the caller's address is one of the
-//   account's in "trusted.ips" (user -> addresses), else FAILURE.
+//   account's in "trusted.ips" (user -> addresses), else FAILURE; www.backupvendor.example
+//   (the WPF app's): the same at /brivedor/login/trusted/check/ip, under the shared key.
 // AES: CBC, PKCS7, Base64; the IV is the key's first 16 bytes unless the client names one.
 using System;
 using System.Collections.Generic;
@@ -67,7 +68,8 @@ namespace CloudStandIn
             server.Map("/brivedor/login/social/", GooglePage);
             server.Map("/service/twofa/v1/sendotp", SendCode);
             server.Map("/service/twofa/v1/verifyotp", VerifyCode);
-            server.Map("/account/login/trusted/check/ip", TrustedAddress);
+            server.Map("/account/login/trusted/check/ip", context => TrustedAddress(context, WindowKey));
+            server.Map("/brivedor/login/trusted/check/ip", context => TrustedAddress(context, SharedKey));
         }
 
         /// <summary>The account's password, or its single sign-on secret, which stands for it.</summary>
@@ -322,14 +324,14 @@ namespace CloudStandIn
 
         // ---- trusted addresses ----
 
-        private void TrustedAddress(HttpListenerContext context)
+        private void TrustedAddress(HttpListenerContext context, string key)
         {
             Dictionary<string, object> request = Json.Deserialize<Dictionary<string, object>>(Server.Body(context));
             object user, password;
             request.TryGetValue("username", out user);
             request.TryGetValue("password", out password);
-            string name = Decrypt(Convert.ToString(user), WindowKey, null);
-            if (!Known(name, Decrypt(Convert.ToString(password), WindowKey, null)))
+            string name = Decrypt(Convert.ToString(user), key, null);
+            if (!Known(name, Decrypt(Convert.ToString(password), key, null)))
             {
                 Reply(context, 200, new Dictionary<string, object> { { "message", "FAILURE" }, { "desc", "username or password mismatch" } });
                 return;

@@ -54,6 +54,7 @@ namespace WpfApp.Tests
             File.WriteAllText(overrideFile, "ServerName=http://127.0.0.1:" + port + "\n"
                 + "www.cloudbackup.example=http://127.0.0.1:" + port + "\n"
                 + "www.brivedor.com=http://127.0.0.1:" + port + "\n"
+                + "www.backupvendor.example=http://127.0.0.1:" + port + "\n"
                 + "ELMERAIDRIVE=" + DataFolder + "\nStrPortable=" + DataFolder + "\n");
             ResourceDictionary.Resources.LoadResources((int)ProductApplications.Brivedor);
             AppPath = Util.GetLocalPath();
@@ -97,7 +98,8 @@ namespace WpfApp.Tests
 
         /// <summary>
         /// An account the cloud stand-in knows, configured with the default encryption key, as a
-        /// sign-in on this computer left it (its key is set).
+        /// sign-in on this computer left it (its key is set), with this computer's address trusted
+        /// (the sign-in's trusted-computer check, which the restore button reads).
         /// </summary>
         public string NewAccount()
         {
@@ -109,6 +111,9 @@ namespace WpfApp.Tests
             Dictionary<string, string> keyTypes = Cloud.Get<Dictionary<string, string>>("account.keytypes");
             lock (keyTypes)
                 keyTypes[user] = "DEFAULT";
+            Dictionary<string, string> trusted = Cloud.Get<Dictionary<string, string>>("trusted.ips");
+            lock (trusted)
+                trusted[user] = "127.0.0.1";
             Settings.WriteUserProfile(CommonFolder + user + "\\", R("IBWINSERVERINI"), R("ELMERAIDRIVE"), "KEYSTATUS", "SET");
             return user;
         }

@@ -26,6 +26,9 @@ namespace WpfApp.Tests
             // An account of its own, whose storage holds one folder: a listing with several
             // folders at the top has the screen list the tree again (AuthlistCompleted).
             BriveDor.ViewModels.ShellViewModel shell = app.Shell;
+            // The screen exists before the sign-in, as Shell makes it: the sign-in's trusted-computer
+            // check runs through it (RestoreVM).
+            RestoreViewModel screen = app.RestoreScreen;
             app.OnUi(() => shell.LogoutCommand.Execute(null));
             app.SignedOut();
             shell = app.Shell;
@@ -36,7 +39,6 @@ namespace WpfApp.Tests
             Directory.CreateDirectory(destination);
             try
             {
-                RestoreViewModel screen = app.RestoreScreen;
                 RestoreGridViewModel grid = screen.RestoreOnlineTreeVM;
                 TreeList tree = grid._treeList;
                 app.OnUi(() => grid.GetChildren(tree.Root, tree, true));
@@ -54,7 +56,10 @@ namespace WpfApp.Tests
                     screen.RestoreCommonGrid.IsRestoreToOrigChecked = false;
                     screen.RestoreCommonGrid.RestoreLocation = destination + "\\";
                 });
-                screen.RestoreCommonGrid.RestoreNowCommandExecute(null, false, string.Empty);
+                // The restore button: its checks, this computer trusted (the sign-in's check, in the
+                // background), then the restore on its own thread.
+                AppFixture.WaitUntil(() => GarviNix.Utility.Util.IS_WHITELISTED, 30);
+                app.OnUi(() => screen.RestoreNowCommand.Execute(null));
                 AppFixture.WaitUntil(() => Directory.GetFiles(destination, "offer.txt", SearchOption.AllDirectories).Length > 0, 60);
                 Assert.Equal("the offer", File.ReadAllText(Directory.GetFiles(destination, "offer.txt", SearchOption.AllDirectories)[0]));
             }
