@@ -59,9 +59,15 @@ namespace WpfApp.Tests
                 // The restore button: its checks, this computer trusted (the sign-in's check, in the
                 // background), then the restore on its own thread.
                 AppFixture.WaitUntil(() => GarviNix.Utility.Util.IS_WHITELISTED, 30);
+                // The program's link to the service listens (its first connection waits 5 s): the
+                // service tells the screen there when the restore ends.
+                AppFixture.WaitUntil(() => typeof(GarviNix.TCP.TCPClient).GetField("_bgWlistener", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .GetValue(GarviNix.TCP.TCPClientWrapper.Instance) != null, 30);
                 app.OnUi(() => screen.RestoreNowCommand.Execute(null));
                 AppFixture.WaitUntil(() => Directory.GetFiles(destination, "offer.txt", SearchOption.AllDirectories).Length > 0, 60);
                 Assert.Equal("the offer", File.ReadAllText(Directory.GetFiles(destination, "offer.txt", SearchOption.AllDirectories)[0]));
+                // Ended, as the service tells the screen: the next restore is not refused.
+                AppFixture.WaitUntil(() => !ViewModelService.Instance.IsRestoreInProgress, 60);
             }
             finally
             {
