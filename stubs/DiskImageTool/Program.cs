@@ -3,10 +3,12 @@
 //   if=<input> [iflag=coe] of=<output> [oflag=coe] [bs=<block size>] [count=<blocks>]
 // A device \\.\X: (or \\?\X:, X:) is the Windows drive X this machine stands in for: the disk
 // image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes); a volume device
-// \\.\Volume{id} is the drive whose volume id stubs/WmiStandIn gives (MSFT_Volume). Other names are
-// files. It copies count blocks of bs bytes (all when count is missing, and never past the end
-// of the input) from the start of the input to the start of the output; a device keeps its
-// size, a file is written anew. coe (continue on error) has nothing to do here. The exit code is
+// \\.\Volume{id} is the drive whose volume id stubs/WmiStandIn gives (MSFT_Volume); a disk
+// \\.\PHYSICALDRIVEn is the first drive of the disk the setting WINDOWS_DISK_n makes (stubs/WmiStandIn).
+// Other names are files. A disk restore comes as <image> <disk number> <disk type> <original
+// image>: the image is copied onto the disk. It copies count blocks of bs bytes (all when count
+// is missing, and never past the end of the input) from the start of the input to the start of
+// the output; a device keeps its size, a file is written anew. coe (continue on error) has nothing to do here. The exit code is
 // 0 when the copy is done, 1 on a wrong argument or a failed copy.
 using System;
 using System.Collections.Generic;
@@ -29,6 +31,11 @@ namespace DiskImageTool
                     int eq = arg.IndexOf('=');
                     if (eq > 0)
                         options[arg.Substring(0, eq)] = arg.Substring(eq + 1).Trim('"');
+                }
+                if (!options.ContainsKey("if") && args.Length > 1)
+                {
+                    options["if"] = args[0];
+                    options["of"] = @"\\.\PHYSICALDRIVE" + args[1];
                 }
                 bool outputIsDevice;
                 string input = Resolve(options["if"], out bool unused), output = Resolve(options["of"], out outputIsDevice);
@@ -65,6 +72,9 @@ namespace DiskImageTool
             Match drive = Regex.Match(name, @"^(?:\\\\[.?]\\)?([A-Za-z]):\\?$");
             // The volume device's backslashes as they come: Mono hands arguments on by shell rules.
             Match volume = Regex.Match(name, @"^[\\.?]*Volume(\{[0-9a-fA-F-]+\})\\?$");
+            Match disk = Regex.Match(name, @"^[\\.]*PHYSICALDRIVE(\d+)$", RegexOptions.IgnoreCase);
+            if (disk.Success)
+                return Resolve((Environment.GetEnvironmentVariable("WINDOWS_DISK_" + disk.Groups[1].Value) ?? "?").Substring(0, 1) + ":", out isDevice);
             if (volume.Success)
                 return VolumeImage(volume.Groups[1].Value, out isDevice);
             isDevice = drive.Success;

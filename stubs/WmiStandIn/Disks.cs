@@ -3,8 +3,9 @@
 // stubs/WindowsVolumes: drive X is the folder or the disk image file the setting names. They are
 // shown as the volumes of one fixed GPT disk (number 0): an EFI system partition without a drive
 // letter, then one basic data partition a drive in letter order; the drive C, or else the first,
-// is the boot volume. A drive's size is its image file's length or the size of its folder's
-// files; its file system NTFS when the image holds an NTFS boot sector, else that of the folder's
+// is the boot volume. A further disk n holds the drives whose letters the setting WINDOWS_DISK_n
+// names (such as "F"), one basic data partition each. A drive's size is its image file's length
+// or the size of its folder's files; its file system NTFS when the image holds an NTFS boot sector, else that of the folder's
 // mount. Root\cimv2's Win32_DiskDrive, Win32_DiskPartition and Win32_LogicalDisk (with their
 // associations) are answered through LocalMachineProvider; Root\Microsoft\Windows\Storage
 // (MSFT_Disk, MSFT_Partition, MSFT_Volume) and the BitLocker namespace (no volume encrypted) here.
@@ -56,6 +57,9 @@ namespace WmiStandIn
         {
             if (File.Exists(local))
             {
+                // An empty file (or a pipe) holds no boot sector.
+                if (new FileInfo(local).Length < 11)
+                    return "RAW";
                 var oem = new byte[8];
                 using (var stream = new FileStream(local, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
@@ -78,6 +82,11 @@ namespace WmiStandIn
             }
         }
 
+        /// <summary>The disk's number (0, or n of the WINDOWS_DISK_n that names the drive) and its drives.</summary>
+        private static int DiskOf(char letter) => Enumerable.Range(1, 9).FirstOrDefault(n => (Environment.GetEnvironmentVariable("WINDOWS_DISK_" + n) ?? string.Empty).IndexOf(letter) >= 0);
+
+        private static List<KeyValuePair<char, string>> DrivesOf(int disk) => Drives().Where(d => DiskOf(d.Key) == disk).ToList();
+
         private static ulong DiskSize => SystemPartitionSize + Drives().Aggregate(0UL, (total, d) => total + Size(d.Value));
 
         internal static IEnumerable<ManagementBaseObject> Instances(string className)
@@ -86,32 +95,36 @@ namespace WmiStandIn
             switch (className.ToLowerInvariant())
             {
                 case "win32_diskdrive":
-                    return new[] { WmiObjects.Create(@"root\cimv2", "Win32_DiskDrive", "DeviceID", @"\\.\PHYSICALDRIVE0", new Dictionary<string, object>
+                    return new[] { 0 }.Concat(Enumerable.Range(1, 9).Where(n => DrivesOf(n).Count > 0)).Select(n => WmiObjects.Create(@"root\cimv2", "Win32_DiskDrive", "DeviceID", @"\\.\PHYSICALDRIVE" + n, new Dictionary<string, object>
                     {
-                        { "Index", 0u }, { "MediaType", "Fixed hard disk media" }, { "Size", DiskSize }, { "BytesPerSector", 512u }
-                    }) };
+                        { "DeviceID", @"\\.\PHYSICALDRIVE" + n }, { "Index", (uint)n }, { "MediaType", "Fixed hard disk media" }, { "Size", n == 0 ? SystemPartitionSize + DrivesOf(0).Aggregate(0UL, (total, d) => total + Size(d.Value)) : DrivesOf(n).Aggregate(0UL, (total, d) => total + Size(d.Value)) }, { "BytesPerSector", 512u }
+                    })).ToList();
                 case "win32_diskpartition":
-                    var partitions = new List<ManagementBaseObject> { DiskPartition(0, "GPT: System", SystemPartitionSize, false) };
-                    for (int i = 0; i < drives.Count; i++)
+                    var partitions = new List<ManagementBaseObject> { DiskPartition(0, 0, "GPT: System", SystemPartitionSize, false) };
+                    foreach (int n in drives.Select(d => DiskOf(d.Key)).Distinct())
                     {
-                        partitions.Add(DiskPartition((uint)i + 1, "GPT: Basic Data", Size(drives[i].Value), drives[i].Key == BootLetter));
+                        List<KeyValuePair<char, string>> onDisk = DrivesOf(n);
+                        for (int i = 0; i < onDisk.Count; i++)
+                        {
+                            partitions.Add(DiskPartition((uint)n, (uint)(n == 0 ? i + 1 : i), "GPT: Basic Data", Size(onDisk[i].Value), onDisk[i].Key == BootLetter));
+                        }
                     }
                     return partitions;
                 case "win32_logicaldisk":
                     return drives.Select(d => WmiObjects.Create(@"root\cimv2", "Win32_LogicalDisk", "DeviceID", d.Key + ":", new Dictionary<string, object>
                     {
-                        { "Name", d.Key + ":" }, { "FileSystem", FileSystem(d.Value) }, { "Size", Size(d.Value) }
+                        { "DeviceID", d.Key + ":" }, { "Name", d.Key + ":" }, { "FileSystem", FileSystem(d.Value) }, { "Size", Size(d.Value) }
                     })).ToList();
                 default:
                     throw new ManagementException("Invalid class " + className);
             }
         }
 
-        private static ManagementObject DiskPartition(uint index, string type, ulong size, bool boot)
+        private static ManagementObject DiskPartition(uint disk, uint index, string type, ulong size, bool boot)
         {
-            return WmiObjects.Create(@"root\cimv2", "Win32_DiskPartition", "DeviceID", "Disk #0, Partition #" + index, new Dictionary<string, object>
+            return WmiObjects.Create(@"root\cimv2", "Win32_DiskPartition", "DeviceID", "Disk #" + disk + ", Partition #" + index, new Dictionary<string, object>
             {
-                { "DiskIndex", 0u }, { "Index", index }, { "Type", type }, { "PrimaryPartition", true }, { "Bootable", index == 0 }, { "BootPartition", index == 0 || boot }, { "Size", size }
+                { "DeviceID", "Disk #" + disk + ", Partition #" + index }, { "DiskIndex", disk }, { "Index", index }, { "Type", type }, { "PrimaryPartition", true }, { "Bootable", disk == 0 && index == 0 }, { "BootPartition", (disk == 0 && index == 0) || boot }, { "Size", size }
             });
         }
 
@@ -121,13 +134,13 @@ namespace WmiStandIn
             string relation = relationshipClass ?? string.Empty;
             if (relation.Equals("Win32_DiskDriveToDiskPartition", StringComparison.OrdinalIgnoreCase) && source.Path.ClassName.Equals("Win32_DiskDrive", StringComparison.OrdinalIgnoreCase))
             {
-                return Instances("Win32_DiskPartition");
+                return Instances("Win32_DiskPartition").Where(p => Convert.ToUInt32(p["DiskIndex"]) == Convert.ToUInt32(source["Index"]));
             }
             if (relation.Equals("Win32_LogicalDiskToPartition", StringComparison.OrdinalIgnoreCase) && source.Path.ClassName.Equals("Win32_DiskPartition", StringComparison.OrdinalIgnoreCase))
             {
-                int index = Convert.ToInt32(source["Index"]);
-                List<ManagementBaseObject> disks = Instances("Win32_LogicalDisk").ToList();
-                return index >= 1 && index <= disks.Count ? new[] { disks[index - 1] } : new ManagementBaseObject[0];
+                int disk = Convert.ToInt32(source["DiskIndex"]), index = Convert.ToInt32(source["Index"]) - (disk == 0 ? 1 : 0);
+                List<KeyValuePair<char, string>> onDisk = DrivesOf(disk);
+                return index >= 0 && index < onDisk.Count ? Instances("Win32_LogicalDisk").Where(l => (string)l["DeviceID"] == onDisk[index].Key + ":").ToList() : new List<ManagementBaseObject>();
             }
             return new ManagementBaseObject[0];
         }

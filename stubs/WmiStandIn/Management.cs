@@ -60,7 +60,7 @@ namespace WmiStandIn
 
         public ManagementBaseObject Get(string path) =>
             Instances(new ManagementPath(path).ClassName).FirstOrDefault(o => string.Equals((string)o["__PATH"], path, StringComparison.OrdinalIgnoreCase)
-                || string.Equals(new ManagementPath((string)o["__PATH"]).RelativePath, path, StringComparison.OrdinalIgnoreCase));
+                || string.Equals(new ManagementPath((string)o["__PATH"]).RelativePath, path.Replace('\'', '"'), StringComparison.OrdinalIgnoreCase));
 
         public IEnumerable<ManagementBaseObject> Related(ManagementObject source, string relatedClass, string relationshipClass) => MachineDisks.Related(source, relationshipClass);
 

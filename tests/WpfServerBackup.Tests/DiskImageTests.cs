@@ -63,5 +63,58 @@ namespace WpfServerBackup.Tests
                 File.Delete(tool);
             }
         }
+
+        /// <summary>
+        /// The disk restore screen (tab 4): the image of a disk (its Backup.ini and GPT table beside
+        /// it) overwrites the stand-in's second disk, whose one drive is F.
+        /// </summary>
+        [Fact]
+        public void A_disk_is_restored_from_its_image_through_the_service()
+        {
+            string work = Path.Combine(Path.GetTempPath(), "wpf-hdimg-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string folder = Path.Combine(work, "IDHDImage", "PC", "Disk_1"), drive = Path.Combine(work, "f.img");
+            byte[] image = Enumerable.Range(0, 4096).Select(i => (byte)(i * 7)).ToArray();
+            Directory.CreateDirectory(folder);
+            using (FileStream disk = File.Create(drive))
+                disk.SetLength(32 << 20);
+            File.WriteAllBytes(Path.Combine(folder, "Disk1.img"), image);
+            File.WriteAllBytes(Path.Combine(folder, "GPT.img"), new byte[512]);
+            File.WriteAllLines(Path.Combine(folder, "Backup.ini"), new[] { "[DiskBackup]", "BackupStatus=success", "DiskType=GPT", "IsSinglePartition=false", "GPT_BackupStatus=success", "GPT_Size=512 bytes", "DiskSize=4096 bytes" });
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", drive);
+            Environment.SetEnvironmentVariable("WINDOWS_DISK_1", "F");
+            string tool = Path.Combine(System.Windows.Forms.Application.StartupPath, "id_diskimage.exe");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_diskimage.exe"), tool, true);
+            try
+            {
+                host.SignInToService();
+                // The screen's views make the drive image tab's view model first, then this one.
+                _ = host.DriveImageRestore;
+                DriveImageRestoreVieModel restore = host.OnUi(() => new DriveImageRestoreVieModel(4));
+                host.OnUi(() => restore.LoadInitalizations());
+                Assert.Equal(new[] { "Disk 0", "Disk 1" }, restore.SystemImageItemSource.Select(d => d.DiskName));
+                host.OnUi(() =>
+                {
+                    // The screen reads the image's folder up to its last backslash.
+                    restore.SelectedImageFile = work + @"\IDHDImage\PC\Disk_1\Disk1.img";
+                    restore.SelectedSyatemImageRestoreRow = 1;
+                    restore.RestoreNowCommand.Execute(null);
+                });
+                Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
+                host.WaitFor(() => File.ReadAllBytes(drive).Take(image.Length).SequenceEqual(image));
+                // The result names the disk's drive F, which is ready: the summary tells of a GPT disk.
+                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 120);
+                string success = IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_RESTORE_SUCCESS_UEFI_MODE");
+                Assert.Equal(success, host.NextPopup(5));
+                // Every disk image screen made (the drive image one as well) answers the result.
+                while (host.Popups.TryTake(out string other, 3000))
+                    Assert.Equal(success, other);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", null);
+                Environment.SetEnvironmentVariable("WINDOWS_DISK_1", null);
+                File.Delete(tool);
+            }
+        }
     }
 }

@@ -79,7 +79,16 @@ namespace GarviNix.BackupRestore
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
                 if (success)
                     Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 100);
-                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? (opType == OpType.Restore ? fields[3] + "\n" + fields[4] : string.Empty) : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
+                if (opType == OpType.RestoreHDD)
+                {
+                    // The disk restore's summary reads how it went from diskrestore.ini.
+                    objUtil.WriteUserProfile(common, "diskrestore.ini", "DiskRestore", "SystemPartitionType", fields[5]);
+                    objUtil.WriteUserProfile(common, "diskrestore.ini", "DiskRestore", "SystemImageBackup", fields[7]);
+                    objUtil.WriteUserProfile(common, "diskrestore.ini", "DiskRestore", "RestoreStatus", success ? "success" : "failure");
+                }
+                // A restore's result names the image and the drive restored (a disk's first drive).
+                string restored = opType == OpType.RestoreHDD ? new BriveDor.DiskImageBackup.RestoreUtil(username, profilename).GetVolumesOfDisk(fields[4]).FirstOrDefault() : fields[4];
+                TCPIP.Instance.SendMessage(new BackupRestoreResult(success, success ? (restore ? fields[3] + "\n" + restored : string.Empty) : operation + " failed with code " + exitCode, sessionFile, opType.ToString(), false, false, username) { ProfileName = profilename });
                 return success;
             }
             catch (Exception ex)

@@ -820,8 +820,7 @@ namespace BriveDor.ViewModels.ServerBackup
                         return bReturn;
                     }
 
-                    string windowsFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.System);
-                    string OSdrive = Path.GetPathRoot(windowsFolderPath).Substring(0, 2);
+                    string OSdrive = GetOSDrive(); // off Windows (no system folder): ""
                     string OS_PartitionIndex = restoreUtil.GetDrivePartitionIndex(OSdrive);
 
                     if (backedupDrieName[1] == OS_PartitionIndex)
@@ -1229,7 +1228,7 @@ namespace BriveDor.ViewModels.ServerBackup
                                             else
                                             {
                                                 string selectedDiskPath = data[1].TrimEnd('\r', '\n');
-                                                DriveInfo dI = new DriveInfo(selectedDiskPath);
+                                                Volume dI = new Volume(selectedDiskPath);
                                                 if (dI.IsReady)
                                                 {
                                                     if (AppProfileUser == Util.StripSpecialChars(globalObj.sprofilename))
