@@ -4,12 +4,13 @@
 // A device \\.\X: (or \\?\X:, X:) is the Windows drive X this machine stands in for: the disk
 // image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes); a volume device
 // \\.\Volume{id} is the drive whose volume id stubs/WmiStandIn gives (MSFT_Volume); a disk
-// \\.\PHYSICALDRIVEn is the first drive of the disk the setting WINDOWS_DISK_n makes (stubs/WmiStandIn).
-// Other names are files. A disk restore comes as <image> <disk number> <disk type> <original
-// image>: the image is copied onto the disk. It copies count blocks of bs bytes (all when count
-// is missing, and never past the end of the input) from the start of the input to the start of
-// the output; a device keeps its size, a file is written anew. coe (continue on error) has nothing to do here. The exit code is
-// 0 when the copy is done, 1 on a wrong argument or a failed copy.
+// \\.\PHYSICALDRIVEn is the first drive of the disk n that the setting WINDOWS_DISK_n makes
+// (stubs/WmiStandIn). Other names are files. A disk restore comes as <image> <disk number>
+// <disk type> <original image>: the image is copied onto the disk. It copies count blocks of bs
+// bytes (all when count is missing, and never past the end of the input) from the start of the
+// input to the start of the output; a device keeps its size, a file is written anew. coe
+// (continue on error) has nothing to do here. The exit code is 0 when the copy is done, 1 on a
+// wrong argument or a failed copy.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,12 +3,13 @@
 // stubs/WindowsVolumes: drive X is the folder or the disk image file the setting names. They are
 // shown as the volumes of one fixed GPT disk (number 0): an EFI system partition without a drive
 // letter, then one basic data partition a drive in letter order; the drive C, or else the first,
-// is the boot volume. A further disk n holds the drives whose letters the setting WINDOWS_DISK_n
-// names (such as "F"), one basic data partition each. A drive's size is its image file's length
-// or the size of its folder's files; its file system NTFS when the image holds an NTFS boot sector, else that of the folder's
-// mount. Root\cimv2's Win32_DiskDrive, Win32_DiskPartition and Win32_LogicalDisk (with their
-// associations) are answered through LocalMachineProvider; Root\Microsoft\Windows\Storage
-// (MSFT_Disk, MSFT_Partition, MSFT_Volume) and the BitLocker namespace (no volume encrypted) here.
+// is the boot volume. A further disk n (in root\cimv2 only) holds the drives whose letters the
+// setting WINDOWS_DISK_n names (such as "F"), one basic data partition each. A drive's size is
+// its image file's length or the size of its folder's files; its file system NTFS when the image
+// holds an NTFS boot sector, else that of the folder's mount. Root\cimv2's Win32_DiskDrive, Win32_DiskPartition and
+// Win32_LogicalDisk (with their associations) are answered through LocalMachineProvider;
+// Root\Microsoft\Windows\Storage (MSFT_Disk, MSFT_Partition, MSFT_Volume) and the BitLocker
+// namespace (no volume encrypted) here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,9 +58,6 @@ namespace WmiStandIn
         {
             if (File.Exists(local))
             {
-                // An empty file (or a pipe) holds no boot sector.
-                if (new FileInfo(local).Length < 11)
-                    return "RAW";
                 var oem = new byte[8];
                 using (var stream = new FileStream(local, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {

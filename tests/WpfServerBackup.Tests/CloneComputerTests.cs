@@ -76,11 +76,9 @@ namespace WpfServerBackup.Tests
                 });
                 Assert.True(host.OnUi(() => clone.IsRestoreDriveImageTab && clone.IsDiskCloneTabVisible));
 
-                // The tool reads the pipe's end and the run ends (the service's result reaches the
-                // screens behind its relay to the remote-management server, unreachable here: in a
-                // whole run of the suites that took over two minutes).
+                // The tool reads the pipe's end and the run ends.
                 Assert.True(opened.Value.Wait(30000));
-                host.WaitFor(() => !restore.IsProgressGridVisible, 600);
+                host.WaitFor(() => !restore.IsProgressGridVisible);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
             }
             finally

@@ -51,11 +51,11 @@ namespace WpfServerBackup.Tests
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
                 // The service's result reaches the screen, which ends its run and tells of it by the
-                // destination the result names; the service's reports showed as the screen's progress.
-                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 120);
+                // destination the result names; the service's report at the start showed as the screen's progress.
+                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
                 BriveDor.ViewModels.RestoreProgressViewModel progress = BriveDor.ViewModels.RestoreProgressViewModel.Instance;
-                Assert.Equal(new[] { "Drive image", "100%", Path.Combine(folder, "E.img") + "  >  E:\\" }, new[] { progress.ProgressTitle, progress.ProgressPercentage, progress.FileInProgress });
+                Assert.Equal(new[] { "Drive image", "0%", Path.Combine(folder, "E.img") + "  >  E:\\" }, new[] { progress.ProgressTitle, progress.ProgressPercentage, progress.FileInProgress });
             }
             finally
             {
@@ -102,7 +102,7 @@ namespace WpfServerBackup.Tests
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).Take(image.Length).SequenceEqual(image));
                 // The result names the disk's drive F, which is ready: the summary tells of a GPT disk.
-                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress, 120);
+                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
                 string success = IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_RESTORE_SUCCESS_UEFI_MODE");
                 Assert.Equal(success, host.NextPopup(5));
                 // Every disk image screen made (the drive image one as well) answers the result.

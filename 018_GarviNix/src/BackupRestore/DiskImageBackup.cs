@@ -15,7 +15,9 @@ namespace GarviNix.BackupRestore
     /// one field per line: operation, image tool, tool arguments, image path, disk number, disk
     /// type, original image path, system-image flag, disk label or device id. When the arguments
     /// are empty the tool gets the image path, disk number, disk type and original image path.
-    /// The programs' disk image screens get its progress (at the start and the end) and its result.
+    /// The programs' disk image screens get its progress when it starts, and its result. (No report
+    /// follows the tool's end: the screens take each message from the service on a pool thread of
+    /// its own, and a report handled after the result would show the ended job's progress again.)
     /// </summary>
     public class DiskImageBackup
     {
@@ -77,8 +79,6 @@ namespace GarviNix.BackupRestore
                 bool success = exitCode == 0;
                 objUtil.Write_Log(sessionLog, operation + (success ? " completed." : " failed with code " + exitCode + "."), success ? 1 : 2);
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
-                if (success)
-                    Report(opType, username, profilename, restore, restore ? fields[3] : fields[8], restore ? fields[4] : fields[3], 100);
                 if (opType == OpType.RestoreHDD)
                 {
                     // The disk restore's summary reads how it went from diskrestore.ini.
