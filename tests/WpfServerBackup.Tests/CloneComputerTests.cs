@@ -76,9 +76,9 @@ namespace WpfServerBackup.Tests
                 });
                 Assert.True(host.OnUi(() => clone.IsRestoreDriveImageTab && clone.IsDiskCloneTabVisible));
 
-                // The tool reads the pipe's end and the run ends.
+                // The tool reads the pipe's end and the run ends (the restore flag: see DiskImageTests).
                 Assert.True(opened.Value.Wait(30000));
-                host.WaitFor(() => !restore.IsProgressGridVisible);
+                host.WaitFor(() => !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
             }
             finally

@@ -51,11 +51,15 @@ namespace WpfServerBackup.Tests
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).SequenceEqual(image));
                 // The service's result reaches the screen, which ends its run and tells of it by the
-                // destination the result names; the service's report at the start showed as the screen's progress.
-                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
+                // destination the result names. (The screens take each message of the service on a
+                // pool thread of its own: its report may be taken after its result, and shows the
+                // progress grid again; the run's end is the restore flag, which only the result clears.)
+                host.WaitFor(() => !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("DISKIMG_RST_SUCCESS"), host.NextPopup(5));
+                // The service's report at the start shows as the screen's progress.
                 BriveDor.ViewModels.RestoreProgressViewModel progress = BriveDor.ViewModels.RestoreProgressViewModel.Instance;
-                Assert.Equal(new[] { "Drive image", "0%", Path.Combine(folder, "E.img") + "  >  E:\\" }, new[] { progress.ProgressTitle, progress.ProgressPercentage, progress.FileInProgress });
+                host.WaitFor(() => progress.FileInProgress == Path.Combine(folder, "E.img") + "  >  E:\\");
+                Assert.Equal(new[] { "Drive image", "0%" }, new[] { progress.ProgressTitle, progress.ProgressPercentage });
             }
             finally
             {
@@ -102,7 +106,7 @@ namespace WpfServerBackup.Tests
                 Assert.Equal(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("MSG_DISKIMG_OVERWRITE_CNFRM"), host.NextPopup());
                 host.WaitFor(() => File.ReadAllBytes(drive).Take(image.Length).SequenceEqual(image));
                 // The result names the disk's drive F, which is ready: the summary tells of a GPT disk.
-                host.WaitFor(() => !restore.IsProgressGridVisible && !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
+                host.WaitFor(() => !BriveDor.ViewModels.ViewModelServices.ViewModelService.Instance.IsRestoreInProgress);
                 string success = IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_RESTORE_SUCCESS_UEFI_MODE");
                 Assert.Equal(success, host.NextPopup(5));
                 // Every disk image screen made (the drive image one as well) answers the result.

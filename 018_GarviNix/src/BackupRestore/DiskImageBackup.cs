@@ -82,9 +82,9 @@ namespace GarviNix.BackupRestore
                 if (opType == OpType.RestoreHDD)
                 {
                     // The disk restore's summary reads how it went from diskrestore.ini.
-                    objUtil.WriteUserProfile(common, "diskrestore.ini", "DiskRestore", "SystemPartitionType", fields[5]);
-                    objUtil.WriteUserProfile(common, "diskrestore.ini", "DiskRestore", "SystemImageBackup", fields[7]);
-                    objUtil.WriteUserProfile(common, "diskrestore.ini", "DiskRestore", "RestoreStatus", success ? "success" : "failure");
+                    objUtil.WriteUserProfile(common, Constants.DiskRestoreIniFileName, "DiskRestore", "SystemPartitionType", fields[5]);
+                    objUtil.WriteUserProfile(common, Constants.DiskRestoreIniFileName, "DiskRestore", "SystemImageBackup", fields[7]);
+                    objUtil.WriteUserProfile(common, Constants.DiskRestoreIniFileName, "DiskRestore", "RestoreStatus", success ? "success" : "failure");
                 }
                 // A restore's result names the image and the drive restored (a disk's first drive).
                 string restored = opType == OpType.RestoreHDD ? new BriveDor.DiskImageBackup.RestoreUtil(username, profilename).GetVolumesOfDisk(fields[4]).FirstOrDefault() : fields[4];
