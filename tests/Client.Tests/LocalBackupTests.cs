@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Backup.Controls;
+using Client.Forms;
+using Client.Utility;
+using GarviNix.Utility;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// A local backup to a drive (issue 9, job 3) from the local panel, with the drive `/` saved
+    /// as the panel saves a chosen one (under Mono none can be chosen in the window: see README).
+    /// </summary>
+    [Collection("Client")]
+    public class LocalBackupTests : IDisposable
+    {
+        private readonly ClientFixture client;
+        private readonly string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        // The drive `/` as the panel's path has it ("<letter>:").
+        private const string Drive = "/:";
+
+        public LocalBackupTests(ClientFixture client)
+        {
+            this.client = client;
+            client.SetCommon("UserName", string.Empty);
+            client.SetCommon("Loggedin", "0");
+            UserDetails.GetUserDetailsObj().bLogedin = false;
+            Directory.CreateDirectory(data + "/docs/sub");
+            File.WriteAllText(data + "/docs/a.txt", "first file");
+            File.WriteAllText(data + "/docs/sub/b.txt", new string('b', 300000));
+        }
+
+        public void Dispose()
+        {
+            FileJobsTests.StopAnswering();
+        }
+
+        [Fact]
+        public void Back_up_now_on_the_local_panel_copies_the_set_to_the_saved_drive()
+        {
+            string user = client.NewAccount();
+            try
+            {
+                using (Main_UI window = client.OpenWindow(string.Empty))
+                {
+                    FirstSignInTests.SignIn(window, user);
+                    BackupCntrl local = ClientFixture.Field<BackupCntrl>(window, "LocalBackupControl");
+                    // The drive as the panel keeps a chosen one: its setter saves PortableDrive,
+                    // PortableNameAndType and PortableType, as after the Change button's drive list.
+                    local.SelectedDrive = new DriveDetails("Local Disk [/]", Drive, DriveConnectionType.Fixed);
+                    Assert.Equal("/", client.Common("PortableDrive"));
+                    // The write check before the backup looks at the drive's product folder.
+                    Directory.CreateDirectory(Drive + "/" + UserDetails.strPortablePath);
+                    client.Settings.WriteBackupSetContent(ClientFixture.Field<string>(window, "LOCALBKPSET_NAME"), user, new[] { data + "/docs" });
+                    List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+                    local.GetType().GetMethod("cstbtnBackupNow_Click", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(local, new object[] { local, EventArgs.Empty });
+                    bool shot = false;
+                    Assert.True(ClientFixture.Pump(() =>
+                    {
+                        shot = shot || FileJobsTests.Shot(() => said.Count > 0);
+                        return said.Any(text => text.Contains("MSG_BACKUP_COMPLETED"));
+                    }, 120), "backup end: " + string.Join(" | ", said));
+                }
+                // The set under <drive>/<product>Local/<user>/<computer>/, at its own path.
+                string[] files = Directory.GetFiles(Drive, "*.txt", SearchOption.AllDirectories);
+                string a = Assert.Single(files, f => f.EndsWith(data + "/docs/a.txt"));
+                Assert.Contains("Local/" + user + "/", a);
+                Assert.Equal("first file", File.ReadAllText(a));
+                Assert.Equal(300000, new FileInfo(Assert.Single(files, f => f.EndsWith(data + "/docs/sub/b.txt"))).Length);
+            }
+            finally
+            {
+                if (Directory.Exists(Drive))
+                    Directory.Delete(Drive, true);
+            }
+        }
+    }
+}
