@@ -49,7 +49,9 @@ namespace Client.Tests
                 using (Main_UI window = client.OpenWindow(string.Empty))
                 {
                     FirstSignInTests.SignIn(window, user);
+                    ClientFixture.Field<RadioButton>(window, "rdbLocalBackup").Checked = true;
                     BackupCntrl local = ClientFixture.Field<BackupCntrl>(window, "LocalBackupControl");
+                    Assert.True(local.Visible, "local panel");
                     // The drive as the panel keeps a chosen one: its setter saves PortableDrive,
                     // PortableNameAndType and PortableType, as after the Change button's drive list.
                     local.SelectedDrive = new DriveDetails("Local Disk [/]", Drive, DriveConnectionType.Fixed);
@@ -76,8 +78,10 @@ namespace Client.Tests
             }
             finally
             {
-                if (Directory.Exists(Drive))
-                    Directory.Delete(Drive, true);
+                // The drive's folder, and the device table the setter writes for the drive `/`.
+                foreach (string made in new[] { Drive, "/" + ClientFixture.DataFolder + "Local" })
+                    if (Directory.Exists(made))
+                        Directory.Delete(made, true);
             }
         }
     }
