@@ -304,14 +304,18 @@ namespace AgentDynamicSetup
             {
                 try
                 {
-                    Bitmap trayIconBitmap = new Bitmap(Image.FromStream(wc.OpenRead(customerInformation.IntegratorrTrayIconBlobAddress)));
-                    ApplicationTrayIcon = Icon.FromHandle(trayIconBitmap.GetHicon());
+                    using (Stream stream = wc.OpenRead(customerInformation.IntegratorrTrayIconBlobAddress))
+                    {
+                        Bitmap trayIconBitmap = new Bitmap(Image.FromStream(stream));
+                        ApplicationTrayIcon = Icon.FromHandle(trayIconBitmap.GetHicon());
+                    }
                 }
                 catch { }
 
                 try
                 {
-                    ApplicationLogoImage = Image.FromStream(wc.OpenRead(customerInformation.AccountHeaderLogo));
+                    using (Stream stream = wc.OpenRead(customerInformation.AccountHeaderLogo))
+                        ApplicationLogoImage = new Bitmap(Image.FromStream(stream));
                 }
                 catch { }
             }

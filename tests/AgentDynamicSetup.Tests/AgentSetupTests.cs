@@ -37,6 +37,8 @@ namespace AgentDynamicSetup.Tests
             SetBrandingColour("#2E6DA4");
             using (var logo = new Bitmap(120, 40))
                 logo.Save(Path.Combine(Root, "data", "branding", "logo.png"));
+            using (var icon = new Bitmap(16, 16))
+                icon.Save(Path.Combine(Root, "data", "branding", "icon.png"));
             File.WriteAllLines(Path.Combine(Root, "data", "customers.txt"), new[]
             {
                 Environment.UserName + "\tright-pass\t2001\tBeta Corp",
