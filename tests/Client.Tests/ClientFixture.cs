@@ -120,8 +120,8 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// The main window as the program opens it (Client.Program: the argument and the
-        /// one-per-profile mutex), shown, with nobody signed in unless the profile says so.
+        /// The main window as the program opens it (Client.Program: the file writer pipe, the
+        /// argument and the one-per-profile mutex), shown, with nobody signed in unless the profile says so.
         /// </summary>
         public Main_UI OpenWindow(string argument)
         {
@@ -150,6 +150,7 @@ namespace Client.Tests
                 };
                 unanswered.Start();
             }
+            GarviNix.NamedPipes.FileWriterPipeClient.Instance.Initialize(Util.GetCurrentProfilename());
             Main_UI window = new Main_UI(argument, new Mutex(false));
             // A program has one window: a closed one's service probes, its disk image form and
             // their handlers on the one link to the service go with it (a handler of a closed

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
@@ -50,10 +52,17 @@ namespace Client.Tests
             }
         }
 
+        private static int PipeConnections()
+        {
+            string trace = (Util.GetAppDataPath() + "LANRONOR\\PipeTrace.txt").Replace('\\', '/');
+            return File.Exists(trace) ? File.ReadAllLines(trace).Count(line => line.Contains("client connected")) : 0;
+        }
+
         [Fact]
         public void Signing_in_with_email_and_password_shows_the_account_and_the_settings_tab_asked_for()
         {
             string user = client.NewAccount();
+            int pipeConnections = PipeConnections();
             using (Main_UI window = client.OpenWindow("settings"))
             {
                 SignIn(window.frmLogin, user, ClientFixture.Password);
@@ -68,6 +77,9 @@ namespace Client.Tests
                 string stored = string.Empty;
                 client.Settings.Read_File(client.CommonFolder + user + "\\", user + ".txt", ref stored);
                 Assert.Equal(ClientFixture.Password, Util.DecryptPwd(stored));
+                // The account's new folders' grant requests went to the service through the file
+                // writer pipe (which takes them from the product's programs only, not this host).
+                Assert.True(PipeConnections() > pipeConnections, "the sign-in's grant requests reach the file writer pipe");
             }
         }
 

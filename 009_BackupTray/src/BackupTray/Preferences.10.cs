@@ -224,6 +224,7 @@ namespace BackupTray
 
                 strFontName = GarviNix.Utility.Util.GetSysFont();
                 GarviNix.Utility.Util.SetCurrentProfileUser(GarviNix.Utility.Util.GetCurrentProfilename());
+                GarviNix.NamedPipes.FileWriterPipeClient.Instance.Initialize(GarviNix.Utility.Util.GetCurrentProfilename());
                 
                 // An empty system font name ends the program before any window or mutex is made.
                 if (strFontName.Trim() == "")

@@ -28,6 +28,7 @@ namespace Client
 
                 strFontName = GarviNix.Utility.Util.GetSysFont();
                 GarviNix.Utility.Util.SetCurrentProfileUser(GarviNix.Utility.Util.GetCurrentProfilename());
+                GarviNix.NamedPipes.FileWriterPipeClient.Instance.Initialize(GarviNix.Utility.Util.GetCurrentProfilename());
                 if (strFontName.Trim() == "")
                 {
                     strFontName = "Arial";

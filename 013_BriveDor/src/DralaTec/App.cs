@@ -28,6 +28,7 @@ namespace DralaTec
         Current.Shutdown();
       App.CommandLineArgs = e.Args;
       GarviNix.AppResource.ResourceDictionary.Resources.LoadResources(1);
+      GarviNix.NamedPipes.FileWriterPipeClient.Instance.Initialize(Util.GetCurrentProfilename());
       string currentCulture = ViewModelService.Instance.CurrentCulture;
       if (string.IsNullOrEmpty(currentCulture))
         Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");

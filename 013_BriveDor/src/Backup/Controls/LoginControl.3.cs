@@ -384,6 +384,15 @@ namespace Backup.Controls
 
                 strPvtUserName = sUserName;
 
+                // As the WPF sign-in (LoginBase.GrantPermissions): the account's folders that this
+                // user can't write get a grant request to the service through the file writer pipe.
+                foreach (string folder in new[] { "LDBNEW", "IDSyncData", "ContextMenu" })
+                {
+                    string path = GlobalOp.sAppPath + IBCOMMON + "\\" + sUserName + "\\" + folder;
+                    if (!Util.HasWritePermission(path))
+                        GarviNix.NamedPipes.FileWriterPipeClient.Instance.Send(new GarviNix.NamedPipes.FileWriterMessage { Command = GarviNix.NamedPipes.FileWriterCommand.GrantPermission, FolderPath = path }, true);
+                }
+
                 string sLoginTry = string.Empty;
                 int iLoginTry = 0;
                 objUtil.ReadUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\",
