@@ -32,6 +32,8 @@ namespace BrimeRel
         {
             if (args.Length > 0 && string.Equals(args[0], "/console", StringComparison.OrdinalIgnoreCase))
             {
+                // Ctrl+C in the console stops the service, as the service control manager does.
+                Console.CancelKeyPress += (sender, e) => Stop();
                 Start();
                 Console.WriteLine(ResourceDictionary.Resources.GetResource("ServiceDisplayName") + " started");
                 Thread.Sleep(Timeout.Infinite);

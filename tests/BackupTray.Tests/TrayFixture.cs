@@ -40,8 +40,8 @@ namespace BackupTray.Tests
         public readonly Util Settings;
         public readonly int CloudPort;
         public Preferences Tray { get; private set; }
-        public readonly Observer Client;
-        private readonly Process service;
+        public Observer Client { get; private set; }
+        private Process service;
         private readonly Thread window;
         private readonly string overrideFile;
         private readonly string previousUser = string.Empty, previousLoggedIn = string.Empty;
@@ -73,11 +73,11 @@ namespace BackupTray.Tests
             Settings.WriteFile(UserFolder, User + ".txt", Util.EncryptPwd(Password), Encoding.Unicode);
             Account("KEYSTATUS", "SET");
             Account("KEYTYPE", "DEFAULT");
+            // Remote management off (its server is not reachable here; the service's start would
+            // wait on it).
+            Account("RemoteManage", "0");
 
-            service = StartProgram("BriveDorService.exe", "/console");
-            string line;
-            while ((line = service.StandardOutput.ReadLine()) != null && !line.EndsWith(" started")) { }
-            Client = new Observer(int.Parse(Settings.ReadPortFromIni()), User);
+            StartService();
 
             // The tray's program start ("min", as the system starts it) on a window thread of this
             // process; it becomes the process's program, as in its own process.
@@ -153,6 +153,35 @@ namespace BackupTray.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// The service as a user runs it in a terminal (script gives its console one, where Ctrl+C
+        /// stops it), and the program standing for the main window connected to it.
+        /// </summary>
+        public void StartService()
+        {
+            ProcessStartInfo info = new ProcessStartInfo("script", "-qfc \"mono BriveDorService.exe /console\" /dev/null")
+            {
+                WorkingDirectory = BinPath,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            service = Process.Start(info);
+            string line;
+            while ((line = service.StandardOutput.ReadLine()) != null && !line.EndsWith(" started")) { }
+            Client = new Observer(int.Parse(Settings.ReadPortFromIni()), User);
+        }
+
+        /// <summary>Ctrl+C in the service's console.</summary>
+        public void StopService()
+        {
+            service.StandardInput.Write("\u0003");
+            service.StandardInput.Flush();
+            Assert.True(service.WaitForExit(60000), "the service stops");
+            Client.Dispose();
         }
 
         /// <summary>A program beside the tests, under Mono, on the display.</summary>

@@ -472,20 +472,22 @@ namespace BackupTray.Tests
             Assert.Equal("<<" + other, f.Common("NotifyUsers"));
             f.Common("NotifyUsers", string.Empty);
 
-            // The service stopped: running jobs are told to stop.
+            // The service stops (Ctrl+C in its console): the tray hears it and tells the running
+            // jobs to stop; it connects again once the service runs again.
             string[] terms = { TrayFixture.R("scheduletermfile"), "backup_term_" + f.User + ".txt", "Localbackup_term_" + f.User + ".txt", "restore_term_" + f.User + ".txt" };
             foreach (string term in terms)
                 File.Delete(f.DataFile(term));
+            f.StopService();
             try
             {
-                f.Run("Instance_ServerStopped", null, EventArgs.Empty);
-                Assert.True(f.Field<bool>("ServiceStopped"));
+                Assert.True(TrayFixture.WaitUntil(() => f.Field<bool>("ServiceStopped") && terms.All(term => File.Exists(f.DataFile(term))), 30), "the tray's clean-up runs");
                 foreach (string term in terms)
                     Assert.Equal("3", Read(term));
             }
             finally
             {
-                f.UI(() => f.SetField("ServiceStopped", false));
+                f.StartService();
+                Assert.True(TrayFixture.WaitUntil(() => !f.Field<bool>("ServiceStopped"), 60), "the tray connects again");
             }
         }
 

@@ -539,6 +539,8 @@ namespace GarviNix.TCP
         {
             if (_running)
             {
+                // Each program hears that the service stops (its TCPClient raises ServerStopped).
+                SendMessage((from lst in _clientsDictionary from item in lst.Value select item).ToList(), new TCPCommand(Commands.ServiceStopped, string.Empty));
                 _tcpListener.Stop();
                 _tcpListener = null;
                 _running = false;
