@@ -74,6 +74,10 @@ namespace GarviNix
             // expected to end with a backslash.
             this.util.ReadUserProfile(this.localPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref username);
             this.util.ReadUserProfile(this.localPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "AppProfileUser", ref profile);
+            // The sets are the profile's, named as the programs name them ("Default BackupSet_<profile>").
+            DEFAULT_BACKUPSET += "_" + Util.StripSpecialChars(profile);
+            LOCAL_BACKUPSET += "_" + Util.StripSpecialChars(profile);
+            MAPPEDDRIVE_BACKUPSET += "_" + Util.StripSpecialChars(profile);
             // Writes IsMSP = 1 into the shared ini as a side effect of constructing this class,
             // before any method is called.
             this.util.WriteUserProfile(this.localPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "IsMSP", "1");

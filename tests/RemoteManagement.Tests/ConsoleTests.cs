@@ -57,6 +57,28 @@ namespace RemoteManagement.Tests
         }
 
         [Fact]
+        public void TheConsoleListsTheDefaultSetsFoldersAndItsPushChangesThem()
+        {
+            // The account's default set as the client makes it: "Default BackupSet_<profile>".
+            string set = "Default BackupSet_" + Util.StripSpecialChars(remote.Profile);
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            string documents = Path.Combine(home, "Documents");
+            remote.Settings.WriteBackupSetXML(set, remote.User, BackupSetType.BACKUP);
+            remote.Settings.WriteBackupSetContent(set, remote.User, new[] { home });
+            RemoteManageServer.Session link = remote.Session();
+
+            link.Send("getdefaultbkpset", new Dictionary<string, object>(), "browser2");
+            Dictionary<string, object> answer = link.WaitFor(f => (string)f["channel"] == "getdefaultbkpset", 20);
+            Assert.NotNull(answer);
+            Assert.Equal(new[] { home }, ((System.Collections.IEnumerable)Content(answer)).Cast<Dictionary<string, object>>().Select(item => (string)item["path"]));
+
+            // The console's default-set push is what the client backs up next.
+            link.Send("defaultbackupset", new[] { new Dictionary<string, object> { { "path", documents }, { "chk", "1" } } }, null);
+            List<string> items = new List<string>();
+            Assert.True(RemoteFixture.Eventually(() => remote.Settings.ReadBackupSetContent(set, remote.User, ref items) && items.SequenceEqual(new[] { documents }), 20));
+        }
+
+        [Fact]
         public void TheConsolesSettingsGoToTheLocalConfiguration()
         {
             RemoteManageServer.Session link = remote.Session();

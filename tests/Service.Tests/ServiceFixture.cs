@@ -29,6 +29,8 @@ namespace Service.Tests
         public string AppPath { get { return Util.GetLocalPath(); } }
         public readonly string ExePath = Application.StartupPath;
         public readonly string User;
+        /// <summary>The profile the programs run in, as the main window records it.</summary>
+        public readonly string Profile = Util.StripSpecialChars(Util.GetCurrentProfilename());
         public readonly Util Settings;
         private readonly string overrideFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ResourceDictionary.Resources.OVERRIDE_FILE);
 
@@ -92,6 +94,7 @@ namespace Service.Tests
         {
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", user);
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "Loggedin", loggedIn);
+            Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "AppProfileUser", Profile);
             Settings.WriteFile(UserFolder(user), user + ".txt", Util.EncryptPwd(password), Encoding.Unicode);
         }
 

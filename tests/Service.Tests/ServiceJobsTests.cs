@@ -127,7 +127,7 @@ namespace Service.Tests
                 Assert.Equal("1", service.Common("Loggedin"));
 
                 List<string> items = new List<string>();
-                service.Settings.GetBackupSetContent("Default BackupSet", user, ref items);
+                service.Settings.GetBackupSetContent("Default BackupSet_" + service.Profile, user, ref items);
                 Assert.Equal(new[] { Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile)) }, items);
 
                 SchBackup schedules = new SchBackup(service.AppPath, service.ExePath);
@@ -135,7 +135,7 @@ namespace Service.Tests
                 int count = 0;
                 schedules.LoadSchData(ref first, true, false, false, ref count);
                 GlobalType.Scheduledval daily = schedules.m_schlist.Single(record => record.username == user);
-                Assert.Equal("Default BackupSet", daily.BackupsetName);
+                Assert.Equal("Default BackupSet_" + service.Profile, daily.BackupsetName);
                 Assert.Equal("1234567", daily.ScheduledForDay);
             }
             finally

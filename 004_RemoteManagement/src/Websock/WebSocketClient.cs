@@ -536,18 +536,20 @@ namespace RemoteManagement.Websock
                         || ctype == ChannelType.localbackupset
                         || ctype == ChannelType.mappeddrivebackupset)
                     {
+                        // The profile's set of that kind, named as the programs name it
+                        // ("Default BackupSet_<profile>").
                         string backupsetname = string.Empty;
                         if (ctype == ChannelType.defaultbackupset)
                         {
-                            backupsetname = "Default BackupSet";
+                            backupsetname = "Default BackupSet_" + Util.StripSpecialChars(Profilename);
                         }
                         else if (ctype == ChannelType.localbackupset)
                         {
-                            backupsetname = "LocalBackupSet";
+                            backupsetname = "LocalBackupSet_" + Util.StripSpecialChars(Profilename);
                         }
                         else
                         {
-                            backupsetname = "MappedDriveBackupSet_Online";
+                            backupsetname = "MappedDriveBackupSet_Online_" + Util.StripSpecialChars(Profilename);
                         }
                         if (string.IsNullOrEmpty(backupsetname))
                         {
