@@ -52,6 +52,9 @@ namespace GarviNix.MFTEnumeration
         /// </summary>
         private void Watch()
         {
+            // The sets' dictionary is locked as its other readers lock it, against a refresh that
+            // rebuilds it meanwhile.
+            lock (CDPBkpsetUtil.Instance.dictProfileUserAccountBkupSet)
             lock (_watchers)
             {
                 foreach (FileSystemWatcher watcher in _watchers)

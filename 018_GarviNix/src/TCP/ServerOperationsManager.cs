@@ -52,11 +52,11 @@ namespace GarviNix.TCP
         /// </summary>
         private ServerOperationsManager()
         {
+            _objUtil = new Utility.Util(Utility.Util.GetLocalPath(), Application.StartupPath);
             //Subscribe the file enumeration events
             SubscribeBackupSetEnumEvents();
 
             deleteRunningInfo = new Dictionary<string, bool>();
-            _objUtil = new Utility.Util(Utility.Util.GetLocalPath(), Application.StartupPath);
             //Dictionary for keeping track of running backup objects by username/profilename/operation combination
             backupObjects = new Dictionary<Tuple<string, string, string>, BackupRestore.Backup>();
             IBCOMMON = ResourceDictionary.Resources.GetResource("IBCOMMON");
