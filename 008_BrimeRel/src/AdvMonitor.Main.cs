@@ -214,6 +214,8 @@ namespace BrimeRel
                 objUtil.Write_Trace("AdvMonitor.StartSQLBackup: " + source + " (" + sDbVersion + ") " + databases.Count + " database(s) to " + backupPath);
                 if (databases.Count == 0)
                     return false;
+                // A stop of an earlier run ("3") must not end this one.
+                objUtil.WriteintoUTF8file(strLocalPath, termfile, "0", true);
                 Util.CreateDirStructure(backupPath.TrimEnd('\\') + "\\");
                 SQLWrapperdll.SQLDetails sql = new SQLWrapperdll.SQLDetails();
                 bool allDone = true;
@@ -443,8 +445,7 @@ namespace BrimeRel
         /// Disk image: source holds the image request's fields separated by '\b' (operation, image
         /// program, its arguments, image path, disk number, disk type, original image path, system
         /// image flag), sDeviceInfo the disk label or device id. The service's disk image job
-        /// runs it; a backup that ends well leaves Backup.ini ([DiskBackup]) beside the image for
-        /// the restore screens.
+        /// runs it.
         /// </summary>
         private bool StartDiskImageBackup(string source, string termfile, string strAdmStatus, string sDeviceInfo)
         {
@@ -455,17 +456,7 @@ namespace BrimeRel
                 string profileName = string.Empty;
                 objUtil.ReadUserProfile(strLocalPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "AppProfileUser", ref profileName);
                 objUtil.Write_Trace("AdvMonitor.StartDiskImageBackup: " + fields[0] + " " + fields[3]);
-                bool done = ServerOperationsManager.Instance.StartDiskImageBackup(string.Join("\r\n", fields) + "\r\n" + sDeviceInfo, CurrentUserName(), profileName);
-                string image = Native(fields[3] ?? string.Empty);
-                if (done && File.Exists(image))
-                {
-                    string folder = Path.GetDirectoryName(image) + "\\";
-                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "DiskType", fields[5] ?? string.Empty);
-                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "ImageSize", new FileInfo(image).Length.ToString());
-                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "SystemImageBackup", string.IsNullOrEmpty(fields[7]) ? "false" : fields[7]);
-                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "BackupStatus", "Success");
-                }
-                return done;
+                return ServerOperationsManager.Instance.StartDiskImageBackup(string.Join("\r\n", fields) + "\r\n" + sDeviceInfo, CurrentUserName(), profileName);
             }
             catch (Exception ex)
             {

@@ -581,9 +581,8 @@ namespace BrimeRel
                     DeleteDBFile(EntireMachineBackup.Instance.EMBdbZipPath, EntireMachineBackup.Instance.EMBdbPath, zipdbFolder);
                 }
 
-                // The return value is true only for a late cancel, or for the early exits above
-                // that return true. Any exception returns false.
-                return isCanceled;
+                // A run that was not cancelled is a success; any exception returns false.
+                return !isCanceled;
             }
             catch (Exception arex)
             {

@@ -224,7 +224,7 @@ namespace AdvanceBackup.SQLServer
                                     {
                                         return false;
                                     }
-                                } while (strFolder.Substring(strFolder.LastIndexOf("\\") + 1) != Constants.SQL_BKP_FOLDER);
+                                } while (strFolder.Substring(strFolder.LastIndexOfAny(new char[] { '\\', '/' }) + 1) != Constants.SQL_BKP_FOLDER);
                             }
                             catch { }
                         }

@@ -215,7 +215,8 @@ namespace AdvanceBackup.SQLServer
             {
                 if (File.Exists(sErrorFile))
                 {
-                    System.Diagnostics.Process.Start(sErrorFile);
+                    // Off Windows the desktop's opener (xdg-open) takes a path of this system.
+                    Util.OpenServerUrl(sErrorFile.Replace('\\', Path.DirectorySeparatorChar));
                 }
             }
             catch (Exception ex)

@@ -8,9 +8,9 @@
 // (stubs/WmiStandIn). Other names are files. A disk restore comes as <image> <disk number>
 // <disk type> <original image>: the image is copied onto the disk. It copies count blocks of bs
 // bytes (all when count is missing, and never past the end of the input) from the start of the
-// input to the start of the output; a device keeps its size, a file is written anew. coe
-// (continue on error) has nothing to do here. The exit code is 0 when the copy is done, 1 on a
-// wrong argument or a failed copy.
+// input to the start of the output; a device keeps its size, a file is written anew (its folder
+// made). coe (continue on error) has nothing to do here. The exit code is 0 when the copy is
+// done, 1 on a wrong argument or a failed copy.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +40,8 @@ namespace DiskImageTool
                 }
                 bool outputIsDevice;
                 string input = Resolve(options["if"], out bool unused), output = Resolve(options["of"], out outputIsDevice);
+                if (!outputIsDevice)
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(output)));
                 long blockSize = options.ContainsKey("bs") ? long.Parse(options["bs"]) : 512;
                 long length = new FileInfo(input).Length;
                 if (options.ContainsKey("count"))

@@ -56,7 +56,10 @@ namespace AdvMonitor.Tests
                 zip.Save();
             string session = "\\" + service.User + "\\Session\\Backup\\LOGFILE_emb.txt";
 
-            service.Request("-", "IDMachineBkset\b-\b" + AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "\b" + service.User, ServiceFixture.TermFile, "MachineBackup", session);
+            string status = service.Request("-", "IDMachineBkset\b-\b" + AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/') + "\b" + service.User, ServiceFixture.TermFile, "MachineBackup", session);
+
+            // Recorded as a success.
+            Assert.Equal(Constants.ADMBKPRUNNING, status);
 
             // Snapshots of both drives, and the state file with the disk layout and computer.
             string[] snapshots = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), "globalpath.txt"));

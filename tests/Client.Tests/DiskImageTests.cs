@@ -12,8 +12,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// The disk image window: the drives of this machine (the volume stand-in's E, an image file,
-    /// and F, a folder), a drive image set with its destination handed to the scheduler, and a
-    /// drive restored from an image through the service's disk image command.
+    /// and F, a folder), a drive image set with its destination handed to the scheduler, the
+    /// drive imaged and restored from that image through the service's disk image command.
     /// </summary>
     [Collection("Client")]
     public class DiskImageTests
@@ -30,10 +30,9 @@ namespace Client.Tests
         {
             string work = Path.Combine(Path.GetTempPath(), "dimg" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string folder = Path.Combine(work, "f", "IDDriveImage");
-            Directory.CreateDirectory(folder);
-            File.WriteAllBytes(Path.Combine(work, "e.img"), new byte[4096]);
-            File.WriteAllBytes(Path.Combine(folder, "E.img"), Enumerable.Range(0, 4096).Select(i => (byte)i).ToArray());
-            File.WriteAllText(Path.Combine(folder, "Backup.ini"), "[DiskBackup]\nBackupStatus=Success\nImageSize=4096\n");
+            Directory.CreateDirectory(Path.Combine(work, "f"));
+            byte[] data = Enumerable.Range(0, 4096).Select(i => (byte)i).ToArray();
+            File.WriteAllBytes(Path.Combine(work, "e.img"), data);
             Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", Path.Combine(work, "e.img"));
             Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", Path.Combine(work, "f"));
             // The window names the imaging program in its own program folder.
@@ -61,6 +60,16 @@ namespace Client.Tests
                     Assert.Matches(@"^E:\\\|\\\\\?\\Volume\{[0-9a-f-]+\}\\$", set.Single());
                     Assert.Equal(@"F:\", client.Settings.GetSQLBackupsetContent(settings.User, Constants.DISKIMG_BKPSET)["LocalPath"]);
 
+                    // The image made by the service from the panel's request (as the panel asks it
+                    // again once the service was busy), with its Backup.ini beside it.
+                    SettingsWindow.Call(image, "DoDiskImageBackup", Path.Combine(work, "f"), drives.Items[0].Text, drives.Items[0].SubItems[4].Text, false);
+                    Assert.True(ClientFixture.Pump(() => File.Exists(Path.Combine(folder, "Backup.ini")) && image.bDiskImageRunning == DiskImageOpType.None, 20), "backup ended");
+                    Assert.Equal(data, File.ReadAllBytes(Path.Combine(folder, "E.img")));
+                    string ini = File.ReadAllText(Path.Combine(folder, "Backup.ini"));
+                    Assert.Contains("BackupStatus=Success", ini);
+                    Assert.Contains("ImageSize=4096", ini);
+                    File.WriteAllBytes(Path.Combine(work, "e.img"), new byte[4096]);
+
                     // The restore: the image, the drive to overwrite, Yes to the warning.
                     SettingsWindow.Call(settings.Window, "pic_DiskImage_Click", null, EventArgs.Empty);
                     SettingsWindow.Call(image, "pictRestoreTab_Click", null, EventArgs.Empty);
@@ -77,6 +86,7 @@ namespace Client.Tests
                     Assert.Matches(@"if=""/tmp/[^""]+/E\.img"" iflag=coe of=\\\\\.\\Volume\{[0-9a-f-]+\} oflag=coe bs=4096 count=4096", request);
                     SettingsWindow.Answer<MessageBoxForm>(box => box.DialogResult = DialogResult.OK);
                     Assert.True(ClientFixture.Pump(() => image.bDiskImageRunning == DiskImageOpType.None && ClientFixture.Field<Button>(image, "btnResore").Enabled, 20), "restore ended");
+                    Assert.Equal(data, File.ReadAllBytes(Path.Combine(work, "e.img")));
                 }
             }
             finally

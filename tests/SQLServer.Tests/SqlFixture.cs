@@ -120,7 +120,6 @@ namespace SQLServer.Tests
         {
             string status = Native(CommonFolder + R("admstatus"));
             File.Delete(status);
-            ClearStop();
             // Other programs of this machine may have signed another account in meanwhile.
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", "-", setName, R("scheduletermfile"), "SQL Server", "2019");
@@ -128,7 +127,7 @@ namespace SQLServer.Tests
             return status;
         }
 
-        /// <summary>Takes back a stop ("3" in the terminate file), as a new backup's start does.</summary>
+        /// <summary>Takes back a stop ("3" in the terminate file) before the tool is run by itself.</summary>
         public void ClearStop()
         {
             File.Delete(Native(AppPath + R("scheduletermfile")));

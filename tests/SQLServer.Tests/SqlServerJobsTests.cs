@@ -186,12 +186,13 @@ namespace SQLServer.Tests
                 Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, status));
                 Assert.True(tab.WaitFor(() => percent.Text == "100%", 10), percent.Text);
 
-                // Stopped, the backup ends unfinished and the progress goes away.
+                // Stopped, the backup ends unfinished and the progress goes away; the next one runs.
                 status = BackUp(tab, destination, false, "crm", "hr", "sales");
                 Assert.True(tab.WaitFor(() => tab.Find<Panel>("pnlProgress").Visible && percent.Text == "0%", 60), "stop " + percent.Text);
                 tab.Find<Button>("btnStop").PerformClick();
                 Assert.False(tab.Find<Panel>("pnlProgress").Visible);
                 Assert.Equal(Constants.ADMBKPFAILED, Finish(tab, status));
+                Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, false, "crm")));
                 Assert.Empty(tab.Unexpected);
             }
         }
@@ -199,6 +200,12 @@ namespace SQLServer.Tests
         private static string Windows(string path)
         {
             return path.Replace('/', '\\');
+        }
+
+        /// <summary>crm's full dump in the backup folder, as the screen lists it.</summary>
+        private string Dump(string backup)
+        {
+            return backup + "\\" + fixture.Server + "\\crm\\[crm].dmp";
         }
 
         private string DataFile(string database)
@@ -226,11 +233,12 @@ namespace SQLServer.Tests
             File.WriteAllBytes(DataFile("crm"), Enumerable.Repeat((byte)2, 3 * 8192).ToArray());
 
             tab.ExpectLogin();
-            tab.ExpectBrowse(Windows(backup));
+            // The folder as the dialog gives it on this system.
+            tab.ExpectBrowse(backup);
             tab.Tab.CurrentScreen = AdvanceScreen.MsSqlRestore;
             ListViewControl files = tab.Find<ListViewControl>("lvwRstDatabases");
             Assert.True(tab.WaitFor(() => files.m_ListViewControl.Items.Count == 1, 30));
-            Assert.Equal(Windows(Path.Combine(backup, fixture.Server, "crm", "[crm].dmp")), files.m_ListViewControl.Items[0].Text);
+            Assert.Equal(Dump(backup), files.m_ListViewControl.Items[0].Text);
             Assert.Equal("crm", tab.Find<TextBox>("txtDatabaseName").Text);
             Assert.Equal(Windows(DataFile("crm")), tab.Find<TextBox>("txtDataFileName").Text);
             files.m_ListViewControl.Items[0].Selected = true;
@@ -294,9 +302,27 @@ namespace SQLServer.Tests
                 Button viewErrorLog = tab.Find<Button>("BTNVIEWERRORLOG");
                 Assert.True(viewErrorLog.Visible);
                 string log = File.ReadAllText(SqlFixture.Native(fixture.CommonFolder + "SQLRestoreError.txt"));
-                Assert.StartsWith(Windows(Path.Combine(backup, fixture.Server, "crm", "[crm].dmp")) + ": ", log);
+                Assert.StartsWith(Dump(backup) + ": ", log);
                 Assert.Contains(notAFolder, log);
-                viewErrorLog.PerformClick();
+
+                // The desktop's opener (xdg-open on the PATH, which Mono runs for a file) notes what it opens.
+                string opener = Path.Combine(fixture.Work, "opener"), opened = Path.Combine(opener, "opened"), path = Environment.GetEnvironmentVariable("PATH");
+                Directory.CreateDirectory(opener);
+                File.WriteAllText(Path.Combine(opener, "xdg-open"), "#!/bin/sh\necho \"$1\" > \"" + opened + "\"\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(opener, "xdg-open")).WaitForExit();
+                Environment.SetEnvironmentVariable("PATH", opener + ":" + path);
+                try
+                {
+                    viewErrorLog.PerformClick();
+                    Assert.True(tab.WaitFor(() => File.Exists(opened), 10), "nothing opened");
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                }
+                string file = File.ReadAllText(opened).Trim();
+                Assert.DoesNotContain("\\", file);
+                Assert.Equal(log, File.ReadAllText(file));
                 Assert.Empty(tab.Unexpected);
             }
         }

@@ -15,6 +15,7 @@ namespace GarviNix.BackupRestore
     /// one field per line: operation, image tool, tool arguments, image path, disk number, disk
     /// type, original image path, system-image flag, disk label or device id. When the arguments
     /// are empty the tool gets the image path, disk number, disk type and original image path.
+    /// A backup that ends well leaves Backup.ini ([DiskBackup]) beside the image for the restore.
     /// The programs' disk image screens get its progress when it starts, and its result. (No report
     /// follows the tool's end: the screens take each message from the service on a pool thread of
     /// its own, and a report handled after the result would show the ended job's progress again.)
@@ -79,6 +80,16 @@ namespace GarviNix.BackupRestore
                 bool success = exitCode == 0;
                 objUtil.Write_Log(sessionLog, operation + (success ? " completed." : " failed with code " + exitCode + "."), success ? 1 : 2);
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
+                string image = (fields[3] ?? string.Empty).Replace('\\', Path.DirectorySeparatorChar);
+                if (success && !restore && File.Exists(image))
+                {
+                    // The restore screens check an image by the Backup.ini beside it.
+                    string folder = Path.GetDirectoryName(image) + "\\";
+                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "DiskType", fields[5] ?? string.Empty);
+                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "ImageSize", new FileInfo(image).Length.ToString());
+                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "SystemImageBackup", string.IsNullOrEmpty(fields[7]) ? "false" : fields[7]);
+                    objUtil.WriteUserProfile(folder, "Backup.ini", "DiskBackup", "BackupStatus", "Success");
+                }
                 if (opType == OpType.RestoreHDD)
                 {
                     // The disk restore's summary reads how it went from diskrestore.ini.

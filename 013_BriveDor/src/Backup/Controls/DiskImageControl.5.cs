@@ -79,10 +79,10 @@ namespace Backup.Controls
                 string sHDD_Device = string.Empty;
 
                 string imgFilePath = txtDiskImgFilePath.Text.Trim();
-                // Keeps everything up to and including the last backslash, so it is the image's
+                // Keeps everything up to and including the last separator, so it is the image's
                 // folder with a trailing separator. For "E:\Img\disk.img" it gives "E:\Img\"; if
-                // the path has no backslash, LastIndexOf returns -1 and the result is empty.
-                string imgFilePathNoPrefix = imgFilePath.Substring(0, imgFilePath.LastIndexOf('\\') + 1);
+                // the path has no separator, LastIndexOfAny returns -1 and the result is empty.
+                string imgFilePathNoPrefix = imgFilePath.Substring(0, imgFilePath.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
                 string drvsysdirdrive = Path.GetPathRoot(Environment.SystemDirectory + Path.DirectorySeparatorChar).Trim(); // off Windows (no system folder): the root
                 string strImgFileName = string.Empty;
                 string backupIniFile = string.Empty;
