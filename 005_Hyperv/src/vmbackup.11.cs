@@ -876,6 +876,13 @@ namespace Hyperv
                                             writetrace("[vm_backup][Incremental Backup][Disk Information][Error] Unable to retrieve the full virtual disk size for: " + potentialVHD);
                                         }
 
+                                        // This disk's ranges changed since its tracking id, of its
+                                        // whole virtual size, into changefile.txt (one file for all
+                                        // disks, so it is asked for just before this disk's copy).
+                                        bool nochange = false;
+                                        long changedSize = 0;
+                                        GetIncrementalChanges(potentialVHD, Convert.ToInt64(hypervDiskSize), is_trackingid, ref nochange, ref changedSize);
+
                                         //Now processing
                                         if (File.Exists(dllFolderPath + "\\hyperop.txt"))
                                         {

@@ -374,11 +374,11 @@ namespace BrimeRel
 
         /// <summary>
         /// Hyper-V: source is the set name, path the backup folder (the set's first line when
-        /// empty). Each VM of the set ("name\b\bid\bsize" lines) gets a checkpoint, its
-        /// configuration in backup.ini, and vm_backup copies its disks into
-        /// &lt;folder&gt;\&lt;name&gt;_&lt;id&gt;\ (only the changed blocks when backup.ini holds the
-        /// disks' change tracking ids). The INI is left there also as Hypervbackup.ini, the name
-        /// the restore reads.
+        /// empty). Each VM of the set ("name\b\bid\bsize" lines) gets a checkpoint, and vm_backup
+        /// copies its disks into &lt;folder&gt;\&lt;name&gt;_&lt;id&gt;\: in full with its
+        /// configuration in backup.ini, or only the changed blocks when backup.ini holds every
+        /// disk's change tracking id and the host still has it. The INI is left there also as
+        /// Hypervbackup.ini, the name the restore reads.
         /// </summary>
         private bool StartHyperVBackup(string path, string source, string termfile, string strAdmStatus, string sHyperVVersion)
         {
@@ -405,22 +405,26 @@ namespace BrimeRel
                     string error = string.Empty, snapshotName = string.Empty;
                     Util.CreateDirStructure(folder + "\\");
                     Hyperv.vmbackup.CreateSnapshot_list(vmName, ini, ref snapshotName);
-                    Hyperv.vmbackup.WriteVmBackupIniInfo(vmName, vmId, ini, ref error);
                     Hashtable disks = new Hashtable();
                     Hyperv.vmbackup.GetVMMachinesvhdrecursive(vmName, vmId, ref disks);
                     Hyperv.BackupType type = Hyperv.BackupType.FULL;
                     foreach (string disk in disks.Keys)
                     {
-                        string changeId = Hyperv.vmbackup.readini(ini, vmId, disk.Replace("\\", ""), "");
+                        string changeId = Hyperv.vmbackup.readini(ini, vmId, disk.Replace("\\", ""), ""), size = string.Empty, format = string.Empty;
                         bool unchanged = false;
                         long changed = 0;
-                        if (string.IsNullOrEmpty(changeId) || !Hyperv.vmbackup.GetIncrementalChanges(disk, new FileInfo(Native(disk)).Length, changeId, ref unchanged, ref changed))
+                        Hyperv.vmbackup.GetVirtualHardDiskInfo_ForBackup(disk, ref size, ref format);
+                        if (string.IsNullOrEmpty(changeId) || size.Length == 0 || !Hyperv.vmbackup.GetIncrementalChanges(disk, Convert.ToInt64(size), changeId, ref unchanged, ref changed))
                         {
                             type = Hyperv.BackupType.FULL;
                             break;
                         }
                         type = Hyperv.BackupType.INCREMENTAL;
                     }
+                    // An incremental writes the changed blocks into the full backup's disks: the INI
+                    // keeps naming the disks and configuration that backup holds.
+                    if (type == Hyperv.BackupType.FULL)
+                        Hyperv.vmbackup.WriteVmBackupIniInfo(vmName, vmId, ini, ref error);
                     new Hyperv.vmbackup().vm_backup(vmName, vmId, folder + "\\vhd\\", ref error, new List<string> { vmName + "\b\b" + vmId }, false, disks,
                         new Hyperv.HypervDiskData { snapshotId = snapshotName }, type, vmName);
                     bool done = string.IsNullOrEmpty(error) && Hyperv.vmbackup.readini(ini, vmId, "status", "") == "success";

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GarviNix.Utility;
+using HyperVStandIn;
 using Vim25Api;
 using VmwareBackup;
 using Xunit;
@@ -10,8 +11,8 @@ using Xunit;
 namespace AdvMonitor.Tests
 {
     /// <summary>
-    /// Job 1: an advanced backup asked through ADMIN_ADV_FILE is run by its kind. VMware end to end
-    /// against the vSphere stand-in; the other kinds to the step that shows they were reached.
+    /// Job 1: an advanced backup asked through ADMIN_ADV_FILE is run by its kind. VMware and Hyper-V
+    /// end to end against their host stand-ins; the other kinds to the step that shows they were reached.
     /// </summary>
     [Collection("Service")]
     public class DispatchTests
@@ -54,19 +55,96 @@ namespace AdvMonitor.Tests
         [InlineData("Exchange Server", "2010", "AdvMonitor.StartExchangeBackup: /bin\\true -", "RUNNING")]
         [InlineData("Exchange Server", "2007", "AdvMonitor.LaunchAdvacnceProcess: /bin\\true", "1")]
         [InlineData("SQL Server", null, "AdvMonitor.StartSQLBackup: IDSQLBkset(SRV01) (2019) 1 database(s)", "FAILED")]
-        [InlineData("Hyper-V", null, "AdvMonitor.StartHyperVBackup: IDHyperVBkset (10.0) 1 VM(s)", "FAILED")]
         public void Each_kind_reaches_its_backup(string kind, string exchangeVersion, string traced, string expected)
         {
             service.Common["ExchVersion"] = exchangeVersion ?? string.Empty;
             service.SaveSet("IDSQLBkset(SRV01)", "Server=127.0.0.1,1\r\nUsername=sa\r\nPassword=" + Util.EncryptPwd("pw") + "\r\nLocalPath=" + service.Work + "/sql\r\nBackupType=inc\r\nSelectAll=0\r\nsales");
-            service.SaveSet("IDHyperVBkset", service.Work + "/hyperv\r\n0\r\n0\r\nweb01\b\b" + Guid.Empty + "\b1024");
-            string source = kind == "SQL Server" ? "IDSQLBkset(SRV01)" : kind == "Hyper-V" ? "IDHyperVBkset" : "-";
-            string value = kind == "SQL Server" ? "2019" : kind == "Hyper-V" ? "10.0" : "0";
+            string source = kind == "SQL Server" ? "IDSQLBkset(SRV01)" : "-";
+            string value = kind == "SQL Server" ? "2019" : "0";
 
             string status = service.Request("/bin\\true", source, ServiceFixture.TermFile, kind, value);
 
             Assert.Equal(expected, status);
             Assert.Contains(traced, service.Trace());
+        }
+
+        [Fact]
+        public void HyperV_full_then_incremental_backup_holds_each_change_and_restores_in_place_and_as_a_new_vm()
+        {
+            string hyperv = typeof(Hyperv.vmbackup).Assembly.Location, exeFolder = Path.GetDirectoryName(hyperv);
+            // vmbackup's data folder (IBLocalService.txt beside Hyperv.dll, as the client writes
+            // it beside the programs); its helpers by MONO_PATH and net.exe on the PATH.
+            File.WriteAllText(Path.Combine(exeFolder, "IBLocalService.txt"), ServiceFixture.Native(service.AppPath));
+            Environment.SetEnvironmentVariable("MONO_PATH", exeFolder);
+            Environment.SetEnvironmentVariable("PATH", exeFolder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            // A VM with two disks: the first 64 MB (its file some 4 MB), the second 32 MB.
+            var vm = new VirtualMachine { Name = "hv01" };
+            vm.ConfigurationLocation = HyperVHost.Normalize(Path.Combine(service.Work, "hv01-host"));
+            Directory.CreateDirectory(vm.ConfigurationLocation);
+            string[] disks = { vm.ConfigurationLocation + "\\hv01.vhd", vm.ConfigurationLocation + "\\hv01data.vhd" };
+            HyperVHost.CreateDisk(disks[0], 64L << 20);
+            HyperVHost.CreateDisk(disks[1], 32L << 20);
+            WriteDisk(disks[0], 0, 1);
+            WriteDisk(disks[1], 1L << 20, 2);
+            vm.AddHardDisk(disks[0]);
+            vm.AddHardDisk(disks[1]);
+            HyperVHost.Register(vm);
+            string id = vm.Id.ToString().ToUpperInvariant(), backup = Path.Combine(service.Work, "hvbackup"), folder = Path.Combine(backup, "hv01_" + id);
+            service.SaveSet("IDHyperVBkset", backup + "\r\n0\r\n0\r\nhv01\b\b" + id + "\b" + (96L << 20));
+
+            Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDHyperVBkset", ServiceFixture.TermFile, "Hyper-V", "10.0"));
+            Assert.True(new FileInfo(disks[0]).Length < (20L << 20));
+            WriteDisk(disks[0], 20L << 20, 3);
+            WriteDisk(disks[1], 8L << 20, 4);
+            Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDHyperVBkset", ServiceFixture.TermFile, "Hyper-V", "10.0"));
+
+            Assert.Equal("1", Hyperv.vmbackup.readini(Path.Combine(folder, "Hypervbackup.ini"), id, "Backupcount", ""));
+            long[] at = { 0, 20L << 20, 1L << 20, 8L << 20 };
+            byte[][] host = { ReadDisk(disks[0], at[0]), ReadDisk(disks[0], at[1]), ReadDisk(disks[1], at[2]), ReadDisk(disks[1], at[3]) };
+            Assert.Equal(host, new[] { ReadDisk(Path.Combine(folder, "hv01.vhd"), at[0]), ReadDisk(Path.Combine(folder, "hv01.vhd"), at[1]),
+                ReadDisk(Path.Combine(folder, "hv01data.vhd"), at[2]), ReadDisk(Path.Combine(folder, "hv01data.vhd"), at[3]) });
+
+            // Restore in place, as the restore screen asks it (RestoreHyperV), over later changes.
+            WriteDisk(disks[0], 20L << 20, 5);
+            WriteDisk(disks[1], 8L << 20, 6);
+            Assert.True(new Hyperv.vmbackup().vm_restore("hv01", id, folder));
+            VirtualMachine restored = HyperVHost.Find(id);
+            Assert.Equal(host, new[] { ReadDisk(restored.HardDrives[0].Path, at[0]), ReadDisk(restored.HardDrives[0].Path, at[1]),
+                ReadDisk(restored.HardDrives[1].Path, at[2]), ReadDisk(restored.HardDrives[1].Path, at[3]) });
+
+            // Express restore as a new VM, with the wizard's choices as the screen writes them
+            // (RestoreHyperVExpress): the machine by the name of the folder the backup wrote.
+            HyperVHost.VirtualHardDiskPath = HyperVHost.Normalize(Path.Combine(service.Work, "hv-storage")) + "\\";
+            Directory.CreateDirectory(HyperVHost.VirtualHardDiskPath);
+            string wizard = Path.Combine(service.Work, "HyperVRestoreWizard.ini");
+            File.WriteAllText(wizard, "[Streaming]\r\nrestoreType=VirtualEnvironment\r\nBehaviourOptions=PowerOffAndRestore\r\nPowerOnAfterRestore=False\r\n" +
+                "OverwriteExistingVMs=False\r\n[SelectedVM]\r\nhv01_" + id + "=hv01-copy\r\n");
+            Assert.True(new Hyperv.vmbackup().ExpressVMRestore("hv01_" + id, id, folder, wizard));
+            VirtualMachine copy = HyperVHost.Find("hv01-copy");
+            string[] copies = copy.HardDrives.Select(d => d.Path).OrderBy(p => p.Contains("data")).ToArray();
+            Assert.Equal(host, new[] { ReadDisk(copies[0], at[0]), ReadDisk(copies[0], at[1]), ReadDisk(copies[1], at[2]), ReadDisk(copies[1], at[3]) });
+        }
+
+        /// <summary>Writes 4 KB made from seed into a disk (through its parents, as the guest sees it).</summary>
+        private static void WriteDisk(string vhd, long at, byte seed)
+        {
+            using (var disk = new DiscUtils.Vhd.Disk(vhd, FileAccess.ReadWrite))
+            {
+                disk.Content.Position = at;
+                disk.Content.Write(Enumerable.Range(0, 4096).Select(i => (byte)(i * seed + seed)).ToArray(), 0, 4096);
+            }
+        }
+
+        private static byte[] ReadDisk(string vhd, long at)
+        {
+            using (var disk = new DiscUtils.Vhd.Disk(vhd, FileAccess.Read))
+            {
+                byte[] data = new byte[4096];
+                disk.Content.Position = at;
+                for (int read = 0; read < data.Length;)
+                    read += disk.Content.Read(data, read, data.Length - read);
+                return data;
+            }
         }
 
         // A VM made as the split restore makes one, with one disk.

@@ -14,7 +14,7 @@ namespace Hyperv.Tests
     /// <summary>
     /// vmbackup's backup and restore jobs against the stand-in Hyper-V host, with the helpers it
     /// starts from its own folder (hypervdisk.exe stand-in, elralia.exe). The steps around
-    /// vm_backup (checkpoint, configuration INI, disk chains, changed blocks) are those its
+    /// vm_backup (checkpoint, configuration INI for a full backup, disk chains) are those its
     /// caller, the service, takes.
     /// </summary>
     public class HypervBackupRestoreTests
@@ -35,16 +35,12 @@ namespace Hyperv.Tests
             string error = "", snapshot = "", id = Id(vm);
             Directory.CreateDirectory(MachineFolder(vm));
             vmbackup.CreateSnapshot_list(vm.Name, Ini(vm), ref snapshot);
-            vmbackup.WriteVmBackupIniInfo(vm.Name, id, Ini(vm), ref error);
+            if (type == BackupType.FULL)
+            {
+                vmbackup.WriteVmBackupIniInfo(vm.Name, id, Ini(vm), ref error);
+            }
             var disks = new Hashtable();
             vmbackup.GetVMMachinesvhdrecursive(vm.Name, id, ref disks);
-            if (type == BackupType.INCREMENTAL)
-            {
-                string baseDisk = disks.Keys.Cast<string>().Single();
-                bool unchanged = false;
-                long changed = 0;
-                Assert.True(vmbackup.GetIncrementalChanges(baseDisk, HyperVHost.VirtualSize(baseDisk), vmbackup.readini(Ini(vm), id, baseDisk.Replace("\\", ""), ""), ref unchanged, ref changed));
-            }
             var data = new HypervDiskData { snapshotId = snapshot };
             new vmbackup().vm_backup(vm.Name, id, Path.Combine(MachineFolder(vm), "vhd") + "/", ref error, new List<string> { vm.Name + "\b\b" + id }, streaming, disks, data, type, vm.Name);
             Assert.Equal("", error);
