@@ -6,7 +6,8 @@
 //   MyCopy "<source>" "<destination>"                  copy a file (restore)
 //   GetVirtualDiskInformation "<disk>" "" "" ""        write the disk's change tracking id to hyperguid.txt
 //   GetVirtualDiskInformation "<disk>" <id> <size> "<changefile>"
-//                                                      list the ranges changed since id, one "start length" a line
+//                                                      list the ranges changed since id within the first
+//                                                      size bytes, one "start length" a line
 // Results go beside the exe, as the caller reads them: hyperop.txt ("success" or "failure") and
 // hyperguid.txt; copy progress (bytes) goes to IBCOMMON\HypervProgress.txt of the folder named in
 // IBLocalService.txt beside the exe, and the trace to IBCOMMON\hypervdisk.txt there.
@@ -52,7 +53,10 @@ namespace HypervDisk
                         }
                         else
                         {
-                            File.WriteAllLines(args[4], ChangeTracking.ChangesSince(args[1], args[2]).Select(c => c.Key.ToString(CultureInfo.InvariantCulture) + " " + c.Value.ToString(CultureInfo.InvariantCulture)));
+                            // Only the ranges within the size asked for, as the host's query of a byte range gives them.
+                            long size = long.Parse(args[3], CultureInfo.InvariantCulture);
+                            File.WriteAllLines(args[4], ChangeTracking.ChangesSince(args[1], args[2]).Where(c => c.Key < size)
+                                .Select(c => c.Key.ToString(CultureInfo.InvariantCulture) + " " + Math.Min(c.Value, size - c.Key).ToString(CultureInfo.InvariantCulture)));
                         }
                         break;
                     default:
