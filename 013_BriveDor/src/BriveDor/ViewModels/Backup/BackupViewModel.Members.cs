@@ -1,4 +1,6 @@
 using BriveDor.ViewModels.BaseViewModels;
+using BriveDor.ViewModels.Utility;
+using BackupControlType = GarviNix.Utility.Util.BackupControlType;
 
 namespace BriveDor.ViewModels.Backup
 {
@@ -23,5 +25,26 @@ namespace BriveDor.ViewModels.Backup
         /// </summary>
         public static event BackupTreeHandler OnSavingTree;
         public static event BackupTreeHandler OnSetExcludeView;
+
+        private BackupGridViewModel onlineBackupGrid, localBackupGrid, expressBackupGrid, mappedDriveBackupGrid;
+
+        /// <summary>
+        /// The grid of each of the screen's sets (online, local, express, mapped drives), with its
+        /// Backup now and Modify commands: made at each sign-in, for the account signed in.
+        /// </summary>
+        public BackupGridViewModel OnlineBackupGrid { get { return onlineBackupGrid; } private set { SetProperty(ref onlineBackupGrid, value); } }
+        public BackupGridViewModel LocalBackupGrid { get { return localBackupGrid; } private set { SetProperty(ref localBackupGrid, value); } }
+        public BackupGridViewModel ExpressBackupGrid { get { return expressBackupGrid; } private set { SetProperty(ref expressBackupGrid, value); } }
+        public BackupGridViewModel MappedDriveBackupGrid { get { return mappedDriveBackupGrid; } private set { SetProperty(ref mappedDriveBackupGrid, value); } }
+
+        private void Instance_LoginStatusReceived(bool status)
+        {
+            if (!status)
+                return;
+            OnlineBackupGrid = new BackupGridViewModel(BackupControlType.ONLINE, ViewModelUtility.DefaultBackupSetName);
+            LocalBackupGrid = new BackupGridViewModel(BackupControlType.LOCAL, ViewModelUtility.LocalBackupSetName);
+            ExpressBackupGrid = new BackupGridViewModel(BackupControlType.EXPRESS, ViewModelUtility.ExpressBackupSetName);
+            MappedDriveBackupGrid = new BackupGridViewModel(BackupControlType.Network, ViewModelUtility.MappedDriveBackupSetName);
+        }
     }
 }

@@ -306,6 +306,7 @@ namespace BriveDor.ViewModels.Backup
             ViewModelService.Instance.BackUpVisualCueVisibilityEvent += Instance_BackUpVisualCueVisibilityEvent;
             ViewModelService.Instance.IsBackUpVisualCueVisible = ViewModelService.Instance.IsBackUpVisualCueVisible;
             ViewModelService.Instance.PostLogoutevent += Instance_PostLogoutevent;
+            ViewModelService.Instance.LoginStatusReceived += Instance_LoginStatusReceived;
             // Drive info is built on a worker thread so the constructor does not wait on slow or
             // disconnected drives.
             Task.Run(() => {

@@ -281,6 +281,9 @@ namespace BriveDor.ViewModels.ServerBackup.Clone_Computer_Backup
             GotoMainSelectionCommand = new RelayCommand(o => { ViewSelectionScreen(); }, p => { return true; });
             GoToRestoreCommand = new RelayCommand(o => { GoToRestoreCommandExecute(); }, p => { return true; });
             GoToRestoreMediaBuilderCommand = new RelayCommand(o => { GoToRestoreMediaBuilderCommandExecute(); }, p => { return true; });
+            // The restore tabs (3 drive image, 4 system image) load when their tab is chosen.
+            driveImageRestoreVieModel = new DriveImageRestoreVieModel(3);
+            systemImageRestoreVieModel = new DriveImageRestoreVieModel(4);
         }
 
 
