@@ -118,7 +118,7 @@ namespace BrimeRel
         /// The settings of an advanced backup set (its _bkpdata.txt): key=value lines, and the
         /// other lines (the items of SQL, Office 365 and Hyper-V sets) in order.
         /// </summary>
-        private Hashtable ReadBackupSetData(string userName, string setName, List<string> items)
+        internal Hashtable ReadBackupSetData(string userName, string setName, List<string> items)
         {
             string text = string.Empty;
             objUtil.Read_File(strLocalPath + IBCOMMON + "\\" + userName + "\\", objUtil.GetBackupsetFilename(setName, userName, false) + "_bkpdata.txt", Encoding.Unicode, ref text);

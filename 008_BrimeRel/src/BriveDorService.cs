@@ -1,7 +1,7 @@
 // The backup service's program start (new; 008 holds the service's pieces, 018 its classes): the
 // local TCP server the programs talk to, the file writer pipe for their privileged writes, the
-// account's sign-in with the setup after a first sign-in, the daily archive clean-up and the
-// advanced-backup dispatcher.
+// account's sign-in with the setup after a first sign-in, the daily archive clean-up, the
+// advanced-backup dispatcher and the runner of scheduled jobs.
 using System;
 using System.ServiceProcess;
 using System.Threading;
@@ -52,7 +52,8 @@ namespace BrimeRel
         /// <summary>
         /// Starts listening on TCP (the port goes to the settings the clients read) and on the
         /// file writer pipe, signs the account in, starts the remote management of the profiles
-        /// logged in with an account, then leaves the archive clean-up running.
+        /// logged in with an account, then leaves the archive clean-up, the advanced-backup
+        /// dispatcher and the scheduled jobs' runner running.
         /// </summary>
         public static void Start()
         {
@@ -65,7 +66,9 @@ namespace BrimeRel
             CloudManagement.Instance.StartAll();
             AutoSync autoSync = new AutoSync(appPath, exePath);
             new Thread(() => autoSync.StartAutoCleanup(Guid.NewGuid().ToString())) { IsBackground = true, Name = "AutoCleanup" }.Start();
-            new AdvMonitor(appPath, exePath).StartMonitorAdv();
+            AdvMonitor advMonitor = new AdvMonitor(appPath, exePath);
+            advMonitor.StartMonitorAdv();
+            new ScheduleRunner(appPath, exePath, advMonitor).Start();
         }
 
         public static void Stop()

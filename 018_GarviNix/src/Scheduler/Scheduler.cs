@@ -108,7 +108,7 @@ namespace GarviNix.Scheduler
         /// <summary>
         /// A stored run is "MM-dd-yyyy H:mm:ss" or a date in this machine's format.
         /// </summary>
-        private static bool TryParseRun(string text, out DateTime run)
+        public static bool TryParseRun(string text, out DateTime run)
         {
             return DateTime.TryParseExact(text, "MM-dd-yyyy H:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out run)
                 || DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out run);

@@ -642,7 +642,12 @@ namespace GarviNix.Utility
                 string session = string.Empty;
                 CreateTimeStampFile(ref session);
                 param.sUsername = record.username;
-                param.sPassword = record.Password;
+                // A schedule record carries no password: the account's stored one (as the
+                // service's sign-in reads it).
+                string password = record.Password;
+                if (string.IsNullOrEmpty(password) && Read_File(APPDATA_PATH + IBCOMMON + "\\" + record.username + "\\", record.username + ".txt", ref password))
+                    password = DecryptPwd(password);
+                param.sPassword = password;
                 param.sPvtKey = string.IsNullOrEmpty(pvtKey) ? "DEFAULTACCOUNT" : pvtKey;
                 param.sOpType = opType;
                 param.sDestination = record.destination;
@@ -652,7 +657,7 @@ namespace GarviNix.Utility
                 param.bProxy = bProxy && GetProxyStatus();
                 param.bIsLocalBackup = bLocal;
                 param.sCuttoffTime = cutoffTime;
-                param.bNoMirrorTrf = record.Mirroring == "1";
+                param.bNoMirrorTrf = record.Mirroring == "0";
                 param.sAppDataPath = APPDATA_PATH;
                 param.sExePath = EXEPATH;
                 param.sSessionFile = session;

@@ -691,6 +691,7 @@ namespace Client.Forms
                 // stripped characters. Because DEFAULT_BKPSET and LOCALBKPSET_NAME are appended in
                 // place, this block must run only once per instance.
                 DEFAULT_BKPSET = DEFAULT_BKPSET + "_" + Util.StripSpecialChars(Client.Utility.UserDetails.GetUserDetailsObj().sProfilename);
+                schControl.CurrentBackupsetName = DEFAULT_BKPSET;
                 LOCALBKPSET_NAME += Util.StripSpecialChars(Client.Utility.UserDetails.GetUserDetailsObj().sProfilename);
                 // If the MappedDriveBackupsetName resource is empty, the mapped set name is just
                 // "_" plus the profile name.
