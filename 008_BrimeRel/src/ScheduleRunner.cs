@@ -129,6 +129,8 @@ namespace BrimeRel
                     backup.RunBackup(record, profile, true);
                     done = Common("ErrMsg") == string.Empty;
                 }
+                else
+                    TCPIP.Instance.SendMessage(new BackupRestoreResult(done, string.Empty, string.Empty, "Backup", true, true, record.username) { ProfileName = profile });
             }
             else
             {
@@ -136,11 +138,12 @@ namespace BrimeRel
                 done = Common("ErrMsg") == string.Empty && Common("ERRORCNT") == "0";
             }
 
-            // The next run: an hour on, or the next of the record's days at its time of day.
+            // The next run: an hour on, or the next of the record's days at the time of day of
+            // this run.
             DateTime time;
             if (string.Equals(record.Frequency, "hourly", StringComparison.OrdinalIgnoreCase))
                 record.Nexttransfer = DateTime.Now.AddHours(1).ToString(RunFormat, CultureInfo.InvariantCulture);
-            else if (Scheduler.TryParseRun(record.Actualtransfer, out time) || Scheduler.TryParseRun(record.Nexttransfer, out time))
+            else if (Scheduler.TryParseRun(record.Nexttransfer, out time))
                 record.Nexttransfer = new SchUtil(APPPATH).pSch_Build_Date(string.Join(",", (record.Frequency ?? string.Empty).Where(char.IsDigit)), DateTime.Now, time);
             schedule.WriteSchData(record, record.username, immediate, false, false);
             util.ChangeSchFileData("0", string.Empty);

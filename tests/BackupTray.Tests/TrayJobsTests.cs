@@ -215,6 +215,40 @@ namespace BackupTray.Tests
             f.Common("EnableStopAllBackupsInTray", "0");
         }
 
+        /// <summary>
+        /// The service's runner leaves a due job alone while the tray has all schedules disabled,
+        /// and runs it (telling the tray) once they are enabled again.
+        /// </summary>
+        [Fact]
+        public void DisablingAllSchedulesKeepsADueJobFromRunning()
+        {
+            GarviNix.Scheduler.SchBackup schedule = new GarviNix.Scheduler.SchBackup(f.AppPath, f.BinPath);
+            Func<GlobalType.Scheduledval> job = () =>
+            {
+                GlobalType.Scheduledval first = new GlobalType.Scheduledval();
+                int count = 0;
+                schedule.LoadSchData(ref first, true, false, false, ref count);
+                return schedule.m_schlist.First(r => r.username == f.User);
+            };
+            f.Common("DisableAllSchdulers", "0");
+            f.Click("mnuDisableBackupSch");
+            Assert.Equal("1", f.Common("DisableAllSchdulers"));
+            // The first sign-in's daily job, due now.
+            GlobalType.Scheduledval record = job();
+            record.Nexttransfer = DateTime.Now.AddSeconds(-1).ToString("MM-dd-yyyy H:mm:ss", CultureInfo.InvariantCulture);
+            schedule.WriteSchData(record, f.User);
+
+            // Two of the runner's passes.
+            Assert.Null(f.Client.WaitFor<TCPCommand>(c => c.Command == Commands.SCHJOBSTARTED && c.Contents == "1", 45));
+            Assert.Equal(record.Nexttransfer, job().Nexttransfer);
+
+            f.Click("mnuDisableBackupSch");
+            Assert.Equal("0", f.Common("DisableAllSchdulers"));
+            Assert.NotNull(f.Client.WaitFor<TCPCommand>(c => c.Command == Commands.SCHJOBSTARTED && c.Contents == "1", 60));
+            Assert.True(TrayFixture.WaitUntil(() => job().Nexttransfer != record.Nexttransfer, 60), "the next run is written back");
+            Assert.Equal(record.BackupsetName, f.Common("LastSchBkpset"));
+        }
+
         [Fact]
         public void ManagesTheScheduledJobs()
         {

@@ -72,6 +72,65 @@ namespace Client.Tests
             }
         }
 
+        /// <summary>
+        /// The Schedule tab's schedule of today some seconds ahead, with the report always mailed:
+        /// the service's runner backs the set up at that time and writes the next run (a week on).
+        /// </summary>
+        [Fact]
+        public void A_schedule_saved_on_the_Schedule_tab_backs_the_set_up_at_its_time_writes_its_next_run_and_mails_the_report()
+        {
+            string user = client.NewAccount();
+            string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(data);
+            File.WriteAllText(data + "/plan.txt", "scheduled file");
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            // The service (in this process) runs the engine from its program folder, the test host's.
+            string engine = Path.Combine(Application.StartupPath, "id_evs.exe");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_evs.exe"), engine, true);
+            try
+            {
+                using (Main_UI window = client.OpenWindow(string.Empty))
+                {
+                    FirstSignInTests.SignIn(window, user);
+                    string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
+                    client.Settings.WriteBackupSetContent(set, user, new[] { data });
+                    TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                    tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Schtabpage");
+                    SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
+                    DateTime at = DateTime.Now.AddSeconds(40);
+                    ((CheckBox)schedule.Controls.Find("chkDay" + ((int)at.DayOfWeek + 1), true).Single()).Checked = true;
+                    schedule.SchDateTime = at;
+                    ClientFixture.Field<CheckBox>(schedule, "chkEmail").Checked = true;
+                    schedule.EmailNotification = "owner@example.com";
+                    ((RadioButton)schedule.Controls.Find("rbnNotifyAlways_SchCtrl", true).Single()).Checked = true;
+                    tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                    Assert.Contains("save the changes", Assert.Single(said));
+
+                    string next = at.AddDays(7).ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                    Func<GlobalType.Scheduledval> record = () =>
+                    {
+                        GlobalType.Scheduledval first = new GlobalType.Scheduledval();
+                        int count = 0;
+                        GarviNix.Scheduler.SchBackup file = new GarviNix.Scheduler.SchBackup(client.AppPath, client.ExePath);
+                        file.LoadSchData(ref first, true, false, false, ref count);
+                        return file.m_schlist.Single(r => r.username == user);
+                    };
+                    Assert.Equal(set, record().BackupsetName);
+                    List<Dictionary<string, string>> reports = client.Cloud.Get<List<Dictionary<string, string>>>("mail.reports");
+                    Func<bool> mailed = () => { lock (reports) return reports.Any(r => r.ContainsKey("EMAIL") && r["EMAIL"] == "owner@example.com" && r["CONTENT"].Contains("'" + set + "'")); };
+                    Assert.True(ClientFixture.Pump(() => record().Nexttransfer == next && mailed(), 150), record().Nexttransfer);
+                }
+                string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT") ?? Path.Combine(Path.GetTempPath(), "EngineStandIn");
+                Assert.Equal("scheduled file", File.ReadAllText(Path.Combine(root, user.ToLowerInvariant(), "home") + data + "/plan.txt"));
+                string session = client.CommonFolder.Replace('\\', '/') + Util.StripSpecialChars(Util.GetCurrentProfilename()) + "/Session/backup";
+                Assert.Contains("[Scheduled Backup]", File.ReadAllText(new DirectoryInfo(session).GetFiles().OrderBy(f => f.LastWriteTime).Last().FullName));
+            }
+            finally
+            {
+                File.Delete(engine);
+            }
+        }
+
         [Fact]
         public void View_logs_opens_the_newest_session_log_within_the_chosen_days()
         {

@@ -336,7 +336,7 @@ namespace GarviNix.TCP
                 bool result = opMgr.StartBackupRestore(pInput, ref sEVSErrors, clientid, processid, out errCode);
 
                 WriteLog("Before send backuprestoreresult" + Environment.NewLine);
-                TCPMessage backupresult = new BackupRestoreResult(result, sEVSErrors, errCode, pInput.sOpType, pInput.bIsLocalBackup, false, pInput.sUsername) { ProfileName = pInput.sProfileUser };
+                TCPMessage backupresult = new BackupRestoreResult(result, sEVSErrors, errCode, pInput.sOpType, pInput.bIsLocalBackup, pInput.OpName == "schbackup", pInput.sUsername) { ProfileName = pInput.sProfileUser };
                 SendMessage(backupresult);
                 WriteLog("After send backuprestoreresult" + Environment.NewLine);
                 string CDPBackupSetPath = pInput.sAppDataPath + @"IBCOMMON\" + pInput.sUsername + @"\LDBNEW\" + pInput.sProfileUser + "\\" + pInput.sUsername + "_CDPTemp.ibds"; ;
