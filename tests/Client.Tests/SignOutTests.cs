@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls;
@@ -107,7 +109,20 @@ namespace Client.Tests
                 Assert.Equal("You have been logged out as this computer has been deleted or replaced by another computer.",
                     ClientFixture.Field<LinkLabel>(window.frmLogin, "lblMessage_Loginfrm").Text);
                 Assert.Equal("1", client.Common("IsComputerDeleted", user));
+
+                // A new sign-in takes the computer back and starts its link to the web console again.
+                Func<int> links = () => RemoteManageTrace().Split('\n').Count(l => l.Contains("Remote management started for " + user + " on " + profile));
+                int before = links();
+                SignIn(window, user);
+                Assert.False(GarviNix.Utility.DeleteComputerUtil.IsComputerDeleted(user, profile));
+                Assert.True(ClientFixture.Pump(() => links() > before, 30), "no new link");
             }
+        }
+
+        private string RemoteManageTrace()
+        {
+            string trace = (client.CommonFolder + "Trace\\RemoteManageTrace.txt").Replace('\\', System.IO.Path.DirectorySeparatorChar);
+            return System.IO.File.Exists(trace) ? System.IO.File.ReadAllText(trace) : string.Empty;
         }
 
         private static void SignIn(Main_UI window, string user, bool remember = false)

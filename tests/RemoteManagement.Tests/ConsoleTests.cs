@@ -50,7 +50,7 @@ namespace RemoteManagement.Tests
 
             link.Send("log", new Dictionary<string, object> { { "noofdays", "7" } }, "browser1");
 
-            Dictionary<string, object> answer = link.WaitFor(f => (string)f["channel"] == "log", 20);
+            Dictionary<string, object> answer = link.WaitFor(f => (string)f["channel"] == "log" && f.ContainsKey("bid"), 20);
             Assert.NotNull(answer);
             Assert.Equal("browser1", answer["bid"]);
             Assert.Contains("logfile=\"" + session + "\"", (string)Content(answer));
@@ -95,34 +95,176 @@ namespace RemoteManagement.Tests
             Assert.True(RemoteFixture.Eventually(() => remote.Read(remote.UserFolder, RemoteFixture.R("IBWINSERVERINI"), RemoteFixture.R("ELMERAIDRIVE"), "MSPALERTBLOCK") == block, 60));
         }
 
-        [Fact]
-        public void TheNewestLogJoinsTheStoredLogsCappedAt500()
+        /// <summary>The remote logs table of this computer, as the tables hold it.</summary>
+        private List<Dictionary<string, string>> StoredLogs(string key)
         {
-            RemoteManageServer.Session link = remote.Session();
+            lock (remote.Remote.Store)
+            {
+                object content;
+                if (!remote.Remote.Store.TryGetValue(key, out content))
+                    return new List<Dictionary<string, string>>();
+                return new JavaScriptSerializer().Deserialize<List<Dictionary<string, string>>>((string)((Dictionary<string, object>)((System.Collections.IList)content)[0])["logdata"]);
+            }
+        }
+
+        [Fact]
+        public void EachNewLogJoinsTheStoredLogsOnceCappedAt500()
+        {
+            remote.Session();
             if (Directory.Exists(LogFolder))
                 Directory.Delete(LogFolder, true);
-            string newest = WriteLogRecord(DateTime.Now);
             string key = remote.User + "|" + remote.Settings.GetUUID(true) + "|logs";
-            List<Dictionary<string, string>> old = Enumerable.Range(0, 500).Select(i => new Dictionary<string, string> { { "logfile", "old" + i }, { "mpc", "pc" } }).ToList();
-            JavaScriptSerializer json = new JavaScriptSerializer();
+            // A long stored list (the whole list goes back with each new entry).
+            string detail = new string('x', 200);
+            List<Dictionary<string, string>> old = Enumerable.Range(0, 500).Select(i => new Dictionary<string, string> { { "logfile", "old" + i }, { "mpc", "pc" }, { "detail", detail } }).ToList();
             lock (remote.Remote.Store)
-                remote.Remote.Store[key] = new object[] { new Dictionary<string, object> { { "logdata", json.Serialize(old) } } };
+                remote.Remote.Store[key] = new object[] { new Dictionary<string, object> { { "logdata", new JavaScriptSerializer().Serialize(old) } } };
 
-            remote.Tcp.SendMessage(new BackupRestoreResult(true, string.Empty, newest, "backup", false, false, remote.User) { ProfileName = remote.Profile });
-
-            List<Dictionary<string, string>> stored = null;
-            Assert.True(RemoteFixture.Eventually(() =>
+            List<string> sessions = new List<string>();
+            for (int run = 0; run < 2; run++)
             {
-                lock (remote.Remote.Store)
-                {
-                    System.Collections.IList content = (System.Collections.IList)remote.Remote.Store[key];
-                    stored = json.Deserialize<List<Dictionary<string, string>>>((string)((Dictionary<string, object>)content[0])["logdata"]);
-                }
-                return stored[0]["logfile"] == newest;
-            }, 40));
+                sessions.Insert(0, WriteLogRecord(DateTime.Now.AddMinutes(run - 10)));
+                remote.Tcp.SendMessage(new BackupRestoreResult(true, string.Empty, sessions[0], "backup", false, false, remote.User) { ProfileName = remote.Profile });
+                Assert.True(RemoteFixture.Eventually(() => StoredLogs(key)[0]["logfile"] == sessions[0], 40));
+            }
+
+            List<Dictionary<string, string>> stored = StoredLogs(key);
             Assert.Equal(500, stored.Count);
-            Assert.Equal("old0", stored[1]["logfile"]);
-            Assert.Equal("old498", stored[499]["logfile"]);
+            Assert.Equal(sessions, stored.Take(2).Select(l => l["logfile"]));
+            Assert.Equal(500, stored.Select(l => l["logfile"]).Distinct().Count());
+            Assert.Equal("old0", stored[2]["logfile"]);
+        }
+
+        private static Dictionary<string, object> Progress(Dictionary<string, object> frame)
+        {
+            return (string)frame["channel"] == "progress" ? frame["content"] as Dictionary<string, object> : null;
+        }
+
+        /// <summary>A browser of the console opened on this computer.</summary>
+        private RemoteManageServer.Session Browser()
+        {
+            RemoteManageServer.Session link = remote.Session();
+            link.Send("list", new[] { new Dictionary<string, object> { { "path", "/ws/evsnotify/unit/" + remote.User + "/" + remote.Profile + "/browser1" } } }, null);
+            return link;
+        }
+
+        [Fact]
+        public void AClientBackupsProgressGoesToTheConsole()
+        {
+            RemoteManageServer.Session link = Browser();
+            string set = "Progress set " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            remote.DefineSet(set, 20);
+
+            remote.ClientBackup(set);
+
+            Dictionary<string, object> file = link.WaitFor(f => Progress(f) != null && Progress(f).ContainsKey("fname") && ((string)Progress(f)["fname"]).Contains("file"), 60);
+            Assert.NotNull(file);
+            Assert.Equal("1", Progress(file)["prgtype"]);
+            Assert.Equal(set, Progress(file)["bkpSetName"]);
+            Assert.NotNull(link.WaitFor(f => (string)f["channel"] == "backupstatus", 60));
+        }
+
+        [Fact]
+        public void TheConsolesBackupBacksUpTheSetsFiles()
+        {
+            RemoteManageServer.Session link = Browser();
+            string set = "Console set " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string folder = remote.DefineSet(set, 3);
+
+            link.Send("backup", new Dictionary<string, object> { { "backupsetname", set } }, null);
+
+            Assert.NotNull(link.WaitFor(f => Progress(f) != null && (string)Progress(f)["desc"] == "MSG_PREP_FILE_LIST" && (string)Progress(f)["bkpSetName"] == set, 20));
+            Assert.NotNull(link.WaitFor(f => (string)f["channel"] == "backupstatus", 60));
+            for (int i = 0; i < 3; i++)
+                Assert.Equal("content " + i, File.ReadAllText(remote.Stored(Path.Combine(folder, "file" + i + ".txt"))));
+        }
+
+        [Fact]
+        public void TheConsolesStopOfAllBackupsStopsTheRunningOneAndTellsTheConsole()
+        {
+            RemoteManageServer.Session link = Browser();
+            string set = "Long set " + Guid.NewGuid().ToString("N").Substring(0, 6);
+            remote.DefineSet(set, 3000);
+            remote.ClientBackup(set);
+            Assert.NotNull(link.WaitFor(f => Progress(f) != null && Progress(f).ContainsKey("fname"), 60));
+
+            link.Send("stopallbackup", string.Empty, "browser1");
+
+            // The stop of each kind of run (scheduled backup, backup, restore), where the console
+            // reads progress.
+            foreach (string kind in new[] { "2", "1", "3" })
+                Assert.NotNull(link.WaitFor(f => Progress(f) != null && (string)Progress(f)["desc"] == "?stop" && (string)Progress(f)["prgtype"] == kind, 20));
+            Assert.NotNull(link.WaitFor(f => (string)f["channel"] == "backupstatus", 60));
+        }
+
+        [Fact]
+        public void AnOnlineRestoreFromTheConsoleRestoresTheFiles()
+        {
+            // Files a backup stored for the account.
+            string folder = Path.Combine(remote.Files, Guid.NewGuid().ToString("N").Substring(0, 8));
+            foreach (string name in new[] { "a.txt", "sub/b.txt" })
+            {
+                string stored = remote.Stored(Path.Combine(folder, name));
+                Directory.CreateDirectory(Path.GetDirectoryName(stored));
+                File.WriteAllText(stored, "stored " + name);
+            }
+            string destination = Path.Combine(remote.Files, "restored" + Guid.NewGuid().ToString("N").Substring(0, 6)) + "/";
+            RemoteManageServer.Session link = Browser();
+
+            link.Send("restore", new Dictionary<string, object> { { "files", folder + "/a.txt\r\n" + folder + "/sub/" }, { "destination", destination } }, "browser1");
+
+            Dictionary<string, object> answer = link.WaitFor(f => (string)f["channel"] == "restore", 20);
+            Assert.NotNull(answer);
+            Assert.Equal("success", answer["content"]);
+            Assert.True(RemoteFixture.Eventually(() => File.Exists(Path.Combine(destination, "a.txt")) && File.Exists(Path.Combine(destination, "sub", "b.txt")), 60));
+            Assert.Equal("stored a.txt", File.ReadAllText(Path.Combine(destination, "a.txt")));
+        }
+
+        [Fact]
+        public void APushedScheduleKeepsItsDays()
+        {
+            RemoteManageServer.Session link = remote.Session();
+            string set = "Default BackupSet_" + remote.Profile;
+            // The daily schedule the client saved.
+            GarviNix.Scheduler.SchBackup schedules = new GarviNix.Scheduler.SchBackup(remote.AppPath, remote.ExePath);
+            GlobalType.Scheduledval record = new GlobalType.Scheduledval { recordno = "7", BackupsetName = set, username = remote.User, Frequency = "1234567", Nexttransfer = DateTime.Now.AddHours(1).ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture), ProfileUser = remote.Profile };
+            schedules.WriteSchData(record, remote.User);
+
+            link.Send("scheduler", new[] { new Dictionary<string, object> { { "bksetname", set }, { "freq", "135" }, { "nxttrftime", "10:30:00" } } }, null);
+
+            Func<GlobalType.Scheduledval> stored = () =>
+            {
+                GarviNix.Scheduler.SchBackup reader = new GarviNix.Scheduler.SchBackup(remote.AppPath, remote.ExePath);
+                GlobalType.Scheduledval first = new GlobalType.Scheduledval();
+                int count = 0;
+                reader.LoadSchData(ref first, true, false, false, ref count);
+                return reader.m_schlist.FirstOrDefault(s => s.BackupsetName == set && s.username == remote.User);
+            };
+            Assert.True(RemoteFixture.Eventually(() => stored().Nexttransfer != record.Nexttransfer, 20));
+            Assert.Equal("135", stored().Frequency);
+            Assert.Equal("135", stored().ScheduledForDay);
+        }
+
+        [Fact]
+        public void TheConsolesDisableClosesTheLink()
+        {
+            RemoteManageServer.Session link = remote.Session();
+            try
+            {
+                link.Send("unitstatus", new Dictionary<string, object> { { "dk", "1" } }, null);
+
+                Assert.True(RemoteFixture.Eventually(() => !link.IsOpen, 30));
+                Assert.Equal("0", remote.Read(remote.UserFolder, RemoteFixture.R("IBWINSERVERINI"), RemoteFixture.R("ELMERAIDRIVE"), "RemoteManage"));
+            }
+            finally
+            {
+                // Turned on again, as the tray does.
+                remote.Settings.WriteUserProfile(remote.UserFolder, RemoteFixture.R("IBWINSERVERINI"), RemoteFixture.R("ELMERAIDRIVE"), "RemoteManage", string.Empty);
+                remote.Tcp.SendMessage(new RemoteManageStatusCommand(remote.User, "1"));
+                Thread.Sleep(1000);
+                remote.Tcp.SendMessage(new RemoteManageStatusCommand(remote.User, "0"));
+            }
+            Assert.NotSame(link, remote.Session());
         }
     }
 }

@@ -59,6 +59,10 @@ namespace RemoteManagement.Tests
                 Directory.Delete(data, true);
 
             Settings = new Util(AppPath, ExePath);
+            // The account's backups go to the engine stand-in beside the service.
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Storage);
+            Settings.WriteUserProfile(UserFolder, R("IBWINSERVERINI"), R("ELMERAIDRIVE"), "ACCTYPE", "ibwin");
+            Settings.WriteUserProfile(UserFolder, R("IBWINSERVERINI"), R("ELMERAIDRIVE"), "KEYTYPE", "DEFAULT");
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "UserName", User);
             Settings.WriteUserProfile(CommonFolder, R("IBWINIDRIVEINI"), R("ELMERAIDRIVE"), "Loggedin", "1");
             Settings.WriteFile(UserFolder, User + ".txt", Util.EncryptPwd(Password), Encoding.Unicode);
@@ -91,6 +95,50 @@ namespace RemoteManagement.Tests
         public string UserFolder
         {
             get { return CommonFolder + User + "\\"; }
+        }
+
+        /// <summary>The engine stand-in's storage of the accounts, and a folder of the tests' files.</summary>
+        public readonly string Storage = Path.Combine(Path.GetTempPath(), "rmstorage"), Files = Path.Combine(Path.GetTempPath(), "rmfiles");
+
+        /// <summary>The account's stored copy of a local file.</summary>
+        public string Stored(string localPath)
+        {
+            return Path.Combine(Storage, User, "home") + localPath;
+        }
+
+        /// <summary>A backup set of the account: count files in a folder of its own.</summary>
+        public string DefineSet(string set, int count)
+        {
+            string folder = Path.Combine(Files, Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(folder);
+            for (int i = 0; i < count; i++)
+                File.WriteAllText(Path.Combine(folder, "file" + i + ".txt"), "content " + i);
+            Settings.WriteBackupSetXML(set, User, Profile, BackupSetType.Default);
+            Settings.WriteBackupSetContent(set, User, new List<string> { folder });
+            return folder;
+        }
+
+        /// <summary>A backup of the set as the client's window starts it (its command XML).</summary>
+        public void ClientBackup(string set)
+        {
+            GlobalType.StructParams job = new GlobalType.StructParams();
+            job.sUsername = User;
+            job.sPassword = Password;
+            job.sPvtKey = "DEFAULTACCOUNT";
+            job.sDestination = "/";
+            job.nRetryCnt = 3;
+            job.sCLUTempPath = Profile + "\\IDTEMP";
+            job.sOpType = job.OpName = "Backup";
+            job.sCLUCloseFile = Profile + "_term.txt";
+            job.sAppDataPath = AppPath;
+            job.sExePath = AppDomain.CurrentDomain.BaseDirectory;
+            job.sBWFile = Profile + "_bw.txt";
+            job.nAppID = 1;
+            job.sSessionFile = "LOGFILE_" + Guid.NewGuid().ToString("N") + ".txt";
+            job.sBksetFile = UserFolder + Settings.GetBackupsetFilename(set, User, false) + ".txt";
+            job.sProfileUser = Profile;
+            job.sBksetName = set;
+            Tcp.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, new CommandBuilder(job).ToString(), Process.GetCurrentProcess().Id, set));
         }
 
         public string Read(string folder, string file, string section, string key)

@@ -84,7 +84,6 @@ namespace RemoteManagement.RemoteManageUtil
         // Channels only the service's code (008) names.
         ADOPTIONACCEPT,
         ONLINE_STATUS_NOTIFICATION,
-        ToForceSendSettings,
         WINRESTORE,
         WINRESTORERECOVERY,
         INSTALLAGENT,
@@ -102,6 +101,8 @@ namespace RemoteManagement.RemoteManageUtil
         BKP_PROGRESS = backup,
         REMOTEREMOTE = progress,
         PROGRESS_CHANNEL = progress,
+        // The stop frames of a stop of all backups go where the others go.
+        ToForceSendSettings = progress,
         REMOTESTUS = unitstatus,
         ToSendCommand = startstop,
         LOGVIEW_CHANNEL = log,

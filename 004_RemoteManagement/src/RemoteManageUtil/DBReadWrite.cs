@@ -164,9 +164,9 @@ namespace RemoteManagement.RemoteManageUtil
         }
 
         /// <summary>
-        /// Reads the stored logs and, if the newest local entry is new, puts it in front of them.
-        /// The stored list is first cut to 499 entries so that the result is at most 500; for
-        /// example, 500 stored entries become 499 and adding one new entry gives 500. On any read
+        /// Reads the stored logs and, if the newest local entry is new, puts the local entries not
+        /// stored yet in front of them. The stored list is first cut to 499 entries and the result
+        /// to 500; for example, 500 stored entries become 499 and adding one new entry gives 500. On any read
         /// or parse failure the request content is left as it was. The channel type is restored in
         /// finally, because the read reuses the caller's request object.
         /// </summary>
@@ -214,7 +214,7 @@ namespace RemoteManagement.RemoteManageUtil
                                     }
                                     else
                                     {
-                                        currentLogArray.AddRange(oldLogsArray);
+                                        currentLogArray = currentLogArray.Where(log => !oldLogsArray.Any(old => RemoteUtil.CompareLatestLogs(old, log))).Concat(oldLogsArray).Take(logCount).ToList();
                                         RemoteLog.Write_Trace("Latest log is not present in DB,Hence appending..");
                                     }
 

@@ -93,7 +93,7 @@ namespace RemoteManagement.RemoteManageUtil
         /// <summary>
         /// The server's name of a channel: the first declared of the names it has.
         /// </summary>
-        private static string ChannelName(ChannelType ctype)
+        public static string ChannelName(ChannelType ctype)
         {
             FieldInfo field = typeof(ChannelType).GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(f => (ChannelType)f.GetValue(null) == ctype);
             return field == null ? ctype.ToString() : field.Name;

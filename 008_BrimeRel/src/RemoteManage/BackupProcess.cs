@@ -59,6 +59,7 @@ namespace BrimeRel.RemoteManage
                     util.ReadUserDetails("remote", string.Empty, record, true, "backup", 3, true, isLocal, string.Empty, ref param);
                     param.OpName = "backup";
                     param.sBksetName = backupsetName;
+                    param.sBksetFile = APPPATH + GarviNix.AppResource.ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\" + username + "\\" + util.GetBackupsetFilename(backupsetName, username, false) + ".txt";
                     param.nAppID = Convert.ToInt32(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("Id"));
                     RemoteLog.Write_Trace("Remote backup of " + backupsetName + " for " + username);
                     TCPIP.Instance.ProcessApplicationCommands(profilename, new ApplicationCommand("remote", ApplicationCommands.Backup, new CommandBuilder(param).ToString(), 0, profilename, backupsetName) { ProfileName = profilename });

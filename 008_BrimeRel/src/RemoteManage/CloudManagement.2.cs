@@ -308,7 +308,7 @@ namespace BrimeRel.RemoteManage
                 requestprocess.RemotemanageStatusChanged += new RequestProcess.RemoteManageStatusHandler(requestprocess_RemotemanageStatusChanged);
                 requestprocess.BackupStatusEvent += SendBackupStatus;
                 requestprocess.BackupsetUpdateEvent += Requestprocess_BackupsetUpdateEvent;
-                if (datadetails.DataType == ChannelType.ToSendCommand)
+                if (datadetails.DataType == ChannelType.ToSendCommand || datadetails.DataType == ChannelType.REMOTESTUS)
                 {
                     string cmd = string.Empty;
                     if (profileChannelList[datadetails.ProfileName].IsWebsock)

@@ -330,7 +330,7 @@ namespace BrimeRel.RemoteManage
                 case ChannelType.getpath:
                 case ChannelType.setpath:
                 case ChannelType.create_folder:
-                    attributes["cmd"] = replyType.ToString();
+                    attributes["cmd"] = RemoteUtil.ChannelName(replyType);
                     request.channeltype = ChannelType.ToRestore;
                     break;
                 case ChannelType.logdelete:

@@ -41,7 +41,13 @@ namespace BrimeRel.RemoteManage
                     // Only backup, local backup, restore and restore-to-machine progress is
                     // relayed; any other operation type is ignored.
                     ProgressResponse message = (ProgressResponse)e.Message as ProgressResponse;
-                    if (message.OpType == OpType.BACKUP || message.OpType == OpType.LOCALBACKUP || message.OpType == OpType.RESTORE || message.OpType == OpType.RESTORE_TO_MACHINE)
+                    // The engine reports its runs as interactive or scheduled backups and
+                    // restores; the progress type before "::" tells a local backup.
+                    string progressType = message.Contents.Split(':')[0];
+                    bool isLocal = progressType == ((int)ProgressType.LOCALBACKUP).ToString() || progressType == ((int)ProgressType.LocalBackup).ToString();
+                    OpType opType = message.OpType == OpType.InteractiveBackup || message.OpType == OpType.ScheduleBackup ? (isLocal ? OpType.LOCALBACKUP : OpType.BACKUP)
+                        : message.OpType == OpType.InteractiveRestore || message.OpType == OpType.ScheduleRestore ? OpType.RESTORE : message.OpType;
+                    if (opType == OpType.BACKUP || opType == OpType.LOCALBACKUP || opType == OpType.RESTORE || opType == OpType.RESTORE_TO_MACHINE)
                     {
                         // Drops the header that precedes the payload, keeping everything from the
                         // first "<item" (XML form) or the first "{" (JSON form). If neither marker
@@ -72,30 +78,31 @@ namespace BrimeRel.RemoteManage
                             }
                             else
                             {
-                                // This uses the message's own dictionary rather than a copy.
+                                // This uses the message's own dictionary rather than a copy
+                                // (the item's attributes when the message carries none).
                                 // Dictionary.Add throws on a duplicate key, so this content must
                                 // not already hold "prgtype" or "gid".
-                                dict = message.JObjectContent;
+                                dict = message.JObjectContent ?? System.Text.RegularExpressions.Regex.Matches(messageToSend, "(\\w+)=\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>().ToDictionary(m => m.Groups[1].Value, m => m.Groups[2].Value);
                             }
                             // prgtype codes are 1 for backup, 2 for local backup, 3 for restore
                             // and 4 for restore to machine. Backups report BackupID as gid and
                             // restores report RestoreID.
-                            if (message.OpType == OpType.LOCALBACKUP)
+                            if (opType == OpType.LOCALBACKUP)
                             {
                                 dict.Add("prgtype", "2");
                                 dict.Add("gid", this.BackupID.ToString());
                             }
-                            else if (message.OpType == OpType.BACKUP)
+                            else if (opType == OpType.BACKUP)
                             {
                                 dict.Add("prgtype", "1");
                                 dict.Add("gid", this.BackupID.ToString());
                             }
-                            else if (message.OpType == OpType.RESTORE)
+                            else if (opType == OpType.RESTORE)
                             {
                                 dict.Add("prgtype", "3");
                                 dict.Add("gid", RestoreID.ToString());
                             }
-                            else if (message.OpType == OpType.RESTORE_TO_MACHINE)
+                            else if (opType == OpType.RESTORE_TO_MACHINE)
                             {
                                 dict.Add("prgtype", "4");
                                 dict.Add("gid", RestoreID.ToString());
@@ -109,19 +116,19 @@ namespace BrimeRel.RemoteManage
                             // a="x"/>' becomes '<item a="x" prgtype="1" gid="7"/>' when BackupID
                             // is 7. If there is no "/>", LastIndexOf returns -1 and Remove throws.
                             messageToSend = messageToSend.Remove(messageToSend.LastIndexOf("/>"));
-                            if (message.OpType == OpType.LOCALBACKUP)
+                            if (opType == OpType.LOCALBACKUP)
                             {
                                 messageToSend = messageToSend + " prgtype=\"2\" gid=\"" + BackupID.ToString() + "\"/>";
                             }
-                            else if (message.OpType == OpType.BACKUP)
+                            else if (opType == OpType.BACKUP)
                             {
                                 messageToSend = messageToSend + " prgtype=\"1\" gid=\"" + BackupID.ToString() + "\"/>";
                             }
-                            else if (message.OpType == OpType.RESTORE)
+                            else if (opType == OpType.RESTORE)
                             {
                                 messageToSend = messageToSend + " prgtype=\"3\" gid=\"" + RestoreID.ToString() + "\"/>";
                             }
-                            else if (message.OpType == OpType.RESTORE_TO_MACHINE)
+                            else if (opType == OpType.RESTORE_TO_MACHINE)
                             {
                                 messageToSend = messageToSend + " prgtype=\"4\" gid=\"" + RestoreID.ToString() + "\"/>";
                             }
@@ -369,6 +376,12 @@ namespace BrimeRel.RemoteManage
                         data_checksumDetails.JObjectContent = jsonMessageToSend;
                         SendData(data_checksumDetails);
                     }
+                }
+                else if (e.Message is RemoteManageDeleteComputer)
+                {
+                    // A computer deleted from the account (the console's deletion, a refused
+                    // password) ends its link; a new sign-in starts it again.
+                    Stop(e.Message.ProfileName);
                 }
                 else if (e.Message as RemoteManageSchCommand != null)
                 {

@@ -89,7 +89,10 @@ namespace BrimeRel.RemoteManage
             GlobalType.StructParams param = new GlobalType.StructParams();
             util.ReadUserDetails("remote", string.Empty, record, false, "restore", 3, true, isLocal, string.Empty, ref param);
             param.OpName = "restore";
-            param.sSourcePath = files;
+            // The items go to the service as the restore screens give them: a list file, one a line.
+            string folder = APPPATH + ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\" + request.username + "\\";
+            util.WriteFile(folder, "RemoteRestoreSet.txt", files, System.Text.Encoding.Unicode);
+            param.sBksetFile = folder + "RemoteRestoreSet.txt";
             param.sDestination = destination;
             param.org_loc_restore = string.IsNullOrEmpty(destination);
             param.sBksetName = Util.GetAttributeValue("bkpset=\"", request.request);

@@ -813,7 +813,7 @@ namespace BrimeRel.RemoteManage
                                 if (schValue.ToLowerInvariant() == "immediate")
                                 {
                                     schUser.Nexttransfer = DateTime.Now.ToString("MM-dd-yyyy H:mm:ss", CultureInfo.InvariantCulture);
-                                    schUser.ScheduledForDay = schValue;
+                                    schUser.ScheduledForDay = schUser.Frequency = schValue;
                                 }
                                 else
                                 {
@@ -843,7 +843,7 @@ namespace BrimeRel.RemoteManage
 
                                     }
 
-                                    schUser.ScheduledForDay = schValue;
+                                    schUser.ScheduledForDay = schUser.Frequency = schValue;
                                 }
 
                                 continue;
@@ -2533,7 +2533,7 @@ namespace BrimeRel.RemoteManage
                                 if (schValue.ToLowerInvariant() == "immediate")
                                 {
                                     schUser.Nexttransfer = DateTime.Now.ToString("MM-dd-yyyy H:mm:ss", CultureInfo.InvariantCulture);
-                                    schUser.ScheduledForDay = schValue;
+                                    schUser.ScheduledForDay = schUser.Frequency = schValue;
                                 }
                                 else
                                 {
@@ -2557,7 +2557,7 @@ namespace BrimeRel.RemoteManage
 
                                     }
 
-                                    schUser.ScheduledForDay = schValue;
+                                    schUser.ScheduledForDay = schUser.Frequency = schValue;
                                 }
 
                                 continue;

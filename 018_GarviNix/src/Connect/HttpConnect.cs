@@ -130,8 +130,8 @@ namespace GarviNix.Connect
         }
 
         /// <summary>
-        /// The remote-management server's calls: the request is server + page + parameters as
-        /// they are (the callers build the query), sent with method and no body. 0 when the server
+        /// The remote-management server's calls: server + page, with the parameters as the callers
+        /// build them after the page for GET and as the body of any other method. 0 when the server
         /// answered, 2 when it answered with an error status, 1 when it could not be reached; the
         /// answer's body comes back in response.
         /// </summary>
@@ -141,7 +141,8 @@ namespace GarviNix.Connect
             string url = server ?? string.Empty;
             if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
                 url = "https://" + url;
-            url += page + parameters;
+            bool isGet = string.IsNullOrEmpty(method) || string.Equals(method, "GET", StringComparison.OrdinalIgnoreCase);
+            url += page + (isGet ? parameters : string.Empty);
             string host = string.Empty;
             try
             {
@@ -154,8 +155,16 @@ namespace GarviNix.Connect
                 {
                     return ValidateServerCertificate(host, cert, chain, errors, false);
                 };
-                if (request.Method != "GET")
-                    request.ContentLength = 0;
+                if (!isGet)
+                {
+                    byte[] body = Encoding.UTF8.GetBytes((parameters ?? string.Empty).TrimStart('?', '&'));
+                    request.ContentType = "application/x-www-form-urlencoded";
+                    request.ContentLength = body.Length;
+                    using (Stream stream = request.GetRequestStream())
+                    {
+                        stream.Write(body, 0, body.Length);
+                    }
+                }
                 using (HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse())
                 {
                     response = ReadBody(webResponse);

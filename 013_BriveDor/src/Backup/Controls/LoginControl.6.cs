@@ -1131,6 +1131,12 @@ return net45check;
                     // The same value goes under HKCU and HKLM. The HKLM write may need elevation,
                     // and a failure there falls to the outer catch.
                     GarviNix.Utility.Util.WriteIntoRegistry(Registry.LocalMachine.Name, @"SOFTWARE\" + IDREGPATH, "CurrLogin", strUsername.Trim(), "String");
+
+                    // A new sign-in takes back a computer deleted from the account (the marks
+                    // DeleteComputerUtil.DeleteComputer leaves) and starts its remote management.
+                    utilObj.WriteUserProfile(objGO.sLogPath + IBCOMMON + "\\" + strUsername.Trim() + "\\", IBWINSERVERINI, ELMERAIDRIVE, "IsComputerDeleted", "0");
+                    GarviNix.Utility.Util.WriteIntoRegistry(Registry.LocalMachine.Name, @"SOFTWARE\" + IDREGPATH + "\\" + strUsername.Trim() + "\\", Util.StripSpecialChars(Util.GetCurrentProfilename()) + "_RMDelete", "0", "String");
+                    TCPClientWrapper.Instance.SendMessage(new RemoteManageStatusCommand(strUsername, "0"));
                 }
 
                 #region Autocomplete Username
