@@ -182,11 +182,13 @@ namespace RemoteManagement.Tests
         [Fact]
         public void TheConsolesStopOfAllBackupsStopsTheRunningOneAndTellsTheConsole()
         {
-            RemoteManageServer.Session link = Browser();
+            RemoteManageServer.Session link = remote.Session();
+            // No browser looks on, so the run's progress does not go out (ahead of the stop).
+            link.Send("list", new object[0], null);
             string set = "Long set " + Guid.NewGuid().ToString("N").Substring(0, 6);
             remote.DefineSet(set, 3000);
             remote.ClientBackup(set);
-            Assert.NotNull(link.WaitFor(f => Progress(f) != null && Progress(f).ContainsKey("fname"), 60));
+            Assert.NotNull(link.WaitFor(f => Progress(f) != null && (string)Progress(f)["desc"] == "?start", 60));
 
             link.Send("stopallbackup", string.Empty, "browser1");
 
