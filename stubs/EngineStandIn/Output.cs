@@ -1,7 +1,8 @@
 // Engine stand-in: what the engine writes. Results are one self-closing element a line
 // (<item a="v" .../>) in the --o= file (standard output when the command names none, as for the
 // folder listing); every line is flushed at once because the backup reads the file while the
-// engine runs. Errors go as text lines to the --e= file, which EVSError reads afterwards.
+// engine runs. Errors go as text lines to the --e= file (made empty at the start of every run),
+// which EVSError reads afterwards.
 using System;
 using System.Globalization;
 using System.IO;
@@ -20,8 +21,14 @@ namespace EngineStandIn
         public Output(string outPath, string errorPath)
         {
             this.errorPath = string.IsNullOrEmpty(errorPath) ? null : Paths.Native(errorPath);
-            if (this.errorPath != null && File.Exists(this.errorPath))
-                File.Delete(this.errorPath);
+            if (this.errorPath != null)
+            {
+                // The engine writes its error file on every run: empty when the run has none.
+                string errorFolder = Path.GetDirectoryName(this.errorPath);
+                if (!string.IsNullOrEmpty(errorFolder))
+                    Directory.CreateDirectory(errorFolder);
+                File.WriteAllText(this.errorPath, string.Empty);
+            }
             if (string.IsNullOrEmpty(outPath))
             {
                 writer = new StreamWriter(Console.OpenStandardOutput(), new UTF8Encoding(false)) { AutoFlush = true };

@@ -56,6 +56,7 @@ namespace Client.Tests
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
                 FileJobsTests.Click(window, "pictRefreshDeviceList_Click");
                 Assert.True(ClientFixture.Pump(() => computers.Items.Count == 2, 60), "the computers: " + computers.Items.Count);
+                Assert.True(computers.Visible && computers.Enabled, "the computer list on screen");
 
                 // This computer is the one chosen, and its backup is the one listed.
                 TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -57,6 +58,7 @@ namespace Client.Tests
             {
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
                 Assert.Equal(2, Searched(window, ".txt").Length);
+                Assert.True(ClientFixture.Field<Control>(window, "pic_SearchDelete").Visible, "the hits' delete");
                 CheckAll(window);
                 Run(window, "DeleteClickFromRestoreSerachResultTabHeader");
                 Assert.Contains("remove the selected", Assert.Single(said));
@@ -64,8 +66,12 @@ namespace Client.Tests
                 Assert.NotNull(Trashed(user, "a.txt"));
                 Assert.NotNull(Trashed(user, "b.txt"));
 
-                // The trash lists them; b.txt put back stands where it was.
+                // The trash lists them (its button in the window); b.txt put back stands where it was.
+                Control trash = ClientFixture.Field<Control>(window, "pic_Trash");
+                Rectangle shown = window.RectangleToClient(trash.RectangleToScreen(trash.ClientRectangle));
+                Assert.True(trash.Visible && window.ClientRectangle.Contains(shown), "View Trash at " + shown);
                 Run(window, "pictureBox1_Click");
+                Assert.True(ClientFixture.Field<Control>(window, "label_Empty_Trash").Visible, "Empty Trash");
                 Assert.True(ClientFixture.Pump(() => Listed(window).Length == 2, 30), "trash");
                 ListViewControl list = ClientFixture.Field<ListViewControl>(window, "listView_Search");
                 list.m_ListViewControl.Items.Cast<ListViewItem>().Single(item => item.Text.EndsWith("b.txt")).Checked = true;
@@ -94,6 +100,11 @@ namespace Client.Tests
             {
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
                 Assert.Equal((data + "/docs/sub/b.txt").TrimStart('/').Replace('/', '\\'), Assert.Single(Searched(window, "b.txt")));
+                // Its version, size and date stand in the list's columns, the count of hits below.
+                ListView hits = ClientFixture.Field<ListViewControl>(window, "listView_Search").m_ListViewControl;
+                Assert.Equal(4, hits.Columns.Count);
+                Assert.Equal(new[] { "1", GarviNix.Utility.Util.FormatSize(3000000) }, hits.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(2).Select(c => c.Text));
+                Assert.Equal("1", window.SearchTotalCount.Split(' ').Last());
             }
         }
     }

@@ -572,6 +572,7 @@ namespace Client.Forms
             }
             if (cmbbox_DeviceList.SelectedIndex < 0 && cmbbox_DeviceList.Items.Count > 0)
                 cmbbox_DeviceList.SelectedIndex = 0;
+            cmbbox_DeviceList.Enabled = cmbbox_DeviceList.Items.Count > 0;
             cmbbox_DeviceList.SelectedIndexChanged += cmbbox_DeviceList_SelectedIndexChanged;
         }
 
@@ -708,6 +709,10 @@ namespace Client.Forms
         private void setSearchParameters()
         {
             SearchStartCount = "0";
+            // The end count too (its label's own text stood as the first search's), and Next
+            // again after a last page.
+            lbl_SrchPgNo2.Text = "0";
+            pictSearchNext.Enabled = true;
             SearchRefIds.Clear();
             SearchFrestypes.Clear();
             SearchPages.Clear();
@@ -727,6 +732,9 @@ namespace Client.Forms
             IsSnapshotSearch = false;
             _treeView_Remote.Visible = false;
             listView_Search.Visible = true;
+            // The hits' icons (restore, delete, share) in place of the trash's.
+            pnl_SearchIcons.Visible = true;
+            pnl_TrashIcons.Visible = false;
             listView_Search.BringToFront();
             ContextMenuItemsDisplay(true, false);
         }
@@ -740,7 +748,8 @@ namespace Client.Forms
             IsTrashSearch = bShow;
             _treeView_Remote.Visible = !bShow;
             listView_Search.Visible = bShow;
-            pnl_TrashIcons.Visible = bShow;
+            pnl_TrashIcons.Visible = label_Empty_Trash.Visible = bShow;
+            pnl_SearchIcons.Visible = false;
             if (bShow)
                 listView_Search.BringToFront();
             ContextMenuItemsDisplay(!bShow, bShow);
@@ -802,6 +811,7 @@ namespace Client.Forms
         private void pictureBox1_Click(object sender, EventArgs e)
         {
             UpdateTrashWindow(true);
+            setSearchParameters();
             ClientEVSOperations.Search search = new ClientEVSOperations.Search(string.Empty, "/", "0", ref listView_Search, 1, true, objGlobal, string.Empty, false);
             search.cont_Search(bIsLocalBkp);
         }

@@ -254,6 +254,7 @@ namespace Client.Forms
             this.pnlRestoreTitle.Size = new System.Drawing.Size(684, 34);
             this.pnlRestoreTitle.TabIndex = 0;
             this.pnlRestoreTitle.SizeChanged += new System.EventHandler(this.PnlRestoreTitle_SizeChanged);
+            this.pnlRestoreTitle.Controls.Add(this.pnl_BlueStrip);
             //
             // cmbbox_DeviceList
             //

@@ -781,17 +781,18 @@ namespace Client.Forms
                 ServiceName = AppResource.ResourceDictionary.Resources.GetResource("ServiceDisplayName");
 
                 // This screen-to-client conversion result is never used. The device list is moved
-                // into the blue strip, just right of the header and 4 pixels above the header's
-                // top.
+                // into the blue strip (the restore tab's title row), at its left.
                 Point uiPosLocation = this.PointToScreen(pnl_DeviceList.Location);
                 uiPosLocation = pnl_BlueStrip.PointToClient(uiPosLocation);
 
 
                 pnl_DeviceList.Parent = pnl_BlueStrip;
-                pnl_DeviceList.Location = new Point(lbl_Header.Right, lbl_Header.Top - 4);
+                pnl_DeviceList.Location = new Point(0, 2);
 
                 pnl_DeviceList.Show();
                 pnl_DeviceList.BringToFront();
+                // The restore icons beside it, as the window's resize places them.
+                pnl_RestoreIcons.Location = new Point(pnl_DeviceList.Right + 5, 5);
                 lblSearchPath.Text = UserControls.Utility.LocalizationUtility.GetLocalizationString("Searching_IN");
 
                 #region Localization List

@@ -874,15 +874,13 @@ namespace Client.Forms
             this.pnl_BlueStrip.Controls.Add(this.customButton2);
             this.pnl_BlueStrip.Font = new System.Drawing.Font("Arial", 14.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.pnl_BlueStrip.ForeColor = System.Drawing.Color.WhiteSmoke;
-            this.pnl_BlueStrip.Location = new System.Drawing.Point(200, 78);
+            this.pnl_BlueStrip.Location = new System.Drawing.Point(0, 0);
             this.pnl_BlueStrip.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
             this.pnl_BlueStrip.Name = "pnl_BlueStrip";
             this.pnl_BlueStrip.Size = new System.Drawing.Size(684, 40);
             this.pnl_BlueStrip.TabIndex = 3;
-            this.pnl_BlueStrip.Visible = false;
             this.pnl_BlueStrip.Paint += new System.Windows.Forms.PaintEventHandler(this.lbl_BlueStrip_Paint);
             this.pnl_BlueStrip.MouseClick += new System.Windows.Forms.MouseEventHandler(this.lbl_BlueStrip_MouseClick);
-            this.pnl_BlueStrip.Visible = false;
             // 
             // lbl_snapshotdate
             // 

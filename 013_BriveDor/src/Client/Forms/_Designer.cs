@@ -491,6 +491,7 @@ namespace Client.Forms
             // 
             // pnl_RestoreIcons
             // 
+            this.pnl_RestoreIcons.AutoSize = true;
             this.pnl_RestoreIcons.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.pnl_RestoreIcons.BackColor = System.Drawing.Color.Transparent;
             this.pnl_RestoreIcons.Controls.Add(this.pic_Trash);
@@ -711,9 +712,9 @@ namespace Client.Forms
             this.Controls.Add(this.pictSelectiveSync);
             this.Controls.Add(this.Pnl_Quto);
             this.Controls.Add(this.pic_TopSeparator);
-            this.Controls.Add(this.pnl_TrashIcons);
+            this.pnl_BlueStrip.Controls.Add(this.pnl_TrashIcons);
             this.Controls.Add(this.btnChange);
-            this.Controls.Add(this.pnl_RestoreIcons);
+            this.pnl_BlueStrip.Controls.Add(this.pnl_RestoreIcons);
             this.Controls.Add(this.lblSubAcc);
             this.Controls.Add(this.pnlChooseLanguage);
             this.Controls.Add(this.pnl_DeviceList);
@@ -746,7 +747,7 @@ namespace Client.Forms
             this.Controls.Add(this.pict_VisualRest1);
             this.Controls.Add(this.pict_VisualBkp1);
             this.Controls.Add(this.pict_VisualRest2);
-            this.Controls.Add(this.pnl_SearchIcons);
+            this.pnl_BlueStrip.Controls.Add(this.pnl_SearchIcons);
             this.Controls.Add(this.pict_VisualBkp3);
             this.Controls.Add(this.pict_VisualBkp4);
             this.Controls.Add(this.pnl_MainUI_ProgRest);

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using UserControls.Utility;
 
 namespace UserControls
 {
@@ -77,10 +78,27 @@ namespace UserControls
 
         public bool IsSorting { get; set; }
 
+        private bool versionColumn;
+
         /// <summary>
         /// Whether the search results carry a version column (accounts with file versions).
+        /// Setting it gives the list the columns the search fills: name, the version (when
+        /// true), size and date modified.
         /// </summary>
-        public bool VersionColumn { get; set; }
+        public bool VersionColumn
+        {
+            get { return versionColumn; }
+            set
+            {
+                versionColumn = value;
+                m_ListViewControl.Columns.Clear();
+                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_NAME"), 300);
+                if (value)
+                    m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_VERSION"), 60);
+                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_SIZE"), 90);
+                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_DATEMODIFIED"), 150);
+            }
+        }
 
         protected override void OnContextMenuStripChanged(EventArgs e)
         {
