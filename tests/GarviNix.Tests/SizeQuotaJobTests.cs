@@ -57,7 +57,7 @@ namespace GarviNix.Tests
             Assert.True(backup.Result, backup.Errors);
 
             string photos = Path.Combine(account.Source, "photos");
-            string size = Ask(account, "getfoldersize", Util.ConvertToUnixPath(photos));
+            string size = Ask(account, "getsize", Util.ConvertToUnixPath(photos));
             Assert.Equal(Directory.GetFiles(account.Stored(photos)).Sum(f => new FileInfo(f).Length), Attribute(size, "folder_size"));
             Assert.Equal(4000, Attribute(size, "folder_size"));
             Assert.Equal(2, Attribute(size, "files_count"));

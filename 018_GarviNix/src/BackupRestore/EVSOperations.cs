@@ -69,7 +69,7 @@ namespace GarviNix.BackupRestore
                     case "dft": OpType.dft = true; break;
                     case "bandwidth_up": OpType.bandwidth_up = true; break;
                     case "bandwidth_dn": OpType.bandwidth_dn = true; break;
-                    case "getfoldersize": OpType.getfoldersize = true; break;
+                    case "getsize": OpType.getfoldersize = true; break;
                     case "emptytrash": OpType.emptyTrash = true; break;
                     case "snapshot":
                     case "snap-shot": OpType.snapshot = true; break;

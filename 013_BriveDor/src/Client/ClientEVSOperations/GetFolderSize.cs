@@ -37,7 +37,7 @@ namespace Client.ClientEVSOperations
                     m_sPath = "/" + m_sPath;
                 if (!m_sPath.EndsWith("/"))
                     m_sPath += "/";
-                globalOp.OpType = "getfoldersize";
+                globalOp.OpType = "getsize";
                 globalOp.sSourcePath = m_sPath;
                 globalOp.deviceID = objGlobal.DeviceId;
                 globalOp.bIsLocalBackup = m_IsLocalBackup;
@@ -71,7 +71,8 @@ namespace Client.ClientEVSOperations
                             count = attribute.fCount;
                     }
                 }
-                folderSize = Util.FormatSize(long.Parse(Util.ConvertToType("int64", size.Replace("Bytes", "").Trim())));
+                // The engine gives the size as "<n> bytes".
+                folderSize = Util.FormatSize(long.Parse(Util.ConvertToType("int64", size.Trim().Split(' ')[0])));
                 if (showMsgbox)
                 {
                     string key = m_sPath == "/" ? "MSG_DEVICE_QUOTA" : "MSG_FOLDERSIZANDCOUNT";

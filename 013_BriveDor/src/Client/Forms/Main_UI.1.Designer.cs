@@ -185,6 +185,8 @@ namespace Client.Forms
             this.mnu_RenameTextbox.Name = "mnu_RenameTextbox";
             this.mnu_RenameTextbox.Size = new System.Drawing.Size(150, 23);
             this.mnu_RenameTextbox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.mnu_RenameTextbox_KeyPress);
+            this.mnu_RenameTextbox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.mnu_TextBox_KeyPressed);
+            this.mnu_RenameTextbox.KeyUp += new System.Windows.Forms.KeyEventHandler(this.mnu_TextBox_KeyUp);
             this.mnu_RenameTextbox.VisibleChanged += new System.EventHandler(this.mnu_RenameTextbox_VisibleChanged);
             // 
             // mnu_GetFolderSize
@@ -262,6 +264,8 @@ namespace Client.Forms
             this.mnu_CreateDirTextbox.Name = "mnu_CreateDirTextbox";
             this.mnu_CreateDirTextbox.Size = new System.Drawing.Size(150, 23);
             this.mnu_CreateDirTextbox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.mnu_CreateDirTextbox_KeyPress);
+            this.mnu_CreateDirTextbox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.mnu_TextBox_KeyPressed);
+            this.mnu_CreateDirTextbox.KeyUp += new System.Windows.Forms.KeyEventHandler(this.mnu_TextBox_KeyUp);
             // 
             // mnu_Reindex
             // 

@@ -443,6 +443,30 @@ namespace Client.Forms
             }
         }
 
+        /// <summary>
+        /// Enter in the menu's rename and folder name boxes: Mono's open menu takes its key down
+        /// and key press (it closes the menu) and hands on only its key up, from where the
+        /// boxes' KeyPress work runs when no key press of Enter came before it.
+        /// </summary>
+        private void mnu_TextBox_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter && !bMenuEnterPressed)
+            {
+                if (sender == mnu_RenameTextbox)
+                    mnu_RenameTextbox_KeyPress(sender, new KeyPressEventArgs('\r'));
+                else
+                    mnu_CreateDirTextbox_KeyPress(sender, new KeyPressEventArgs('\r'));
+            }
+            bMenuEnterPressed = false;
+        }
+
+        private bool bMenuEnterPressed;
+
+        private void mnu_TextBox_KeyPressed(object sender, KeyPressEventArgs e)
+        {
+            bMenuEnterPressed = e.KeyChar == '\r';
+        }
+
         private void mnu_RenameTextbox_KeyPress(object sender, KeyPressEventArgs e)
         {
             EVSGlobals objGlobalUtil = new EVSGlobals();
