@@ -132,7 +132,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void A_backup_set_added_from_the_panel_by_name_is_kept_and_removed_after_the_user_agrees()
+        public void A_backup_set_added_from_the_panel_by_name_is_chosen_given_folders_and_removed_after_the_user_agrees()
         {
             string user = client.NewAccount();
             List<string> said = FileJobsTests.Answer(DialogResult.Yes);
@@ -140,6 +140,10 @@ namespace Client.Tests
             {
                 FirstSignInTests.SignIn(window, user);
                 BackupCntrl online = ClientFixture.Field<BackupCntrl>(window, "OnlineBackupControl");
+                string defaultSet = online.BackupSetName;
+                ComboBox sets = ClientFixture.Field<ComboBox>(online, "cmbbox_BackupsetName");
+                Assert.Equal(new[] { defaultSet }, sets.Items.Cast<string>());
+                Click(online, "cstbtnMultiBkpset_Click");
                 // The name dialog, answered as the user types a name and presses OK.
                 using (Timer naming = new Timer { Interval = 100 })
                 {
@@ -152,16 +156,24 @@ namespace Client.Tests
                         Click(form, "btnOk_Click");
                     };
                     naming.Start();
-                    // The first adds the default set back (this product lists no sets in the
-                    // panel's choice); the next asks for a name.
-                    Click(online, "pic_BkpsetAdd_Click");
                     Click(online, "pic_BkpsetAdd_Click");
                 }
-                ComboBox sets = ClientFixture.Field<ComboBox>(online, "cmbbox_BackupsetName");
                 Assert.Equal("Work", sets.Text);
+                Assert.Equal(BackupSetType.BACKUP, client.Settings.GetBackupsetType("Work", user));
+
+                // The chosen set is the panel's: folders added go to it, the default keeps its own.
+                Assert.Equal("Work", online.BackupSetName);
+                CustomDataGrid grid = ClientFixture.Field<CustomDataGrid>(online, "cstmdtgdBkpSetContent");
+                Assert.Empty(grid.Items);
+                grid.Items.Add("/tmp/ClientTests/work");
                 List<string> kept = new List<string>();
-                client.Settings.ReadXMLBackupset(user, ref kept, -1);
-                Assert.Contains("Work", kept);
+                Assert.True(ClientFixture.Pump(() => { kept.Clear(); client.Settings.ReadBackupSetContent("Work", user, ref kept); return kept.Count > 0; }, 10), "Work's items");
+                Assert.Equal(new[] { "/tmp/ClientTests/work" }, kept);
+                Assert.True(ClientFixture.Field<Control>(online, "cstbtnChangeBkpSet_BkpCtrl").Enabled, "Change after the add");
+                sets.SelectedItem = defaultSet;
+                Assert.DoesNotContain("/tmp/ClientTests/work", grid.Items);
+                sets.SelectedItem = "Work";
+                Assert.Equal(new[] { "/tmp/ClientTests/work" }, grid.Items);
 
                 Click(online, "pic_BkpsetRemove_Click");
                 Assert.Contains("Work", Assert.Single(said));

@@ -136,7 +136,9 @@ namespace GarviNix.Utility
         private static BackupSetType ParseSetType(XElement set)
         {
             BackupSetType type;
-            return Enum.TryParse((string)set.Attribute("type"), true, out type) ? type : BackupSetType.Default;
+            // The type stands as its name was written: the names differ at times in case only
+            // (Backup, BACKUP).
+            return Enum.TryParse((string)set.Attribute("type"), false, out type) || Enum.TryParse((string)set.Attribute("type"), true, out type) ? type : BackupSetType.Default;
         }
 
         /// <summary>

@@ -322,6 +322,17 @@ namespace Backup.Controls
                         {
                             FillBackupSetCombobox();
                         }
+                        else if (BackupControlType == Util.BackupControlType.OnlineBackup)
+                        {
+                            // The set box: the default set and the sets added in it.
+                            List<string> sets = new List<string> { DEFAULT_BKPSET + "_" + Util.GetCurrentProfilename() };
+                            objUtil.ReadXMLBackupset(sUsername, ref sets, (int)BackupSetType.BACKUP);
+                            cmbbox_BackupsetName.Items.Clear();
+                            cmbbox_BackupsetName.Items.AddRange(sets.ToArray());
+                            cmbbox_BackupsetName.SelectedIndex = cmbbox_BackupsetName.Items.IndexOf(backupSetName);
+                        }
+                        // Only the online panel keeps several sets.
+                        fpnl_MultiBkpSet.Visible = BackupControlType == Util.BackupControlType.OnlineBackup;
 
                         // The grid is cleared before reading, so a failed read leaves it empty
                         // with the watermark shown and "Size: 0.00 B".

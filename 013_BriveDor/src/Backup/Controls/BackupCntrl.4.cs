@@ -463,7 +463,7 @@ namespace Backup.Controls
                 if (!lstBackupsets.Any(s => ((s.ToLowerInvariant()) == ((DEFAULT_BKPSET.ToLowerInvariant()) + "_" + Util.GetCurrentProfilename().ToLowerInvariant()))))
                 {
                     cmbbox_BackupsetName.SelectedIndex = cmbbox_BackupsetName.Items.Add(DEFAULT_BKPSET + "_" + Util.GetCurrentProfilename());
-                    objUtil.WriteBackupSetXML(DEFAULT_BKPSET + "_", objGlobal.sUsername, BackupSetType.Default);
+                    objUtil.WriteBackupSetXML(DEFAULT_BKPSET + "_" + Util.GetCurrentProfilename(), objGlobal.sUsername, BackupSetType.BACKUP);
                 }
                 else
                 {
@@ -474,7 +474,7 @@ namespace Backup.Controls
                     if (objMultipleBackupset.ShowDialog() == DialogResult.OK)
                     {
                         string szBkpSetName = objMultipleBackupset.BackupsetName.Trim();
-                        bool bAppended = objUtil.WriteBackupSetXML(szBkpSetName, objGlobal.sUsername, BackupSetType.Default);
+                        bool bAppended = objUtil.WriteBackupSetXML(szBkpSetName, objGlobal.sUsername, BackupSetType.BACKUP);
                         // The list gets the new name only when the XML write reports success.
                         if (bAppended)
                         {
@@ -574,6 +574,8 @@ namespace Backup.Controls
                 // The XML is updated before the list. The list item is found by the current
                 // backupSetName, so that name must be in the list or RemoveAt(-1) throws.
                 // Subscribers get the old name and the new one.
+                // (kept: choosing the renamed item below makes it the current set)
+                string strPrevBkpset = backupSetName;
                 objUtil.UpdateBackupSetXML(backupSetName, strBkpsetName, objGlobal.sUsername);
                 int itemindex = cmbbox_BackupsetName.Items.IndexOf(backupSetName);
                 cmbbox_BackupsetName.Items.RemoveAt(itemindex);
@@ -581,7 +583,7 @@ namespace Backup.Controls
                 cmbbox_BackupsetName.SelectedIndex = itemindex;
 
                 if (OnBackupSetNameRenamed != null)
-                    OnBackupSetNameRenamed(backupSetName, strBkpsetName);
+                    OnBackupSetNameRenamed(strPrevBkpset, strBkpsetName);
             }
         }
 
@@ -765,10 +767,18 @@ namespace Backup.Controls
 
         }
 
+        /// <summary>
+        /// The chosen set becomes the panel's: its items are listed, and Change, Schedule, remove
+        /// and a rename (Enter) act on it; the window hears of it (OnBackupsetChanged).
+        /// </summary>
         private void cmbbox_BackupsetName_SelectedIndexChanged(object sender, EventArgs e)
         {
-
-
+            if (cmbbox_BackupsetName.SelectedItem == null || cmbbox_BackupsetName.SelectedItem.ToString() == backupSetName)
+                return;
+            backupSetName = cmbbox_BackupsetName.SelectedItem.ToString();
+            if (OnBackupsetChanged != null)
+                OnBackupsetChanged(backupSetName);
+            LoadBackupSet(userName);
         }
         public event EventHandler HideProgressPanel;
         private void BackupProgressClick(object sender, EventArgs e)

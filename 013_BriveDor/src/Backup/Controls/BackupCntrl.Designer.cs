@@ -473,7 +473,6 @@ namespace Backup.Controls
             this.pnlBackupButtons.Controls.Add(this.lblBkpSetStats_BkpCtrl);
             this.pnlBackupButtons.Controls.Add(this.lblScanning);
             this.pnlBackupButtons.Controls.Add(this.toolTipScanning);
-            this.pnlBackupButtons.Controls.Add(this.fpnl_MultiBkpSet);
             this.pnlBackupButtons.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnlBackupButtons.Location = new System.Drawing.Point(3, 232);
             this.pnlBackupButtons.Margin = new System.Windows.Forms.Padding(0);
@@ -616,6 +615,8 @@ namespace Backup.Controls
             this.fpnl_BackupButtons.Controls.Add(this.pnlRoundProgress);
             this.fpnl_BackupButtons.Controls.Add(this.pictBoxSchedule);
             this.fpnl_BackupButtons.Controls.Add(this.cstbtnChangeBkpSet_BkpCtrl);
+            // The set choice left of the buttons (beside them the row has no room).
+            this.fpnl_BackupButtons.Controls.Add(this.fpnl_MultiBkpSet);
             this.fpnl_BackupButtons.Dock = System.Windows.Forms.DockStyle.Right;
             this.fpnl_BackupButtons.FlowDirection = System.Windows.Forms.FlowDirection.RightToLeft;
             this.fpnl_BackupButtons.Location = new System.Drawing.Point(382, 0);

@@ -443,6 +443,9 @@ namespace Backup.Controls
                         strResourceValue = LocalizationUtility.GetLocalizationString("MSG_CHANGE_BKSET");
                     lbl_WaterMarkBkpset_BkpCtrl.Visible = false;
                 }
+                // The items are in: the change-set button and cursor that ItemsAdding took come back.
+                cstbtnChangeBkpSet_BkpCtrl.Enabled = true;
+                cstmdtgdBkpSetContent.Cursor = System.Windows.Forms.Cursors.Default;
                 // Content is saved here even when no user is signed in, unlike the grid-changed
                 // handler, which returns early without one.
                 objUtil.WriteBackupSetXML(backupSetName, objGlobal.sUsername, backupsetType);
