@@ -178,7 +178,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void The_backed_up_files_are_browsed_and_restored_to_another_folder_with_the_codes_messages_without_a_choice_or_a_folder()
+        public void The_backed_up_files_are_browsed_and_restored_to_a_folder_not_made_yet_with_the_codes_message_without_a_choice()
         {
             string user = client.NewAccount();
             List<string> said = Answer(DialogResult.Yes);
@@ -199,14 +199,8 @@ namespace Client.Tests
                 // The restore set beside the tree: the folder, or the top one that holds only it.
                 Assert.StartsWith(Assert.Single(ClientFixture.Field<ListView>(window, "Sch_LV_Restoreset").Items.Cast<ListViewItem>()).Text, data + "/docs/");
                 ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = false;
+                // A folder not made yet: the restore makes it.
                 ClientFixture.Field<TextBox>(window, "txtbox_RestoreDestination").Text = data + "/elsewhere";
-                said.Clear();
-                Click(window, "btnRestoreNow_Click");
-                Assert.True(ClientFixture.Pump(() => said.Count > 0, 10), "no folder");
-                Assert.Contains("Restore location", said[0]);
-                Assert.False(Directory.Exists(data + "/elsewhere"));
-
-                Directory.CreateDirectory(data + "/elsewhere");
                 said.Clear();
                 Click(window, "btnRestoreNow_Click");
                 Assert.True(ClientFixture.Pump(() => Found(data + "/elsewhere", "b.txt") != null && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 120), "restore end: " + string.Join(" | ", said));

@@ -499,6 +499,10 @@ namespace Client.Forms
                 else return false;
                 var objDriveInfo = new System.IO.DriveInfo(strFolderDrive);
                 bHasAccess = objDriveInfo.IsReady;
+                // A folder not made yet is made by the restore: the check looks where it will be
+                // made, in the nearest folder above it that exists.
+                while (!System.IO.Directory.Exists(strSelectedPath) && !string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(strSelectedPath)))
+                    strSelectedPath = System.IO.Path.GetDirectoryName(strSelectedPath);
                 if (bHasAccess)
                     bHasAccess = objUtil.ChkforWriteAccess_Folder(strSelectedPath);
                 return bHasAccess;
