@@ -54,6 +54,7 @@ namespace Client.Tests
                 window.GetType().GetMethod("Search_MouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(window, new object[] { window, null });
                 Assert.True(ClientFixture.Pump(() => hits.Items.Count == 1000, 60), "first page: " + hits.Items.Count);
                 string first = hits.Items[0].Text;
+                Assert.Equal(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_OF_MANY"), window.SearchTotalCount);
 
                 FileJobsTests.Click(window, "pictSearchNext_Click");
                 Assert.True(ClientFixture.Pump(() => hits.Items.Count == 5, 60), "next page: " + hits.Items.Count);

@@ -36,6 +36,14 @@ namespace Client.Tests
             return Listed(window);
         }
 
+        /// <summary>Whether a control of the window shows within it, where the user can click it.</summary>
+        private static bool Shown(Main_UI window, string name)
+        {
+            Control control = ClientFixture.Field<Control>(window, name);
+            Rectangle bounds = window.RectangleToClient(control.RectangleToScreen(control.ClientRectangle));
+            return control.Visible && window.ClientRectangle.Contains(bounds);
+        }
+
         private static void CheckAll(Main_UI window)
         {
             foreach (ListViewItem item in ClientFixture.Field<ListViewControl>(window, "listView_Search").m_ListViewControl.Items)
@@ -58,7 +66,7 @@ namespace Client.Tests
             {
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
                 Assert.Equal(2, Searched(window, ".txt").Length);
-                Assert.True(ClientFixture.Field<Control>(window, "pic_SearchDelete").Visible, "the hits' delete");
+                Assert.True(Shown(window, "pic_SearchDelete"), "the hits' delete");
                 CheckAll(window);
                 Run(window, "DeleteClickFromRestoreSerachResultTabHeader");
                 Assert.Contains("remove the selected", Assert.Single(said));
@@ -67,11 +75,9 @@ namespace Client.Tests
                 Assert.NotNull(Trashed(user, "b.txt"));
 
                 // The trash lists them (its button in the window); b.txt put back stands where it was.
-                Control trash = ClientFixture.Field<Control>(window, "pic_Trash");
-                Rectangle shown = window.RectangleToClient(trash.RectangleToScreen(trash.ClientRectangle));
-                Assert.True(trash.Visible && window.ClientRectangle.Contains(shown), "View Trash at " + shown);
+                Assert.True(Shown(window, "pic_Trash"), "View Trash");
                 Run(window, "pictureBox1_Click");
-                Assert.True(ClientFixture.Field<Control>(window, "label_Empty_Trash").Visible, "Empty Trash");
+                Assert.True(Shown(window, "label_Empty_Trash") && Shown(window, "pic_TrashPutBack"), "Empty Trash, put back");
                 Assert.True(ClientFixture.Pump(() => Listed(window).Length == 2, 30), "trash");
                 ListViewControl list = ClientFixture.Field<ListViewControl>(window, "listView_Search");
                 list.m_ListViewControl.Items.Cast<ListViewItem>().Single(item => item.Text.EndsWith("b.txt")).Checked = true;

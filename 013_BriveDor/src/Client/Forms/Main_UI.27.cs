@@ -709,9 +709,10 @@ namespace Client.Forms
         private void setSearchParameters()
         {
             SearchStartCount = "0";
-            // The end count too (its label's own text stood as the first search's), and Next
-            // again after a last page.
+            // The end count and the total too (their labels' own texts stood as the first
+            // search's), and Next again after a last page.
             lbl_SrchPgNo2.Text = "0";
+            lbl_SrchPgNo3.Text = LocalizationUtility.GetLocalizedMessage("MSG_OF_MANY");
             pictSearchNext.Enabled = true;
             SearchRefIds.Clear();
             SearchFrestypes.Clear();
@@ -732,7 +733,9 @@ namespace Client.Forms
             IsSnapshotSearch = false;
             _treeView_Remote.Visible = false;
             listView_Search.Visible = true;
-            // The hits' icons (restore, delete, share) in place of the trash's.
+            // The hits' icons (restore, delete, share) in place of the trash's, at the strip's
+            // right as the window's resize places them.
+            pnl_SearchIcons.Location = new Point(pnl_BlueStrip.Width - (pnl_SearchIcons.Width + 20), 3);
             pnl_SearchIcons.Visible = true;
             pnl_TrashIcons.Visible = false;
             listView_Search.BringToFront();
@@ -748,6 +751,7 @@ namespace Client.Forms
             IsTrashSearch = bShow;
             _treeView_Remote.Visible = !bShow;
             listView_Search.Visible = bShow;
+            pnl_TrashIcons.Location = new Point(pnl_BlueStrip.Width - (pnl_TrashIcons.Width + 20), 3);
             pnl_TrashIcons.Visible = label_Empty_Trash.Visible = bShow;
             pnl_SearchIcons.Visible = false;
             if (bShow)

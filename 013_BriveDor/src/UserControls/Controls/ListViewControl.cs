@@ -92,11 +92,11 @@ namespace UserControls
             {
                 versionColumn = value;
                 m_ListViewControl.Columns.Clear();
-                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_NAME"), 300);
+                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("SYNC_LV_COL_NAME"), 300);
                 if (value)
                     m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_VERSION"), 60);
-                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_SIZE"), 90);
-                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MAINUI_BCKUPSET_HEADER_DATEMODIFIED"), 150);
+                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MSG_CONT_BKPSET_SIZE"), 90);
+                m_ListViewControl.Columns.Add(LocalizationUtility.GetLocalizationString("MSG_CONT_BKPSET_DATEMODIFIED"), 150);
             }
         }
 
