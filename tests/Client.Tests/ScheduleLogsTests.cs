@@ -233,6 +233,9 @@ namespace Client.Tests
                 Assert.DoesNotContain("/tmp/ClientTests/work", grid.Items);
                 sets.SelectedItem = "Work";
                 Assert.Equal(new[] { "/tmp/ClientTests/work" }, grid.Items);
+                // Its schedule is the one the Schedule button opens (the service's runner backs it up then).
+                Click(online, "pictBoxSchedule_Click");
+                Assert.Equal("Work", ClientFixture.Field<SchControl>(window, "schControl").CurrentBackupsetName);
 
                 Click(online, "pic_BkpsetRemove_Click");
                 Assert.Contains("Work", Assert.Single(said));
