@@ -451,16 +451,36 @@ namespace BackupTray.Tests
         [Fact]
         public void NotifiesBackupErrorsPerUserAndCleansUpWhenTheServiceStops()
         {
+            // Backups have failed for three days, the last success five days ago; one more fails
+            // (no engine beside the service): the service records it, the tray shows the notice.
             string other = "someone.else";
-            f.Common("NotifyUsers", "<<" + other + "<<" + f.User);
+            string failedSince = DateTime.Now.AddDays(-3).ToString("yyyyMMddHHmmss");
+            f.Common("NotifyUsers", "<<" + other);
             f.Account("Notify_Err", "1");
             f.Account("Notifymsg", "MISSEDBACKUP");
-            f.Account("DateFailed", DateTime.Now.AddDays(-3).ToString("yyyyMMddHHmmss"));
+            f.Account("DateFailed", failedSince);
             f.Account("LastSuccBkp_Noti", DateTime.Now.AddDays(-5).ToString("yyyyMMddHHmmss"));
             f.Account("Popup_Time", string.Empty);
             f.UI(() => f.SetField("bShowDesktopNotification", true));
-            f.Run("ShowBackupNotification");
-            Assert.False(f.Field<bool>("bShowDesktopNotification"), "the user's backup error is notified");
+            string set = "TrayErrorSet", folder = f.UserFolder.Replace('\\', '/') + "traydata";
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+            string profile = Util.StripSpecialChars(Util.GetCurrentProfilename());
+            f.Settings.WriteBackupSetXML(set, f.User, profile, BackupSetType.Default);
+            f.Settings.WriteBackupSetContent(set, f.User, new[] { folder });
+            GlobalType.StructParams job = new GlobalType.StructParams
+            {
+                sUsername = f.User, sPassword = TrayFixture.Password, sPvtKey = "DEFAULTACCOUNT", sOpType = "backup", OpName = "backup", sDestination = "/",
+                sAppDataPath = f.AppPath, sExePath = f.BinPath, sProfileUser = profile, sBksetName = set, sSessionFile = "LOGFILE_tray.txt",
+                sBksetFile = f.UserFolder + f.Settings.GetBackupsetFilename(set, f.User, false) + ".txt", sCLUTempPath = profile + "\\IDTEMP",
+                sCLUCloseFile = "backup_term_" + f.User + ".txt", sBWFile = profile + "_bw.txt", nRetryCnt = 1
+            };
+            f.Client.Send(new ApplicationCommand("MAINUI", ApplicationCommands.Backup, new CommandBuilder(job).ToString(), Process.GetCurrentProcess().Id, set));
+            Assert.False(f.Client.WaitFor<BackupRestoreResult>(r => true, 120).Result);
+            Assert.True(TrayFixture.WaitUntil(() => !f.Field<bool>("bShowDesktopNotification"), 30), "the user's backup error is notified");
+            Assert.EndsWith("5" + Text("MSG_SCHBKP_NOT_TAKEN_FOR_PAST_DAYS_FOR_ASSIST"), f.UI(() => f.Field<NotifyIcon>("notifyIconTray").BalloonTipText));
+            Assert.Equal(failedSince, f.Account("DateFailed"));
+            Assert.Equal("<<" + other + "<<" + f.User, f.Common("NotifyUsers"));
             Assert.StartsWith(DateTime.Now.ToString("yyyyMMdd"), f.Account("Popup_Time"));
 
             // Without an error the user leaves the list; the other user's entry stays.
@@ -490,7 +510,7 @@ namespace BackupTray.Tests
         }
 
         [Fact]
-        public void SignsOutAndQuits()
+        public void SwitchesTheUserAndOpensTheMainWindowFromItsFolder()
         {
             File.Delete(Path.Combine(f.BinPath, "client-starts.txt"));
             File.Delete(f.DataFile(TrayFixture.R("scheduletermfile")));
@@ -507,7 +527,10 @@ namespace BackupTray.Tests
                 f.Common("Loggedin", "1");
             }
 
-            // Another tray quits when asked to close; this one stays deaf meanwhile.
+            // A tray started as the system starts it (in its own folder, beside the main window):
+            // the main window's sign-in asks it to close its progress, and it stays; it opens the
+            // main window from its folder. This one stays deaf meanwhile.
+            File.Delete(Path.Combine(f.BinPath, "client-starts.txt"));
             Process tray = f.StartProgram("BriveDorTray.exe", "min");
             try
             {
@@ -518,9 +541,13 @@ namespace BackupTray.Tests
                 try
                 {
                     // Sent until that tray has settled at the service (it may connect again once).
-                    for (DateTime deadline = DateTime.Now.AddSeconds(60); !tray.HasExited && DateTime.Now < deadline; tray.WaitForExit(5000))
+                    for (DateTime deadline = DateTime.Now.AddSeconds(60); ClientStarts().Length == 0 && DateTime.Now < deadline; TrayFixture.WaitUntil(() => ClientStarts().Length > 0, 5))
+                    {
                         f.Client.Send(new TCPCommand(Commands.COMMAND_CLOSE_TRAY, "CloseTray"));
-                    Assert.True(tray.HasExited, "the tray quits");
+                        f.Client.Send(new TCPCommand(Commands.DISPLAY_MAINUI, string.Empty));
+                    }
+                    Assert.NotEmpty(ClientStarts());
+                    Assert.False(tray.HasExited, "the tray stays");
                 }
                 finally
                 {

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using GarviNix.TCP;
 using GarviNix.Utility;
 using UserControls.Utility;
 using Xunit;
@@ -50,24 +55,76 @@ namespace Client.Tests
             }
         }
 
+        /// <summary>
+        /// The tray as the build places it beside the client, beside the window's program here;
+        /// returns the files placed.
+        /// </summary>
+        private static List<string> PlaceTray()
+        {
+            DirectoryInfo bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            string programs = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, "013_BriveDor", "bin", bin.Parent.Name, bin.Name);
+            List<string> placed = new List<string>();
+            foreach (string file in Directory.GetFiles(programs, "BriveDorTray.*").Concat(Directory.GetFiles(programs, "*.dll")))
+            {
+                string copy = Path.Combine(bin.FullName, Path.GetFileName(file));
+                if (!File.Exists(copy))
+                {
+                    File.Copy(file, copy);
+                    placed.Add(copy);
+                }
+            }
+            return placed;
+        }
+
+        /// <summary>The tray the window started from its folder, once it is linked to the service.</summary>
+        private static Process RunningTray()
+        {
+            try
+            {
+                if (!ClientFixture.Field<Dictionary<string, List<ClientObject>>>(GarviNix.TCPIP.Instance, "_clientsDictionary").Values.SelectMany(c => c).Any(c => c.ClientName == "TRAY"))
+                    return null;
+                return Process.GetProcesses().FirstOrDefault(p => File.ReadAllText("/proc/" + p.Id + "/cmdline") is string line
+                    && line.Contains(AppDomain.CurrentDomain.BaseDirectory) && line.Contains("BriveDorTray.exe\0min"));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         [Fact]
         public void Signing_in_with_email_and_password_shows_the_account_and_the_settings_tab_asked_for()
         {
             string user = client.NewAccount();
-            using (Main_UI window = client.OpenWindow("settings"))
+            List<string> placed = PlaceTray();
+            Process tray = null;
+            try
             {
-                SignIn(window.frmLogin, user, ClientFixture.Password);
-                Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 90));
+                using (Main_UI window = client.OpenWindow("settings"))
+                {
+                    Assert.True(ClientFixture.Pump(() => (tray = RunningTray()) != null, 90), "the window starts the tray");
+                    SignIn(window.frmLogin, user, ClientFixture.Password);
+                    Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 90));
 
-                Assert.Equal(user, UserDetails.GetUserDetailsObj().sUsername);
-                Assert.Equal(user, client.Common("UserName"));
-                Assert.Equal("1", client.Common("Loggedin"));
-                Assert.Equal(user, ClientFixture.Field<Label>(window, "lbl_UserName").Tag);
-                TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
-                Assert.True(ClientFixture.Pump(() => tabs.SelectedTab == ClientFixture.Field<TabPage>(window, "Settingstabpage"), 15), "selected: " + tabs.SelectedTab.Name);
-                string stored = string.Empty;
-                client.Settings.Read_File(client.CommonFolder + user + "\\", user + ".txt", ref stored);
-                Assert.Equal(ClientFixture.Password, Util.DecryptPwd(stored));
+                    Assert.Equal(user, UserDetails.GetUserDetailsObj().sUsername);
+                    Assert.Equal(user, client.Common("UserName"));
+                    Assert.Equal("1", client.Common("Loggedin"));
+                    Assert.Equal(user, ClientFixture.Field<Label>(window, "lbl_UserName").Tag);
+                    TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                    Assert.True(ClientFixture.Pump(() => tabs.SelectedTab == ClientFixture.Field<TabPage>(window, "Settingstabpage"), 15), "selected: " + tabs.SelectedTab.Name);
+                    string stored = string.Empty;
+                    client.Settings.Read_File(client.CommonFolder + user + "\\", user + ".txt", ref stored);
+                    Assert.Equal(ClientFixture.Password, Util.DecryptPwd(stored));
+                    // The sign-in's close request to the tray leaves it running.
+                    ClientFixture.Pump(() => false, 5);
+                    Assert.False(tray.HasExited, "the tray runs after the sign-in");
+                }
+            }
+            finally
+            {
+                if (tray != null && !tray.HasExited)
+                    tray.Kill();
+                placed.ForEach(File.Delete);
             }
         }
 

@@ -85,6 +85,7 @@ namespace GarviNix.Tests
             BackupRestoreResult result = (BackupRestoreResult)messages.Last();
             Assert.True(result.Result, result.Errors);
             Assert.Equal(account.User, result.UserName);
+            Assert.Equal("0", Setting(account, "Notify_Err"));
             for (int i = 0; i < 12; i++)
             {
                 string source = Path.Combine(account.Source, "docs", "file" + i + ".txt");
@@ -154,6 +155,14 @@ namespace GarviNix.Tests
             Assert.False(result.Result);
             Assert.Equal(MKeys.MSG_BKP_ERR_NO_FILES, result.Errors);
             Assert.Contains(missing, account.SessionLog(job));
+            // Recorded for the tray's backup-error notification: the error, its reason, since when.
+            Assert.Equal("1", Setting(account, "Notify_Err"));
+            Assert.Equal("NOBACUPSETDATA_" + account.DefaultSet, Setting(account, "Notifymsg"));
+            string failedSince = Setting(account, "DateFailed");
+            Assert.Equal(14, failedSince.Length);
+            string notifyUsers = string.Empty;
+            service.Util.ReadUserProfile(Util.GetLocalPath() + "IBCOMMON\\", "IBWinElmeRa.ini", ServiceHarness.Section, "NotifyUsers", ref notifyUsers);
+            Assert.Contains("<<" + account.User, notifyUsers);
 
             // A set with no items at all says the same.
             account.DefineSet(account.DefaultSet, BackupSetType.Default);
@@ -161,6 +170,14 @@ namespace GarviNix.Tests
             result = (BackupRestoreResult)service.Run(ApplicationCommands.Backup, job).Last();
             Assert.False(result.Result);
             Assert.Equal(MKeys.MSG_BKP_ERR_NO_FILES, result.Errors);
+            Assert.Equal(failedSince, Setting(account, "DateFailed"));
+        }
+
+        private string Setting(Account account, string key)
+        {
+            string value = string.Empty;
+            service.Util.ReadUserServerProfile(account.User, key, ref value);
+            return value;
         }
     }
 }

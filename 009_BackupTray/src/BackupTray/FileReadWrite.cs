@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Forms;
 using GarviNix.Utility;
 
@@ -12,7 +13,7 @@ namespace BackupTray
         public void GetLocalandAppDataPath(ref string localPath, ref string exePath)
         {
             localPath = Util.GetLocalPath();
-            exePath = Application.StartupPath + "\\";
+            exePath = Application.StartupPath + Path.DirectorySeparatorChar;
         }
     }
 }

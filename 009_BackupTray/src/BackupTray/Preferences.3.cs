@@ -363,6 +363,13 @@ namespace BackupTray
                                     getQuotaExceedMessageStatus(username_notify, bQuotaExceed);
                                     IsShowUpgrade(username_notify.Trim(), true);
                                 }
+                                // The notice is shown as the tray's balloon.
+                                Invoke(new MethodInvoker(delegate
+                                {
+                                    notifyIconTray.BalloonTipTitle = strPortable;
+                                    notifyIconTray.BalloonTipText = balloonMsg;
+                                    notifyIconTray.ShowBalloonTip(20000);
+                                }));
                                 // The flag is changed on the UI thread when called from elsewhere.
                                 // Either way the loop stops after the first user with an error.
                                 if (InvokeRequired)

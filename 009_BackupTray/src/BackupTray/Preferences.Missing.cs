@@ -139,6 +139,9 @@ namespace BackupTray
                         break;
                     case Commands.InteractiveStarted:
                         AddToIniParams("InteractiveRunning", command.Contents);
+                        // A job ended: a backup error it recorded is notified when due.
+                        if (command.Contents == "0")
+                            ShowBackupNotification();
                         break;
                     case Commands.SCHJOBSTARTED:
                         AddToIniParams("SCHJOBSTARTED", command.Contents);
@@ -171,7 +174,9 @@ namespace BackupTray
                         LaunchPrivateform(command.Contents);
                         break;
                     case Commands.COMMAND_CLOSE_TRAY:
-                        ApplicationClose();
+                        // The main window signed in shows the progress itself: the tray closes
+                        // its progress window (as the WPF tray does) and stays.
+                        frmProgress.Hide();
                         break;
                 }
             }

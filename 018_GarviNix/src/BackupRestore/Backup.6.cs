@@ -250,6 +250,32 @@ namespace GarviNix.BackupRestore
         }
 
         /// <summary>
+        /// What the tray's backup-error notification reads (Preferences.CheckforBackupError): a
+        /// failed backup sets Notify_Err, the time of the first failure since the last success
+        /// (DateFailed), the reason's keyword (Notifymsg; none for an engine's error) and the user
+        /// in NotifyUsers; a successful one clears Notify_Err and dates LastSuccBkp_Noti.
+        /// </summary>
+        private void RecordForNotification(Util objUtil, string user, string setName, bool bSuccess, bool bEmptySet)
+        {
+            string now = DateTime.Now.ToString("yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture);
+            if (bSuccess)
+            {
+                objUtil.WriteUserServerProfile("Notify_Err", "0", user);
+                objUtil.WriteUserServerProfile("LastSuccBkp_Noti", now, user);
+                return;
+            }
+            string failed = string.Empty, users = string.Empty;
+            objUtil.ReadUserServerProfile(user, "Notify_Err", ref failed);
+            if (failed != "1")
+                objUtil.WriteUserServerProfile("DateFailed", now, user);
+            objUtil.WriteUserServerProfile("Notify_Err", "1", user);
+            objUtil.WriteUserServerProfile("Notifymsg", bEmptySet ? "NOBACUPSETDATA_" + setName : string.Empty, user);
+            objUtil.ReadUserProfile(APPDATA_PATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "NotifyUsers", ref users);
+            if (!users.Split(new[] { "<<" }, StringSplitOptions.RemoveEmptyEntries).Any(name => string.Equals(name.Trim(), user, StringComparison.OrdinalIgnoreCase)))
+                objUtil.WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "NotifyUsers", users + "<<" + user);
+        }
+
+        /// <summary>
         /// Records the outcome: the reason a job stopped (abort reason, ErrMsg for the tray, the
         /// session log), the counts the tray and the e-mail report read, and the session summary.
         /// </summary>
@@ -296,6 +322,9 @@ namespace GarviNix.BackupRestore
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "Sch_File_Dir_Not_Found", objGlobal.FILE_FOLDER_NOT_FOUND ? "1" : "0");
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "Sch_Perm_Deny", objGlobal.PERMISSION_DENIED ? "1" : "0");
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "SessionFile", STRUCT_PARAM.sSessionFile);
+
+                if (!bRestore && nStatus != JOB_TERMINATION)
+                    RecordForNotification(objUtil, STRUCT_PARAM.sUsername, STRUCT_PARAM.sBksetName, nStatus == JOB_SUCCESS, bEmptySet);
 
                 if (!STRUCT_PARAM.bNoLog)
                 {

@@ -408,9 +408,10 @@ namespace GarviNix.TCP
                         {
                             SendMessage(listSelectedClient, new TCPCommand(Commands.InteractiveStarted, "1"));
                         }
-                        else if (UserProgressState.ContainsKey(username))
+                        else
                         {
-                            Dictionary<OpType, ProgressResponse> lstStatus = UserProgressState[username];
+                            // A job that ended before its progress (its engine missing) left no state.
+                            Dictionary<OpType, ProgressResponse> lstStatus = UserProgressState.ContainsKey(username) ? UserProgressState[username] : new Dictionary<OpType, ProgressResponse>();
                             if (!(lstStatus.ContainsKey(OpType.InteractiveBackup) || lstStatus.ContainsKey(OpType.InteractiveRestore) || lstStatus.ContainsKey(OpType.DiskImageBackup) || lstStatus.ContainsKey(OpType.DiskImageRestore)))
                             {
                                 SendMessage(listSelectedClient, new TCPCommand(Commands.InteractiveStarted, "0"));
@@ -1498,11 +1499,11 @@ namespace GarviNix.TCP
                                             }
 
                                             //Removing information when backup or restore is not running.
-                                            if (res.OpType == "Backup" && UserProgressState.ContainsKey(res.UserName) && !res.IsSchedule)
+                                            if (string.Equals(res.OpType, "Backup", StringComparison.OrdinalIgnoreCase) && UserProgressState.ContainsKey(res.UserName) && !res.IsSchedule)
                                             {
                                                 UserProgressState[res.UserName].Remove(OpType.InteractiveBackup);
                                             }
-                                            else if (res.OpType == "Restore" && UserProgressState.ContainsKey(res.UserName) && !res.IsSchedule)
+                                            else if (string.Equals(res.OpType, "Restore", StringComparison.OrdinalIgnoreCase) && UserProgressState.ContainsKey(res.UserName) && !res.IsSchedule)
                                             {
                                                 UserProgressState[res.UserName].Remove(OpType.InteractiveRestore);
                                             }

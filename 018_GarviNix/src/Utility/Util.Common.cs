@@ -803,22 +803,14 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Starts a program; windowStyle "min" starts it minimized, "hide" hidden.
+        /// Starts a program with its arguments (e.g. the tray's mode "min"). The path's
+        /// backslashes become this system's separators: Mono takes the program's folder from it.
         /// </summary>
-        public static bool StartProcess(string path, string windowStyle)
+        public static bool StartProcess(string path, string arguments)
         {
             try
             {
-                ProcessStartInfo info = new ProcessStartInfo(path) { UseShellExecute = IsWindows };
-                if (string.Equals(windowStyle, "min", StringComparison.OrdinalIgnoreCase))
-                {
-                    info.WindowStyle = ProcessWindowStyle.Minimized;
-                }
-                else if (string.Equals(windowStyle, "hide", StringComparison.OrdinalIgnoreCase))
-                {
-                    info.WindowStyle = ProcessWindowStyle.Hidden;
-                }
-                Process.Start(info);
+                Process.Start(new ProcessStartInfo(path.Replace('\\', Path.DirectorySeparatorChar), arguments) { UseShellExecute = IsWindows });
                 return true;
             }
             catch
