@@ -138,13 +138,12 @@ namespace BackupTray
                         mnuWebManagement.Image = (Image)resourceManager.GetObject(ResourceDictionary.Resources.GetResource(mnuWebManagement.Checked ? "IMG_TRAYMNU_REMOTEMNG_CLK" : "IMG_TRAYMNU_REMOTEMNG_NOR"));
                         break;
                     case Commands.InteractiveStarted:
-                        AddToIniParams("InteractiveRunning", command.Contents);
-                        // A job ended: a backup error it recorded is notified when due.
+                    case Commands.SCHJOBSTARTED:
+                        AddToIniParams(command.Command == Commands.SCHJOBSTARTED ? "SCHJOBSTARTED" : "InteractiveRunning", command.Contents);
+                        // A job (interactive or scheduled) ended: a backup error it recorded is
+                        // notified when due.
                         if (command.Contents == "0")
                             ShowBackupNotification();
-                        break;
-                    case Commands.SCHJOBSTARTED:
-                        AddToIniParams("SCHJOBSTARTED", command.Contents);
                         break;
                     case Commands.OnlineSchedulePause:
                         AddToIniParams("PauseStatus", command.Contents);
