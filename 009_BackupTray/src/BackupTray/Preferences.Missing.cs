@@ -138,10 +138,12 @@ namespace BackupTray
                         mnuWebManagement.Image = (Image)resourceManager.GetObject(ResourceDictionary.Resources.GetResource(mnuWebManagement.Checked ? "IMG_TRAYMNU_REMOTEMNG_CLK" : "IMG_TRAYMNU_REMOTEMNG_NOR"));
                         break;
                     case Commands.InteractiveStarted:
-                        AddToIniParams("InteractiveRunning", command.Contents);
-                        break;
                     case Commands.SCHJOBSTARTED:
-                        AddToIniParams("SCHJOBSTARTED", command.Contents);
+                        AddToIniParams(command.Command == Commands.SCHJOBSTARTED ? "SCHJOBSTARTED" : "InteractiveRunning", command.Contents);
+                        // A job (interactive or scheduled) ended: a backup error it recorded is
+                        // notified when due.
+                        if (command.Contents == "0")
+                            ShowBackupNotification();
                         break;
                     case Commands.OnlineSchedulePause:
                         AddToIniParams("PauseStatus", command.Contents);
@@ -171,7 +173,9 @@ namespace BackupTray
                         LaunchPrivateform(command.Contents);
                         break;
                     case Commands.COMMAND_CLOSE_TRAY:
-                        ApplicationClose();
+                        // The main window signed in shows the progress itself: the tray closes
+                        // its progress window (as the WPF tray does) and stays.
+                        frmProgress.Hide();
                         break;
                 }
             }
