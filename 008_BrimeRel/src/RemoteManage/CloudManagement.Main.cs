@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using GarviNix;
 using GarviNix.AppResource;
@@ -253,7 +254,10 @@ namespace BrimeRel.RemoteManage
                         }
                         else if (status.Contents == "0")
                         {
-                            Start(profileUser.Value, profileUser.Key, true);
+                            // The link's start waits on its servers: off the thread that reads
+                            // this program's messages.
+                            KeyValuePair<string, string> profile = profileUser;
+                            Task.Run(() => Start(profile.Value, profile.Key, true));
                         }
                     }
                 }
