@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -151,6 +152,10 @@ namespace Client.Tests
                 MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
                 MethodInfo view = window.GetType().GetMethod("pic_ViewLogs_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
                 ComboBox days = ClientFixture.Field<ComboBox>(window, "FilterLogFiles");
+                // The button and the filter stand where the designer puts them.
+                Assert.True(ClientFixture.Field<Control>(window, "pic_ViewLogs").Visible);
+                Assert.Equal(new Point(139, 4), ClientFixture.Field<Label>(window, "lbl_LogFilter").Location);
+                Assert.Equal(new Rectangle(481, 86, 434, 27), ClientFixture.Field<Control>(window, "pnl_LogFilter").Bounds);
                 days.SelectedIndex = 0;
                 view.Invoke(window, new object[] { window, mouse });
                 Assert.Contains("MSG_NO_LOGS", Assert.Single(said));

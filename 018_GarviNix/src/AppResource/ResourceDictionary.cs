@@ -285,7 +285,7 @@ namespace GarviNix.AppResource
                 { "PnlNextSchTimeVisible", "True" },
                 { "PnlSearchPageVisible", "True" },
                 { "PnlSelectDriveVisible", "True" },
-                { "PnlUpgradeVisible", "False" },
+                { "PnlUpgradeVisible", "True" },
                 { "ShareToolStripMenuItemVisible", "False" },
                 { "TimerSchStatusEnabled", "True" },
                 { "ToolStripMenuItem1", "True" },

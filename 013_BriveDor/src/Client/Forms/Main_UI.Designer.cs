@@ -826,7 +826,7 @@ namespace Client.Forms
             // 
             this.pnl_LogFilter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.pnl_LogFilter.AutoSize = true;
-            this.pnl_LogFilter.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
+            this.pnl_LogFilter.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowOnly;
             this.pnl_LogFilter.BackColor = System.Drawing.Color.Transparent;
             this.pnl_LogFilter.Controls.Add(this.FilterLogFiles);
             this.pnl_LogFilter.Controls.Add(this.lbl_LogFilter);
