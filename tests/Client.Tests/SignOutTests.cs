@@ -34,12 +34,16 @@ namespace Client.Tests
             {
                 SignIn(window, user);
 
-                // The user name opens the small window with the sign-out button.
-                Call(window, "lbl_UserName_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                // The arrow beside the user name opens the small window with the sign-out button.
+                PictureBox arrow = ClientFixture.Field<PictureBox>(window, "pic_UsernameDownArrow");
+                Assert.True(arrow.Visible);
+                Call(arrow, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 Assert.IsType<DisconnectForm>(window.frmLogin.Parent);
                 Assert.True(window.frmLogin.panel_DisConnect.Visible);
 
-                Call(window.frmLogin, "pictDisconnect_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Control disconnect = ClientFixture.Field<Control>(window.frmLogin, "pictDisconnectLgn");
+                Assert.True(disconnect.Visible);
+                Call(disconnect, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 ClientFixture.Pump(() => false, 1);
 
                 Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
