@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Backup.Controls.SettingsTabControls;
 using GarviNix.Utility;
@@ -51,7 +52,10 @@ namespace Client.Tests
                     Assert.Equal("7", Server(settings.User, "NoofDays"));
 
                     // The service starts building the database again (from the server's listing).
-                    SettingsWindow.Call(settings.Window, "mnu_RecreateDB_Click", null, EventArgs.Empty);
+                    // Recreate DB is an item of the restore tree's menu.
+                    ToolStripMenuItem recreate = ClientFixture.Field<ToolStripMenuItem>(settings.Window, "mnu_RecreateDB");
+                    Assert.Contains(recreate, ClientFixture.Field<ContextMenuStrip>(settings.Window, "Menu_Restore").Items.Cast<ToolStripItem>());
+                    recreate.PerformClick();
                     Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started");
 
                     SettingsWindow.Call(settings.Window, "mnuViewExclusions_Click", null, EventArgs.Empty);

@@ -135,7 +135,8 @@ namespace Client.Forms
             this.mnu_RestoreVersions,
             this.mnu_Version,
             this.mnu_CreateFolder,
-            this.mnu_Reindex});
+            this.mnu_Reindex,
+            this.mnu_RecreateDB});
             this.Menu_Restore.Name = "Menu_Restore";
             this.Menu_Restore.Size = new System.Drawing.Size(194, 202);
             this.Menu_Restore.Opening += new System.ComponentModel.CancelEventHandler(this.Menu_Restore_Opening);
