@@ -58,7 +58,10 @@ namespace Client.Tests
                     recreate.PerformClick();
                     Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started");
 
-                    SettingsWindow.Call(settings.Window, "mnuViewExclusions_Click", null, EventArgs.Empty);
+                    // View Exclusions: the online backup set grid's menu.
+                    Control grid = ClientFixture.Field<Control>(settings.Window, "OnlineBackupControl").Controls.Find("cstmdtgdBkpSetContent", true)[0];
+                    Assert.Same(ClientFixture.Field<ContextMenuStrip>(settings.Window, "Menu_BkpSet"), grid.ContextMenuStrip);
+                    ClientFixture.Field<ToolStripMenuItem>(settings.Window, "mnuViewExclusions").PerformClick();
                     Assert.True(ClientFixture.Pump(() => File.Exists(started) && File.ReadAllText(started).Contains("tray excltab"), 10), "tray started");
 
                     ComboBox languages = ClientFixture.Field<ComboBox>(general, "cmbChooseLanguages");

@@ -787,6 +787,7 @@ namespace Client.Forms
             this.Menu_BkpSet.Name = "Menu_BkpSet";
             this.Menu_BkpSet.Size = new System.Drawing.Size(194, 136);
             this.Menu_BkpSet.Opening += new System.ComponentModel.CancelEventHandler(this.Menu_BkpSet_Opening);
+            this.OnlineBackupControl.Controls.Find("cstmdtgdBkpSetContent", true)[0].ContextMenuStrip = this.Menu_BkpSet;
             // 
             // mnuDeleteItem
             // 

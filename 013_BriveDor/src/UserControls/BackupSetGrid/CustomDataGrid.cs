@@ -371,6 +371,8 @@ namespace UserControls
         private void mnuGrid_Opening(object sender, CancelEventArgs e)
         {
             bool selected = lvwItems.SelectedItems.Count > 0;
+            // Off the items, the menu the window gives the grid (View Exclusions, Archive Cleanup).
+            if (!selected && ContextMenuStrip != null) { e.Cancel = true; ContextMenuStrip.Show(Cursor.Position); return; }
             mnuAdd.Enabled = !IsLocked;
             mnuRemoveSelected.Enabled = selected && !IsLocked;
             mnuRemoveAll.Enabled = pathCollection.Count > 0 && !IsLocked;
