@@ -159,7 +159,7 @@ namespace Backup.Controls
         /// from BackupControlType, not from sender. bLoading skips it while the control is filling
         /// itself.
         /// </summary>
-        private void radioButton_CheckedChanged(object sender, EventArgs e)
+        internal void radioButton_CheckedChanged(object sender, EventArgs e)
         {
             GlobalOperation objGlobal = new GlobalOperation();
             string portableDrive = string.Empty;

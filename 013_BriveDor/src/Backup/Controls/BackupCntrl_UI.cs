@@ -914,7 +914,7 @@ namespace Backup.Controls
                     }
                     // Write access is checked on the portable backup folder, not the drive root,
                     // since that is where backups are written.
-                    if (!objUtil.ChkforWriteAccess_Folder(SelectedDriveBrowse.Path + "\\" + UserDetails.strPortablePath + "\\"))
+                    if (!objUtil.ChkforWriteAccess_Folder(SelectedDriveBrowse.Path + "\\" + UserDetails.strPortablePath + "\\", true).Result)
                     {
                         if (SelectedDriveBrowse.DriveConnectionType == DriveConnectionType.WifiFileSharingDevice)
                         {

@@ -593,6 +593,7 @@ public partial class Main_UI : System.Windows.Forms.Form
                     SetLocalDriveinRestoreTree();
                 }
                 LocalBackupControl.Focus();
+                LocalBackupControl.radioButton_CheckedChanged(rdbLocalBackup, e);
                 backupControl_BackupTypeChanged(false);
                 // The mirror of the online case: an online backup always shows the main progress
                 // panel, and a local backup shows it only if the local control is not showing
