@@ -909,8 +909,8 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Connects a network share with credentials ("net use" on Windows; elsewhere the share
-        /// must already be reachable as a folder). newUnc and newPathUNC get the share path;
+        /// Connects a network share with credentials ("net use" on Windows; elsewhere mpr.dll's
+        /// WNetAddConnection2). newUnc and newPathUNC get the share path;
         /// errors gets the failure text.
         /// </summary>
         public bool CheckNetUseCommand(string uncPath, string userName, string password, ref List<string> errors, ref string newUnc, string driveLetter, bool bPersistent)
@@ -936,10 +936,12 @@ namespace GarviNix.Utility
                 }
                 else
                 {
-                    ok = Directory.Exists(NativePath(uncPath));
+                    int code = GarviNix.Network.ConnectionManager.ConnectToUncPath(uncPath.TrimEnd('\\'), userName, password,
+                        bPersistent ? GarviNix.Network.ConnectionMode.Persistent : GarviNix.Network.ConnectionMode.Temporary).ErrorCode;
+                    ok = code == 0 || code == 1219;
                     if (!ok)
                     {
-                        errors.Add("The network path " + uncPath + " was not found.");
+                        errors.Add("System error " + code + " has occurred. " + new System.ComponentModel.Win32Exception(code).Message);
                     }
                 }
                 if (ok)

@@ -548,6 +548,8 @@ namespace Backup.Controls
                 pictVerifyNetworkBackup.Hide();
                 linkLabelRestore.Location = new Point(txtDiskImgFilePath.Right - linkLabelRestore.Width + 2, txtDiskImgFilePath.Bottom + 7);
                 linkLabelRestore.Show();
+                // The link stands under the path box, below the panel's designed height.
+                pnlRestorepOptions1.Height = Math.Max(pnlRestorepOptions1.Height, linkLabelRestore.Bottom + 2);
                 pictVerifyNetworkRestore.Location = new Point(linkLabelRestore.Right + 2, linkLabelRestore.Top+2);
                 pictVerifyNetworkRestore.Show();
                 pictVerifyNetworkRestore.BringToFront();

@@ -11,8 +11,8 @@ namespace UserControls
 {
     /// <summary>
     /// Asks for a network path (\\server\share) and the user name and password for it, connects
-    /// it (Util.CheckNetUseCommand: "net use" on Windows; elsewhere the share must be reachable as
-    /// a folder) and leaves the result in the static fields. It also keeps, for the whole program,
+    /// it (Util.CheckNetUseCommand: "net use" on Windows; elsewhere mpr.dll, which checks the account)
+    /// and leaves the result in the static fields. It also keeps, for the whole program,
     /// the servers already connected (validatedServers) with their credentials (vs).
     /// </summary>
     public class NetworkPathForBrowser : Form
