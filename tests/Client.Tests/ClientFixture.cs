@@ -44,6 +44,8 @@ namespace Client.Tests
                 if (path.Length > 0)
                     Directory.CreateDirectory(path);
             }
+            // mpr.dll's stand-in network: \\server\share is /server/share, as Mono reads it.
+            Environment.SetEnvironmentVariable("WINDOWS_NETWORK", "/");
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;

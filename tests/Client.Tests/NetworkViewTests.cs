@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -30,6 +31,12 @@ namespace Client.Tests
             string set = Path.Combine("/srv", share, "IDDriveImage", "PC", "Set");
             Directory.CreateDirectory(set);
             File.WriteAllBytes(Path.Combine(set, "E.img"), new byte[16]);
+            // The network of mpr.dll's stand-in: the server srv (this /srv) takes bob's account only.
+            string network = Path.Combine(Path.GetTempPath(), "net" + share);
+            Directory.CreateDirectory(network);
+            File.WriteAllText(Path.Combine(network, "srv.users"), "bob\tS3cret\n");
+            Process.Start("ln", "-s /srv " + Path.Combine(network, "srv")).WaitForExit();
+            Environment.SetEnvironmentVariable("WINDOWS_NETWORK", network);
             try
             {
                 using (SettingsWindow settings = new SettingsWindow(client))
@@ -37,10 +44,18 @@ namespace Client.Tests
                     SettingsWindow.Call(settings.Window, "pic_DiskImage_Click", null, EventArgs.Empty);
                     DiskImageControl image = ClientFixture.Field<DiskImageControl>(Application.OpenForms["DiskImageForm"], "diskImageControl");
                     SettingsWindow.Call(image, "pictRestoreTab_Click", null, EventArgs.Empty);
+                    // The link the restore tab shows under the path box.
+                    LinkLabel link = ClientFixture.Field<LinkLabel>(image, "linkLabelRestore");
+                    Assert.True(link.Visible && link.Parent.ClientRectangle.Contains(link.Bounds), link.Bounds + " in " + link.Parent.Size);
 
                     SettingsWindow.Answer<NetworkPathForBrowser>(form =>
                     {
                         ClientFixture.Field<TextBox>(form, "txtPath").Text = @"\\srv\" + share;
+                        ClientFixture.Field<TextBox>(form, "txtUserName").Text = "bob";
+                        ClientFixture.Field<TextBox>(form, "txtPassword").Text = "wrong";
+                        SettingsWindow.Call(form, "btnOk_Click", null, EventArgs.Empty);
+                        Assert.Contains("1326", ClientFixture.Field<Label>(form, "lblError").Text);
+                        ClientFixture.Field<TextBox>(form, "txtPassword").Text = "S3cret";
                         SettingsWindow.Call(form, "btnOk_Click", null, EventArgs.Empty);
                         if (form.DialogResult != DialogResult.OK)
                             form.DialogResult = DialogResult.Cancel;
@@ -64,7 +79,7 @@ namespace Client.Tests
                                 view.DialogResult = DialogResult.Cancel;
                         }
                     });
-                    SettingsWindow.Call(image, "linkLabelRestore_LinkClicked", null, null);
+                    SettingsWindow.Call(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0]));
 
                     // The image as this system names it (Mono gives /srv/share/... for \\srv\share\...).
                     Assert.Equal(new DirectoryInfo(@"\\srv\" + share + @"\IDDriveImage\PC\Set\E.img").FullName, ClientFixture.Field<TextBox>(image, "txtDiskImgFilePath").Text);
@@ -73,6 +88,8 @@ namespace Client.Tests
             finally
             {
                 Directory.Delete(Path.Combine("/srv", share), true);
+                Directory.Delete(network, true);
+                Environment.SetEnvironmentVariable("WINDOWS_NETWORK", "/");
             }
         }
     }

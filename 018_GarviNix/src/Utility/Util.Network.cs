@@ -941,7 +941,7 @@ namespace GarviNix.Utility
                     ok = code == 0 || code == 1219;
                     if (!ok)
                     {
-                        errors.Add("System error " + code + " has occurred. " + new System.ComponentModel.Win32Exception(code).Message);
+                        errors.Add("The network path " + uncPath + " could not be connected: system error " + code + ", " + new System.ComponentModel.Win32Exception(code).Message);
                     }
                 }
                 if (ok)
