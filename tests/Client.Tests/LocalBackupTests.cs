@@ -49,16 +49,20 @@ namespace Client.Tests
                 using (Main_UI window = client.OpenWindow(string.Empty))
                 {
                     FirstSignInTests.SignIn(window, user);
-                    ClientFixture.Field<RadioButton>(window, "rdbLocalBackup").Checked = true;
                     BackupCntrl local = ClientFixture.Field<BackupCntrl>(window, "LocalBackupControl");
-                    Assert.True(local.Visible, "local panel");
                     // The drive as the panel keeps a chosen one: its setter saves PortableDrive,
                     // PortableNameAndType and PortableType, as after the Change button's drive list.
                     local.SelectedDrive = new DriveDetails("Local Disk [/]", Drive, DriveConnectionType.Fixed);
+                    // Choosing the local backup takes the saved drive and shows the Change button.
+                    ClientFixture.Field<RadioButton>(window, "rdbLocalBackup").Checked = true;
+                    Assert.True(local.Visible, "local panel");
+                    Assert.True(ClientFixture.Field<Control>(local, "cstbtnDriveBrowse").Visible, "Change button");
                     Assert.Equal("/", client.Common("PortableDrive"));
                     // The write check before the backup looks at the drive's product folder.
                     Directory.CreateDirectory(Drive + "/" + UserDetails.strPortablePath);
                     client.Settings.WriteBackupSetContent(ClientFixture.Field<string>(window, "LOCALBKPSET_NAME"), user, new[] { data + "/docs" });
+                    // The panel sizes the set it loaded when it was chosen; Backup now waits for that.
+                    ClientFixture.Pump(() => !ClientFixture.Field<UserControls.CustomDataGrid>(local, "cstmdtgdBkpSetContent").IsBusy, 60);
                     List<string> said = FileJobsTests.Answer(DialogResult.Yes);
                     local.GetType().GetMethod("cstbtnBackupNow_Click", BindingFlags.Instance | BindingFlags.NonPublic)
                         .Invoke(local, new object[] { local, EventArgs.Empty });
