@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using TreeView.Controls.Tree;
+using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using UserControls.Utility;
@@ -152,7 +155,13 @@ namespace Client.Tests
                 Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
 
                 SignIn(login, user, "not-the-password");
-                Assert.StartsWith(LocalizationUtility.GetLocalizedMessage("MSG_UNABLE_CON"), message.Text);
+                Assert.Equal(MKeys.MSG_UNABLE_CON + MKeys.MSG_EVS_LOGIN_ERR_USER_PWD, message.Text);
+                // The window's labels and the restore tree's headers show texts, not the table's keys.
+                Func<Control, IEnumerable<Control>> all = null;
+                all = control => new[] { control }.Concat(control.Controls.Cast<Control>().SelectMany(all));
+                IEnumerable<string> texts = all(window).Select(c => c.Text)
+                    .Concat(ClientFixture.Field<TreeViewAdv>(window, "_treeView_Remote").Columns.Select(c => c.Header));
+                Assert.Empty(texts.Where(text => Regex.IsMatch(text ?? string.Empty, @"\b[A-Z]+_[A-Z0-9_]+\b")));
                 Assert.Equal("1", client.Common("LTRY_" + user));
                 Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
 

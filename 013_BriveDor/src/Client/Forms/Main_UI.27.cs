@@ -353,7 +353,7 @@ namespace Client.Forms
         {
             if (Sch_LV_Restoreset.Items.Count == 0 && (_treeView_Remote.SelectedNodes == null || _treeView_Remote.SelectedNodes.Count == 0))
             {
-                MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_NOFILESSELECTEDFORRESTORE"), "", MessageBoxFormButtons.OK);
+                MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_NO_FILES_SEL_RESTORE"), "", MessageBoxFormButtons.OK);
                 return;
             }
             m_RestoreOrigLoc.IsFromRestoreButton = true;
@@ -396,7 +396,7 @@ namespace Client.Forms
 
         private DialogResult CheckToVersionRestore(string sVersion)
         {
-            return MessageBoxForm.Show(Util.GetMsg(LocalizationUtility.GetLocalizedMessage("MSG_RESTORE_VERSION"), sVersion), "", MessageBoxFormButtons.YesNo);
+            return MessageBoxForm.Show(Util.GetMsg(LocalizationUtility.GetLocalizedMessage("MSG_VER_RST"), sVersion), "", MessageBoxFormButtons.YesNo);
         }
 
         /// <summary>
@@ -1041,8 +1041,8 @@ namespace Client.Forms
             toolTips.SetToolTip(control, ToolTips.GetLocalizationString(key));
         }
 
-        private void btnUpgrade_MouseHover(object sender, EventArgs e) { SetHoverTip(btnUpgrade_Mainfrm, "TT_UPGRADE"); }
-        private void pic_ViewLogs_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_ViewLogs, "TT_VIEWLOGS"); }
+        private void btnUpgrade_MouseHover(object sender, EventArgs e) { SetHoverTip(btnUpgrade_Mainfrm, "TT_UPGRADEHIGHSTORAGE"); }
+        private void pic_ViewLogs_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_ViewLogs, "MSG_VIEW_LOGS"); }
         private void pic_ViewLogs_MouseDown(object sender, MouseEventArgs e) { }
         private void pic_ViewLogs_MouseLeave(object sender, EventArgs e) { }
         private void pic_BkpsetAdd_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_BkpsetAdd, "TT_ADD_BKPSET"); }
@@ -1061,18 +1061,18 @@ namespace Client.Forms
         private void pic_QuotaAlert_MouseDown(object sender, MouseEventArgs e) { }
         private void pic_QuotaAlert_MouseLeave(object sender, EventArgs e) { }
         private void pic_QuotaAlert_MouseUp(object sender, MouseEventArgs e) { UpgradeAccount(); }
-        private void pic_SchStop_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_SchStop, "TT_STOP_SCH"); }
+        private void pic_SchStop_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_SchStop, "TT_STOPSCH"); }
         private void pic_SchStop_MouseDown(object sender, MouseEventArgs e) { }
         private void pic_SchStop_MouseLeave(object sender, EventArgs e) { }
         private void pic_RestoreSch_MouseHover(object sender, EventArgs e) { SetHoverTip(pic_RestoreSch, "TT_RESTORE_SCH"); }
         private void pic_RestoreSch_MouseDown(object sender, MouseEventArgs e) { }
         private void pic_RestoreSch_MouseLeave(object sender, EventArgs e) { }
         private void pic_RestoreSch_MouseUp(object sender, MouseEventArgs e) { bRestoreSchedule = true; tab_MainTabCntrl.SelectedTab = Schtabpage; }
-        private void pic_BriveDorSync_MouseHover(object sender, EventArgs e) { SetHoverTip(OnlineTour, "TT_ONLINE_TOUR"); }
+        private void pic_BriveDorSync_MouseHover(object sender, EventArgs e) { SetHoverTip(OnlineTour, "TT_SYNC"); }
         private void pic_BriveDorSync_MouseDown(object sender, MouseEventArgs e) { }
         private void pic_BriveDorSync_MouseLeave(object sender, EventArgs e) { }
         private void pic_BriveDorSync_MouseUp(object sender, MouseEventArgs e) { pic_BriveDorOnlineBackup_Click(sender, e); }
-        private void pictSelectiveSync_MouseHover(object sender, EventArgs e) { SetHoverTip(pictSelectiveSync, "TT_SELECTIVE_SYNC"); }
+        private void pictSelectiveSync_MouseHover(object sender, EventArgs e) { SetHoverTip(pictSelectiveSync, "TT_SYNC_SELECTIVE_SYNC"); }
         private void pictSelectiveSync_MouseDown(object sender, MouseEventArgs e) { }
         private void pictSelectiveSync_MouseLeave(object sender, EventArgs e) { }
         private void pictSelectiveSync_MouseUp(object sender, MouseEventArgs e) { tab_MainTabCntrl.SelectedTab = Synctabpage; }
