@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Client.Forms;
+using GarviNix.AppResource;
 using Client.Utility;
 using Xunit;
 
@@ -86,6 +87,12 @@ namespace Client.Tests
                 int stopped = Settled(user);
                 Assert.True(stopped < Files, "stopped at " + stopped + ": " + string.Join(" | ", said));
                 Assert.True(ClientFixture.Field<Control>(window, "btnBackupNow_Mainfrm").Enabled);
+                // The summary of the stopped run, as its log ends: the end time and the counts.
+                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 60), string.Join(" | ", said));
+                string summary = said.First(text => text.Contains(MKeys.BKP_OPSUMMARY));
+                Assert.Contains(MKeys.MSG_LOG_END_TIME, summary);
+                Assert.Contains(MKeys.MSG_LOG_FILES_BKDUP_NOW + " ", summary);
+                Assert.DoesNotContain(MKeys.MSG_BACKUP_COMPLETED, summary);
             }
         }
     }

@@ -11,6 +11,7 @@ using Client.TreeViews;
 using Client.Utility;
 using TreeView.Controls.Tree;
 using UserControls;
+using GarviNix.AppResource;
 using GarviNix.Utility;
 using Xunit;
 
@@ -77,7 +78,7 @@ namespace Client.Tests
                     {
                         string text = string.Join(" ", box.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).Select(c => c.Text));
                         said.Add(text);
-                        box.DialogResult = text.Contains("MSG_VIEW_LOG") ? DialogResult.No : answer;
+                        box.DialogResult = text.Contains(MKeys.MSG_VIEW_LOG) ? DialogResult.No : answer;
                     }
                 }
             };
@@ -130,7 +131,9 @@ namespace Client.Tests
                     return said.Count > 0;
                 }, 120), "backup end");
                 Assert.False(ClientFixture.Field<bool>(window, "bBackupIsRunning"));
-                Assert.Contains("MSG_BACKUP_COMPLETED", said[0]);
+                // The summary the run's log ends with: its two files backed up now.
+                Assert.Contains(MKeys.BKP_OPSUMMARY, said[0]);
+                Assert.Contains(MKeys.MSG_LOG_FILES_BKDUP_NOW + " 2", said[0]);
             }
             Assert.Equal("first file", File.ReadAllText(Stored(user, "a.txt")));
             Assert.Equal(3000000, new FileInfo(Stored(user, "b.txt")).Length);
@@ -147,7 +150,7 @@ namespace Client.Tests
             string set = ClientFixture.Field<string>(window, "DEFAULT_BKPSET");
             client.Settings.WriteBackupSetContent(set, user, new[] { data + "/docs" });
             Click(window, "btnBackupNow_Click");
-            Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("MSG_BACKUP_COMPLETED")), 120), "backup end: " + string.Join(" | ", said));
+            Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 120), "backup end: " + string.Join(" | ", said));
             said.Clear();
             return window;
         }
@@ -192,7 +195,7 @@ namespace Client.Tests
                 Assert.Equal(new[] { data + "/docs/a.txt", data + "/docs/sub" }, docs.Children.Select(c => c.Tag.ToString()).OrderBy(p => p));
                 Click(window, "btnRestoreNow_Click");
                 Assert.True(ClientFixture.Pump(() => said.Count > 0, 10), "nothing chosen");
-                Assert.Contains("MSG_NOFILESSELECTEDFORRESTORE", said[0]);
+                Assert.Contains(MKeys.MSG_NO_FILES_SEL_RESTORE, said[0]);
 
                 ((BaseItem)docs.Tag).IsChecked = CheckState.Checked;
                 window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(docs, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
@@ -204,6 +207,9 @@ namespace Client.Tests
                 said.Clear();
                 Click(window, "btnRestoreNow_Click");
                 Assert.True(ClientFixture.Pump(() => Found(data + "/elsewhere", "b.txt") != null && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 120), "restore end: " + string.Join(" | ", said));
+                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.MSG_LOG_FILES_REST_NOW + " 2")), 20), "restore summary: " + string.Join(" | ", said));
+                // The next restore may go to the original place again.
+                Assert.True(ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Enabled);
             }
             Assert.Equal("first file", File.ReadAllText(Found(data + "/elsewhere", "a.txt")));
             Assert.Equal(3000000, new FileInfo(Found(data + "/elsewhere", "b.txt")).Length);

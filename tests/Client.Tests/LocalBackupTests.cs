@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using GarviNix.AppResource;
 using GarviNix.Utility;
 using Xunit;
 
@@ -66,7 +67,7 @@ namespace Client.Tests
                     Assert.True(ClientFixture.Pump(() =>
                     {
                         shot = shot || FileJobsTests.Shot(() => said.Count > 0);
-                        return said.Any(text => text.Contains("MSG_BACKUP_COMPLETED"));
+                        return said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY));
                     }, 120), "backup end: " + string.Join(" | ", said));
                 }
                 // The set under <drive>/<product>Local/<user>/<computer>/, at its own path.

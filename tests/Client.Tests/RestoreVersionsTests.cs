@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using GarviNix.AppResource;
 using Client.Forms;
 using Client.Utility;
 using Client.TreeViews;
@@ -41,7 +42,7 @@ namespace Client.Tests
         {
             said.Clear();
             FileJobsTests.Click(window, "btnBackupNow_Click");
-            Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("MSG_BACKUP_COMPLETED")), 120), "backup end: " + string.Join(" | ", said));
+            Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 120), "backup end: " + string.Join(" | ", said));
             said.Clear();
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using GarviNix.AppResource;
 using Client.Forms;
 using Client.Utility;
 using UserControls;
@@ -46,7 +47,7 @@ namespace Client.Tests
                 FirstSignInTests.SignIn(window, user);
                 client.Settings.WriteBackupSetContent(ClientFixture.Field<string>(window, "DEFAULT_BKPSET"), user, new[] { data + "/many" });
                 FileJobsTests.Click(window, "btnBackupNow_Click");
-                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("MSG_BACKUP_COMPLETED")), 300), "backup end: " + string.Join(" | ", said));
+                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 300), "backup end: " + string.Join(" | ", said));
 
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
                 ListView hits = ClientFixture.Field<ListViewControl>(window, "listView_Search").m_ListViewControl;

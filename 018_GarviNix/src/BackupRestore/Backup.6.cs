@@ -312,6 +312,16 @@ namespace GarviNix.BackupRestore
                 sEVSErrors = sReason != string.Empty ? sReason : string.Join(Environment.NewLine, lstErrors);
                 if (sReason != string.Empty && !STRUCT_PARAM.bNoLog)
                     objUtil.Write_Log(sSessionLog, sReason, 2);
+                if (!STRUCT_PARAM.bNoLog)
+                {
+                    // The summary the log ends with (the window shows it): end time and counts.
+                    objUtil.Write_Log(sSessionLog, bRestore ? MKeys.REST_OPSUMMARY : MKeys.BKP_OPSUMMARY);
+                    objUtil.Write_Log(sSessionLog, MKeys.MSG_LOG_END_TIME + " " + DateTime.Now.ToString());
+                    objUtil.Write_Log(sSessionLog, (bRestore ? MKeys.MSG_LOG_FILES_CONSIDERED_FOR_REST : MKeys.MSG_LOG_FILES_CONSIDERED_FOR_BKP) + " " + objGlobal.TotalFileCnt);
+                    objUtil.Write_Log(sSessionLog, (bRestore ? MKeys.MSG_LOG_FILES_ALREADY_PRESENT_IN_REST_LOC : STRUCT_PARAM.bIsLocalBackup ? MKeys.MSG_LOG_FILES_ALREADY_PRESENT_IN_DEVICE : MKeys.MSG_LOG_FILES_ALREADY_PRESENT_IN_ACCT) + " " + objGlobal.TotalFileCnt_Sync);
+                    objUtil.Write_Log(sSessionLog, (bRestore ? MKeys.MSG_LOG_FILES_REST_NOW : MKeys.MSG_LOG_FILES_BKDUP_NOW) + " " + objGlobal.TotalFileCnt_Succ);
+                    objUtil.Write_Log(sSessionLog, (bRestore ? MKeys.MSG_LOG_FILES_FAILED_TO_REST : MKeys.MSG_LOG_FILES_FAILED_TO_BKP) + " " + objGlobal.TotalFileCnt_Err);
+                }
 
                 string sIni = APPDATA_PATH + IBCOMMON + "\\";
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "CONSIDERCNT", objGlobal.TotalFileCnt.ToString());

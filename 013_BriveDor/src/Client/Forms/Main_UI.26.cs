@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Client.Utility;
@@ -597,7 +598,7 @@ namespace Client.Forms
             }
             bPauseBackup = bPause;
             pictBkpPauseRes.Image = bPause ? Backup.Properties.Resources.play_btn : Backup.Properties.Resources.pause_btn;
-            toolTips.SetToolTip(pictBkpPauseRes, ToolTips.GetLocalizationString(bPause ? "TT_RESUME" : "TT_PAUSE"));
+            toolTips.SetToolTip(pictBkpPauseRes, ToolTips.GetLocalizationString(bPause ? "TT_RESUMEBACKUP" : "TT_PAUSEBACKUP"));
             if (bPause)
                 bkp_elapsed.Stop();
             else
@@ -783,9 +784,19 @@ namespace Client.Forms
                 GlobalOperation GlobalOp = new GlobalOperation();
                 Util util = new Util(GlobalOp.sLogPath, GlobalOp.sEXEPath);
                 string sSummary = string.Empty;
-                if (!string.IsNullOrEmpty(sSessionFile) && File.Exists(sSessionFile))
-                    sSummary = File.ReadAllText(sSessionFile);
-                string sMessage = LocalizationUtility.GetLocalizedMessage("MSG_BACKUP_COMPLETED");
+                // The session folder holds the log under the job's own folder name (the case of
+                // "Backup" / "Restore" the service wrote).
+                string sSession = string.IsNullOrEmpty(sSessionFile) ? string.Empty : Path.GetDirectoryName(Path.GetDirectoryName(sSessionFile.Replace('\\', '/')));
+                FileInfo log = Directory.Exists(sSession) ? new DirectoryInfo(sSession).GetFiles(Path.GetFileName(sSessionFile), SearchOption.AllDirectories).FirstOrDefault() : null;
+                if (log != null)
+                {
+                    // The summary the log ends with: from its last summary heading on.
+                    string[] lines = File.ReadAllLines(log.FullName);
+                    int start = Array.FindLastIndex(lines, line => dictLogSummaryKeys.Values.Any(heading => line.Contains(heading)));
+                    if (start >= 0)
+                        sSummary = string.Join("\n", lines.Skip(start).Select(line => line.Trim('[', ']')));
+                }
+                string sMessage = sSummary.Length > 0 ? sSummary : LocalizationUtility.GetLocalizedMessage("MSG_BACKUP_COMPLETED");
                 if (bAskLog)
                 {
                     if (MessageBoxForm.Show(sMessage + "\n\n" + LocalizationUtility.GetLocalizedMessage("MSG_VIEW_LOG"), "", MessageBoxFormButtons.YesNo) == DialogResult.Yes)
