@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
 using Client.Utility;
+using GarviNix.Utility;
 using Xunit;
 
 namespace Client.Tests
@@ -29,6 +31,10 @@ namespace Client.Tests
             string user = client.NewAccount();
             SignInAndClose(user, true);
             Assert.Equal("1", client.Common("StatusKey"));
+            // The account trusts this computer's address: the start's check finds it.
+            lock (client.Cloud.State)
+                client.Cloud.Get<Dictionary<string, string>>("trusted.ips")[user] = "127.0.0.1";
+            Util.IS_WHITELISTED = false;
 
             using (Main_UI window = client.OpenWindow(string.Empty))
             {
@@ -37,6 +43,11 @@ namespace Client.Tests
                 Assert.Equal(ClientFixture.Password, UserDetails.GetUserDetailsObj().sPassword);
                 Assert.Equal(user, ClientFixture.Field<Label>(window, "lbl_UserName").Tag);
                 Assert.False(window.frmLogin.Visible);
+                // The start's work for a signed-in account ran: the trusted-address check (which
+                // restores need) and the quota.
+                Assert.True(ClientFixture.Pump(() => Util.IS_WHITELISTED, 30), "trusted-address check");
+                Label quota = ClientFixture.Field<Label>(window, "lbl_Quota");
+                Assert.True(ClientFixture.Pump(() => quota.Text.EndsWith(" used") && char.IsDigit(quota.Text[0]), 30), quota.Text);
             }
         }
 

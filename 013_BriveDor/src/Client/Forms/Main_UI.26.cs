@@ -90,6 +90,9 @@ namespace Client.Forms
         {
             // Sign-ins from here on ask for the two-step code and start the background work.
             IsLoadComplete = true;
+            // A sign-in made while the window loaded (Remember me) starts that work now.
+            if (UserDetails.GetUserDetailsObj().bLogedin)
+                CommonThreadStart();
             this.Activate();
             if (IsSettingsTabOpen && UserDetails.GetUserDetailsObj().bLogedin)
             {
