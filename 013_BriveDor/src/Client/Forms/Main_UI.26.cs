@@ -723,6 +723,7 @@ namespace Client.Forms
                 panelRestoreProg.Visible = false;
                 pnl_MainUI_ProgRest.Visible = false;
                 btnRestoreNow_MainUI_Rstfrm.Enabled = true;
+                chkRestoreOrigLoc.Enabled = true;
                 UserDetails.GetUserDetailsObj().sDragDropTarget = string.Empty;
                 TaskBarHelper.ShowStatus("0");
             }
