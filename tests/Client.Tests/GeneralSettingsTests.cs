@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls.SettingsTabControls;
+using Client.Forms;
 using GarviNix.Utility;
 using UserControls;
 using Xunit;
@@ -70,6 +72,12 @@ namespace Client.Tests
                     Assert.True(ClientFixture.Pump(() => File.ReadAllText(started).Contains("cmd /C ping 127.0.0.1 -n 2 && " + Application.ExecutablePath), 10), File.ReadAllText(started));
                     Assert.False(settings.Window.Visible);
                 }
+                // The restarted program reads the saved language back at its start, and its window
+                // takes it.
+                GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
+                typeof(Main_UI).Assembly.GetType("Client.Program").GetMethod("LoadLanguage", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+                using (Main_UI window = client.OpenWindow(string.Empty))
+                    Assert.Equal("de-DE", GarviNix.Localization.LocalizationResourceManager.Instance.CurrentCulture.Name);
             }
             finally
             {

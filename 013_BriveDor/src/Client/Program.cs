@@ -28,6 +28,7 @@ namespace Client
 
                 strFontName = GarviNix.Utility.Util.GetSysFont();
                 GarviNix.Utility.Util.SetCurrentProfileUser(GarviNix.Utility.Util.GetCurrentProfilename());
+                LoadLanguage();
                 GarviNix.NamedPipes.FileWriterPipeClient.Instance.Initialize(GarviNix.Utility.Util.GetCurrentProfilename());
                 if (strFontName.Trim() == "")
                 {
@@ -53,6 +54,20 @@ namespace Client
             {
                 MessageBox.Show(ex.ToString());
             }
+        }
+
+        /// <summary>
+        /// The language the user chose (CurrentLanguage, saved before the window restarts), which
+        /// the window's texts and layout follow.
+        /// </summary>
+        static void LoadLanguage()
+        {
+            Client.Utility.GlobalOperation GlobalOp = new Client.Utility.GlobalOperation();
+            string sLanguage = string.Empty;
+            new GarviNix.Utility.Util(GlobalOp.sAppPath, GlobalOp.sEXEPath).ReadUserProfile(GlobalOp.sAppPath + GarviNix.AppResource.ResourceDictionary.Resources.GetResource("IBCOMMON") + "\\",
+                GarviNix.AppResource.ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI"), GarviNix.AppResource.ResourceDictionary.Resources.GetResource("ELMERAIDRIVE"), "CurrentLanguage", ref sLanguage);
+            if (!string.IsNullOrEmpty(sLanguage))
+                GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = sLanguage;
         }
     }
 }
