@@ -207,7 +207,7 @@ namespace Client.Tests
                 said.Clear();
                 Click(window, "btnRestoreNow_Click");
                 Assert.True(ClientFixture.Pump(() => Found(data + "/elsewhere", "b.txt") != null && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 120), "restore end: " + string.Join(" | ", said));
-                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.MSG_LOG_FILES_REST_NOW + " 2")), 20), "restore summary: " + string.Join(" | ", said));
+                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.MSG_LOG_FILES_CONSIDERED_FOR_REST + " 2") && text.Contains(MKeys.MSG_LOG_FILES_REST_NOW + " 2")), 20), "restore summary: " + string.Join(" | ", said));
                 // The next restore may go to the original place again.
                 Assert.True(ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Enabled);
             }

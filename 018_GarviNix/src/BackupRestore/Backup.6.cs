@@ -312,6 +312,9 @@ namespace GarviNix.BackupRestore
                 sEVSErrors = sReason != string.Empty ? sReason : string.Join(Environment.NewLine, lstErrors);
                 if (sReason != string.Empty && !STRUCT_PARAM.bNoLog)
                     objUtil.Write_Log(sSessionLog, sReason, 2);
+                // A restore lists no files before it runs: the files it considered are those it went through.
+                if (bRestore && objGlobal.TotalFileCnt == 0)
+                    objGlobal.TotalFileCnt = objGlobal.TotalFileCnt_Succ + objGlobal.TotalFileCnt_Sync + objGlobal.TotalFileCnt_Err;
                 if (!STRUCT_PARAM.bNoLog)
                 {
                     // The summary the log ends with (the window shows it): end time and counts.
