@@ -36,6 +36,7 @@ namespace Client.Tests
                 client.Cloud.Get<Dictionary<string, string>>("twofa.accounts")[user] = "owner@example.com";
             int asked = 0;
             bool wrongRefused = false;
+            OTPVerifyWindow shown = null;
             using (Timer answer = new Timer { Interval = 200 })
             {
                 answer.Tick += (s, e) =>
@@ -49,6 +50,7 @@ namespace Client.Tests
                     }
                     if (window == null || !window.Visible)
                         return;
+                    shown = window;
                     TextBox code = ClientFixture.Field<TextBox>(window, "txtCode");
                     if (!wrongRefused)
                     {
@@ -76,6 +78,8 @@ namespace Client.Tests
                 Assert.Equal(1, asked);
                 Assert.True(wrongRefused, "a wrong code refused");
                 Assert.Equal("0", new Util(client.AppPath, client.ExePath).Get2FAValue(user));
+                // Left to the finalizer, the closed window's disposal would end the program.
+                Assert.True(shown.IsDisposed, "the code's window disposed");
 
                 // The trusted computer signs in again without a code.
                 UserDetails.GetUserDetailsObj().bLogedin = false;

@@ -561,7 +561,7 @@ namespace Backup.Controls
         /// </summary>
         bool IsOTPVerificationDone(Util objUtil, string strEmailUser)
         {
-            OTPVerifyWindow dlgOTPVeryWindow = new OTPVerifyWindow(strEmailUser, FILEPATHNAME, LOCALPATH);
+            using OTPVerifyWindow dlgOTPVeryWindow = new OTPVerifyWindow(strEmailUser, FILEPATHNAME, LOCALPATH);
             dlgOTPVeryWindow.userName = strEmailUser;
             dlgOTPVeryWindow.password = textBox_Password.Text.Trim();
             GlobalOperation GlobalOp = new GlobalOperation();

@@ -514,7 +514,7 @@ namespace Client.Forms
             {
                 if (!GarviNix.Utility.Util.IS_WHITELISTED)
                 {
-                    var trustCompPopUp = new Backup.Forms.TrustComputerWnd();
+                    using var trustCompPopUp = new Backup.Forms.TrustComputerWnd();
                     if (trustCompPopUp.SendOtp(false))
                     {
                         trustCompPopUp.ShowDialog();
