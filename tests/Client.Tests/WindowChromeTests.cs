@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
+using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
@@ -120,6 +123,17 @@ namespace Client.Tests
                 Call(window, "pic_Close_Click", null, EventArgs.Empty);
                 ClientFixture.Pump(() => window.IsDisposed, 5);
                 Assert.True(window.IsDisposed);
+
+                // The program ends with its window: the threads of the link's server, which the
+                // window reaches through TCPIP.Instance, do not hold it.
+                List<Thread> started = new List<Thread>();
+                AsyncLocal<bool> mark = new AsyncLocal<bool>(e => { if (e.ThreadContextChanged && e.CurrentValue) lock (started) started.Add(Thread.CurrentThread); });
+                mark.Value = true;
+                new GarviNix.TCP.TCPServer(0);
+                mark.Value = false;
+                Assert.True(ClientFixture.Pump(() => { lock (started) return started.Count > 0; }, 5), "the server's threads");
+                lock (started)
+                    Assert.All(started, thread => Assert.True(thread.IsBackground));
             }
             finally
             {

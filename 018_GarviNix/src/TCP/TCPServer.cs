@@ -114,7 +114,7 @@ namespace GarviNix.TCP
                 _running = false;
                 _bFormatter = new BinaryFormatter();
 
-                Thread readqueuethread = new Thread(this.ReadQueue);
+                Thread readqueuethread = new Thread(this.ReadQueue) { IsBackground = true };
                 readqueuethread.Start();
             }
             catch (Exception e)
