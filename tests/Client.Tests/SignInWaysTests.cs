@@ -54,6 +54,7 @@ namespace Client.Tests
                 Call(login, "btnContinue_Click", null, EventArgs.Empty);
                 Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 30), "signed in with the new key");
                 Assert.Equal("PRIVATE", client.Common("KEYTYPE", user));
+                Assert.True(ClientFixture.Pump(() => BackupPanelShown(window), 5), "the backup panel after the key's set-up");
             }
 
             // A computer that does not keep the key: it is asked for; the engine refuses a wrong one.
@@ -73,10 +74,13 @@ namespace Client.Tests
                 Call(login, "btnContinue_Click", null, EventArgs.Empty);
                 Assert.True(ClientFixture.Pump(() => keyPanel.Visible && client.Common("PTRY_" + user) != string.Empty, 60), "wrong key refused");
                 CloseMessages();
+                // The wrong key's later engine calls (the quota) are refused too, and ask again.
+                ClientFixture.Pump(() => false, 10);
 
                 ClientFixture.Field<TextBox>(login, "textBox_PvtKey").Text = Key;
                 Call(login, "btnContinue_Click", null, EventArgs.Empty);
                 Assert.True(ClientFixture.Pump(() => client.Common("TQUOTA", user) != string.Empty, 60), "the engine's quota with the right key");
+                Assert.True(ClientFixture.Pump(() => BackupPanelShown(window), 5), "the backup panel after the key");
                 string kept = string.Empty;
                 client.Settings.GetPvtKey(user, ref kept);
                 Assert.Equal(Key, kept);
@@ -129,6 +133,12 @@ namespace Client.Tests
                 Assert.Equal(user, UserDetails.GetUserDetailsObj().sUsername);
                 Assert.Equal("1", client.Common("ISGOOGLEACCOUNT", user));
             }
+        }
+
+        /// <summary>The sign-in panel gone and the backup tab shown, as after a password sign-in.</summary>
+        private static bool BackupPanelShown(Main_UI window)
+        {
+            return !ClientFixture.Field<Panel>(window, "dynamicPanel").Visible && ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedIndex == 1;
         }
 
         private static void Post(string address, string form)

@@ -2460,6 +2460,7 @@ return net45check;
                     strEncPass = GarviNix.Utility.Util.DecryptPwd(strEncPass);
                     objMain.ShowHideVisualImg(false, "backup", false);
                     objMain.IsShowUpgrade();//Check Product Is Upgraded Or Not
+                    objMain.SetAfterLoginVisibilties();
 
                     this.Hide();
                     if (UserDetails.GetUserDetailsObj().bLogedin == false)
@@ -2567,6 +2568,7 @@ return net45check;
                 // successful configuration.
                 objMain.ShowHideVisualImg(false, "backup", false);
                 objMain.IsShowUpgrade();//Check Product Is Upgraded Or Not
+                objMain.SetAfterLoginVisibilties();
                 this.Hide();
 
             }
