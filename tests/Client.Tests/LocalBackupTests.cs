@@ -84,5 +84,28 @@ namespace Client.Tests
                         Directory.Delete(made, true);
             }
         }
+
+        [Fact]
+        public void A_file_changed_in_a_local_set_is_recorded_in_the_data_folder()
+        {
+            string user = client.NewAccount(), set = "Mine";
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                // A set added on the local panel (its type LocalBackup), with no drive chosen yet.
+                client.Settings.WriteBackupSetXML(set, user, BackupSetType.LocalBackup);
+                string profile = Util.GetCurrentProfilename();
+                // A change in it as the CDP watcher hands it to the service (CDPEnumerator.EFTFileFound).
+                GarviNix.TCP.ServerOperationsManager.Instance.Instance_FileFound(new GarviNix.MFTEnumeration.FileFoundEventArgs
+                {
+                    UserName = user, ProfileName = profile, BackupSetName = set, BackupSetId = GarviNix.LDB.DedupUtility.GetBkpSetID(set),
+                    ListFiles = new List<GarviNix.LDB.RecordDetails> { new GarviNix.LDB.RecordDetails { FilePath = data + "/docs/a.txt", Size = 10, LastDateModified = "2026/01/02 03:04:05", SyncDate = "NA" } },
+                    IsFirstSet = true, IsFinalSet = true, IsCDPRequest = true
+                });
+                string records = client.CommonFolder + user + "/LDBNEW/" + profile + "/" + user + "_CDPTemp.ibds";
+                Assert.True(ClientFixture.Pump(() => File.Exists(records), 30), "the set's CDP records in " + records);
+                Assert.False(Directory.Exists(ClientFixture.DataFolder + "Local"), "CDP records beside the program");
+            }
+        }
     }
 }

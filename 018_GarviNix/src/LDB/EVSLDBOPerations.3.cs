@@ -91,6 +91,11 @@ namespace GarviNix.LDB
         /// </summary>
         protected virtual string GetDatabaseFolder(string sRootPath, string sUserName)
         {
+            return DataFolder(sRootPath, sUserName);
+        }
+
+        private string DataFolder(string sRootPath, string sUserName)
+        {
             return sRootPath + IBCOMMON + "\\" + sUserName + "\\LDBNEW\\" + ProfileName + "\\";
         }
 
@@ -102,7 +107,8 @@ namespace GarviNix.LDB
             BksetDatabase = folder + sUserName + dbExt[(int)DBOpType.LOCALDB];
             // The archive clean-up table (ibfile_cleanup) lives in the main database.
             ArchiveCleanupDatabase = MainDatabase;
-            CDPTempDatabase = folder + sUserName + "_CDPTemp" + dbExt[(int)DBOpType.MAINDB];
+            // Every set's CDP records wait in the data folder, where the merge after a backup looks.
+            CDPTempDatabase = DataFolder(sRootPath, sUserName) + sUserName + "_CDPTemp" + dbExt[(int)DBOpType.MAINDB];
         }
 
         protected string GetDatabaseFile(DBOpType dbType)
