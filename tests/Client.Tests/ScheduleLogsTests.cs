@@ -158,7 +158,7 @@ namespace Client.Tests
                 Assert.Equal(new Rectangle(481, 86, 434, 27), ClientFixture.Field<Control>(window, "pnl_LogFilter").Bounds);
                 days.SelectedIndex = 0;
                 view.Invoke(window, new object[] { window, mouse });
-                Assert.Contains("MSG_NO_LOGS", Assert.Single(said));
+                Assert.Contains(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_NO_LOGS"), Assert.Single(said));
                 days.SelectedIndex = 1;
                 view.Invoke(window, new object[] { window, mouse });
                 Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
