@@ -195,7 +195,7 @@ namespace Backup.Controls
                         string selectedDrivedata = string.Empty;
                         objUtil.ReadUserProfile(objGlobal.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE,
                             "PortableNameAndType", ref selectedDrivedata);
-                        SelectedDrive = DriveDetails.ParseDriveString(portableDrive + ":", selectedDrivedata);
+                        SelectedDrive = DriveDetails.ParseDriveString(portableDrive.Length == 1 ? portableDrive + ":" : portableDrive, selectedDrivedata);
                     }
                     else
                     {

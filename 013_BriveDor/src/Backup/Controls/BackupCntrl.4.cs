@@ -192,7 +192,7 @@ namespace Backup.Controls
                     {
                         string portableNameandType = string.Empty;
                         objUtil.ReadUserProfile(objGlobal.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableNameAndType", ref portableNameandType);
-                        SelectedDrive = DriveDetails.ParseDriveString(portableDrive + ":", portableNameandType);
+                        SelectedDrive = DriveDetails.ParseDriveString(portableDrive.Length == 1 ? portableDrive + ":" : portableDrive, portableNameandType);
                     }
                     else if (!ShowDriveBrowseWindow())
                     {

@@ -649,10 +649,10 @@ namespace Backup.Controls
                     }
                     this.txtBackupLocation.Text = displaydrivename;
                     GlobalOperation objGlobal = new GlobalOperation();
-                    // Only the first character of the path is stored as PortableDrive, which for a
-                    // lettered drive is its letter. The name and type are stored joined by a
+                    // PortableDrive holds a lettered drive's letter, or the folder chosen off
+                    // Windows. The name and type are stored joined by a
                     // backspace character, and the device info table is refreshed after the write.
-                    objUtil.WriteUserProfile(objGlobal.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", SelectedDrive.Path[0].ToString());
+                    objUtil.WriteUserProfile(objGlobal.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", SelectedDrive.Path.TrimEnd('\\', ':'));
                     objUtil.WriteUserProfile(objGlobal.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableNameAndType", string.Format("{0}\b{1}", SelectedDrive.DisplayName, SelectedDrive.DriveConnectionType));
                     objUtil.WriteUserProfile(objGlobal.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableType", SelectedDrive.DriveConnectionType.ToString());
                     objUtil.CreateLocalDBDeviceInfo(objGlobal.sUsername, false);//Updating DeviceInfo Table
