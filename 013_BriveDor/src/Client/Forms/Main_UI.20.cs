@@ -571,7 +571,8 @@ namespace Client.Forms
 
                     // A file system drive yields a letter path such as "E:\BriveDorLocal\". A
                     // share whose stored path starts with a backslash keeps its UNC form, adding
-                    // the name after it. Any other case is treated like a drive letter.
+                    // the name after it. Any other case is treated like a drive letter, or a
+                    // folder off Windows (saved whole, it takes no colon).
                     if (drive.DriveConnectionType == DriveConnectionType.FILESYSTEM)
                     {
                         // Trimming backslashes first stops a stored "E:\" from turning into
@@ -584,7 +585,7 @@ namespace Client.Forms
                     }
                     else
                     {
-                        PortablePath = drive.Path.Trim(new char[] { '\\' }) + @":\" + AppName + @"\";
+                        PortablePath = drive.Path.Trim(new char[] { '\\' }) + (drivePath.Length == 1 ? @":\" : @"\") + AppName + @"\";
                     }
 
                 }
