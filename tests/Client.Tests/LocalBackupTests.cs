@@ -14,16 +14,16 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// A local backup to a drive (issue 9, job 3) from the local panel, with the drive `/` saved
-    /// as the panel saves a chosen one (under Mono none can be chosen in the window: see README).
+    /// A local backup to a drive (issue 9, job 3) from the local panel, to a folder chosen as the
+    /// Change button's drive list hands one (under Mono its mount points: see README).
     /// </summary>
     [Collection("Client")]
     public class LocalBackupTests : IDisposable
     {
         private readonly ClientFixture client;
         private readonly string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        // The drive `/` as the panel's path has it ("<letter>:").
-        private const string Drive = "/:";
+        // The folder as the drive list's path has it.
+        private const string Drive = "/tmp/ClientTests/usb";
 
         public LocalBackupTests(ClientFixture client)
         {
@@ -53,12 +53,13 @@ namespace Client.Tests
                     BackupCntrl local = ClientFixture.Field<BackupCntrl>(window, "LocalBackupControl");
                     // The drive as the panel keeps a chosen one: its setter saves PortableDrive,
                     // PortableNameAndType and PortableType, as after the Change button's drive list.
-                    local.SelectedDrive = new DriveDetails("Local Disk [/]", Drive, DriveConnectionType.Fixed);
+                    local.SelectedDrive = new DriveDetails("Local Disk [" + Drive + "]", Drive, DriveConnectionType.Fixed);
                     // Choosing the local backup takes the saved drive and shows the Change button.
                     ClientFixture.Field<RadioButton>(window, "rdbLocalBackup").Checked = true;
                     Assert.True(local.Visible, "local panel");
                     Assert.True(ClientFixture.Field<Control>(local, "cstbtnDriveBrowse").Visible, "Change button");
-                    Assert.Equal("/", client.Common("PortableDrive"));
+                    Assert.Equal(Drive, client.Common("PortableDrive"));
+                    Assert.Equal(Drive, local.SelectedDrive.Path);
                     // The write check before the backup looks at the drive's product folder.
                     Directory.CreateDirectory(Drive + "/" + UserDetails.strPortablePath);
                     client.Settings.WriteBackupSetContent(ClientFixture.Field<string>(window, "LOCALBKPSET_NAME"), user, new[] { data + "/docs" });
@@ -74,19 +75,21 @@ namespace Client.Tests
                         return said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY));
                     }, 120), "backup end: " + string.Join(" | ", said));
                 }
-                // The set under <drive>/<product>Local/<user>/<computer>/, at its own path.
+                // The set under <folder>/BriveDorLocal/<user>/<computer>/, at its own path.
                 string[] files = Directory.GetFiles(Drive, "*.txt", SearchOption.AllDirectories);
                 string a = Assert.Single(files, f => f.EndsWith(data + "/docs/a.txt"));
-                Assert.Contains("Local/" + user + "/", a);
+                string userFolder = Drive + "/BriveDorLocal/" + user + "/";
+                Assert.StartsWith(userFolder, a);
+                // One folder, the computer's, between the user's folder and the file's own path.
+                Assert.Equal(data + "/docs/a.txt", a.Substring(a.IndexOf('/', userFolder.Length)));
                 Assert.Equal("first file", File.ReadAllText(a));
                 Assert.Equal(300000, new FileInfo(Assert.Single(files, f => f.EndsWith(data + "/docs/sub/b.txt"))).Length);
             }
             finally
             {
-                // The drive's folder, and the device table the setter writes for the drive `/`.
-                foreach (string made in new[] { Drive, "/" + ClientFixture.DataFolder + "Local" })
-                    if (Directory.Exists(made))
-                        Directory.Delete(made, true);
+                // The folder, with the device table the setter writes in it.
+                if (Directory.Exists(Drive))
+                    Directory.Delete(Drive, true);
             }
         }
 
