@@ -170,7 +170,25 @@ namespace Client.Tests
             };
             window.Show();
             Pump(() => false, 3);
+            // The service hands the window its messages once the window's link is registered
+            // (the link's start waits five seconds for its programs).
+            Pump(() => Registered("MAINUI"), 30);
             return window;
+        }
+
+        /// <summary>Whether a program of this profile is registered at the service under the name.</summary>
+        public static bool Registered(string name)
+        {
+            try
+            {
+                List<ClientObject> programs;
+                return Field<Dictionary<string, List<ClientObject>>>(GarviNix.TCPIP.Instance, "_clientsDictionary")
+                    .TryGetValue(Util.CurrentUser(Util.GetLocalPath()), out programs) && programs.ToList().Any(c => c.ClientName == name);
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
         }
 
         private static System.Windows.Forms.Timer unanswered;

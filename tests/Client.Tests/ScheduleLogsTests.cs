@@ -310,15 +310,11 @@ namespace Client.Tests
                 program.Connect(IPAddress.Loopback, int.Parse(client.Settings.ReadPortFromIni()));
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Serialize(program.GetStream(), new TCPCommand(Commands.REGISTERCLIENT, "REMOTEMANAGE"));
+                Assert.True(ClientFixture.Pump(() => ClientFixture.Registered("REMOTEMANAGE"), 10), "the program's link");
                 Func<TCPMessage, Func<bool>, bool> push = (message, done) =>
                 {
-                    // Again until the window has registered with the service too.
-                    for (int tries = 0; tries < 10 && !done(); tries++)
-                    {
-                        formatter.Serialize(program.GetStream(), message);
-                        ClientFixture.Pump(done, 2);
-                    }
-                    return done();
+                    formatter.Serialize(program.GetStream(), message);
+                    return ClientFixture.Pump(done, 20);
                 };
 
                 // The schedule of the set the tab shows, set at the dashboard (written as the

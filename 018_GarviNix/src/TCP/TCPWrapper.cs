@@ -78,7 +78,32 @@ namespace GarviNix.TCP
             _ipaddress = ipaddress;
         }
         public event MessageReceivedEventHandler MessageReceived;
-        public event EventHandler<EventArgs> clientConnected;
+        /// <summary>
+        /// The link to the service is up. One who hooks it later hears it at once: the main window
+        /// hooks it once its controls are built, and one of them opened the link.
+        /// </summary>
+        public event EventHandler<EventArgs> clientConnected
+        {
+            add
+            {
+                bool up;
+                lock (connectedLock)
+                {
+                    connectedHandlers += value;
+                    up = linkUp;
+                }
+                if (up)
+                    value(this, new EventArgs());
+            }
+            remove
+            {
+                lock (connectedLock)
+                    connectedHandlers -= value;
+            }
+        }
+        private EventHandler<EventArgs> connectedHandlers;
+        private readonly object connectedLock = new object();
+        private bool linkUp;
         public event EventHandler<EventArgs> clientDisconnected;
         public event EventHandler<EventArgs> ServerStopped;
         public event EventHandler<EventArgs> CloseApp;
@@ -105,8 +130,14 @@ namespace GarviNix.TCP
                     if (cptcpscmgrLsnr.Client.Connected)
                     {
                         TCPServer.WriteLog("TCP Client Connected:" + cptcpscmgrLsnr.Client.LocalEndPoint + Environment.NewLine);
-                        if (clientConnected != null)
-                            clientConnected(this, new EventArgs());
+                        EventHandler<EventArgs> handlers;
+                        lock (connectedLock)
+                        {
+                            linkUp = true;
+                            handlers = connectedHandlers;
+                        }
+                        if (handlers != null)
+                            handlers(this, new EventArgs());
 
                         IsStopped = false;
                         _running = true;
@@ -175,6 +206,7 @@ namespace GarviNix.TCP
                         {
                             if (_tcpClient == null)
                             {
+                                linkUp = false;
                                 _tcpClient = new TcpClient();
                                 GarviNix.Utility.Util objUtil = new GarviNix.Utility.Util(GarviNix.Utility.Util.GetLocalPath(), Application.StartupPath);
                                 _port = 0;
