@@ -32,12 +32,12 @@ namespace Client.Tests
             string programs = Path.Combine(Path.GetTempPath(), "gen" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string started = Path.Combine(programs, "started.txt");
             Directory.CreateDirectory(programs);
-            // The tray and cmd record how they were started.
+            // The tray and cmd record how they were started; cmd stands in the working directory
+            // (the program's folder), where the client's build places the cmd stand-in.
+            string cmd = Path.Combine(Environment.CurrentDirectory, "cmd.exe");
             File.WriteAllText(tray, "#!/bin/sh\necho tray \"$@\" >> " + started + "\n");
-            File.WriteAllText(Path.Combine(programs, "cmd.exe"), "#!/bin/sh\necho cmd \"$@\" >> " + started + "\n");
-            Process("chmod", "+x " + tray + " " + Path.Combine(programs, "cmd.exe"));
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", programs + ":" + path);
+            File.WriteAllText(cmd, "#!/bin/sh\necho cmd \"$@\" >> " + started + "\n");
+            Process("chmod", "+x " + tray + " " + cmd);
             string user = null;
             try
             {
@@ -73,7 +73,7 @@ namespace Client.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("PATH", path);
+                File.Delete(cmd);
                 File.Delete(tray);
                 GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
