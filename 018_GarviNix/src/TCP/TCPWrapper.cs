@@ -78,32 +78,7 @@ namespace GarviNix.TCP
             _ipaddress = ipaddress;
         }
         public event MessageReceivedEventHandler MessageReceived;
-        /// <summary>
-        /// The link to the service is up. One who hooks it later hears it at once: the main window
-        /// hooks it once its controls are built, and one of them opened the link.
-        /// </summary>
-        public event EventHandler<EventArgs> clientConnected
-        {
-            add
-            {
-                bool up;
-                lock (connectedLock)
-                {
-                    connectedHandlers += value;
-                    up = linkUp;
-                }
-                if (up)
-                    value(this, new EventArgs());
-            }
-            remove
-            {
-                lock (connectedLock)
-                    connectedHandlers -= value;
-            }
-        }
-        private EventHandler<EventArgs> connectedHandlers;
-        private readonly object connectedLock = new object();
-        private bool linkUp;
+        public event EventHandler<EventArgs> clientConnected;
         public event EventHandler<EventArgs> clientDisconnected;
         public event EventHandler<EventArgs> ServerStopped;
         public event EventHandler<EventArgs> CloseApp;
@@ -115,6 +90,12 @@ namespace GarviNix.TCP
             get { return connected; }
             set { connected = value; }
         }
+        /// <summary>The link to the service is up: clientConnected was raised and the link has not dropped since.</summary>
+        public bool LinkUp
+        {
+            get { return linkUp && _running; }
+        }
+        private bool linkUp;
         private void Listen(IAsyncResult result)
         {
             TcpClient cptcpscmgrLsnr = result.AsyncState as TcpClient;
@@ -130,14 +111,9 @@ namespace GarviNix.TCP
                     if (cptcpscmgrLsnr.Client.Connected)
                     {
                         TCPServer.WriteLog("TCP Client Connected:" + cptcpscmgrLsnr.Client.LocalEndPoint + Environment.NewLine);
-                        EventHandler<EventArgs> handlers;
-                        lock (connectedLock)
-                        {
-                            linkUp = true;
-                            handlers = connectedHandlers;
-                        }
-                        if (handlers != null)
-                            handlers(this, new EventArgs());
+                        linkUp = true;
+                        if (clientConnected != null)
+                            clientConnected(this, new EventArgs());
 
                         IsStopped = false;
                         _running = true;

@@ -626,6 +626,10 @@ namespace Client.Forms
                 // Only servicetestertimer starts here. waittimer starts once per probe in
                 // servicetestertimer_Elapsed.
                 servicetestertimer.Start();
+                // A settings control opens the link while the window is built: when the link came
+                // up before these hooks, the window registers now.
+                if (TCPClientWrapper.Instance.LinkUp)
+                    client_clientConnected(this, EventArgs.Empty);
             }
             catch
             {
