@@ -153,7 +153,7 @@ namespace Client.Tests
                 ComboBox days = ClientFixture.Field<ComboBox>(window, "FilterLogFiles");
                 days.SelectedIndex = 0;
                 view.Invoke(window, new object[] { window, mouse });
-                Assert.Contains("MSG_NO_LOGS", Assert.Single(said));
+                Assert.Contains(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_NO_LOGS"), Assert.Single(said));
                 days.SelectedIndex = 1;
                 view.Invoke(window, new object[] { window, mouse });
                 Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
