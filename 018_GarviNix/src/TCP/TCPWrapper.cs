@@ -90,6 +90,12 @@ namespace GarviNix.TCP
             get { return connected; }
             set { connected = value; }
         }
+        /// <summary>The link to the service is up: clientConnected was raised and the link has not dropped since.</summary>
+        public bool LinkUp
+        {
+            get { return linkUp && _running; }
+        }
+        private bool linkUp;
         private void Listen(IAsyncResult result)
         {
             TcpClient cptcpscmgrLsnr = result.AsyncState as TcpClient;
@@ -105,6 +111,7 @@ namespace GarviNix.TCP
                     if (cptcpscmgrLsnr.Client.Connected)
                     {
                         TCPServer.WriteLog("TCP Client Connected:" + cptcpscmgrLsnr.Client.LocalEndPoint + Environment.NewLine);
+                        linkUp = true;
                         if (clientConnected != null)
                             clientConnected(this, new EventArgs());
 
@@ -175,6 +182,7 @@ namespace GarviNix.TCP
                         {
                             if (_tcpClient == null)
                             {
+                                linkUp = false;
                                 _tcpClient = new TcpClient();
                                 GarviNix.Utility.Util objUtil = new GarviNix.Utility.Util(GarviNix.Utility.Util.GetLocalPath(), Application.StartupPath);
                                 _port = 0;
