@@ -89,6 +89,11 @@ namespace BackupTray.Tests
             // The tray finds its programs in the folder of the process's program, here the test
             // host's: they sit beside the tests.
             SetField("FILEPATHNAME", BinPath);
+            // The tests send the tray's 120 s ping themselves: its own timer stays off. Its answer
+            // waits for the tray's window thread; while that is busy (a web link's request may
+            // hold it for two minutes here) the tray takes the service for gone and connects
+            // again, and a later test's message is lost meanwhile.
+            Field<System.Timers.Timer>("servicetestertimer").Stop();
             Assert.True(WaitUntil(() =>
             {
                 GlobalType.Scheduledval record = new GlobalType.Scheduledval();
