@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls.SettingsTabControls;
@@ -34,12 +35,12 @@ namespace Client.Tests
             string programs = Path.Combine(Path.GetTempPath(), "gen" + Guid.NewGuid().ToString("N").Substring(0, 8));
             string started = Path.Combine(programs, "started.txt");
             Directory.CreateDirectory(programs);
-            // The tray and cmd record how they were started.
+            // The tray and cmd record how they were started; cmd stands in the working directory
+            // (the program's folder), where the client's build places the cmd stand-in.
+            string cmd = Path.Combine(Environment.CurrentDirectory, "cmd.exe");
             File.WriteAllText(tray, "#!/bin/sh\necho tray \"$@\" >> " + started + "\n");
-            File.WriteAllText(Path.Combine(programs, "cmd.exe"), "#!/bin/sh\necho cmd \"$@\" >> " + started + "\n");
-            Process("chmod", "+x " + tray + " " + Path.Combine(programs, "cmd.exe"));
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", programs + ":" + path);
+            File.WriteAllText(cmd, "#!/bin/sh\necho cmd \"$@\" >> " + started + "\n");
+            Process("chmod", "+x " + tray + " " + cmd);
             string user = null;
             try
             {
@@ -53,10 +54,16 @@ namespace Client.Tests
                     Assert.Equal("7", Server(settings.User, "NoofDays"));
 
                     // The service starts building the database again (from the server's listing).
-                    SettingsWindow.Call(settings.Window, "mnu_RecreateDB_Click", null, EventArgs.Empty);
+                    // Recreate DB is an item of the restore tree's menu.
+                    ToolStripMenuItem recreate = ClientFixture.Field<ToolStripMenuItem>(settings.Window, "mnu_RecreateDB");
+                    Assert.Contains(recreate, ClientFixture.Field<ContextMenuStrip>(settings.Window, "Menu_Restore").Items.Cast<ToolStripItem>());
+                    recreate.PerformClick();
                     Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started");
 
-                    SettingsWindow.Call(settings.Window, "mnuViewExclusions_Click", null, EventArgs.Empty);
+                    // View Exclusions: the online backup set grid's menu.
+                    Control grid = ClientFixture.Field<Control>(settings.Window, "OnlineBackupControl").Controls.Find("cstmdtgdBkpSetContent", true)[0];
+                    Assert.Same(ClientFixture.Field<ContextMenuStrip>(settings.Window, "Menu_BkpSet"), grid.ContextMenuStrip);
+                    ClientFixture.Field<ToolStripMenuItem>(settings.Window, "mnuViewExclusions").PerformClick();
                     Assert.True(ClientFixture.Pump(() => File.Exists(started) && File.ReadAllText(started).Contains("tray excltab"), 10), "tray started");
 
                     ComboBox languages = ClientFixture.Field<ComboBox>(general, "cmbChooseLanguages");
@@ -81,7 +88,7 @@ namespace Client.Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("PATH", path);
+                File.Delete(cmd);
                 File.Delete(tray);
                 GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");

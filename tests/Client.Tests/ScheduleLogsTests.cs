@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -151,9 +152,13 @@ namespace Client.Tests
                 MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
                 MethodInfo view = window.GetType().GetMethod("pic_ViewLogs_MouseUp", BindingFlags.Instance | BindingFlags.NonPublic);
                 ComboBox days = ClientFixture.Field<ComboBox>(window, "FilterLogFiles");
+                // The button and the filter stand where the designer puts them.
+                Assert.True(ClientFixture.Field<Control>(window, "pic_ViewLogs").Visible);
+                Assert.Equal(new Point(139, 4), ClientFixture.Field<Label>(window, "lbl_LogFilter").Location);
+                Assert.Equal(new Rectangle(481, 86, 434, 27), ClientFixture.Field<Control>(window, "pnl_LogFilter").Bounds);
                 days.SelectedIndex = 0;
                 view.Invoke(window, new object[] { window, mouse });
-                Assert.Contains("MSG_NO_LOGS", Assert.Single(said));
+                Assert.Contains(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_NO_LOGS"), Assert.Single(said));
                 days.SelectedIndex = 1;
                 view.Invoke(window, new object[] { window, mouse });
                 Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
@@ -310,15 +315,11 @@ namespace Client.Tests
                 program.Connect(IPAddress.Loopback, int.Parse(client.Settings.ReadPortFromIni()));
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Serialize(program.GetStream(), new TCPCommand(Commands.REGISTERCLIENT, "REMOTEMANAGE"));
+                Assert.True(ClientFixture.Pump(() => ClientFixture.Registered("REMOTEMANAGE"), 10), "the program's link");
                 Func<TCPMessage, Func<bool>, bool> push = (message, done) =>
                 {
-                    // Again until the window has registered with the service too.
-                    for (int tries = 0; tries < 10 && !done(); tries++)
-                    {
-                        formatter.Serialize(program.GetStream(), message);
-                        ClientFixture.Pump(done, 2);
-                    }
-                    return done();
+                    formatter.Serialize(program.GetStream(), message);
+                    return ClientFixture.Pump(done, 20);
                 };
 
                 // The schedule of the set the tab shows, set at the dashboard (written as the

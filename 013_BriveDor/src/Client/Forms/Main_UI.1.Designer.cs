@@ -135,7 +135,8 @@ namespace Client.Forms
             this.mnu_RestoreVersions,
             this.mnu_Version,
             this.mnu_CreateFolder,
-            this.mnu_Reindex});
+            this.mnu_Reindex,
+            this.mnu_RecreateDB});
             this.Menu_Restore.Name = "Menu_Restore";
             this.Menu_Restore.Size = new System.Drawing.Size(194, 202);
             this.Menu_Restore.Opening += new System.ComponentModel.CancelEventHandler(this.Menu_Restore_Opening);
@@ -786,6 +787,7 @@ namespace Client.Forms
             this.Menu_BkpSet.Name = "Menu_BkpSet";
             this.Menu_BkpSet.Size = new System.Drawing.Size(194, 136);
             this.Menu_BkpSet.Opening += new System.ComponentModel.CancelEventHandler(this.Menu_BkpSet_Opening);
+            this.OnlineBackupControl.Controls.Find("cstmdtgdBkpSetContent", true)[0].ContextMenuStrip = this.Menu_BkpSet;
             // 
             // mnuDeleteItem
             // 
