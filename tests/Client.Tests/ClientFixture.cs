@@ -187,7 +187,7 @@ namespace Client.Tests
                 return Field<Dictionary<string, List<ClientObject>>>(GarviNix.TCPIP.Instance, "_clientsDictionary")
                     .TryGetValue(Util.CurrentUser(Util.GetLocalPath()), out programs) && programs.ToList().Any(c => c.ClientName == name);
             }
-            catch (InvalidOperationException)
+            catch (Exception)  // read while the service's threads change the dictionary: asked again
             {
                 return false;
             }
