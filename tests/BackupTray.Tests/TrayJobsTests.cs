@@ -73,19 +73,39 @@ namespace BackupTray.Tests
                 string trace = f.DataFile(TrayFixture.R("IBCOMMON") + "\\Trace\\Trace.txt");
                 Func<int> loaded = () => File.Exists(trace) ? File.ReadAllLines(trace).Count(l => l.Contains("Closing preference in   preference load")) : 0;
                 int before = loaded();
+                // One after the other: a tray of this profile ends at its start while another runs.
                 string[] hidden = { "min", "mini", "mininstall", "minremotepc", "senderr" };
-                Process[] trays = hidden.Select(m => f.StartProgram("BriveDorTray.exe", m + " remote")).ToArray();
+                foreach (string mode in hidden)
+                {
+                    Process tray = f.StartProgram("BriveDorTray.exe", mode + " remote");
+                    try
+                    {
+                        Assert.True(tray.WaitForExit(120000), "the tray started in a mode loads and closes itself");
+                    }
+                    finally
+                    {
+                        if (!tray.HasExited)
+                            tray.Kill();
+                    }
+                }
+                Assert.Equal(hidden.Length, loaded() - before);
+
+                // As the main window starts it at each start: while a tray of the profile runs, a
+                // second one ends at its start.
+                f.Client.Forget();
+                Process first = f.StartProgram("BriveDorTray.exe", "min");
                 try
                 {
-                    foreach (Process tray in trays)
-                        Assert.True(tray.WaitForExit(120000), "the tray started in a mode loads and closes itself");
+                    Assert.NotNull(f.Client.WaitFor<TCPCommand>(c => c.Command == Commands.ChangeTrayLogo, 60));
+                    Process again = f.StartProgram("BriveDorTray.exe", "min");
+                    Assert.True(again.WaitForExit(60000), "the profile's second tray ends");
+                    Assert.False(first.HasExited);
                 }
                 finally
                 {
-                    foreach (Process tray in trays.Where(t => !t.HasExited))
-                        tray.Kill();
+                    first.Kill();
+                    first.WaitForExit();
                 }
-                Assert.Equal(hidden.Length, loaded() - before);
 
                 // Modes that open the window (the proxy settings) before it loads.
                 // (Other programs on the display may show windows of the same title.)

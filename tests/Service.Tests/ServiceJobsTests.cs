@@ -82,10 +82,12 @@ namespace Service.Tests
             }
         }
 
-        private int RunProductProgram(params string[] args)
+        /// <summary>"mono BriveDor.exe ..." started in folder (the service's for the product's program).</summary>
+        private int RunProgram(string folder, params string[] args)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDor.exe") + "\" "
-                + string.Join(" ", args.Select(arg => "\"" + arg + "\""))) { UseShellExecute = false };
+            ProcessStartInfo start = new ProcessStartInfo("mono", "BriveDor.exe " + string.Join(" ", args.Select(arg => "\"" + arg + "\"")))
+                { UseShellExecute = false, WorkingDirectory = folder };
+            start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
             using (Process program = Process.Start(start))
             {
                 program.WaitForExit(60000);
@@ -98,11 +100,11 @@ namespace Service.Tests
         {
             string folder = service.UserFolder(service.User).TrimEnd('\\');
             string file = folder.Replace('\\', '/') + "/pipe-note.txt";
-            Assert.Equal(0, RunProductProgram("WriteFile", "FilePath=" + folder, "FileNamePart=pipe-note.txt", "Data=written by the service"));
+            Assert.Equal(0, RunProgram(AppDomain.CurrentDomain.BaseDirectory, "WriteFile", "FilePath=" + folder, "FileNamePart=pipe-note.txt", "Data=written by the service"));
             Assert.Equal("written by the service", File.ReadAllText(file));
 
             string ini = ServiceFixture.R("IBWINSERVERINI");
-            Assert.Equal(0, RunProductProgram("WriteIni", "FolderPath=" + folder, "FileName=" + ini, "Section=" + ServiceFixture.R("ELMERAIDRIVE"), "Key=PIPEKEY", "Value=42"));
+            Assert.Equal(0, RunProgram(AppDomain.CurrentDomain.BaseDirectory, "WriteIni", "FolderPath=" + folder, "FileName=" + ini, "Section=" + ServiceFixture.R("ELMERAIDRIVE"), "Key=PIPEKEY", "Value=42"));
             string value = string.Empty;
             service.Settings.ReadUserProfile(folder + "\\", ini, ServiceFixture.R("ELMERAIDRIVE"), "PIPEKEY", ref value);
             Assert.Equal("42", value);
@@ -114,6 +116,14 @@ namespace Service.Tests
                 Command = FileWriterCommand.WriteFile, FilePath = folder, FileNamePart = "refused.txt", Data = "x"
             }));
             Assert.False(File.Exists(folder.Replace('\\', '/') + "/refused.txt"));
+
+            // A program of the same name started from its own folder is not the product's.
+            string foreign = Path.Combine(Path.GetTempPath(), "foreign-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(foreign);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BriveDor.exe"), Path.Combine(foreign, "BriveDor.exe"));
+            Assert.Equal(1, RunProgram(foreign, "WriteFile", "FilePath=" + folder, "FileNamePart=foreign.txt", "Data=x"));
+            Assert.False(File.Exists(folder.Replace('\\', '/') + "/foreign.txt"));
+            Directory.Delete(foreign, true);
         }
 
         [Fact]

@@ -249,8 +249,10 @@ namespace BackupTray
                     {
                         // WaitOne(0) tests without waiting: if another copy in this profile owns
                         // the mutex, this copy exits at once. Disposing the mutex on leaving the
-                        // using block releases it only if this copy got it.
-                        if (!mutex.WaitOne(0, false))
+                        // using block releases it only if this copy got it. Mono keeps a named
+                        // mutex to its own process: there the other copy is found by its process.
+                        if (!mutex.WaitOne(0, false) || (Environment.OSVersion.Platform != PlatformID.Win32NT
+                            && GarviNix.Utility.Util.IsExeRunning(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("StrTrayExeName"), GarviNix.Utility.Util.GetCurrentProfilename())))
                         {
                             return;
                         }

@@ -136,6 +136,13 @@ namespace GarviNix.NamedPipes
                 if (exePath == self.MainModule.FileName)
                     exePath = File.ReadAllText("/proc/" + clientPid + "/cmdline").Split('\0').Skip(1).FirstOrDefault(arg => arg.Length > 0 && !arg.StartsWith("-"));
             }
+            // A relative path ("mono Client.exe") is the client's, from its own working folder.
+            if (exePath != null && !Path.IsPathRooted(exePath))
+            {
+                byte[] cwd = new byte[4096];
+                length = (int)NativeMethods.readlink("/proc/" + clientPid + "/cwd", cwd, (IntPtr)cwd.Length);
+                exePath = length > 0 ? Path.Combine(Encoding.UTF8.GetString(cwd, 0, length), exePath) : null;
+            }
             return exePath != null;
         }
 
@@ -183,6 +190,9 @@ namespace GarviNix.NamedPipes
 
             [DllImport("libc", SetLastError = true)]
             internal static extern int getsockopt(int socket, int level, int optionName, byte[] optionValue, ref int optionLength);
+
+            [DllImport("libc", SetLastError = true)]
+            internal static extern IntPtr readlink(string path, byte[] buffer, IntPtr bufferSize);
         }
     }
 }

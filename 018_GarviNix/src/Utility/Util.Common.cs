@@ -728,11 +728,13 @@ namespace GarviNix.Utility
         }
 
         /// <summary>
-        /// Whether the program runs under the given profile (its process owner).
+        /// Whether the program runs under the given profile (its process owner) in a process other
+        /// than this one.
         /// </summary>
         public static bool IsExeRunning(string exeName, string profileName)
         {
-            return GetProcessOwners(exeName).Any(o => string.Equals(o, profileName, StringComparison.OrdinalIgnoreCase));
+            int self = Process.GetCurrentProcess().Id;
+            return FindProcesses(exeName).Any(p => p.Id != self && string.Equals(OwnerOf(p), profileName, StringComparison.OrdinalIgnoreCase));
         }
 
         private static List<Process> FindProcesses(string exeName)
