@@ -483,6 +483,51 @@ namespace BackupTray.Tests
         }
 
         [Fact]
+        public void ShowsTheExclusionsOfTheMainWindowAndSavesAChange()
+        {
+            // The lists as the main window's Exclusions settings write them: a line an item ending
+            // in its tick, full path names ending in a new line, partial names in CR.
+            string nl = Environment.NewLine;
+            string[] files = { "ExcludeOption.txt", "ExcludeFileFullpath.txt", "ExcludeWldFld.txt", "ExcludeWldFile.txt" };
+            string[] lists = { "C:\\Temp1" + nl + "C:\\Old0" + nl, "C:\\pagefile.sys1" + nl, "cache1\r", "*.tmp0\r" };
+            Func<string, string> path = name => f.DataFile(TrayFixture.R("IBCOMMON") + "\\" + name);
+            for (int i = 0; i < files.Length; i++)
+                File.WriteAllText(path(files[i]), lists[i], System.Text.Encoding.Unicode);
+            try
+            {
+                // View Exclusions ("excltab") opens the window on them.
+                f.Run("OpenSelectedTab", 2);
+                f.UI(() => f.Tray.Show());
+                ListView full = f.Field<ListView>("lvwExclFullPath"), partial = f.Field<ListView>("lvwExclPartPath");
+                Func<ListView, string[]> rows = list => f.UI(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + (i.Checked ? "1" : "0")).ToArray());
+                Assert.Equal("Exclusions", f.UI(() => f.Field<Label>("lblTitleProxy").Text));
+                // The built-in folders (ticked) come first.
+                Assert.Equal(new[] { "C:\\Temp1", "C:\\Old0", "C:\\pagefile.sys1" }, rows(full).Skip(rows(full).Length - 3));
+                Assert.Contains("\\My Music1", rows(full));
+                Assert.Equal(new[] { "cache1", "*.tmp0" }, rows(partial));
+
+                // A changed tick goes back to its list with OK.
+                f.UI(() =>
+                {
+                    full.Items["C:\\Temp"].Checked = false;
+                    partial.Items[1].Checked = true;
+                    f.Field<CustomButton>("btnProxyOk").PerformClick();
+                });
+                Assert.False(f.UI(() => f.Tray.Visible));
+                string[] saved = files.Select(file => File.ReadAllText(path(file), System.Text.Encoding.Unicode)).ToArray();
+                Assert.Contains("\\My Music1" + nl, saved[0]);
+                Assert.EndsWith("C:\\Temp0" + nl + "C:\\Old0" + nl, saved[0]);
+                Assert.Equal(new[] { lists[1], lists[2], "*.tmp1\r" }, saved.Skip(1));
+            }
+            finally
+            {
+                foreach (string file in files)
+                    File.Delete(path(file));
+                f.Run("OpenSelectedTab", 3);
+            }
+        }
+
+        [Fact]
         public void NotifiesBackupErrorsPerUserAndCleansUpWhenTheServiceStops()
         {
             // Backups have failed for three days, the last success five days ago; one more fails

@@ -32,7 +32,7 @@ namespace Client.Tests
             string user = client.NewAccount();
             using (Main_UI window = client.OpenWindow(string.Empty))
             {
-                SignIn(window, user);
+                SignIn(window, user, true);
 
                 // The arrow beside the user name opens the small window with the sign-out button.
                 PictureBox arrow = ClientFixture.Field<PictureBox>(window, "pic_UsernameDownArrow");
@@ -53,6 +53,16 @@ namespace Client.Tests
                 Assert.False(window.frmLogin.panel_DisConnect.Visible);
                 // The account stays named on the panel; signing in again needs only the password.
                 Assert.Equal(user, ClientFixture.Field<TextBox>(window.frmLogin, "textBox_Username").Text);
+            }
+
+            // Signed out (here or by the tray's Switch User), the next start does not sign the
+            // remembered account in again: it opens on the sign-in panel.
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 5);
+                Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
+                Assert.True(window.frmLogin.Visible);
+                Assert.True(ClientFixture.Field<PictureBox>(window.frmLogin, "picSwitchUser").Visible);
             }
         }
 

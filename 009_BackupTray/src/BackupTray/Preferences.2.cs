@@ -920,6 +920,7 @@ namespace BackupTray
         private void ReadAndLoadDefExData(string sFileName, ref ListView lstExclude, string sIniKey, bool bFolder)
         {
             string sPath = "";
+            string strTemp = "";
             object objValue = null;
             try
             {
@@ -927,35 +928,35 @@ namespace BackupTray
                 {
                     case "WinDir":
                         {
-                            string strTemp = Environment.GetEnvironmentVariable(sIniKey.ToLowerInvariant()).ToString();
+                            strTemp = Environment.GetEnvironmentVariable(sIniKey.ToLowerInvariant()).ToString();
                             break;
                         }
                     case "Temp":
                         {
-                            string strTemp = System.IO.Path.GetTempPath().ToString();
+                            strTemp = System.IO.Path.GetTempPath().ToString();
                             break;
                         }
                     case "IBFLD":
                         {
-                            string strTemp = System.IO.Path.GetDirectoryName(Application.ExecutablePath).ToString();
+                            strTemp = System.IO.Path.GetDirectoryName(Application.ExecutablePath).ToString();
                             break;
                         }
                     case "TempIntDir":
                         {
-                            string strTemp = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache).ToString();
+                            strTemp = Environment.GetFolderPath(Environment.SpecialFolder.InternetCache).ToString();
                             break;
                         }
                     case "Cookies":
                         {
-                            string strTemp = Environment.GetFolderPath(Environment.SpecialFolder.Cookies).ToString();
+                            strTemp = Environment.GetFolderPath(Environment.SpecialFolder.Cookies).ToString();
                             break;
                         }
                     case "IBFLD_APP":
-                        string strTempAppPath = LOCALPATH;
+                        strTemp = LOCALPATH;
                         break;
                     case "IBFLD_ALLUSERS":
                         string strAppdataPath = Environment.GetEnvironmentVariable("UserProfile");
-                        strAppdataPath = strAppdataPath.Substring(0, strAppdataPath.LastIndexOf("\\")) + "\\All Users\\" + ELMERAIDRIVE;
+                        strTemp = strAppdataPath.Substring(0, strAppdataPath.LastIndexOf("\\")) + "\\All Users\\" + ELMERAIDRIVE;
                         break;
                     case "VistaMusic":
                         objValue = Util.ReadFromRegistry("HKEY_CURRENT_USER", "Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders", "Personal");
@@ -971,7 +972,7 @@ namespace BackupTray
                         if (!string.IsNullOrEmpty(sPath) && sPath.EndsWith("\\"))
                             sPath = sPath.TrimEnd(new char[] { '\\' });
 
-                        string strTempMusicPath = sPath + "\\My Music";
+                        strTemp = sPath + "\\My Music";
                         break;
                     case "VistaVideos":
                         objValue = Util.ReadFromRegistry("HKEY_CURRENT_USER", "Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders", "Personal");
@@ -987,7 +988,7 @@ namespace BackupTray
                         if (!string.IsNullOrEmpty(sPath) && sPath.EndsWith("\\"))
                             sPath = sPath.TrimEnd(new char[] { '\\' });
 
-                        string strTempVideoPath = sPath + "\\My Videos";
+                        strTemp = sPath + "\\My Videos";
                         break;
                     case "VistaPictures":
                         objValue = Util.ReadFromRegistry("HKEY_CURRENT_USER", "Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders", "Personal");
@@ -1003,7 +1004,7 @@ namespace BackupTray
                         if (!string.IsNullOrEmpty(sPath) && sPath.EndsWith("\\"))
                             sPath = sPath.TrimEnd(new char[] { '\\' });
 
-                        string strTempPicturePath = sPath + "\\My Pictures";
+                        strTemp = sPath + "\\My Pictures";
                         break;
                     case "VistaApplicationData":
                         objValue = Util.ReadFromRegistry("HKEY_CURRENT_USER", "Software\\Microsoft\\Windows\\CurrentVersion\\Explorer\\Shell Folders", "Local AppData");
@@ -1019,8 +1020,15 @@ namespace BackupTray
                         if (!string.IsNullOrEmpty(sPath) && sPath.EndsWith("\\"))
                             sPath = sPath.TrimEnd(new char[] { '\\' });
 
-                        string strTempAppDataPath = sPath + "\\Application Data";
+                        strTemp = sPath + "\\Application Data";
                         break;
+                }
+                // The folder found is listed once, ticked, under its path without the trailing
+                // backslash.
+                strTemp = strTemp.TrimEnd('\\');
+                if (strTemp != "" && !lstExclude.Items.ContainsKey(strTemp))
+                {
+                    lstExclude.Items.Add(strTemp, strTemp, bFolder ? 1 : 0).Checked = true;
                 }
             }
             catch (Exception e)

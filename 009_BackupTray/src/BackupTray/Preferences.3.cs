@@ -604,7 +604,11 @@ namespace BackupTray
                 {
                     string sLogin = "";
                     objUtil.ReadUserProfile(LOCALPATH + IBCOMMON + @"\", IBWINIDRIVEINI, ELMERAIDRIVE, "Loggedin", ref sLogin);
-                    if (sLogin == "1")
+                    if (m_Options.Trim().ToLowerInvariant() == "excltab")
+                    {
+                        OpenSelectedTab(EXCLUDE_TAB);
+                    }
+                    else if (sLogin == "1")
                     {
                         OpenSelectedTab(0);
                     }

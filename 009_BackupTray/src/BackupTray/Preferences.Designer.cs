@@ -62,6 +62,11 @@ namespace BackupTray
         private System.Windows.Forms.Label lblChooseLang;
         private System.Windows.Forms.Label lbl_TabControlPatch;
         private System.Windows.Forms.Panel panelNetwork;
+        private System.Windows.Forms.Panel panelExclude;
+        private System.Windows.Forms.ListView lvwExclFullPath;
+        private System.Windows.Forms.ColumnHeader colExclFullPath;
+        private System.Windows.Forms.ListView lvwExclPartPath;
+        private System.Windows.Forms.ColumnHeader colExclPartPath;
         private System.Windows.Forms.FlowLayoutPanel flowLayoutPanel9;
         private System.Windows.Forms.TextBox txtProxyPassword;
         private System.Windows.Forms.Label lblProxyPassword;

@@ -8,6 +8,7 @@ using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using CSNamedPipeClient;
@@ -541,11 +542,27 @@ namespace BackupTray
         #region Proxy settings
 
         /// <summary>
-        /// The window has one page left, the proxy settings: it shows them as saved (No Proxy,
-        /// Auto or Manual, server, port, user and whether a password is kept).
+        /// The window's page of the set's exclusions ("excltab").
+        /// </summary>
+        private const int EXCLUDE_TAB = 2;
+        private int nSelectedTab;
+
+        /// <summary>
+        /// The window has two pages: the set's exclusions (EXCLUDE_TAB) and the proxy settings,
+        /// each shown as saved (for the proxy: No Proxy, Auto or Manual, server, port, user and
+        /// whether a password is kept).
         /// </summary>
         private void OpenSelectedTab(int nTab)
         {
+            nSelectedTab = nTab;
+            panelExclude.Visible = nTab == EXCLUDE_TAB;
+            lblTitleProxy.Text = nTab == EXCLUDE_TAB ? "Exclusions" : "Proxy Settings";
+            if (nTab == EXCLUDE_TAB)
+            {
+                LoadExcludes();
+                panelExclude.BringToFront();
+                return;
+            }
             string proxyType = string.Empty, server = string.Empty, port = string.Empty, user = string.Empty, password = string.Empty;
             objUtil.ReadUserProfile(LOCALPATH + IBCOMMON + "\\", IBWINIDRIVEINI, "Proxy", "ProxyType", ref proxyType);
             objUtil.ReadUserProfile(LOCALPATH + IBCOMMON + "\\", IBWINIDRIVEINI, "Proxy", "ProxyName", ref server);
@@ -568,6 +585,53 @@ namespace BackupTray
             panelNetwork.BringToFront();
         }
 
+        /// <summary>
+        /// The exclusions as the main window's Exclusions settings keep them: the built-in
+        /// folders, then the saved lists (folders and files with full path names, partial folder
+        /// and file names, a line an item ending in its tick).
+        /// </summary>
+        private void LoadExcludes()
+        {
+            lvwExclFullPath.Items.Clear();
+            lvwExclPartPath.Items.Clear();
+            // The built-in folders first (ticked), as the main window lists them.
+            ReadAndLoadDefExData("ExcludeOption.txt", ref lvwExclFullPath, "WinDir", true);
+            ReadAndLoadDefExData("ExcludeOption.txt", ref lvwExclFullPath, "IBFLD", true);
+            if (Environment.OSVersion.Version.Major > 5)
+            {
+                foreach (string sIniKey in new[] { "IBFLD_APP", "IBFLD_ALLUSERS", "VistaMusic", "VistaVideos", "VistaPictures" })
+                {
+                    ReadAndLoadDefExData("ExcludeOption.txt", ref lvwExclFullPath, sIniKey, true);
+                }
+            }
+            ReadAndLoadNonDefExData("ExcludeOption.txt", ref lvwExclFullPath, true);
+            ReadAndLoadNonDefExData("ExcludeFileFullpath.txt", ref lvwExclFullPath, false);
+            ReadAndLoadNonDefExData("ExcludeWldFld.txt", ref lvwExclPartPath, true);
+            ReadAndLoadNonDefExData("ExcludeWldFile.txt", ref lvwExclPartPath, false);
+        }
+
+        /// <summary>
+        /// OK on the exclusions page: the lists are written back as the main window writes them
+        /// (full path lines end in a new line, partial names in CR) and the service reads them again.
+        /// </summary>
+        private void SaveExcludes()
+        {
+            string folder = LOCALPATH + IBCOMMON + "\\";
+            foreach (string file in new[] { "ExcludeOption.txt", "ExcludeFileFullpath.txt", "ExcludeWldFld.txt", "ExcludeWldFile.txt" })
+            {
+                Util.Delete(false, folder + file);
+            }
+            foreach (ListViewItem item in lvwExclFullPath.Items)
+            {
+                objUtil.WriteFile_Append(folder, item.ImageIndex == 1 ? "ExcludeOption.txt" : "ExcludeFileFullpath.txt", item.Text + (item.Checked ? "1" : "0") + Environment.NewLine, Encoding.Unicode);
+            }
+            foreach (ListViewItem item in lvwExclPartPath.Items)
+            {
+                objUtil.WriteFile_Append(folder, item.ImageIndex == 1 ? "ExcludeWldFld.txt" : "ExcludeWldFile.txt", item.Text + (item.Checked ? "1" : "0") + "\r", Encoding.Unicode);
+            }
+            TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.RefreshExcludeList, string.Empty));
+        }
+
         private void EnableProxyFields(bool bEnable)
         {
             lblServer.Enabled = txtProxyServer.Enabled = lblPort.Enabled = txtProxyPort.Enabled = bEnable;
@@ -575,14 +639,20 @@ namespace BackupTray
         }
 
         /// <summary>
-        /// OK on the proxy page: a manual proxy needs its server, a port number and, when the
-        /// server asks for a password, the user and password. The settings go to the sync
-        /// configuration and the window closes (hides).
+        /// OK: on the exclusions page it saves them. On the proxy page a manual proxy needs its
+        /// server, a port number and, when the server asks for a password, the user and password;
+        /// the settings go to the sync configuration. The window closes (hides).
         /// </summary>
         private void CloseClick()
         {
             try
             {
+                if (nSelectedTab == EXCLUDE_TAB)
+                {
+                    SaveExcludes();
+                    this.Close();
+                    return;
+                }
                 int port;
                 if (!rbNoProxy.Checked)
                 {

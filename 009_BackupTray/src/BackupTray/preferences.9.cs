@@ -93,6 +93,11 @@ namespace BackupTray
             this.lblChooseLang = new System.Windows.Forms.Label();
             this.lbl_TabControlPatch = new System.Windows.Forms.Label();
             this.panelNetwork = new System.Windows.Forms.Panel();
+            this.panelExclude = new System.Windows.Forms.Panel();
+            this.lvwExclFullPath = new System.Windows.Forms.ListView();
+            this.colExclFullPath = new System.Windows.Forms.ColumnHeader();
+            this.lvwExclPartPath = new System.Windows.Forms.ListView();
+            this.colExclPartPath = new System.Windows.Forms.ColumnHeader();
             this.flowLayoutPanel9 = new System.Windows.Forms.FlowLayoutPanel();
             this.txtProxyPassword = new System.Windows.Forms.TextBox();
             this.lblProxyPassword = new System.Windows.Forms.Label();
@@ -128,6 +133,7 @@ namespace BackupTray
             ((System.ComponentModel.ISupportInitialize)(this.pictHelp)).BeginInit();
             this.flowLayoutPanel1.SuspendLayout();
             this.panelNetwork.SuspendLayout();
+            this.panelExclude.SuspendLayout();
             this.flowLayoutPanel9.SuspendLayout();
             this.flowLayoutPanel8.SuspendLayout();
             this.flowLayoutPanel10.SuspendLayout();
@@ -741,6 +747,37 @@ namespace BackupTray
             this.panelNetwork.Paint += new System.Windows.Forms.PaintEventHandler(this.panelNetwork_Paint);
             this.panelNetwork.MouseMove += new System.Windows.Forms.MouseEventHandler(Panel_MouseMove);
             // 
+            // panelExclude: the set's exclusions, the lists the main window's Exclusions settings
+            // keep (full path names above, partial names below); a tick excludes the item.
+            // 
+            this.panelExclude.BackColor = System.Drawing.Color.FromArgb(235, 239, 246);
+            this.panelExclude.Controls.Add(this.lvwExclFullPath);
+            this.panelExclude.Controls.Add(this.lvwExclPartPath);
+            this.panelExclude.Location = new System.Drawing.Point(10, 56);
+            this.panelExclude.Name = "panelExclude";
+            this.panelExclude.Size = new System.Drawing.Size(490, 228);
+            this.panelExclude.Visible = false;
+            this.lvwExclFullPath.CheckBoxes = true;
+            this.lvwExclFullPath.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.colExclFullPath });
+            this.lvwExclFullPath.FullRowSelect = true;
+            this.lvwExclFullPath.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
+            this.lvwExclFullPath.Location = new System.Drawing.Point(0, 0);
+            this.lvwExclFullPath.Name = "lvwExclFullPath";
+            this.lvwExclFullPath.Size = new System.Drawing.Size(490, 112);
+            this.lvwExclFullPath.View = System.Windows.Forms.View.Details;
+            this.colExclFullPath.Text = "Files / Folders with full path names";
+            this.colExclFullPath.Width = 466;
+            this.lvwExclPartPath.CheckBoxes = true;
+            this.lvwExclPartPath.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] { this.colExclPartPath });
+            this.lvwExclPartPath.FullRowSelect = true;
+            this.lvwExclPartPath.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.Nonclickable;
+            this.lvwExclPartPath.Location = new System.Drawing.Point(0, 116);
+            this.lvwExclPartPath.Name = "lvwExclPartPath";
+            this.lvwExclPartPath.Size = new System.Drawing.Size(490, 112);
+            this.lvwExclPartPath.View = System.Windows.Forms.View.Details;
+            this.colExclPartPath.Text = "Files / Folders with partial names";
+            this.colExclPartPath.Width = 466;
+            // 
             // flowLayoutPanel9
             // 
             this.flowLayoutPanel9.BackColor = System.Drawing.Color.Transparent;
@@ -1178,6 +1215,7 @@ namespace BackupTray
             this.Controls.Add(this.lblTitleMessage);
             this.Controls.Add(this.pnl_Title);
             this.Controls.Add(this.panelNetwork);
+            this.Controls.Add(this.panelExclude);
             this.Controls.Add(this.pictProxy);
             this.Controls.Add(this.flowLayoutPanel2);
             this.Controls.Add(this.lblTitleProxySettings);
@@ -1214,6 +1252,7 @@ namespace BackupTray
             this.flowLayoutPanel1.ResumeLayout(false);
             this.flowLayoutPanel1.PerformLayout();
             this.panelNetwork.ResumeLayout(false);
+            this.panelExclude.ResumeLayout(false);
             this.panelNetwork.PerformLayout();
             this.flowLayoutPanel9.ResumeLayout(false);
             this.flowLayoutPanel9.PerformLayout();

@@ -355,13 +355,15 @@ namespace Client.Forms
                     return;
                 }
 
-                string luser = "";
+                string luser = "", loggedIn = "";
                 objUtil.ReadUserProfile(GlobalOp.sLogPath + this.IBCOMMON + "\\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "StatusKey", ref statuskey);
                 objUtil.ReadUserProfile(GlobalOp.sAppPath + this.IBCOMMON + "\\" + userName + "\\", this.IBWINSERVERINI, this.ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref luser);
+                objUtil.ReadUserProfile(GlobalOp.sAppPath + this.IBCOMMON + "\\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "Loggedin", ref loggedIn);
 
                 // Auto-login goes ahead when either the status key is 1 or the account is flagged
-                // as a Google account. Otherwise the username login screen is shown.
-                if (statuskey == "1" || luser.Trim() == "1")
+                // as a Google account, unless the account was signed out (Loggedin 0: Disconnect,
+                // Switch User). Otherwise the username login screen is shown.
+                if ((statuskey == "1" || luser.Trim() == "1") && loggedIn != "0")
                 {
                     string username = "";
                     objUtil.ReadUserProfile(GlobalOp.sLogPath + this.IBCOMMON + "\\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "EmailUserName", ref username);
