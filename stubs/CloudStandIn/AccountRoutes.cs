@@ -5,8 +5,9 @@
 // "user<TAB>password[<TAB>state]"); every account is an "ibwin" account on a non-dedup server
 // unless its state is dedup.
 // The state "account.states" (user -> state) marks an account cancelled, expired, maintenance or
-// blocked, which refuses its sign-in, mobileonly (plan "MOBILEONLY") or newkey (no encryption key
-// set yet; the account's key and its set-up are SignInRoutes'). The state "account.keytypes"
+// blocked, which refuses its sign-in, mobileonly (type "MOBILEONLY") or newkey (no encryption key
+// set yet; the account's key and its set-up are SignInRoutes'); personal, business, paid or unpaid
+// names the plan of an "IBSYNC" account. The state "account.keytypes"
 // (user -> DEFAULT or PRIVATE) names the encryption an account was configured with, over
 // SignInRoutes' record of its key. Each sign-in's form is
 // kept in the state "signins", mailed reports in "mail.reports", one form (EMAIL, SUBJECT,
@@ -68,7 +69,9 @@ namespace CloudStandIn
                 else if (valid)
                 {
                     reply["status"] = "SUCCESS";
-                    reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : "ibwin";
+                    bool plan = state == "personal" || state == "business" || state == "paid" || state == "unpaid";
+                    reply["acctype"] = state == "mobileonly" ? "MOBILEONLY" : plan ? "IBSYNC" : "ibwin";
+                    reply["plan"] = plan ? state : "";
                     reply["webdavserver"] = "http://" + context.Request.Url.Authority;
                     reply["dedup"] = state == "dedup" ? "1" : "0";
                     reply["accstatus"] = "";

@@ -143,6 +143,8 @@ namespace CloudStandIn
         private static void WriteListing(string user, string host)
         {
             string home = Home(user);
+            // An account with nothing backed up gets its (empty) listing too.
+            Directory.CreateDirectory(home);
             StringBuilder listing = new StringBuilder();
             foreach (string folder in new[] { home }.Concat(Directory.GetDirectories(home, "*", SearchOption.AllDirectories)).OrderBy(f => f, StringComparer.Ordinal))
             {

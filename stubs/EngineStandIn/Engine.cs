@@ -932,9 +932,12 @@ namespace EngineStandIn
             Store = Store.ForAccount(user);
             Module = Paths.Clean(module);
             string device = cmd.Get("--device-id");
-            // The client wraps the device id it listed in "5c0b" ... "4b5z".
+            // The client wraps the device id it listed in "5c0b" ... "4b5z"; its backups name the
+            // same device with the servers' prefix "D01" (018 Util.AppendDeviceId).
             if (device.Length > 8 && device.StartsWith("5c0b", StringComparison.Ordinal) && device.EndsWith("4b5z", StringComparison.Ordinal))
                 device = device.Substring(4, device.Length - 8);
+            if (device.StartsWith("D01", StringComparison.Ordinal))
+                device = device.Substring(3);
             Device = Paths.Clean(device);
             Namespace = Paths.Join(Module, Device);
             Root = Paths.Join(Namespace, below);

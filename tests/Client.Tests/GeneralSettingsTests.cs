@@ -59,6 +59,13 @@ namespace Client.Tests
                     Assert.Contains(recreate, ClientFixture.Field<ContextMenuStrip>(settings.Window, "Menu_Restore").Items.Cast<ToolStripItem>());
                     recreate.PerformClick();
                     Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started");
+                    // It ends with the listing of the account (nothing backed up), and a later one runs.
+                    List<string> said = FileJobsTests.Answer(DialogResult.OK);
+                    Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("Recreation Completed")), 90), "recreation ended");
+                    Assert.False(ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress);
+                    recreate.PerformClick();
+                    Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started again");
+                    FileJobsTests.StopAnswering();
 
                     // View Exclusions: the online backup set grid's menu.
                     Control grid = ClientFixture.Field<Control>(settings.Window, "OnlineBackupControl").Controls.Find("cstmdtgdBkpSetContent", true)[0];
@@ -93,9 +100,10 @@ namespace Client.Tests
                 GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage = "en-US";
                 System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
                 client.SetCommon("CurrentLanguage", string.Empty);
-                // The recreation waits for the server's listing while the account is the profile's
-                // user: with nobody signed in it ends at its next look (every 30 seconds), here and
-                // not in a later test's window (its end's message box took that test's answers).
+                // The second recreation waits for the server's listing while the account is the
+                // profile's user: with nobody signed in it ends at its next look (every 30 seconds),
+                // here and not in a later test's window (its end's message box took that test's answers).
+                FileJobsTests.StopAnswering();
                 client.SetCommon("UserName", string.Empty);
                 ClientFixture.Pump(() => user == null || !ArchiveCleanupDBRecreation.Instance.GetStatus(user).IsInProgress, 45);
             }

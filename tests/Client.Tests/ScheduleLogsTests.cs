@@ -169,10 +169,14 @@ namespace Client.Tests
         public void The_quota_bar_shows_the_storage_used_of_the_accounts_space_and_upgrade_signs_in_to_its_page()
         {
             string user = client.NewAccount();
+            lock (client.Cloud.State)
+                client.Cloud.Get<Dictionary<string, string>>("account.states")[user] = "paid";
             FileJobsTests.Answer(DialogResult.OK);
             using (Main_UI window = client.OpenWindow(string.Empty))
             {
                 FirstSignInTests.SignIn(window, user);
+                // A paid plan's account is offered the upgrade.
+                Assert.True(ClientFixture.Pump(() => ClientFixture.Field<Control>(window, "btnUpgrade_Mainfrm").Visible, 20), "Upgrade shown");
                 string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT") ?? Path.Combine(Path.GetTempPath(), "EngineStandIn");
                 Directory.CreateDirectory(Path.Combine(root, user.ToLowerInvariant(), "docs"));
                 File.WriteAllBytes(Path.Combine(root, user.ToLowerInvariant(), "docs", "big.bin"), new byte[3 * 1024 * 1024]);

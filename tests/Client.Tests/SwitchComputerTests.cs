@@ -7,6 +7,7 @@ using Backup.Controls;
 using Client.Forms;
 using Client.TreeViews;
 using Client.Utility;
+using GarviNix.AppResource;
 using GarviNix.Utility;
 using TreeView.Controls.Tree;
 using Xunit;
@@ -15,7 +16,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// Another computer of the account chosen in the restore tab's computer list: the restore tree
-    /// browses that computer's backed-up files (issue 9, job 4).
+    /// browses that computer's backed-up files and gives a folder's size (issue 9, job 4); a dedup
+    /// account's backup is browsed and searched under this computer (issue 44).
     /// </summary>
     [Collection("Client")]
     public class SwitchComputerTests : IDisposable
@@ -41,12 +43,22 @@ namespace Client.Tests
             string user = client.NewAccount();
             lock (client.Cloud.State)
                 client.Cloud.Get<Dictionary<string, string>>("account.states")[user] = "dedup";
-            FileJobsTests.Answer(DialogResult.OK);
+            List<string> said = FileJobsTests.Answer(DialogResult.OK);
+            string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(data);
+            File.WriteAllText(data + "/mine.txt", "this computer's");
             using (Main_UI window = client.OpenWindow(string.Empty))
             {
                 FirstSignInTests.SignIn(window, user);
                 ComboBox computers = ClientFixture.Field<ComboBox>(window, "cmbbox_DeviceList");
                 Assert.True(ClientFixture.Pump(() => computers.Items.Count == 1, 60), "this computer listed");
+
+                // This computer's backup is browsed and searched under this computer.
+                client.Settings.WriteBackupSetContent(ClientFixture.Field<string>(window, "DEFAULT_BKPSET"), user, new[] { data });
+                FileJobsTests.Click(window, "btnBackupNow_Click");
+                Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 120), "backup end: " + string.Join(" | ", said));
+                Assert.True(((BaseItem)FileJobsTests.Open(window, data + "/mine.txt").Tag).IsFile);
+                Assert.Equal(data.Replace('/', '\\') + "\\mine.txt", Assert.Single(FileJobsTests.Searched(window, "mine.txt")));
 
                 // Another computer's backup at the cloud, listed again from the refresh button.
                 string storage = Path.Combine(Path.GetTempPath(), "EngineStandIn", user.ToLowerInvariant());
@@ -69,6 +81,13 @@ namespace Client.Tests
                 Assert.Equal("5c0b200012344b5z", tree.DeviceID);
                 TreeNodeAdv file = FileJobsTests.Open(window, "/D/work/old.txt");
                 Assert.True(((BaseItem)file.Tag).IsFile);
+
+                // The size of that computer's folder.
+                tree.SelectedNode = file.Parent;
+                said.Clear();
+                FileJobsTests.Click(window, "mnu_GetFolderSize_Click");
+                Assert.True(ClientFixture.Pump(() => said.Count > 0, 20), "folder size");
+                Assert.Contains("Folder Size: " + GarviNix.Utility.Util.FormatSize(21), said[0]);
                 FileJobsTests.Shot(() => true);
             }
         }

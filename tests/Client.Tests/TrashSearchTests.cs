@@ -28,7 +28,7 @@ namespace Client.Tests
         }
 
         /// <summary>Searches the account as the user does from the search bar, waiting for the hits.</summary>
-        private static string[] Searched(Main_UI window, string text)
+        internal static string[] Searched(Main_UI window, string text)
         {
             ClientFixture.Field<SearchBar>(window, "SearchBar").m_RoundTextbox.Text = text;
             Run(window, "Search_MouseUp");

@@ -111,6 +111,7 @@ namespace GarviNix.Connect
                 }
 
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "ACCTYPE", Value(result, "acctype"));
+                objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "PLAN", Value(result, "plan"));
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "WEBDAVSERVER", Value(result, "webdavserver"));
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "IsDedupServer", Value(result, "dedup") == "1" ? "1" : "0");
                 objUtil.WriteUserProfile(userFolder, IBWINSERVERINI, ELMERAIDRIVE, "KEYTYPE", Value(result, "keytype"));

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using Client.Forms;
 using Client.Utility;
 using GarviNix.Utility;
 using UserControls;
@@ -39,7 +40,9 @@ namespace Client.ClientEVSOperations
                     m_sPath += "/";
                 globalOp.OpType = "getsize";
                 globalOp.sSourcePath = m_sPath;
-                globalOp.deviceID = objGlobal.DeviceId;
+                // The computer chosen in the restore tab, whose tree and search list the folder.
+                Main_UI window = (Main_UI)Application.OpenForms["Main_UI"];
+                globalOp.deviceID = window != null && window.TreeView_Remote != null ? window.TreeView_Remote.m_treeViewAdv.DeviceID : objGlobal.DeviceId;
                 globalOp.bIsLocalBackup = m_IsLocalBackup;
                 if (UserDetails.IDRIVEAPPLICATION == (int)UserDetails.application.Portable || UserDetails.IDRIVEAPPLICATION == (int)UserDetails.application.OldPortable || m_IsLocalBackup)
                 {
