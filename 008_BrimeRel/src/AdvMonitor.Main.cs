@@ -366,7 +366,8 @@ namespace BrimeRel
             bool inSection = false;
             foreach (string line in File.ReadAllLines(file))
             {
-                if (line.StartsWith("["))
+                // Only a whole "[name]" line is a header: the [cbt] entries start with "[datastore]".
+                if (line.Trim().StartsWith("[") && line.Trim().EndsWith("]"))
                     inSection = line.Trim().Equals("[" + section + "]", StringComparison.OrdinalIgnoreCase);
                 else if (inSection && line.Contains("="))
                     values[line.Substring(0, line.IndexOf('='))] = line.Substring(line.IndexOf('=') + 1);

@@ -24,7 +24,7 @@ namespace AdvMonitor.Tests
         public DispatchTests(ServiceFixture service) { this.service = service; }
 
         [Fact]
-        public void VMware_backup_dumps_the_vm_disk_and_writes_its_backup_ini()
+        public void VMware_backup_dumps_the_vm_disk_writes_its_backup_ini_and_then_takes_only_the_changes()
         {
             byte[] disk;
             string backup = SaveVMwareSet("IDVMwareBkset(localhost)", out disk);
@@ -37,6 +37,18 @@ namespace AdvMonitor.Tests
             Assert.Contains("[app01]", ini);
             Assert.Contains("filename=[ds1] app01/web01.vmdk", ini);
             Assert.Matches(@"\[cbt\]\r?\n\[ds1\] app01/web01.vmdk=\S+", ini);
+
+            // The next run of the unchanged VM copies nothing; after a change it takes the incremental (-inc).
+            string split = Path.Combine(backup, "app01", "web01.vmdk", "web01.vmdk_0");
+            string trace = Path.Combine(Path.GetDirectoryName(typeof(VmwareStreamingClient).Assembly.Location), "bin 6.5", "StreamingManagerTrace.txt");
+            File.Delete(split);
+            Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDVMwareBkset(localhost)", ServiceFixture.TermFile, "VMware", "esx"));
+            Assert.False(File.Exists(split));
+            disk[DiskSize - 1] ^= 0xff;
+            File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("VIM_STANDIN_ROOT"), "ds1", "app01", "web01.vmdk"), disk);
+            Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDVMwareBkset(localhost)", ServiceFixture.TermFile, "VMware", "esx"));
+            Assert.Equal(disk, File.ReadAllBytes(split));
+            Assert.Contains(" -split -inc ", File.ReadLines(trace).Last(l => l.Contains("commandline operation for backup")));
         }
 
         /// <summary>

@@ -258,6 +258,63 @@ namespace SQLServer.Tests
             return status();
         }
 
+        /// <summary>
+        /// The scheduler's run-now (an Immediate record) of the online set: the service dumps the
+        /// databases through AdvMonitor and backs the dumps up to the account; its SQL progress
+        /// starts with the progress type's number, as the tray and the window parse it.
+        /// </summary>
+        [Fact]
+        public void A_scheduled_online_set_backs_its_dumps_up_to_the_account_with_progress_the_tray_parses()
+        {
+            string storage = Path.Combine(fixture.Work, "storage"), destination = Path.Combine(fixture.Work, "scheduled", Constants.SQL_BKP_FOLDER);
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", storage);
+            Directory.CreateDirectory(destination);
+            using (ServerTab tab = new ServerTab(fixture))
+            {
+                tab.ExpectLogin();
+                tab.Tab.CurrentScreen = AdvanceScreen.MsSqlBackup;
+                Choose(tab, "rbOnlineBkp", destination, "crm");
+                tab.Find<Button>("btnSqlBkpSchNow").PerformClick();
+                Assert.Empty(tab.Unexpected);
+            }
+            List<string> progress = new List<string>();
+            GarviNix.TCP.TCPClientWrapper.Instance.MessageReceived += (sender, message) =>
+            {
+                GarviNix.TCP.ProgressResponse response = message as GarviNix.TCP.ProgressResponse;
+                if (response != null && response.Contents.Contains("SQL Server backup"))
+                    lock (progress) progress.Add(response.Contents);
+            };
+            string now = DateTime.Now.ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            GlobalType.Scheduledval record = new GlobalType.Scheduledval { recordno = "1", BackupsetName = SetName(""), Nexttransfer = now, Actualtransfer = now, Frequency = "Immediate",
+                Mirroring = "1", destination = "/", mailnoti = "0", username = fixture.User, ProfileUser = Util.StripSpecialChars(Util.GetCurrentProfilename()) };
+            GarviNix.Scheduler.SchBackup schedule = new GarviNix.Scheduler.SchBackup(fixture.AppPath, fixture.ExePath);
+            string engine = Path.Combine(fixture.ExePath, "id_evs.exe");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_evs.exe"), engine, true);
+            string stored = Path.Combine(storage, fixture.User, "home") + Path.Combine(destination, fixture.Server, "crm", "[crm].dmp");
+            GlobalType.Scheduledval first = new GlobalType.Scheduledval();
+            int count = 1;
+            try
+            {
+                schedule.WriteSchData(record, fixture.User);
+                for (DateTime deadline = DateTime.Now.AddSeconds(150); DateTime.Now < deadline && (count > 0 || !File.Exists(stored)); System.Threading.Thread.Sleep(500))
+                {
+                    fixture.KeepSignedIn();
+                    schedule.LoadSchData(ref first, true, false, false, ref count);
+                }
+            }
+            finally
+            {
+                File.Delete(engine);
+            }
+
+            Assert.Equal(0, count);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(destination, fixture.Server, "crm", "[crm].dmp")), File.ReadAllBytes(stored));
+            short type;
+            lock (progress)
+                Assert.All(progress, p => Assert.True(short.TryParse(p.Substring(0, p.IndexOf("::")), out type), p));
+            Assert.NotEmpty(progress);
+        }
+
         [Fact]
         public void A_dump_restores_to_its_database_or_to_a_new_name_and_place()
         {

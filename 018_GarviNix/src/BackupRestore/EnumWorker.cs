@@ -294,7 +294,8 @@ namespace GarviNix.BackupRestore
 
                                                                         strFileListEven.Append("/" + IBIDDISKIMAGEDATA + "/" + foldername);
                                                                     }
-                                                                    else if (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) || (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) && objEngine.sBksetName.EndsWith("[Local]")))
+                                                                    // A mirrored backup names each dump by its whole path (the engine's root is "/").
+                                                                    else if ((objGlobal.NO_MIRROR_TRF || bMapped) && (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) || (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) && objEngine.sBksetName.EndsWith("[Local]"))))
                                                                     {
                                                                         string foldername = sEnumPathTemp.TrimEnd('\\');
                                                                         foldername = sEnumPathTemp.Substring(0, foldername.LastIndexOf('\\'));
@@ -446,7 +447,8 @@ namespace GarviNix.BackupRestore
 
                                                                         strFileListOdd.Append("/" + IBIDDISKIMAGEDATA + "/" + foldername);
                                                                     }
-                                                                    else if (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) || (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) && objEngine.sBksetName.EndsWith("[Local]")))
+                                                                    // A mirrored backup names each dump by its whole path (the engine's root is "/").
+                                                                    else if ((objGlobal.NO_MIRROR_TRF || bMapped) && (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) || (objEngine.sBksetName.StartsWith(Constants.SQL_BKPSET) && objEngine.sBksetName.EndsWith("[Local]"))))
                                                                     {
                                                                         string foldername = sEnumPathTemp.TrimEnd('\\');
                                                                         foldername = sEnumPathTemp.Substring(0, foldername.LastIndexOf('\\'));

@@ -257,7 +257,7 @@ namespace GarviNix.AdvanceBackup.SQL
             TimeSpan elapsed = DateTime.Now - started;
             string item = string.Format("<item desc=\"SQLProgress\" dmpname=\"{0}\" restorestatus=\"{1}\" totpers=\"{2}\" telapse=\"{3:hh\\:mm\\:ss}\" tleft=\"\" " +
                 "completedfiles=\"{4}\" remainingfiles=\"{5}\" fname=\"{6}\"/>", status.DBName, status.Status, done * 100 / count, elapsed, done, count - done, status.DBName);
-            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, ProgressType.DatabaseProgres + "::" + item, OpType.SQLProgress, userName, string.Empty));
+            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, (int)ProgressType.DatabaseProgres + "::" + item, OpType.SQLProgress, userName, string.Empty));
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace GarviNix.AdvanceBackup.SQL
                 "backedupFilesCount=\"{5}\" remainingFilesCount=\"{6}\"/>", done == 0 && database == null ? "MSG_ADV_SQL_BKPPROG" : "SQL Server backup",
                 setName, database, count == 0 ? 0 : done * 100 / count, elapsed, done, count - done);
             OpType type = setName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase) ? OpType.SQLLocal : OpType.SQLBoth;
-            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, ProgressType.DatabaseProgres + "::" + item, type, userName, string.Empty));
+            TCPIP.Instance.SendMessage(new ProgressResponse(string.Empty, (int)ProgressType.DatabaseProgres + "::" + item, type, userName, string.Empty));
         }
 
         /// <summary>
