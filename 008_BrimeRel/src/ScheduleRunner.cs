@@ -37,7 +37,9 @@ namespace BrimeRel
         {
             { BackupSetType.VMware, "VMware" }, { BackupSetType.VMWareBackupSet, "VMware" },
             { BackupSetType.HyperVBackupSet, "Hyper-V" }, { BackupSetType.HypervBackupSet, "Hyper-V" },
-            { BackupSetType.SQLServer, "SQL Server" }, { BackupSetType.OFFICE365, "Office 365" }
+            { BackupSetType.SQLServer, "SQL Server" }, { BackupSetType.OFFICE365, "Office 365" },
+            { BackupSetType.Drive, "DiskImage" }, { BackupSetType.IDMachine, "MachineBackup" },
+            { BackupSetType.Exchange_mailbox, "Exchange Server" }, { BackupSetType.ExchangeDBBackupSet, "Exchange Server" }
         };
         private readonly string APPPATH, EXEPATH, IBCOMMON, IBWINIDRIVEINI, ELMERAIDRIVE, SCH_TERM_FILE;
         private readonly Util objUtil;
@@ -121,13 +123,16 @@ namespace BrimeRel
             BackupProcess backup = new BackupProcess(APPPATH, EXEPATH);
             if (type.HasValue && ServerKinds.TryGetValue(type.Value, out kind))
             {
-                string dump;
+                List<string> dump, items = new List<string>();
                 done = RunServerBackup(record, kind, out dump);
                 if (done && !record.BackupsetName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase))
                 {
-                    util.WriteBackupSetContent(record.BackupsetName, record.username, new[] { dump });
+                    // The set keeps its own items (a disk image set's drives) for its next run.
+                    util.ReadBackupSetContent(record.BackupsetName, record.username, ref items);
+                    util.WriteBackupSetContent(record.BackupsetName, record.username, dump);
                     backup.RunBackup(record, profile, true);
-                    done = Common("ErrMsg") == string.Empty;
+                    util.WriteBackupSetContent(record.BackupsetName, record.username, items);
+                    done = Common("ErrMsg") == string.Empty && Common("ERRORCNT") == "0";
                 }
                 else
                     TCPIP.Instance.SendMessage(new BackupRestoreResult(done, string.Empty, string.Empty, "Backup", true, true, record.username) { ProfileName = profile });
@@ -153,24 +158,55 @@ namespace BrimeRel
             // mailnoti: "3" always, "2" on failure.
             if (!string.IsNullOrEmpty(record.Mailto) && (record.mailnoti == "3" || (record.mailnoti == "2" && !done)))
                 new SendMail(APPPATH, EXEPATH).SendEMail(record.Mailto, record.username, record.BackupsetName, record.Actualtransfer, record.CuttOffTime, done,
-                    started, DateTime.Now.ToString(), "schbackup", record.BackupsetName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase) || type == BackupSetType.LocalBackup);
+                    started, DateTime.Now.ToString(), "backup", record.BackupsetName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase) || type == BackupSetType.LocalBackup);
         }
 
         /// <summary>
         /// Asks AdvMonitor for the set's backup as a program asks it (the command's lines: path,
         /// source, terminate file, kind, kind's value; then the admadv file) and waits for its
-        /// outcome in admstatus. dump is the folder the set's backup goes to.
+        /// outcome in admstatus: a disk image set a request per drive (as the disk image screen
+        /// asks it), an entire-machine set its snapshots, an Exchange set the helper's database
+        /// backup to the screen's destination. dump is what the set's backup then sends to the account.
         /// </summary>
-        private bool RunServerBackup(GlobalType.Scheduledval record, string kind, out string dump)
+        private bool RunServerBackup(GlobalType.Scheduledval record, string kind, out List<string> dump)
         {
             List<string> items = new List<string>();
             Hashtable set = advMonitor.ReadBackupSetData(record.username, record.BackupsetName, items);
-            dump = new[] { set["BackupPath"] as string, set["LocalPath"] as string, kind == "Hyper-V" ? items.FirstOrDefault() : null }.FirstOrDefault(p => !string.IsNullOrEmpty(p))
+            string path = new[] { set["BackupPath"] as string, set["LocalPath"] as string, kind == "Hyper-V" ? items.FirstOrDefault() : null }.FirstOrDefault(p => !string.IsNullOrEmpty(p))
                 ?? APPPATH + IBCOMMON + "\\" + record.username + "\\" + record.BackupsetName;
+            List<string[]> requests = new List<string[]>();
+            if (kind == "DiskImage")
+            {
+                List<string> drives = new List<string>();
+                objUtil.ReadBackupSetContent(record.BackupsetName, record.username, ref drives);
+                foreach (string[] fields in drives.Select(d => d.Split('|')).Select(d => GarviNix.BackupRestore.DiskImageBackup.BackupRequest(EXEPATH, path, d[0], d.Length > 1 ? d[1] : string.Empty)))
+                    requests.Add(new[] { path, string.Join("\b", fields.Take(8)), fields[8] });
+                path = path.TrimEnd('\\') + "\\" + ResourceDictionary.Resources.GetResource("IBIDDISKIMAGEDATA");
+            }
+            else if (kind == "MachineBackup")
+                requests.Add(new[] { path, string.Join("\b", record.BackupsetName, path, EXEPATH, record.username), string.Empty });
+            else if (kind == "Exchange Server")
+            {
+                // The Exchange screen's destination and database list of the set's mode (Local, Express or Online).
+                string mode = record.BackupsetName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase) ? "Local" : record.BackupsetName.EndsWith("[Express]", StringComparison.OrdinalIgnoreCase) ? "Express" : "Online";
+                path = Common("APIEXCHANGE_" + mode.ToUpperInvariant());
+                requests.Add(new[] { EXEPATH + "\\" + (Common("ExchVersion") == "2013" ? Constants.EXCH_2013_EXE : Constants.EXCH_2010_EXE),
+                    "1 \"" + APPPATH + IBCOMMON + "\\" + mode + "_" + Constants.EXCH_BKPSET_FILE + "\" \"" + path + "\"",
+                    record.BackupsetName.StartsWith(Constants.EXCH_BRICK_BKPSET, StringComparison.OrdinalIgnoreCase) ? "1" : "0" });
+            }
+            else
+                requests.Add(new[] { path, record.BackupsetName, kind == "VMware" ? set["LoginType"] as string : string.Empty });
+            bool done = requests.Count > 0 && requests.All(r => RunServerRequest(r[0], r[1], kind, r[2]));
+            dump = kind == "MachineBackup" ? Util.GetDrivesWithSnapshot(EXEPATH.TrimEnd('\\') + "\\globalpath.txt").Values.ToList() : new List<string> { path };
+            return done;
+        }
+
+        private bool RunServerRequest(string path, string source, string kind, string value)
+        {
             string folder = APPPATH + IBCOMMON + "\\";
             string trigger = ResourceDictionary.Resources.GetResource(RKeys.ADMIN_ADV_FILE), status = ResourceDictionary.Resources.GetResource(RKeys.ADMSTATUS);
             Util.DeleteFileEx(folder + status);
-            AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", dump, record.BackupsetName, SCH_TERM_FILE, kind, kind == "VMware" ? set["LoginType"] as string : string.Empty);
+            AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters = string.Join("\n", path, source, SCH_TERM_FILE, kind, value);
             objUtil.WriteFile(folder, trigger, "1", Encoding.ASCII, false);
             while (!string.IsNullOrEmpty(AdvanceBackup.AdvanceBackupInterface.AdvanceCmdParameters))
                 Thread.Sleep(1000);

@@ -5,7 +5,8 @@
 // image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes); a volume device
 // \\.\Volume{id} is the drive whose volume id stubs/WmiStandIn gives (MSFT_Volume); a disk
 // \\.\PHYSICALDRIVEn is the first drive of the disk n that the setting WINDOWS_DISK_n makes
-// (stubs/WmiStandIn). Other names are files. A disk restore comes as <image> <disk number>
+// (stubs/WmiStandIn). Other names are files; X:\dir\file on a drive X whose setting names a
+// folder is dir/file in that folder. A disk restore comes as <image> <disk number>
 // <disk type> <original image>: the image is copied onto the disk. It copies count blocks of bs
 // bytes (all when count is missing, and never past the end of the input) from the start of the
 // input to the start of the output; a device keeps its size, a file is written anew (its folder
@@ -81,8 +82,10 @@ namespace DiskImageTool
             if (volume.Success)
                 return VolumeImage(volume.Groups[1].Value, out isDevice);
             isDevice = drive.Success;
+            Match file = Regex.Match(name, @"^([A-Za-z]):\\(.+)$");
+            string folder = file.Success ? Environment.GetEnvironmentVariable("WINDOWS_DRIVE_" + char.ToUpperInvariant(file.Groups[1].Value[0])) : null;
             if (!isDevice)
-                return Path.DirectorySeparatorChar == '\\' ? name : name.Replace('\\', '/');
+                return Path.DirectorySeparatorChar == '\\' ? name : Directory.Exists(folder) ? Path.Combine(folder, file.Groups[2].Value.Replace('\\', '/')) : name.Replace('\\', '/');
             string image = Environment.GetEnvironmentVariable("WINDOWS_DRIVE_" + char.ToUpperInvariant(drive.Groups[1].Value[0]));
             if (string.IsNullOrEmpty(image) || !File.Exists(image))
                 throw new IOException("No disk image stands for " + name);

@@ -50,34 +50,77 @@ namespace AdvMonitor.Tests
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", storage);
             byte[] disk;
             string set = "IDVMwareBkset(localhost)", backup = SaveVMwareSet(set, out disk);
-            service.Settings.WriteBackupSetXML(set, service.User, BackupSetType.VMware);
-            string now = DateTime.Now.ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-            GlobalType.Scheduledval record = new GlobalType.Scheduledval { recordno = "1", BackupsetName = set, Nexttransfer = now, Actualtransfer = now, Frequency = "Immediate",
-                Mirroring = "1", destination = "/", mailnoti = "0", username = service.User, ProfileUser = Util.StripSpecialChars(Util.GetCurrentProfilename()) };
-            GarviNix.Scheduler.SchBackup schedule = new GarviNix.Scheduler.SchBackup(service.AppPath, service.ExePath);
-            // The service runs the engine from its program folder, here the test host's.
-            string engine = Path.Combine(service.ExePath, "id_evs.exe");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "id_evs.exe"), engine, true);
             string stored = Path.Combine(storage, service.User, "home") + backup + "/app01/web01.vmdk/web01.vmdk_0";
-            GlobalType.Scheduledval first = new GlobalType.Scheduledval();
-            int count = 1;
-            try
-            {
-                schedule.WriteSchData(record, service.User);
-                for (DateTime deadline = DateTime.Now.AddSeconds(150); DateTime.Now < deadline && (count > 0 || !File.Exists(stored)); System.Threading.Thread.Sleep(500))
-                    schedule.LoadSchData(ref first, true, false, false, ref count);
-            }
-            finally
-            {
-                File.Delete(engine);
-            }
 
-            Assert.Equal(0, count);
+            // The service runs the engine from its program folder, here the test host's.
+            Assert.True(service.RunRecord(set, BackupSetType.VMware, () => File.Exists(stored), "id_evs.exe"));
+
             Assert.Equal(disk, File.ReadAllBytes(Path.Combine(backup, "app01", "web01.vmdk", "web01.vmdk_0")));
             Assert.Equal(disk, File.ReadAllBytes(stored));
             string last = string.Empty;
             service.Settings.ReadUserProfile(service.CommonFolder, ServiceFixture.R("IBWINIDRIVEINI"), ServiceFixture.R("ELMERAIDRIVE"), "LastSchBkpset", ref last);
             Assert.Equal(set, last);
+        }
+
+        /// <summary>
+        /// The disk image panel's Schedule Now of a local set (drive E to target drive F, as the
+        /// panel saves it): at its time the service's runner has the drive imaged through AdvMonitor.
+        /// </summary>
+        [Fact]
+        public void A_disk_image_record_makes_the_image_and_its_backup_ini_on_the_target_drive()
+        {
+            string drive = Path.Combine(service.Work, "sch-e.vol"), target = Path.Combine(service.Work, "sch-f"), folder = Path.Combine(target, "IDDriveImage");
+            byte[] data = new byte[64 * 1024];
+            new Random(9).NextBytes(data);
+            File.WriteAllBytes(drive, data);
+            Directory.CreateDirectory(target);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", drive);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", target);
+            string set = Constants.DISKIMG_BKPSET + "[Local]";
+            service.Settings.WriteBackupSetContent(set, service.User, new[] { "E:\\|\\\\?\\Volume{0e5b1f6c-9d3a-4f6e-8a51-3c2b7d4e9f10}\\" });
+            service.SaveSet(set, "LocalPath=F:\\\r\nTargetPath=\r\nEncrypt=0");
+
+            Assert.True(service.RunRecord(set, BackupSetType.Drive, () => File.Exists(Path.Combine(folder, "Backup.ini")), "id_diskimage.exe"));
+
+            Assert.Equal(data, File.ReadAllBytes(Path.Combine(folder, "E.img")));
+            Assert.Contains("BackupStatus=Success", File.ReadAllText(Path.Combine(folder, "Backup.ini")));
+        }
+
+        /// <summary>
+        /// An online disk image set whose dump holds a file the engine refuses (a name with a line
+        /// break, which the engine's file list splits): the run is recorded failed.
+        /// </summary>
+        [Fact]
+        public void A_server_set_run_whose_files_the_engine_refuses_is_recorded_failed()
+        {
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Path.Combine(service.Work, "storage"));
+            string drive = Path.Combine(service.Work, "ref-e.vol"), target = Path.Combine(service.Work, "ref-f");
+            File.WriteAllBytes(drive, new byte[4096]);
+            Directory.CreateDirectory(Path.Combine(target, "IDDriveImage"));
+            File.WriteAllText(Path.Combine(target, "IDDriveImage", "old\nimage.img"), "a name the engine's list splits");
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", drive);
+            service.Settings.WriteBackupSetContent(Constants.DISKIMG_BKPSET, service.User, new[] { "E:\\|" });
+            service.SaveSet(Constants.DISKIMG_BKPSET, "LocalPath=" + target);
+            string trace = ServiceFixture.Native(service.CommonFolder + "Trace/SchedulerTrace.txt");
+            Func<string[]> ends = () => File.Exists(trace) ? File.ReadAllLines(trace).Where(l => l.Contains("ScheduleRunner: record 1 ended")).ToArray() : new string[0];
+            int before = ends().Length;
+
+            Assert.True(service.RunRecord(Constants.DISKIMG_BKPSET, BackupSetType.Drive, () => ends().Length > before, "id_diskimage.exe", "id_evs.exe"));
+
+            Assert.True(File.Exists(Path.Combine(target, "IDDriveImage", "E.img")));
+            Assert.Contains("ended failed,", ends().Last());
+        }
+
+        /// <summary>An Exchange set's record (the Exchange screen's destination and database list) reaches AdvMonitor's Exchange backup.</summary>
+        [Fact]
+        public void An_exchange_record_reaches_the_exchange_backup_with_its_list_and_destination()
+        {
+            string ini = ServiceFixture.R("IBWINIDRIVEINI"), section = ServiceFixture.R("ELMERAIDRIVE"), destination = Path.Combine(service.Work, "exbackup");
+            service.Settings.WriteUserProfile(service.CommonFolder, ini, section, "ExchVersion", "2010");
+            service.Settings.WriteUserProfile(service.CommonFolder, ini, section, "APIEXCHANGE_LOCAL", destination);
+            string traced = "AdvMonitor.StartExchangeBackup: " + service.ExePath + "\\" + Constants.EXCH_2010_EXE + " 1 \"" + service.CommonFolder + "Local_TmpExchangeBackupSet.txt\" \"" + destination + "\"";
+
+            Assert.True(service.RunRecord(Constants.EXCH_BKPSET + "[Local]", BackupSetType.Exchange_mailbox, () => service.Trace().Contains(traced)));
         }
 
         [Theory]

@@ -82,5 +82,25 @@ namespace AdvMonitor.Tests
             Assert.Equal("0", Util.ReadFromRegistry(regPath, userKey, "ENTIRE_MACHINE_BACKUP_STATUS").ToString());
             Assert.StartsWith("[HEADER:]", File.ReadAllText(ServiceFixture.Native(service.CommonFolder + session.TrimStart('\\'))));
         }
+
+        /// <summary>An entire-machine set's record (IDMachine): at its time AdvMonitor's entire-machine backup snapshots the volumes.</summary>
+        [Fact]
+        public void An_entire_machine_record_makes_the_snapshots_through_AdvMonitor()
+        {
+            string c = Path.Combine(service.Work, "sch-c");
+            Directory.CreateDirectory(c);
+            File.WriteAllText(Path.Combine(c, "plan.txt"), "plan");
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_C", c);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", null);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", null);
+            Environment.SetEnvironmentVariable("SystemDrive", "/");
+            string list = Path.Combine(service.ExePath, "globalpath.txt");
+            File.Delete(list);
+
+            Assert.True(service.RunRecord("IDMachineBkset[Local]", BackupSetType.IDMachine, () => File.Exists(list), "SystemBackUp.exe"));
+
+            string snapshot = File.ReadAllLines(list).Single(l => l.EndsWith("#C")).Split('#')[0];
+            Assert.Equal("plan", File.ReadAllText(Path.Combine(snapshot.TrimEnd('\\'), "plan.txt")));
+        }
     }
 }

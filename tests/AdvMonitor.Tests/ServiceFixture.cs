@@ -119,6 +119,35 @@ namespace AdvMonitor.Tests
         }
 
         /// <summary>
+        /// The scheduler's run-now of a set (an Immediate record) as the service's runner takes it,
+        /// with the given programs in the service's program folder; true once the record is done
+        /// and removed and ended() holds.
+        /// </summary>
+        public bool RunRecord(string set, BackupSetType type, Func<bool> ended, params string[] programs)
+        {
+            Settings.WriteBackupSetXML(set, User, type);
+            string now = DateTime.Now.ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            GarviNix.Scheduler.SchBackup schedule = new GarviNix.Scheduler.SchBackup(AppPath, ExePath);
+            GlobalType.Scheduledval first = new GlobalType.Scheduledval();
+            int count = 1;
+            foreach (string program in programs)
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program), Path.Combine(ExePath, program), true);
+            try
+            {
+                schedule.WriteSchData(new GlobalType.Scheduledval { recordno = "1", BackupsetName = set, Nexttransfer = now, Actualtransfer = now, Frequency = "Immediate",
+                    Mirroring = "1", destination = "/", mailnoti = "0", username = User, ProfileUser = Util.StripSpecialChars(Util.GetCurrentProfilename()) }, User);
+                for (DateTime deadline = DateTime.Now.AddSeconds(150); DateTime.Now < deadline && (count > 0 || !ended()); Thread.Sleep(500))
+                    schedule.LoadSchData(ref first, true, false, false, ref count);
+                return count == 0 && ended();
+            }
+            finally
+            {
+                foreach (string program in programs)
+                    File.Delete(Path.Combine(ExePath, program));
+            }
+        }
+
+        /// <summary>
         /// A client of the service on the port, once the service answers it (the client reads
         /// what comes only some seconds after it connects).
         /// </summary>

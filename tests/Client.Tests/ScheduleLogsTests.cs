@@ -120,6 +120,9 @@ namespace Client.Tests
                     List<Dictionary<string, string>> reports = client.Cloud.Get<List<Dictionary<string, string>>>("mail.reports");
                     Func<bool> mailed = () => { lock (reports) return reports.Any(r => r.ContainsKey("EMAIL") && r["EMAIL"] == "owner@example.com" && r["CONTENT"].Contains("'" + set + "'")); };
                     Assert.True(ClientFixture.Pump(() => record().Nexttransfer == next && mailed(), 150), record().Nexttransfer);
+                    // The backup report: the files backed up and the set's size.
+                    lock (reports)
+                        Assert.Matches("Files backed up now: 1 file\\(s\\), Size: 14 bytes", reports.Last(r => r.ContainsKey("EMAIL") && r["EMAIL"] == "owner@example.com")["CONTENT"]);
                 }
                 string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT") ?? Path.Combine(Path.GetTempPath(), "EngineStandIn");
                 Assert.Equal("scheduled file", File.ReadAllText(Path.Combine(root, user.ToLowerInvariant(), "home") + data + "/plan.txt"));

@@ -310,6 +310,9 @@ namespace GarviNix.BackupRestore
                 List<string> lstErrors = new List<string> { objEngineA.sErrors, objEngineB.sErrors, objEngineC.sErrors, objEngineD.sErrors }
                     .Where(error => !string.IsNullOrEmpty(error)).Distinct().ToList();
                 sEVSErrors = sReason != string.Empty ? sReason : string.Join(Environment.NewLine, lstErrors);
+                // Each file the engines refused (a "rsync: " line of their error logs; a fatal error
+                // says "rsync error:") is a failed file.
+                objGlobal.TotalFileCnt_Err += lstErrors.SelectMany(error => error.Split('\n')).Select(line => line.Trim()).Where(line => line.StartsWith("rsync: ")).Distinct().Count();
                 if (sReason != string.Empty && !STRUCT_PARAM.bNoLog)
                     objUtil.Write_Log(sSessionLog, sReason, 2);
                 // A restore lists no files before it runs: the files it considered are those it went through.
@@ -335,6 +338,9 @@ namespace GarviNix.BackupRestore
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "Sch_File_Dir_Not_Found", objGlobal.FILE_FOLDER_NOT_FOUND ? "1" : "0");
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "Sch_Perm_Deny", objGlobal.PERMISSION_DENIED ? "1" : "0");
                 objUtil.WriteUserProfile(sIni, IBWINIDRIVEINI, ELMERAIDRIVE, "SessionFile", STRUCT_PARAM.sSessionFile);
+                // The set's size, which the e-mail report of a backup gives.
+                if (!bRestore)
+                    objUtil.WriteUserProfile(sIni + STRUCT_PARAM.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "BKPSETSIZE", objGlobal.TotalBkSetSize.ToString());
 
                 if (!bRestore && nStatus != JOB_TERMINATION)
                     RecordForNotification(objUtil, STRUCT_PARAM.sUsername, STRUCT_PARAM.sBksetName, nStatus == JOB_SUCCESS, bEmptySet);

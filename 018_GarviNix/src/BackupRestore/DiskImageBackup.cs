@@ -24,6 +24,19 @@ namespace GarviNix.BackupRestore
     {
         private const int FIELD_COUNT = 9;
 
+        /// <summary>
+        /// The backup request of a drive ("C:\"), as the disk image screen and the scheduled run
+        /// ask it: the imaging program (in exeFolder) copies the drive into
+        /// destination\IDDriveImage\&lt;letter&gt;.img; driveId is the drive's device.
+        /// </summary>
+        public static string[] BackupRequest(string exeFolder, string destination, string sourceDrive, string driveId)
+        {
+            string folder = destination.TrimEnd('\\') + "\\" + ResourceDictionary.Resources.GetResource("IBIDDISKIMAGEDATA");
+            string image = folder + "\\" + sourceDrive.Substring(0, 1) + ".img";
+            return new string[] { Constants.DiskBackup, "\"" + exeFolder + "\\" + ResourceDictionary.Resources.GetResource("IBID_DISKIMAGEEXE") + "\"",
+                "if=" + sourceDrive.Substring(0, 1) + ": iflag=coe of=\"" + image + "\" oflag=coe bs=4096", image, "0", "GPT", folder, "false", driveId };
+        }
+
         public bool DoBackupRestore(string parms, string username, string profilename)
         {
             Util objUtil = new Util(Util.GetLocalPath(), System.Windows.Forms.Application.StartupPath, profilename);
@@ -80,7 +93,8 @@ namespace GarviNix.BackupRestore
                 bool success = exitCode == 0;
                 objUtil.Write_Log(sessionLog, operation + (success ? " completed." : " failed with code " + exitCode + "."), success ? 1 : 2);
                 objUtil.WriteToXMLFile(startTime, DateTime.Now, username, sessionFile, success ? 1 : 0, 1, success ? 1 : 0, 0, success ? 0 : 1, operation);
-                string image = (fields[3] ?? string.Empty).Replace('\\', Path.DirectorySeparatorChar);
+                // A drive-letter path off Windows: the drive's stand-in folder (as the imaging program takes it).
+                string image = Path.DirectorySeparatorChar == '\\' ? fields[3] ?? string.Empty : WindowsVolumes.Volumes.Resolve(fields[3]) ?? (fields[3] ?? string.Empty).Replace('\\', '/');
                 if (success && !restore && File.Exists(image))
                 {
                     // The restore screens check an image by the Backup.ini beside it.

@@ -495,10 +495,7 @@ namespace Backup.Controls
                 EnableDisableCtrls(false);
                 // The service's disk image request: operation, tool, its arguments (a dd-style copy of
                 // the drive into the image), image, disk, disk type, image folder, system flag, device.
-                string folder = strDestination.TrimEnd('\\') + "\\" + IBIDDISKIMAGEDATA;
-                string image = folder + "\\" + strSourceDrive.Substring(0, 1) + ".img";
-                string sCommand = string.Join("\r\n", "DiskBackup", "\"" + Application.StartupPath + "\\" + IBID_DISKIMAGEBACKUPEXE + "\"",
-                    "if=" + strSourceDrive.Substring(0, 1) + ": iflag=coe of=\"" + image + "\" oflag=coe bs=4096", image, "0", "GPT", folder, "false", strDriveId);
+                string sCommand = string.Join("\r\n", GarviNix.BackupRestore.DiskImageBackup.BackupRequest(Application.StartupPath, strDestination, strSourceDrive, strDriveId));
                 TCPClientWrapper.Instance.SendMessage(new ApplicationCommand("MAINUI", ApplicationCommands.DiskImage, sCommand, Process.GetCurrentProcess().Id, setName));
             }
             catch (Exception ex)
