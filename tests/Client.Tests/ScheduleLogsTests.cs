@@ -74,6 +74,64 @@ namespace Client.Tests
         }
 
         /// <summary>
+        /// The Schedule tab opened maximised from the server tab (as the SQL Server screen's
+        /// Schedule opens it): nothing of the window's header strip lies over its rows, and the
+        /// day ticked is saved for the server's set.
+        /// </summary>
+        [Fact]
+        public void Days_ticked_on_the_Schedule_tab_opened_maximised_from_the_server_tab_are_saved()
+        {
+            string user = client.NewAccount();
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                window.WindowState = FormWindowState.Maximized;
+                Application.DoEvents();
+                string set = "IDSQLServerBkset(localhost)";
+                ClientFixture.Field<AdvanceBackup.AdvancedBackup>(window, "advancedBackup1").ScheduleBackupSet(set, false);
+                TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                Assert.Equal("Schtabpage", tabs.SelectedTab.Name);
+                SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
+                CheckBox monday = (CheckBox)schedule.Controls.Find("chkDay2", true).Single();
+                // No control of the window (its header strip) lies over the tab's rows.
+                Func<Control, Rectangle> bounds = c => window.RectangleToClient(c.RectangleToScreen(c.ClientRectangle));
+                foreach (Control row in ClientFixture.Field<FlowLayoutPanel>(schedule, "pnlMain").Controls.Cast<Control>().Where(c => c.Visible))
+                    Assert.Empty(window.Controls.Cast<Control>().Where(c => c.Visible && !c.Contains(row) && bounds(c).IntersectsWith(bounds(row))).Select(c => c.Name));
+                monday.Checked = true;
+                tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                Assert.Contains("save the changes", Assert.Single(said));
+                Assert.True(schedule.IsSchDataAvailable(user, set), File.ReadAllText(client.CommonFolder + "schedule.xml"));
+            }
+        }
+
+        /// <summary>
+        /// The daily schedule the service writes at the first sign-in (its run in Nexttransfer,
+        /// the sign-in's time in Actualtransfer) shows at the time it runs.
+        /// </summary>
+        [Fact]
+        public void The_first_sign_ins_daily_schedule_shows_the_time_it_runs_at()
+        {
+            string user = client.NewAccount();
+            FileJobsTests.Answer(DialogResult.OK);
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                FirstSignInTests.SignIn(window, user);
+                new GarviNix.PostLoginOperations(client.AppPath, client.ExePath).CreateDefaultSchedulerData();
+                SchControl schedule = ClientFixture.Field<SchControl>(window, "schControl");
+                schedule.SchDateTime = DateTime.Today.AddHours(23.75);   // the time the tab showed (its designer's)
+                Click(window, "NextScheduleClick");
+                GlobalType.Scheduledval first = new GlobalType.Scheduledval();
+                int count = 0;
+                GarviNix.Scheduler.SchBackup file = new GarviNix.Scheduler.SchBackup(client.AppPath, client.ExePath);
+                file.LoadSchData(ref first, true, false, false, ref count);
+                string runs = file.m_schlist.Single(r => r.username == user).Nexttransfer;
+                Assert.Equal(DateTime.ParseExact(runs, "MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture).TimeOfDay,
+                    schedule.SchDateTime.TimeOfDay);
+            }
+        }
+
+        /// <summary>
         /// The Schedule tab's schedule of today some seconds ahead, with the report always mailed:
         /// the service's runner backs the set up at that time and writes the next run (a week on).
         /// </summary>

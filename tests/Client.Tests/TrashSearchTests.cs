@@ -94,6 +94,12 @@ namespace Client.Tests
                 Assert.Null(Trashed(user, "a.txt"));
                 Assert.Null(Stored(user, "a.txt"));
                 Assert.NotNull(Stored(user, "b.txt"));
+
+                // The restore tab chosen again shows the tree in place of the trash.
+                TabControl tabs = ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl");
+                tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                Assert.True(Shown(window, "_treeView_Remote") && !Shown(window, "listView_Search") && !Shown(window, "label_Empty_Trash"), "the tree back");
             }
         }
 
@@ -111,6 +117,10 @@ namespace Client.Tests
                 Assert.Equal(4, hits.Columns.Count);
                 Assert.Equal(new[] { "1", GarviNix.Utility.Util.FormatSize(3000000) }, hits.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(2).Select(c => c.Text));
                 Assert.Equal("1", window.SearchTotalCount.Split(' ').Last());
+
+                // The search box's X brings the tree back.
+                Run(window, "SearchBar_clearIcon_mouseUp");
+                Assert.True(Shown(window, "_treeView_Remote") && !Shown(window, "listView_Search"), "the tree back");
             }
         }
     }

@@ -31,6 +31,8 @@ namespace SQLServer.Tests
         {
             using (ServerTab tab = new ServerTab(fixture))
             {
+                // The tab offers the screens it has: SQL Server's.
+                Assert.Equal(new[] { "SQL Server", "SQL Server restore" }, tab.Tab.Controls.OfType<FlowLayoutPanel>().Single().Controls.Cast<Control>().Select(button => button.Text));
                 tab.ExpectLogin();
                 tab.Tab.CurrentScreen = AdvanceScreen.MsSqlBackup;
 

@@ -58,9 +58,8 @@ namespace AdvanceBackup
     }
 
     /// <summary>
-    /// The server backup tab: its home page lists the servers this computer can back up (SQL
-    /// Server, Exchange, SharePoint, Oracle, Hyper-V, VMware, Microsoft 365, the system) and
-    /// opens the chosen one's backup or restore screen; the window follows the screen
+    /// The server backup tab: its home page offers the server screens it has (SQL Server's
+    /// backup and restore) and opens the chosen one; the window follows the screen
     /// (Navigated), schedules its backup sets (LaunchSchedulerScreen) and is told when the service
     /// polling must pause.
     /// </summary>
@@ -90,8 +89,8 @@ namespace AdvanceBackup
             lblHeader.Font = new Font("Arial", 14F, FontStyle.Bold, GraphicsUnit.Pixel);
             pnlHome.Dock = DockStyle.Fill;
             pnlHome.Padding = new Padding(20);
-            foreach (AdvanceScreen screen in new[] { AdvanceScreen.MsSqlBackup, AdvanceScreen.MsSqlRestore, AdvanceScreen.ExchangeBackup, AdvanceScreen.SharePointBackup, AdvanceScreen.OracleBackup,
-                                                     AdvanceScreen.HyperVBackup, AdvanceScreen.VMwareBackup, AdvanceScreen.Office, AdvanceScreen.SystemBackup })
+            // Only the screens this tab has (SQL Server's); the other servers have none here.
+            foreach (AdvanceScreen screen in new[] { AdvanceScreen.MsSqlBackup, AdvanceScreen.MsSqlRestore })
             {
                 AdvanceScreen target = screen;
                 Button open = new Button { Width = 160, Height = 60, Tag = target, Text = ScreenTitle(target) + (target == AdvanceScreen.MsSqlRestore ? " restore" : string.Empty) };

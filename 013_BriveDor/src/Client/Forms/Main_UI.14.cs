@@ -103,6 +103,9 @@ namespace Client.Forms
                         }
                         break;
                     case "restoretabpage":
+                        // Chosen again, the tab shows the tree, not the last search or trash.
+                        if (IsSearchWindow)
+                            UpdateTrashWindow(false);
                         if (bBackupShowProgreesPanel == true)
                         {
                             // A verification pass reuses the backup progress flag, so this flag

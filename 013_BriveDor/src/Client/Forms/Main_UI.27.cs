@@ -627,6 +627,8 @@ namespace Client.Forms
             if (item == null || _treeView_Remote == null)
                 return;
             _treeView_Remote.DeviceID = item.DeviceID;
+            if (IsSearchWindow)
+                UpdateTrashWindow(false);
             new Thread(InitializeRemoteTree) { IsBackground = true }.Start();
         }
 
@@ -756,6 +758,8 @@ namespace Client.Forms
             pnl_SearchIcons.Visible = false;
             if (bShow)
                 listView_Search.BringToFront();
+            else
+                lblNoItems.Hide();
             ContextMenuItemsDisplay(!bShow, bShow);
         }
 

@@ -98,6 +98,9 @@ namespace Client.Forms
             try
             {
                 SearchBar.SearchText = "";
+                // The search's or the trash's list gives way to the tree again.
+                if (IsSearchWindow)
+                    UpdateTrashWindow(false);
             }
             catch (Exception ex)
             {

@@ -124,7 +124,9 @@ namespace UserControls
             pnlMain.FlowDirection = FlowDirection.TopDown;
             pnlMain.WrapContents = false;
             pnlMain.AutoScroll = true;
-            pnlMain.Padding = new Padding(20, 16, 0, 0);
+            // The main window's header strip (its title and log filter) lies over the top 45
+            // pixels of the tab at every size: the controls start below it.
+            pnlMain.Padding = new Padding(20, 50, 0, 0);
             pnlMain.Controls.Add(Row(lblBackupset, cmbBackupset));
             pnlMain.Controls.Add(lblDays);
             FlowLayoutPanel dayRow = Row(chkDaily);
@@ -416,7 +418,9 @@ namespace UserControls
                     chkDays[i].Checked = frequency.Contains((char)('1' + i));
                 chkDaily.Checked = chkDays.All(d => d.Checked);
                 DateTime time;
-                if (record != null && DateTime.TryParseExact(record.Value.Actualtransfer, RunFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out time))
+                // The time the record runs at: its next run's (every writer's), else its own start time.
+                if (record != null && (DateTime.TryParseExact(record.Value.Nexttransfer, RunFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out time)
+                    || DateTime.TryParseExact(record.Value.Actualtransfer, RunFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out time)))
                     dtpSchTime.Value = time;
                 else if (record == null)
                     dtpSchTime.Value = new SchUtil(appPath).RecommendedTimeDefault();
