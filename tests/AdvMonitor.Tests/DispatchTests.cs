@@ -100,7 +100,8 @@ namespace AdvMonitor.Tests
 
         /// <summary>
         /// An online disk image set whose dump holds a file the engine refuses (a name with a line
-        /// break, which the engine's file list splits): the run is recorded failed.
+        /// break, which the engine's file list splits): the image reaches the account, and the run
+        /// is recorded failed.
         /// </summary>
         [Fact]
         public void A_server_set_run_whose_files_the_engine_refuses_is_recorded_failed()
@@ -120,6 +121,7 @@ namespace AdvMonitor.Tests
             Assert.True(service.RunRecord(Constants.DISKIMG_BKPSET, BackupSetType.Drive, () => ends().Length > before, "id_diskimage.exe", "id_evs.exe"));
 
             Assert.True(File.Exists(Path.Combine(target, "IDDriveImage", "E.img")));
+            Assert.True(File.Exists(Path.Combine(service.Work, "storage", service.User, "home") + target + "/IDDriveImage/E.img"));
             Assert.Contains("ended failed,", ends().Last());
         }
 

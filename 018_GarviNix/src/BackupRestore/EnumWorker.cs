@@ -286,7 +286,8 @@ namespace GarviNix.BackupRestore
 
                                                                         strFileListEven.Append("/" + IBIDOFFICE365BACKUP + "/" + foldername);
                                                                     }
-                                                                    else if (objEngine.sBksetName == Constants.DISKIMG_BKPSET || objEngine.sBksetName == Constants.DISKIMG_BKPSET + "[Local]")
+                                                                    // A mirrored backup names each image by its whole path (the engine's root is "/").
+                                                                    else if ((objGlobal.NO_MIRROR_TRF || bMapped) && (objEngine.sBksetName == Constants.DISKIMG_BKPSET || objEngine.sBksetName == Constants.DISKIMG_BKPSET + "[Local]"))
                                                                     {
                                                                         string foldername = sEnumPathTemp.TrimEnd('\\');
                                                                         foldername = sEnumPathTemp.Substring(0, foldername.LastIndexOf('\\'));
@@ -439,7 +440,8 @@ namespace GarviNix.BackupRestore
 
                                                                         strFileListOdd.Append("/" + IBIDOFFICE365BACKUP + "/" + foldername);
                                                                     }
-                                                                    else if (objEngine.sBksetName == Constants.DISKIMG_BKPSET || objEngine.sBksetName == Constants.DISKIMG_BKPSET + "[Local]")
+                                                                    // A mirrored backup names each image by its whole path (the engine's root is "/").
+                                                                    else if ((objGlobal.NO_MIRROR_TRF || bMapped) && (objEngine.sBksetName == Constants.DISKIMG_BKPSET || objEngine.sBksetName == Constants.DISKIMG_BKPSET + "[Local]"))
                                                                     {
                                                                         string foldername = sEnumPathTemp.TrimEnd('\\');
                                                                         foldername = sEnumPathTemp.Substring(0, foldername.LastIndexOf('\\'));
