@@ -515,9 +515,10 @@ namespace BackupTray.Tests
                 File.WriteAllText(path(files[i]), lists[i], System.Text.Encoding.Unicode);
             try
             {
-                // View Exclusions ("excltab") opens the window on them.
-                f.Run("OpenSelectedTab", 2);
-                f.UI(() => f.Tray.Show());
+                // View Exclusions of the main window while the tray runs (as "excltab" at a start)
+                // opens the window on them.
+                f.Client.Send(new TCPCommand(Commands.LOAD_WINDOW, "WM_PREF_EXCL"));
+                Assert.True(TrayFixture.WaitUntil(() => f.UI(() => f.Tray.Visible), 20), "the window shows");
                 ListView full = f.Field<ListView>("lvwExclFullPath"), partial = f.Field<ListView>("lvwExclPartPath");
                 Func<ListView, string[]> rows = list => f.UI(() => list.Items.Cast<ListViewItem>().Select(i => i.Text + (i.Checked ? "1" : "0")).ToArray());
                 Assert.Equal("Exclusions", f.UI(() => f.Field<Label>("lblTitleProxy").Text));

@@ -160,11 +160,26 @@ namespace BackupTray
                         mnuSendErrReport_Click(null, null);
                         break;
                     case Commands.PREFPROXY:
+                    case Commands.NEWSUSER:
                     case Commands.LAUNCH_PREFERENCE:
                         mnuProxySettings_Click(null, null);
                         break;
+                    case Commands.LOAD_WINDOW:
+                        // The main window's View Exclusions while this tray runs: as "excltab".
+                        if (command.Contents == "WM_PREF_EXCL")
+                        {
+                            OpenSelectedTab(EXCLUDE_TAB);
+                            base.Show();
+                            this.Activate();
+                        }
+                        break;
                     case Commands.SHOW_PROGRESS:
                         ShowSchProgress();
+                        break;
+                    case Commands.WindowsMessage:
+                        // The main window's scheduled-job panel while this tray runs ("mini").
+                        if (command.Contents == "WM_SCH_PROG")
+                            ShowSchProgress();
                         break;
                     case Commands.WM_START:
                     case Commands.DISPLAY_MAINUI:
