@@ -131,6 +131,21 @@ namespace Client.Tests
                     // The sign-in's close request to the tray leaves it running.
                     ClientFixture.Pump(() => false, 5);
                     Assert.False(tray.HasExited, "the tray runs after the sign-in");
+
+                    // View Exclusions finds the running tray's window: the service hands the tray
+                    // the request for its exclusions page instead of a second tray starting.
+                    List<TCPMessage> heard = new List<TCPMessage>();
+                    MessageReceivedEventHandler hear = (sender, message) => { lock (heard) heard.Add(message); };
+                    GarviNix.TCPIP.Instance.MessageReceived += hear;
+                    try
+                    {
+                        ClientFixture.Field<ToolStripMenuItem>(window, "mnuViewExclusions").PerformClick();
+                        Assert.True(ClientFixture.Pump(() => { lock (heard) return heard.OfType<TCPCommand>().Any(c => c.Command == Commands.LOAD_WINDOW && c.Contents == "WM_PREF_EXCL"); }, 20), "the tray is asked for its exclusions page");
+                    }
+                    finally
+                    {
+                        GarviNix.TCPIP.Instance.MessageReceived -= hear;
+                    }
                 }
             }
             finally
