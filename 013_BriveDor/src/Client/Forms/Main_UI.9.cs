@@ -240,6 +240,9 @@ namespace Client.Forms
                 OnlineBackupControl.LaunchArchiveCleanupWindow += new Backup.Controls.BackupCntrl.LaunchArchiveCleanupHandler(pic_ArchiveCleanup_MouseUp);
                 schControl.SchUpgradeClick += new UserControls.SchControl.SchUpgradeAcc(schControl_SchUpgradeClick);
                 schControl.ScheduleDataChanged += new UserControls.SchControl.SchDataChanged(schControl_ScheduleDataChanged);
+                // The window's header strip (its title and log filter) lies over the top of the tab
+                // at every size: the schedule's rows start below it.
+                schControl.Padding = new System.Windows.Forms.Padding(0, 34, 0, 0);
                 string maxadvbkpvers = string.Empty;
                 // This key is read and written with the same path split here, at line 217 and at
                 // line 553. Keep all three in step.

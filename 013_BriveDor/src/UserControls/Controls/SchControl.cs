@@ -124,9 +124,7 @@ namespace UserControls
             pnlMain.FlowDirection = FlowDirection.TopDown;
             pnlMain.WrapContents = false;
             pnlMain.AutoScroll = true;
-            // The main window's header strip (its title and log filter) lies over the top 45
-            // pixels of the tab at every size: the controls start below it.
-            pnlMain.Padding = new Padding(20, 50, 0, 0);
+            pnlMain.Padding = new Padding(20, 16, 0, 0);
             pnlMain.Controls.Add(Row(lblBackupset, cmbBackupset));
             pnlMain.Controls.Add(lblDays);
             FlowLayoutPanel dayRow = Row(chkDaily);
