@@ -118,9 +118,10 @@ namespace Client.Tests
                 Assert.Equal(new[] { "1", GarviNix.Utility.Util.FormatSize(3000000) }, hits.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(2).Select(c => c.Text));
                 Assert.Equal("1", window.SearchTotalCount.Split(' ').Last());
 
-                // The search box's X brings the tree back.
+                // The search box's X brings the tree back, and Restore Now without the hits' page counter.
                 Run(window, "SearchBar_clearIcon_mouseUp");
                 Assert.True(Shown(window, "_treeView_Remote") && !Shown(window, "listView_Search"), "the tree back");
+                Assert.True(Shown(window, "btnRestoreNow_MainUI_Rstfrm") && !Shown(window, "pnl_SearchPage"), "Restore Now whole");
             }
         }
     }

@@ -759,7 +759,10 @@ namespace Client.Forms
             if (bShow)
                 listView_Search.BringToFront();
             else
+            {
                 lblNoItems.Hide();
+                pnl_SearchPage.Hide();
+            }
             ContextMenuItemsDisplay(!bShow, bShow);
         }
 
