@@ -5,7 +5,8 @@
 // - WebDAV on /<user>/<path> (018 WebDavOperations: PROPFIND with Depth 0, DELETE; also GET, PUT,
 //   MKCOL), Basic sign-in with the account's password (state "accounts");
 // - POST /cgi-bin/localdb_list_files_server[_long].cgi (user, passwd), 018 UtilLDB.RecreateLDB:
-//   writes the account's listing to /filelist_final.ldb, one header line per folder
+//   writes the account's listing to /filelist_final.ldb (which the engine stand-in lists, searches
+//   and counts among none of the account's files), one header line per folder
 //   "/home/sites/<host>/<user>/<folder>" followed by a line per file in the form UtilLDB's
 //   FormatLine reads: "-rw-r--r-- 1 evs evs <size> <yyyy-MM-dd HH:mm:ss.fffffffff> +0000 <name>".
 using System;

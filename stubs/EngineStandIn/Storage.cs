@@ -118,9 +118,10 @@ namespace EngineStandIn
             return new Store(Path.Combine(Root, Paths.Clean(user.Trim().ToLowerInvariant())));
         }
 
+        /// <summary>The stand-in's records, and the storage server's listing (the cloud stand-in's), which are none of the account's files.</summary>
         public static bool IsOwnFolder(string name)
         {
-            return name.StartsWith(".evs_", StringComparison.Ordinal);
+            return name.StartsWith(".evs_", StringComparison.Ordinal) || name == "filelist_final.ldb";
         }
 
         public string Live(string rel)

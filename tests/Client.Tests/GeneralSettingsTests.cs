@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Backup.Controls.SettingsTabControls;
 using Client.Forms;
 using GarviNix.Utility;
+using TreeView.Controls.Tree;
 using UserControls;
 using Xunit;
 
@@ -63,6 +64,12 @@ namespace Client.Tests
                     List<string> said = FileJobsTests.Answer(DialogResult.OK);
                     Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains("Recreation Completed")), 90), "recreation ended");
                     Assert.False(ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress);
+                    // The restore tree lists none of the user's files then (the server's listing is none of them).
+                    TreeViewAdv tree = ClientFixture.Field<TreeViewAdv>(settings.Window, "_treeView_Remote");
+                    SettingsWindow.Call(settings.Window, "InitializeRemoteTree");
+                    Assert.True(ClientFixture.Pump(() => tree.Root.Children.Count > 0, 20), "tree");
+                    tree.Root.Children[0].Expand();
+                    Assert.False(ClientFixture.Pump(() => tree.Root.Children[0].Children.Count > 0, 10), "listed: " + string.Join(" ", tree.Root.Children[0].Children.Select(n => n.Tag)));
                     recreate.PerformClick();
                     Assert.True(ClientFixture.Pump(() => ArchiveCleanupDBRecreation.Instance.GetStatus(settings.User).IsInProgress, 10), "recreation started again");
                     FileJobsTests.StopAnswering();
