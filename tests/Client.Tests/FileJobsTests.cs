@@ -38,7 +38,7 @@ namespace Client.Tests
             File.WriteAllText(data + "/docs/sub/b.txt", new string('b', 3000000));
         }
 
-        private static string Stored(string user, string name)
+        internal static string Stored(string user, string name)
         {
             string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT");
             root = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "EngineStandIn") : root, user.ToLowerInvariant());

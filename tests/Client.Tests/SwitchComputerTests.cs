@@ -17,7 +17,8 @@ namespace Client.Tests
     /// <summary>
     /// Another computer of the account chosen in the restore tab's computer list: the restore tree
     /// browses that computer's backed-up files and gives a folder's size (issue 9, job 4); a dedup
-    /// account's backup is browsed and searched under this computer (issue 44).
+    /// account's backup is browsed and searched under this computer (issue 44), its search hits
+    /// deleted (issue 49).
     /// </summary>
     [Collection("Client")]
     public class SwitchComputerTests : IDisposable
@@ -43,10 +44,12 @@ namespace Client.Tests
             string user = client.NewAccount();
             lock (client.Cloud.State)
                 client.Cloud.Get<Dictionary<string, string>>("account.states")[user] = "dedup";
-            List<string> said = FileJobsTests.Answer(DialogResult.OK);
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
             string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Directory.CreateDirectory(data);
             File.WriteAllText(data + "/mine.txt", "this computer's");
+            File.WriteAllText(data + "/gone1.txt", "deleted");
+            File.WriteAllText(data + "/gone2.txt", "deleted");
             using (Main_UI window = client.OpenWindow(string.Empty))
             {
                 FirstSignInTests.SignIn(window, user);
@@ -59,6 +62,12 @@ namespace Client.Tests
                 Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 120), "backup end: " + string.Join(" | ", said));
                 Assert.True(((BaseItem)FileJobsTests.Open(window, data + "/mine.txt").Tag).IsFile);
                 Assert.Equal(data.Replace('/', '\\') + "\\mine.txt", Assert.Single(FileJobsTests.Searched(window, "mine.txt")));
+
+                // Search hits deleted.
+                Assert.Equal(2, FileJobsTests.Searched(window, "gone").Length);
+                FileJobsTests.CheckAll(window);
+                FileJobsTests.Click(window, "DeleteClickFromRestoreSerachResultTabHeader");
+                Assert.True(ClientFixture.Pump(() => FileJobsTests.Trashed(user, "gone2.txt") != null, 30), "deleted: " + string.Join(" | ", said));
 
                 // Another computer's backup at the cloud, listed again from the refresh button.
                 string storage = Path.Combine(Path.GetTempPath(), "EngineStandIn", user.ToLowerInvariant());

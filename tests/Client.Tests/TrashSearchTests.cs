@@ -44,13 +44,13 @@ namespace Client.Tests
             return control.Visible && window.ClientRectangle.Contains(bounds);
         }
 
-        private static void CheckAll(Main_UI window)
+        internal static void CheckAll(Main_UI window)
         {
             foreach (ListViewItem item in ClientFixture.Field<ListViewControl>(window, "listView_Search").m_ListViewControl.Items)
                 item.Checked = true;
         }
 
-        private static string Trashed(string user, string name)
+        internal static string Trashed(string user, string name)
         {
             string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT");
             root = Path.Combine(string.IsNullOrEmpty(root) ? Path.Combine(Path.GetTempPath(), "EngineStandIn") : root, user.ToLowerInvariant(), ".evs_trash");

@@ -64,7 +64,7 @@ namespace Client.ClientEVSOperations
             {
                 m_UIForm.ShowProcessing(true, LocalizationUtility.GetLocalizedMessage(bTrash ? "MSG_DELETING_FROM_TRASH" : "MSG_DELETING"));
                 globalOp.OpType = bTrash ? "dft" : "delete";
-                globalOp.deviceID = m_RemoteTree != null ? m_RemoteTree.DeviceID : (listview_Search.Tag == null ? objGlobal.DeviceId : listview_Search.Tag.ToString());
+                globalOp.deviceID = m_RemoteTree != null ? m_RemoteTree.DeviceID : (listview_Search.Tag == null ? m_UIForm.TreeView_Remote.m_treeViewAdv.DeviceID : listview_Search.Tag.ToString());
                 globalOp.bIsLocalBackup = bIsLocalBackup;
                 globalOp.sSourcePath = "/";
                 if (bIsLocalBackup)
