@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
@@ -18,7 +19,7 @@ namespace Client.Tests
     /// Another computer of the account chosen in the restore tab's computer list: the restore tree
     /// browses that computer's backed-up files and gives a folder's size (issue 9, job 4); a dedup
     /// account's backup is browsed and searched under this computer (issue 44), its search hits
-    /// deleted (issue 49).
+    /// deleted, and its trash listed in the restore tree, put back and emptied (issue 49).
     /// </summary>
     [Collection("Client")]
     public class SwitchComputerTests : IDisposable
@@ -63,11 +64,24 @@ namespace Client.Tests
                 Assert.True(((BaseItem)FileJobsTests.Open(window, data + "/mine.txt").Tag).IsFile);
                 Assert.Equal(data.Replace('/', '\\') + "\\mine.txt", Assert.Single(FileJobsTests.Searched(window, "mine.txt")));
 
-                // Search hits deleted.
+                // Search hits deleted; View Trash lists them (not mine.txt) in the tree, one is put back, Empty Trash takes the other.
                 Assert.Equal(2, FileJobsTests.Searched(window, "gone").Length);
                 FileJobsTests.CheckAll(window);
                 FileJobsTests.Click(window, "DeleteClickFromRestoreSerachResultTabHeader");
                 Assert.True(ClientFixture.Pump(() => FileJobsTests.Trashed(user, "gone2.txt") != null, 30), "deleted: " + string.Join(" | ", said));
+                FileJobsTests.Click(window, "pictureBox1_Click");
+                TreeNodeAdv trashed = FileJobsTests.Open(window, data + "/gone1.txt");
+                Assert.Equal(new[] { data + "/gone1.txt", data + "/gone2.txt" }, trashed.Parent.Children.Select(c => c.Tag.ToString()));
+                ((BaseItem)trashed.Tag).IsChecked = CheckState.Checked;
+                window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(trashed, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                FileJobsTests.Click(window, "MoveToOriginalClick");
+                Assert.True(ClientFixture.Pump(() => FileJobsTests.Stored(user, "gone1.txt") != null, 30), "put back: " + string.Join(" | ", said));
+                FileJobsTests.Click(window, "TrashDeleteClick");
+                Assert.True(ClientFixture.Pump(() => FileJobsTests.Trashed(user, "gone2.txt") == null, 30), "emptied: " + string.Join(" | ", said));
+                Assert.Null(FileJobsTests.Stored(user, "gone2.txt"));
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                Assert.True(((BaseItem)FileJobsTests.Open(window, data + "/mine.txt").Tag).IsFile);
 
                 // Another computer's backup at the cloud, listed again from the refresh button.
                 string storage = Path.Combine(Path.GetTempPath(), "EngineStandIn", user.ToLowerInvariant());

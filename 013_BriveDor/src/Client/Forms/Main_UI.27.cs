@@ -745,18 +745,23 @@ namespace Client.Forms
         }
 
         /// <summary>
-        /// The restore tab shows the trash list (bShow) or goes back to the tree.
+        /// The restore tab shows the trash list (bShow) or goes back to the tree. A dedup or
+        /// optimized-database account's trash is the restore tree listed with the trash flag.
         /// </summary>
         private void UpdateTrashWindow(bool bShow)
         {
+            bool bTrashTree = UtilDedup.Instance.IsDedupServer || UserDetails.IsOptimizedDB;
+            bool bListAgain = bTrashTree && IsTrashSearch != bShow;
             IsSearchWindow = bShow;
             IsTrashSearch = bShow;
-            _treeView_Remote.Visible = !bShow;
-            listView_Search.Visible = bShow;
+            _treeView_Remote.Visible = !bShow || bTrashTree;
+            listView_Search.Visible = bShow && !bTrashTree;
             pnl_TrashIcons.Location = new Point(pnl_BlueStrip.Width - (pnl_TrashIcons.Width + 20), 3);
             pnl_TrashIcons.Visible = label_Empty_Trash.Visible = bShow;
             pnl_SearchIcons.Visible = false;
-            if (bShow)
+            if (bListAgain)
+                InitializeRemoteTree();
+            if (bShow && !bTrashTree)
                 listView_Search.BringToFront();
             else
             {
@@ -822,6 +827,8 @@ namespace Client.Forms
         private void pictureBox1_Click(object sender, EventArgs e)
         {
             UpdateTrashWindow(true);
+            if (UtilDedup.Instance.IsDedupServer || UserDetails.IsOptimizedDB)
+                return;
             setSearchParameters();
             ClientEVSOperations.Search search = new ClientEVSOperations.Search(string.Empty, "/", "0", ref listView_Search, 1, true, objGlobal, string.Empty, false);
             search.cont_Search(bIsLocalBkp);

@@ -221,7 +221,7 @@ namespace Client.Utility
                     items.Add(child);
             };
             string sErrors = string.Empty;
-            // In the window's snapshot view the folder is listed as it was then (EVSSnapshot).
+            // In the window's snapshot view the folder is listed as it was then (EVSSnapshot); in its trash view, the trash.
             Client.Forms.Main_UI window = Application.OpenForms["Main_UI"] as Client.Forms.Main_UI;
             globalOp.IsSnapShotRestore = window != null && window.IsSnapshotSearch && !bIsLocalBackup;
             GlobalType.SnapshotDetail snapshot = new GlobalType.SnapshotDetail { startDate = window == null ? DateTime.MinValue : window.SnapShotStartDate, endDate = window == null ? DateTime.MinValue : window.SnapShotEndDate };
@@ -230,7 +230,7 @@ namespace Client.Utility
                 if (globalOp.IsSnapShotRestore)
                     new EVSSnapshot().ExecuteSnapshotCommand(execute, folder, snapshot);
                 else
-                    execute.ThreadInterface(globalOp, new GlobalType.SearchMethods(), new GlobalType.RenameDetail(), ref sErrors);
+                    execute.ThreadInterface(globalOp, new GlobalType.SearchMethods { Trash = window != null && window.IsTrashSearch }, new GlobalType.RenameDetail(), ref sErrors);
             }) { IsBackground = true };
             worker.Start();
             while (worker.IsAlive)
