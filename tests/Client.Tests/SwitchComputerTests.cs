@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
@@ -17,7 +18,8 @@ namespace Client.Tests
     /// <summary>
     /// Another computer of the account chosen in the restore tab's computer list: the restore tree
     /// browses that computer's backed-up files and gives a folder's size (issue 9, job 4); a dedup
-    /// account's backup is browsed and searched under this computer (issue 44).
+    /// account's backup is browsed and searched under this computer (issue 44), its search hits
+    /// deleted, and its trash listed in the restore tree, put back and emptied (issue 49).
     /// </summary>
     [Collection("Client")]
     public class SwitchComputerTests : IDisposable
@@ -43,10 +45,12 @@ namespace Client.Tests
             string user = client.NewAccount();
             lock (client.Cloud.State)
                 client.Cloud.Get<Dictionary<string, string>>("account.states")[user] = "dedup";
-            List<string> said = FileJobsTests.Answer(DialogResult.OK);
+            List<string> said = FileJobsTests.Answer(DialogResult.Yes);
             string data = "/tmp/ClientTests/data/" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Directory.CreateDirectory(data);
             File.WriteAllText(data + "/mine.txt", "this computer's");
+            File.WriteAllText(data + "/gone1.txt", "deleted");
+            File.WriteAllText(data + "/gone2.txt", "deleted");
             using (Main_UI window = client.OpenWindow(string.Empty))
             {
                 FirstSignInTests.SignIn(window, user);
@@ -59,6 +63,25 @@ namespace Client.Tests
                 Assert.True(ClientFixture.Pump(() => said.Any(text => text.Contains(MKeys.BKP_OPSUMMARY)), 120), "backup end: " + string.Join(" | ", said));
                 Assert.True(((BaseItem)FileJobsTests.Open(window, data + "/mine.txt").Tag).IsFile);
                 Assert.Equal(data.Replace('/', '\\') + "\\mine.txt", Assert.Single(FileJobsTests.Searched(window, "mine.txt")));
+
+                // Search hits deleted; View Trash lists them (not mine.txt) in the tree, one is put back, Empty Trash takes the other.
+                Assert.Equal(2, FileJobsTests.Searched(window, "gone").Length);
+                FileJobsTests.CheckAll(window);
+                FileJobsTests.Click(window, "DeleteClickFromRestoreSerachResultTabHeader");
+                Assert.True(ClientFixture.Pump(() => FileJobsTests.Trashed(user, "gone2.txt") != null, 30), "deleted: " + string.Join(" | ", said));
+                FileJobsTests.Click(window, "pictureBox1_Click");
+                TreeNodeAdv trashed = FileJobsTests.Open(window, data + "/gone1.txt");
+                Assert.Equal(new[] { data + "/gone1.txt", data + "/gone2.txt" }, trashed.Parent.Children.Select(c => c.Tag.ToString()));
+                ((BaseItem)trashed.Tag).IsChecked = CheckState.Checked;
+                window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(trashed, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                FileJobsTests.Click(window, "MoveToOriginalClick");
+                Assert.True(ClientFixture.Pump(() => FileJobsTests.Stored(user, "gone1.txt") != null, 30), "put back: " + string.Join(" | ", said));
+                FileJobsTests.Click(window, "TrashDeleteClick");
+                Assert.True(ClientFixture.Pump(() => FileJobsTests.Trashed(user, "gone2.txt") == null, 30), "emptied: " + string.Join(" | ", said));
+                Assert.Null(FileJobsTests.Stored(user, "gone2.txt"));
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
+                ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
+                Assert.True(((BaseItem)FileJobsTests.Open(window, data + "/mine.txt").Tag).IsFile);
 
                 // Another computer's backup at the cloud, listed again from the refresh button.
                 string storage = Path.Combine(Path.GetTempPath(), "EngineStandIn", user.ToLowerInvariant());
