@@ -179,7 +179,7 @@ namespace BrimeRel
                 // The helper stops when this file says so: "2" for a database backup, "3" for a
                 // mailbox one; a file left by an earlier cancel would stop this run at once.
                 Util.DeleteFileEx(strLocalPath + IBCOMMON + "\\ExchBackupStatus.txt");
-                bool done = RunHelper(path.Trim('"'), source, termfile, () =>
+                bool done = RunHelper(Native(path.Trim('"')), source, termfile, () =>
                 {
                     if (brickLevel)
                         CalculateExchBrickBackupProgress(userName, watch, ProgressType.BACKUP);

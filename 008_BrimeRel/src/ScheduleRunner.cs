@@ -187,11 +187,12 @@ namespace BrimeRel
                 requests.Add(new[] { path, string.Join("\b", record.BackupsetName, path, EXEPATH, record.username), string.Empty });
             else if (kind == "Exchange Server")
             {
-                // The Exchange screen's destination and database list of the set's mode (Local, Express or Online).
+                // The Exchange screen's destination and database list of the set's mode (Local, Express or Online),
+                // the destination with its trailing '\' and every '\' doubled, as the screen's own call has them.
                 string mode = record.BackupsetName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase) ? "Local" : record.BackupsetName.EndsWith("[Express]", StringComparison.OrdinalIgnoreCase) ? "Express" : "Online";
                 path = Common("APIEXCHANGE_" + mode.ToUpperInvariant());
                 requests.Add(new[] { EXEPATH + "\\" + (Common("ExchVersion") == "2013" ? Constants.EXCH_2013_EXE : Constants.EXCH_2010_EXE),
-                    "1 \"" + APPPATH + IBCOMMON + "\\" + mode + "_" + Constants.EXCH_BKPSET_FILE + "\" \"" + path + "\"",
+                    ("1 \"" + APPPATH + IBCOMMON + "\\" + mode + "_" + Constants.EXCH_BKPSET_FILE + "\" \"" + path + "\\\"").Replace("\\", "\\\\"),
                     record.BackupsetName.StartsWith(Constants.EXCH_BRICK_BKPSET, StringComparison.OrdinalIgnoreCase) ? "1" : "0" });
             }
             else

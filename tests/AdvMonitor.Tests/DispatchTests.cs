@@ -125,16 +125,30 @@ namespace AdvMonitor.Tests
             Assert.Contains("ended failed,", ends().Last());
         }
 
-        /// <summary>An Exchange set's record (the Exchange screen's destination and database list) reaches AdvMonitor's Exchange backup.</summary>
+        /// <summary>
+        /// An online Exchange set's record (the Exchange screen's destination and database list): the
+        /// helper beside the service dumps the database into the destination, and the dump reaches the account.
+        /// </summary>
         [Fact]
-        public void An_exchange_record_reaches_the_exchange_backup_with_its_list_and_destination()
+        public void An_exchange_record_dumps_its_databases_into_its_destination_and_the_account()
         {
-            string ini = ServiceFixture.R("IBWINIDRIVEINI"), section = ServiceFixture.R("ELMERAIDRIVE"), destination = Path.Combine(service.Work, "exbackup");
+            string ini = ServiceFixture.R("IBWINIDRIVEINI"), section = ServiceFixture.R("ELMERAIDRIVE"), destination = Path.Combine(service.Work, "exbackup"), root = Path.Combine(service.Work, "exchange");
+            string stored = Path.Combine(service.Work, "storage", service.User, "home") + destination + "/DB01/DB01.edb";
+            Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", Path.Combine(service.Work, "storage"));
+            ExchangeStandIn.Organization.Install(root, typeof(ExchangeStandIn.Organization).Assembly.Location);
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(root, "System32") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "WindowsApplication4.exe"), Path.Combine(service.ExePath, Constants.EXCH_2010_EXE), true);
+            File.WriteAllText(Path.Combine(service.ExePath, "IBLocalAppPath.txt"), ServiceFixture.Native(service.AppPath));
             service.Settings.WriteUserProfile(service.CommonFolder, ini, section, "ExchVersion", "2010");
-            service.Settings.WriteUserProfile(service.CommonFolder, ini, section, "APIEXCHANGE_LOCAL", destination);
-            string traced = "AdvMonitor.StartExchangeBackup: " + service.ExePath + "\\" + Constants.EXCH_2010_EXE + " 1 \"" + service.CommonFolder + "Local_TmpExchangeBackupSet.txt\" \"" + destination + "\"";
+            service.Settings.WriteUserProfile(service.CommonFolder, ini, section, "APIEXCHANGE_ONLINE", destination);
+            File.WriteAllText(ServiceFixture.Native(service.CommonFolder + "Online_TmpExchangeBackupSet.txt"), "DB01");
 
-            Assert.True(service.RunRecord(Constants.EXCH_BKPSET + "[Local]", BackupSetType.Exchange_mailbox, () => service.Trace().Contains(traced)));
+            Assert.True(service.RunRecord(Constants.EXCH_BKPSET, BackupSetType.Exchange_mailbox, () => File.Exists(stored),
+                "id_evs.exe", "ExchangeStandIn.exe", "Kernel32StandIn.dll", "System.Management.Automation.dll"));
+
+            string edb = File.ReadAllText(ExchangeStandIn.Organization.LocalPath(root, "D:\\ExchangeDatabases\\DB01\\DB01.edb"));
+            Assert.Equal(edb, File.ReadAllText(Path.Combine(destination, "DB01", "DB01.edb")));
+            Assert.Equal(edb, File.ReadAllText(stored));
         }
 
         [Theory]

@@ -303,7 +303,8 @@ namespace GarviNix.BackupRestore
                                                                         foldername = foldername.Substring(foldername.LastIndexOf('\\') + 1);
                                                                         strFileListEven.Append("/" + Constants.SQL_BKP_FOLDER + "/" + foldername);
                                                                     }
-                                                                    else if (objEngine.sBksetName == Constants.EXCH_BKPSET || objEngine.sBksetName == Constants.EXCH_BKPSET + "[Local]")
+                                                                    // A mirrored backup names each dump by its whole path (the engine's root is "/").
+                                                                    else if ((objGlobal.NO_MIRROR_TRF || bMapped) && (objEngine.sBksetName == Constants.EXCH_BKPSET || objEngine.sBksetName == Constants.EXCH_BKPSET + "[Local]"))
                                                                     {
                                                                         string exchVer = string.Empty;
                                                                         int iexchVer = 0;
@@ -457,7 +458,8 @@ namespace GarviNix.BackupRestore
                                                                         foldername = foldername.Substring(foldername.LastIndexOf('\\') + 1);
                                                                         strFileListOdd.Append("/" + Constants.SQL_BKP_FOLDER + "/" + foldername);
                                                                     }
-                                                                    else if (objEngine.sBksetName == Constants.EXCH_BKPSET || objEngine.sBksetName == Constants.EXCH_BKPSET + "[Local]")
+                                                                    // A mirrored backup names each dump by its whole path (the engine's root is "/").
+                                                                    else if ((objGlobal.NO_MIRROR_TRF || bMapped) && (objEngine.sBksetName == Constants.EXCH_BKPSET || objEngine.sBksetName == Constants.EXCH_BKPSET + "[Local]"))
                                                                     {
                                                                         string exchVer = string.Empty;
                                                                         int iexchVer = 0;
