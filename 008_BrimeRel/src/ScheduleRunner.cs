@@ -114,6 +114,7 @@ namespace BrimeRel
             objUtil.Write_Scheduler_Trace("ScheduleRunner: record " + record.recordno + " (" + record.BackupsetName + ") of " + record.username + " starts");
             util.ChangeSchFileData("1", record.recordno);
             util.WriteUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastSchBkpset", record.BackupsetName);
+            util.WriteUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "ABORT_REASON_sch", string.Empty);
             util.WriteintoUTF8file(APPPATH, SCH_TERM_FILE, "0", true);
             TCPIP.Instance.SendMessage(new TCPCommand(Commands.SCHJOBSTARTED, "1") { IsProfileSpecific = false, ProfileName = profile });
 
@@ -179,9 +180,12 @@ namespace BrimeRel
             {
                 List<string> drives = new List<string>();
                 objUtil.ReadBackupSetContent(record.BackupsetName, record.username, ref drives);
-                foreach (string[] fields in drives.Select(d => d.Split('|')).Select(d => GarviNix.BackupRestore.DiskImageBackup.BackupRequest(EXEPATH, path, d[0], d.Length > 1 ? d[1] : string.Empty)))
+                foreach (string[] fields in drives.Select(d => d.Split('|')).Select(d => GarviNix.BackupRestore.DiskImageBackup.BackupRequest(EXEPATH, path, d[0], d.Length > 1 ? d[1] : string.Empty,
+                    record.BackupsetName.StartsWith(Constants.DISKIMG_BKPSET_HDD, StringComparison.OrdinalIgnoreCase))))
                     requests.Add(new[] { path, string.Join("\b", fields.Take(8)), fields[8] });
+                // The image folder as the imaging job resolves it (off Windows a drive letter is the drive's stand-in folder).
                 path = path.TrimEnd('\\') + "\\" + ResourceDictionary.Resources.GetResource("IBIDDISKIMAGEDATA");
+                path = System.IO.Path.DirectorySeparatorChar == '\\' ? path : WindowsVolumes.Volumes.Resolve(path) ?? path;
             }
             else if (kind == "MachineBackup")
                 requests.Add(new[] { path, string.Join("\b", record.BackupsetName, path, EXEPATH, record.username), string.Empty });

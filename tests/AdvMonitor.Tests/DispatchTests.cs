@@ -76,7 +76,8 @@ namespace AdvMonitor.Tests
 
         /// <summary>
         /// The disk image panel's Schedule Now of a local set (drive E to target drive F, as the
-        /// panel saves it): at its time the service's runner has the drive imaged through AdvMonitor.
+        /// panel saves it): at its time the service's runner has the drive imaged through AdvMonitor;
+        /// then the HDD tab's system image set (disk 1, whose drive is E) has the disk imaged.
         /// </summary>
         [Fact]
         public void A_disk_image_record_makes_the_image_and_its_backup_ini_on_the_target_drive()
@@ -96,6 +97,14 @@ namespace AdvMonitor.Tests
 
             Assert.Equal(data, File.ReadAllBytes(Path.Combine(folder, "E.img")));
             Assert.Contains("BackupStatus=Success", File.ReadAllText(Path.Combine(folder, "Backup.ini")));
+
+            Environment.SetEnvironmentVariable("WINDOWS_DISK_1", "E");
+            set = Constants.DISKIMG_BKPSET_HDD + "[Local]";
+            service.Settings.WriteBackupSetContent(set, service.User, new[] { "1" });
+            service.SaveSet(set, "LocalPath=F:\\\r\nTargetPath=\r\nEncrypt=0");
+            Assert.True(service.RunRecord(set, BackupSetType.Drive, () => File.Exists(Path.Combine(folder, "DiskImage[1].img")), "id_diskimage.exe"));
+            Assert.Equal(data, File.ReadAllBytes(Path.Combine(folder, "DiskImage[1].img")));
+            Assert.Contains("SystemImageBackup=true", File.ReadAllText(Path.Combine(folder, "Backup.ini")));
         }
 
         /// <summary>
@@ -113,7 +122,8 @@ namespace AdvMonitor.Tests
             File.WriteAllText(Path.Combine(target, "IDDriveImage", "old\nimage.img"), "a name the engine's list splits");
             Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", drive);
             service.Settings.WriteBackupSetContent(Constants.DISKIMG_BKPSET, service.User, new[] { "E:\\|" });
-            service.SaveSet(Constants.DISKIMG_BKPSET, "LocalPath=" + target);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", target);
+            service.SaveSet(Constants.DISKIMG_BKPSET, "LocalPath=F:\\");
             string trace = ServiceFixture.Native(service.CommonFolder + "Trace/SchedulerTrace.txt");
             Func<string[]> ends = () => File.Exists(trace) ? File.ReadAllLines(trace).Where(l => l.Contains("ScheduleRunner: record 1 ended")).ToArray() : new string[0];
             int before = ends().Length;

@@ -133,7 +133,8 @@ namespace Client.Tests
 
         /// <summary>
         /// The Schedule tab's schedule of today some seconds ahead, with the report always mailed:
-        /// the service's runner backs the set up at that time and writes the next run (a week on).
+        /// the service's runner backs the set up at that time and writes the next run (a week on);
+        /// after a failed run (no files to back up) the report tells of this run's success.
         /// </summary>
         [Fact]
         public void A_schedule_saved_on_the_Schedule_tab_backs_the_set_up_at_its_time_writes_its_next_run_and_mails_the_report()
@@ -164,6 +165,7 @@ namespace Client.Tests
                     ((RadioButton)schedule.Controls.Find("rbnNotifyAlways_SchCtrl", true).Single()).Checked = true;
                     tabs.SelectedTab = ClientFixture.Field<TabPage>(window, "Backuptabpage");
                     Assert.Contains("save the changes", Assert.Single(said));
+                    client.SetCommon("ABORT_REASON_sch", "10");
 
                     string next = at.AddDays(7).ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                     Func<GlobalType.Scheduledval> record = () =>
@@ -179,8 +181,12 @@ namespace Client.Tests
                     Func<bool> mailed = () => { lock (reports) return reports.Any(r => r.ContainsKey("EMAIL") && r["EMAIL"] == "owner@example.com" && r["CONTENT"].Contains("'" + set + "'")); };
                     Assert.True(ClientFixture.Pump(() => record().Nexttransfer == next && mailed(), 150), record().Nexttransfer);
                     // The backup report: the files backed up and the set's size.
+                    Dictionary<string, string> report;
                     lock (reports)
-                        Assert.Matches("Files backed up now: 1 file\\(s\\), Size: 14 bytes", reports.Last(r => r.ContainsKey("EMAIL") && r["EMAIL"] == "owner@example.com")["CONTENT"]);
+                        report = reports.Last(r => r.ContainsKey("EMAIL") && r["EMAIL"] == "owner@example.com");
+                    Assert.Matches("Files backed up now: 1 file\\(s\\), Size: 14 bytes", report["CONTENT"]);
+                    Assert.DoesNotContain("Could not be completed", report["CONTENT"]);
+                    Assert.EndsWith("Successful Backup]", report["SUBJECT"]);
                 }
                 string root = Environment.GetEnvironmentVariable("ENGINE_STANDIN_ROOT") ?? Path.Combine(Path.GetTempPath(), "EngineStandIn");
                 Assert.Equal("scheduled file", File.ReadAllText(Path.Combine(root, user.ToLowerInvariant(), "home") + data + "/plan.txt"));

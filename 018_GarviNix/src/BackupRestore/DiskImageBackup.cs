@@ -27,14 +27,16 @@ namespace GarviNix.BackupRestore
         /// <summary>
         /// The backup request of a drive ("C:\"), as the disk image screen and the scheduled run
         /// ask it: the imaging program (in exeFolder) copies the drive into
-        /// destination\IDDriveImage\&lt;letter&gt;.img; driveId is the drive's device.
+        /// destination\IDDriveImage\&lt;letter&gt;.img; driveId is the drive's device. For a system
+        /// image (disk) sourceDrive is the disk's number: the HDD operation copies the disk into
+        /// destination\IDDriveImage\DiskImage[&lt;number&gt;].img.
         /// </summary>
-        public static string[] BackupRequest(string exeFolder, string destination, string sourceDrive, string driveId)
+        public static string[] BackupRequest(string exeFolder, string destination, string sourceDrive, string driveId, bool disk = false)
         {
             string folder = destination.TrimEnd('\\') + "\\" + ResourceDictionary.Resources.GetResource("IBIDDISKIMAGEDATA");
-            string image = folder + "\\" + sourceDrive.Substring(0, 1) + ".img";
-            return new string[] { Constants.DiskBackup, "\"" + exeFolder + "\\" + ResourceDictionary.Resources.GetResource("IBID_DISKIMAGEEXE") + "\"",
-                "if=" + sourceDrive.Substring(0, 1) + ": iflag=coe of=\"" + image + "\" oflag=coe bs=4096", image, "0", "GPT", folder, "false", driveId };
+            string image = folder + "\\" + (disk ? string.Format(Constants.DiskBackupImageName, sourceDrive) : sourceDrive.Substring(0, 1) + ".img");
+            return new string[] { Constants.DiskBackup + (disk ? "HDD" : string.Empty), "\"" + exeFolder + "\\" + ResourceDictionary.Resources.GetResource("IBID_DISKIMAGEEXE") + "\"",
+                "if=" + (disk ? "\\\\.\\PHYSICALDRIVE" + sourceDrive : sourceDrive.Substring(0, 1) + ":") + " iflag=coe of=\"" + image + "\" oflag=coe bs=4096", image, disk ? sourceDrive : "0", "GPT", folder, disk ? "true" : "false", driveId };
         }
 
         public bool DoBackupRestore(string parms, string username, string profilename)
