@@ -141,6 +141,16 @@ namespace Client.Tests
                     {
                         ClientFixture.Field<ToolStripMenuItem>(window, "mnuViewExclusions").PerformClick();
                         Assert.True(ClientFixture.Pump(() => { lock (heard) return heard.OfType<TCPCommand>().Any(c => c.Command == Commands.LOAD_WINDOW && c.Contents == "WM_PREF_EXCL"); }, 20), "the tray is asked for its exclusions page");
+
+                        // So do the account menu's Proxy Settings and Send Error Report (the arrow
+                        // by the user name, then the link): its proxy page, its error report.
+                        Action<Control> click = c => c.GetType().GetMethod("OnMouseUp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                        foreach (Tuple<string, Commands, string> link in new[] { Tuple.Create("lblProxySettings_Lgn", Commands.NEWSUSER, "WM_PREF"), Tuple.Create("lblSendErrReport_Lgn", Commands.SENDERRREP, "WM_ERR_REP") })
+                        {
+                            click(ClientFixture.Field<PictureBox>(window, "pic_UsernameDownArrow"));
+                            click(ClientFixture.Field<Label>(window.frmLogin, link.Item1));
+                            Assert.True(ClientFixture.Pump(() => { lock (heard) return heard.OfType<TCPCommand>().Any(c => c.Command == link.Item2 && c.Contents == link.Item3); }, 20), "the tray is asked by " + link.Item1);
+                        }
                     }
                     finally
                     {

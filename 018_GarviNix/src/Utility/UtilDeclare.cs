@@ -73,25 +73,24 @@ namespace GarviNix.Utility
         private static extern bool NativeGetWindowRect(HandleRef hWnd, ref RECT lpRect);
 
         /// <summary>
-        /// The window's screen rectangle; off Windows FindWindow finds no window, so there is none.
+        /// The window's screen rectangle.
         /// </summary>
         public static bool GetWindowRect(HandleRef hWnd, ref RECT lpRect)
         {
-            return IsWindows && NativeGetWindowRect(hWnd, ref lpRect);
+            return NativeGetWindowRect(hWnd, ref lpRect);
         }
 
         /// <summary>
-        /// The window's handle, or 0 when none has that title; off Windows there are no such
-        /// windows to find, so it is 0.
+        /// The window's handle, or 0 when none has that title.
         /// </summary>
         public static int FindWindow(string lpClassName, string lpWindowName)
         {
-            return IsWindows ? NativeFindWindow(lpClassName, lpWindowName) : 0;
+            return NativeFindWindow(lpClassName, lpWindowName);
         }
 
         public static bool SetForegroundWindow(int hWnd)
         {
-            return IsWindows && NativeSetForegroundWindow(hWnd);
+            return NativeSetForegroundWindow(hWnd);
         }
 
         public static IntPtr FindFirstFile(string lpFileName, out WIN32_FIND_DATA lpFindFileData)
