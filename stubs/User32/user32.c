@@ -5,8 +5,9 @@
  * first, the windows the window manager keeps (WM_STATE) before the other children of the root
  * (hidden ones, or all with no window manager); the class name is not compared (X11 windows have
  * no Win32 class). It returns the X window id, 0 when there is none. SetForegroundWindow asks the
- * window manager to activate such a window. libX11.so.6 is loaded with dlopen, so the build needs
- * no X headers. The other window calls have no native window to act on: reparenting (SetParent),
+ * window manager to activate such a window, GetWindowRect gives its rectangle on the screen (the
+ * window's own area, without the window manager's frame). libX11.so.6 is loaded with dlopen, so
+ * the build needs no X headers. The other window calls have no native window to act on: reparenting (SetParent),
  * the caption drag (ReleaseCapture and SendMessage), window procedure subclassing (SetWindowLong,
  * CallWindowProc), the foreground window, raising and showing (GetForegroundWindow,
  * BringWindowToTop, ShowWindow). Each returns what Win32 returns when there is nothing to act on,
@@ -43,6 +44,8 @@ static struct
     int (*SendEvent)(void *, XID, int, long, void *);
     int (*Flush)(void *);
     XErrorHandler (*SetErrorHandler)(XErrorHandler);
+    int (*GetGeometry)(void *, XID, XID *, int *, int *, unsigned int *, unsigned int *, unsigned int *, unsigned int *);
+    int (*TranslateCoordinates)(void *, XID, XID, int, int, int *, int *, XID *);
 } x;
 static void *display;
 static XErrorHandler previous;
@@ -67,6 +70,8 @@ static int opened(void)
     *(void **)&x.SendEvent = dlsym(lib, "XSendEvent");
     *(void **)&x.Flush = dlsym(lib, "XFlush");
     *(void **)&x.SetErrorHandler = dlsym(lib, "XSetErrorHandler");
+    *(void **)&x.GetGeometry = dlsym(lib, "XGetGeometry");
+    *(void **)&x.TranslateCoordinates = dlsym(lib, "XTranslateCoordinates");
     if (!(display = x.OpenDisplay(NULL)))
         return 0;
     previous = x.SetErrorHandler(ignore);
@@ -181,6 +186,23 @@ int SetForegroundWindow(HWND hwnd)
     }
     pthread_mutex_unlock(&lock);
     return sent;
+}
+
+/* RECT: left, top, right, bottom. FALSE when there is no such window, as Win32 gives. */
+int GetWindowRect(HWND hwnd, int *rect)
+{
+    XID root, child;
+    int left, top, ok = 0;
+    unsigned int width, height, border, depth;
+    pthread_mutex_lock(&lock);
+    if (hwnd && opened() && x.GetGeometry(display, hwnd, &root, &left, &top, &width, &height, &border, &depth)
+        && x.TranslateCoordinates(display, hwnd, root, 0, 0, &left, &top, &child))
+    {
+        rect[0] = left, rect[1] = top, rect[2] = left + (int)width, rect[3] = top + (int)height;
+        ok = 1;
+    }
+    pthread_mutex_unlock(&lock);
+    return ok;
 }
 int BringWindowToTop(HWND hwnd) { return 0; }
 int ShowWindow(HWND hwnd, int cmd) { return 0; }

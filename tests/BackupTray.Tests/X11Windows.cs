@@ -29,7 +29,28 @@ namespace BackupTray.Tests
         [DllImport("libX11.so.6")]
         private static extern int XFree(IntPtr data);
 
+        [DllImport("libX11.so.6")]
+        private static extern UIntPtr XCreateSimpleWindow(IntPtr display, UIntPtr parent, int x, int y, uint width, uint height, uint border, UIntPtr borderColour, UIntPtr background);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XStoreName(IntPtr display, UIntPtr window, string name);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XFlush(IntPtr display);
+
         private const int MapStateOffset = 92;
+
+        /// <summary>
+        /// A window of another program: a top-level window with this title and place on a display
+        /// connection of its own (not shown); the returned call closes it.
+        /// </summary>
+        public static Action Open(string title, int x, int y, int width, int height)
+        {
+            IntPtr display = XOpenDisplay(null);
+            XStoreName(display, XCreateSimpleWindow(display, XDefaultRootWindow(display), x, y, (uint)width, (uint)height, 0, UIntPtr.Zero, UIntPtr.Zero), title);
+            XFlush(display);
+            return () => XCloseDisplay(display);
+        }
         private const int IsViewable = 2;
 
         /// <summary>How many top-level windows with this title are shown.</summary>

@@ -360,8 +360,13 @@ namespace BackupTray
                                                                         (lpRect.Top + (windowHeight / 2)) - (frm_ManageSch.Height / 2));
                                 }
                                 // Shown modelessly, owned by the external main window, so it stays
-                                // above that window. Any failure here is swallowed.
-                                frm_ManageSch.Show(new WindowWrapper((System.IntPtr)(hwnd)));
+                                // above that window; off Windows a form's owner must be a form of
+                                // this process, so it shows unowned where it was placed. Any
+                                // failure here is swallowed.
+                                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                                    frm_ManageSch.Show(new WindowWrapper((System.IntPtr)(hwnd)));
+                                else
+                                    frm_ManageSch.Show();
                             }
                             catch { }
                         }
