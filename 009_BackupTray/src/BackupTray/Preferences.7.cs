@@ -360,9 +360,9 @@ namespace BackupTray
                                                                         (lpRect.Top + (windowHeight / 2)) - (frm_ManageSch.Height / 2));
                                 }
                                 // Shown modelessly, owned by the external main window, so it stays
-                                // above that window; off Windows a form's owner must be a form of
-                                // this process, so it shows unowned where it was placed. Any
-                                // failure here is swallowed.
+                                // above that window. Any failure here is swallowed.
+                                // Off Windows a form's owner must be a form of this process: there
+                                // it shows unowned where it was placed.
                                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                                     frm_ManageSch.Show(new WindowWrapper((System.IntPtr)(hwnd)));
                                 else
