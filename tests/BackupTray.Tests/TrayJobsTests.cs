@@ -272,6 +272,23 @@ namespace BackupTray.Tests
         [Fact]
         public void ManagesTheScheduledJobs()
         {
+            // The main window's Manage Scheduled Jobs (the service's command) with the main window,
+            // another program's, on the display: the manager opens centred on it, a job chosen.
+            Action closeMain = X11Windows.Open(Util.ProductName, 40, 30, 700, 500);
+            try
+            {
+                f.Client.Send(new TCPCommand(Commands.MANAGE_SCHEDULED_JOBS, string.Empty));
+                ManageScheduler shown = f.OpenForm<ManageScheduler>();
+                Assert.NotNull(shown);
+                Assert.Equal("390,280", f.UI(() => (shown.Left + shown.Width / 2) + "," + (shown.Top + shown.Height / 2)));
+                Assert.Equal(f.UI(() => shown.ManageSch.Sch_list_lv.Items[0].Text), f.UI(() => shown.ManageSch.Sch_list_lv.SelectedItems[0].Text));
+                f.UI(() => shown.Close());
+            }
+            finally
+            {
+                closeMain();
+            }
+
             f.Click("mnuManageAllSchJob");
             ManageScheduler manager = f.OpenForm<ManageScheduler>();
             Assert.NotNull(manager);
@@ -293,22 +310,6 @@ namespace BackupTray.Tests
             Assert.NotNull(f.Client.WaitFor<RemoteManageSchCommand>(c => true));
             f.UI(() => manager.Close());
             Assert.False(f.UI(() => manager.Visible));
-
-            // The main window's Manage Scheduled Jobs (the service's command) with the main window,
-            // another program's, on the display: the manager opens centred on it.
-            Action closeMain = X11Windows.Open(Util.ProductName, 40, 30, 700, 500);
-            try
-            {
-                f.Client.Send(new TCPCommand(Commands.MANAGE_SCHEDULED_JOBS, string.Empty));
-                Assert.True(TrayFixture.WaitUntil(() => f.UI(() => manager.Visible), 30), "the manager shows");
-                Assert.Equal("390,280", f.UI(() => (manager.Left + manager.Width / 2) + "," + (manager.Top + manager.Height / 2)));
-                Assert.Equal(set, f.UI(() => manager.ManageSch.Sch_list_lv.SelectedItems[0].Text));
-                f.UI(() => manager.Close());
-            }
-            finally
-            {
-                closeMain();
-            }
         }
 
         [Fact]

@@ -366,7 +366,10 @@ namespace BackupTray
                                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                                     frm_ManageSch.Show(new WindowWrapper((System.IntPtr)(hwnd)));
                                 else
+                                {
+                                    frm_ManageSch.StartPosition = FormStartPosition.Manual;
                                     frm_ManageSch.Show();
+                                }
                             }
                             catch { }
                         }
