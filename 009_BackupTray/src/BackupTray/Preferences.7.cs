@@ -361,7 +361,15 @@ namespace BackupTray
                                 }
                                 // Shown modelessly, owned by the external main window, so it stays
                                 // above that window. Any failure here is swallowed.
-                                frm_ManageSch.Show(new WindowWrapper((System.IntPtr)(hwnd)));
+                                // Off Windows a form's owner must be a form of this process: there
+                                // it shows unowned where it was placed.
+                                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                                    frm_ManageSch.Show(new WindowWrapper((System.IntPtr)(hwnd)));
+                                else
+                                {
+                                    frm_ManageSch.StartPosition = FormStartPosition.Manual;
+                                    frm_ManageSch.Show();
+                                }
                             }
                             catch { }
                         }
