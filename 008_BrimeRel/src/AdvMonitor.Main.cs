@@ -245,7 +245,8 @@ namespace BrimeRel
         /// VMware: source is the set name, sLoginType "esx" or "vcenter". For each VM of the set a
         /// snapshot with changed-block tracking is taken, each disk dumped in splits into
         /// &lt;backup path&gt;\&lt;vm&gt;\&lt;disk file&gt;\ (only the changed areas when the
-        /// VM's backup.ini holds the disk's change id from the last backup), the session closed
+        /// VM's backup.ini holds the disk's change id from the last backup: those pieces are laid
+        /// over the earlier ones), the session closed
         /// (removing the snapshot), and backup.ini written from the snapshot's settings for the
         /// restore.
         /// </summary>
@@ -304,8 +305,16 @@ namespace BrimeRel
                                 continue;
                             type = VmwareBackup.BackupType.INCREMENTAL;
                         }
-                        vmDone &= client.DoBackup(user, password, server, vmFolder + "\\" + diskFile, disk.Key, string.Empty, vmRef, type,
+                        // DoBackup empties the folder it dumps into, so an incremental is dumped beside it.
+                        string dump = vmFolder + "\\" + diskFile, into = type == VmwareBackup.BackupType.INCREMENTAL ? dump + "_inc" : dump;
+                        vmDone &= client.DoBackup(user, password, server, into, disk.Key, string.Empty, vmRef, type,
                             snapshot.vmVersion, disk.Value.dataStore, VMWARE_SPLIT_SIZE, false, string.Empty, diskFile);
+                        if (into != dump)
+                        {
+                            foreach (string piece in Directory.GetFiles(Native(into)))
+                                File.Copy(piece, Path.Combine(Native(dump), Path.GetFileName(piece)), true);
+                            VmwareBackup.Vmware.DeleteBackupsetfolder(Native(into));
+                        }
                     }
                     client.Session_logout(snapshot);
                     if (vmDone)

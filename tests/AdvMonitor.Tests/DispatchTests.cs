@@ -18,7 +18,7 @@ namespace AdvMonitor.Tests
     public class DispatchTests
     {
         private const string Host = "localhost", Port = "443", User = "root", Password = "esx-standin";
-        private const long DiskSize = 4 * 1024 * 1024;
+        private const long DiskSize = 4 * 1024 * 1024, Piece = 512L * 1024 * 1024;
         private readonly ServiceFixture service;
 
         public DispatchTests(ServiceFixture service) { this.service = service; }
@@ -27,27 +27,28 @@ namespace AdvMonitor.Tests
         public void VMware_backup_dumps_the_vm_disk_writes_its_backup_ini_and_then_takes_only_the_changes()
         {
             byte[] disk;
-            string backup = SaveVMwareSet("IDVMwareBkset(localhost)", out disk);
+            string backup = SaveVMwareSet("IDVMwareBkset(localhost)", out disk, Piece + DiskSize), dump = Path.Combine(backup, "app01", "web01.vmdk");
 
             string status = service.Request(backup, "IDVMwareBkset(localhost)", ServiceFixture.TermFile, "VMware", "esx");
 
             Assert.Equal(Constants.ADMBKPRUNNING, status);
-            Assert.Equal(disk, File.ReadAllBytes(Path.Combine(backup, "app01", "web01.vmdk", "web01.vmdk_0")));
+            Assert.Equal(Hash(disk), Restored(dump));
             string ini = File.ReadAllText(Path.Combine(backup, "app01", "backup.ini"));
             Assert.Contains("[app01]", ini);
             Assert.Contains("filename=[ds1] app01/web01.vmdk", ini);
             Assert.Matches(@"\[cbt\]\r?\n\[ds1\] app01/web01.vmdk=\S+", ini);
 
-            // The next run of the unchanged VM copies nothing; after a change it takes the incremental (-inc).
-            string split = Path.Combine(backup, "app01", "web01.vmdk", "web01.vmdk_0");
+            // The next run of the unchanged VM copies nothing; after a change it takes the incremental (-inc)
+            // over the earlier pieces, and the set restores whole.
+            string split = Path.Combine(dump, "web01.vmdk_1");
             string trace = Path.Combine(Path.GetDirectoryName(typeof(VmwareStreamingClient).Assembly.Location), "bin 6.5", "StreamingManagerTrace.txt");
             File.Delete(split);
             Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDVMwareBkset(localhost)", ServiceFixture.TermFile, "VMware", "esx"));
             Assert.False(File.Exists(split));
-            disk[DiskSize - 1] ^= 0xff;
+            disk[disk.Length - 1] ^= 0xff;
             File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("VIM_STANDIN_ROOT"), "ds1", "app01", "web01.vmdk"), disk);
             Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDVMwareBkset(localhost)", ServiceFixture.TermFile, "VMware", "esx"));
-            Assert.Equal(disk, File.ReadAllBytes(split));
+            Assert.Equal(Hash(disk), Restored(dump));
             Assert.Contains(" -split -inc ", File.ReadLines(trace).Last(l => l.Contains("commandline operation for backup")));
         }
 
@@ -61,17 +62,22 @@ namespace AdvMonitor.Tests
             string storage = Path.Combine(service.Work, "storage");
             Environment.SetEnvironmentVariable("ENGINE_STANDIN_ROOT", storage);
             byte[] disk;
-            string set = "IDVMwareBkset(localhost)", backup = SaveVMwareSet(set, out disk);
-            string stored = Path.Combine(storage, service.User, "home") + backup + "/app01/web01.vmdk/web01.vmdk_0";
+            string set = "IDVMwareBkset(localhost)", backup = SaveVMwareSet(set, out disk, Piece + DiskSize);
+            string stored = Path.Combine(storage, service.User, "home") + backup + "/app01/web01.vmdk";
 
             // The service runs the engine from its program folder, here the test host's.
-            Assert.True(service.RunRecord(set, BackupSetType.VMware, () => File.Exists(stored), "id_evs.exe"));
+            Assert.True(service.RunRecord(set, BackupSetType.VMware, () => File.Exists(stored + "/web01.vmdk_1"), "id_evs.exe"));
 
-            Assert.Equal(disk, File.ReadAllBytes(Path.Combine(backup, "app01", "web01.vmdk", "web01.vmdk_0")));
-            Assert.Equal(disk, File.ReadAllBytes(stored));
+            Assert.Equal(Hash(disk), Restored(stored));
             string last = string.Empty;
             service.Settings.ReadUserProfile(service.CommonFolder, ServiceFixture.R("IBWINIDRIVEINI"), ServiceFixture.R("ELMERAIDRIVE"), "LastSchBkpset", ref last);
             Assert.Equal(set, last);
+
+            // After a change the incremental's piece reaches the account, and the set restores whole from there.
+            disk[disk.Length - 1] ^= 0xff;
+            File.WriteAllBytes(Path.Combine(Environment.GetEnvironmentVariable("VIM_STANDIN_ROOT"), "ds1", "app01", "web01.vmdk"), disk);
+            Assert.True(service.RunRecord(set, BackupSetType.VMware, () => true, "id_evs.exe"));
+            Assert.Equal(Hash(disk), Restored(stored));
         }
 
         /// <summary>
@@ -237,7 +243,7 @@ namespace AdvMonitor.Tests
         /// A VMware set of one VM with one disk on a vSphere stand-in of its own, saved as its
         /// screen saves it; its backup folder.
         /// </summary>
-        private string SaveVMwareSet(string set, out byte[] disk)
+        private string SaveVMwareSet(string set, out byte[] disk, long size)
         {
             string run = Guid.NewGuid().ToString("N").Substring(0, 6), root = Path.Combine(service.Work, "vim" + run);
             Directory.CreateDirectory(root);
@@ -245,19 +251,30 @@ namespace AdvMonitor.Tests
                 "<Inventory Address='" + Host + "' Port='" + Port + "' Product='VMware ESXi' Version='7.0.3' User='" + User + "' Password='" + Password + "'>" +
                 "<Host Address='" + Host + "'><Datastore Name='ds1' Capacity='1073741824'/></Host></Inventory>");
             Environment.SetEnvironmentVariable("VIM_STANDIN_ROOT", root);
-            string moref = CreateVm("app01");
-            disk = new byte[DiskSize];
+            string moref = CreateVm("app01", size);
+            disk = new byte[size];
             new Random(7).NextBytes(disk);
             File.WriteAllBytes(Path.Combine(root, "ds1", "app01", "web01.vmdk"), disk);
             string backup = Path.Combine(service.Work, "vmbackup" + run);
             service.SaveSet(set, "Server=" + Host + "\r\nPort=" + Port + "\r\nUsername=" + User + "\r\nPassword=\"" + Util.EncryptPwd(Password) +
                 "\"\r\nBackupPath=" + backup + "\r\nLoginType=esx\r\nvmcount=1\r\nvm1_datacentre=\r\nvm1_ip=" + Host + "\r\nvm1_name=app01\r\nvm1_vmxpath=[ds1] app01/app01.vmx\r\nvm1_vmref=" + moref +
-                "\r\nvm1_size=" + DiskSize + "\r\nVMVersion=7.0.3");
+                "\r\nvm1_size=" + size + "\r\nVMVersion=7.0.3");
             return backup;
         }
 
+        /// <summary>The disk restored from a folder of pieces into a new VM (piece n at n splits), hashed.</summary>
+        private static string Restored(string pieces)
+        {
+            string vm = "restored" + Guid.NewGuid().ToString("N").Substring(0, 6), moref = CreateVm(vm, DiskSize);
+            foreach (string piece in Directory.GetFiles(pieces))
+                Assert.False(new VmwareStreamingClient().Restorevm(Host, User, Password, piece, moref, "[ds1] " + vm + "/web01.vmdk", long.Parse(piece.Substring(piece.LastIndexOf('_') + 1)), Piece));
+            return Hash(File.ReadAllBytes(Path.Combine(Environment.GetEnvironmentVariable("VIM_STANDIN_ROOT"), "ds1", vm, "web01.vmdk")));
+        }
+
+        private static string Hash(byte[] data) { return Convert.ToBase64String(System.Security.Cryptography.MD5.Create().ComputeHash(data)); }
+
         // A VM made as the split restore makes one, with one disk.
-        private static string CreateVm(string name)
+        private static string CreateVm(string name, long size)
         {
             VmwareStreamingClient client = new VmwareStreamingClient();
             VimService vim = null;
@@ -266,7 +283,7 @@ namespace AdvMonitor.Tests
             VMWARETYPE type = VMWARETYPE.NONE;
             Assert.True(client.GetVmwareServiceInsance(Host, User, Password, Port, ref vim, ref content, ref error, ref type), error);
             Dictionary<string, string> mapped = new Dictionary<string, string>();
-            string moref = client.create_vmspecific_splitBackup(ref vim, ref content, name, name, "ds1", new Dictionary<string, long> { { "[ds1] src/web01.vmdk", DiskSize } },
+            string moref = client.create_vmspecific_splitBackup(ref vim, ref content, name, name, "ds1", new Dictionary<string, long> { { "[ds1] src/web01.vmdk", size } },
                 ref mapped, ref error, new Dictionary<string, string> { { "SCSI controller 0", "LSI Logic" } }, vm_guestid: "otherGuest64", memmoryinmb: 512, targetHost: Host);
             client.CloseVmwareSession(vim, content);
             Assert.NotEqual(string.Empty, moref);
