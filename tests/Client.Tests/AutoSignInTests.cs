@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Backup.Controls;
 using Client.Forms;
@@ -48,6 +50,17 @@ namespace Client.Tests
                 Assert.True(ClientFixture.Pump(() => Util.IS_WHITELISTED, 30), "trusted-address check");
                 Label quota = ClientFixture.Field<Label>(window, "lbl_Quota");
                 Assert.True(ClientFixture.Pump(() => quota.Text.EndsWith(" used") && char.IsDigit(quota.Text[0]), 30), quota.Text);
+                // The account menu shows its items (not the sign-in panel's banner): a click where
+                // Disconnect sits signs the account out, back to the sign-in panel.
+                PictureBox arrow = ClientFixture.Field<PictureBox>(window, "pic_UsernameDownArrow");
+                Call(arrow, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Control disconnect = ClientFixture.Field<Control>(window.frmLogin, "pictDisconnectLgn");
+                Point at = window.frmLogin.PointToClient(disconnect.PointToScreen(new Point(disconnect.Width / 2, disconnect.Height / 2)));
+                Assert.Same(window.frmLogin.panel_DisConnect, window.frmLogin.GetChildAtPoint(at, GetChildAtPointSkip.Invisible));
+                Call(disconnect, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                ClientFixture.Pump(() => false, 1);
+                Assert.Equal("0", client.Common("Loggedin"));
+                Assert.Same(ClientFixture.Field<Panel>(window, "dynamicPanel"), window.frmLogin.Parent);
             }
         }
 
@@ -68,6 +81,11 @@ namespace Client.Tests
                 Assert.False(name.Enabled);
                 Assert.True(ClientFixture.Field<PictureBox>(window.frmLogin, "picSwitchUser").Visible);
             }
+        }
+
+        private static void Call(object owner, string method, params object[] args)
+        {
+            owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
         }
 
         private void SignInAndClose(string user, bool remember)

@@ -262,6 +262,7 @@ namespace Backup.Controls
                     g_strWindowType = "DisConnect";
                     panel_Login_Lgn.Visible = false;
                     ssoPanel.Visible = false;
+                    NewAccountPanel.Visible = false;
                     panel_PrivateKey.Visible = false;
                     panel_DisConnect.Visible = true;
                     this.pic_Help.Hide();
