@@ -56,6 +56,24 @@ namespace Client.Tests
                 Assert.Equal(Util.StripSpecialChars(Util.GetCurrentProfilename()), client.Common("Install"));
                 Assert.Equal(new Util().FormatDate(), client.Common("INSTALLEDDATE"));
             }
+
+            // "mono Client.exe" while the profile's window runs (a second start, the tray's Start)
+            // ends at once: one window a profile.
+            client.SetCommon("MAINUI_LOADING", string.Empty);
+            ProcessStartInfo start = new ProcessStartInfo("mono", "Client.exe") { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+            Process first = Process.Start(start);
+            try
+            {
+                Assert.True(ClientFixture.Pump(() => client.Common("MAINUI_LOADING") == "0", 90), "the first window loads");
+                Process second = Process.Start(start);
+                Assert.True(second.WaitForExit(60000), "the profile's second window ends");
+                Assert.False(first.HasExited);
+            }
+            finally
+            {
+                first.Kill();
+                first.WaitForExit();
+            }
         }
 
         private static int PipeConnections()

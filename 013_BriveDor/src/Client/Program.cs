@@ -40,10 +40,12 @@ namespace Client
                 {
                     argument = args[0].Trim();
                 }
-                // One main window per profile: a second start in the same profile ends at once.
+                // One main window per profile: a second start in the same profile ends at once. Mono
+                // keeps a named mutex to its own process: there the other copy is found by its process.
                 using (Mutex mutex = new Mutex(false, @"Global\" + appGuid + appId + GarviNix.Utility.Util.GetCurrentProfilename()))
                 {
-                    if (!mutex.WaitOne(0, false))
+                    if (!mutex.WaitOne(0, false) || (Environment.OSVersion.Platform != PlatformID.Win32NT
+                        && GarviNix.Utility.Util.IsExeRunning(GarviNix.AppResource.ResourceDictionary.Resources.GetResource("GUI_EXE_NAME"), GarviNix.Utility.Util.GetCurrentProfilename())))
                     {
                         return;
                     }
