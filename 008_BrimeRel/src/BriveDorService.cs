@@ -82,7 +82,8 @@ namespace BrimeRel
         }
 
         /// <summary>
-        /// Signs in the account the programs stored (or registers the device when a token waits).
+        /// Signs in the account the programs stored, unless it was signed out (or registers the
+        /// device when a token waits).
         /// When that account was not signed in here before, it gets its default backup set and
         /// schedule, and the previous account's sets go.
         /// </summary>
@@ -99,7 +100,7 @@ namespace BrimeRel
             util.ReadUserProfile(settings, iniFile, section, "Loggedin", ref loggedIn);
 
             Login login = new Login(appPath, exePath, string.Empty) { prevuser = previousUser };
-            if (!login.LoginToBrivedor360(string.Empty).IsLoginSuccess)
+            if ((loggedIn == "0" && !login.IsFreshLogin(util)) || !login.LoginToBrivedor360(string.Empty).IsLoginSuccess)
                 return false;
 
             util.ReadUserProfile(settings, iniFile, section, "UserName", ref user);

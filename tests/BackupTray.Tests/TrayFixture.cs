@@ -69,7 +69,7 @@ namespace BackupTray.Tests
             // Stored by the main window's sign-in, not yet signed in here: the service's first
             // sign-in makes the default backup set and schedule.
             Common("UserName", User);
-            Common("Loggedin", "0");
+            Common("Loggedin", string.Empty);
             Settings.WriteFile(UserFolder, User + ".txt", Util.EncryptPwd(Password), Encoding.Unicode);
             Account("KEYSTATUS", "SET");
             Account("KEYTYPE", "DEFAULT");

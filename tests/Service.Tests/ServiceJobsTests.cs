@@ -130,7 +130,7 @@ namespace Service.Tests
         public void AFirstSignInOfTheStoredAccountGetsTheDefaultSetAndSchedule()
         {
             string user = service.NewAccount(null);
-            service.StoreAccount(user, ServiceFixture.Password, "0");
+            service.StoreAccount(user, ServiceFixture.Password, string.Empty);
             try
             {
                 Assert.True(BriveDorService.SignIn());
@@ -147,6 +147,17 @@ namespace Service.Tests
                 GlobalType.Scheduledval daily = schedules.m_schlist.Single(record => record.username == user);
                 Assert.Equal("Default BackupSet_" + service.Profile, daily.BackupsetName);
                 Assert.Equal("1234567", daily.ScheduledForDay);
+
+                // Signed out (Disconnect, Switch User), the account stays signed out at the
+                // service's start: its set and schedule as they were.
+                service.Settings.WriteBackupSetContent("Default BackupSet_" + service.Profile, user, new[] { "/srv/reports" });
+                string schedule = File.ReadAllText((service.CommonFolder + ServiceFixture.R("schDataFile")).Replace('\\', '/'));
+                service.StoreAccount(user, ServiceFixture.Password, "0");
+                Assert.False(BriveDorService.SignIn());
+                Assert.Equal("0", service.Common("Loggedin"));
+                service.Settings.GetBackupSetContent("Default BackupSet_" + service.Profile, user, ref items);
+                Assert.Equal(new[] { "/srv/reports" }, items);
+                Assert.Equal(schedule, File.ReadAllText((service.CommonFolder + ServiceFixture.R("schDataFile")).Replace('\\', '/')));
             }
             finally
             {

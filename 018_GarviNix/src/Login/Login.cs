@@ -274,7 +274,7 @@ namespace GarviNix.Login
         /// Checks if the are any login data in the brivedor.ini or command line 
         /// </summary>
         /// <returns>Returns true if the data is available</returns>
-        private bool IsFreshLogin(Utility.Util objUtil)
+        public bool IsFreshLogin(Utility.Util objUtil)
         {
             string tokenForUserId = objUtil.GetToken(false);
             objUtil.Write_Trace("IsFreshLogin " + !string.IsNullOrEmpty(this.token) + "::" + !string.IsNullOrEmpty(tokenForUserId));
