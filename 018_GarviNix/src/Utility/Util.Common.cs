@@ -752,8 +752,8 @@ namespace GarviNix.Utility
                 {
                     try
                     {
-                        string cmdline = File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' ');
-                        if (cmdline.IndexOf(name + ".exe", StringComparison.OrdinalIgnoreCase) >= 0)
+                        string[] cmdline = File.ReadAllText("/proc/" + p.Id + "/cmdline").Split('\0');
+                        if (cmdline.Any(arg => string.Equals(Path.GetFileName(arg), name + ".exe", StringComparison.OrdinalIgnoreCase)))
                         {
                             found.Add(p);
                         }
