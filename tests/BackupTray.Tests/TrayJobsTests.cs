@@ -185,7 +185,7 @@ namespace BackupTray.Tests
             f.Click("mnuSettings");
             Assert.True(TrayFixture.WaitUntil(() => ClientStarts().Length == 3, 30));
             Assert.Equal(new[] { "", "schtab", "settings" }, ClientStarts().Select(l => l.Trim()).OrderBy(l => l).ToArray());
-            Assert.NotNull(f.Client.WaitFor(Commands.OPENSETTINGS));
+            Assert.NotNull(f.Client.WaitFor(Commands.ShowSettings));
         }
 
         [Fact]

@@ -922,7 +922,7 @@ namespace BackupTray
             // settings; the open-settings command follows over TCP.
             this.IsSettingsCall = true;
             LaunchBriveDor();
-            GarviNix.TCP.TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.OPENSETTINGS, string.Empty));
+            GarviNix.TCP.TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.ShowSettings, string.Empty));
         }
 
         private void btnProxyOk_Click(object sender, EventArgs e)
