@@ -114,7 +114,8 @@ namespace BrimeRel
             objUtil.Write_Scheduler_Trace("ScheduleRunner: record " + record.recordno + " (" + record.BackupsetName + ") of " + record.username + " starts");
             util.ChangeSchFileData("1", record.recordno);
             util.WriteUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastSchBkpset", record.BackupsetName);
-            util.WriteUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "ABORT_REASON_sch", string.Empty);
+            foreach (string key in new[] { "ABORT_REASON_sch", "CONSIDERCNT", "SYNCCNT", "BACKEDUPCNT", "ERRORCNT" })
+                util.WriteUserProfile(APPPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, key, string.Empty);
             util.WriteintoUTF8file(APPPATH, SCH_TERM_FILE, "0", true);
             TCPIP.Instance.SendMessage(new TCPCommand(Commands.SCHJOBSTARTED, "1") { IsProfileSpecific = false, ProfileName = profile });
 
@@ -126,6 +127,8 @@ namespace BrimeRel
             {
                 List<string> dump, items = new List<string>();
                 done = RunServerBackup(record, kind, out dump);
+                if (!done)
+                    util.WriteAbortReason("schbackup", "3");
                 if (done && !record.BackupsetName.EndsWith("[Local]", StringComparison.OrdinalIgnoreCase))
                 {
                     // The set keeps its own items (a disk image set's drives) for its next run.

@@ -83,7 +83,8 @@ namespace AdvMonitor.Tests
         /// <summary>
         /// The disk image panel's Schedule Now of a local set (drive E to target drive F, as the
         /// panel saves it): at its time the service's runner has the drive imaged through AdvMonitor;
-        /// then the HDD tab's system image set (disk 1, whose drive is E) has the disk imaged.
+        /// then the HDD tab's system image set (disk 1, whose drive is E) has the disk imaged, and
+        /// fails once its disk 2's drive is gone.
         /// </summary>
         [Fact]
         public void A_disk_image_record_makes_the_image_and_its_backup_ini_on_the_target_drive()
@@ -111,6 +112,20 @@ namespace AdvMonitor.Tests
             Assert.True(service.RunRecord(set, BackupSetType.Drive, () => File.Exists(Path.Combine(folder, "DiskImage[1].img")), "id_diskimage.exe"));
             Assert.Equal(data, File.ReadAllBytes(Path.Combine(folder, "DiskImage[1].img")));
             Assert.Contains("SystemImageBackup=true", File.ReadAllText(Path.Combine(folder, "Backup.ini")));
+
+            // Disks 1 and 2 after disk 2's drive is gone, an earlier file set's counts left: the run is
+            // recorded failed, and its report reads an unexpected error (its Failed tag) and no counts.
+            Environment.SetEnvironmentVariable("WINDOWS_DISK_2", "G");
+            service.Settings.WriteBackupSetContent(set, service.User, new[] { "1", "2" });
+            string ini = ServiceFixture.R("IBWINIDRIVEINI"), section = ServiceFixture.R("ELMERAIDRIVE"), trace = ServiceFixture.Native(service.CommonFolder + "Trace/SchedulerTrace.txt");
+            foreach (string key in new[] { "CONSIDERCNT", "BACKEDUPCNT" })
+                service.Settings.WriteUserProfile(service.CommonFolder, ini, section, key, "8");
+            Func<string[]> ends = () => File.Exists(trace) ? File.ReadAllLines(trace).Where(l => l.Contains("ScheduleRunner: record 1 ended")).ToArray() : new string[0];
+            int before = ends().Length;
+            Assert.True(service.RunRecord(set, BackupSetType.Drive, () => ends().Length > before, "id_diskimage.exe"));
+            Assert.Contains("ended failed,", ends().Last());
+            Func<string, string> common = key => { string value = string.Empty; service.Settings.ReadUserProfile(service.CommonFolder, ini, section, key, ref value); return value; };
+            Assert.Equal(new[] { "3", "", "" }, new[] { common("ABORT_REASON_sch"), common("CONSIDERCNT"), common("BACKEDUPCNT") });
         }
 
         /// <summary>
