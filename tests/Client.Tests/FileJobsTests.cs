@@ -185,6 +185,8 @@ namespace Client.Tests
         {
             string user = client.NewAccount();
             List<string> said = Answer(DialogResult.Yes);
+            // The last restore went to the original place: the window starts with the box ticked.
+            client.SetCommon("RestoreOrigLoc", "1");
             using (Main_UI window = BackedUp(user, said))
             {
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
@@ -201,7 +203,12 @@ namespace Client.Tests
                 window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(docs, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
                 // The restore set beside the tree: the folder, or the top one that holds only it.
                 Assert.StartsWith(Assert.Single(ClientFixture.Field<ListView>(window, "Sch_LV_Restoreset").Items.Cast<ListViewItem>()).Text, data + "/docs/");
-                ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = false;
+                // Unticked, the box shows the destination.
+                CheckBox original = ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc");
+                Assert.True(original.Checked && !ClientFixture.Field<Panel>(window, "pnl_RestoreDestSelect").Visible);
+                original.Checked = false;
+                Click(window, "chkRestoreOrigLoc_Click");
+                Assert.True(ClientFixture.Field<Panel>(window, "pnl_RestoreDestSelect").Visible);
                 // A folder not made yet: the restore makes it.
                 ClientFixture.Field<TextBox>(window, "txtbox_RestoreDestination").Text = data + "/elsewhere";
                 said.Clear();

@@ -81,7 +81,19 @@ namespace Client.Tests
                     FileJobsTests.Click(window, "btnRestoreNow_Click");
                     Assert.True(ClientFixture.Pump(() => File.ReadAllText(data + "/docs/a.txt") == "first file" && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 90), "restore: " + string.Join(" | ", said));
                 }
+
+                // Unticked then, the box shows the destination and its chooser; the restore goes to the folder chosen there.
+                ClientFixture.Field<CheckBox>(window, "chkRestoreOrigLoc").Checked = false;
+                FileJobsTests.Click(window, "chkRestoreOrigLoc_Click");
+                Assert.True(ClientFixture.Field<Panel>(window, "pnl_RestoreDestSelect").Visible && ClientFixture.Field<Control>(window, "btnRestoreLocal").Visible);
+                ClientFixture.Field<TextBox>(window, "txtbox_RestoreDestination").Text = data + "/chosen";
+                file = FileJobsTests.Open(window, data + "/docs/a.txt");
+                ((BaseItem)file.Tag).IsChecked = CheckState.Checked;
+                window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(file, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                FileJobsTests.Click(window, "btnRestoreNow_Click");
+                Assert.True(ClientFixture.Pump(() => Directory.Exists(data + "/chosen") && Directory.GetFiles(data + "/chosen", "a.txt", SearchOption.AllDirectories).Any() && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 90), "restore there: " + string.Join(" | ", said));
             }
+            Assert.Equal("the second version", File.ReadAllText(Directory.GetFiles(data + "/chosen", "a.txt", SearchOption.AllDirectories).Single()));
         }
     }
 }

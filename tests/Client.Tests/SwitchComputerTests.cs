@@ -89,8 +89,10 @@ namespace Client.Tests
                 File.WriteAllText(Path.Combine(storage, "home", "20001234", "D", "work", "old.txt"), "from the old computer");
                 File.WriteAllText(Path.Combine(storage, ".evs_devices", "20001234"), "OLD-PC");
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
-                FileJobsTests.Click(window, "pictRefreshDeviceList_Click");
+                FileJobsTests.Click(window, "RefreshClickFromRestoreTabHeader");
                 Assert.True(ClientFixture.Pump(() => computers.Items.Count == 2, 60), "the computers: " + computers.Items.Count);
+                // The refresh's message ends: the restore location is back in its place.
+                Assert.True(ClientFixture.Pump(() => !ClientFixture.Field<Panel>(window, "pnl_OpMessage").Visible && ClientFixture.Field<Panel>(window, "pnl_RestoreDestSelect").Visible, 10), "the restore location");
                 Assert.True(computers.Visible && computers.Enabled, "the computer list on screen");
 
                 // This computer is the one chosen, and its backup is the one listed.

@@ -724,6 +724,7 @@ namespace Client.Forms
                 pnl_MainUI_ProgRest.Visible = false;
                 btnRestoreNow_MainUI_Rstfrm.Enabled = true;
                 chkRestoreOrigLoc.Enabled = true;
+                btnRestoreLocal.Visible = true;
                 UserDetails.GetUserDetailsObj().sDragDropTarget = string.Empty;
                 TaskBarHelper.ShowStatus("0");
             }

@@ -363,6 +363,10 @@ namespace Client.Forms
         private void chkRestoreOrigLoc_Click(object sender, EventArgs e)
         {
             pnl_RestoreDestSelect.Enabled = !chkRestoreOrigLoc.Checked;
+            if (bShowRestoreLoc && !chkRestoreOrigLoc.Checked)
+                pnl_RestoreDestSelect.Show();
+            else
+                pnl_RestoreDestSelect.Hide();
         }
 
         /// <summary>
@@ -618,7 +622,7 @@ namespace Client.Forms
 
         private void pictRefreshDeviceList_Click(object sender, EventArgs e)
         {
-            new Thread(() => GetDeviceList(true)) { IsBackground = true }.Start();
+            new Thread(() => { GetDeviceList(true); ShowProcessing(false, "Getting Device List"); }) { IsBackground = true }.Start();
         }
 
         private void cmbbox_DeviceList_SelectedIndexChanged(object sender, EventArgs e)
