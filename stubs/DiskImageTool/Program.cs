@@ -11,7 +11,7 @@
 // bytes (all when count is missing, and never past the end of the input) from the start of the
 // input to the start of the output; a device keeps its size, a file is written anew (its folder
 // made). coe (continue on error) has nothing to do here. The exit code is 0 when the copy is
-// done, 1 on a wrong argument or a failed copy.
+// done, 1 on a wrong argument, a file on a drive X with no such folder or a failed copy.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,7 +85,8 @@ namespace DiskImageTool
             Match file = Regex.Match(name, @"^([A-Za-z]):\\(.+)$");
             string folder = file.Success ? Environment.GetEnvironmentVariable("WINDOWS_DRIVE_" + char.ToUpperInvariant(file.Groups[1].Value[0])) : null;
             if (!isDevice)
-                return Path.DirectorySeparatorChar == '\\' ? name : Directory.Exists(folder) ? Path.Combine(folder, file.Groups[2].Value.Replace('\\', '/')) : name.Replace('\\', '/');
+                return Path.DirectorySeparatorChar == '\\' ? name : Directory.Exists(folder) ? Path.Combine(folder, file.Groups[2].Value.Replace('\\', '/'))
+                    : file.Success ? throw new IOException("No folder stands for drive " + file.Groups[1].Value + ": of " + name) : name.Replace('\\', '/');
             string image = Environment.GetEnvironmentVariable("WINDOWS_DRIVE_" + char.ToUpperInvariant(drive.Groups[1].Value[0]));
             if (string.IsNullOrEmpty(image) || !File.Exists(image))
                 throw new IOException("No disk image stands for " + name);

@@ -83,7 +83,8 @@ namespace AdvMonitor.Tests
         /// <summary>
         /// The disk image panel's Schedule Now of a local set (drive E to target drive F, as the
         /// panel saves it): at its time the service's runner has the drive imaged through AdvMonitor;
-        /// then the HDD tab's system image set (disk 1, whose drive is E) has the disk imaged.
+        /// then the HDD tab's system image set (disk 1, whose drive is E) has the disk imaged; with
+        /// drive F gone the set's run fails.
         /// </summary>
         [Fact]
         public void A_disk_image_record_makes_the_image_and_its_backup_ini_on_the_target_drive()
@@ -111,6 +112,14 @@ namespace AdvMonitor.Tests
             Assert.True(service.RunRecord(set, BackupSetType.Drive, () => File.Exists(Path.Combine(folder, "DiskImage[1].img")), "id_diskimage.exe"));
             Assert.Equal(data, File.ReadAllBytes(Path.Combine(folder, "DiskImage[1].img")));
             Assert.Contains("SystemImageBackup=true", File.ReadAllText(Path.Combine(folder, "Backup.ini")));
+
+            // Target drive F moved away: the run is recorded failed, and nothing lands in the service's folder.
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", target + "-moved");
+            string trace = ServiceFixture.Native(service.CommonFolder + "Trace/SchedulerTrace.txt");
+            int before = File.ReadAllLines(trace).Length;
+            Assert.True(service.RunRecord(Constants.DISKIMG_BKPSET + "[Local]", BackupSetType.Drive, () => File.ReadAllLines(trace).Skip(before).Any(l => l.Contains("record 1 ended")), "id_diskimage.exe"));
+            Assert.Contains("ended failed,", File.ReadAllLines(trace).Last(l => l.Contains("record 1 ended")));
+            Assert.False(Directory.Exists(Path.Combine(Environment.CurrentDirectory, "F:")));
         }
 
         /// <summary>
