@@ -84,7 +84,7 @@ namespace AdvMonitor.Tests
         /// The disk image panel's Schedule Now of a local set (drive E to target drive F, as the
         /// panel saves it): at its time the service's runner has the drive imaged through AdvMonitor;
         /// then the HDD tab's system image set (disk 1, whose drive is E) has the disk imaged, and
-        /// fails once its disk 2's drive is gone.
+        /// fails once its disk 2's drive is gone; with drive F gone the drive's set fails too.
         /// </summary>
         [Fact]
         public void A_disk_image_record_makes_the_image_and_its_backup_ini_on_the_target_drive()
@@ -126,6 +126,13 @@ namespace AdvMonitor.Tests
             Assert.Contains("ended failed,", ends().Last());
             Func<string, string> common = key => { string value = string.Empty; service.Settings.ReadUserProfile(service.CommonFolder, ini, section, key, ref value); return value; };
             Assert.Equal(new[] { "3", "", "" }, new[] { common("ABORT_REASON_sch"), common("CONSIDERCNT"), common("BACKEDUPCNT") });
+
+            // Target drive F moved away: the run is recorded failed, and nothing lands in the service's folder.
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", target + "-moved");
+            before = ends().Length;
+            Assert.True(service.RunRecord(Constants.DISKIMG_BKPSET + "[Local]", BackupSetType.Drive, () => ends().Length > before, "id_diskimage.exe"));
+            Assert.Contains("ended failed,", ends().Last());
+            Assert.False(Directory.Exists(Path.Combine(Environment.CurrentDirectory, "F:")));
         }
 
         /// <summary>
