@@ -91,6 +91,11 @@ namespace Client.Tests
                 ClientFixture.Field<TabControl>(window, "tab_MainTabCntrl").SelectedTab = ClientFixture.Field<TabPage>(window, "Restoretabpage");
                 FileJobsTests.Click(window, "RefreshClickFromRestoreTabHeader");
                 Assert.True(ClientFixture.Pump(() => computers.Items.Count == 2, 60), "the computers: " + computers.Items.Count);
+                // A second refresh works too (the dedup refresh lock is gone): a computer backed up since is listed.
+                Assert.True(ClientFixture.Pump(() => !ClientFixture.Field<Panel>(window, "pnl_OpMessage").Visible, 10), "the first refresh's end");
+                Directory.CreateDirectory(Path.Combine(storage, "home", "20005678"));
+                FileJobsTests.Click(window, "RefreshClickFromRestoreTabHeader");
+                Assert.True(ClientFixture.Pump(() => computers.Items.Count == 3, 60), "listed again: " + computers.Items.Count);
                 // The refresh's message ends: the restore location is back in its place.
                 Assert.True(ClientFixture.Pump(() => !ClientFixture.Field<Panel>(window, "pnl_OpMessage").Visible && ClientFixture.Field<Panel>(window, "pnl_RestoreDestSelect").Visible, 10), "the restore location");
                 Assert.True(computers.Visible && computers.Enabled, "the computer list on screen");

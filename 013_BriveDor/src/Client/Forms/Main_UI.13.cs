@@ -848,8 +848,8 @@ namespace Client.Forms
                     return;
                 }
 
-                // On dedup servers bRefreshLock blocks overlapping refreshes. It is not cleared in
-                // this method.
+                // On dedup servers bRefreshLock blocks overlapping refreshes. It is cleared once
+                // the device list refresh has ended.
                 if (GarviNix.Utility.UtilDedup.Instance.IsDedupServer)
                 {
                     if (bRefreshLock)

@@ -622,7 +622,7 @@ namespace Client.Forms
 
         private void pictRefreshDeviceList_Click(object sender, EventArgs e)
         {
-            new Thread(() => { GetDeviceList(true); ShowProcessing(false, "Getting Device List"); }) { IsBackground = true }.Start();
+            new Thread(() => { GetDeviceList(true); bRefreshLock = false; ShowProcessing(false, "Getting Device List"); }) { IsBackground = true }.Start();
         }
 
         private void cmbbox_DeviceList_SelectedIndexChanged(object sender, EventArgs e)
