@@ -170,7 +170,8 @@ namespace BrimeRel
         /// source, terminate file, kind, kind's value; then the admadv file) and waits for its
         /// outcome in admstatus: a disk image set a request per drive (as the disk image screen
         /// asks it), an entire-machine set its snapshots, an Exchange set the helper's database
-        /// backup to the screen's destination. dump is what the set's backup then sends to the account.
+        /// backup to the screen's destination. dump is what the set's backup then sends to the account
+        /// (an entire-machine run that left no snapshot is not done).
         /// </summary>
         private bool RunServerBackup(GlobalType.Scheduledval record, string kind, out List<string> dump)
         {
@@ -206,7 +207,7 @@ namespace BrimeRel
                 requests.Add(new[] { path, record.BackupsetName, kind == "VMware" ? set["LoginType"] as string : string.Empty });
             bool done = requests.Count > 0 && requests.All(r => RunServerRequest(r[0], r[1], kind, r[2]));
             dump = kind == "MachineBackup" ? Util.GetDrivesWithSnapshot(EXEPATH.TrimEnd('\\') + "\\globalpath.txt").Values.ToList() : new List<string> { path };
-            return done;
+            return done && dump.Count > 0;
         }
 
         private bool RunServerRequest(string path, string source, string kind, string value)

@@ -83,7 +83,7 @@ namespace AdvMonitor.Tests
             Assert.StartsWith("[HEADER:]", File.ReadAllText(ServiceFixture.Native(service.CommonFolder + session.TrimStart('\\'))));
         }
 
-        /// <summary>An entire-machine set's record (IDMachine): at its time AdvMonitor's entire-machine backup snapshots the volumes.</summary>
+        /// <summary>An entire-machine set's record (IDMachine): at its time AdvMonitor's entire-machine backup snapshots the volumes; a run without snapshots is recorded failed.</summary>
         [Fact]
         public void An_entire_machine_record_makes_the_snapshots_through_AdvMonitor()
         {
@@ -96,8 +96,20 @@ namespace AdvMonitor.Tests
             Environment.SetEnvironmentVariable("SystemDrive", "/");
             string list = Path.Combine(service.ExePath, "globalpath.txt");
             File.Delete(list);
+            // Without the VSS service no snapshot is made: the run is recorded failed.
+            Registry.LocalMachine.DeleteSubKeyTree(@"SYSTEM\CurrentControlSet\Services\VSS", false);
+            string trace = ServiceFixture.Native(service.CommonFolder + "Trace/SchedulerTrace.txt");
+            Func<string[]> ends = () => File.Exists(trace) ? File.ReadAllLines(trace).Where(l => l.Contains("ScheduleRunner: record 1 ended")).ToArray() : new string[0];
+            int before = ends().Length;
+            Assert.True(service.RunRecord("IDMachineBkset[Local]", BackupSetType.IDMachine, () => ends().Length > before, "SystemBackUp.exe"));
+            Assert.Contains("ended failed,", ends().Last());
+            foreach (string name in new[] { "VSS", "swprv" })
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\" + name))
+                    key.SetValue("StandInState", "Running");
+            File.Delete(list);
 
-            Assert.True(service.RunRecord("IDMachineBkset[Local]", BackupSetType.IDMachine, () => File.Exists(list), "SystemBackUp.exe"));
+            Assert.True(service.RunRecord("IDMachineBkset[Local]", BackupSetType.IDMachine, () => ends().Length > before + 1, "SystemBackUp.exe"));
+            Assert.Contains("ended done,", ends().Last());
 
             string snapshot = File.ReadAllLines(list).Single(l => l.EndsWith("#C")).Split('#')[0];
             Assert.Equal("plan", File.ReadAllText(Path.Combine(snapshot.TrimEnd('\\'), "plan.txt")));
