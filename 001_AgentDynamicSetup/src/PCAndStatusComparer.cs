@@ -16,6 +16,20 @@ namespace AgentDynamicSetup
             sortOrder = sortingOrder;
         }
 
+        internal static int CompareAddresses(string address1, string address2)
+        {
+            byte[] bytes1 = IPAddress.Parse(address1).GetAddressBytes();
+            byte[] bytes2 = IPAddress.Parse(address2).GetAddressBytes();
+            if (bytes1.Length != bytes2.Length)
+                return bytes1.Length.CompareTo(bytes2.Length);
+            for (int i = 0; i < bytes1.Length; i++)
+            {
+                if (bytes1[i] != bytes2[i])
+                    return bytes1[i].CompareTo(bytes2[i]);
+            }
+            return 0;
+        }
+
         public int Compare(PcAndStatus pc1, PcAndStatus pc2)
         {
             int compareResult = 1;
@@ -49,9 +63,9 @@ namespace AgentDynamicSetup
                     break;
                 case "IPAddress":
                     if (sortOrder == SortOrder.Ascending)
-                        compareResult = IPAddress.Parse(pc1.IPAddress).Address.CompareTo(IPAddress.Parse(pc2.IPAddress).Address);
+                        compareResult = CompareAddresses(pc1.IPAddress, pc2.IPAddress);
                     else
-                        compareResult = IPAddress.Parse(pc2.IPAddress).Address.CompareTo(IPAddress.Parse(pc1.IPAddress).Address);
+                        compareResult = CompareAddresses(pc2.IPAddress, pc1.IPAddress);
                     break;
                 default:
                     if (sortOrder == SortOrder.Ascending)
