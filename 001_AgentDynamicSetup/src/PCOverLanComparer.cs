@@ -31,9 +31,9 @@ namespace AgentDynamicSetup
 
                 case "IP":
                     if (sortOrder == SortOrder.Ascending)
-                        compareResult = IPAddress.Parse(pc1.IP).Address.CompareTo(IPAddress.Parse(pc2.IP).Address);
+                        compareResult = PCAndStatusComparer.CompareAddresses(pc1.IP, pc2.IP);
                     else
-                        compareResult = IPAddress.Parse(pc2.IP).Address.CompareTo(IPAddress.Parse(pc1.IP).Address);
+                        compareResult = PCAndStatusComparer.CompareAddresses(pc2.IP, pc1.IP);
                     break;
                 default:
                     if (sortOrder == SortOrder.Ascending)
