@@ -101,6 +101,8 @@ namespace WindowsApplication4
 
         public string tempdirname = "";
 
+        private static System.Threading.Mutex instanceMutex;
+
         /// <summary>
         /// The command line picks one mode per recognized argument: "0" lists databases, "1" backs
         /// up, "3" restores, "4" lists mailboxes, "InitiateBkRs" grants the export role,
@@ -117,7 +119,8 @@ namespace WindowsApplication4
                 String[] cmdLine = System.Environment.GetCommandLineArgs();
 
                 //checking if another instance is already running
-                using (System.Threading.Mutex mutex = new System.Threading.Mutex(false, "Global\\" + guid))
+                System.Threading.Mutex mutex = new System.Threading.Mutex(false, "Global\\" + guid);
+                instanceMutex = mutex;
                 {
                     //If currently another instance of this process running, then exit
                     if (!mutex.WaitOne(0, false))
@@ -207,8 +210,8 @@ namespace WindowsApplication4
                             if (Checkforclustercancel())
                             {
 
-                                removeAllInProgressMailbox(userMailbox);
-                                removeAllQueuedMailbox(userMailbox);
+                                removeclusterimport("Get-MailboxImportRequest -Mailbox " + PsQuote(userMailbox) + " -Status InProgress | Remove-MailboxImportRequest -Confirm:$false");
+                                removeclusterimport("Get-MailboxImportRequest -Mailbox " + PsQuote(userMailbox) + " -Status Queued | Remove-MailboxImportRequest -Confirm:$false");
                                 return;
                             }
 
@@ -228,7 +231,7 @@ namespace WindowsApplication4
                                     System.Threading.Thread.Sleep(1000);
                                     if (Checkforclustercancel())
                                     {
-                                        removeclustermailbox(userMailbox + "\\" + guidMailFile);
+                                        removeclusterimport("Remove-MailboxImportRequest -Identity " + PsQuote(userMailbox + "\\" + guidMailFile) + " -Confirm:$false");
                                         break;
                                     }
 
@@ -515,12 +518,19 @@ namespace WindowsApplication4
                     }
 
                 }
+                instanceMutex.ReleaseMutex();
                 Environment.Exit(0);
                 InitializeComponent();
             }
             catch (Exception ex2)
             {
                 writetrace("Error in Form1 : " + ex2.ToString(), 2);
+            }
+            finally
+            {
+                // Reached on a return or an error; the normal end releases the mutex before Exit.
+                if (instanceMutex != null)
+                    instanceMutex.ReleaseMutex();
             }
         }
 
@@ -659,6 +669,7 @@ namespace WindowsApplication4
             }
             catch (Exception ex)
             {
+                writetraceforcluster("Error in Getclustermailbox for database " + database + " :: " + ex.ToString());
             }
         }
 
@@ -1689,7 +1700,7 @@ namespace WindowsApplication4
                         // then B gives "B 0x08 A 0x08".
                         Mailbox = o.BaseObject.ToString() + Convert.ToChar(0x08) + Mailbox;
                         StringBuilder sb = new StringBuilder(10*1024);
-                        GetPrivateProfileString(server, "Exchdatabase", "", sb, 255, path);
+                        GetPrivateProfileString(server, "Exchdatabase", "", sb, sb.Capacity, path);
                         // Appends this database to the existing Exchdatabase list of the server,
                         // so the list grows across databases of the same server.
                         string exchDatabaseList = sb.ToString()+ Convert.ToChar(0x08) + o.BaseObject.ToString();
@@ -2040,7 +2051,7 @@ namespace WindowsApplication4
                 backupscript = backupscript + "create" + "\r\n";
                 System.IO.Directory.CreateDirectory(outputPath);
                 StreamWriter sw = new StreamWriter(outputPath + "\\vssdisk.cmd");
-                sw.Write("START /Wait wscript \"" + scrippath + "\"vss_wait.vbs");
+                sw.Write("START /Wait wscript \"" + scrippath + "vss_wait.vbs\"");
 
                 sw.Close();
                 Create_waitscript(scrippath);
@@ -2311,12 +2322,15 @@ namespace WindowsApplication4
                     result_line = strm.ReadLine();
                     writetrace(result_line, 2);
                     temp = temp + result_line + "\r\n";
-                    // At end of stream result_line is null. The Contains call below then throws,
-                    // and the outer catch logs it; the method still returns true.
+                    // At end of stream result_line is null. Reading stops, diskshadow is released
+                    // and the backup is abandoned below as having no shadow set.
                     if (result_line == null)
                     {
                         read_lines = "5";
                         writetrace("Exited from the Diskshadow with null", 1);
+                        flag_shadow = false;
+                        writefile(scrippath + "VSS_status.txt", "2");
+                        break;
                     }
                     if (result_line.Contains(result_continue))
                     {
@@ -2446,9 +2460,10 @@ namespace WindowsApplication4
                             writetrace("Started the backup of database :" + db_names[ki], 1);
                             writetrace("Started the backup of database :" + db_names[ki], 3);
                             writetrace("Entered the DoEdbBackup for database from VSS :" + db_names[ki], 2);
+                            bool edbDone = false;
                             if (Checkforcancel() == false)
                             {
-                                DoEdbBackup(0, temp3.ToString(), Bkup_path, true);
+                                edbDone = DoEdbBackup(0, temp3.ToString(), Bkup_path, true);
                                 if (Checkforcancel() == true)
                                 {
 
@@ -2488,6 +2503,14 @@ namespace WindowsApplication4
                             }
 
                             writetrace("Exit from the DoEdbBackup for database from the VSS :" + db_names[ki], 2);
+                            if (!edbDone)
+                            {
+                                writetrace("Unable to Perform the backup for database :" + db_names[ki].ToString() + " Reason :: Database copy failed", 1);
+                                writetrace("Unable to Perform the backup for database :" + db_names[ki].ToString() + " Reason :: Database copy failed", 3);
+                                WritePrivateProfileString("BACKEDUP Databases", "DB" + j, null, Bkup_path + "ExchBackupINI.ini");
+                                WritePrivateProfileString("BACKEDUP Databases", "NODB", (j - 1).ToString(), Bkup_path + "ExchBackupINI.ini");
+                                continue;
+                            }
 
                             String temp_LOgvol = "";
                             String temp_LOgvol1 = "";
@@ -2922,6 +2945,19 @@ namespace WindowsApplication4
             catch (Exception ex)
             {
                 writetraceforcluster("removeclustermailbox :: Exception"+ex.Message);
+            }
+        }
+
+        private void removeclusterimport(string command)
+        {
+            try
+            {
+                Collection<PSObject> collectionrm1 = runSpace_cluster.CreatePipeline(command).Invoke();
+                writetraceforcluster("Removed from the clustermailbox import request" + command);
+            }
+            catch (Exception ex)
+            {
+                writetraceforcluster("removeclusterimport :: Exception" + ex.Message);
             }
         }
 

@@ -131,6 +131,20 @@ namespace ExchangeHelper.Tests
         }
 
         [Fact]
+        public void Backup_LeavesOutADatabaseWhoseFileWasNotCopied()
+        {
+            string backup = Path.Combine(_temp, "backup") + "/";
+            File.Delete(Volume("D:\\ExchangeDatabases\\DB02\\DB02.edb"));
+
+            Run("1", WriteList("backup.txt", "DB02", "DB01"), backup);
+
+            string ini = Path.Combine(backup, "ExchBackupINI.ini");
+            Assert.Equal("DB01", Ini(ini, "BACKEDUP Databases", "DB1"));
+            Assert.Equal("1", Ini(ini, "BACKEDUP Databases", "NODB"));
+            Assert.True(File.Exists(Path.Combine(backup, "DB01", "DB01.edb")));
+        }
+
+        [Fact]
         public void Restore_RefusesADatabaseThatIsStillMounted()
         {
             Run("3", Path.Combine(_temp, "backup") + "/", WriteList("restore.txt", "DB02"));
