@@ -193,6 +193,17 @@ namespace NtfsReaderSample.Tests
         }
 
         [Fact]
+        public void UpdateAcl_ReportsFailureWhenTheArchiveHasNoMainDatabase()
+        {
+            File.Delete(zipPath);
+            File.WriteAllText(dbPath + "_FAT", "");
+            new EntireMachineBackupProcessManager().DotNetZipFile(zipPath, dbPath + "_FAT");
+            File.Delete(dbPath + "_FAT");
+
+            RunOp("UPDATEACL", "ntfsReaderSyncComplete.txt", "FAILURE");
+        }
+
+        [Fact]
         public void FewerThanFourArguments_ReturnsWithoutWork()
         {
             Assert.Equal(0, Run(dbPath, basePath, embData));

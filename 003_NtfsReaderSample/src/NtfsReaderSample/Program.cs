@@ -196,11 +196,11 @@ namespace NtfsReaderSample
                     }
                     catch
                     {
-                        // A failed extraction writes FAILURE and returns without rethrowing. Main
-                        // then overwrites the status with SUCCESS.
+                        // A failed extraction writes FAILURE and rethrows, so Main does not
+                        // report SUCCESS.
                         File.WriteAllText(statusPath, "FAILURE");
                         util.Write_SystemBkpRestrTrace("NtfsReader:UpdateNTFSDBIfBitMapError::Unzip IDMetadata.dat DB Failed:" + zipFilePath, Util.Operation.SystemBkpRestr);
-                        return;
+                        throw;
                     }
                     watch.Stop();
                     util.Write_SystemBkpRestrTrace("NtfsReader:UpdateNTFSDBIfBitMapError::Unzipping IDMetadata.dat DB Time Taken: " + watch.Elapsed, Util.Operation.SystemBkpRestr);
@@ -250,6 +250,7 @@ namespace NtfsReaderSample
                     {
                         File.WriteAllText(statusPath, "FAILURE");
                         util.Write_SystemBkpRestrTrace("NtfsReader:UpdateNTFSDBIfBitMapError:FATDB does not exist:" + fatPath, Util.Operation.SystemBkpRestr);
+                        throw new Exception("FATDB::File does not exist.");
                     }
 
                     //Delete the final FAT Db
@@ -465,9 +466,9 @@ namespace NtfsReaderSample
                 {
                     File.WriteAllText(statusPath, "FAILURE");
                     util.Write_SystemBkpRestrTrace("NtfsReader:UpdateForIncrementalBackup:NTFSDB does not exist:" + mainDBPath, Util.Operation.SystemBkpRestr);
-                    // A missing NTFS database writes FAILURE and returns without throwing. Main
-                    // then overwrites the status with SUCCESS.
-                    return;
+                    // A missing NTFS database writes FAILURE and throws, so Main does not
+                    // report SUCCESS.
+                    throw new Exception("NTFSDB::File does not exist.");
                 }
 
 
@@ -499,6 +500,7 @@ namespace NtfsReaderSample
                     {
                         File.WriteAllText(statusPath, "FAILURE");
                         util.Write_SystemBkpRestrTrace("NtfsReader:UpdateForIncrementalBackup:FATDB does not exist:" + fatPath, Util.Operation.SystemBkpRestr);
+                        throw new Exception("FATDB::File does not exist.");
                     }
 
                     //Delete the final FAT Db
@@ -591,13 +593,13 @@ namespace NtfsReaderSample
             }
 
 
-            // Without an extracted database, ACLs cannot be added. FAILURE is written and the
-            // method returns without throwing.
+            // Without an extracted database, ACLs cannot be added. FAILURE is written and an
+            // exception is thrown.
             if (!File.Exists(dbPath))
             {
                 File.WriteAllText(statusPath, "FAILURE");
                 util.Write_SystemBkpRestrTrace("UpdateOnlyACLintoDB:UnzipMainDB::File does not exist" + dbPath, Util.Operation.SystemBkpRestr);
-                return;
+                throw new Exception("MainDB::File does not exist.");
             }
 
             SystemBackupACL sysDB = null;
@@ -729,7 +731,7 @@ namespace NtfsReaderSample
             {
                 File.WriteAllText(statusPath, "FAILURE");
                 util.Write_SystemBkpRestrTrace("UpdateOnlyACLintoDB_UpdateNTFS:MainDB::File does not exist" + dbPath, Util.Operation.SystemBkpRestr);
-                return;
+                throw new Exception("MainDB::File does not exist.");
             }
 
             List<string> filteredFiles = new List<string>();
