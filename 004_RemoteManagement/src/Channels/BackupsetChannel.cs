@@ -73,6 +73,8 @@ namespace RemoteManagement.Channels
                
                 do
                 {
+                    try
+                    {
                     httpcallResult = this.httpcall(method, url, "GET");
                     if (!string.IsNullOrEmpty(httpcallResult))
                     {
@@ -120,6 +122,10 @@ namespace RemoteManagement.Channels
                                  method = "push";
                             
                         }
+                    }
+                    }
+                    catch (Exception)
+                    {
                     }
                     // The loop waits five seconds between polls, so a queued request can sit for
                     // up to that long before it is sent.
