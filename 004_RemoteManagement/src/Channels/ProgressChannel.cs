@@ -59,7 +59,7 @@ namespace RemoteManagement.Channels
             string cname = RemoteUtil.RunOldAPI ? HttpUtility.UrlEncode(UsernameforChannel + GetMachineID() + Profilename + this.browserid + "_progress") : GarviNix.Utility.Util.EncryptContent(UsernameforChannel + GetMachineID() + Profilename + this.browserid + "_progress");
 
             // The first request is a push of a fixed item rather than a subscribe.
-            string subdata = string.Format(WebManageConstants.CNAME + "={0}&" + WebManageConstants.CONTENT + "=" + HttpUtility.UrlEncode("<item desc=\"?fullstop\"/>{1}"), cname, RemoteUtil.RunOldAPI ? string.Empty : "&con=1");
+            string subdata = string.Format(WebManageConstants.CNAME + "={0}&" + WebManageConstants.CONTENT + "=" + HttpUtility.UrlEncode("<item desc=\"?fullstop\"/>") + "{1}", cname, RemoteUtil.RunOldAPI ? string.Empty : "&con=1");
 
             long seq = 0;
             string operation = string.Empty;
