@@ -140,10 +140,9 @@ namespace RemoteManagement.Channels
                                 servertoken.StartServerTime(serverPort[0], serverPort[1], false);
                                 
                                 cntretry--;
-                                // break leaves the do-while, so polling ends right after the
-                                // refresh and the finally trace runs. A new thread must be started
-                                // to resume.
-                                break;
+                                // continue skips the sleep, so polling goes on at once with the
+                                // refreshed token.
+                                continue;
                             }
                         }
                     }
