@@ -71,6 +71,8 @@ namespace RemoteManagement.Channels
                 // This loop has no sleep, so it polls again at once after each reply.
                 do
                 {
+                    try
+                    {
                     httpcallResult = this.httpcall(method, url, "GET");
                     if (!string.IsNullOrEmpty(httpcallResult))
                     {
@@ -121,6 +123,11 @@ namespace RemoteManagement.Channels
                             method = "websock";
 
                         }
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        RemoteLog.Write_Trace("RestoreChannel: " + this.Username + ":::" + this.Profilename + ":::" + ex.ToString());
                     }
                 }
                 while (!this.Stop);
