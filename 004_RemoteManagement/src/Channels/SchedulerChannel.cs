@@ -63,6 +63,8 @@ namespace RemoteManagement.Channels
                
                 do
                 {
+                    try
+                    {
                     httpcallResult = this.httpcall(method, url, "GET");
                     if (!string.IsNullOrEmpty(httpcallResult))
                     {
@@ -105,6 +107,11 @@ namespace RemoteManagement.Channels
                             }).Start();
 
                         }
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        RemoteLog.Write_Trace(this.Username + "  " + this.Profilename + " schchannel error: " + ex.Message);
                     }
                     Thread.Sleep(5000);
                 }
