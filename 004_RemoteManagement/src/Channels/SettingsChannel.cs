@@ -69,9 +69,16 @@ namespace RemoteManagement.Channels
                             if (seqnumber != seq_in)
                             {
                                 string result = Util.GetJsonAttribValue("content", httpcallResult);
-                                this.ParseData(Util.DecryptContent(result));
-                                // seq_in is set only after ParseData returns, so if ParseData
-                                // throws, the loop ends before the seq is recorded.
+                                try
+                                {
+                                    this.ParseData(Util.DecryptContent(result));
+                                }
+                                catch (Exception ex)
+                                {
+                                    RemoteLog.Write_Trace("settChannel: " + this.Username + ":::" + this.Profilename + " message not processed: " + ex.Message);
+                                }
+                                // seq_in is set after ParseData, whether or not it throws, so a
+                                // message that cannot be processed is skipped and polling goes on.
                                 seq_in = seqnumber;
                             }
                         }
