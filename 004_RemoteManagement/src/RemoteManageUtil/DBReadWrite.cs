@@ -399,6 +399,7 @@ namespace RemoteManagement.RemoteManageUtil
 
                 websocket = new WebSocket4Net.WebSocket(endpoint, string.Empty, cookies: null, customHeaderItems: customHeaderItems, userAgent: null, origin: "https://www.remotemanage.example", WebSocketVersion.None, httpConnectProxy: null, System.Security.Authentication.SslProtocols.Tls | System.Security.Authentication.SslProtocols.Tls11 | System.Security.Authentication.SslProtocols.Tls12, 0);
 
+                websocket.Opened += Websocket_Opened;
                 websocket.MessageReceived += Websocket_MessageReceived;
                 websocket.Closed += Websocket_Closed;
                 websocket.Error += Websocket_Error;
