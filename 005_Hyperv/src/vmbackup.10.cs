@@ -98,9 +98,8 @@ namespace Hyperv
                 string vmid_guid = "";
                 int gene = 1;
                 // Default startup memory is 1 GiB, 1024 * 1024 * 1024 = 1073741824 bytes. A saved
-                // MemoryStartup value must fit in an int, so anything above about 2 GiB makes
-                // Convert.ToInt32 throw and the whole restore returns false.
-                int mem = 1024 * 1024 * 1024;
+                // MemoryStartup value is read as a 64-bit byte count.
+                long mem = 1024L * 1024 * 1024;
                 string gen = readini(inipath, vmid, "Generation", "");
                 string mem_startup = readini(inipath, vmid, "MemoryStartup", "");
                 if (gen.Length > 0)
@@ -109,7 +108,7 @@ namespace Hyperv
                 }
                 if (mem_startup.Length > 0)
                 {
-                    mem = Convert.ToInt32(mem_startup);
+                    mem = Convert.ToInt64(mem_startup);
                 }
                 // The tick suffix keeps the temporary name from colliding with the machine being
                 // replaced, e.g. "web01_638000000000000000".
@@ -244,9 +243,9 @@ namespace Hyperv
                 {
                     foreach (DictionaryEntry hash_v in disk)
                     {
-                        // Keys are not lower-cased here while children are, so this match is
-                        // case-sensitive against the lower-cased names.
-                        string val = getlastindexvhd(hash_v.Key.ToString());
+                        // Keys are lower-cased here as the children are, so this match ignores
+                        // case.
+                        string val = getlastindexvhd(hash_v.Key.ToString().ToLower());
                         if (hs.ContainsKey(val))
                         {
                             find = true;
