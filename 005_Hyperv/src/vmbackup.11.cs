@@ -134,6 +134,7 @@ namespace Hyperv
                     else
                     {
                         writetrace("[vm_backup][Full Backup][Error] The existing backup directory could not be deleted. Backup cannot continue.");
+                        error = "Existing backup folder could not be deleted";
                         return;
                     }
                     string vmconfig_errmsg = "";
@@ -318,8 +319,8 @@ namespace Hyperv
 
                         if (s_val.EndsWith(ch_6.ToString()) == true)
                         {
-                            s_val.TrimEnd(ch_6);
-                            s_val.TrimStart(ch_6);
+                            s_val = s_val.TrimEnd(ch_6);
+                            s_val = s_val.TrimStart(ch_6);
 
                         }
                         // When the value equals the key, the disk has no parents and the chain
@@ -799,8 +800,8 @@ namespace Hyperv
                                 string s_vhdlist = vhdname.Value.ToString();
                                 if (s_vhdlist.EndsWith(ch_6.ToString()) == true)
                                 {
-                                    s_vhdlist.TrimEnd(ch_6);
-                                    s_vhdlist.TrimStart(ch_6);
+                                    s_vhdlist = s_vhdlist.TrimEnd(ch_6);
+                                    s_vhdlist = s_vhdlist.TrimStart(ch_6);
 
                                 }
                                 if (vhdname.Key.ToString() != s_vhdlist)
