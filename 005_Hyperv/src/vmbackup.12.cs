@@ -74,7 +74,7 @@ public partial class vmbackup
             // keeps the split number in the fourth position.
             string arguments = string.Format(
                 "fulltransfer \"{0}\" \"{1}\" \"{2}\" \"{3}\"",
-                backupfolder,
+                backupfolder + new string('\\', backupfolder.Length - backupfolder.TrimEnd('\\').Length),
                 vhdxPathForFullTransfer,
                 ParentDiskName ?? string.Empty,
                 splitnum);
