@@ -902,7 +902,7 @@ namespace Hyperv
 										catch (Exception)
 										{
 										}
-										if (key == "MessageID" && dval == "33012")
+										if (string.Equals(key, "MessageID", StringComparison.OrdinalIgnoreCase) && dval == "33012")
 										{
 											writetrace("found network adapter error");
 											eflag = true;
