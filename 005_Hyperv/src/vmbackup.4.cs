@@ -141,25 +141,37 @@ namespace Hyperv
                         return false;
                     }
 
-                    // Checkpoints are removed before disks are mapped. Here the result is only
-                    // logged, and the restore carries on even if deletion failed, unlike the
-                    // express path, which stops.
+                    // Checkpoints are removed before disks are mapped. As in the express path,
+                    // the restore stops if deletion failed.
                     bool snapshotsDeleted = DeleteExistingSnapshotsPreRestore(runspace, vmName, null);
                     writetrace("Snapshot deletion result: " + snapshotsDeleted.ToString());
+                    if (!snapshotsDeleted)
+                    {
+                        if (isCancelinProgress || checkforRestorecancel())
+                        {
+                            error = "User cancelled the restore operation";
+                        }
+                        else
+                        {
+                            error = "The existing checkpoints of the virtual machine could not be removed and merged. Remove them manually and run the restore again.";
+                        }
+                        writetrace("error :: " + error);
+                        return false;
+                    }
 
+                    Dictionary<string, string> mapped = mappedDisk;
                     foreach (var entry in matchedDisks)
                     {
                         string diskName = Path.GetFileName(entry.Key);
                         writetrace(string.Format("diskname :: {0}, disksize:: {1}", diskName, entry.Value));
 
-                        // The match is by file-name suffix, not full name, so a backup disk
-                        // "a.vhdx" also matches a host disk "data.vhdx". Only the first host disk
-                        // whose size is at least the backup size is taken. The same host disk can
-                        // be matched by two backup entries, because nothing here records which
-                        // paths are already used.
+                        // The match is by exact file name. Only the first host disk whose size is
+                        // at least the backup size is taken, and a host disk already mapped to
+                        // another backup entry is skipped.
                         HyperVDiskInfo matchedDisk = hostDisks.FirstOrDefault(d =>
-                            d.Path.EndsWith(diskName, StringComparison.OrdinalIgnoreCase) &&
-                            d.Size >= entry.Value);
+                            string.Equals(Path.GetFileName(d.Path), diskName, StringComparison.OrdinalIgnoreCase) &&
+                            d.Size >= entry.Value &&
+                            !mapped.Values.Any(p => string.Equals(p, d.Path, StringComparison.OrdinalIgnoreCase)));
 
                         if (matchedDisk != null)
                         {
