@@ -767,7 +767,7 @@ namespace Hyperv
                       .AddParameter("VMName", vmName);
                     if (!string.IsNullOrEmpty(checkpointType))
                     {
-                        ps.AddParameter("CheckpointType", checkpointType);
+                        ps.AddParameter("SnapshotType", checkpointType);
                     }
                     ps.AddCommand("Remove-VMCheckpoint")
                       .AddParameter("Confirm", false);
