@@ -72,8 +72,7 @@ namespace Hyperv
                 }
 
                 // If Capacity cannot be read, capacity stays 0. The byte count worked out below
-                // then comes out at zero or below, so nothing is copied and the method still
-                // returns true.
+                // then falls back to the full split size, assuming the disk is a multiple of it.
                 try
                 {
                     // Capacity is read before the using block, so a failure here does not dispose
@@ -109,7 +108,7 @@ namespace Hyperv
                     int currentLoop = 0;
 
                     // Optimized for the Sparse stream to only read and write split size, not the entire disk size as divided
-                    minBytestoRead = Math.Min(MAX_SPLIT_SIZE, capacity - startPosition);
+                    minBytestoRead = capacity > 0 ? Math.Min(MAX_SPLIT_SIZE, capacity - startPosition) : MAX_SPLIT_SIZE;
 
                     writetrace($"[MergeSplitFileIntoHyperVDisk] : Merging Split File: {sourceFilePath} into Virtual Disk: {destinationFilePath} at Offset: {startPosition}, Bytes to Merge: {minBytestoRead}");
 
@@ -1077,6 +1076,8 @@ namespace Hyperv
 
                 using (var exep = Process.Start(startInfo))
                 {
+                    exep.OutputDataReceived += (s, ev) => { };
+                    exep.BeginOutputReadLine();
                     var localPath = get_iblocalpath();
                     long totalSize = 0;
 
@@ -1105,7 +1106,7 @@ namespace Hyperv
                             // see that the run was cancelled.
                             HyperVSplit.Instance.cancelSplitOp = true;
                             writetrace("Checkforcancel returned true");
-                            try { exep.Kill(); } catch (Exception ex) { writetrace("Error killing process: " + ex.Message); }
+                            try { exep.Kill(); exep.WaitForExit(); } catch (Exception ex) { writetrace("Error killing process: " + ex.Message); }
                             break;
                         }
                         else if (strcmdline.StartsWith("RawIO"))
@@ -1145,8 +1146,8 @@ namespace Hyperv
                         Thread.Sleep(100);
                     }
 
-                    // ExitCode is read after a cancel-driven break without waiting for the process
-                    // to exit, so it can throw and be rethrown to the caller.
+                    // After a cancel-driven break, the process has been killed and waited for
+                    // before ExitCode is read.
                     writetrace($"Process {exepath} exited with code: {exep.ExitCode}");
                 }
             }
@@ -1176,6 +1177,8 @@ namespace Hyperv
                 // The process is not disposed. Exceptions are traced and not rethrown, so callers
                 // never see a failure here.
                 var proc = Process.Start(startInfo);
+                proc.OutputDataReceived += (s, ev) => { };
+                proc.BeginOutputReadLine();
                 do
                 {
                     Thread.Sleep(100);
