@@ -214,11 +214,11 @@ namespace Sync
                         {
                             // ReadBlock waits until the buffer is full or the stream ends, so this
                             // loop can read past the exit of the process. Each 4096-char chunk is
-                            // trimmed, so whitespace at chunk borders is lost.
+                            // kept as read, so whitespace at chunk borders is preserved.
                             int read = process.StandardOutput.ReadBlock(buffer, 0, buffer.Length);
                             if (read > 0)
                             {
-                                var part = new string(buffer, 0, read).Trim();
+                                var part = new string(buffer, 0, read);
                                 // The banner is removed from each chunk on its own. A banner split
                                 // across two chunks stays in the output.
                                 output.Append(part.Replace("connection established", ""));
@@ -496,7 +496,7 @@ namespace Sync
                             int read = process.StandardOutput.ReadBlock(buffer, 0, buffer.Length);
                             if (read > 0)
                             {
-                                var part = new string(buffer, 0, read).Trim();
+                                var part = new string(buffer, 0, read);
                                 output.Append(part.Replace("connection established", ""));
                             }
 
