@@ -198,7 +198,7 @@ namespace BrimeRel
                             // For Hyper-V, the first line may carry path and source joined by a
                             // backspace character. When it splits into two or more parts, those
                             // parts replace the values taken from lines one and two.
-                            string[] arrHyperVCmdArg = arrParameters[0].Split(new char[] { '\b' }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] arrHyperVCmdArg = arrParameters[0].TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\b' }, StringSplitOptions.RemoveEmptyEntries);
                             if (arrHyperVCmdArg.Length > 1)
                             {
                                 path = arrHyperVCmdArg[0];
