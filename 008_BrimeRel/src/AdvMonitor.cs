@@ -59,8 +59,8 @@ namespace BrimeRel
                 if (values.Length > 1)
                 {
                     arg2 = values[0];
-                    ApplicationStartupPath = values[2];
-                    username = values[3];
+                    ApplicationStartupPath = values.Length > 2 ? values[2] : string.Empty;
+                    username = values.Length > 3 ? values[3] : string.Empty;
                     // Only the exact name IDMachineBkset counts as an online backup. The Local and
                     // Express variants contain it but are not equal to it.
                     if (values[0].Equals("IDMachineBkset"))
