@@ -267,6 +267,11 @@ namespace RemoteManagement.Tests
             Assert.True(RemoteFixture.Eventually(() => stored().Nexttransfer != record.Nexttransfer, 20));
             Assert.Equal("135", stored().Frequency);
             Assert.Equal("135", stored().ScheduledForDay);
+
+            // A stop of one set leaves the next set of the same request scheduled.
+            schedules.WriteSchData(record, remote.User);
+            link.Send("scheduler", new[] { new Dictionary<string, object> { { "bksetname", "LocalBackupSet_" + remote.Profile }, { "freq", "" } }, new Dictionary<string, object> { { "bksetname", set }, { "freq", "246" } } }, null);
+            Assert.True(RemoteFixture.Eventually(() => stored().Frequency == "246", 20));
         }
 
         [Fact]

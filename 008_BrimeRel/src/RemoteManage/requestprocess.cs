@@ -711,6 +711,7 @@ namespace BrimeRel.RemoteManage
                 foreach (string schdata in data.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     strContent = schdata;
+                    isStopScheduleFromRemote = false;
                     s_BkpsetName = Util.GetAttributeValue("bksetname=\"", strContent);
                     // Lock bits are looked up with a prefix: "d" for sets whose name starts with
                     // "Default", and "l" for all others. For example, "dfreq" or "lcutoff".
@@ -743,6 +744,10 @@ namespace BrimeRel.RemoteManage
 
                             }
                         }
+                    }
+                    else if (!string.IsNullOrEmpty(s_BkpsetName))
+                    {
+                        FillSchDefaultValue(username, s_BkpsetName, profilename, ref schUser);
                     }
 
                     foreach (string schtmpval in lstSkippedSettings)
@@ -1073,10 +1078,11 @@ namespace BrimeRel.RemoteManage
                 {
                     foreach (JToken value in data as JArray)
                     {
-                        // The profile suffix is appended to the same token for each profile, so
-                        // with two profiles the second call sees "name_p1_p2".
-                        value["bksetname"] = value["bksetname"]?.ToString() + "_" + profile;
-                        JArray newdata = new JArray(value);
+                        // The profile suffix is appended to a copy of the token for each profile,
+                        // so every call sees only its own "name_profile".
+                        JToken profilevalue = value.DeepClone();
+                        profilevalue["bksetname"] = value["bksetname"]?.ToString() + "_" + profile;
+                        JArray newdata = new JArray(profilevalue);
                         ParseJsonSchedulerData(username, profile, newdata, true);
                     }
                 }
@@ -1434,6 +1440,18 @@ namespace BrimeRel.RemoteManage
 
                                 }
 
+                                if (selecteditem)
+                                {
+                                    lstbkpsetcontent.Add(path);
+                                }
+                                else
+                                {
+                                    lstremovecontent.Add(path);
+                                }
+                            }
+                            else
+                            {
+                                path = Environment.ExpandEnvironmentVariables(path) + "\\"; // for relative path
                                 if (selecteditem)
                                 {
                                     lstbkpsetcontent.Add(path);
@@ -2237,18 +2255,18 @@ namespace BrimeRel.RemoteManage
                     }
                     var time = (content as JArray)[0] as JObject ;
 
-                    var timedata = time.Properties().Where(X => X.Name == "freq_percent").First();
+                    var timedata = time.Properties().Where(X => X.Name == "freq_percent").FirstOrDefault();
 
                     data = RemoteUtil.ConvertFromJObject(newdetails);
                     
                 }
-                // Once data is non-empty, all three keys are read. If one is missing, the
-                // dictionary lookup throws and the catch below logs it.
+                // Once data is non-empty, each of the three keys is read when present. A missing
+                // key is treated as empty and is not written.
                 if (data.Count > 0)
                 {
-                    string arch_cleanup_checked = data["arch_cleanup_checked"].Trim();
-                    string freq_days = data["freq_days"].Trim();
-                    string freq_percent = data["freq_percent"].Trim();
+                    string arch_cleanup_checked = data.ContainsKey("arch_cleanup_checked") ? data["arch_cleanup_checked"].Trim() : string.Empty;
+                    string freq_days = data.ContainsKey("freq_days") ? data["freq_days"].Trim() : string.Empty;
+                    string freq_percent = data.ContainsKey("freq_percent") ? data["freq_percent"].Trim() : string.Empty;
 
                     if (!string.IsNullOrEmpty(arch_cleanup_checked))
                     {
@@ -2453,6 +2471,7 @@ namespace BrimeRel.RemoteManage
                 foreach (Dictionary<string, string> onebackupset in schData)
                 {
                     s_BkpsetName = onebackupset["bksetname"];
+                    isStopScheduleFromRemote = false;
                     string lockValueHead = s_BkpsetName.StartsWith("Default") ? "d" : "l";
                     SchBackup objschback = new SchBackup(APPPATH, EXEPATH);
                     int i_recordCount = 0;
@@ -2693,8 +2712,8 @@ namespace BrimeRel.RemoteManage
                                 if (string.IsNullOrEmpty(strtime) || (long.Parse(obj["time"].ToString()) - long.Parse(strtime)) > 0)
                                 {
                                     // The target is the profile's default set or local set, chosen
-                                    // by the name from the request, not by each item's name.
-                                    sBackupsetName = (sBackupsetName.ToLowerInvariant().StartsWith("default") ? DEFAULTBKPSET : "LocalBackupSet_") + bkpsetrequestdetails.ProfileName;
+                                    // by each item's name.
+                                    sBackupsetName = (item["bkpsetname"].ToString().ToLowerInvariant().StartsWith("default") ? DEFAULTBKPSET : "LocalBackupSet_") + bkpsetrequestdetails.ProfileName;
 
                                     WriteBackupsetFromPropJsonData(bkpsetrequestdetails.Username, bkpsetrequestdetails.ProfileName, sBackupsetName, JArray.Parse(obj["value"].ToString()).ToObject<List<BackupsetStats>>());
 
@@ -2869,6 +2888,18 @@ namespace BrimeRel.RemoteManage
                                     lstremovecontent.Add(path);
                                 }
 
+                            }
+                            else
+                            {
+                                path = Environment.ExpandEnvironmentVariables(path) + "\\"; // for relative path
+                                if (selecteditem)
+                                {
+                                    lstbkpsetcontent.Add(path);
+                                }
+                                else
+                                {
+                                    lstremovecontent.Add(path);
+                                }
                             }
                         }
                         else
