@@ -95,6 +95,11 @@ namespace BackupTray.Forms
                     objUtil.Write_Trace("--get-quota will be executed from Tray");
                 }
             }
+            else
+            {
+                strucOptType.getquotasizefrom = false;
+                strucOptType.getquotasize = true;
+            }
 
             string strPwd = string.Empty;
             // The stored password is read and decrypted on every call, so a password changed on
