@@ -431,7 +431,7 @@ namespace BackupTray
                 {
                     // LParam packs screen X in the low 16 bits and Y in the high 16; e.g.
                     // 0x00C80064 gives (100, 200) before conversion to client coordinates.
-                    Point pos = new Point(m.LParam.ToInt32() & 0xffff, m.LParam.ToInt32() >> 16);
+                    Point pos = new Point((short)(m.LParam.ToInt64() & 0xffff), (short)((m.LParam.ToInt64() >> 16) & 0xffff));
                     pos = PointToClient(pos);
                     // With a client width of 800, the right band is X >= 792.
                     if (pos.X >= this.ClientSize.Width - 8)
