@@ -285,7 +285,7 @@ namespace BackupTray
 										// name of the scheduled job the service reported on
 										string JobName = string.Empty;
 										objUtil.Read_File_ASCII(LOCALPATH + "\\" + IBCOMMON + "\\", "ibwincurjobname_" + Util.StripSpecialChars(Util.GetCurrentProfilename()) + ".txt", ref JobName);
-										string strMessage1 = string.Format(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCHBKP_ERR"), JobName.ToLowerInvariant()) +
+										strMisMsg = string.Format(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCHBKP_ERR"), JobName.ToLowerInvariant()) +
 											UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCH_LOGIN_FAILED_GENERIC_MSG") + ".";
 									}
 									else if (strMessage.ToUpper() == "EVS_ERR_DEVICEID_NOT_FOUND")
@@ -293,14 +293,14 @@ namespace BackupTray
 										// name of the scheduled job the service reported on
 										string JobName = string.Empty;
 										objUtil.Read_File_ASCII(LOCALPATH + "\\" + IBCOMMON + "\\", "ibwincurjobname_" + Util.StripSpecialChars(Util.GetCurrentProfilename()) + ".txt", ref JobName);
-										string strMessage1 = UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCHBKP_ERR") + "failed to get the device information";
+										strMisMsg = UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCHBKP_ERR") + "failed to get the device information";
 									}
 									else if (strMessage.ToUpper() == "EVS_ERR_DEVICEID_DELETED")
 									{
 										// name of the scheduled job the service reported on
 										string JobName = string.Empty;
 										objUtil.Read_File_ASCII(LOCALPATH + "\\" + IBCOMMON + "\\", "ibwincurjobname_" + Util.StripSpecialChars(Util.GetCurrentProfilename()) + ".txt", ref JobName);
-										string strMessage1 = UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCHBKP_ERR") + "Device deleted from account.";
+										strMisMsg = UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SCHBKP_ERR") + "Device deleted from account.";
 									}
 								}
 								else
