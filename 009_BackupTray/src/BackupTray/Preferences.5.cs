@@ -355,7 +355,7 @@ namespace BackupTray
                 {
                     sBitInfo = sBitInfo + "\r\n"; ;
                 }
-                strFileInfo = sBitInfo + strReadFileInfo.Substring(2);
+                strFileInfo = sBitInfo + (strReadFileInfo.Length > 2 ? strReadFileInfo.Substring(2) : "");
                 objUtil.WriteFile(LOCALPATH + "\\" + IBCOMMON + "\\", sFileName, strFileInfo, Encoding.Unicode);
                 return (true);
             }
