@@ -397,7 +397,7 @@ namespace BackupTray
             this.mnuSkipBackup1hour.Name = "mnuSkipBackup1hour";
             this.mnuSkipBackup1hour.Size = new System.Drawing.Size(218, 22);
             this.mnuSkipBackup1hour.Text = "For 1 hour";
-            this.mnuSkipBackup.Tag = new object();
+            this.mnuSkipBackup1hour.Tag = 1;
             this.mnuSkipBackup1hour.Click += new System.EventHandler(this.mnuSkipBackup_Click);
             // 
             // mnuSkipBackup12hour
@@ -406,7 +406,7 @@ namespace BackupTray
             this.mnuSkipBackup12hour.Name = "mnuSkipBackup12hour";
             this.mnuSkipBackup12hour.Size = new System.Drawing.Size(218, 22);
             this.mnuSkipBackup12hour.Text = "For 12 hours";
-            this.mnuSkipBackup.Tag = 12;
+            this.mnuSkipBackup12hour.Tag = 12;
             this.mnuSkipBackup12hour.Click += new System.EventHandler(this.mnuSkipBackup_Click);
             // 
             // mnuSkipBackup1day
@@ -415,7 +415,7 @@ namespace BackupTray
             this.mnuSkipBackup1day.Name = "mnuSkipBackup1day";
             this.mnuSkipBackup1day.Size = new System.Drawing.Size(218, 22);
             this.mnuSkipBackup1day.Text = "For 1 day";
-            this.mnuSkipBackup.Tag = 24;
+            this.mnuSkipBackup1day.Tag = 24;
             this.mnuSkipBackup1day.Click += new System.EventHandler(this.mnuSkipBackup_Click);
             // 
             // mnu_ViewProgress
