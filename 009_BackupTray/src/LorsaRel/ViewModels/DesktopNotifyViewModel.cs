@@ -2410,6 +2410,7 @@ namespace LorsaRel.ViewModels
                                 if (!string.IsNullOrEmpty(schValue.BackupsetName) && !string.IsNullOrEmpty(schValue.username) && schValue.username == sUserName && !string.IsNullOrEmpty(schValue.ScheduledForDay))
                                 {
                                     bEmpty = false;
+                                    break;
                                 }
                                 else
                                 {
