@@ -736,7 +736,7 @@ namespace LorsaRel.ViewModels.Utility
             }
             else
             {
-                if (TrayViewModelService.Instance.UpdateEnableWebAccess || TrayViewModelService.Instance.UpdateEnableWebAccess)
+                if (TrayViewModelService.Instance.UpdateEnableWebAccess || TrayViewModelService.Instance.UpdateDisableWebAccess)
                 {
                     string resetdefault = "";
                     objUtil.ReadUserProfile(AppPath + IBCOMMON + "\\" + strUsername.Trim() + "\\", IBWINSERVERINI, ELMERAIDRIVE, "RemoteManage", ref resetdefault);
