@@ -88,6 +88,24 @@ namespace LorsaRel.Tests
         }
 
         [Fact]
+        public void ProgressWindowKeepsTheSavedAutoPauseBandwidth()
+        {
+            fixture.SetCommon("AUTOPAUSECHECK", "1");
+            fixture.Settings.WriteUserProfile(fixture.CommonFolder, TrayFixture.R("IBWINIDRIVEINI"), "AUTOPAUSE", "PCNOTINUSE", "50");
+            fixture.Settings.WriteUserProfile(fixture.CommonFolder, TrayFixture.R("IBWINIDRIVEINI"), "AUTOPAUSE", "BANDWIDTHPAUSE", "40");
+            try
+            {
+                ShowProgressViewModel progress = new ShowProgressViewModel();
+                progress.SetWindowVisibility();
+                Assert.Equal(("40", 40), (fixture.Common("BANDWIDTHPAUSE", "AUTOPAUSE"), progress.SliderBandwidthValue));
+            }
+            finally
+            {
+                fixture.SetCommon("AUTOPAUSECHECK", "0");
+            }
+        }
+
+        [Fact]
         public void TrayIconFlashesWhileTheQuotaIsExceeded()
         {
             TrayViewModelService service = TrayViewModelService.Instance;

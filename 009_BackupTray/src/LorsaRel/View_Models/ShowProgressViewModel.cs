@@ -772,6 +772,11 @@ namespace LorsaRel.View_Models
                 // bandwidth limit is loaded, or 100% when none is stored.
                 if (sAutoPauseCheck == "1")
                 {                    
+                    ObjUtil.ReadUserProfile(AppPath + IBCOMMON + @"\", IBWINIDRIVEINI, "AUTOPAUSE", "BANDWIDTHPAUSE", ref sTempBandwidth);
+                    if (sTempBandwidth != "")
+                    {
+                        this.SliderBandwidthValue = Int16.Parse(Util.ConvertToType("int16", sTempBandwidth));
+                    }
                     SliderValueChangedCommandExecute(null);
                 }
                 else
