@@ -23,6 +23,7 @@ namespace LordeRex
         {
             // The wait for connections blocks, so it runs on its own thread.
             pipeThread = new Thread(StartServer);
+            pipeThread.IsBackground = true;
             pipeThread.Start();
         }
 
@@ -94,7 +95,10 @@ namespace LordeRex
 
         private void StopServer()
         {
-            serverStream.Disconnect();
+            if (serverStream.IsConnected)
+            {
+                serverStream.Disconnect();
+            }
             serverStream.Close();
             serverStream.Dispose();
             serverStream = null;
