@@ -277,11 +277,12 @@ namespace LordeRex
         /// </summary>
         private static Themes MapHighContrastThemeToBasicTheme()
         {
-            // Light only when both the window background and text exactly equal these colours; any
-            // other high-contrast scheme maps to Dark.
-            var bgIsWhite = SystemColors.WindowColor == Color.FromArgb(255, 255, 250, 239);
-            var textIsDark = SystemColors.WindowTextColor == Color.FromArgb(255, 61, 61, 61);
-            return (bgIsWhite && textIsDark) ? Themes.Light : Themes.Dark;
+            // Light when the window background is brighter than the window text; any other
+            // high-contrast scheme maps to Dark.
+            var bg = SystemColors.WindowColor;
+            var text = SystemColors.WindowTextColor;
+            var bgIsLighter = (bg.R + bg.G + bg.B) > (text.R + text.G + text.B);
+            return bgIsLighter ? Themes.Light : Themes.Dark;
         }
 
         private static Themes MapThemeNameToTheme(string displayName)
