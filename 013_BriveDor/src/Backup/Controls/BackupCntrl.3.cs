@@ -512,6 +512,10 @@ namespace Backup.Controls
                                     Application.DoEvents();
                                 }
                             }
+                            else
+                            {
+                                return;
+                            }
                         }
                         else if (backuptype == "NETWORK_INT" || backuptype == "NETWORK_SCH")
                         {
@@ -637,7 +641,10 @@ namespace Backup.Controls
                                     Application.DoEvents();
                                 }
                             }
-                            
+                            else
+                            {
+                                return;
+                            }
                         }
                         else if (backuptype == "ONLINE_INT" || backuptype == "ONLINE_SCH")
                         {
