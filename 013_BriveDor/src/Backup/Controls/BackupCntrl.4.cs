@@ -480,7 +480,7 @@ namespace Backup.Controls
                         {
                             cmbbox_BackupsetName.SelectedIndex = cmbbox_BackupsetName.Items.Add(szBkpSetName);
                             if (OnBackupsetAdded != null)
-                                OnBackupsetAdded(backupSetName);
+                                OnBackupsetAdded(szBkpSetName);
                         }
                     }
                 }
