@@ -52,7 +52,7 @@ namespace Backup.Controls
             cstmdtgdBkpSetContent.DataGridMouseDown += this.cstmdtgdLclBkpSetContent_DataGridMouseDown;
             cstmdtgdBkpSetContent.DataGridClicked += cstmdtgdBkpSetContent_DataGridClicked;
             GlobalOperation objGlobal = new GlobalOperation();
-            Util objUtil = new Util(objGlobal.sLogPath, objGlobal.sEXEPath);
+            objUtil = new Util(objGlobal.sLogPath, objGlobal.sEXEPath);
 
             // IBWINSERVERINI keeps its empty default unless the resource has content, so an empty
             // resource never overwrites it.
