@@ -491,6 +491,10 @@ namespace Backup.Controls
             // The wifidevice argument is replaced by the currently connected network, so the
             // gateway of that network is treated as the storage server.
             ConnectedWifiDevice = WifiManager.Instance.GetConnectedWifiDetails();
+            if (ConnectedWifiDevice == null)
+            {
+                return null;
+            }
 
             sServerIP = @"\\" + ConnectedWifiDevice.GatewayIP;
             bool bConnectSuccess = false;
