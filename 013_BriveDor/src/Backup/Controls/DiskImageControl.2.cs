@@ -483,12 +483,12 @@ namespace Backup.Controls
 				cachedresponse = null;
 				pictpauseresume.Visible = false;
 				objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "AppProfileUser", ref sprofilename);
-				if (result.OpType == OpType.Backup.ToString())
+				if (result.OpType == OpType.Backup.ToString() && result.IsSchedule != true)
 				{
 					// BKP_UNDERWAY means another backup holds the service. The running type is
 					// logged, and for CDP or disk-image runs a value of "3" is written to the
 					// termination file. The backup is then retried right away on the drive and
-					// destination currently chosen.
+					// destination currently chosen, except while an interactive online backup runs.
 					if (result.Errors == "BKP_UNDERWAY")
 					{
 						bckupstopped = false;
@@ -540,7 +540,13 @@ namespace Backup.Controls
 						}
 						// The retry uses the first selected destination and its fifth subitem, so
 						// a destination must be selected or an exception is thrown.
-						DoDiskImageBackup(strDriveToBackup, listView_DrivesList.m_ListViewControl.SelectedItems[0].Text, listView_DrivesList.m_ListViewControl.SelectedItems[0].SubItems[4].Text, false /* is full backup */);
+						if (strbackuptype != "ONLINE_INT")
+							DoDiskImageBackup(strDriveToBackup, listView_DrivesList.m_ListViewControl.SelectedItems[0].Text, listView_DrivesList.m_ListViewControl.SelectedItems[0].SubItems[4].Text, false /* is full backup */);
+						else
+						{
+							EnableDisableCtrls(true);
+							this.bdiskimagerunning = DiskImageOpType.None;
+						}
 						return;
 					}
 					else if ((this.rbLocalBkp.Checked == true && this.pictEncryptLocalBackup.AccessibleName == "off") || result.Errors != string.Empty || result.Result == false)
@@ -680,6 +686,7 @@ namespace Backup.Controls
 						}
 					}
 					EnableDisableCtrls(true);
+					this.bdiskimagerunning = DiskImageOpType.None;
 					bPauseBackup = false;
 					backupElapsed_Stopwatch.Stop();
 					backupElapsed_Stopwatch.Reset();
