@@ -295,10 +295,9 @@ namespace Backup.Controls
                 else
                     cmbLocalEncrypt.SelectedIndex = 0;
 
-                // Reads Items[0] without a count check, so an empty combo throws here and the rest
-                // of the method is skipped; the exception is only traced. A leading "--" entry is
+                // Items[0] is read only when the combo has entries. A leading "--" entry is
                 // a placeholder, so with it two entries mean one real drive.
-                int tempValue = (cmbbox_Drives.Items[0].ToString() == "--") ? 2 : 1;
+                int tempValue = (cmbbox_Drives.Items.Count > 0 && cmbbox_Drives.Items[0].ToString() == "--") ? 2 : 1;
 
                 // With only one real drive and no path shown, a hint appears below the options
                 // about needing an external drive.
