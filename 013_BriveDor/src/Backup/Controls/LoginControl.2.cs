@@ -86,10 +86,11 @@ namespace Backup.Controls
                 Disconnect(mainUI);
                 mainParent.restoreCount = 0;
   
-                // The Google flag is read from the folder of the name still in the username box.
-                // Disconnect has just refilled that box from the saved profile, so this reads the
-                // newly shown account.
-                objuti.ReadUserProfile(obj.sAppPath + IBCOMMON + @"\" + textBox_Username.Text + @"\", IBWINSERVERINI, ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref IsItGoogleAccount);
+                // The Google flag is read from the folder of the saved account key, the same key
+                // Disconnect uses to build the per-account paths.
+                string strAccount = "";
+                objuti.ReadUserProfile(obj.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref strAccount);
+                objuti.ReadUserProfile(obj.sAppPath + IBCOMMON + @"\" + strAccount + @"\", IBWINSERVERINI, ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref IsItGoogleAccount);
                 if (IsItGoogleAccount.Trim() == "1")
                 {
                     textBox_Username.Enabled = false;
