@@ -31,7 +31,7 @@ namespace Backup.Controls
         enum ErrorMessage
         {
             LoginValidated = 0,
-            OtherError = 0,
+            OtherError = 1,
             InvalidCredentials = 1,
             NeedPassword = 2,
             OnlyPasswordNull = 3,
@@ -222,12 +222,11 @@ namespace Backup.Controls
                                 cmbUserNames.Text = cmbUserNames.Items[0].ToString();
                             }
                             // With exactly one active account, the picker is emptied again and the
-                            // name is kept in strPvtUserName. That name comes from the whole
-                            // lower-cased message, so it is only a bare name when the message held
-                            // that single token.
+                            // name is kept in strPvtUserName. That name is the single active
+                            // entry, lower-cased and without ":active".
                             if (cmbUserNames.Items.Count == 1)
                             {
-                                strPvtUserName = outputmsg.ToLowerInvariant().Replace(":active", "");
+                                strPvtUserName = cmbUserNames.Items[0].ToString();
                                 cmbUserNames.Text = "";
                                 cmbUserNames.Items.Clear();
                             }
