@@ -280,9 +280,14 @@ namespace Backup.Controls
                             }
                             strUNC1 = "\\\\" + strUNC1;
 
-                            // The match runs both ways on substrings, so \\host matches a
-                            // serverName of \\host\share and also \\hostB.
-                            if (strUNC1.Contains(serverName) || serverName.Contains(strUNC1))
+                            // The host of serverName must equal this host, so \\host matches a
+                            // serverName of \\host\share but not \\hostB.
+                            string sHost = serverName.TrimStart('\\');
+                            if (sHost.Contains("\\"))
+                            {
+                                sHost = sHost.Substring(0, sHost.IndexOf("\\"));
+                            }
+                            if (strUNC1 == "\\\\" + sHost)
                             {
                                 usrNme = objXmlReader1.GetAttribute("username");
                                 paswrd = objXmlReader1.GetAttribute("password");
@@ -379,11 +384,11 @@ namespace Backup.Controls
                     FileName = e.Node.FullPath;
                 }
 
-                // In file-browse mode only a name ending in .img, compared case-sensitively,
+                // In file-browse mode only a name ending in .img, compared without regard to case,
                 // enables Select. In folder mode any node except a root server node does.
                 if (isFileBrowse)
                 {
-                    if (FileName.EndsWith(".img"))
+                    if (FileName.EndsWith(".img", StringComparison.OrdinalIgnoreCase))
                     {
                         btnSelect.Enabled = true;
                     }
@@ -799,17 +804,18 @@ namespace Backup.Controls
                                         while (append.Contains(@"\"))
                                         {
                                             append = append.Substring(0, append.LastIndexOf(@"\"));
-                                            bc = append;
                                             if (allUNCPaths.TryGetValue(append, out checkAlrdyExisting))
                                             {
+                                                bc = append;
                                                 sNew = allUNCPaths[append];
                                                 break;
                                             }
                                         }
                                     }
-                                    // The two leading backslashes are dropped here, and getD puts
+                                    // Any two leading backslashes are dropped here, and getD puts
                                     // them back before listing.
-                                    sNew = sNew.Substring(2);
+                                    if (sNew.StartsWith(@"\\"))
+                                        sNew = sNew.Substring(2);
 
                                     ab = ab.Replace(bc, sNew);                                    
                                     getD(ab, parentNode);
@@ -955,9 +961,9 @@ namespace Backup.Controls
                                     while (append.Contains(@"\"))
                                     {
                                         append = append.Substring(0, append.LastIndexOf(@"\"));
-                                        bc = append;
                                         if (allUNCPaths.TryGetValue(append, out checkAlrdyExisting))
                                         {
+                                            bc = append;
                                             sNew = allUNCPaths[append];
                                             break;
                                         }
@@ -1121,9 +1127,9 @@ namespace Backup.Controls
                                     while (append.Contains(@"\"))
                                     {
                                         append = append.Substring(0, append.LastIndexOf(@"\"));
-                                        bc = append;
                                         if (allUNCPaths.TryGetValue(append, out checkAlrdyExisting))
                                         {
+                                            bc = append;
                                             sNew = allUNCPaths[append];
                                             break;
                                         }
@@ -1174,9 +1180,9 @@ namespace Backup.Controls
                         while (append.Contains(@"\"))
                         {
                             append = append.Substring(0, append.LastIndexOf(@"\"));
-                            bc = append;
                             if (allUNCPaths.TryGetValue(append, out checkAlrdyExisting))
                             {
+                                bc = append;
                                 sNew = allUNCPaths[append];
                                 break;
                             }
