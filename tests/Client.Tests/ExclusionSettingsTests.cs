@@ -44,6 +44,16 @@ namespace Client.Tests
                 });
                 SettingsWindow.Call(tab, "mnuExclInsertFullPathFile_Click", null, EventArgs.Empty);
                 Assert.True(full.Items.ContainsKey(folder) && full.Items[folder].Checked, "folder listed");
+                // Sorted by the column header, then picked again: the folder is not listed twice.
+                SettingsWindow.Call(tab, "lvwExclFullPath_ColumnClick", null, new ColumnClickEventArgs(0));
+                int rows = full.Items.Count;
+                SettingsWindow.Answer<LocalFileBrowseDialog>(dialog =>
+                {
+                    dialog.SelectedPaths.Add(folder);
+                    dialog.DialogResult = DialogResult.OK;
+                });
+                SettingsWindow.Call(tab, "mnuExclInsertFullPathFile_Click", null, EventArgs.Empty);
+                Assert.Equal(rows, full.Items.Count);
 
                 ClientFixture.Field<RadioButton>(tab, "PREF_EXCLUDE_LSTVIEW_HEADER2").Checked = true;
                 Assert.True(partial.Visible);

@@ -111,7 +111,7 @@ namespace Backup.Controls.SettingsTabControls
             }
             catch
             {
-                return false;
+                return true;
             }
         }
         #endregion
@@ -900,14 +900,14 @@ namespace Backup.Controls.SettingsTabControls
 
                 }
                 // The list is rebuilt with folders first, then files, each group keeping its
-                // original order. The rows are re-added without keys.
+                // original order. The rows are re-added with their text as the key.
                 lvwExclFullPath.Items.Clear();
                 lvwExclFullPath.SmallImageList = imageListFilesDir;
                 foreach (ExclItems eItem in lstArrangedItems)
                 {
                     if (!eItem.bIsFile)
                     {
-                        lvwExclFullPath.Items.Add(eItem.strItemName, 1);
+                        lvwExclFullPath.Items.Add(eItem.strItemName, eItem.strItemName, 1);
                         lvwExclFullPath.Items[lvwExclFullPath.Items.Count - 1].Checked = eItem.bIsChecked;
                     }
                 }
@@ -916,7 +916,7 @@ namespace Backup.Controls.SettingsTabControls
                 {
                     if (eItem.bIsFile)
                     {
-                        lvwExclFullPath.Items.Add(eItem.strItemName, 0);
+                        lvwExclFullPath.Items.Add(eItem.strItemName, eItem.strItemName, 0);
                         lvwExclFullPath.Items[lvwExclFullPath.Items.Count - 1].Checked = eItem.bIsChecked;
                     }
                 }
