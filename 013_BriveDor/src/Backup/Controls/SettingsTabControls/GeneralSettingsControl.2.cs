@@ -715,7 +715,7 @@ namespace Backup.Controls.SettingsTabControls
                     if (string.IsNullOrEmpty(readValue) || readValue == "1")
                     {
                         chkStartAutoBkp.Checked = true;
-                        AddToBriveDorInitialSettings("AUTO_BKP_ENABLED", "0");
+                        AddToBriveDorInitialSettings("AUTO_BKP_ENABLED", readValue == "1" ? "1" : "0");
                         if (string.IsNullOrEmpty(readValue))
                         {
                             objUtil.WriteUserServerProfile("AUTO_BKP_ENABLED", "0", g_strUserName);
