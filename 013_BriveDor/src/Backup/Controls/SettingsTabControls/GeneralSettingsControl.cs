@@ -373,10 +373,10 @@ namespace Backup.Controls.SettingsTabControls
             try
             {
                     // Both branches give the same result: the spinner is enabled only when the
-                    // failure alert lock is off. The check box state itself is not consulted.
-                    if (!prefLockSettings_Instance.IsSchBkpFailureAlertLocked)
+                    // failure percentage lock is off. The check box state itself is not consulted.
+                    if (!prefLockSettings_Instance.IsFailurePercLocked)
                     {
-                        UpDnFailPerc.Enabled = !prefLockSettings_Instance.IsSchBkpFailureAlertLocked;
+                        UpDnFailPerc.Enabled = !prefLockSettings_Instance.IsFailurePercLocked;
                     }
                     else
                     {
