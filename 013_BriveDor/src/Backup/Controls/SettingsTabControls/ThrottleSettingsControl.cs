@@ -401,7 +401,7 @@ namespace Backup.Controls.SettingsTabControls
         /// <summary>
         /// save settings datas in configuration files
         /// </summary>
-        /// <returns> returns true</returns>
+        /// <returns> returns true when saved, false if any step failed</returns>
         public bool SaveSettings()
         {
             try
@@ -456,7 +456,9 @@ namespace Backup.Controls.SettingsTabControls
                     objUtil.Write_Trace("Started Throttling CPU...");
                 }
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                objUtil.Write_Trace("Error in SaveSettings: " + ex.Message);
+                return false;
             }
             return true;
         }
