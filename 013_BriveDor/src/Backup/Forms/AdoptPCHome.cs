@@ -310,9 +310,10 @@ namespace Backup.Forms
         {
             //This will create a new location in the user login
             GarviNix.BackupRestore.BucketInfo bucketInfo = new GarviNix.BackupRestore.BucketInfo();
-            // Stays CustomError if an exception escapes before the server call sets the out value.
-            // RunWorkerCompleted treats CustomError as the branch for a device that was created.
-            GarviNix.BackupRestore.BucketCreationError bucketCreationError = GarviNix.BackupRestore.BucketCreationError.CustomError;
+            // Stays CouldNotCreate if an exception escapes before the server call. The call starts
+            // from CustomError and keeps it on success; RunWorkerCompleted treats CustomError as
+            // the branch for a device that was created.
+            GarviNix.BackupRestore.BucketCreationError bucketCreationError = GarviNix.BackupRestore.BucketCreationError.CouldNotCreate;
             try
             {
                 GarviNix.BackupRestore.BucketManagement objBMgmt = new GarviNix.BackupRestore.BucketManagement(System.Environment.UserName);
@@ -322,6 +323,7 @@ namespace Backup.Forms
 
                 // The stored computer name and the TCP nickname update are written only when the
                 // server reports success. Both use the trimmed, upper-case name.
+                bucketCreationError = GarviNix.BackupRestore.BucketCreationError.CustomError;
                 if (objBMgmt.CreateNewBucket_API(objGlobal.sUsername, nickName, osFullVersion, objGlobal.sprofilename, ref bucketInfo, ref bucketCreationError))
                 {
                     this.objUtil.SetCompName(objGlobal.sUsername, nickName.Trim().ToUpperInvariant(), false);
@@ -553,6 +555,8 @@ namespace Backup.Forms
                 }
                 if (res == DialogResult.Yes)
                 {
+                    this.DialogResult = DialogResult.Yes;
+                    this.isValidClosing = true;
                     Close();
                 }
             }
@@ -573,6 +577,8 @@ namespace Backup.Forms
                     adoptPCRename.BringToFront();
                     if (adoptPCRename.ShowDialog() == DialogResult.Yes)
                     {
+                        this.DialogResult = DialogResult.Yes;
+                        this.isValidClosing = true;
                         Close();
                     }
 
@@ -623,6 +629,8 @@ namespace Backup.Forms
                 }
                 if (res == DialogResult.Yes)
                 {
+                    this.DialogResult = DialogResult.Yes;
+                    this.isValidClosing = true;
                     Close();
                 }
             }
@@ -648,6 +656,8 @@ namespace Backup.Forms
                 }
                 if (res == DialogResult.Yes)
                 {
+                    this.DialogResult = DialogResult.Yes;
+                    this.isValidClosing = true;
                     Close();
                 }
             }
