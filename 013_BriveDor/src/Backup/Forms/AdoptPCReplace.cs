@@ -218,6 +218,13 @@ namespace Backup.Forms
         private void bgWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             GlobalOperation globalOp = new GlobalOperation();
+            if (e.Error != null)
+            {
+                objUtil.Write_Trace("Error in AdoptPC: " + e.Error.ToString());
+                this.picProcessing.Hide();
+                EnableButtons();
+                return;
+            }
             object[] result = e.Result as object[];
             // The result array is built in bgWorker_DoWork as { request, response, error }, so
             // index 0 is the BucketInfo that was passed to RunWorkerAsync and index 1 is the one
@@ -225,8 +232,8 @@ namespace Backup.Forms
             BucketInfo updatedPCInfo = result[0] as BucketInfo;
             _ = result[1] as BucketInfo;
             // The error sits at index 2 and is unboxed directly, so bgWorker_DoWork must always
-            // place a BucketCreationError there; an exception in DoWork would leave e.Result unset
-            // and make this line fail.
+            // place a BucketCreationError there; an exception in DoWork is handled above before
+            // e.Result is read.
             BucketCreationError error = (BucketCreationError)result[2];
             this.picProcessing.Hide();
             if (error == BucketCreationError.SUCCESS)
@@ -253,7 +260,7 @@ namespace Backup.Forms
                     confirmDup.BringToFront();
                     // ShowDialog blocks here until the result dialog closes, so the trace, the
                     // adoption command and the profile writes below run only after the user
-                    // answers it, whichever answer was given.
+                    // answers it, and not when the answer is Cancel.
                     DialogResult greyScreenResult = confirmDup.ShowDialog(this);
                     if (greyScreenResult == DialogResult.Cancel)
                     {
@@ -263,6 +270,7 @@ namespace Backup.Forms
                         this.DialogResult = DialogResult.None;
                         EnableButtons();
                         this.Show();
+                        return;
                     }
                     if (greyScreenResult == DialogResult.Yes)
                     {
