@@ -227,8 +227,8 @@ namespace Backup.Utility
                             IDLogger.WriteLocalTrace("inside stoplocalauth");
                             return;
                         }
-                        // On a parse failure the counter does not move, so the same file is
-                        // retried after the next 50 ms sleep.
+                        // While the tool runs, a parse failure leaves the counter in place, so
+                        // the same file is retried after the next 50 ms sleep.
                         if (PopulateAuthListData(resultpath))
                         {
                             authlist_count++;
@@ -238,6 +238,13 @@ namespace Backup.Utility
                         else
                         {
                             IDLogger.WriteLocalTrace("authlist parsing failed: " + resultpath);
+                            if (objProc.HasExited)
+                            {
+                                IsWimAuthSuccess = false;
+                                authlist_count++;
+                                resultpath = Path.Combine(authlistpath, "authlist" + authlist_count.ToString());
+                                filename = Path.Combine(authlistpath, "authlist" + (authlist_count + 1).ToString());
+                            }
                         }
                     }
                     System.Threading.Thread.Sleep(50);
@@ -253,6 +260,7 @@ namespace Backup.Utility
             }
             catch (Exception e1)
             {
+                IsWimAuthSuccess = false;
                 IDLogger.WriteLocalTrace(string.Format("Error occurred in location : {0}.{1}. Error : {2}.", GetType().Name, MethodBase.GetCurrentMethod().Name, e1));
             }
         }
@@ -279,6 +287,7 @@ namespace Backup.Utility
                 string encfile = Path.Combine(objutil.APPDATA_PATH, objutil.IBCOMMON, Username, "idwtemp");
                 if (!configHelper.VerifyHashForEncKey(encfile))
                 {
+                    IsWimAuthSuccess = false;
                     AuthlistCompletedevent?.Invoke();
                     return;
                 }
@@ -291,12 +300,14 @@ namespace Backup.Utility
                 {
                     Ref_files.Reverse();
                 }
-                // RunWorkerAsync throws if the worker is still busy; the empty catch below
-                // swallows that.
+                // RunWorkerAsync throws if the worker is still busy; the catch below
+                // reports that as a failed listing.
                 auth_bgworker.RunWorkerAsync(selectedwimversion);
             }
             catch (Exception)
             {
+                IsWimAuthSuccess = false;
+                AuthlistCompletedevent?.Invoke();
             }
         }
         /// <summary>
