@@ -171,7 +171,10 @@ namespace BriveDor.ViewModels.Backup
         private void ArchiveCleanupNowCommandExecute(object obj)
         {
             GlobalOperation globalOp = new GlobalOperation();
-            LstViewArchiveCleanupRecords = new ObservableCollection<string>();
+            if (LstViewArchiveCleanupRecords == null)
+            {
+                LstViewArchiveCleanupRecords = new ObservableCollection<string>();
+            }
             try
             {
                 if (GarviNix.Utility.Util.IsBackupRunning(globalOp.sUsername))
@@ -183,6 +186,10 @@ namespace BriveDor.ViewModels.Backup
                 // decides which: true means a scan is in progress, so this press cancels it.
                 if (!this.ArchiveCleanupGeneratingLabel)
                 {
+                    if (bgwArchiveCleanup.IsBusy)
+                    {
+                        return;
+                    }
                     LstViewArchiveCleanupRecords.Clear();
                     this.frmSyncDelete = new BriveDor.Views.UserControls.Settings.SyncdeletePopUp();
                     this.frmSyncDelete.Owner = ShellViewModel.Instance(App.CommandLineArgs).ShellWindow;
@@ -292,10 +299,12 @@ namespace BriveDor.ViewModels.Backup
                 frmSyncDelete.SyncDelete.IsEnabled = false;
             }));
             // ContinueCleanup returns the number of records found, but records reach the list
-            // through BeginInvoke on the UI thread. This loop polls until all of them have arrived
-            // before the popup's Delete button is enabled again. If the counts never match, for
-            // example when the return value comes from the error path, the loop never ends.
+            // through BeginInvoke on the UI thread. The empty call at Background priority returns
+            // only after those queued adds have run, so the count is then taken from the list
+            // itself and the loop below ends before the popup's Delete button is enabled again.
             var nRecordsLoaded = ContinueCleanup();
+            Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate { }));
+            nRecordsLoaded = LstViewArchiveCleanupRecords.Count;
             while (true)
             {
                 if (nRecordsLoaded == LstViewArchiveCleanupRecords.Count)
@@ -365,10 +374,11 @@ namespace BriveDor.ViewModels.Backup
                     {
                         bgwArchiveCleanup.ReportProgress(4, LocalizationUtility.GetLocalizedMessage("MSG_FILES_SCAN") + objLDBOPer.nTotalFileCount.ToString() + "\n" + LocalizationUtility.GetLocalizedMessage("MSG_FILES_SCANNING") + objLDBOPer.sCurrentFile);
                         Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(delegate { }));
-                        // Checks for a stop only when the scanned count is a multiple of 100, for
-                        // example at 100 or 200. bStop is never set here, so this branch only runs
-                        // if something else changes it.
-                        if (objLDBOPer.nTotalFileCount % 100 == 0)
+                        // A stop requested through the worker is checked on every pass; the short
+                        // pause also runs when the scanned count is a multiple of 100, for example
+                        // at 100 or 200.
+                        bStop = bgwArchiveCleanup.CancellationPending;
+                        if (bStop || objLDBOPer.nTotalFileCount % 100 == 0)
                         {
                             Task.Delay(15);
                             if (bStop)
