@@ -202,10 +202,12 @@ namespace BriveDor.ViewModels.Backup
                             //issue identified when drive path is mapped to folder path eg: T:\SomeActiveDirectoryFolder
                             if (isDriveLocationCheck)
                             {
-                                // Strips any trailing backslashes and colons, then appends one
-                                // colon, so a root like "T:\" becomes "T:". The stored credentials
+                                // For a drive root, strips any trailing backslashes and colons, then
+                                // appends one colon, so a root like "T:\" becomes "T:". A path with a
+                                // folder after the drive letter is left as it is. The stored credentials
                                 // are looked up by this drive-letter form, not by the folder path.
-                                driveDetails.Path = string.Concat(driveDetails.Path.TrimEnd('\\', ':'), ":");
+                                if (driveDetails.Path.TrimEnd('\\', ':').Length == 1)
+                                    driveDetails.Path = string.Concat(driveDetails.Path.TrimEnd('\\', ':'), ":");
                             }
 
                             var MapsInformation = ObjUtil.ReadMapInformation(driveLocationCheck, strUNCPath, isDriveLocationCheck, true);
