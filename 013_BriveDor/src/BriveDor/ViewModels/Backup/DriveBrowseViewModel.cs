@@ -232,7 +232,7 @@ namespace BriveDor.ViewModels.Backup
                         #region Logic to expand tree with path provided, checks if root node present then expand child node else create child node with name and expand it and focus
                         // Selected at once, before the tree is expanded, so the full path is
                         // selected even if the focus walk below stops early.
-                        boundWindow.CustomTree.SelectedTreeItem = new DirectoryNodeViewModel(actualPath, actualPath, DirectoryNodeType.Directory, networkRootNode, false);
+                        boundWindow.CustomTree.SelectedTreeItem = new DirectoryNodeViewModel(actualPath, actualPath, DirectoryNodeType.Directory, splits.Count > 2 ? new DirectoryNodeViewModel(@"\\" + splits[0] + @"\" + splits[1], @"\\" + splits[0] + @"\" + splits[1], DirectoryNodeType.Directory, networkRootNode, false) : networkRootNode, false);
 
                         DirectoryNodeViewModel network = new DirectoryNodeViewModel(@"\\" + splits[0] + @"\" + splits[1], @"\\" + splits[0] + @"\" + splits[1], DirectoryNodeType.Directory, networkRootNode, false);
                         // A share that is not yet under the network root is added as a new child
