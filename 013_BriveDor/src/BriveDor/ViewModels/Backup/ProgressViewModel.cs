@@ -597,9 +597,9 @@ namespace BriveDor.ViewModels.Backup
                         }
 
                         // The timer is not running on the first progress message after a start or
-                        // stop. Pausing also stops it, so this branch runs again for messages that
-                        // arrive while paused.
-                        if (!backupTimer.Enabled)
+                        // stop. Pausing also stops it, so messages that arrive while paused skip
+                        // this branch.
+                        if (!backupTimer.Enabled && !IsBackupPaused)
                         {
                             // First time.
 
