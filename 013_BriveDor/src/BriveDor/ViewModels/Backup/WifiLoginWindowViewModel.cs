@@ -415,6 +415,9 @@ namespace BriveDor.ViewModels.Backup
         #region OK Command Execution
         private void OKCommandExecute(object o)
         {
+            if (bgLogin.IsBusy)
+                return;
+
             this.ProgressVisibility = false;
 
             // The dialog's mode is decided by the button caption. "Login" authenticates, and
