@@ -728,6 +728,9 @@ namespace BriveDor.ViewModels.EVSOperations
                         AccountLogout saveLocalPassword = new AccountLogout();
                         saveLocalPassword.RaiseShowPvtKeyView();
                     }
+                    lstfolderitems?.Clear();
+                    lstfileitems?.Clear();
+                    AuthlistCompleted?.Invoke();
                     return;
                 }
                 // A listing for the current view goes to the tree. The selected-VM listing is not
