@@ -108,7 +108,11 @@ namespace BriveDor.ViewModels.EVSOperations
                         if (item.Tag.ResType != TreeControls.Tree.TreeDetails.ResourceType.NameSpace)
                         {
                             string forWeb = item.Tag.FullPath;
-                            if (fromWeb == "")
+                            if (UtilDedup.Instance.IsDedupServer && objUtil.IsLargeFileFolderSelected(forWeb))
+                            {
+                                // Large-file folders go only to the large-file list below.
+                            }
+                            else if (fromWeb == "")
                             {
                                 fromWeb = forWeb;
                             }
