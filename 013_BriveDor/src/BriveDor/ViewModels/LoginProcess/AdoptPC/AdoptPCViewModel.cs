@@ -5,6 +5,7 @@ using IDUserControlLib.ViewModels.Commands;
 using BriveDor.ViewModels.BaseViewModels;
 using BriveDorModels.AdoptPC;
 using System.Threading.Tasks;
+using System.Linq;
 using System.Net;
 using System.Windows;
 using static GarviNix.BackupRestore.BucketManagement;
@@ -148,7 +149,7 @@ namespace BriveDor.ViewModels.LoginProcess.AdoptPC
                         OS = Util.GetOperatingSystem(),
                         CreationTime = device.BucketCreationTime,
                         IPAddress = device.IpAddress,
-                        Location = device.Location.Split(new string[] { ">>>" }, StringSplitOptions.RemoveEmptyEntries)[0],
+                        Location = device.Location.Split(new string[] { ">>>" }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault() ?? string.Empty,
                         UID = device.UID,
                     };
 
@@ -223,8 +224,7 @@ namespace BriveDor.ViewModels.LoginProcess.AdoptPC
         /// <param name="bucketInfo">have the info of the device which needs to be adopted</param>
         private BucketCreationError AdoptPCLocation(BucketInfo bucketInfo, out BucketInfo bucketInfoResponse)
         {
-            // Starts as SUCCESS. If AdoptPC throws before it sets the code, the caller still sees
-            // SUCCESS.
+            // Starts as SUCCESS. If AdoptPC throws, the catch sets an error code for the caller.
             var bucketResponse = BucketCreationError.SUCCESS;
             bucketInfoResponse = new BucketInfo();
             try
@@ -237,6 +237,7 @@ namespace BriveDor.ViewModels.LoginProcess.AdoptPC
             catch (Exception ex)
             {
                 this.ObjUtil.Write_UITrace("Error in AdoptPCViewModel.AdoptPCLocation " + ex.Message.ToString());
+                bucketResponse = BucketCreationError.SERVER_MAINTENANCE;
             }
             return bucketResponse;
         }
@@ -247,8 +248,7 @@ namespace BriveDor.ViewModels.LoginProcess.AdoptPC
         /// <param name="nickName">Name of the new location</param>
         private BucketCreationError CreateNewLocation(string nickName)
         {
-            // As with adoption, an exception thrown before the API sets the code leaves SUCCESS as
-            // the result.
+            // As with adoption, an exception sets an error code as the result.
             var bucketResponse = BucketCreationError.SUCCESS;
             try
             {
@@ -265,6 +265,7 @@ namespace BriveDor.ViewModels.LoginProcess.AdoptPC
             catch (Exception ex)
             {
                 this.ObjUtil.Write_UITrace("Error in AdoptPCViewModel.CreateNewLocation " + ex.Message.ToString());
+                bucketResponse = BucketCreationError.SERVER_MAINTENANCE;
             }
             return bucketResponse;
         }
