@@ -700,6 +700,11 @@ namespace BriveDor.ViewModels.LoginProcess
                             return;
                         }
                     }
+                    else
+                    {
+                        LoginErrorMessageReceived?.Invoke(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_NO_CONNECTION"));
+                        return;
+                    }
                 }
                 else
                 {
@@ -881,7 +886,7 @@ namespace BriveDor.ViewModels.LoginProcess
                 {
                     if (!string.IsNullOrEmpty(CurrentUserData.PrivateKey))
                     {
-                        var regularPrivateKey = CurrentUserData.PrivateKey.Equals("DEFAULT", StringComparison.CurrentCultureIgnoreCase) ? $"{Sync.ConfigurationValue.Default}" : CurrentUserData.PrivateKey;
+                        var regularPrivateKey = (CurrentUserData.PrivateKey.Equals("DEFAULT", StringComparison.CurrentCultureIgnoreCase) || CurrentUserData.PrivateKey.Equals("DEFAULTACCOUNT", StringComparison.CurrentCultureIgnoreCase)) ? $"{Sync.ConfigurationValue.Default}" : CurrentUserData.PrivateKey;
                         var filePath = Sync.PathEngine.GetSyncConfigFullFilePath(CurrentUserData.Username);
                         if (string.IsNullOrEmpty(filePath))
                             filePath = CurrentUserData.AppPath + IBCOMMON + "\\" + CurrentUserData.Username + "\\" + Util.SyncConfigFile(CurrentUserData.AppPath);
