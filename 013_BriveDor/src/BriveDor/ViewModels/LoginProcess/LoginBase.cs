@@ -265,9 +265,9 @@ namespace BriveDor.ViewModels.LoginProcess
                 }
 
                 // If no valid time is stored, the current time is saved as the start of the block
-                // and 0 is returned. This write always goes to the "LTRYTIME_" key, even when
-                // bIsPvtKey is true.
-                objUtil.WriteUserProfile(objOper.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LTRYTIME_" + sUsername, (DateTime.Now.Month.ToString("00")) + "/" + (DateTime.Now.Day.ToString("00")) + "/" + (DateTime.Now.Year.ToString("0000")) + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
+                // and 0 is returned. This write goes to the "PTRYTIME_" key when bIsPvtKey is
+                // true, and to the "LTRYTIME_" key otherwise.
+                objUtil.WriteUserProfile(objOper.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, (bIsPvtKey ? "PTRYTIME_" : "LTRYTIME_") + sUsername, (DateTime.Now.Month.ToString("00")) + "/" + (DateTime.Now.Day.ToString("00")) + "/" + (DateTime.Now.Year.ToString("0000")) + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
                 return 0;
             }
             catch (Exception ex)
@@ -668,9 +668,8 @@ namespace BriveDor.ViewModels.LoginProcess
             {
                 GlobalOperation objOper = new GlobalOperation();
                 Util objUtil = new Util(objOper.sLogPath, objOper.sEXEPath);
-                // This version test is true for 6.2, 6.3 and 10.0 with minor 2 or more. It is
-                // false for 10.0, because that minor is 0.
-                if (Environment.OSVersion.Version.Major >= 6 && Environment.OSVersion.Version.Minor >= 2)
+                // This version test is true for 6.2 and every later version, including 10.0.
+                if (Environment.OSVersion.Version >= new Version(6, 2))
                 {
                     objUtil.WriteUserProfile(objOper.sAppPath + "\\" + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "ISCPUTHROTTLE", "1");
                     this.objUtil.GetLOSstatus();
@@ -835,11 +834,11 @@ namespace BriveDor.ViewModels.LoginProcess
                     if (sValue == "1") sMsg = Util.GetMsg(LocalizationUtility.GetLocalizedMessage("MSG_ACCT_CREATED_PRIOR_DOWNLOAD"), userName);
                     else if (sValue == "2") sMsg = Util.GetMsg(LocalizationUtility.GetLocalizedMessage("MSG_ACCT_CREATED_PRIOR"), userName);
                     else if (sValue == "3") sMsg = Util.GetMsg(LocalizationUtility.GetLocalizedMessage("MSG_ACCT_CREATED_PRIOR_DOWNLOAD_IDMAC"), userName);
-                    else if (!isSSO && !isGoogleSignIn) { sMsg = "4"; LoginErrorMessageReceived(sMsg); }
+                    else if (!isSSO && !isGoogleSignIn) { sMsg = "4"; LoginErrorMessageReceived?.Invoke(sMsg, userName); return; }
                     else
                     {
-                        // Google and SSO return after a single event. Codes "4" and "2" fall
-                        // through and are raised a second time, together with the user name.
+                        // Google and SSO return after a single event. Code "2" falls
+                        // through and is raised a second time, together with the user name.
                         if (isGoogleSignIn) { sMsg = "8"; LoginErrorMessageReceived(sMsg); return; }
                         if (isSSO) { sMsg = "7"; LoginErrorMessageReceived(sMsg); return; }
                         sMsg = "2"; LoginErrorMessageReceived(sMsg);
