@@ -242,7 +242,10 @@ namespace BriveDor.ViewModels.LoginProcess
                     string strPageRequested = "/evs/configureAccount?";
                     strPageRequested = "/sc" + strPageRequested;
                     //Reading URL from BriveDorServer.ini file.
-                    objUtil.ReadServerProfile(objGlobalOperations.sLogPath + IBCOMMON + "\\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", userName.Trim(), password, ref sBaseURL);
+                    if (string.IsNullOrEmpty(datacenter) || datacenter.ToUpper() != "PRIVATECLOUD")
+                    {
+                        objUtil.ReadServerProfile(objGlobalOperations.sLogPath + IBCOMMON + "\\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", userName.Trim(), password, ref sBaseURL);
+                    }
 
                     objUtil.ReadServerProfile(objGlobalOperations.sLogPath + IBCOMMON + "\\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVERIP", userName.Trim(), password, ref strIP);
 
