@@ -718,6 +718,7 @@ namespace BriveDor.ViewModels.Restore
                         RestoreViewModelService.Instance.WimlibVersionList.Clear();
                         RestoreViewModelService.Instance.RestoreVM.RestoreWimlibLocalTreeVM.IsTreeLoading = false;
                         RestoreViewModelService.Instance.RestoreVM.RestoreWimlibLocalTreeVM.IsWaterMarkVisible = true;
+                        IsRefreshButtonEnabled = true;
                         return;
                     }
                     if (o == null)
@@ -737,14 +738,17 @@ namespace BriveDor.ViewModels.Restore
                     {
                         await GetDeviceList(AuthListType.WimlibLocalTreeview, true);
                     }
-                    // The button is only re-enabled on the success path; the early return above
-                    // leaves it disabled.
+                    // The button is re-enabled here, on the early return above and on errors.
                     IsRefreshButtonEnabled = true;
                 }
             }
             catch (Exception ex)
             {
                 ObjUtil.Write_UITrace("Error in RestoreCommonHeaderGrid.RefreshCommandExecute: " + ex.Message.ToString());
+                if (this.restoretype == AuthListType.WimlibLocalTreeview)
+                {
+                    IsRefreshButtonEnabled = true;
+                }
             }
         }
         /// <summary>
@@ -1017,6 +1021,7 @@ namespace BriveDor.ViewModels.Restore
                         if (restoreType == ViewModelService.Instance.authlistType)
                             RestoreDeviceList = machineList;
                     }
+                    isRefreshClicked = false;
                     return;
                 }
                 if (isRefreshClicked)
