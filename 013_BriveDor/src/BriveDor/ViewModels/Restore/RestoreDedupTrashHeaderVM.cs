@@ -361,6 +361,7 @@ namespace BriveDor.ViewModels.Restore
                     if (itemsToDelete.Count == 0)
                     {
                         BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("LBL_RESTORE_TRASH_NO_FILES_NONDEDUP"), PopupType.Info, WindowType.Main, false);
+                        RestoreViewModelService.Instance.RestoreVM.IsRestoreOptionEnabled = true;
                         return;
                     }
 
@@ -408,6 +409,8 @@ namespace BriveDor.ViewModels.Restore
             }
             catch (Exception ex)
             {
+                RestoreViewModelService.Instance.RestoreVM.IsRestoreOptionEnabled = true;
+                RestoreViewModelService.Instance.RestoreVM.RestoreTreeVM.IsTreeLoading = false;
                 ObjUtil.Write_UITrace("Error in RestoreDedupTrashHeaderVM.DeleteForEverCommandExecute: " + ex.Message.ToString());
             }
         }
