@@ -679,7 +679,7 @@ namespace BriveDor.ViewModels.Restore
                     }
                     if (treeNode.IsExpanded)
                     {
-                        for (int i = 0; i < treeNode.Children.Count; i++)
+                        for (int i = treeNode.Children.Count - 1; i >= 0; i--)
                         {
                             treeNode.RemoveChildAt(i);
                         }
