@@ -262,6 +262,14 @@ namespace BriveDor.ViewModels.Restore
                     BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_RST_WRITE_PER_DENIED"), PopupType.Information, WindowType.OK);
                     return;
                 }
+                // The in-progress flag is checked once more after the last await, since another
+                // restore may have started while it was pending.
+                if (ViewModelService.Instance.IsRestoreInProgress)
+                {
+                    BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("MSG_POPUP_RST_UNABLE_RESTORE"), PopupType.Information,
+                               WindowType.OK);
+                    return;
+                }
                 // Only restores from the local and wimlib local trees skip the trusted-device
                 // check. All other types need a trusted device, which may mean a one-time code.
                 if(restoreType != AuthListType.LocalTreeview && restoreType != AuthListType.WimlibLocalTreeview && !IstrustedDevice())
