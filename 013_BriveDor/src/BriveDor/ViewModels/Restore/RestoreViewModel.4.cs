@@ -437,38 +437,44 @@ namespace BriveDor.ViewModels.Restore
                 }
 
                 // check if selected drive is present
-                DriveInfo curr_drive = new DriveInfo(SelectedDrive);
-                Task<bool> isDriveReadyTask = new Task<bool>(() => { return curr_drive.IsReady; });
-                isDriveReadyTask.Start();
-
-                // Same wait as in LocalDriveSelectionChanged: the IsReady probe runs off the UI
-                // thread while the dispatcher is pumped at Background priority.
-                while (!isDriveReadyTask.IsCompleted)
+                if (!SelectedDrive.StartsWith(@"\"))
                 {
-                    Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { })); // executes following code last  
-                }
+                    DriveInfo curr_drive = new DriveInfo(SelectedDrive);
+                    Task<bool> isDriveReadyTask = new Task<bool>(() => { return curr_drive.IsReady; });
+                    isDriveReadyTask.Start();
 
-                if (!isDriveReadyTask.Result)
-                {
-                    string message = string.Format(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SELECT_DRIVE_NOT_CONNECTED"), curr_drive.Name);
-                    BriveDorMessageBoxForm.Show(message, PopupType.INFORMATION, WindowType.Confirm, false);
-                    // Reverts to the stored express drive, or to the system drive letter when none
-                    // is stored. The lookup uses DriveComboBox.
-                    ExpressDriveSelectedItem = DriveComboBox[DriveComboBox.IndexOf(userSpecifiicPortableDrive)];
-                    return;
+                    // Same wait as in LocalDriveSelectionChanged: the IsReady probe runs off the UI
+                    // thread while the dispatcher is pumped at Background priority.
+                    while (!isDriveReadyTask.IsCompleted)
+                    {
+                        Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { })); // executes following code last  
+                    }
+
+                    if (!isDriveReadyTask.Result)
+                    {
+                        string message = string.Format(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_SELECT_DRIVE_NOT_CONNECTED"), curr_drive.Name);
+                        BriveDorMessageBoxForm.Show(message, PopupType.INFORMATION, WindowType.Confirm, false);
+                        // Reverts to the stored express drive, or to the system drive letter when none
+                        // is stored. The lookup uses DriveComboBox.
+                        ExpressDriveSelectedItem = DriveComboBox[DriveComboBox.IndexOf(userSpecifiicPortableDrive)];
+                        return;
+                    }
                 }
 
                 ObjUtil.WriteUserProfile(Client.Utility.UserDetails.GetUserDetailsObj().sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", SelectedDrive);
                 ViewModelService.Instance.ExpressBackupDestination = SelectedDrive;
 
-                DriveDetails driveDetails = GetDriveDetailsFromDrive(SelectedDrive);
+                if (!SelectedDrive.StartsWith(@"\"))
+                {
+                    DriveDetails driveDetails = GetDriveDetailsFromDrive(SelectedDrive);
 
-                // Stores only the drive letter taken from Path "X:", replacing the value written
-                // just above.
-                ObjUtil.WriteUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", driveDetails.Path[0].ToString());
-                ObjUtil.WriteUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableNameAndType", string.Format("{0}\u0008{1}", driveDetails.DisplayName,
-                                                                                 driveDetails.DriveConnectionType));
-                ObjUtil.WriteUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableType", driveDetails.DriveConnectionType.ToString());
+                    // Stores only the drive letter taken from Path "X:", replacing the value written
+                    // just above.
+                    ObjUtil.WriteUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableDrive", driveDetails.Path[0].ToString());
+                    ObjUtil.WriteUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableNameAndType", string.Format("{0}\u0008{1}", driveDetails.DisplayName,
+                                                                                     driveDetails.DriveConnectionType));
+                    ObjUtil.WriteUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "PortableType", driveDetails.DriveConnectionType.ToString());
+                }
 
                 RestoreExpressTreeVM.RefreshCommandExecute(null);
                 // BlockStats is sent for the chosen drive and is not tied to a profile.
