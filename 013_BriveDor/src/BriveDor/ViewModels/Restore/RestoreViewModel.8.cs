@@ -151,6 +151,7 @@ namespace BriveDor.ViewModels.Restore
                     {
                         // On failure nothing is saved and the service is not notified, but the
                         // finally block still compares against the old saved value.
+                        RestoreViewModelService.Instance.RestoreVM.RestoreWimlibLocalTreeVM.IsTreeLoading = false;
                         BriveDorMessageBoxForm.Show("Could not connect to the selected path ", PopupType.information);
                         return;
                     }
