@@ -175,6 +175,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 (sender as OnlineLocalCloudDriveSelectionViewModel).IsLocalCloudBackup = false;
                 (sender as OnlineLocalCloudDriveSelectionViewModel).IsOnlineCloudBackup = false;
                 var vm = sender as OnlineLocalCloudDriveSelectionViewModel;
+                sDrive = string.Empty;
                 ObjUtil.ReadUserProfile(
                                         Util.GetLocalPath(),
                                         string.Format(@"\{0}\{1}", IBCOMMON, IBWININI),
@@ -1154,6 +1155,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 var vm = sender as OnlineLocalCloudDriveSelectionViewModel;
                 MSExchangeServerExpressBackupOnly = false;
                 MSExchangeServerLocalBackupOnly = true;
+                sDrive = string.Empty;
                 ObjUtil.ReadUserProfile(
                                         Util.GetLocalPath(),
                                         string.Format(@"\{0}\{1}", IBCOMMON, IBWININI),
