@@ -900,9 +900,9 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                     ExchangeServerControlViewModel.Instance.exchangeServer.GetExchangeStatusinfo();
 
                     // For the older versions, index 1 is the temporary path and index 2 is the
-                    // newline-joined name string. DoWork casts index 2 to string[], so this layout
-                    // must stay in step with that cast.
-                    MSExchangeServerRestoreBGWorker.RunWorkerAsync(new object[] { MSExchangeServerServerBackupSetFolder, ExchangeServerControlViewModel.Instance.ExchangeServerBackupVM.MSExchangeServerTempPath, dbNames });
+                    // array of selected names, split from the newline-joined string. DoWork casts
+                    // index 2 to string[], so this layout must stay in step with that cast.
+                    MSExchangeServerRestoreBGWorker.RunWorkerAsync(new object[] { MSExchangeServerServerBackupSetFolder, ExchangeServerControlViewModel.Instance.ExchangeServerBackupVM.MSExchangeServerTempPath, dbNames.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries) });
                 }
                 else if (ExchangeServerUtil.sExchangeVersion == 2010 || ExchangeServerUtil.sExchangeVersion == 2013)
                 {
