@@ -70,6 +70,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
 
                                                 ObjUtil.Write_Trace("HyperVRestore UNC Path - Old: " + strSourceVMFile);
 
+                                                bool bAuthFailed = false;
                                                 Application.Current.Dispatcher.Invoke(() =>
                                                 {
                                                        IDUserControlLib.Views.Windows.NetworkPathBox.MapDriveAuthWindow mapDriveWindow = new IDUserControlLib.Views.Windows.NetworkPathBox.MapDriveAuthWindow(srDestDriveLetter, strUNCPath, true);
@@ -83,9 +84,9 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                                         if (!((IDUserControlLib.ViewModels.Folder_Selection.MapDriveAuthWindowViewModel)mapDriveWindow.DataContext).Result)
                                                         {
                                                                 ObjUtil.Write_Trace("result " + ((IDUserControlLib.ViewModels.Folder_Selection.MapDriveAuthWindowViewModel)mapDriveWindow.DataContext).Result);
-                                                                // Leaving here ends only the dispatched lambda, not
-                                                                // DoWork, so the restore still runs on the path
-                                                                // built so far.
+                                                                // Leaving here ends only the dispatched lambda, so
+                                                                // the flag tells DoWork to stop the restore too.
+                                                                bAuthFailed = true;
                                                                 return;
                                                         }
                                                         else if (!string.IsNullOrEmpty(((IDUserControlLib.ViewModels.Folder_Selection.MapDriveAuthWindowViewModel)mapDriveWindow.DataContext).UNCPath)
@@ -99,6 +100,11 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                                         }
 
                                                 });
+
+                                                if (bAuthFailed)
+                                                {
+                                                        return;
+                                                }
 
                                                 ObjUtil.Write_Trace("HyperVRestore UNC Path: After update: " + strSourceVMFile);
 
