@@ -57,10 +57,12 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                     SearchSelectedVms.Clear();
                     Search srch = new Search(SearchType.Account, SelectedMachine);
                     srch.OnsearchTaskCompletedEvent += new Search.SearchTaskCompleted(Srch_OnsearchTaskCompletedEvent);
-                    // The active-search counter is raised before the first search and lowered only
-                    // after SelectedVMs has been rebuilt from the results. Other code can use it
-                    // to tell that the cloud lookup is still running.
+                    // The active-search counter is raised before the first search and lowered
+                    // after SelectedVMs has been rebuilt from the results, or when the lookup fails.
+                    // Other code can use it to tell that the cloud lookup is still running.
                     Interlocked.Increment(ref _activeSearchCount);
+                    try
+                    {
 
                     foreach (var restoreSet in tempSelectedVmData)
                     {
@@ -100,7 +102,11 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                     }
                     SelectedVMs = new ObservableCollection<VMDisplayModel>(tempList);
                     SelectedVMs = SelectedVMs;
-                    Interlocked.Decrement(ref _activeSearchCount);
+                    }
+                    finally
+                    {
+                        Interlocked.Decrement(ref _activeSearchCount);
+                    }
                     // The notification and the CanExecute refresh have to run on the UI thread,
                     // since this code continues after awaits that may not resume there.
                     System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
