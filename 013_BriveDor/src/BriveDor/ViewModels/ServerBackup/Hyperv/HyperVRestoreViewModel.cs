@@ -305,6 +305,8 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                     ObjUtil.Write_UITrace($"HyperVRestoreViewModel.ValidateStep1 - unable to check restore path {RestoreDiskPath} : {ex.Message}");
                     return false;
                 }
+
+                return true;
             }
 
             // HypervManager: no path validation needed
@@ -615,6 +617,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                 {
                     _isStep1Visible = value;
                     RaisePropertyChanged(nameof(IsStep1Visible));
+                    UpdateCommandStates();
                 }
             }
         }
@@ -628,6 +631,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                 {
                     __isStep2Visible = value;
                     RaisePropertyChanged(nameof(IsStep2Visible));
+                    UpdateCommandStates();
                 }
             }
         }
