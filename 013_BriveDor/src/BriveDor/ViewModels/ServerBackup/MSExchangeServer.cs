@@ -69,10 +69,10 @@ namespace BriveDor.ViewModels.ServerBackup
                                                                       [MarshalAs(UnmanagedType.LPWStr)] string wszRegisterApps);
 
         [DllImport("ExchangeAPI.dll")]
-        private static extern long GetInstanceNames(string wszServername, string wszAnnotation, [MarshalAs(UnmanagedType.LPWStr)] string wszInstancenames);
+        private static extern long GetInstanceNames([MarshalAs(UnmanagedType.LPWStr)] string wszServername, [MarshalAs(UnmanagedType.LPWStr)] string wszAnnotation, [MarshalAs(UnmanagedType.LPWStr)] string wszInstancenames);
 
         [DllImport("ExchangeAPI.dll")]
-        private static extern long GetDatabaseDisplaynames(string wszServername, string wszAnnotation, string wszInstancenames, [MarshalAs(UnmanagedType.LPWStr)] string wszDatabasename);
+        private static extern long GetDatabaseDisplaynames([MarshalAs(UnmanagedType.LPWStr)] string wszServername, [MarshalAs(UnmanagedType.LPWStr)] string wszAnnotation, [MarshalAs(UnmanagedType.LPWStr)] string wszInstancenames, [MarshalAs(UnmanagedType.LPWStr)] string wszDatabasename);
 #endif
 
         //This function retrieves a string value from the specified key in the specified file.
@@ -900,8 +900,9 @@ namespace BriveDor.ViewModels.ServerBackup
                 pInfo.RedirectStandardOutput = true;
                 System.Diagnostics.Process p = System.Diagnostics.Process.Start(pInfo);
                 StreamReader mystream = p.StandardOutput;
-                // Polls every millisecond until the child exits. Standard output is redirected but
-                // never read, so a child that writes a lot can fill the pipe and stall.
+                // Polls every millisecond until the child exits. Standard output is read to the
+                // end first, so the child cannot stall on a full pipe.
+                mystream.ReadToEnd();
                 do
                 {
                     Thread.Sleep(1);
@@ -912,6 +913,7 @@ namespace BriveDor.ViewModels.ServerBackup
             {
                 GarviNix.Utility.Util objutil = new GarviNix.Utility.Util(CurrentUserData.AppPath, CurrentUserData.ExePath);
                 objutil.Write_Trace("MSExchangeServer: ShellExecuteforSQlExchange : " + exp.Message.ToString());
+                throw;
             }
         }
         /// <summary>
@@ -1341,9 +1343,9 @@ namespace BriveDor.ViewModels.ServerBackup
                             System.Threading.Thread.Sleep(10);
                             ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2013_EXE + "\""), sCmdLine);
                         }
-                        // For 2013, execution also reaches this else branch, so the brick helper
-                        // runs after the 2013 helper.
-                        if (version == "2010")
+                        // For 2013, only the 2013 helper runs; the brick helper is not started
+                        // afterwards.
+                        else if (version == "2010")
                         {
                             ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2010_EXE + "\""), "InitiateBkRs");
                             System.Threading.Thread.Sleep(10);
