@@ -303,7 +303,7 @@ namespace BriveDor.ViewModels.ServerBackup
                     {
                         lstSpNodes = objTab.GetSPSites(spNode.Tag);
                     }
-                    if (spNode.Text.Contains("http://"))
+                    if (spNode.Text.Contains("http://") || spNode.Text.Contains("https://"))
                     {
                         if (lstSpNodes == null)
                             lstSpNodes = new List<SPNode>();
