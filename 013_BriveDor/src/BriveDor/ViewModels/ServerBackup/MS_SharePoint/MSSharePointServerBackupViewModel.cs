@@ -609,6 +609,7 @@ namespace BriveDor.ViewModels.ServerBackup.MS_SharePoint
             {
                 TreeNode selectedNode = new TreeNode();
                 string datatobackup = string.Empty;
+                SharepointDatalist.Clear();
 
                 foreach (MSSharePointModel item in MSSharePointBackupData)
                 {
