@@ -1267,8 +1267,11 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
             catch (Exception ex)
             {
                 base.ObjUtil.Write_UITrace("Error in Office365BackupViewModel.ConfigureLocalBackupControls. Reason : " + ex.ToString());
-                sSelLocalTempPathGrid = sSelLocalTempPathGrid[0].ToString();
-                Office365TempPath = sSelLocalTempPathGrid + @":\";
+                if (!string.IsNullOrEmpty(sSelLocalTempPathGrid))
+                {
+                    sSelLocalTempPathGrid = sSelLocalTempPathGrid[0].ToString();
+                    Office365TempPath = sSelLocalTempPathGrid + @":\";
+                }
             }
         }
 
