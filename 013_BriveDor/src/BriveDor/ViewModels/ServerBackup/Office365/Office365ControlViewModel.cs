@@ -159,6 +159,7 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
             {
                 ObjUtil.Write_UITrace("Inside Load Login Screen");
                 Office365Backup = true;
+                Office365Restore = false;
                 GetInstance.Office365LoginVM.RaiseLoginScreenEvent();
                 Office365BackupVM.OnlineLocalCloudDriveSelectionVM.IsOnlineCloudBackup = true;
             }
