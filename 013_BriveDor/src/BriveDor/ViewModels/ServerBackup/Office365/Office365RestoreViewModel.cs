@@ -303,9 +303,9 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
                     // enabled.
                     if (arrRestoreOperationDetails.Length >= 3)
                     {
-                        // Controls are locked first, because a marker file means a restore is
-                        // still counted as running.
-                        EnableDisableControls(true);
+                        // Controls stay unlocked, because no worker runs after a restart to
+                        // unlock them.
+                        EnableDisableControls(false);
                         strOffice365OperationType = arrRestoreOperationDetails[0];
                         // Any mode text other than these two leaves Office365LocalRestore at its
                         // current value.
@@ -916,7 +916,7 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
         }
         /// <summary>
         /// Runs all UI updates through the context captured in the constructor. Controls are
-        /// unlocked only when RestoreSuccess is true; after a failed restore they stay locked.
+        /// unlocked after every restore, whether or not RestoreSuccess is true.
         /// </summary>
         private void bgWorkerOffice365Restore_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -946,6 +946,20 @@ namespace BriveDor.ViewModels.ServerBackup.Office365
                             {
                                 BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString("MSG_POPUP_OFFICE365_RESTORE_COMPLETED"), PopupType.Information, WindowType.UserControlPopup);
                             }
+                        }
+                        catch (Exception ex)
+                        {
+                            ObjUtil.Write_UITrace("Error in Office365RestoreViewModel.bgWorkerOffice365Restore_RunWorkerCompleted (UI Context)" + ex.ToString());
+                        }
+                    }
+                    else
+                    {
+                        try
+                        {
+                            EnableDisableControls(false);
+                            IsProgressLocalTabVisible = false;
+                            IsProgressOnlineTabVisible = false;
+                            ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
                         }
                         catch (Exception ex)
                         {
