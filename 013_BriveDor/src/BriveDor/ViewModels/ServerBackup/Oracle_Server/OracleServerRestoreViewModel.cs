@@ -285,9 +285,8 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
                 OracleRestoreProgressControlInstance.ProgressBarValue = 99;
                 OracleRestoreProgressControlInstance.ProgressPercent = "99%";
                 Util.DeleteFileEx(AppPath + IBCOMMON + "\\oracle_restore.txt");
-                // The completion message and the UI reset run only when there is no Oracle error.
-                // When an error is set, the progress panel and disabled button are left as they
-                // are, unless an exception occurs.
+                // The completion message runs only when there is no Oracle error. When an error
+                // is set, only the UI reset runs.
                 if (string.IsNullOrEmpty(sOracleError))
                 {
                     ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
@@ -296,6 +295,13 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
                     // OracleServerRestoreNowCommandExecute, so Send runs the dialog synchronously
                     // there.
                     uiContext.Send(x => BriveDorMessageBoxForm.Show(string.Format(LocalizationUtility.GetLocalizedMessage("MSG_ORC_RESTORECOMPLETED"), Util.ProductName), PopupType.Information, WindowType.Restore, false), null);
+                    IsOracleServerRestoreProgressVisible = false;
+                    IsRestoreNowButtonEnabled = true;
+                }
+                else
+                {
+                    ViewModelService.Instance.ServerRestoreStartStopStatus(false, "");
+                    IsProgressTabVisible = false;
                     IsOracleServerRestoreProgressVisible = false;
                     IsRestoreNowButtonEnabled = true;
                 }
@@ -375,6 +381,7 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
         private string BrowseIBORACLEBackup(object obj)
         {
             string selectedPath = string.Empty;
+            string previousFolder = this.selectedFolder;
             string FolderName = string.Empty;
 
             try
@@ -390,7 +397,7 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
                     folderBrowserDialog.Owner.IsEnabled = false;
 
                     if (!folderBrowserDialog.ShowDialog().GetValueOrDefault())
-                        return this.selectedFolder;
+                        return previousFolder;
 
                     selectedPath = (folderBrowserDialog.CustomTree.treeView.SelectedItem as IDUserControlLib.ViewModels.FolderSelection.DirectoryNodeViewModel)?.FullPath;
                     this.selectedFolder = selectedPath;
@@ -484,6 +491,7 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
                 OracleRestoreLogList = new List<string>();
                 OracleRestoreStartTime = DateTime.Now.ToLocalTime();
                 OracleRestoreFailed = false;
+                sOracleError = string.Empty;
 
                 // Passing true selects complete recovery in DoWork.
                 bgOracleRestore.RunWorkerAsync(true);
@@ -553,15 +561,13 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
 
 
                 // Tells other views that a restore is in progress. Every completion path in
-                // RunWorkerCompleted resets this with false, except the case where sOracleError is
-                // set and no exception is thrown.
+                // RunWorkerCompleted resets this with false.
                 ViewModelService.Instance.ServerRestoreStartStopStatus(true, string.Format(Util.GetMsg(LocalizationUtility.GetLocalizedMessage("MSG_TAB_RESTORE_PROGRESS"), "Oracle Server")));
                 
                 if (bFlagRst == true)
                 {
-                    // sOracleError is passed by ref and is never reset before a run starts. Text
-                    // left over from an earlier failed restore would mark this run failed, and
-                    // would also skip the completion dialog in RunWorkerCompleted.
+                    // sOracleError is passed by ref; the restore command clears it before a run
+                    // starts.
                     OracleServerLoginWindowViewModel.OracleInstance.Database_Complete_Recovery(appPath + "\\", OracleServerLoginWindowViewModel.OracleServerLoginUserName, OracleServerLoginWindowViewModel.OraclePassword, sDBName, OracleServerBackupSetFolder + "\\", ref sOracleError);
                 }
                 else
@@ -644,15 +650,19 @@ namespace BriveDor.ViewModels.ServerBackup.Oracle_Server
                     OracleRestoreLogList.Add("Reason: " + sOracleError);
                     OracleRestoreFailed = true;
                 }
-                // The timestamp name becomes the result. RunWorkerCompleted treats a null result
-                // as "nothing to record", and that happens when this method throws before reaching
-                // this line.
+                // The timestamp name becomes the result. RunWorkerCompleted treats an empty result
+                // as "nothing to record", and that happens when this method throws before the
+                // timestamp name is created.
                 e.Result = sLogTimeStamp;
             }
             catch (Exception ex)
             {
                 ObjUtil.Write_UITrace("Error in ServerBackupViewModel.bgOracleRestore_DoWork() : " + ex.Message.ToString());
                 OracleRestoreFailed = true;
+                sOracleError = ex.Message;
+                OracleRestoreLogList.Add(string.Format(LocalizationUtility.GetLocalizationString("LOG_ORACLE_RST_FAILED"), sDBName));
+                OracleRestoreLogList.Add("Reason: " + sOracleError);
+                e.Result = sLogTimeStamp;
             }
         }
 
