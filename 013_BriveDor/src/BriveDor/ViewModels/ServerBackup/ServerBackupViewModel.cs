@@ -289,10 +289,10 @@ namespace BriveDor.ViewModels.ServerBackup
                     },
                     false);
 
-                // The list is written under sLogPath, while it was read and deleted under
-                // sAppPath. Both paths must stay in step with ReadMapDriveEntries or the saved
-                // drive will not be found on the next read.
-                GarviNix.Utility.Util.WriteMapDriveEntries(ObjUtil, GlobalOp.sLogPath + IBCOMMON, updated);
+                // The list is written under sAppPath, where it was read and deleted. Both paths
+                // must stay in step with ReadMapDriveEntries or the saved drive will not be found
+                // on the next read.
+                GarviNix.Utility.Util.WriteMapDriveEntries(ObjUtil, GlobalOp.sAppPath + IBCOMMON, updated);
                 return true;
             }
             catch (Exception e)
