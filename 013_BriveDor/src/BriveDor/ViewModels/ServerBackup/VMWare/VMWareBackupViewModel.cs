@@ -1247,7 +1247,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         {
             try
             {
-                bool sMsgText = await Task.Run(() => VMWareSaveBackupSet());
+                bool sMsgText = await VMWareSaveBackupSet();
 
                 if (sMsgText)
                 {
@@ -1969,9 +1969,9 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
             try
             {
                 ObjUtil.Write_VMCredential("", true);
-                if (VMWareViewModel.Instance.VMWareDictLoginDetails.ContainsKey(VMWareViewModel.Instance.VMWareIPAdress.Trim()))
+                if (VMWareDictLoginDetails.ContainsKey(VMWareViewModel.Instance.VMWareIPAdress.Trim()))
                 {
-                    VMWareViewModel.Instance.VMWareDictLoginDetails.Remove(VMWareViewModel.Instance.VMWareIPAdress.Trim());
+                    VMWareDictLoginDetails.Remove(VMWareViewModel.Instance.VMWareIPAdress.Trim());
                 }
                 VMWareViewModel.VMLoginDetails VMLogindetails = new VMWareViewModel.VMLoginDetails();
 
