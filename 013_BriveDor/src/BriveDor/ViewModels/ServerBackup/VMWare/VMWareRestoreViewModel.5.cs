@@ -540,7 +540,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                 int objIndex = 0;
                 foreach (KeyValuePair<string, List<VirtualMachineInfo>> dc in VMwDictDataCenter)
                 {
-                    VMWareVirtualMachinesModel parentNode = new VMWareVirtualMachinesModel(lst_Host[objIndex], string.Empty, string.Empty, "", false);
+                    VMWareVirtualMachinesModel parentNode = new VMWareVirtualMachinesModel(dc.Key, string.Empty, string.Empty, "", false);
 
                     VMwDictVCenter.Clear();
                     foreach (VirtualMachineInfo item in dc.Value)
