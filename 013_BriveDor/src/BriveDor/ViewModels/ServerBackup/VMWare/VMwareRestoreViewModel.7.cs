@@ -305,7 +305,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                             }
                         }
                         // A non-empty errmsg counts as failure even when the call returns true.
-                        // errmsg is passed by ref and is shared across loop iterations.
+                        // errmsg is passed by ref and is reset for each machine.
+                        errmsg = string.Empty;
                         if (!objVMware.Get_Vm_For_Restore(VMWareIPAdress, VMWareUserName, VMWarePassword, VMWarePort, machineBaseName, backupIniFile, newVMname, ref MOREFToReconfigure, MappedDisk, SelectedDataStoreForRestore, ref errmsg, ref totalmapDiskSetting, RestoreSettings, usesavedESXI) || errmsg != string.Empty)
                         {
                             string msg = "Unable to create the Virtual machine: " + newVMname + ". Unable to upload vmdk files. Reason: " + errmsg;
