@@ -414,6 +414,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         else
                         {
                             BriveDorMessageBoxForm.Show(LocalizationUtility.GetLocalizationString(LocalizationKeys.VMWARE_VMDK_NOT_FOUND) + GarviNixConstants.NEW_LINE + Full_conf_path, PopupType.DeviceErrorPopup, WindowType.MessageWindow, false);
+                            _isVMDKSuccessfull = false;
+                            VMWareAnyOneRestoreFail = true;
                         }
 
                         string sourceFilePath = System.IO.Path.Combine(Util.GetAppDataPath(), ApplicationConstants.IBCOMMON, GarviNixConstants.BKUPINI_PREFIX + GarviNixConstants.UNDERSCORE + strOrgVmName + ApplicationConstants.TEXT);
@@ -422,6 +424,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                     catch (Exception ex)
                     {
                         objUtil.Write_Trace(GarviNixConstants.DO_VMW_REST_ERROR + ex.Message.ToString());
+                        _isVMDKSuccessfull = false;
+                        VMWareAnyOneRestoreFail = true;
                     }
 
                     if (_isVMDKSuccessfull)
