@@ -737,7 +737,10 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                     {
                         datacenternode.Children.Add(hostNode);
                         datacenternode.Initialize();
-                        VMWareTreeRestoreData.Add(datacenternode);
+                        if (!VMWareTreeRestoreData.Contains(datacenternode))
+                        {
+                            VMWareTreeRestoreData.Add(datacenternode);
+                        }
                     }
                     else
                     {
