@@ -283,11 +283,12 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
             try
             {
                 // The current endDate is passed so the dialog opens on the previous choice.
+                snapshotclose = false;
                 endDate = OpenSnapShotWindowEvent?.Invoke(endDate);
                 RestoreViewModelService.Instance.SnapshotSelectedDate = endDate;
                 startDate = new DateTime(1980, 1, 1);
-                // snapshotclose is not reset here. A true left from an earlier open also skips
-                // updating the restore view model.
+                // snapshotclose is reset before the dialog opens, so only a true set during this
+                // call skips updating the restore view model.
                 if (!snapshotclose)
                 {
                     VMWareViewModel.Instance.VMwareRestoreVM.ChangeSnapshotDetailsExecute();
