@@ -260,10 +260,10 @@ namespace BriveDor.ViewModels.Settings
             GlobalOperation globalClient = new GlobalOperation();
             try
             {
-                // These reads use sLogPath as the base folder, not sAppPath.
-                ObjUtil.ReadUserProfile(globalClient.sLogPath + IBCOMMON + "\\" + globalClient.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "AUTOSYNC", ref strauto);
-                ObjUtil.ReadUserProfile(globalClient.sLogPath + IBCOMMON + "\\" + globalClient.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "AutoSyncDays", ref strSyncfreqdays);
-                ObjUtil.ReadUserProfile(globalClient.sLogPath + IBCOMMON + "\\" + globalClient.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "AutoSyncPercent", ref strSyncfreqper);
+                // These reads use sAppPath as the base folder, the same folder the values are saved under.
+                ObjUtil.ReadUserProfile(globalClient.sAppPath + IBCOMMON + "\\" + globalClient.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "AUTOSYNC", ref strauto);
+                ObjUtil.ReadUserProfile(globalClient.sAppPath + IBCOMMON + "\\" + globalClient.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "AutoSyncDays", ref strSyncfreqdays);
+                ObjUtil.ReadUserProfile(globalClient.sAppPath + IBCOMMON + "\\" + globalClient.sUsername + "\\", IBWINSERVERINI, ELMERAIDRIVE, "AutoSyncPercent", ref strSyncfreqper);
 
                 IDictionary<string, string> dictRMItems = new Dictionary<string, string>
                 {
@@ -668,9 +668,10 @@ namespace BriveDor.ViewModels.Settings
                 ExcludeItems.Clear();
                 ExcludeItems = new ObservableCollection<SettingsModel>(finalExcludeItems.Select(x => new SettingsModel(x.FileName, false, false,
                     x.IsNonEditableExcludeItem)).ToList());
-                // InitialExcludeItems is given the same collection instance, not a copy, so the
+                // InitialExcludeItems is given a separate copy of the reset list, so the
                 // reset list starts out as unchanged.
-                InitialExcludeItems = ExcludeItems;
+                InitialExcludeItems = new ObservableCollection<SettingsModel>(ExcludeItems.Select(x => new SettingsModel(x.FileName, false, false,
+                    x.IsNonEditableExcludeItem)).ToList());
                 this.SaveExcludes();
                 if (ExcludeItems.Count() > 0)
                 {
