@@ -564,15 +564,15 @@ namespace BriveDor.ViewModels.Settings
                 {
                     if (InitialSettings.ContainsKey("DEDUPCHECKED"))
                     {
-                        if (GetInitialSettings("DEDUPCHECKED") == "1")
+                        if (GetInitialSettings("DEDUPCHECKED") == true.ToString())
                         {
                             IsDedupEnable = true;
-                            AddToBriveDorInitialSettings("DEDUPCHECKED", "0");
+                            AddToBriveDorInitialSettings("DEDUPCHECKED", IsDedupEnable.ToString().Trim());
                         }
                         else
                         {
                             IsDedupEnable = false;
-                            AddToBriveDorInitialSettings("DEDUPCHECKED", "1");
+                            AddToBriveDorInitialSettings("DEDUPCHECKED", IsDedupEnable.ToString().Trim());
                         }
 
                     }
