@@ -651,9 +651,17 @@ namespace BriveDor.ViewModels.Settings
                 ObjUtil.WriteUserProfile(GlobalOp.sAppPath + ClientConstants.IBCOMMON + "\\", ClientConstants.IBWINIDRIVEINI,
                     ClientConstants.ELMERAIDRIVE, "MULTIENGINE", (UploadMultiChunks == true) ? "1" : "0");
 
-                // single profile
+                // single profile: the stored value lists profile names separated by "<<"
+                string strSingleProfiles = string.Empty;
+                ObjUtil.ReadUserProfile(GlobalOp.sAppPath + ClientConstants.IBCOMMON + "\\", ClientConstants.IBWINIDRIVEINI,
+                    ClientConstants.ELMERAIDRIVE, "SingleProfile", ref strSingleProfiles);
+                string strCurProfile = Util.StripSpecialChars((Util.GetCurrentProfilename()));
+                var lstSingleProfiles = (strSingleProfiles ?? string.Empty).Split(new string[] { "<<" }, StringSplitOptions.RemoveEmptyEntries)
+                    .Where(k => k.ToLowerInvariant() != strCurProfile.ToLowerInvariant()).ToList();
+                if (IsSingleProfile)
+                    lstSingleProfiles.Add(strCurProfile);
                 ObjUtil.WriteUserProfile(GlobalOp.sAppPath + ClientConstants.IBCOMMON + "\\", ClientConstants.IBWINIDRIVEINI,
-                    ClientConstants.ELMERAIDRIVE, "SingleProfile", (IsSingleProfile == true) ? "1" : "0");
+                    ClientConstants.ELMERAIDRIVE, "SingleProfile", string.Join("<<", lstSingleProfiles));
 
                 // Schedule failure alert
                 ObjUtil.WriteUserProfile(GlobalOp.sAppPath + ClientConstants.IBCOMMON + "\\" + strUserName + "\\", ClientConstants.IBWINSERVERINI,
