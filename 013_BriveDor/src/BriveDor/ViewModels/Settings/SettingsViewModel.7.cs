@@ -1161,14 +1161,14 @@ namespace BriveDor.ViewModels.Settings
             // Blocks the worker thread until the UI-side record list has caught up with the count
             // ContinueCleanup returned, polling every 500 ms. Items appear to be added through
             // progress reports marshalled to the UI thread, so the worker must not finish before
-            // they are all shown. If fewer records than that count ever arrive, this loop never
-            // exits and the pop-up stays disabled.
-            while (value != LstViewArchiveCleanupRecords.Count)
+            // they are all shown. The loop also ends once cancellation is requested, since
+            // reports after that point are dropped.
+            while (value != LstViewArchiveCleanupRecords.Count && !((BackgroundWorker)sender).CancellationPending)
             {
                 Thread.Sleep(500);
             }
-            // Restores the pop-up on the UI thread once every record has been listed. This runs on
-            // normal completion only; cancellation leaves DoWork in the waiting loop above.
+            // Restores the pop-up on the UI thread once every record has been listed or the
+            // cleanup has been cancelled.
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Background,
              new Action(() =>
              {
