@@ -218,14 +218,13 @@ namespace BriveDor.ViewModels.Settings
                                     newMapItem.username = "System";
                                 }
                             }
-                            else
+                            else if (mpUNCInfo != null)
                             {
-                                // This branch reads mpUNCInfo without a null check. It is reached
-                                // when the stored entry had credentials but ReadMapInformation
-                                // returned null.
+                                // This branch takes the user name from ReadMapInformation when it
+                                // returned details; otherwise the stored user name is kept.
                                 newMapItem.username = mpUNCInfo.UserName;
                             }
-                            newMapItem.Password = string.IsNullOrEmpty(newMapItem.Password) ? "System" : mpUNCInfo.Password;
+                            newMapItem.Password = string.IsNullOrEmpty(newMapItem.Password) ? "System" : (mpUNCInfo != null ? mpUNCInfo.Password : newMapItem.Password);
                         }
                         if (!arrMapDetails.Contains(newMapItem))
                         {
