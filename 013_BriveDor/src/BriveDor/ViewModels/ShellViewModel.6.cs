@@ -254,10 +254,20 @@ param;
                                     }
                                     else if (Client.Utility.UserDetails.IDRIVEAPPLICATION == 1)
                                     {
-                                        // Unlike the upgrade path, there is no profile fallback
-                                        // here. If no language has been chosen in this session,
-                                        // the Split call throws and the exception is only logged.
-                                        Util.OpenHelpUrl(string.Format(ZResourceDictionary.Resources.GetResource("SuccessLink"), sJSONResponceString, GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries)[0]));
+                                        // As in the upgrade path, if no language has been chosen in
+                                        // this session, the language is read from the saved profile
+                                        // and falls back to "en-US" when unset.
+                                        string userChosenLanguage = GarviNix.Localization.LocalizationResourceManager.Instance.UserChosenLanguage;
+                                        if (userChosenLanguage == null)
+                                        {
+                                            userChosenLanguage = string.Empty;
+                                            objUtil.ReadUserProfile(Util.GetLocalPath() + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "CurrentLanguage", ref userChosenLanguage);
+                                            if (string.IsNullOrEmpty(userChosenLanguage))
+                                            {
+                                                userChosenLanguage = "en-US";
+                                            }
+                                        }
+                                        Util.OpenHelpUrl(string.Format(ZResourceDictionary.Resources.GetResource("SuccessLink"), sJSONResponceString, userChosenLanguage.Split(new[] { '-' }, StringSplitOptions.RemoveEmptyEntries)[0]));
                                     }
                                 }
                             }
