@@ -126,6 +126,7 @@ namespace BriveDor.ViewModels.UserControls.DriveSizeInfo
                     ulong FreeBytesAvailable = 0;
                     ulong TotalNumberOfBytes = 0;
                     ulong TotalNumberOfFreeBytes = 0;
+                    IsReady = false;
                     var IsLocationAccessibleResponse = await new GarviNix.Utility.Util().IsLocationAccessible(destination);
                     if (IsLocationAccessibleResponse)
                     {
