@@ -163,7 +163,10 @@ namespace BriveDor.ViewModels.Utility
 
             // Takes the first item in filtered view order. With no match, nothing is selected and
             // the drop-down stays open.
-            var firstMatched = view.Cast<object>().FirstOrDefault();
+            string query = tb.Text?.Trim() ?? string.Empty;
+            var firstMatched = view.Cast<object>().FirstOrDefault(item =>
+                string.IsNullOrWhiteSpace(query) ||
+                GetItemText(item).IndexOf(query, StringComparison.OrdinalIgnoreCase) >= 0);
             if (firstMatched == null)
                 return;
 
