@@ -122,10 +122,10 @@ namespace BriveDor.ViewModels.Utility
 
         public void RemoveRange(List<T> collection)
         {
-            // Except removes every occurrence of each listed item and also collapses duplicates
-            // among the rest, so [a, b, b, c] minus [a] gives [b, c]. The event fires for any
+            // Every occurrence of each listed item is removed and the rest keep their duplicates
+            // and order, so [a, b, b, c] minus [a] gives [b, b, c]. The event fires for any
             // non-empty argument, even when nothing was removed.
-            this.items = this.items.Except(collection).ToList();
+            this.items = this.items.Where(x => !collection.Contains(x)).ToList();
 
             if (collection.Count > 0 && this.ItemRangeRemoved != null)
             {
