@@ -388,7 +388,7 @@ namespace BriveDor.ViewModels.Utility
             foreach (var item in NonDedupTrashItems)
             {
                 // Each set also raises that item's IsListViewItemChecked handler.
-                item.SelectedTrashItem = true;
+                item.SelectedTrashItem = IsSelectAllChecked;
             }
         }
 
@@ -437,7 +437,7 @@ namespace BriveDor.ViewModels.Utility
         {
             // CheckedItems is a new list built before the loop, so removing from
             // NonDedupTrashItems does not disturb the enumeration.
-            foreach (var item in CheckedItems)
+            foreach (var item in CheckedItems ?? new List<NonDedupFileInfo>())
             {
                 NonDedupTrashItems.Remove(item);
                 if (CurrentPageItems.Contains(item))
@@ -450,6 +450,10 @@ namespace BriveDor.ViewModels.Utility
             // needs its counters refreshed.
             if (CurrentPageItems.Count < PageSize)
             {
+                if (CurrentPageNumber > TotalPagesNumber)
+                {
+                    CurrentPageNumber = TotalPagesNumber;
+                }
                 ShowPagingCollection();
             }
             else
