@@ -228,7 +228,7 @@ namespace BriveDor.ViewModels.ViewModelServices
                             UserName = newUsername,
                             Password = newPassword
                         }, false);
-                Util.WriteMapDriveEntries(ObjUtil, GlobalOp.sLogPath + IBCOMMON, updatedList);
+                Util.WriteMapDriveEntries(ObjUtil, GlobalOp.sAppPath + IBCOMMON, updatedList);
 
                 return true;
             }
