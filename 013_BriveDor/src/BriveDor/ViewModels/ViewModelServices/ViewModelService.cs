@@ -1581,7 +1581,7 @@ namespace BriveDor.ViewModels.ViewModelServices
                 RestoreViewModelService.Instance.RestoreVM.IsProgressGridVisible = !value;
                 if (value)
                 {
-                    UpdateRestoreProgress.Invoke(-1);
+                    UpdateRestoreProgress?.Invoke(-1);
                 }
             }
         }
@@ -2520,7 +2520,7 @@ namespace BriveDor.ViewModels.ViewModelServices
 
         public void RaiseUpdateShellViewModelCloudPropertiesEvent(string str, bool isCloudEnabledON, bool isCloudDriveON)
         {
-            UpdateShellViewModelCloudPropertieEvent.Invoke(str, isCloudEnabledON, isCloudDriveON);
+            UpdateShellViewModelCloudPropertieEvent?.Invoke(str, isCloudEnabledON, isCloudDriveON);
         }
 
         /// <summary>
