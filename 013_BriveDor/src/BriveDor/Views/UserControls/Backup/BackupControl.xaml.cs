@@ -184,9 +184,9 @@ namespace BriveDor.Views.UserControls.Backup
                     }
                 }
 
-                // The event is left unhandled so that it keeps routing to the grid after the
-                // selection has been changed here.
-                e.Handled = false;
+                // A row click is marked handled so that the grid does not replace the toggled
+                // selection. Other clicks keep routing to the grid.
+                e.Handled = dgr != null;
             }
             catch (Exception) { }
         }
