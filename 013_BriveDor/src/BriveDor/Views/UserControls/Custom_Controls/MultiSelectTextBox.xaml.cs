@@ -142,7 +142,7 @@ namespace BriveDor.Views.UserControls.Custom_Controls
         {
             if (e.NewValue != e.OldValue)
             {
-                List<string> emailids = e.NewValue.ToString().Split(new char[] { ';' }).ToList();
+                List<string> emailids = Convert.ToString(e.NewValue).Split(new char[] { ';' }).ToList();
                 MultiSelectTextBox multiTxtBox = d as MultiSelectTextBox;
                 multiTxtBox.SelectedList.Clear();
                 int maxEmails = multiTxtBox.MaxSelectedItems ?? int.MaxValue;
@@ -156,10 +156,8 @@ namespace BriveDor.Views.UserControls.Custom_Controls
                 }
                 if (multiTxtBox.MaxSelectedItems != null)
                 {
-                    // The limit test counts the raw split pieces, not the chips that were added.
-                    // With a limit of 5, the text "a;b;c;d;" splits into 5 pieces and hides the
-                    // input box even though only 4 chips exist.
-                    if (emailids.Count >= multiTxtBox.MaxSelectedItems)
+                    // The limit test counts the chips that were added, not the raw split pieces.
+                    if (multiTxtBox.SelectedList.Count >= multiTxtBox.MaxSelectedItems)
                     {
                         multiTxtBox.m_searchTextBox.Visibility = Visibility.Hidden;
                         multiTxtBox.txtBlockLimit.Visibility = Visibility.Visible;
@@ -172,8 +170,11 @@ namespace BriveDor.Views.UserControls.Custom_Controls
                     {
                         multiTxtBox.txtBlockLimit.Visibility = Visibility.Collapsed;
                         multiTxtBox.m_searchTextBox.Visibility = Visibility.Visible;
-                        multiTxtBox.m_searchTextBox.Focus();
-                        Keyboard.Focus(multiTxtBox.m_searchTextBox);
+                        if (multiTxtBox.HasFocus())
+                        {
+                            multiTxtBox.m_searchTextBox.Focus();
+                            Keyboard.Focus(multiTxtBox.m_searchTextBox);
+                        }
                         multiTxtBox.m_searchTextBox.CaretIndex = multiTxtBox.m_searchTextBox.Text.Length;   // Keep caret position at end of input box
                     }
                 }
@@ -211,12 +212,13 @@ namespace BriveDor.Views.UserControls.Custom_Controls
         #region Private Methods
         CustomPopupPlacement[] PopupRepositioning(Size popupSize, Size targetSize, Point offset)
         {
-            // When the pointer is not over this control at placement time, the popup is closed.
+            // When the pointer is not over this control and the control does not have focus at
+            // placement time, the popup is closed.
             // Placing it 0.01 in and at the full height of root puts it just below the input area,
             // aligned to the left.
             var mousePosition = Mouse.GetPosition(this);
             var mouseHitItem = this.InputHitTest(mousePosition);
-            if(mouseHitItem==null)
+            if(mouseHitItem==null && !HasFocus())
             {
                 m_popup.IsOpen = false;
             }
@@ -527,7 +529,7 @@ namespace BriveDor.Views.UserControls.Custom_Controls
                     // F5 clears the suggestions and marks them as not loaded. The next commit
                     // attempt only opens the popup until AvailableList is assigned again.
                     m_availableListLoaded = false;
-                    AvailableList.Clear();
+                    AvailableList?.Clear();
                     break;
             }
         }
