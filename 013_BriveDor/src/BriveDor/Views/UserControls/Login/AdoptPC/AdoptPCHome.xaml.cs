@@ -39,7 +39,7 @@ namespace BriveDor.Views.UserControls.Login.AdoptPC
                     (this.DataContext as AdoptPCHomeViewModel).AddNewDevice(null);
                     Keyboard.ClearFocus();
                 }
-                else if (Keyboard.IsKeyDown(Key.System) && Keyboard.IsKeyDown(Key.R)) // R is Replace.
+                else if (e.Key == Key.System && e.SystemKey == Key.R) // R is Replace.
                 {
                     (this.DataContext as AdoptPCHomeViewModel).ReplaceExistingDevice(null);
                     Keyboard.ClearFocus();
