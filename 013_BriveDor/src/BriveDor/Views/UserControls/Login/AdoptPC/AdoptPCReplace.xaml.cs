@@ -22,8 +22,8 @@ namespace BriveDor.Views.UserControls.Login.AdoptPC
             try
             {
                 // Key.System is reported while Alt is held, so this tests Alt+S; the check runs on
-                // KeyUp, reading keys still held down.
-                if (Keyboard.IsKeyDown(Key.System) && Keyboard.IsKeyDown(Key.S))
+                // KeyUp, so the released key is read from the event.
+                if (e.Key == Key.System && e.SystemKey == Key.S)
                 {
                     ((AdoptPCReplaceViewModel)DataContext).Skip(null);
                     Keyboard.ClearFocus();
