@@ -34,7 +34,7 @@ namespace BriveDor.Views.UserControls.Login.AdoptPC
                     ((AdoptPCViewModel)DataContext).AddNewDevice(null);
                     Keyboard.ClearFocus();
                 }
-                else if (Keyboard.IsKeyDown(Key.System) && Keyboard.IsKeyDown(Key.O))
+                else if (e.Key == Key.System && e.SystemKey == Key.O)
                 {
                     // The cast assumes every list item is a ComboBoxItemDeviceID; with nothing
                     // selected, null is passed on.
