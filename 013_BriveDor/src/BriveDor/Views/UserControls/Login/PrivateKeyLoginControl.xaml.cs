@@ -10,6 +10,10 @@ namespace BriveDor.Views.UserControls.Login
     /// </summary>
     public partial class PrivateKeyLoginControl : UserControl
     {
+        // Set when Return on the Cancel button ran its command on key-down, so the matching
+        // key-up is not also treated as OK.
+        private bool returnUsedByCancel;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="PrivateKeyLoginControl"/> class.
         /// </summary>
@@ -95,6 +99,13 @@ namespace BriveDor.Views.UserControls.Login
         {
             ShellViewModel shellVM = this.DataContext as ShellViewModel;
 
+            if (e.Key == Key.Return && this.returnUsedByCancel)
+            {
+                this.returnUsedByCancel = false;
+                e.Handled = true;
+                return;
+            }
+
             // Key.System is set while Alt is held, so Alt+O acts like Return and Alt+C acts like
             // Escape.
             if (Keyboard.IsKeyDown(Key.System) && Keyboard.IsKeyDown(Key.O) ||
@@ -134,6 +145,9 @@ namespace BriveDor.Views.UserControls.Login
         /// <param name="e">The <see cref="KeyEventArgs"/> instance containing the event data.</param>
         private void UserControl_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            // A new Return clears the flag, in case the key-up after Cancel went to another screen.
+            if (e.Key == Key.Return) this.returnUsedByCancel = false;
+
             // Return on the focused Cancel button runs its command here and is handled, so KeyUp
             // does not also treat it as OK.
             if (e.Key == Key.Return && this.CancelButton.IsFocused &&
@@ -141,6 +155,7 @@ namespace BriveDor.Views.UserControls.Login
                 this.CancelButton.Command.CanExecute(null))
             {
                 this.CancelButton.Command.Execute(null);
+                this.returnUsedByCancel = true;
                 e.Handled = true;
                 return;
             }
