@@ -266,7 +266,7 @@ namespace BriveDor.Views.UserControls.Login
                     // The handler is detached while the chosen name is written, so the write
                     // cannot start auto-complete or reopen the list.
                     this.SSOUnameTxtBox.TextChanged -= UserName_Changed;
-                    this.SSOUnameTxtBox.Text = this.lbSuggestion.SelectedItem.ToString();
+                    this.SSOUnameTxtBox.Text = this.lbSuggestion.SelectedItem != null ? this.lbSuggestion.SelectedItem.ToString() : this.SSOUnameTxtBox.Text;
                     this._currentInput = this.SSOUnameTxtBox.Text;
                     this.SSOUnameTxtBox.CaretIndex = this.SSOUnameTxtBox.Text.Length;
                     this.SSOUnameTxtBox.TextChanged += UserName_Changed;
