@@ -208,13 +208,13 @@ namespace Client.ClientEVSOperations
                         sizecommand.FolderPath = this.m_sPath;
                         sizecommand.Execute();
                     });
-                    // Polls every 100 ms instead of awaiting the task, so an exception thrown
-                    // inside Execute is never observed here and the totals read below keep
-                    // whatever values the command holds.
+                    // Polls every 100 ms, then awaits the finished task so an exception thrown
+                    // inside Execute reaches the outer catch before the totals are read below.
                     while (!sizetask.IsCompleted)
                     {
                         await Task.Delay(100);
                     }
+                    await sizetask;
                     this.FolderSize = GarviNix.Utility.Util.FormatSize(sizecommand.TotalFolderSize);
                     this.fCount = Convert.ToString(sizecommand.TotalFilesCount);
                     objUtil.Write_Trace("Local folder size calculated : " + this.FolderSize);
