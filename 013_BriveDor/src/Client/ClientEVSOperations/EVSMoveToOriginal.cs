@@ -292,6 +292,8 @@ namespace Client.ClientEVSOperations
                     }
                     while (openAttempts < 2);
                 }
+                if (!UtilDedup.Instance.IsDedupServer && !IsOptimizedDB)
+                    ShowProcessing(false);
                 Client.Forms.Main_UI.m_OperComplete.IsMTOComplete = true;
                 // This line dereferences listview_Search, which is null for the tree constructor.
                 // The resulting exception goes to the catch block, which also resets the flag.
