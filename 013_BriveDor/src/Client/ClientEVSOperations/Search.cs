@@ -367,6 +367,8 @@ namespace Client.ClientEVSOperations
                     else
                     {
                         string Chk = "";
+                        ShowProcessing(false, "");
+                        listview_Search.Cursor = Cursors.Arrow;
                         LoginControl Login = new LoginControl(m_UIForm);
                         if (sVerificationCheck != "")
                         {
@@ -395,6 +397,8 @@ namespace Client.ClientEVSOperations
                 else
                 {
                     string Chk = "";
+                    ShowProcessing(false, "");
+                    listview_Search.Cursor = Cursors.Arrow;
                     LoginControl Login = new LoginControl(m_UIForm);
                     if (sVerificationCheck != "")
                     {
