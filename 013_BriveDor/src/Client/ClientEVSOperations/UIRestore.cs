@@ -103,8 +103,8 @@ namespace Client.ClientEVSOperations
                 objGlobalOperation.sPortablePath = m_UIForm.GetPortablePath() + (objGlobalOperation.sUsername + "\\");
                 objGlobalOperation.nPortable = UserDetails.IDRIVEAPPLICATION;
             }
-            // Any failure while choosing the destination is swallowed, and the restore goes on
-            // with whatever sDestPath was set before the failure.
+            // Any failure while choosing the destination is logged, the UI is told the restore
+            // ended, and no restore job is started.
             try
             {
                 if (!objGlobalOperation.bIsLocalBackup)
@@ -159,12 +159,14 @@ namespace Client.ClientEVSOperations
                     objGlobalOperation.sDestPath = m_UIForm.txtbox_RestoreDestination.Text;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Write_Trace("cont_Restore" + ex.Message);
+                RestoreEnd(m_UIForm);
+                return;
             }
 
-            // The retry count is set after the destination block so that a swallowed exception
-            // there cannot skip it.
+            // The retry count is set after the destination block.
             objGlobalOperation.nTotRetryCount = 26;
             objGlobalOperation.frmHandle = m_Handle;
             objGlobalOperation.pWinProcess = Process.GetCurrentProcess();
