@@ -244,7 +244,7 @@ namespace Client.Forms
                                 cmbUserNames.Text = cmbUserNames.Items[0].ToString();
                             if (cmbUserNames.Items.Count == 1)
                             {
-                                strPvtUserName = sTmpLoginResult.ToLowerInvariant().Replace(":active", "");
+                                strPvtUserName = cmbUserNames.Items[0].ToString();
                                 cmbUserNames.Text = "";
                                 cmbUserNames.Items.Clear();
                             }
