@@ -294,11 +294,10 @@ namespace Client.Forms
                 }
                 sStatusMsg = m_ContLogin_Error;
 
-                // This block runs only when the server call failed and left no message. Cancelled,
+                // This block runs only when the server call failed. Cancelled,
                 // expired, maintenance and blocked states are read from the server profile file.
-                // Note that sStatusMsg is empty in this branch, so the failure counter is never
-                // incremented here.
-                if (!m_bContLogin_retVal && String.IsNullOrEmpty(sStatusMsg))
+                // A failure that carries a server message increments the failure counter here.
+                if (!m_bContLogin_retVal)
                 {
                     objUtil.ReadUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\" + sUserName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ACCSTATUS", ref sStatus);
                     objUtil.ReadUserProfile(GlobalOp.sLogPath + IBCOMMON + "\\" + sUserName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ACCBLOCKED", ref sBlocked);
