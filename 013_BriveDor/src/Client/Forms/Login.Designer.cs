@@ -60,7 +60,7 @@ namespace Client.Forms
         {
             try
             {
-                if (Environment.OSVersion.Version.Major >= 6 && Environment.OSVersion.Version.Minor != 0) //win 7
+                if (Environment.OSVersion.Version.Major > 6 || (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor != 0)) //win 7
                 {
                     return true;
                 }
