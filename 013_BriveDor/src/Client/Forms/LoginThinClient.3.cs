@@ -105,10 +105,9 @@ namespace Client.Forms
                 string strLoginUserName = (bAutoLogin) ? prevuser : ((IsItSSO == "1") ? sso_UserName.Text.Trim() : textBox_Username.Text.Trim());
                 secretPwd = textBox_Password.Text.Trim();
 
-                // This check uses the source stored from the previous attempt, because
-                // currentLoginSource is only updated below. For a Google login no username or
-                // password is sent.
-                if (this.currentLoginSource == LoginSource.FROM_GOOGLE_LOGIN)
+                // This check uses the source of the current attempt. For a Google login no
+                // username or password is sent.
+                if (source == LoginSource.FROM_GOOGLE_LOGIN)
                 {
                     strLoginUserName = string.Empty;
                     secretPwd = string.Empty;
@@ -182,12 +181,11 @@ namespace Client.Forms
                             }
 
                             // With exactly one active account the combo is emptied again, so it is
-                            // never shown for a single choice. The whole status text, lower-cased
-                            // and with ":active" removed, becomes the username to keep. When other
-                            // entries were dropped, that text can still hold them.
+                            // never shown for a single choice. That one active account name becomes
+                            // the username to keep.
                             if (this.cmbUserNames.Items.Count == 1)
                             {
-                                this.strPvtUserName = strStatusMessage.ToLowerInvariant().Replace(":active", "");
+                                this.strPvtUserName = this.cmbUserNames.Items[0].ToString();
                                 this.cmbUserNames.Text = "";
                                 this.cmbUserNames.Items.Clear();
                             }
@@ -538,9 +536,11 @@ namespace Client.Forms
 
                
 
-                // Everything from here on also runs after the key setup branches, which only show
-                // a panel and do not return. It only signals that login completed if the profile
-                // says the user is logged in.
+                // The key setup branches only show a panel, so the method stops here for them while
+                // the key panel awaits input. The rest only signals that login completed if the
+                // profile says the user is logged in.
+                if (errorCode == (int)KeyStatus.NEW_ACCOUNT || errorCode == (int)KeyStatus.EXISTING_NOTEVS || errorCode == (int)KeyStatus.EXISTINGDEFAULT_ACCOUNT)
+                    return;
                 string m_szIsLogin = string.Empty;
 
                 objUtil.ReadUserProfile(objGblOp.sAppPath + this.IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "Loggedin", ref m_szIsLogin);
