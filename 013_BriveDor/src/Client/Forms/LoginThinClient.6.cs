@@ -556,7 +556,7 @@ namespace Client.Forms
                     // On a key-verification failure the key screen is shown instead of the speed.
                     // StatusKey "1", empty or missing passes true; "0" passes false; any other
                     // value shows no key screen. Unticking Remember Me writes "0" to this key.
-                    if (strSpeed.ToLowerInvariant().LastIndexOf("encryption key verification has failed".ToLowerInvariant()) > 0)
+                    if (strSpeed.ToLowerInvariant().LastIndexOf("encryption key verification has failed".ToLowerInvariant()) >= 0)
                     {
                         System.Windows.Forms.Application.DoEvents();
                         objLogin = frmMain.frmLogin;
