@@ -179,9 +179,9 @@ namespace Client.Forms
 						//Added to update the position of restore elapsed/restore left 
 						pic_ShowRestPrgs1.Location = new Point(pnl_MainUI_ProgRest.Right - pic_ShowRestPrgs1.Width - 2, lbl_RestPercDispaly.Top - 1);
 					}
-					// Convert.ToInt16 throws on a fractional text such as "42.7", so for such
-					// values the cap is never reached and the catch ends the update.
-					if (outAttrib.fTotpercentage != "" && Convert.ToInt16(outAttrib.fTotpercentage) > 100)
+					// The percentage is compared as a double, so a fractional text such as "42.7"
+					// is handled the same way as a whole number.
+					if (outAttrib.fTotpercentage != "" && Convert.ToDouble(outAttrib.fTotpercentage) > 100)
 					{
 						lblProgPercRest.Text = lbl_RestPercDispaly.Text = "100 %";
 					}
