@@ -352,14 +352,14 @@ namespace Client.Forms
                         {
                             if (!IstrustedDevice())
                             {
+                                bRestoreVersionClicked = false;
                                 bRestoreIsRunning = false;
                                 bRestoreShowProgreesPanel = false;
                                 return;
                             }
                         }
                         // The flag is reset as soon as it is consumed, so the next click takes the
-                        // normal path. The trust check above can return before this line, which
-                        // leaves the flag set.
+                        // normal path. The trust check above also clears it before returning.
                         bRestoreVersionClicked = false;
                         var foldername = (_treeView_Remote.SelectedNode.Tag as Client.TreeViews.BaseItem).ItemPath;
                         // The folder path is written with a leading and a trailing backslash and
@@ -460,7 +460,7 @@ namespace Client.Forms
                     //For System State Version Restore
                     objUIRestore.IsSystemVersionRestore = isSystemVersionRestore;
                     // On a dedup server the restore is started only when a device is selected.
-                    // Without one, nothing is started, yet the running flags set above stay true.
+                    // Without one, nothing is started and the running flags set above are cleared.
                     if (GarviNix.Utility.UtilDedup.Instance.IsDedupServer)
                     {
                         if (cibDeviceId != null)
@@ -475,6 +475,11 @@ namespace Client.Forms
                             {
                                 objUIRestore.cont_Restore(otherRestore, sWriteRestoreSet, version, isSearchRestoreLocal, this.isTrashRestoreClicked, this.IsSnapshotSearch, cibDeviceId.DeviceID, null, issearchrestore);
                             }
+                        }
+                        else
+                        {
+                            bRestoreShowProgreesPanel = false;
+                            RestoreEnd();
                         }
                     }
                     else
