@@ -716,9 +716,9 @@ namespace Client.Forms
                         // The search path is built again from the selected item's own path and
                         // overrides the shorter display path set above; a root node searches from
                         // "/".
-                        BaseItem objBase = (BaseItem)_treeView_Remote.SelectedNode.Tag;
+                        BaseItem objBase = _treeView_Remote.SelectedNode != null ? (BaseItem)_treeView_Remote.SelectedNode.Tag : null;
 
-                        if (objBase.ItemPath != "My Account" && objBase.ItemPath != "My Device")
+                        if (objBase != null && objBase.ItemPath != "My Account" && objBase.ItemPath != "My Device")
                         {
                             sSearchPath = "/" + objBase.ItemPath.Replace('\\', '/') + "/";
                             m_SreachPath = sSearchPath;
