@@ -142,9 +142,8 @@ namespace Client.Forms
 
         private void mnuSearchFolderInfo_Click(object sender, EventArgs e)
         {
-            // SelectedItems[0] throws when nothing is selected; that happens outside the try
-            // block, so the exception is not caught here.
-            ListViewItem srcItem = listView_Search.m_ListViewControl.SelectedItems[0];
+            // With nothing selected, srcItem is null and no size is calculated.
+            ListViewItem srcItem = listView_Search.m_ListViewControl.SelectedItems.Count > 0 ? listView_Search.m_ListViewControl.SelectedItems[0] : null;
             GlobalOperation objGblOper = new GlobalOperation();
 
             try
@@ -175,7 +174,7 @@ namespace Client.Forms
 
         private void mnu_GetFolderSize_Click(object sender, EventArgs e)
         {
-            BaseItem bItem = (BaseItem)_treeView_Remote.SelectedNode.Tag;
+            BaseItem bItem = _treeView_Remote.SelectedNode != null ? (BaseItem)_treeView_Remote.SelectedNode.Tag : null;
             GlobalOperation objGblOper = new GlobalOperation();
             try
             {
@@ -784,17 +783,19 @@ namespace Client.Forms
 
                 bRefreshCompleted = false;
 
-                // This return happens after bRefreshCompleted was cleared and skips the reset at
-                // the end, so later refreshes on this tree will return early until something else
-                // sets the flag back to true.
+                // This return happens after bRefreshCompleted was cleared, so the flag is set back
+                // to true before returning.
                 if (Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser && bRestoreIsRunning && treeView == _treeView_Remote)
                 {
-                    MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_RSTUNDERWAY"), "", MessageBoxFormButtons.OK); return;
+                    MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_RSTUNDERWAY"), "", MessageBoxFormButtons.OK); bRefreshCompleted = true; return;
                 }
 
-                // Same as above: returning here leaves bRefreshCompleted false.
+                // Same as above: the flag is set back before returning here.
                 if (!m_OperComplete.IsAuthlistComplete)
+                {
+                    bRefreshCompleted = true;
                     return;
+                }
 
                 TreeViewAdv TV = treeView;
 
@@ -851,7 +852,7 @@ namespace Client.Forms
 
         /// <summary>
         /// Like RefreshTree, but it always reselects the first root child before rereading, so the
-        /// tree falls back to its top. The same early returns leave bRefreshCompleted false.
+        /// tree falls back to its top. The same early returns set bRefreshCompleted back to true.
         /// </summary>
         public void CollapseTree_ReadChilds(TreeViewAdv treeView)
         {
@@ -875,12 +876,13 @@ namespace Client.Forms
 
                 if (Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser && bRestoreIsRunning && treeView == _treeView_Remote)
                 {
-                    MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_RSTUNDERWAY"), "", MessageBoxFormButtons.OK); return;
+                    MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_RSTUNDERWAY"), "", MessageBoxFormButtons.OK); bRefreshCompleted = true; return;
                 }
 
                 if (!m_OperComplete.IsAuthlistComplete)
                 {
                     Write_Trace("[CollapseTree_ReadChilds]Returning and IsAuthlistComplete is :" + m_OperComplete.IsAuthlistComplete);
+                    bRefreshCompleted = true;
                     return;
                 }
 
