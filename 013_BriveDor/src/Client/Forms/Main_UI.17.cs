@@ -80,6 +80,7 @@ namespace Client.Forms
                             {
                                 System.Diagnostics.Process.Start(string.Format(ResourceDictionary.Resources.GetResource("HomeLink"), strCurLanguageCode));
 
+                                System.Threading.Monitor.Exit(lockUpgradeObj);
                                 return;
                             }
                         }
@@ -161,8 +162,8 @@ namespace Client.Forms
 
                 // The one second pause keeps the lock held briefly, so repeated clicks right after
                 // the browser opens are ignored. Every exception is caught above, so this release
-                // is always reached; an early return inside the try skips it and leaves the lock
-                // held.
+                // is always reached; an early return inside the try releases the lock itself
+                // first.
                 System.Threading.Thread.Sleep(1000);
                 System.Threading.Monitor.Exit(lockUpgradeObj);
             }
@@ -206,6 +207,7 @@ namespace Client.Forms
                             {
                                 System.Diagnostics.Process.Start(string.Format(ResourceDictionary.Resources.GetResource("HomeLink"), strCurLanguageCode));
 
+                                System.Threading.Monitor.Exit(lockworkspaceObj);
                                 return;
                             }
                         }
@@ -274,7 +276,7 @@ namespace Client.Forms
                 }
 
                 // The lock is held for one more second so that quick repeat calls are dropped. An
-                // early return before this line skips the release.
+                // early return before this line releases the lock itself first.
                 System.Threading.Thread.Sleep(1000);
                 System.Threading.Monitor.Exit(lockworkspaceObj);
             }
