@@ -172,9 +172,12 @@ namespace Client.Forms
                                             MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_ENCON_SHARE"), "", MessageBoxFormButtons.OK);
                                             return;
                                         }
-                                        // Selected items are always sent as filePaths, with no
-                                        // folder test as in the checked branch.
-                                        strFilePath += "&filePaths=" + HttpUtility.UrlEncode(strFolderpath1);
+                                        // A trailing slash marks a folder, as in the checked
+                                        // branch. Anything else is sent as a file.
+                                        if (strFolderpath1.EndsWith("/"))
+                                            strFolderpath2 += ("&folderPaths=" + HttpUtility.UrlEncode(strFolderpath1));
+                                        else
+                                            strFilePath += "&filePaths=" + HttpUtility.UrlEncode(strFolderpath1);
                                         lncounter++;
                                         if (lncounter % 10 == 0)
                                         {
@@ -190,7 +193,7 @@ namespace Client.Forms
                             // Depends on a node being selected in the remote tree. If none is, the
                             // exception is caught below, which hides the indicator.
                             string filepathshare = TreeView_Remote.m_treeViewAdv.SelectedNode.ToString();
-                            if (UserDetails.GetUserDetailsObj().bIsRsyncUser && filepathshare.TrimStart(new char[] { '/' }).IndexOf("Encrypted_Data/") == 0)
+                            if (UserDetails.GetUserDetailsObj().bIsRsyncUser && filepathshare.Replace("\\", "/").TrimStart(new char[] { '/' }).IndexOf("Encrypted_Data/") == 0)
                             {
                                 ShowProcessing(false, LocalizationUtility.GetLocalizedMessage("MSG_SHARING"));
                                 MessageBoxForm.Show(LocalizationUtility.GetLocalizedMessage("MSG_ENCON_SHARE"), "", MessageBoxFormButtons.OK);
