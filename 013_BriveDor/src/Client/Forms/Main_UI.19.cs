@@ -473,6 +473,9 @@ namespace Client.Forms
             FormMove();
         }
 
+        private int iRstDestTxtShrink = 0;
+        private int iRstDestTxtShrunkWidth = 0;
+
         private void AvoidSearchPanelOverlap()
         {
 
@@ -490,14 +493,24 @@ namespace Client.Forms
         {
             try
             {
+                // The earlier shrink is undone only while the box keeps the width it left; a resize
+                // that set the width afresh since then has already undone it.
+                if (iRstDestTxtShrink > 0 && txtbox_RestoreDestination.Width == iRstDestTxtShrunkWidth)
+                {
+                    txtbox_RestoreDestination.Width += iRstDestTxtShrink;
+                    btnRestoreLocal.Location = new Point(txtbox_RestoreDestination.Right + 5, btnRestoreLocal.Top);
+                }
+                iRstDestTxtShrink = 0;
                 if (pnl_SearchPage.Visible)
                 {
                     if (pnl_RestoreDestSelect.Right > pnl_SearchPage.Left)
                     {
                         // The text box shrinks by the overlap. With the panel's right at 620 and
-                        // the search panel's left at 600, it loses 20 px. Repeated calls keep
-                        // shrinking it, and nothing here widens it again.
-                        txtbox_RestoreDestination.Width -= (pnl_RestoreDestSelect.Right - (pnl_SearchPage.Left));
+                        // the search panel's left at 600, it loses 20 px. The earlier shrink is
+                        // undone above before each call applies the current one.
+                        iRstDestTxtShrink = (pnl_RestoreDestSelect.Right - (pnl_SearchPage.Left));
+                        txtbox_RestoreDestination.Width -= iRstDestTxtShrink;
+                        iRstDestTxtShrunkWidth = txtbox_RestoreDestination.Width;
                         // This keeps the local-restore button 5 px right of the shortened text
                         // box.
                         btnRestoreLocal.Location = new Point(txtbox_RestoreDestination.Right + 5, btnRestoreLocal.Top);
@@ -971,9 +984,9 @@ namespace Client.Forms
                 // CheckForSaveChanges may set e.Cancel, but the checks below still run after it
                 // returns.
                 CheckForSaveChanges(e);
-                // During Selecting, SelectedTab is still the tab being left, so this mobile-only
-                // check runs when leaving the schedule tab, unless bIsLocalSchBackup is set.
-                if (tab_MainTabCntrl.SelectedTab.Name.Trim().ToLowerInvariant() == "schtabpage" && !bIsLocalSchBackup)
+                // e.TabPage is the tab being entered, so this mobile-only check runs when
+                // entering the schedule tab, unless bIsLocalSchBackup is set.
+                if (e.TabPage.Name.Trim().ToLowerInvariant() == "schtabpage" && !bIsLocalSchBackup)
                 {
                     //show a message for mobile only account users on the scheduled backup tab
                     GlobalOperation objGlobal = new GlobalOperation();
