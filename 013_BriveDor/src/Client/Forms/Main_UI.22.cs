@@ -714,6 +714,7 @@ public partial class Main_UI : System.Windows.Forms.Form
         try
         {
             bindVersionDetailToComboTimeMachineRst();
+            mnuTimeMachineRstVersionsCombo.SelectedIndexChanged -= new EventHandler(MnuTimeMachineRstVersionsCombo_SelectedIndexChanged);
             mnuTimeMachineRstVersionsCombo.SelectedIndexChanged += new EventHandler(MnuTimeMachineRstVersionsCombo_SelectedIndexChanged);
         }
         catch
