@@ -114,15 +114,14 @@ namespace Client.Forms
                             // against the row text.
                             string LVText = TVControl.EnumRstSet.FirstOrDefault(s => s.Equals(CompareString(s, lvItem.Text)));
 
-                            // The replace uses the raw selectedItems[0], but the match above used
-                            // the slash-converted form. When the two forms differ, the row text is
-                            // left unchanged.
-                            lvItem.Text = lvItem.Text.Replace(selectedItems[0], selectedItems[1]);
+                            // The replace uses the slash-converted forms, the same as the match
+                            // above.
+                            lvItem.Text = lvItem.Text.Replace(selectedItems[0].Replace("\\", "/"), selectedItems[1].Replace("\\", "/"));
 
                             TVControl.EnumRstSet.Remove(LVText);
                             // If no entry matched, LVText is null and this line throws. The catch
                             // rethrows it to the caller.
-                            TVControl.EnumRstSet.Add(LVText.Replace(selectedItems[0], selectedItems[1]));
+                            TVControl.EnumRstSet.Add(LVText.Replace(selectedItems[0].Replace("\\", "/"), selectedItems[1].Replace("\\", "/")));
                         }
                         // Both fields now point to the same list, so any later change to one shows
                         // in the other.
@@ -167,13 +166,13 @@ namespace Client.Forms
                 else
                     lbl_WaterMarkRstset_Mainfrm.Visible = false;
                 // Rebuilds the restore set from the rows left in the list. The reverse loop below
-                // then appends every row a second time, so each remaining path appears twice in
-                // EnumRstSet.
+                // only appends rows whose text is not already in EnumRstSet.
                 TVControl.EnumRstSet.Clear();
                 TVControl.EnumRstSet = Sch_LV_Restoreset.Items.Cast<ListViewItem>().Select(item => item.Text).ToList();
                 for (int iRstSet_Count = Sch_LV_Restoreset.Items.Count - 1; iRstSet_Count >= 0; iRstSet_Count--)
                 {
-                    TVControl.EnumRstSet.Add(Sch_LV_Restoreset.Items[iRstSet_Count].Text);
+                    if (!TVControl.EnumRstSet.Contains(Sch_LV_Restoreset.Items[iRstSet_Count].Text))
+                        TVControl.EnumRstSet.Add(Sch_LV_Restoreset.Items[iRstSet_Count].Text);
                 }
 
                 // The first child of the root's first node is used as the start point for
