@@ -75,7 +75,7 @@ namespace Client.Forms
                 {
                     TreeView_Remote.m_treeViewAdv.Columns.Remove(tcVersion);
                 }
-                else if (tcVersion == null)
+                else if (!UserDetails.GetUserDetailsObj().bIsRsyncUser && tcVersion == null)
                 {
                     TreeView.Controls.Tree.TreeColumn vers = new TreeView.Controls.Tree.TreeColumn("Version", 60);
                     TreeView_Remote.m_treeViewAdv.Columns.Insert(2, vers);
