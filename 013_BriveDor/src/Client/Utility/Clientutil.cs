@@ -22,8 +22,8 @@ namespace Client.Utility
         private IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
 
         /// <summary>
-        /// Running total that GetFolderSizeitems adds to and never resets, so a second scan on the
-        /// same instance returns the sum of both scans.
+        /// Running total that GetFolderSizeitems adds to and never resets, so a second direct scan on
+        /// the same instance returns the sum of both scans; CalculateSize clears it before its scan.
         /// </summary>
         public long Foldersize = 0;
 
@@ -99,6 +99,7 @@ namespace Client.Utility
             long folderSize = (long)CalcFolderSize(Folderlist);
             if (folderSize == 0)
             {
+                Foldersize = 0;
                 folderSize = GetFolderSizeitems(Folderlist, "*.*", false);
             }
             return folderSize;
@@ -307,7 +308,7 @@ namespace Client.Utility
                     // differs from the current one, and from "Quota" only once a day has passed.
                     if (ReCalculateStatus.Equals("2"))
                     {
-                        objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "ReCalculateCurrentUser", ref ReCalculateUserName);
+                        objUtil.ReadUserProfile(GlobalOp.sAppPath + objUtil.IBCOMMON + "\\", objUtil.IBWINIDRIVEINI, objUtil.ELMERAIDRIVE, "ReCalculateCurrentUser", ref ReCalculateUserName);
                         if (sCallingFrom.Equals("Quota") && TotalDays >= 1)
                         {
                             if (!UserDetails.GetUserDetailsObj().sUsername.Equals(ReCalculateUserName))
