@@ -15,8 +15,8 @@ namespace Client.Utility
         private GlobalOperation GlobalOp;
         /// <summary>
         /// Reads a reply that is already split into name/value pairs. Any missing key or null value
-        /// throws inside the try and is swallowed, so the record may be only partly filled and the
-        /// method still returns true.
+        /// throws inside the try, so the record may be only partly filled and the method returns
+        /// false.
         /// </summary>
         public bool XMLParser(GlobalOperation GlobalOp, Dictionary<string, string> strData, ref AttributeDetails fAttributes, string parentPath = "")
         {
@@ -74,10 +74,9 @@ namespace Client.Utility
             }
             catch (Exception)
             {
-                
+                return false;
             }
-            // Always true, even when a key lookup failed above. Callers cannot tell a failed parse
-            // from a good one by this result.
+            // Reached only when every key lookup above succeeded.
             return true;
         }
 
