@@ -44,6 +44,8 @@ namespace Client.Utility
         /// </summary>
         BaseItem parentNode = null;
 
+        Thread fetchThread = null;
+
         string IBWINSERVERINI = string.Empty;
         string IBWINIDRIVEINI = string.Empty;
         string ELMERAIDRIVE = string.Empty;
@@ -118,6 +120,11 @@ namespace Client.Utility
                 else
                 {
                     BaseItem item = treePath.LastNode as BaseItem;
+                    while (fetchThread != null && fetchThread.IsAlive)
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
                     // A path with a cached entry returns at once, without a request or cursor
                     // change.
                     if (_cache.ContainsKey(item.ItemPath))
@@ -140,6 +147,7 @@ namespace Client.Utility
                         parentNode = item;
 
                         Thread oThread = new Thread(delegate () { GetAuthList(itemPath, callBack); });
+                        fetchThread = oThread;
                         oThread.Start();
 
                         if (ChangeCursorForProcessing != null)
@@ -284,7 +292,7 @@ namespace Client.Utility
                     lstFolderitems.Sort(delegate (BaseItem c1, BaseItem c2) { return c1.Name.CompareTo(c2.Name); });
                     // Add throws if the key already exists; the exception is only logged and the
                     // list is still cleared.
-                    _cache.Add(parentNode.ItemPath, lstFolderitems);
+                    _cache.Add(parentNode.ItemPath, new List<BaseItem>(lstFolderitems));
                     if (NodesInserted != null)
                     {
                         NodesInserted(this, new TreeModelEventArgs(GetPath(parentNode), lstFolderitems.Cast<object>().ToArray()));
@@ -297,8 +305,8 @@ namespace Client.Utility
             }
             finally
             {
-                // The list object itself is stored in the cache above, so clearing it here also
-                // empties the cached entry.
+                // The cache above holds a copy, so clearing the list here leaves the cached entry
+                // intact.
                 lstFolderitems.Clear();
             }
         }
