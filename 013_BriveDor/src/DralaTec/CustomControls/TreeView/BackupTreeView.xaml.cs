@@ -28,12 +28,16 @@ namespace DralaTec.CustomControls.TreeView
 
         private SynchronizationContext uiContext;
 
+        private WindowsFormsHost treeViewHost;
+
         public BackupTreeView()
         {
             this.InitializeComponent();
             this.SelectedTreeViewItems = new ExtendedList<string>();
-            // These are static events, so each instance stays subscribed for the life of the
-            // process. Every control ever created keeps reacting to view-model broadcasts.
+            // These are static events, so the control drops them when unloaded and takes them
+            // again when loaded.
+            this.Loaded += this.BackupTreeView_Loaded;
+            this.Unloaded += this.BackupTreeView_Unloaded;
             BackupViewModel.OnCheckingFolderView += ModifyBackupSetViewModel_OnCheckingFolderView;
             BackupViewModel.OnCheckingEntireComputer += ModifyBackupSetViewModel_OnCheckingEntireComputer;
             BackupViewModel.OnSavingTree += ModifyBackupSetViewModel_OnSavingTree;
@@ -43,6 +47,25 @@ namespace DralaTec.CustomControls.TreeView
             // Captured at construction, which must run on the UI thread. LoadTree later relies on
             // it to marshal tree creation there.
             this.uiContext = SynchronizationContext.Current;
+        }
+
+        private void BackupTreeView_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.BackupTreeView_Unloaded(sender, e);
+            BackupViewModel.OnCheckingFolderView += ModifyBackupSetViewModel_OnCheckingFolderView;
+            BackupViewModel.OnCheckingEntireComputer += ModifyBackupSetViewModel_OnCheckingEntireComputer;
+            BackupViewModel.OnSavingTree += ModifyBackupSetViewModel_OnSavingTree;
+            BackupViewModel.OnSetExcludeView += ModifyBackupSetViewModel_OnSetExcludeView;
+            BackupViewModel.OnLoadTree += BackupViewModel_OnLoadTree;
+        }
+
+        private void BackupTreeView_Unloaded(object sender, RoutedEventArgs e)
+        {
+            BackupViewModel.OnCheckingFolderView -= ModifyBackupSetViewModel_OnCheckingFolderView;
+            BackupViewModel.OnCheckingEntireComputer -= ModifyBackupSetViewModel_OnCheckingEntireComputer;
+            BackupViewModel.OnSavingTree -= ModifyBackupSetViewModel_OnSavingTree;
+            BackupViewModel.OnSetExcludeView -= ModifyBackupSetViewModel_OnSetExcludeView;
+            BackupViewModel.OnLoadTree -= BackupViewModel_OnLoadTree;
         }
 
         private bool BackupViewModel_OnLoadTree()
@@ -57,6 +80,7 @@ namespace DralaTec.CustomControls.TreeView
             {
                 customTreeView.setcanExcludefiles(false);             
             }
+            cansetExclude = false;
         }
 
         private void ModifyBackupSetViewModel_OnSetExcludeView()
@@ -184,8 +208,8 @@ namespace DralaTec.CustomControls.TreeView
         #region EventHandlers
 
         /// <summary>
-        /// Each call builds a new tree and adds another host to the grid without removing the
-        /// earlier one. The new tree starts from a copy of the current selection, so checked paths
+        /// Each call builds a new tree and replaces the earlier host in the grid with a new
+        /// one. The new tree starts from a copy of the current selection, so checked paths
         /// carry over.
         /// </summary>
         private void TreeView_Loaded(object sender, RoutedEventArgs e)
@@ -217,8 +241,15 @@ namespace DralaTec.CustomControls.TreeView
             // change in the hosted Windows Forms tree.
             customTreeView.ItemsChanged += this.Treeview_SelectionChanged;
 
+            if (this.treeViewHost != null)
+            {
+                this.treeViewGrid.Children.Remove(this.treeViewHost);
+                this.treeViewHost.Dispose();
+            }
+
             var treeViewHolder = new WindowsFormsHost();
             treeViewHolder.Child = customTreeView;
+            this.treeViewHost = treeViewHolder;
 
             this.treeViewGrid.Children.Add(treeViewHolder);            
         }
