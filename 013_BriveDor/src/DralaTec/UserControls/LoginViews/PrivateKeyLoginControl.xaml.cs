@@ -48,13 +48,13 @@ namespace DralaTec.UserControls.LoginViews
         private void AutoLogin_PasswordChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
             object DataContext = this.DataContext;
-            PasswordBox passwordBox = sender as PasswordBox;
+            TextBox passwordBox = sender as TextBox;
             if (DataContext != null)
             {
                 ShellViewModel shellView = DataContext as ShellViewModel;
                 // This copies the view model's key back into the box, so text typed into it is
                 // replaced by the stored key on each change.
-                passwordBox.Password = shellView.PrivateKey;
+                passwordBox.Text = shellView.PrivateKey;
 
                 // The caret moves only after the password is set, so it lands at the end of the
                 // new text.
