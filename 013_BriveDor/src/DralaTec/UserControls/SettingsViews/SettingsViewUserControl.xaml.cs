@@ -188,14 +188,14 @@ namespace DralaTec.UserControls.SettingsViews
         }
 
         /// <summary>
-        /// When the edited row now matches another row by name and folder flag, the last row is
-        /// removed, which drops a just-added duplicate.
+        /// When the edited row now matches another row by name and folder flag, the edited row is
+        /// removed, which drops the duplicate.
         /// </summary>
         private void PartailGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
             if(vm.PartialPathNames.Contains(PartailGrid.SelectedItem) && vm.PartialPathNames.Where(x => x.FileName == ((SettingsModel)PartailGrid.SelectedItem).FileName && x.IsFolder == ((SettingsModel)PartailGrid.SelectedItem).IsFolder).Count() > 1)
             {
-                    vm.PartialPathNames.RemoveAt(vm.PartialPathNames.Count - 1);
+                    vm.PartialPathNames.Remove((SettingsModel)PartailGrid.SelectedItem);
            }
 
         }
