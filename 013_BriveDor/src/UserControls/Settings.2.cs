@@ -612,7 +612,8 @@ namespace UserControls
             foreach (MapDetails mapdetail in arrMapDetails)
             {
                 MapDetails temp = arrMapInitDetails.Cast<MapDetails>().Where(detail => mapdetail.driveletter == detail.driveletter).FirstOrDefault();
-                if (temp.sharepath != mapdetail.sharepath
+                if (temp == null
+                    || temp.sharepath != mapdetail.sharepath
                     || temp.username != mapdetail.username
                     || temp.Password != mapdetail.Password
                     || temp.authenticate != mapdetail.authenticate)
