@@ -585,7 +585,7 @@ namespace UserControls
                     {
                         chkStartAutoBkp.Checked = true;
 
-                        AddToBriveDorInitialSettings("AUTO_BKP_ENABLED", "0");
+                        AddToBriveDorInitialSettings("AUTO_BKP_ENABLED", sReadOutput == "1" ? "1" : "0");
 
 
                         // Only when the key was absent are defaults written: auto backup disabled
