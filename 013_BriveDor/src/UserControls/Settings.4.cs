@@ -396,7 +396,7 @@ namespace UserControls
                     if (sCDPVal.Trim() == "1" && !UserDetails.GetUserDetailsObj().bIsRsyncUser)//CDP will be turned on only if we have a value in ini or it's not a relative path
                     {
                         chkCDP.Checked = true;
-                        cmbCDPFreq.Enabled = true;
+                        cmbCDPFreq.Enabled = !prefLockSettings_Instance.IsCDPLocked;
                         AddToBriveDorInitialSettings("CDPCHECKED", "1");
                     }
                     else
@@ -613,9 +613,9 @@ namespace UserControls
                     AddToBriveDorIniDict("CDPCHECKED", "1");
                     cmbCDPFreq.Enabled = true;
                     lblCDPFreq.Enabled = true;
-                    // Stores the combo's displayed text. The SelectedIndexChanged handler stores
-                    // the mapped English value instead.
-                    AddToBriveDorIniDict("CDPFREQ", cmbCDPFreq.Text.Trim());
+                    // Stores the mapped English value for the displayed text, as the
+                    // SelectedIndexChanged handler does.
+                    AddToBriveDorIniDict("CDPFREQ", dictCDPFrequencyItems.FirstOrDefault(item => string.Compare(item.Key, cmbCDPFreq.Text.Trim(), true) == 0).Value);
                 }
                 else
                 {
