@@ -754,10 +754,10 @@ namespace UserControls
         {
             try
             {
-                // The auto-pause checkbox state is saved under SLEEP_MODE_ATBACKUP. PAUSE_TO is
+                // The sleep-mode checkbox state is saved under SLEEP_MODE_ATBACKUP. PAUSE_TO is
                 // written only while auto-pause is on, so it keeps its old value when auto-pause
                 // is off.
-                UserSettingsReaderWriter.SetConfigurationValue(strSyncConfigFile, ConfigurationKey.SLEEP_MODE_ATBACKUP, this.chkbandwidth.Checked.ToString());              
+                UserSettingsReaderWriter.SetConfigurationValue(strSyncConfigFile, ConfigurationKey.SLEEP_MODE_ATBACKUP, this.checkBoxdntslp.Checked.ToString());              
               
                 UserSettingsReaderWriter.SetConfigurationValue(strSyncConfigFile, ConfigurationKey.BANDWIDTH_LIMIT, sliderBandwidth.Value.ToString());
                 if (this.chkbandwidth.Checked)
