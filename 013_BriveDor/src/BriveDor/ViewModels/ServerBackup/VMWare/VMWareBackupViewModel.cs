@@ -2240,6 +2240,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                 VMWareLocalBackupOnly = false;
                 IsOnlineCloudBackup = false;
 
+                sDrive = string.Empty;
                 ObjUtil.ReadUserProfile(Util.GetLocalPath(), string.Format(@"\{0}\{1}", base.IBCOMMON, IBWINIDRIVEINI), base.ELMERAIDRIVE, "VMWARE_EXPRESSDRIVE", ref sDrive);
                 if (string.IsNullOrEmpty(sDrive))
                 {
@@ -2272,6 +2273,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                 VMWareLocalBackupOnly = true;
                 IsOnlineCloudBackup = false;
 
+                sDrive = string.Empty;
                 ObjUtil.ReadUserProfile(Util.GetLocalPath(), string.Format(@"\{0}\{1}", base.IBCOMMON, IBWINIDRIVEINI), base.ELMERAIDRIVE, "VMWARE_LOCALDRIVE", ref sDrive);
                 if (string.IsNullOrEmpty(sDrive))
                 {
