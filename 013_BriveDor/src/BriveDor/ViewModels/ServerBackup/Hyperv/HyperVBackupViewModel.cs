@@ -1642,6 +1642,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
 
                 // A saved drive for this mode wins. Otherwise the general portable drive setting
                 // is used.
+                sDrive = string.Empty;
                 ObjUtil.ReadUserProfile(Util.GetLocalPath(), String.Format("\\{0}\\{1}", IBCOMMON, IBWINIDRIVEINI), ELMERAIDRIVE, "HYPERV_EXPRESSDRIVE", ref sDrive);
                 if (string.IsNullOrEmpty(sDrive))
                 {
@@ -1669,6 +1670,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                 BrivedorExpressBackupOnly = false;
                 IsOnlineCloudBackup = false;
 
+                sDrive = string.Empty;
                 ObjUtil.ReadUserProfile(Util.GetLocalPath(), String.Format("\\{0}\\{1}", IBCOMMON, IBWINIDRIVEINI), ELMERAIDRIVE, "HYPERV_LOCALDRIVE", ref sDrive);
                 // Local mode falls back to the local portable drive and then to the general
                 // portable drive.
