@@ -84,6 +84,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                             ObjUtil.Write_Trace("HyperVRestore UNC Path - Old: " + strSourceVMFile);
 
                             // Ask for credentials to map the drive again
+                            bool bAuthFailed = false;
                             Application.Current.Dispatcher.Invoke(new Action(() =>
                             {
                                 var mapDriveWindow = new MapDriveAuthWindow(fromPathSrcDestDriveLetter, srcVMDestUNCPath, true);
@@ -99,6 +100,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                 if (!((MapDriveAuthWindowViewModel)mapDriveWindow.DataContext).Result)
                                 {
                                     ObjUtil.Write_Trace("result " + ((MapDriveAuthWindowViewModel)mapDriveWindow.DataContext).Result.ToString());
+                                    bAuthFailed = true;
                                     return;
                                 }
                                 else
@@ -115,6 +117,10 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                     }
                                 }
                             }));
+                            if (bAuthFailed)
+                            {
+                                return;
+                            }
                             ObjUtil.Write_Trace("HyperVRestore UNC Path: After update: " + strSourceVMFile);
                             // From here on the resolved UNC path is used for sizing and restore.
                             // strCurrentBackupDir still holds the path as the user picked it.
