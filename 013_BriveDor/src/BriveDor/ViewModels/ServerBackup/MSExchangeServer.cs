@@ -1424,6 +1424,7 @@ namespace BriveDor.ViewModels.ServerBackup
                 pInfo.RedirectStandardOutput = true;
                 System.Diagnostics.Process p = System.Diagnostics.Process.Start(pInfo);
                 StreamReader mystream = p.StandardOutput;
+                mystream.ReadToEndAsync();
                 do
                 {
                     // Checks progress and cancel every 5 seconds, so cancel can take up to that
