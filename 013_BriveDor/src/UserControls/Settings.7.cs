@@ -421,14 +421,15 @@ namespace UserControls
         {
             try
             {
+                // SingleProfile lists the single profiles' names joined by "<<", as the loader reads it.
+                string strProfiles = string.Empty;
+                string strCurProfile = Util.StripSpecialChars(Util.GetCurrentProfilename());
+                objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "SingleProfile", ref strProfiles);
+                List<string> lstProfiles = new List<string>(strProfiles.Split(new[] { "<<" }, StringSplitOptions.RemoveEmptyEntries));
+                lstProfiles.RemoveAll(k => k.ToLowerInvariant() == strCurProfile.ToLowerInvariant());
                 if (chkMultiProfile.Checked)
-                {
-                    AddToBriveDorIniDict("SingleProfile", "1");
-                }
-                else
-                {
-                    AddToBriveDorIniDict("SingleProfile", "0");
-                }
+                    lstProfiles.Add(strCurProfile);
+                AddToBriveDorIniDict("SingleProfile", string.Join("<<", lstProfiles));
             }
             catch
             {
