@@ -483,7 +483,7 @@ namespace BriveDor.ViewModels.Backup
 
                     // The first batch opens the popup through case 1. Later batches only rebind
                     // the popup's list while it is visible.
-                    if (!frmSyncDelete.IsVisible)
+                    if (!(bool)frmSyncDelete.Dispatcher.Invoke(new Func<bool>(() => frmSyncDelete.IsVisible)))
                     {
                         bgwArchiveCleanup.ReportProgress(1, string.Empty);
                     }
