@@ -54,6 +54,19 @@ namespace Client.Tests
                     SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
                     Assert.Equal("7", Server(settings.User, "NoofDays"));
 
+                    // A CDP change told by the tray keeps the frequency list shut while the account locks CDP.
+                    string cdp = client.Common("CDPCHECKED");
+                    ComboBox frequency = ClientFixture.Field<ComboBox>(general, "cmbCDPFreq");
+                    client.SetCommon("CDPCHECKED", "1");
+                    general.SaveCDPSettings();
+                    Assert.True(frequency.Enabled);
+                    general.prefLockSettings_Instance.IsCDPLocked = true;
+                    general.SaveCDPSettings();
+                    Assert.False(frequency.Enabled);
+                    general.prefLockSettings_Instance.IsCDPLocked = false;
+                    client.SetCommon("CDPCHECKED", cdp);
+                    general.SaveCDPSettings();
+
                     // The service starts building the database again (from the server's listing).
                     // Recreate DB is an item of the restore tree's menu.
                     ToolStripMenuItem recreate = ClientFixture.Field<ToolStripMenuItem>(settings.Window, "mnu_RecreateDB");

@@ -184,7 +184,7 @@ namespace Backup.Controls.SettingsTabControls
                     {
                         chkCDP.Checked = true;
                         Lbl_CDP_OnOff.Text = "ON";
-                        cmbCDPFreq.Enabled = true;
+                        cmbCDPFreq.Enabled = !prefLockSettings_Instance.IsCDPLocked;
                         AddToBriveDorInitialSettings("CDPCHECKED", "1");
                     }
                     else
