@@ -55,13 +55,13 @@ namespace BriveDor.Views.UserControls.Login
         private void AutoLogin_PasswordChanged(object sender, TextChangedEventArgs e)
         {
             var context = DataContext;
-            // Copies the view model key into the box, which raises Password_Changed again and
-            // writes the same value back.
-            PasswordBox pb = sender as PasswordBox;
+            // Copies the view model key into the box, which raises this handler again with the
+            // same value.
+            TextBox pb = sender as TextBox;
             if (context != null)
             {
                 ShellViewModel svm = context as ShellViewModel;
-                pb.Password = svm.PrivateKey;
+                pb.Text = svm.PrivateKey;
                 if (EditingCommands.MoveToLineEnd.CanExecute(null, pb)) EditingCommands.MoveToLineEnd.Execute(null, pb);
             }
         }
