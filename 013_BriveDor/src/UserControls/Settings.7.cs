@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
@@ -386,8 +387,8 @@ namespace UserControls
         {
             try
             {
-                // Checking CDP stores the flag and the current frequency text; unchecking stores
-                // only the flag, so the last stored frequency is kept.
+                // Checking CDP stores the flag and the English value of the current frequency;
+                // unchecking stores only the flag, so the last stored frequency is kept.
                 if (chkCDP.Checked)
                 {
                     AddToBriveDorIniDict("CDPCHECKED", "1");
@@ -397,7 +398,7 @@ namespace UserControls
                     // The "know more" panel is placed at a fixed offset of 30 pixels right and 102
                     // down from the CDP panel's top-left corner.
                     pnlKnowMore.Location = new Point(pnlCDP.Left + 30, pnlCDP.Top + 102);
-                    AddToBriveDorIniDict("CDPFREQ", cmbCDPFreq.Text.Trim());
+                    AddToBriveDorIniDict("CDPFREQ", dictCDPFrequencyItems.FirstOrDefault(item => string.Compare(item.Key, cmbCDPFreq.Text.Trim(), true) == 0).Value);
                 }
                 else
                 {
