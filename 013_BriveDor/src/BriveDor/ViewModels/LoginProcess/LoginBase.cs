@@ -376,9 +376,9 @@ namespace BriveDor.ViewModels.LoginProcess
 
                     if (!string.IsNullOrEmpty(CurrentUserData.PrivateKey))
                     {
-                        // A stored "DEFAULT" key, matched without case, is written as the
-                        // ConfigurationValue.Default name, not as the literal text.
-                        var keyValue = CurrentUserData.PrivateKey.Equals("DEFAULT", StringComparison.CurrentCultureIgnoreCase) ? ConfigurationValue.Default.ToString() : CurrentUserData.PrivateKey;
+                        // A stored "DEFAULT" or "DEFAULTACCOUNT" key, matched without case, is written
+                        // as the ConfigurationValue.Default name, not as the literal text.
+                        var keyValue = (CurrentUserData.PrivateKey.Equals("DEFAULT", StringComparison.CurrentCultureIgnoreCase) || CurrentUserData.PrivateKey.Equals("DEFAULTACCOUNT", StringComparison.CurrentCultureIgnoreCase)) ? ConfigurationValue.Default.ToString() : CurrentUserData.PrivateKey;
                         UserSettingsReaderWriter.SetConfigurationValue(configfilePath, ConfigurationKey.PrivateKey, keyValue);
                     }
 
