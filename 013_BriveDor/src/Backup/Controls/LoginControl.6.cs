@@ -2509,12 +2509,13 @@ return net45check;
                     oUtil.ReadServerProfile(goptions.sLogPath + IBCOMMON + @"\", IBWINSERVERINI, ELMERAIDRIVE, "WEBPORT", strPvtUserName.Trim(), textBox_Password.Text.Trim(), ref strPort);
                     if (!string.IsNullOrEmpty(strPort)) strWebserver = strWebserver + ":" + strPort;
                 }
-                // For this app id, the quota server is read again, which replaces any
-                // private-cloud host and port set above. The request path also gains the "/sc"
+                // For this app id, the quota server is read again, except for a private cloud,
+                // whose host and port set above stay. The request path also gains the "/sc"
                 // prefix.
                 if (APP_ID == "1")
                 {
-                    oUtil.ReadServerProfile(goptions.sLogPath + IBCOMMON + @"\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", strPvtUserName.Trim(), textBox_Password.Text.Trim(), ref strWebserver);
+                    if (string.IsNullOrEmpty(strDataCenter) || strDataCenter.ToUpper() != "PRIVATECLOUD")
+                        oUtil.ReadServerProfile(goptions.sLogPath + IBCOMMON + @"\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", strPvtUserName.Trim(), textBox_Password.Text.Trim(), ref strWebserver);
                     sIsConfig = "/sc" + sIsConfig;
                 }
                 objHttpConnect.ExecutePost(strWebserver, sIsConfig, strArguments, bProxyStatus, "POST", out strResponse, "application/x-www-form-urlencoded");
