@@ -548,12 +548,11 @@ namespace Client.Forms
                     }
                 }
 
-                // With no usable stamp, the current time is saved as the start of the window and 0
-                // is returned. The key always starts with "LTRYTIME_", so a private-key check with
-                // no stamp writes its start time under the password key. Hour, minute and second
+                // With no usable stamp, the current time is saved as the start of the window, under
+                // the same key that was read, and 0 is returned. Hour, minute and second
                 // are written without padding. The reader parses each field as a number, so that
                 // is fine.
-                objUtil.WriteUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LTRYTIME_" + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
+                objUtil.WriteUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, (bIsPvtKey ? "PTRYTIME_" : "LTRYTIME_") + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
 
                 // A return of 0 means the window has just started. Callers should read it as "no
                 // time elapsed yet", not as "no lockout".
