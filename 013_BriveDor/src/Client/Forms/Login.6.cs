@@ -131,8 +131,11 @@ namespace Client.Forms
 				Disconnect(main_UI);
 				main_UI.restoreCount = 0;
 				// For an account flagged as a Google account the user name stays locked and only
-				// the password box is cleared and enabled.
-				util.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\" + textBox_Username.Text + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref IsItGoogleAccount);
+				// the password box is cleared and enabled. The flag is read from the folder of the
+				// saved account key, the same key Disconnect uses.
+				string strAccount = "";
+				util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref strAccount);
+				util.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\" + strAccount + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref IsItGoogleAccount);
 				if (IsItGoogleAccount.Trim() == "1")
 				{
 					textBox_Username.Enabled = false;
