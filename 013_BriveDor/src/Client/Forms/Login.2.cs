@@ -141,7 +141,7 @@ namespace Client.Forms
             catch (Exception ex)
             {
                 objUtil.Write_Trace("Error in Login.SetGetPvtKey: " + ex.Message);
-                return 0;
+                return 1;
             }
         }
 
