@@ -186,7 +186,7 @@ namespace Client.Forms
             catch (Exception excp)
             {
                 objUtil.Write_Trace(@"Error in Login.SetGetPvtKey: " + excp.Message);
-                return 0;
+                return 1;
             }
         }
 
