@@ -87,10 +87,10 @@ namespace Client.Forms
         {
             try
             {
-                // True only when the major version is 6 or more and the minor version is not 0.
-                // For example, 6.1 gives true and 6.0 gives false. Any error is logged and treated
+                // True for a major version above 6, or 6 with a minor version other than 0.
+                // For example, 6.1 and 10.0 give true and 6.0 gives false. Any error is logged and treated
                 // as false.
-                if ((Environment.OSVersion.Version.Major >= 6) && (Environment.OSVersion.Version.Minor != 0))
+                if ((Environment.OSVersion.Version.Major > 6) || (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor != 0))
                 {
                     return true;
                 }
