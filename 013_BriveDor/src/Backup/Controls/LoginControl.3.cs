@@ -693,8 +693,8 @@ namespace Backup.Controls
             try
             {
                 // Only the major.minor version is examined. For example, 6.0 gives false, 6.1
-                // gives true, and 10.0 gives false because its minor number is 0.
-                if ((Environment.OSVersion.Version.Major >= 6) && (Environment.OSVersion.Version.Minor != 0))
+                // gives true, and 10.0 gives true because its major number is above 6.
+                if ((Environment.OSVersion.Version.Major > 6) || (Environment.OSVersion.Version.Major == 6 && Environment.OSVersion.Version.Minor != 0))
                 {
                     return true;
                 }
