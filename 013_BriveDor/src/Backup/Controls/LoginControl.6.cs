@@ -834,7 +834,7 @@ return net45check;
                             for (int i = 0; i < 12; i++)
                             {
                                 Thread.Sleep(1000);
-                                objHttps.ExecutePost(strServer, "", Data, false, "POST", out outResponse, "application/json");
+                                objHttps.ExecutePost(strServer, "", Data, bProxy, "POST", out outResponse, "application/json");
                                 if (IsGoogleLoginSuccess(outResponse, out tempUserName, out tempPassword) == true)
                                 {
                                     objUtil.Write_Trace("Quitting Google Login Loop");
