@@ -80,6 +80,9 @@ namespace Client.Tests
                 Assert.Equal(user, name.Text);
                 Assert.False(name.Enabled);
                 Assert.True(ClientFixture.Field<PictureBox>(window.frmLogin, "picSwitchUser").Visible);
+                // Without Remember me the saved password is not put back, and the box stays unticked.
+                Assert.Equal(string.Empty, window.frmLogin.textBox_Password.Text);
+                Assert.False(ClientFixture.Field<CheckBox>(window.frmLogin, "checkBox_RememberMe_Lgn").Checked);
             }
         }
 

@@ -1439,7 +1439,7 @@ return net45check;
         }
         /// <summary>
         /// Prefills the last user and locks the username field unless this is SSO. userStatusKey is
-        /// never read here, so it stays empty, the saved password path is always taken, and
+        /// read from StatusKey. Unless it is "0", the saved password is restored and
         /// Remember Me starts checked.
         /// </summary>
         private void Login_Load(object sender, EventArgs e)
@@ -1463,6 +1463,7 @@ return net45check;
 
                 appinUse = "";
                 utilObj.ReadUserProfile(objGO.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref appinUse);
+                utilObj.ReadUserProfile(objGO.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "StatusKey", ref userStatusKey);
 
                 // With a stored user, the form offers switch-user instead of SSO and keeps the
                 // username read-only.
