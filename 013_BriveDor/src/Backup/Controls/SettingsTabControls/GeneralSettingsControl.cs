@@ -1,6 +1,7 @@
 #region NameSpace
 
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -560,9 +561,9 @@ namespace Backup.Controls.SettingsTabControls
                     // drawn over neighbouring controls.
                     pnlKnowMore.Location = new System.Drawing.Point(this.fpnl_CDP1.Left, this.fpnl_CDP1.Top + 50);
                     pnlKnowMore.BringToFront();
-                    // The current frequency is stored on every enable, so it is recorded even if
-                    // the user never touches the list.
-                    AddToBriveDorIniDict("CDPFREQ", cmbCDPFreq.Text.Trim());
+                    // The English value of the current frequency is stored on every enable, so it
+                    // is recorded even if the user never touches the list.
+                    AddToBriveDorIniDict("CDPFREQ", dictCDPFrequencyItems.FirstOrDefault(item => string.Compare(item.Key, cmbCDPFreq.Text.Trim(), true) == 0).Value);
                     Lbl_CDP_OnOff.Text = "ON";
                 }
                 else
