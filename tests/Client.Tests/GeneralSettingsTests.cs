@@ -53,6 +53,14 @@ namespace Client.Tests
                     days.Value = 7;
                     SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
                     Assert.Equal("7", Server(settings.User, "NoofDays"));
+                    // Single profile, saved, is read back ticked.
+                    CheckBox single = ClientFixture.Field<CheckBox>(general, "chkMultiProfile");
+                    single.Checked = true;
+                    SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
+                    general.LoadPreferences();
+                    Assert.True(single.Checked, client.Common("SingleProfile"));
+                    single.Checked = false;
+                    SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
 
                     // A CDP change told by the tray keeps the frequency list shut while the account locks CDP.
                     string cdp = client.Common("CDPCHECKED");

@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
+using GarviNix.Utility;
 
 #endregion
 
@@ -56,8 +57,8 @@ namespace Backup.Controls.SettingsTabControls
             IBCOMMON = GarviNix.AppResource.ResourceDictionary.Resources.GetResource("IBCOMMON");
             OPENFILEPATH = GarviNix.AppResource.ResourceDictionary.Resources.GetResource("openfilepath");
             GlobalOp = new Client.Utility.GlobalOperation();
-            objUtil = new GarviNix.Utility.Util(GlobalOp.sLogPath, GlobalOp.sEXEPath, GarviNix.Utility.Util.StripSpecialChars(GarviNix.Utility.Util.GetCurrentProfilename()));
-            strPortable = GarviNix.Utility.Util.ProductName;
+            objUtil = new GarviNix.Utility.Util(GlobalOp.sLogPath, GlobalOp.sEXEPath, Util.StripSpecialChars(Util.GetCurrentProfilename()));
+            strPortable = Util.ProductName;
            
             string userName = string.Empty;
             // The user name is read from the client profile ini under the common folder, then used
@@ -67,8 +68,8 @@ namespace Backup.Controls.SettingsTabControls
 
             // Records the current profile as the last selected one every time this control is
             // built.
-            Sync.UserSettingsReaderWriter.SetConfigurationValue(Sync.PathEngine.GetSyncConfigFullFilePath(userName), Sync.ConfigurationKey.LAST_SELECTED_PROFILE,GarviNix.Utility.Util.StripSpecialChars(GarviNix.Utility.Util.GetCurrentProfilename()));
-            strPortable = GarviNix.Utility.Util.ProductName;
+            Sync.UserSettingsReaderWriter.SetConfigurationValue(Sync.PathEngine.GetSyncConfigFullFilePath(userName), Sync.ConfigurationKey.LAST_SELECTED_PROFILE,Util.StripSpecialChars(Util.GetCurrentProfilename()));
+            strPortable = Util.ProductName;
 
             // An empty context menu replaces the default so the spinner shows no menu on
             // right-click.
@@ -606,8 +607,15 @@ namespace Backup.Controls.SettingsTabControls
             {
 	    
                 // The key written here differs from the "MultiProfile" key that IsSettingsChanged
-                // reads, which compares the check box directly instead.
-                AddToBriveDorIniDict("SingleProfile", chkMultiProfile.Checked ? "1" : "0");
+                // reads, which compares the check box directly instead. SingleProfile lists the
+                // single profiles' names joined by "<<", as the loader reads it.
+                string strProfiles = string.Empty;
+                string strCurProfile = Util.StripSpecialChars(Util.GetCurrentProfilename());
+                objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "SingleProfile", ref strProfiles);
+                var lstProfiles = strProfiles.Split(new[] { "<<" }, StringSplitOptions.RemoveEmptyEntries).Where(k => k.ToLowerInvariant() != strCurProfile.ToLowerInvariant()).ToList();
+                if (chkMultiProfile.Checked)
+                    lstProfiles.Add(strCurProfile);
+                AddToBriveDorIniDict("SingleProfile", string.Join("<<", lstProfiles));
             }
             catch
             {
