@@ -62,6 +62,8 @@ namespace RemoteManagement.Channels
                
                 do
                 {
+                    try
+                    {
                     httpcallResult = this.httpcall(method, url, "GET");
                     if (!string.IsNullOrEmpty(httpcallResult))
                     {
@@ -124,6 +126,11 @@ namespace RemoteManagement.Channels
                         }
                        
 
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        RemoteLog.Write_Trace("TreeviewChannel: " + this.Username + ":::" + this.Profilename + ":::" + ex.ToString());
                     }
                 }
                 while (!this.Stop);
