@@ -60,6 +60,8 @@ namespace RemoteManagement.Channels
             {
                 do
                 {
+                    try
+                    {
                     httpcallResult = this.httpcall(method, url, "GET");
                     if (!string.IsNullOrEmpty(httpcallResult))
                     {
@@ -113,6 +115,11 @@ namespace RemoteManagement.Channels
                             method = "push";
                         }
 
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        RemoteLog.Write_Trace("LogChannel: " + this.Username + ":::" + this.Profilename + ":::" + ex.ToString());
                     }
                     // The one-millisecond sleep keeps this loop close to continuous polling, so
                     // log requests get quick answers.
