@@ -62,6 +62,8 @@ namespace RemoteManagement.Channels
             {
                 do
                 {
+                    try
+                    {
                     httpcallResult = this.httpcall(method, url, "GET");
                     if (!string.IsNullOrEmpty(httpcallResult))
                     {
@@ -88,6 +90,11 @@ namespace RemoteManagement.Channels
                             url = string.Format("?cname={0}&seq=1&cl=1", cname);
                             method = "sub";
                         }
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        RemoteLog.Write_Trace("startstopchannel: " + this.Username + ":::" + this.Profilename + ":::" + ex.ToString());
                     }
                     Thread.Sleep(5000);
                 }
