@@ -90,6 +90,8 @@ namespace RemoteManagement.Channels
             {
                 do
                 {
+                    try
+                    {
                     returndata = this.httpcall(subapi, subdata, RemoteUtil.UseHttps ? "POST" : "GET");
                     if (!string.IsNullOrEmpty(returndata))
                     {
@@ -118,6 +120,11 @@ namespace RemoteManagement.Channels
                         }
                     }
 
+                    }
+                    catch (Exception ex)
+                    {
+                        RemoteLog.Write_Trace("RequestReceiverChannel: " + this.Username + ":::" + this.Profilename + ":::" + ex.ToString());
+                    }
                     // Requests are spaced 5 seconds apart, and a stop request takes effect after
                     // the sleep.
                     Thread.Sleep(5 * 1000);
