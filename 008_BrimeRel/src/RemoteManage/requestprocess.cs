@@ -2498,6 +2498,10 @@ namespace BrimeRel.RemoteManage
                             }
                         }
                     }
+                    else if (!string.IsNullOrEmpty(s_BkpsetName))
+                    {
+                        FillSchDefaultValue(username, s_BkpsetName, profilename, ref schUser);
+                    }
 
                     // Attributes are applied in alphabetical order: cutoff, desknoti, email, freq,
                     // mailnoti, misssch, nxttrftime. So a new frequency is set before nxttrftime
