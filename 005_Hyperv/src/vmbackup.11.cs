@@ -376,7 +376,7 @@ namespace Hyperv
                                 writetrace("[vm_backup][Full Backup][Streaming] Preparing one-step streaming backup command.");
                                 string vhdFileName = Path.GetFileName(vhdvhdvhd.Key.ToString());
                                 string inputvhdx = $"{backuplocationpath}\\{vhdFileName}";
-                                cmdline = $"split \"{backupfolder}\" \"{parentpath[idx]}\" \"{ParentDiskName}\"";
+                                cmdline = $"split \"{backupfolder + new string('\\', backupfolder.Length - backupfolder.TrimEnd('\\').Length)}\" \"{parentpath[idx]}\" \"{ParentDiskName}\"";
                                 // The old hyperop.txt is deleted so that the status check after
                                 // the process cannot read the previous disk's result.
                                 if (File.Exists(dllFolderPath + "\\hyperop.txt"))
