@@ -201,10 +201,10 @@ namespace UserControls
                 if (m.Msg == WM_NCHITTEST)
                 {
  
-                    // LParam holds screen coordinates: X is the low word cast to short so it stays
-                    // signed, and Y is the high word taken by an arithmetic shift, so points left
-                    // of or above the primary monitor keep their negative values.
-                    Point p = new Point((short)((int)m.LParam & 0xFFFF), (int)m.LParam >> 16);
+                    // LParam holds screen coordinates: X is the low word and Y the high word, each
+                    // cast to short so points left of or above the primary monitor keep their
+                    // negative values; read as 64 bits, so a 64-bit LParam cannot overflow.
+                    Point p = new Point((short)(m.LParam.ToInt64() & 0xFFFF), (short)((m.LParam.ToInt64() >> 16) & 0xFFFF));
                     p = this.PointToClient(p);
  
                     // Corners are tested before plain edges so a point inside both strips resizes
