@@ -232,6 +232,11 @@ namespace BackupTray.Tests
             f.UI(() => f.Field<ContextMenuStrip>("mnuTray").Hide());
             f.Click("mnuResumeBackup");
             Assert.True(f.UI(() => f.Field<ToolStripMenuItem>("mnuSkipBackup").Available), "the menu offers Stop again");
+            // A translated caption stops backups for the item's own hours too.
+            f.UI(() => f.Field<ToolStripMenuItem>("mnuSkipBackup12hour").Text = "Pendant 12 heures");
+            f.Click("mnuSkipBackup12hour");
+            Assert.InRange(Util.LongtoDatetime(f.Settings.GetBackupStopTime(BackupStopTimeCategory.StopAllBackup)).Value, DateTime.Now.AddHours(12).AddMinutes(-2), DateTime.Now.AddHours(12));
+            f.Click("mnuResumeBackup");
             f.Common("EnableStopAllBackupsInTray", "0");
         }
 

@@ -220,25 +220,8 @@ namespace BackupTray
                 ToolStripMenuItem objTmp = sender as ToolStripMenuItem;
                 if (objTmp != null)
                 {
-                    int iSkipHour = 0;
-                    switch (objTmp.Text)
-                    {
-                        case "For 1 hour":
-                            iSkipHour = 1;
-                            break;
-
-                        case "For 12 hours":
-                            iSkipHour = 12;
-                            break;
-
-                        case "For 1 day":
-                            iSkipHour = 24;
-                            break;
-
-                        default:
-                            iSkipHour = 0;
-                            break;
-                    }
+                    // Each duration item carries its hours in its Tag, so a translated caption still works.
+                    int iSkipHour = objTmp.Tag is int ? (int)objTmp.Tag : 0;
 
                     if (iSkipHour > 0)
                     {
