@@ -261,7 +261,7 @@ namespace BackupTray
         }
 
         /// <summary>
-        /// Whether the user has no scheduled job: the last record of the schedule file decides.
+        /// Whether the user has no scheduled job: any record of the user with a day set is a job.
         /// </summary>
         private bool CheckforEmptySchJob(string sUserName)
         {
@@ -276,6 +276,8 @@ namespace BackupTray
                         GlobalType.Scheduledval schValue = new GlobalType.Scheduledval();
                         objUtil.LoadToSchedulerStruct(line, ref schValue);
                         bEmpty = !(!string.IsNullOrEmpty(schValue.BackupsetName) && schValue.username == sUserName && !string.IsNullOrEmpty(schValue.ScheduledForDay));
+                        if (!bEmpty)
+                            break;
                     }
                 }
             }
