@@ -834,7 +834,7 @@ return net45check;
                             for (int i = 0; i < 12; i++)
                             {
                                 Thread.Sleep(1000);
-                                objHttps.ExecutePost(strServer, "", Data, false, "POST", out outResponse, "application/json");
+                                objHttps.ExecutePost(strServer, "", Data, bProxy, "POST", out outResponse, "application/json");
                                 if (IsGoogleLoginSuccess(outResponse, out tempUserName, out tempPassword) == true)
                                 {
                                     objUtil.Write_Trace("Quitting Google Login Loop");
@@ -1439,7 +1439,7 @@ return net45check;
         }
         /// <summary>
         /// Prefills the last user and locks the username field unless this is SSO. userStatusKey is
-        /// never read here, so it stays empty, the saved password path is always taken, and
+        /// read from StatusKey. Unless it is "0", the saved password is restored and
         /// Remember Me starts checked.
         /// </summary>
         private void Login_Load(object sender, EventArgs e)
@@ -1463,6 +1463,7 @@ return net45check;
 
                 appinUse = "";
                 utilObj.ReadUserProfile(objGO.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref appinUse);
+                utilObj.ReadUserProfile(objGO.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "StatusKey", ref userStatusKey);
 
                 // With a stored user, the form offers switch-user instead of SSO and keeps the
                 // username read-only.
@@ -2509,12 +2510,13 @@ return net45check;
                     oUtil.ReadServerProfile(goptions.sLogPath + IBCOMMON + @"\", IBWINSERVERINI, ELMERAIDRIVE, "WEBPORT", strPvtUserName.Trim(), textBox_Password.Text.Trim(), ref strPort);
                     if (!string.IsNullOrEmpty(strPort)) strWebserver = strWebserver + ":" + strPort;
                 }
-                // For this app id, the quota server is read again, which replaces any
-                // private-cloud host and port set above. The request path also gains the "/sc"
+                // For this app id, the quota server is read again, except for a private cloud,
+                // whose host and port set above stay. The request path also gains the "/sc"
                 // prefix.
                 if (APP_ID == "1")
                 {
-                    oUtil.ReadServerProfile(goptions.sLogPath + IBCOMMON + @"\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", strPvtUserName.Trim(), textBox_Password.Text.Trim(), ref strWebserver);
+                    if (string.IsNullOrEmpty(strDataCenter) || strDataCenter.ToUpper() != "PRIVATECLOUD")
+                        oUtil.ReadServerProfile(goptions.sLogPath + IBCOMMON + @"\", IBWINSERVERINI, ELMERAIDRIVE, "QUOTASERVER", strPvtUserName.Trim(), textBox_Password.Text.Trim(), ref strWebserver);
                     sIsConfig = "/sc" + sIsConfig;
                 }
                 objHttpConnect.ExecutePost(strWebserver, sIsConfig, strArguments, bProxyStatus, "POST", out strResponse, "application/x-www-form-urlencoded");

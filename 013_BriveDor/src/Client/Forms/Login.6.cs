@@ -131,8 +131,11 @@ namespace Client.Forms
 				Disconnect(main_UI);
 				main_UI.restoreCount = 0;
 				// For an account flagged as a Google account the user name stays locked and only
-				// the password box is cleared and enabled.
-				util.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\" + textBox_Username.Text + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref IsItGoogleAccount);
+				// the password box is cleared and enabled. The flag is read from the folder of the
+				// saved account key, the same key Disconnect uses.
+				string strAccount = "";
+				util.ReadUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "UserName", ref strAccount);
+				util.ReadUserProfile(globalOperation.sAppPath + IBCOMMON + "\\" + strAccount + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISGOOGLEACCOUNT", ref IsItGoogleAccount);
 				if (IsItGoogleAccount.Trim() == "1")
 				{
 					textBox_Username.Enabled = false;
@@ -648,7 +651,7 @@ namespace Client.Forms
 				// attempt and the caller gets 0 minutes. Hour, minute and second are written
 				// without padding, which the parser above accepts because each part is read as an
 				// integer.
-				util.WriteUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LTRYTIME_" + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
+				util.WriteUserProfile(globalOperation.sLogPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, (bIsPvtKey ? "PTRYTIME_" : "LTRYTIME_") + sUsername, DateTime.Now.Month.ToString("00") + "/" + DateTime.Now.Day.ToString("00") + "/" + DateTime.Now.Year.ToString("0000") + "/" + DateTime.Now.Hour + "/" + DateTime.Now.Minute + "/" + DateTime.Now.Second);
 				return 0.0;
 			}
 			catch (Exception ex)

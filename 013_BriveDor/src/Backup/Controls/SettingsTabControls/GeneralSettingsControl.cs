@@ -1,8 +1,10 @@
 #region NameSpace
 
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
+using GarviNix.Utility;
 
 #endregion
 
@@ -55,8 +57,8 @@ namespace Backup.Controls.SettingsTabControls
             IBCOMMON = GarviNix.AppResource.ResourceDictionary.Resources.GetResource("IBCOMMON");
             OPENFILEPATH = GarviNix.AppResource.ResourceDictionary.Resources.GetResource("openfilepath");
             GlobalOp = new Client.Utility.GlobalOperation();
-            objUtil = new GarviNix.Utility.Util(GlobalOp.sLogPath, GlobalOp.sEXEPath, GarviNix.Utility.Util.StripSpecialChars(GarviNix.Utility.Util.GetCurrentProfilename()));
-            strPortable = GarviNix.Utility.Util.ProductName;
+            objUtil = new GarviNix.Utility.Util(GlobalOp.sLogPath, GlobalOp.sEXEPath, Util.StripSpecialChars(Util.GetCurrentProfilename()));
+            strPortable = Util.ProductName;
            
             string userName = string.Empty;
             // The user name is read from the client profile ini under the common folder, then used
@@ -66,8 +68,8 @@ namespace Backup.Controls.SettingsTabControls
 
             // Records the current profile as the last selected one every time this control is
             // built.
-            Sync.UserSettingsReaderWriter.SetConfigurationValue(Sync.PathEngine.GetSyncConfigFullFilePath(userName), Sync.ConfigurationKey.LAST_SELECTED_PROFILE,GarviNix.Utility.Util.StripSpecialChars(GarviNix.Utility.Util.GetCurrentProfilename()));
-            strPortable = GarviNix.Utility.Util.ProductName;
+            Sync.UserSettingsReaderWriter.SetConfigurationValue(Sync.PathEngine.GetSyncConfigFullFilePath(userName), Sync.ConfigurationKey.LAST_SELECTED_PROFILE,Util.StripSpecialChars(Util.GetCurrentProfilename()));
+            strPortable = Util.ProductName;
 
             // An empty context menu replaces the default so the spinner shows no menu on
             // right-click.
@@ -373,10 +375,10 @@ namespace Backup.Controls.SettingsTabControls
             try
             {
                     // Both branches give the same result: the spinner is enabled only when the
-                    // failure alert lock is off. The check box state itself is not consulted.
-                    if (!prefLockSettings_Instance.IsSchBkpFailureAlertLocked)
+                    // failure percentage lock is off. The check box state itself is not consulted.
+                    if (!prefLockSettings_Instance.IsFailurePercLocked)
                     {
-                        UpDnFailPerc.Enabled = !prefLockSettings_Instance.IsSchBkpFailureAlertLocked;
+                        UpDnFailPerc.Enabled = !prefLockSettings_Instance.IsFailurePercLocked;
                     }
                     else
                     {
@@ -560,9 +562,9 @@ namespace Backup.Controls.SettingsTabControls
                     // drawn over neighbouring controls.
                     pnlKnowMore.Location = new System.Drawing.Point(this.fpnl_CDP1.Left, this.fpnl_CDP1.Top + 50);
                     pnlKnowMore.BringToFront();
-                    // The current frequency is stored on every enable, so it is recorded even if
-                    // the user never touches the list.
-                    AddToBriveDorIniDict("CDPFREQ", cmbCDPFreq.Text.Trim());
+                    // The English value of the current frequency is stored on every enable, so it
+                    // is recorded even if the user never touches the list.
+                    AddToBriveDorIniDict("CDPFREQ", dictCDPFrequencyItems.FirstOrDefault(item => string.Compare(item.Key, cmbCDPFreq.Text.Trim(), true) == 0).Value);
                     Lbl_CDP_OnOff.Text = "ON";
                 }
                 else
@@ -605,8 +607,15 @@ namespace Backup.Controls.SettingsTabControls
             {
 	    
                 // The key written here differs from the "MultiProfile" key that IsSettingsChanged
-                // reads, which compares the check box directly instead.
-                AddToBriveDorIniDict("SingleProfile", chkMultiProfile.Checked ? "1" : "0");
+                // reads, which compares the check box directly instead. SingleProfile lists the
+                // single profiles' names joined by "<<", as the loader reads it.
+                string strProfiles = string.Empty;
+                string strCurProfile = Util.StripSpecialChars(Util.GetCurrentProfilename());
+                objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "SingleProfile", ref strProfiles);
+                var lstProfiles = strProfiles.Split(new[] { "<<" }, StringSplitOptions.RemoveEmptyEntries).Where(k => k.ToLowerInvariant() != strCurProfile.ToLowerInvariant()).ToList();
+                if (chkMultiProfile.Checked)
+                    lstProfiles.Add(strCurProfile);
+                AddToBriveDorIniDict("SingleProfile", string.Join("<<", lstProfiles));
             }
             catch
             {
