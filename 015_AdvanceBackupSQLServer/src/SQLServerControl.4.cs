@@ -308,10 +308,13 @@ namespace AdvanceBackup.SQLServer
                         lblTimeRemaining_Val.Text = sQLParserResponse.TotTimeLeft;
                         try
                         {
-                            // Remaining size is fTottrfrate minus fCumSize, so 1000 and 400 give
+                            // In the SQLProgress layout the remaining size is fTottrfrate itself.
+                            // Otherwise it is fTottrfrate minus fCumSize, so 1000 and 400 give
                             // 600. If either value is not numeric, this catch keeps the previous
                             // label text without aborting the rest of the update.
-                            long lRemainingSize = Convert.ToInt64(sQLParserResponse.fTottrfrate) - Convert.ToInt64(sQLParserResponse.fCumSize);
+                            long lRemainingSize = strContent.Contains("SQLProgress")
+                                ? Convert.ToInt64(sQLParserResponse.fTottrfrate)
+                                : Convert.ToInt64(sQLParserResponse.fTottrfrate) - Convert.ToInt64(sQLParserResponse.fCumSize);
                             lblCompletedFiles_Val.Text = Convert.ToString(sQLParserResponse.CompletedFiles)
                                 + " (" + FormatSize(sQLParserResponse.fCumSize) + ")";
                             lblRemainingFiles_Val.Text = Convert.ToString(sQLParserResponse.RemainingFiles) +
