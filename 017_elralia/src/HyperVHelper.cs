@@ -230,6 +230,7 @@ namespace elralia
                 pinfo.Verb = "runas";
                 pinfo.RedirectStandardOutput = true;
                 Process process = Process.Start(pinfo);
+                process.BeginOutputReadLine();
 
                 // Polls every 100 ms with no timeout, so this blocks until the process exits.
                 do
@@ -752,7 +753,7 @@ namespace elralia
                 writetrace("Checking for snapshot disks...");
                 using (var snapshots = vm.GetRelated(
                     "Msvm_VirtualSystemSettingData",
-                    "Msvm_ParentChildSettingData", null, null, null, null, false, null))
+                    "Msvm_SnapshotOfVirtualSystem", null, null, null, null, false, null))
                 {
                     foreach (ManagementObject snapshot in snapshots)
                     {
@@ -770,6 +771,7 @@ namespace elralia
                                         // Snapshot paths may repeat ones found on the live VM, so
                                         // duplicates are skipped.
                                         if (path.EndsWith(".avhd", StringComparison.OrdinalIgnoreCase) ||
+                                            path.EndsWith(".avhdx", StringComparison.OrdinalIgnoreCase) ||
                                             path.EndsWith(".vhd", StringComparison.OrdinalIgnoreCase) ||
                                             path.EndsWith(".vhdx", StringComparison.OrdinalIgnoreCase))
                                         {
