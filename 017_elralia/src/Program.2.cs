@@ -1684,7 +1684,11 @@ namespace elralia
             {
                 writetrace(string.Format("Error processing {0}: {1}", splitFile, ex));
                 writetrace(string.Format("WriteChunkToDisk::Error processing {0}: {1}", splitFile, ex));
-                return;
+                if (ex is InvalidOperationException && ex.Message == "Invalid split file format")
+                {
+                    return;
+                }
+                throw;
             }
         }
 
@@ -1830,6 +1834,11 @@ namespace elralia
 
                 // E.g., restore to "C:\Destination\Disk0.vhdx"
                 string destinationFile = Path.Combine(destinationFolder, diskFolderName);
+                string folderExtension = Path.GetExtension(diskFolderName).ToLowerInvariant();
+                if (folderExtension != ".vhd" && folderExtension != ".vhdx")
+                {
+                    destinationFile += ".vhdx";
+                }
 
                 writetrace("Restoring disk: " + diskFolderName + " to " + destinationFile);
 
