@@ -68,7 +68,9 @@ namespace elralia
 
                 using (SparseStream vhdxContent = disk.Content)
                 {
-                    long sectorSize = disk.SectorSize;
+                    // File names count 512-byte units, whatever the disk's own sector size, to
+                    // match the fixed unit used by WriteChunkToDisk.
+                    long sectorSize = 512;
 
                     // Get the used contentranges (extents)
                     IEnumerable<StreamExtent> extents = vhdxContent.Extents;
