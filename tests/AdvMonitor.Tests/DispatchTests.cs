@@ -229,6 +229,11 @@ namespace AdvMonitor.Tests
             HyperVHost.Register(vm);
             string id = vm.Id.ToString().ToUpperInvariant(), backup = Path.Combine(service.Work, "hvbackup"), folder = Path.Combine(backup, "hv01_" + id);
             service.SaveSet("IDHyperVBkset", backup + "\r\n0\r\n0\r\nhv01\b\b" + id + "\b" + (96L << 20));
+            // The VM list's version text (configuration 9.0) where the decimal separator is a comma.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal("Windows Server 2019", GarviNix.AdvanceBackup.HyperV.HyperVUtil.GetVMMachines(@"\root\virtualization\v2").Single(v => v.VMID == id).Config); }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
 
             Assert.Equal(Constants.ADMBKPRUNNING, service.Request(backup, "IDHyperVBkset", ServiceFixture.TermFile, "Hyper-V", "10.0"));
             Assert.True(new FileInfo(disks[0]).Length < (20L << 20));

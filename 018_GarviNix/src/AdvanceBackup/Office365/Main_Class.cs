@@ -12,6 +12,7 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Management;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.ServiceProcess;
 
 using System.Security.Cryptography;
@@ -465,8 +466,8 @@ namespace GarviNix.AdvanceBackup.HyperV
 
         /// <summary>
         /// Starts the executable hidden with its output redirected, then polls once a second until
-        /// no process with the same exe name is running. The standard output is never read, so a
-        /// child that writes a lot can fill the pipe and block while this loop keeps waiting.
+        /// no process with the same exe name is running. The standard output is drained on a
+        /// background thread, so a child that writes a lot does not block on a full pipe.
         /// </summary>
         public static void ExecuteShellforHyperV(string executablepath)
         {
@@ -495,6 +496,7 @@ namespace GarviNix.AdvanceBackup.HyperV
 
                 Process processs = Process.Start(objprocessStartInfo);
                 executionstatus = processs.StandardOutput;
+                new Thread(() => executionstatus.ReadToEnd()) { IsBackground = true }.Start();
 
                 do
                 {
@@ -561,7 +563,7 @@ namespace GarviNix.AdvanceBackup.HyperV
                         string strtemversion = Hyperv.vmbackup.get_VmConfigurationVersion(strVMID,ref strErrmsg);
                         if (!string.IsNullOrEmpty(strtemversion) && string.IsNullOrEmpty(strErrmsg))
                         {
-                            strversion = (GarviNix.Utility.Util.GetVersionText(Convert.ToDouble(strtemversion))).ToString();
+                            strversion = (GarviNix.Utility.Util.GetVersionText(Convert.ToDouble(strtemversion, CultureInfo.InvariantCulture))).ToString();
                         }
 
                         // The extra lookup only runs when the string matches this exact value,
