@@ -2058,6 +2058,8 @@ namespace GarviNix.BackupRestore
 
                                         objUtil.Write_Log_Bulk(APPDATA_PATH + objEngine.sIBTemp + "\\WiFiOutLog\\", sESessionFileName + ".log", strbuLogData.ToString().TrimEnd('\r', '\n'));
 
+                                        strbuLogData.Remove(0, strbuLogData.Length);
+
                                         strbuBackedupDat.Remove(0, strbuBackedupDat.Length);
                                     }
 
