@@ -565,7 +565,7 @@ namespace GarviNix.BackupRestore
 				}
 				else
 				{
-					sOpName = objEngineB.OpName.ToLowerInvariant();
+					sOpName = (objEngineB.OpName ?? string.Empty).ToLowerInvariant();
 				}
 
 				// The cutoff time is checked through engine A only. A value it returns is saved to
@@ -935,8 +935,8 @@ namespace GarviNix.BackupRestore
 														ref bCLUCancel);
 							}
 
-							// OpName is not null-checked here, unlike the later use in this loop.
-							string sOpName = objEngine.OpName.ToLowerInvariant();
+							// A null OpName is treated as an empty string here.
+							string sOpName = (objEngine.OpName ?? string.Empty).ToLowerInvariant();
 
 							if (bCLUCancel)
 								objGlobal.OPER_CANCEL = true;
