@@ -453,7 +453,7 @@ namespace GarviNix.BackupRestore
                 ProcessStartInfo startInfo = new ProcessStartInfo()
                 {
                     FileName = Application.StartupPath + @"\" + WIMLIB_EXE,
-                    Arguments = pathToFileWrite,
+                    Arguments = $"\"{pathToFileWrite}\"",
                     RedirectStandardOutput = true,
                     RedirectStandardError = true,
                     UseShellExecute = false,
@@ -463,7 +463,11 @@ namespace GarviNix.BackupRestore
                 using (Process extractProcess = new Process())
                 {
                     extractProcess.StartInfo = startInfo;
+                    extractProcess.OutputDataReceived += (s, e) => { if (e.Data != null) std_output.AppendLine(e.Data); };
+                    extractProcess.ErrorDataReceived += (s, e) => { if (e.Data != null) std_output_err_log.AppendLine(e.Data); };
                     extractProcess.Start();
+                    extractProcess.BeginOutputReadLine();
+                    extractProcess.BeginErrorReadLine();
 
                     if (IsStopped())
                     {
