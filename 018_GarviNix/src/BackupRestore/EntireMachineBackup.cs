@@ -356,7 +356,7 @@ namespace GarviNix.BackupRestore
                 }
                 else
                 {
-                    TCP.TCPClientWrapper.Instance.SendMessage(new TCP.UpdateEMBBackupCount(username, isDefaultBackupset, 0, string.Empty));
+                    TCP.TCPClientWrapper.Instance.SendMessage(new TCP.UpdateEMBBackupCount(username, isDefaultBackupset, nCount, string.Empty));
                 }
             }
             catch (Exception e)
