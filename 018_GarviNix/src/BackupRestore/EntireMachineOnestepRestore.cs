@@ -265,6 +265,11 @@ namespace GarviNix.BackupRestore
             snapshotCurrentDrive = String.Empty;
             isJunctionDirectory = false;
             fallbacklogic = false;
+            bIsRestoreEnd = false;
+            localRestorePath = null;
+            databaseEMBPath = null;
+            incremtaldatabaseEMBPATH_FAT = null;
+            incremtaldatabaseEMBPATH_NTFS = null;
             RootFolderItems.Clear();
             TotalFileCnt = 0;
             TotalFileCnt_Err = 0;
