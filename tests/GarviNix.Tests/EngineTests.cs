@@ -65,6 +65,31 @@ namespace GarviNix.Tests
             Assert.True(merged.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.Equal(content, File.ReadAllBytes(Path.Combine(restoreFolder, "disk.vmdat")));
         }
+
+        [Fact]
+        public void AMergeReplacesAFileOfTheSameNameAtTheRestoreLocation()
+        {
+            string chunkFolder = Path.Combine(_folder, "chunks");
+            Directory.CreateDirectory(chunkFolder);
+            File.WriteAllText(Path.Combine(chunkFolder, FileSplitter.GetSplitFileName("report.dat", 0)), "new ");
+            File.WriteAllText(Path.Combine(chunkFolder, FileSplitter.GetSplitFileName("report.dat", 1)), "data");
+            string restored = Path.Combine(_folder, "restored", "report.dat");
+            Directory.CreateDirectory(Path.GetDirectoryName(restored));
+            File.WriteAllText(restored, "old content");
+
+            EVSGlobals objGlobal = new EVSGlobals();
+            objGlobal.LargeFileRestoreTempPath = chunkFolder;
+            objGlobal.LargeFileRestoreOriginalPath = restored;
+            FileMerger merger = new FileMerger();
+            ManualResetEvent merged = new ManualResetEvent(false);
+            merger.FileMergingSuccededEvent += (sender, e) => merged.Set();
+            merger.StartMerging(restored, "report.dat", 2, string.Empty, objGlobal, 2);
+            merger.PushSplitFileForMerging(FileSplitter.GetSplitFileName("report.dat", 0));
+            merger.PushSplitFileForMerging(FileSplitter.GetSplitFileName("report.dat", 1));
+
+            Assert.True(merged.WaitOne(TimeSpan.FromSeconds(30)));
+            Assert.Equal("new data", File.ReadAllText(restored));
+        }
     }
 
     /// <summary>

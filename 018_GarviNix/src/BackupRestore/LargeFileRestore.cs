@@ -352,8 +352,7 @@ namespace GarviNix.BackupRestore
                     catch (Exception ex)
                     {
                         // Single-chunk failure removes the temp chunk. Multi-chunk failures leave
-                        // files in place and the loop keeps going unless Cleanup set the abort
-                        // flag.
+                        // files in place. In both cases the loop ends.
                         if (_totalChunksCount == 1)
                         {
                             if (File.Exists(completedFileInfo.Value))
@@ -371,6 +370,7 @@ namespace GarviNix.BackupRestore
 
                         _utilObj.WriteLargeFileTrace("[FileMerger] Failed during RunMergingOperation() : " + ex);
                         RaiseFileMergingFailedEvent("Failed during file writing");
+                        break;
                     }
                 }
                 // Success requires every chunk merged. Abort or a merge failure exits with a lower
@@ -475,6 +475,11 @@ namespace GarviNix.BackupRestore
                     {
                         _utilObj.WriteLargeFileTrace("[FileMerger] : Could not find the already merged File :" + sourceFilePath + ", hence raising FileNotFoundException");
                         throw new FileNotFoundException("Filepath : " + destinationFilePath + " not found");
+                    }
+
+                    if (_totalCompletedChunksCount == 0 && File.Exists(destinationFilePath))
+                    {
+                        File.Delete(destinationFilePath);
                     }
 
                     int bytesRead;
