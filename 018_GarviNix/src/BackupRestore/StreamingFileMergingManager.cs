@@ -752,9 +752,9 @@ namespace GarviNix.BackupRestore
 					Int32 readBytes = 0;
 					Boolean AbortMerging = false;
 
-						// FileMode.Append creates the output if it is absent, which is how piece 0
-						// starts the file.
-						using (var mergedFileStream = new FileStream(destinationFilePath, FileMode.Append))
+						// Piece 0 starts the file with FileMode.Create, replacing any existing
+						// output; later pieces are appended.
+						using (var mergedFileStream = new FileStream(destinationFilePath, completedChunksCount == 0 ? FileMode.Create : FileMode.Append))
 						using (var mergedFileBinaryWriter = new BinaryWriter(mergedFileStream))
 						using (var sourceFileStream = File.Open(sourceFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 						using (var sourceFileStreamReader = new BinaryReader(sourceFileStream))
