@@ -177,7 +177,7 @@ namespace GarviNix.BackupRestore
                 // needs at least 3 IDs.
                 if (ids != null && ids.Count > iVersion)
                 {
-                    sessionId = ids.First();
+                    sessionId = ids[iVersion];
                 }
             }
             catch (Exception ex)
