@@ -983,6 +983,7 @@ namespace GarviNix.BackupRestore
                                                 }
                                                 if (isdrivepartitioncompleted)
                                                 {
+                                                    bRetValue = true;
                                                     drivename = origodrivename;
                                                 }
                                             }
@@ -1026,6 +1027,7 @@ namespace GarviNix.BackupRestore
                                                 }
                                                 if (isdrivepartitioncompleted)
                                                 {
+                                                    bRetValue = true;
                                                     drivename = origodrivename;
                                                 }
                                             }
