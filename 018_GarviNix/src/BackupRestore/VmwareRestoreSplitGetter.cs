@@ -353,21 +353,24 @@ namespace GarviNix.BackupRestore
                     }
                 }
 
-                // A repeated name aborts the operation but is still appended, so splitList.Count
-                // can grow past the true number of unique splits.
-                if (this.splitList.Contains(filename))
+                lock (SplitGetterLock)
                 {
-                    _utilObj.Write_Trace("Split " + filename + "  already processed, abrorting the opeartion.please check");
-                    objGlobal.OPER_ABORT = true;
-                }
-                this.splitList.Add(filename);
-                // Success is set only when the count is exactly equal. A duplicate that pushes the
-                // count past the total means completion is never marked.
-                if (_totalChunksCount == this.splitList.Count)
-                {
-                    objGlobal.LargeFileOperationStatus[_filePath].SetSuccess();
-                    objGlobal.LargeFileOperationStatus[_filePath].IsMergingCompleted = true;
-                    objGlobal.LargeFileOperationStatus[_filePath].IsRestoreCompleted = true;
+                    // A repeated name aborts the operation but is still appended, so splitList.Count
+                    // can grow past the true number of unique splits.
+                    if (this.splitList.Contains(filename))
+                    {
+                        _utilObj.Write_Trace("Split " + filename + "  already processed, abrorting the opeartion.please check");
+                        objGlobal.OPER_ABORT = true;
+                    }
+                    this.splitList.Add(filename);
+                    // Success is set only when the count is exactly equal. A duplicate that pushes the
+                    // count past the total means completion is never marked.
+                    if (_totalChunksCount == this.splitList.Count)
+                    {
+                        objGlobal.LargeFileOperationStatus[_filePath].SetSuccess();
+                        objGlobal.LargeFileOperationStatus[_filePath].IsMergingCompleted = true;
+                        objGlobal.LargeFileOperationStatus[_filePath].IsRestoreCompleted = true;
+                    }
                 }
                 _utilObj.Write_Trace("Successfully moved split file : " + OriginalFileName);
             }
@@ -390,9 +393,12 @@ namespace GarviNix.BackupRestore
         {
             // Completion is measured by how many splits were moved, not by any merge step, so it
             // turns true as soon as the last split is moved.
-            if (_totalChunksCount == splitList.Count)
+            lock (SplitGetterLock)
             {
-                return true;
+                if (_totalChunksCount == splitList.Count)
+                {
+                    return true;
+                }
             }
             return false;
 
