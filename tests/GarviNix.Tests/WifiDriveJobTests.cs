@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using GarviNix.AppResource;
 using GarviNix.TCP;
 using GarviNix.Utility;
 using Xunit;
@@ -57,6 +58,16 @@ namespace GarviNix.Tests
                     Assert.Equal(File.ReadAllText(file), File.ReadAllText(uploaded + file));
                 Assert.False(File.Exists(uploaded + big));
                 Assert.Equal(File.ReadAllBytes(big), File.ReadAllBytes(portable + computer + big));
+
+                // A file the device refuses (the saved password is not its own) is not counted as backed up.
+                service.Util.SaveWifiDetails(new MapDetails("Office Wi-Fi", "\\\\10.10.10.254\\UsbDisk1", "admin", "not its own", 1));
+                string refused = account.Write("notes/refused.txt", "not taken");
+                job = account.Job("Backup", "Wi-Fi set", account.SetFile("Wi-Fi set"), portable + computer + "/");
+                job.bIsLocalBackup = true;
+                job.sPortablePath = portable;
+                service.Run(ApplicationCommands.Backup, job).Last();
+                Assert.False(File.Exists(uploaded + refused));
+                Assert.Contains(MKeys.MSG_LOG_FILES_BKDUP_NOW + " 0", account.SessionLog(job));
             }
             finally
             {

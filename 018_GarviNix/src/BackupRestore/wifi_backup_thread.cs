@@ -68,7 +68,10 @@ namespace GarviNix.BackupRestore
         {
             try
             {
-                WIFIZipFiles.Enqueue(zipfiledetails);
+                lock (WIFIZipFiles)
+                {
+                    WIFIZipFiles.Enqueue(zipfiledetails);
+                }
             }
             catch (Exception ex)
             {
@@ -89,15 +92,24 @@ namespace GarviNix.BackupRestore
                 try
                 {
                     // Exit only when Stop is set and the queue has been drained. Batches queued
-                    // before Stop are still processed. A Queue<T> is used from two threads with no
-                    // locking, so Count and Dequeue here can race with Enqueue.
-                    if (WIFIZipFiles.Count == 0 && Stop)
+                    // before Stop are still processed. The Queue<T> is shared between threads, so
+                    // Count and Dequeue here and Enqueue are taken under a lock on the queue.
+                    bool bQueueEmpty;
+                    lock (WIFIZipFiles)
+                    {
+                        bQueueEmpty = WIFIZipFiles.Count == 0;
+                    }
+                    if (bQueueEmpty && Stop)
                     {
                         break;
                     }
-                    if (WIFIZipFiles.Count > 0)
+                    if (!bQueueEmpty)
                     {
-                        UnZipDetails cZipDet = WIFIZipFiles.Dequeue();
+                        UnZipDetails cZipDet;
+                        lock (WIFIZipFiles)
+                        {
+                            cZipDet = WIFIZipFiles.Dequeue();
+                        }
                         fileToCopyPath = cZipDet.zipPath;
 
                         if (!string.IsNullOrEmpty(fileToCopyPath))
@@ -126,9 +138,9 @@ namespace GarviNix.BackupRestore
                                     sleepthread = 50;
                                     objUtil.Write_Trace("ExtractZipFile completed:"+ sleepthread);
                                     // The DB rename, the session-log append, the LDB insert and
-                                    // the deletion of the source files all sit in one catch that
-                                    // swallows errors. If any step throws, the steps after it are
-                                    // skipped without any trace.
+                                    // the deletion of the source files all sit in one catch. If
+                                    // any step throws, the steps after it are skipped and the
+                                    // error is traced.
                                     Util.RenameIBTFileForMerge(STRUCT_PARAM.sPortablePath + "\\LDBNEW\\", cZipDet.WiFiTempDBPath);
 
                                     // export file list
@@ -155,8 +167,9 @@ namespace GarviNix.BackupRestore
                                     Util.DeleteFileEx(fileToCopyPath);
                                     Util.DeleteFileEx(sDest + fileName);
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
+                                    objUtil.Write_Trace("UnZipToWifiDisk post-upload: " + ex.ToString());
                                 }
 
                             }
@@ -184,8 +197,8 @@ namespace GarviNix.BackupRestore
         /// <summary>
         /// Despite the name, nothing is unzipped here: the file is read as a Unicode (UTF-16) text
         /// list with one local path per line, and each line is uploaded on its own. It returns true
-        /// once the list is fully read, even if individual uploads fail, because the result of
-        /// UploadFile is ignored.
+        /// once the list is fully read, even if individual uploads fail; only files whose upload
+        /// succeeds are counted.
         /// </summary>
         public bool ExtractZipFile(string sFileName, string sExtrractPath)
         {
@@ -207,11 +220,11 @@ namespace GarviNix.BackupRestore
                                 Path = reader.ReadLine();
                                 if (!string.IsNullOrEmpty(Path))
                                 {
-                                    this.UploadFile(Path, sExtrractPath);
-                                    // The file counts as a success whenever its path does not end
-                                    // in "_.chk", even if the upload itself failed. Checkpoint
-                                    // files are uploaded but never counted.
-                                    if (!string.IsNullOrEmpty(Path) && !Path.EndsWith("_.chk"))
+                                    bool bUploaded = this.UploadFile(Path, sExtrractPath);
+                                    // The file counts as a success when its upload succeeded and
+                                    // its path does not end in "_.chk". Checkpoint files are
+                                    // uploaded but never counted.
+                                    if (bUploaded && !string.IsNullOrEmpty(Path) && !Path.EndsWith("_.chk"))
                                     {
                                         objGlobal.TotalFileCnt_Succ++;
                                     }
@@ -227,8 +240,8 @@ namespace GarviNix.BackupRestore
                                     Path = reader.ReadLine();
                                     if (!string.IsNullOrEmpty(Path))
                                     {
-                                        this.UploadFile(Path, sExtrractPath);
-                                        if (!string.IsNullOrEmpty(Path) && !Path.EndsWith("_.chk"))
+                                        bool bUploadedNext = this.UploadFile(Path, sExtrractPath);
+                                        if (bUploadedNext && !string.IsNullOrEmpty(Path) && !Path.EndsWith("_.chk"))
                                         {
                                             objGlobal.TotalFileCnt_Succ++;
                                         }
@@ -260,8 +273,9 @@ namespace GarviNix.BackupRestore
                     }
                     return false;
                 }
-                catch
+                catch (Exception exInner)
                 {
+                    objUtil.Write_Trace("Error in ExtractZipFile list: " + exInner.ToString());
                     if (reader != null)
                     {
                         reader.Close(); reader.Dispose();
@@ -271,11 +285,11 @@ namespace GarviNix.BackupRestore
                         fs.Close(); fs.Dispose();
                     }
                 }
-                // This is reached only when the inner catch has swallowed an error partway through
-                // the list. After the pause it still returns true, so the caller goes on to record
-                // the batch in the database and delete the source files.
+                // This is reached only when the inner catch has handled an error partway through
+                // the list. After the pause it returns false, so the caller does not record the
+                // batch in the database.
                 Thread.Sleep(1000);            
-                return true;
+                return false;
             }
             catch (Exception ex)
             {
@@ -386,7 +400,10 @@ namespace GarviNix.BackupRestore
         {
             try
             {
-                WIFIZipFiles.Enqueue(zipfiledetails);
+                lock (WIFIZipFiles)
+                {
+                    WIFIZipFiles.Enqueue(zipfiledetails);
+                }
             }
             catch (Exception ex)
             {
