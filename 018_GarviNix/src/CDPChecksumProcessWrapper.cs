@@ -18,7 +18,7 @@ namespace GarviNix
     public class CDPChecksumProcessWrapper
     {
         private static string IBCOMMON = string.Empty;
-        private static CDPChecksumProcessWrapper instance;
+        private static volatile CDPChecksumProcessWrapper instance;
         private static object lockObject = new object();
 
         private Dictionary<string, CDPProcess> dictprofileCDPmanagers;
@@ -47,25 +47,26 @@ namespace GarviNix
                     {
                         if (instance == null)
                         {
-                            instance = new CDPChecksumProcessWrapper();
+                            var newInstance = new CDPChecksumProcessWrapper();
                             // Profile names are compared case-insensitively, so "Daily" and
                             // "DAILY" share one queue.
-                            instance.dictprofileCDPmanagers = new Dictionary<string, CDPProcess>(StringComparer.InvariantCultureIgnoreCase);
+                            newInstance.dictprofileCDPmanagers = new Dictionary<string, CDPProcess>(StringComparer.InvariantCultureIgnoreCase);
                             var util = new Util(Util.GetLocalPath(), Application.StartupPath);
                             var userDict = util.GetLoggedInProfileUsers();
                             foreach (var item in userDict.Keys)
                             {
                                 // Both branches leave one CDPProcess per key. The lookup only
                                 // avoids an exception on Add.
-                                if (!instance.dictprofileCDPmanagers.ContainsKey(item))
+                                if (!newInstance.dictprofileCDPmanagers.ContainsKey(item))
                                 {
-                                    instance.dictprofileCDPmanagers.Add(item, new CDPProcess(userDict[item], item));
+                                    newInstance.dictprofileCDPmanagers.Add(item, new CDPProcess(userDict[item], item));
                                 }
                                 else
                                 {
-                                    instance.dictprofileCDPmanagers[item] = new CDPProcess(userDict[item], item);
+                                    newInstance.dictprofileCDPmanagers[item] = new CDPProcess(userDict[item], item);
                                 }
                             }
+                            instance = newInstance;
                         }
                     }
                 }
@@ -81,14 +82,17 @@ namespace GarviNix
         {
             try
             {
-                if (dictprofileCDPmanagers.ContainsKey(args.ProfileName))
+                lock (dictprofileCDPmanagers)
                 {
-                    dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
-                }
-                else
-                {
-                    dictprofileCDPmanagers.Add(args.ProfileName, new CDPProcess(args.UserName, args.ProfileName));
-                    dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
+                    if (dictprofileCDPmanagers.ContainsKey(args.ProfileName))
+                    {
+                        dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
+                    }
+                    else
+                    {
+                        dictprofileCDPmanagers.Add(args.ProfileName, new CDPProcess(args.UserName, args.ProfileName));
+                        dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
+                    }
                 }
             }
             catch (Exception ex)
@@ -147,14 +151,17 @@ namespace GarviNix
         {
             try
             {
-                if (dictprofileCDPmanagers.ContainsKey(args.ProfileName))
+                lock (dictprofileCDPmanagers)
                 {
-                    dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
-                }
-                else
-                {
-                    dictprofileCDPmanagers.Add(args.ProfileName, new CDPProcess(args.UserName, args.ProfileName));
-                    dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
+                    if (dictprofileCDPmanagers.ContainsKey(args.ProfileName))
+                    {
+                        dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
+                    }
+                    else
+                    {
+                        dictprofileCDPmanagers.Add(args.ProfileName, new CDPProcess(args.UserName, args.ProfileName));
+                        dictprofileCDPmanagers[args.ProfileName].AddToCDPProcessQueue(args);
+                    }
                 }
             }
             catch (Exception ex)
@@ -170,14 +177,17 @@ namespace GarviNix
         {
             try
             {
-                if (dictprofileCDPmanagers.ContainsKey(ProfileName))
+                lock (dictprofileCDPmanagers)
                 {
-                    dictprofileCDPmanagers[ProfileName].AddToCDPEnumList(guid, folderPath);
-                }
-                else
-                {
-                    dictprofileCDPmanagers.Add(ProfileName, new CDPProcess(UserName, ProfileName));
-                    dictprofileCDPmanagers[ProfileName].AddToCDPEnumList(guid, folderPath);
+                    if (dictprofileCDPmanagers.ContainsKey(ProfileName))
+                    {
+                        dictprofileCDPmanagers[ProfileName].AddToCDPEnumList(guid, folderPath);
+                    }
+                    else
+                    {
+                        dictprofileCDPmanagers.Add(ProfileName, new CDPProcess(UserName, ProfileName));
+                        dictprofileCDPmanagers[ProfileName].AddToCDPEnumList(guid, folderPath);
+                    }
                 }
             }
             catch (Exception ex)
