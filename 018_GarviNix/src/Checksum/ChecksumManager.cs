@@ -70,9 +70,12 @@ namespace GarviNix.Checksum
         /// <param name="checksumId"></param>
         public void RemoveChecksumId(string bkpsetName, string checksumId)
         {
-            if (this.dictChecksumThreads.ContainsKey(bkpsetName))
+            lock (ChecksumManager.lock_objectSignal)
             {
-                this.dictChecksumThreads[bkpsetName].RemoveChecksumId(checksumId);
+                if (this.dictChecksumThreads.ContainsKey(bkpsetName))
+                {
+                    this.dictChecksumThreads[bkpsetName].RemoveChecksumId(checksumId);
+                }
             }
         }
 
@@ -95,16 +98,19 @@ namespace GarviNix.Checksum
         {
             // A set that is still creating checksums counts as merging; after creation, pending
             // checksum ids still held by the worker also count as merging.
-            if (!this.IsChecksumCreationFinished(bkpsetName))
+            lock (ChecksumManager.lock_objectSignal)
             {
-                return true;
-            }            
-            else if (this.dictChecksumThreads.ContainsKey(bkpsetName) && dictChecksumThreads[bkpsetName].ChecksumsCount != 0)
-            {
-                return true;
-            }
+                if (!this.IsChecksumCreationFinished(bkpsetName))
+                {
+                    return true;
+                }            
+                else if (this.dictChecksumThreads.ContainsKey(bkpsetName) && dictChecksumThreads[bkpsetName].ChecksumsCount != 0)
+                {
+                    return true;
+                }
 
-            return false;
+                return false;
+            }
         }
         
         /// <summary>
@@ -136,14 +142,21 @@ namespace GarviNix.Checksum
                 checksumInvokerObject.ChecksumCreationFinishedSignal += checksumInvokerObject_ChecksumCreationFinishedSignal;
                 checksumInvokerObject.OnlyChecksumCreationFinishedSignal += checksumInvokerObject_OnlyChecksumCreationFinishedSignal;
 
-                // An existing worker for the same set is dropped from the map without being
-                // stopped; only the newest worker is tracked and can be stopped or queried.
-                if (this.dictChecksumThreads.ContainsKey(backupSetName))
+                // An existing worker for the same set is told to stop, detached from the finished
+                // handler and dropped from the map; only the newest worker is tracked and can be
+                // stopped or queried.
+                lock (ChecksumManager.lock_objectSignal)
                 {
-                    this.dictChecksumThreads.Remove(backupSetName);
-                }
+                    if (this.dictChecksumThreads.ContainsKey(backupSetName))
+                    {
+                        ChecksumInvoker oldInvoker = this.dictChecksumThreads[backupSetName];
+                        oldInvoker.ChecksumCreationFinishedSignal -= checksumInvokerObject_ChecksumCreationFinishedSignal;
+                        oldInvoker.StopChecksumCreation = true;
+                        this.dictChecksumThreads.Remove(backupSetName);
+                    }
 
-                this.dictChecksumThreads.Add(backupSetName, checksumInvokerObject);
+                    this.dictChecksumThreads.Add(backupSetName, checksumInvokerObject);
+                }
 
                 if (isBackgroundRequest)
                 {
@@ -237,10 +250,11 @@ namespace GarviNix.Checksum
             {
                 // Starts a background run only when no worker for this set is still unfinished, so
                 // an active foreground run is never replaced here.
+                this._backgroundChecksumWaitingSingal.Reset();
                 this.StartChecksumCreation(backupSetName, profileName, userName, true);
                 // Blocks this loop until the background finished signal sets the event, which
-                // keeps background runs to one at a time. The event is manual-reset and is never
-                // reset in this class, so after the first Set later waits return at once.
+                // keeps background runs to one at a time. The manual-reset event is reset before
+                // each run starts.
                 this._backgroundChecksumWaitingSingal.WaitOne();
             }            
         }
@@ -269,17 +283,23 @@ namespace GarviNix.Checksum
         /// </summary>
         public void SetDBInsertionStartedSignal(string backupsetName)
         {
-            if(this.dictChecksumThreads.ContainsKey(backupsetName))
+            lock (ChecksumManager.lock_objectSignal)
             {
-                this.dictChecksumThreads[backupsetName].DBInsertionStartedEvent.Set();
+                if(this.dictChecksumThreads.ContainsKey(backupsetName))
+                {
+                    this.dictChecksumThreads[backupsetName].DBInsertionStartedEvent.Set();
+                }
             }
         }
 
         public void ResetChecksumInsertedSignal(string backupsetName)
         {
-            if (this.dictChecksumThreads.ContainsKey(backupsetName))
+            lock (ChecksumManager.lock_objectSignal)
             {
-                this.dictChecksumThreads[backupsetName].DBInsertionStartedEvent.Reset();
+                if (this.dictChecksumThreads.ContainsKey(backupsetName))
+                {
+                    this.dictChecksumThreads[backupsetName].DBInsertionStartedEvent.Reset();
+                }
             }
         }
 
@@ -292,20 +312,23 @@ namespace GarviNix.Checksum
         {
             try
             {
-                if (this.dictChecksumThreads.ContainsKey(backupsetName))
+                lock (ChecksumManager.lock_objectSignal)
                 {
-                    // Writes a cancel file named after the worker's sync GUID under the profile's
-                    // Checksum folder, so anything watching that folder can see the cancellation;
-                    // the worker flag is set after the file is written.
-                    this.objUtil.WriteFile(this.objUtil.APPDATA_PATH + profileName + "\\Checksum\\",
-                                           "Sync_" + dictChecksumThreads[backupsetName].Sync_GUID + "_Cancel.txt", "3",
-                                           System.Text.Encoding.UTF8);
-                    this.dictChecksumThreads[backupsetName].StopChecksumCreation = true;
-
                     if (this.dictChecksumThreads.ContainsKey(backupsetName))
                     {
-                        this.dictChecksumThreads[backupsetName].ClearChecksums();
-                        this.dictChecksumThreads.Remove(backupsetName);
+                        // Writes a cancel file named after the worker's sync GUID under the profile's
+                        // Checksum folder, so anything watching that folder can see the cancellation;
+                        // the worker flag is set after the file is written.
+                        this.objUtil.WriteFile(this.objUtil.APPDATA_PATH + profileName + "\\Checksum\\",
+                                               "Sync_" + dictChecksumThreads[backupsetName].Sync_GUID + "_Cancel.txt", "3",
+                                               System.Text.Encoding.UTF8);
+                        this.dictChecksumThreads[backupsetName].StopChecksumCreation = true;
+
+                        if (this.dictChecksumThreads.ContainsKey(backupsetName))
+                        {
+                            this.dictChecksumThreads[backupsetName].ClearChecksums();
+                            this.dictChecksumThreads.Remove(backupsetName);
+                        }
                     }
                 }
             }
@@ -330,15 +353,18 @@ namespace GarviNix.Checksum
         {
             try
             {
-                if (this.dictChecksumThreads.ContainsKey(backupsetname))
+                lock (ChecksumManager.lock_objectSignal)
                 {
-                    // A set with no worker counts as finished, and so does any exception while
-                    // reading; callers therefore start new work instead of waiting forever.
-                    return this.dictChecksumThreads[backupsetname].IsChecksumCreationFinished;
-                }
-                else
-                {
-                    return true;
+                    if (this.dictChecksumThreads.ContainsKey(backupsetname))
+                    {
+                        // A set with no worker counts as finished, and so does any exception while
+                        // reading; callers therefore start new work instead of waiting forever.
+                        return this.dictChecksumThreads[backupsetname].IsChecksumCreationFinished;
+                    }
+                    else
+                    {
+                        return true;
+                    }
                 }
             }
             catch
