@@ -438,9 +438,9 @@ namespace GarviNix.Deduplication.DBReplication
         {
             //select all the folders fields and creat table with the data in query
             if (db == DbName.AccountDb)
-                cmd.CommandText = "CREATE TABLE accountdb_master AS SELECT  fileName, fk_fid, fullpath_seekid, mod_time, save_time, checksum, ref_id, soft_link, version from accountdb_master_temp;";
+                cmd.CommandText = "CREATE TABLE accountdb_master AS SELECT  fullpath_seekid, filename, fk_fid, mod_time, checksum, soft_link, repo_number, version from accountdb_master_temp;";
             else
-                cmd.CommandText = "CREATE TABLE repodb_master AS SELECT  fileName, fk_fid, fullpath_seekid, mod_time, save_time, checksum, repo_number, ref_id, soft_link, version from repodb_master_temp;";
+                cmd.CommandText = "CREATE TABLE repodb_master AS SELECT  checksum, fullpath_seekid, filename, fk_fid, mod_time, repo_number, soft_link, version from repodb_master_temp;";
             cmd.ExecuteNonQuery();
         }
 
