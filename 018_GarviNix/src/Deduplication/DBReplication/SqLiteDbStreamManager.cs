@@ -26,17 +26,22 @@ namespace GarviNix.Deduplication.DBReplication
         {
             // Commits pending rows before releasing the transaction, command and connection; this
             // also leaves a fresh, empty transaction open that is then disposed.
-            Commit();
-            _transaction?.Dispose();
-            _command?.Dispose();
-            _connection?.Dispose();
+            try
+            {
+                Commit();
+            }
+            finally
+            {
+                _transaction?.Dispose();
+                _command?.Dispose();
+                _connection?.Dispose();
+            }
         }
         private void Initialize()
         {
             try
             {
-                // Any failure here is only traced, so later calls on the same instance can hit
-                // null fields.
+                // Any failure here is traced and passed to the caller.
                 _connection = GetSQLiteConnectionObj();
                 _connection.Open();
                 _command = new SQLiteCommand(_connection);
@@ -45,6 +50,7 @@ namespace GarviNix.Deduplication.DBReplication
             catch (Exception ex)
             {
                 WriteTrace(ex.Message, LogMessageType.Error, nameof(Initialize));
+                throw;
             }
         }
         public void CreateTables()
@@ -233,14 +239,14 @@ namespace GarviNix.Deduplication.DBReplication
             try
             {
                 // Commits the current batch and opens the next one at once, so later inserts
-                // always run inside a transaction. If Initialize failed, _transaction is null and
-                // the failure is only traced.
+                // always run inside a transaction. A failure is traced and passed to the caller.
                 _transaction.Commit();
                 _transaction = _connection.BeginTransaction();
             }
             catch (Exception ex)
             {
                 WriteTrace(ex.Message, LogMessageType.Error, nameof(Commit));
+                throw;
             }
         }
     }
