@@ -119,7 +119,7 @@ namespace GarviNix.Tests
         [Fact]
         public void SearchMatchesWildcardsWithoutCaseAndStaysInTheFolder()
         {
-            Insert(@"C:\data\Report.txt", @"C:\data\notes.doc", @"C:\other\report2.txt");
+            Insert(@"C:\data\Report.txt", @"C:\data\notes.doc", @"C:\other\report2.txt", @"C:\data\R&D.txt");
             WaitForQueue();
 
             string found = Search("/C:/data/", "rep*");
@@ -130,6 +130,7 @@ namespace GarviNix.Tests
             Assert.Contains("fname=\"C:/data/Report.txt\"", Search("/C:/data/", "REPORT.TXT"));
             Assert.Contains("fname=\"C:/other/report2.txt\"", Search("/", "*.txt"));
             Assert.Equal(string.Empty, Search("/C:/data/", "*.jpg"));
+            Assert.Contains("fname=\"C:/data/R&amp;D.txt\"", Search("/C:/data/", "r&d.txt"));
         }
 
         [Fact]

@@ -50,7 +50,8 @@ namespace GarviNix.LDB
                     {
                         if (Count++ == 100)
                         {
-                            CheckForOperationCancel(APPDATA_PATH + TerminateFile);
+                            if (CheckForOperationCancel(APPDATA_PATH + TerminateFile))
+                                break;
                             Count = 0;
                         }
 
@@ -72,7 +73,7 @@ namespace GarviNix.LDB
                             }
                             
                             Xmlstring = string.Format("<item restype=\"{0}\" size=\"{1}\" mod_time=\"{2}\" ref_id=\"{3}\" fname=\"{4}\" file_ver=\"{5}\"/>"
-                                                      , "F", drow[2], drow[3], drow[4], FilePath, drow[5]);
+                                                      , "F", drow[2], drow[3], drow[4], ReplaceItemsForXML(FilePath), drow[5]);
 
                             Xmlstring += Environment.NewLine;
                             wrt.WriteLine(Xmlstring);
@@ -606,7 +607,7 @@ namespace GarviNix.LDB
                 if (this.CmdInsFile == null)
                 {
                     this.CmdInsFile = (DBCommand)MainDB.GetDBStatement(INSERT_FILE, false);
-                    this.CmdInsFolder = (DBCommand)MainDB.GetDBStatement("INSERT INTO ibfolder (NAME, FILE_LMD, FILE_SIZE,SYNC_DATE) VALUES(?,?,?,?)", false);
+                    this.CmdInsFolder = (DBCommand)MainDB.GetDBStatement("INSERT INTO ibfolder (NAME, BKSET_NAME) VALUES(?,?)", false);
                 }
 
                 FileName = Util.ConvertToUnixPath(FileName);
@@ -658,7 +659,7 @@ namespace GarviNix.LDB
                 if (CmdStatUp == null)
                 {
                     CmdStatUp = (DBCommand)MainDB.GetDBStatement(
-                                "UPDATE ibfile SET BACKUP_STATUS=? WHERE NAME like ? AND DIRID in (SELECT DIRID FROM ibfolder WHERE NAME=?);", false);
+                                "UPDATE ibfile SET BACKUP_STATUS=? WHERE NAME like ? AND DIRID in (SELECT DIRID FROM ibfolder WHERE NAME=? AND BKSET_NAME=?);", false);
                 }
 
                 if (CmdEnumUp == null)
@@ -734,7 +735,7 @@ namespace GarviNix.LDB
                 if (CmdDelFolder == null)
                 {
                     CmdDelFolder = (DBCommand)MainDB.GetDBStatement(
-                                "DELETE FROM ibfolder WHERE NAME=? AND BACKUP_STATUS=3", false);
+                                "DELETE FROM ibfolder WHERE NAME=? AND BKSET_NAME=?", false);
                 }
 
                 if (FileName.EndsWith("/"))
