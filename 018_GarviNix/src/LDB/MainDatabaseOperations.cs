@@ -94,6 +94,7 @@ namespace GarviNix.LDB
                     // The old table is renamed, not dropped, so the new ibfile can be created
                     // under the same name; the drop runs later on a background thread.
                     dBInterface.ExecuteDML("Alter table ibfile RENAME TO ibfile_old");
+                    dBInterface.ExecuteDML("DROP index if exists ibfile_indx;");
                     dBInterface.ExecuteDML("CREATE TABLE if not exists ibfile (FILEID integer primary key autoincrement, DIRID integer not null, NAME char(1024) not null collate nocase," +
                         "FILE_LMD char(256),FILE_SIZE __int64,FILE_OR_FOLDER integer DEFAULT 0,BKSET_LMD char(50), SYNC_DATE char(50),BACKUP_STATUS integer DEFAULT 0,BKSET_NAME char(50)," +
                         "CHECKSUM char(256),THUMB integer DEFAULT 0,Excluded integer DEFAULT 0,Considered integer DEFAULT 0,SEEK_ID char(32),FULLPATH_SEEKID char(32),foreign key (DIRID) " +
@@ -101,13 +102,13 @@ namespace GarviNix.LDB
                     dBInterface.ExecuteDML("CREATE index ibfile_indx ON ibfile (NAME);");
                     dBInterface.ExecuteDML("CREATE table if not exists ibfolder (DIRID integer primary key autoincrement, NAME char(1024) not null collate nocase,FILE_LMD char(256),FILE_SIZE __int64," +
                         "LEVEL_NO integer DEFAULT 0,SYNC_DATE char(50),SEEK_ID char(32),MPC_NAME char(256),ERR_CODE integer DEFAULT 0,constraint U_Name UNIQUE(NAME,MPC_NAME));");
-                    dBInterface.ExecuteDML("CREATE index ibfolder_indx ON ibfolder (NAME);");
+                    dBInterface.ExecuteDML("CREATE index if not exists ibfolder_indx ON ibfolder (NAME);");
                     dBInterface.ExecuteDML("CREATE TABLE if not exists ibfile_cleanup (FILEID integer primary key autoincrement, DIRID integer not null, NAME char(1024) not null," +
                         "FILE_LMD char(256),FILE_SIZE __int64,FILE_OR_FOLDER integer DEFAULT 0,BKSET_LMD char(50), SYNC_DATE char(50),BACKUP_STATUS integer DEFAULT 0,BKSET_NAME char(50)," +
                         "HASH_VALUE __int64,THUMB integer DEFAULT 0,foreign key (DIRID) references ibfolder (DIRID),UNIQUE(DIRID, NAME));");
-                    // This index name is also used for the index on ibfile above; in SQLite, index
+                    // This index name differs from the index on ibfile above; in SQLite, index
                     // names share one namespace per database.
-                    dBInterface.ExecuteDML("CREATE index ibfile_indx ON ibfile_cleanup (NAME);");
+                    dBInterface.ExecuteDML("CREATE index if not exists ibfile_cleanup_indx ON ibfile_cleanup (NAME);");
                 }
             }
             catch(Exception ex)
