@@ -449,10 +449,8 @@ namespace GarviNix.LDB
                                                 Path = drFile[0].ToString();
                                                 Path = Path.Remove(Path.Length - 1) + drFile[1].ToString().Remove(0, 1);//delete the last "/" as we use that for dictionary
                                                 fileDetail.Name = Path.Remove(Path.Length - 1).Remove(0, 1); //destpath without initial '/' and final '/'
-                                                // Parsed as int here, unlike the long used
-                                                // elsewhere, so a file larger than 2^31-1 bytes
-                                                // (2147483647) throws and ends the whole run.
-                                                fileDetail.Size = int.Parse((drFile[2].ToString()));
+                                                // Parsed as long, as elsewhere.
+                                                fileDetail.Size = long.Parse((drFile[2].ToString()));
                                                 fileDetail.LastModifiedDate = drFile[3].ToString();
                                                 fileDetail.SyncDate = drFile[4].ToString();
                                                 fileDetail.MPC = sCompName;
