@@ -78,5 +78,22 @@ namespace GarviNix.Tests
             Assert.Equal("sendfailure", message);
             Assert.True(retry);
         }
+
+        [Fact]
+        public void SignInWithTheStoredAccountFailsOnceItsUserNameIsGone()
+        {
+            Util util = new Util(dataPath, AppDomain.CurrentDomain.BaseDirectory);
+            util.WriteUserProfile(dataPath + "IBCOMMON\\", util.IBWINIDRIVEINI, util.ELMERAIDRIVE, "UserName", "alice");
+            Directory.CreateDirectory(Path.Combine(dataPath, "IBCOMMON", "alice"));
+            File.WriteAllText(Path.Combine(dataPath, "IBCOMMON", "alice", "alice.txt"), Util.EncryptPwd("secret"));
+            GarviNix.Login.Login login = new GarviNix.Login.Login(dataPath, AppDomain.CurrentDomain.BaseDirectory, string.Empty);
+            int net45 = 1;
+            string key = string.Empty;
+            bool retry = false;
+            Assert.True(login.ConnectServer(util, "alice", "secret", ref net45, ref key, ref retry));
+
+            util.WriteUserProfile(dataPath + "IBCOMMON\\", util.IBWINIDRIVEINI, util.ELMERAIDRIVE, "UserName", string.Empty);
+            Assert.False(login.ConnectServer(util, "alice", "secret", ref net45, ref key, ref retry));
+        }
     }
 }

@@ -835,6 +835,8 @@ namespace GarviNix.Login
             string strRetuned = "";
             bool bContLogin = false;
             bool bProxyEnabled = false;
+            m_bContLogin_retVal = false;
+            m_ContLogin_Error = string.Empty;
             try
             {
                 Authentication auth = new Authentication(sLogPath, exePath);
@@ -878,8 +880,9 @@ namespace GarviNix.Login
                 m_bContLogin_retVal = bContLogin;
                 m_ContLogin_Error = strRetuned;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                objUtil.Write_Trace("Error in Login.Execute_Cont_Login: " + ex.Message);
             }
         }
         #endregion
