@@ -14,6 +14,7 @@ namespace GarviNix.MFTEnumeration
         /// Static lock guarding creation of the single shared instance.
         /// </summary>
         private static object lockObj = new object();
+        private readonly object notifyLock = new object();
         private ConcurrentDictionary<string, EnumOperationType> Status;
         private static OperationStatus instance;
         public string BackupSetName { get; set; }
@@ -69,8 +70,11 @@ namespace GarviNix.MFTEnumeration
                 // Listeners read BackupSetName to learn which set changed, since the event args
                 // carry only the fixed name "OperationStatus". It is set only when a handler is
                 // attached.
-                BackupSetName = backupsetName;
-                PropertyChanged(this, new PropertyChangedEventArgs("OperationStatus"));
+                lock (notifyLock)
+                {
+                    BackupSetName = backupsetName;
+                    PropertyChanged(this, new PropertyChangedEventArgs("OperationStatus"));
+                }
             }
         }
     }
