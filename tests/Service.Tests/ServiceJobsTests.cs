@@ -108,6 +108,8 @@ namespace Service.Tests
             string value = string.Empty;
             service.Settings.ReadUserProfile(folder + "\\", ini, ServiceFixture.R("ELMERAIDRIVE"), "PIPEKEY", ref value);
             Assert.Equal("42", value);
+            // An ini outside the data folder is not written, and the program hears so.
+            Assert.Equal(1, RunProgram(AppDomain.CurrentDomain.BaseDirectory, "WriteIni", "FolderPath=" + Path.GetTempPath(), "FileName=" + ini, "Section=" + ServiceFixture.R("ELMERAIDRIVE"), "Key=PIPEKEY", "Value=42"));
 
             // The test host is no program of the product: the service does not take its message.
             FileWriterPipeClient.Instance.Initialize(string.Empty);

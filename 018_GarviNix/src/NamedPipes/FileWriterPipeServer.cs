@@ -148,6 +148,8 @@ namespace GarviNix.NamedPipes
                 case FileWriterCommand.WriteIni:
                     if (IsPathSafe(msg.FolderPath, msg.FileName))
                         util.WriteIntoIni(msg.FolderPath, msg.FileName, msg.Section, msg.Key, msg.Value);
+                    else
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     break;
 
                 case FileWriterCommand.WriteUserProfile:
@@ -166,12 +168,16 @@ namespace GarviNix.NamedPipes
                     util.WriteintoUTF8file(msg.FilePath, msg.FileNamePart, msg.Data, msg.Overwrite);
                     break;
                 case FileWriterCommand.WriteAllBytes:
+                    if (!IsPathSafe(msg.FilePath, msg.FileNamePart))
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     if(msg.RawData != null)
                         File.WriteAllBytes(Path.GetFullPath(msg.FilePath.TrimEnd('\\') + "\\" + msg.FileNamePart), msg.RawData);
                     break;
 
                 case FileWriterCommand.DeleteFile:
                     string deleteFilePath = Path.GetFullPath(msg.FilePath.TrimEnd('\\') + "\\" + (msg.FileNamePart ?? string.Empty));
+                    if (!IsFullPathSafe(deleteFilePath))
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     if (File.Exists(deleteFilePath))
                         File.Delete(deleteFilePath);
                     break;
@@ -182,6 +188,8 @@ namespace GarviNix.NamedPipes
 
                 case FileWriterCommand.DeleteDirectory:
                     string deleteDirPath = Path.GetFullPath(msg.FilePath.TrimEnd('\\') + "\\" + msg.FileNamePart);
+                    if (!IsFullPathSafe(deleteDirPath))
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     if (Directory.Exists(deleteDirPath))
                         Directory.Delete(deleteDirPath, msg.Recursive);
                     break;
@@ -192,10 +200,14 @@ namespace GarviNix.NamedPipes
                     break;
 
                 case FileWriterCommand.Copy:
+                    if (!IsFullPathSafe(msg.SourceFileName) || !IsFullPathSafe(msg.DestFileName))
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     File.Copy(msg.SourceFileName, msg.DestFileName);
                     break;
 
                 case FileWriterCommand.CopyOverwrite:
+                    if (!IsFullPathSafe(msg.SourceFileName) || !IsFullPathSafe(msg.DestFileName))
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     File.Copy(msg.SourceFileName, msg.DestFileName, true);
                     break;
 
@@ -212,6 +224,8 @@ namespace GarviNix.NamedPipes
                     break;
 
                 case FileWriterCommand.MoveFile:
+                    if (!IsFullPathSafe(msg.SourceFileName) || !IsFullPathSafe(msg.DestFileName))
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     File.Move(msg.SourceFileName, msg.DestFileName);
                     break;
 
@@ -234,6 +248,24 @@ namespace GarviNix.NamedPipes
             catch (Exception ex)
             {
                 WriteTrace("exception in IsPathSafe for folder: "+ folderPath + " file: " + fileName + " - " + ex.Message);
+                return false;
+            }
+        }
+
+        // Like IsPathSafe for a whole path; the program folder is allowed too, as the clients
+        // copy their helper programs within it.
+        private bool IsFullPathSafe(string path)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(path))
+                    return false;
+                string resolved = Path.GetFullPath(path);
+                return resolved.StartsWith(_allowedBasePath, StringComparison.OrdinalIgnoreCase)
+                    || (!string.IsNullOrEmpty(_exePath) && resolved.StartsWith(Path.GetFullPath(_exePath).TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase));
+            }
+            catch (Exception)
+            {
                 return false;
             }
         }
