@@ -100,9 +100,13 @@ namespace GarviNix.NamedPipes
 
                 // ConnectNamedPipe blocks this thread until a client connects, so only one
                 // instance waits at a time and the next one is created after the previous client
-                // attaches. A zero result stops the listener for good.
-                if(ConnectNamedPipe(clientHandle, IntPtr.Zero)==0)
+                // attaches. A zero result stops the listener for good, unless the client already
+                // connected before the call.
+                if(ConnectNamedPipe(clientHandle, IntPtr.Zero)==0 && Marshal.GetLastWin32Error()!=535)
+                {
+                    clientHandle.Close();
                     return;
+                }
 
                 Client c = new Client();
                 c.handle = clientHandle;
@@ -156,20 +160,20 @@ namespace GarviNix.NamedPipes
                 // bytes (512 chars) arrives as several DataReceived calls, and a character split
                 // across reads is garbled. Trailing nulls are trimmed so padded writes from
                 // clients do not show.
-                worker.ReportProgress(0, Encoding.Unicode.GetString(readBuffer, 0, bytesRead).TrimEnd('\0'));
+                bgDataReceive_ProgressChanged(worker, new ProgressChangedEventArgs(0, Encoding.Unicode.GetString(readBuffer, 0, bytesRead).TrimEnd('\0')));
                 
             }
 
             readBuffer = null;
-            c.stream.Close();
-            c.handle.Close();
-            c.stream.Dispose();
             
-            // Removal happens after the stream closes, so SendMessage must not still be writing to
-            // it; both paths lock the same list.
+            // Removal and closing happen under the list lock, so SendMessage is not still writing
+            // to the stream; both paths lock the same list.
             lock (clients)
             {
                 clients.Remove(c);
+                c.stream.Close();
+                c.handle.Close();
+                c.stream.Dispose();
             }
 
             c = null;
@@ -218,8 +222,8 @@ namespace GarviNix.NamedPipes
         }
 
         /// <summary>
-        /// Raised through ReportProgress, so DataReceived runs on the thread that owns the
-        /// synchronization context when the worker started, otherwise on a pool thread.
+        /// Called directly from the receive worker, so DataReceived runs on that worker's thread
+        /// in the order the reads complete.
         /// </summary>
         private void bgDataReceive_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
@@ -238,9 +242,11 @@ namespace GarviNix.NamedPipes
                 byte[] bt = enc.GetBytes(message);
 
                 // The lock keeps the receive workers from removing a client mid-broadcast. A
-                // client added before its worker sets stream has a null stream here.
+                // client added before its worker sets stream has a null stream and is skipped.
                 foreach (Client c in clients)
                 {
+                    if (c.stream == null)
+                        continue;
                     c.stream.Write(bt, 0, bt.Length);
                     c.stream.Flush();
                 }
