@@ -25,6 +25,7 @@ namespace NetworkResourceEnumerator
             IntPtr pBuffer = Marshal.AllocHGlobal((int)dwSizeOfStruct);
             IntPtr pEnum = IntPtr.Zero;
             ErrorCodes nRet;
+            string rootName = pRsrc.lpRemoteName;
             // A count of 1 asks for one entry per call, so the entry always sits at the start of
             // pBuffer.
             uint Count = 1;
@@ -58,7 +59,7 @@ namespace NetworkResourceEnumerator
 
                 WNetCloseEnum(pEnum);
 
-                WNetCancelConnection2(pRsrc.lpLocalName, CONNECT_UPDATE_PROFILE, true);
+                WNetCancelConnection2(rootName, CONNECT_UPDATE_PROFILE, true);
 
             }
             else if (nRet == ErrorCodes.NO_NET_OR_BAD_PATH)
@@ -239,6 +240,7 @@ namespace NetworkResourceEnumerator
                 nRet = WNetOpenEnum(ResourceScope.RESOURCE_GLOBALNET, ResourceType.RESOURCETYPE_DISK,
                     ResourceUsage.RESOURCEUSAGE_ALL, pRsrc, out pEnum);
                 status = GetConnectionStatus(nRet);
+                if (nRet == ErrorCodes.NO_ERROR) WNetCloseEnum(pEnum);
                 WNetCancelConnection2(pRsrc.lpRemoteName, CONNECT_UPDATE_PROFILE, true);
             }
             catch (Exception e)
@@ -246,6 +248,7 @@ namespace NetworkResourceEnumerator
 
             }
 
+            Marshal.FreeHGlobal(pBuffer);
             return status;
         }
 
