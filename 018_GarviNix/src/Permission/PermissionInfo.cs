@@ -148,14 +148,14 @@ namespace GarviNix.Permission
                 foreach (FileSystemAccessRule rule in rules)
                 {
                     //if not related to current user or role, continue
-                    if (UserDetailInfo.SID.Equals(rule.IdentityReference.Value) || IsInRole(rule.IdentityReference.Value))
+                    if ((rule.PropagationFlags & PropagationFlags.InheritOnly) == 0 && (UserDetailInfo.SID.Equals(rule.IdentityReference.Value) || IsInRole(rule.IdentityReference.Value)))
                     {
                         //If deny directly apllied to the user or role , return false
                         if (rule.AccessControlType.Equals(AccessControlType.Deny))
                         {
-                            // A deny that does not cover every requested bit is ignored, so a deny
-                            // of only part of Read does not block.
-                            if ((rule.FileSystemRights & right) != right)
+                            // A deny that covers none of the requested bits is ignored, so a deny
+                            // of only part of Read still blocks.
+                            if ((rule.FileSystemRights & right) == 0)
                                 continue;
                             if (rule.IsInherited)
                             {
