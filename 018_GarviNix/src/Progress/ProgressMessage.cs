@@ -81,7 +81,8 @@ namespace GarviNix.Progress
             try
             {
                 // "&" must be replaced first, or the "&" inside the later entities would be
-                // escaped again. Only FileName is escaped; the other fields go in raw.
+                // escaped again. FileName is escaped here; BackupSetName and UserName are escaped
+                // where appended; the other fields go in raw.
                 messageData.FileName = messageData.FileName.Replace("&", "&amp;");
                 messageData.FileName = messageData.FileName.Replace("<", "&lt;");
                 messageData.FileName = messageData.FileName.Replace(">", "&gt;");
@@ -137,12 +138,12 @@ namespace GarviNix.Progress
                 sProgressData.Append("\"");
                 sProgressData.Append(" bkpSetName=");
                 sProgressData.Append("\"");
-                sProgressData.Append(messageData.BackupSetName);
+                sProgressData.Append(System.Security.SecurityElement.Escape(messageData.BackupSetName));
                 sProgressData.Append("\"");
                                 
                 sProgressData.Append(" username=");
                 sProgressData.Append("\"");
-                sProgressData.Append(messageData.UserName);
+                sProgressData.Append(System.Security.SecurityElement.Escape(messageData.UserName));
                 sProgressData.Append("\"");
 
                 sProgressData.Append(" backedupFilesCount=");
@@ -155,7 +156,6 @@ namespace GarviNix.Progress
                 sProgressData.Append(messageData.RemaingFilesCount);
                 sProgressData.Append("\"");
 
-                sProgressData.Append("/>");
                 //V2Requirement: Appending the messasage to indicate the type of Entire Machine Backup
                 sProgressData.Append(" IsEntireMachineBackupIncremental=");
                 sProgressData.Append("\"");
