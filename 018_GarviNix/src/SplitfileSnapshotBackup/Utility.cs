@@ -212,14 +212,14 @@ namespace GarviNix.SplitfileSnapshotBackup
                 // with an empty path, which the finally block later fills.
                 foreach (string path in drivesList)
                 {
-                    selFolders += path;
+                    selFolders += path.TrimEnd('\\');
                     selFolders += "\\#";
                     if (!snapsShotPaths.ContainsKey(path))
                     {
                         snapsShotPaths.Add(path, string.Empty);
                     }
                 }
-                selFolders=selFolders.TrimEnd(new char[] { '#' }) + "\\";
+                selFolders=selFolders.TrimEnd(new char[] { '#', '\\' }) + "\\";
 
                 string appDataPath = Util.GetAppDataPath();
                 string cmdName = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
