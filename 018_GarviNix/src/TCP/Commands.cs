@@ -254,8 +254,13 @@ namespace GarviNix.TCP
     [ProtoContract]
     public class ShutDownCommand : TCPMessage
     {
+        public ShutDownCommand() : this("")
+        {
+
+        }
+
         /// <summary>
-        /// This optional-argument constructor is the only one.
+        /// This optional-argument constructor takes the payload; the parameterless one passes an empty string.
         /// </summary>
         public ShutDownCommand(string input = "") : base(input, MessageType.Command)
         {
