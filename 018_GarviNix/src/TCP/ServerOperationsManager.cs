@@ -268,6 +268,7 @@ namespace GarviNix.TCP
                     if (Instance.IsBackupRunning(structParam.sUsername, structParam.sProfileUser, structParam.sOpType))
                     {
                         isCDPBackupAlreadyRunning = true;
+                        return status_bkp;
                     }
                 }
 
