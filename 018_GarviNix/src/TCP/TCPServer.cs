@@ -751,7 +751,7 @@ namespace GarviNix.TCP
                                                                                                            from response in dict.Value
                                                                                                            select response).ToList()
                                                                                                  where (lst.Key == OpType.ScheduleBackup || lst.Key == OpType.ScheduleRestore)
-                                                                                                 select lst).ToDictionary(x => x.Key, x => x.Value);
+                                                                                                 select lst).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => g.First().Value);
 
                                     ProgressResponse result1 = null;
 
@@ -1305,10 +1305,13 @@ namespace GarviNix.TCP
                     }
                     else
                     {
-                        WriteTrace("TCPServer restarted due to : " + exp.ToString());
-                        _running = false;
-                        MessageReceived -= new MessageReceivedEventHandler(TCPServer_MessageReceived);
-                        Start();
+                        if (_connectionThread == null || !_connectionThread.IsAlive)
+                        {
+                            WriteTrace("TCPServer restarted due to : " + exp.ToString());
+                            _running = false;
+                            MessageReceived -= new MessageReceivedEventHandler(TCPServer_MessageReceived);
+                            Start();
+                        }
                     }
                 }
             }
