@@ -104,7 +104,9 @@ namespace GarviNix.TCP
             try
             {
                 Thread.Sleep(5000);
-                int.TryParse(objUtil.ReadPortFromIni(), out _port);
+                int iniPort;
+                if (int.TryParse(objUtil.ReadPortFromIni(), out iniPort) && iniPort != 0)
+                    _port = iniPort;
 
                 if (cptcpscmgrLsnr.Client != null)
                 {
