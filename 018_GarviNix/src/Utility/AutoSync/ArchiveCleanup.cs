@@ -42,6 +42,7 @@ namespace GarviNix.Utility.AutoSync
         private string sEXEPath = "";
         private string sAppId = string.Empty;
         private EVSGlobals m_Global = new EVSGlobals();
+        private bool bEVSDeleteSucceeded = false;
 
         #endregion
 
@@ -181,12 +182,15 @@ namespace GarviNix.Utility.AutoSync
                                             // it.
                                             string sListingFilePath = sAppPath + "\\" + Util.CurrentUser(sAppPath) + "\\IDTEMP\\Delete_AutoSync.txt";
 
-                                            // This request always uses the backup set name
-                                            // "Default BackupSet_<profile>".
-                                            DBDelete objDel2 = new DBDelete(new List<string>(), false, sTempUser, sProfileName, DedupUtility.DBOpType.DELETE, "id", false, "Default BackupSet_" + sProfileName, true, objUtil.GetCompName(sTempUser));
-                                            TCPIP.Instance.DeleteDBEntriesForAchiveCleanup(new DeleteDBEntriesArchiveClnupApplicationCommand("MAINUI", objDel2, new StringBuilder(sListingFilePath), ApplicationCommands.ArchiveCleanUp
-                                                    , "delete", Process.GetCurrentProcess().Id));
-                                            objUtil.Write_Trace("Archive cleanup request sent!");
+                                            // This request uses the name of the backup set being
+                                            // cleaned and is sent only after a successful deletion.
+                                            if (bEVSDeleteSucceeded)
+                                            {
+                                                DBDelete objDel2 = new DBDelete(new List<string>(), false, sTempUser, sProfileName, DedupUtility.DBOpType.DELETE, "id", false, sBkpSetName, true, objUtil.GetCompName(sTempUser));
+                                                TCPIP.Instance.DeleteDBEntriesForAchiveCleanup(new DeleteDBEntriesArchiveClnupApplicationCommand("MAINUI", objDel2, new StringBuilder(sListingFilePath), ApplicationCommands.ArchiveCleanUp
+                                                        , "delete", Process.GetCurrentProcess().Id));
+                                                objUtil.Write_Trace("Archive cleanup request sent!");
+                                            }
                                         }
                                     }
                                 }
@@ -294,7 +298,8 @@ namespace GarviNix.Utility.AutoSync
             }
             catch (Exception ex)
             {
-                // The list is returned in whatever state it had reached when the error occurred.
+                // On an error the list is emptied, so nothing is deleted.
+                lstFileList = new List<string>();
                 objUtil.Write_Trace("Error in AutoSyncDelete. Reason: " + ex.Message);
             }
             return lstFileList;
@@ -370,6 +375,7 @@ namespace GarviNix.Utility.AutoSync
             // Deletes the files from vault storage through the engine. Logs and the database
             // request follow only on success.
             Util objUtil = new Util(sAppPath, sEXEPath);
+            bEVSDeleteSucceeded = false;
             try
             {
                 #region Structure
@@ -434,6 +440,7 @@ namespace GarviNix.Utility.AutoSync
                 // sent from here.
                 if (temp)
                 {
+                    bEVSDeleteSucceeded = true;
                     this.OperationWriteLog(objUtil, tEngine, dtOTime, DateTime.Now, "Periodic Cleanup", sBkpSetName, nFileCount);
                 }
             }
