@@ -206,12 +206,15 @@ namespace GarviNix.Tests
                 ["scheduledTasks"] = new JArray
                 {
                     new JObject { ["id"] = "restored", ["filePath"] = @"C:\Users\olduser\Claude\tasks\daily.md" },
-                    new JObject { ["id"] = "lost", ["filePath"] = @"C:\Users\olduser\Claude\tasks\gone.md" }
+                    new JObject { ["id"] = "lost", ["filePath"] = @"C:\Users\olduser\Claude\tasks\gone.md" },
+                    new JObject { ["id"] = "documents", ["filePath"] = @"C:\Users\olduser\Documents\Claude\notes\a.md" }
                 }
             }.ToString());
-            // Only the first task's file came back with the restore.
+            // Only the first and the third tasks' files came back with the restore.
             Directory.CreateDirectory(Path.Combine(_profileRoot, "Claude", "tasks"));
             File.WriteAllText(Path.Combine(_profileRoot, "Claude", "tasks", "daily.md"), "task");
+            Directory.CreateDirectory(Path.Combine(_profileRoot, "Documents", "Claude", "notes"));
+            File.WriteAllText(Path.Combine(_profileRoot, "Documents", "Claude", "notes", "a.md"), "note");
 
             AiAssistantProviderBootstrapper.RegisterAll();
             AiAssistantPathScanner.PostRestoreExecute(ClaudePathProvider.ProviderName);
@@ -221,6 +224,7 @@ namespace GarviNix.Tests
             JArray tasks = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(sessions, "scheduled-tasks.json")))["scheduledTasks"];
             Assert.Equal(_profileRoot + @"\Claude\tasks\daily.md", (string)tasks[0]["filePath"]);
             Assert.Equal(@"C:\Users\olduser\Claude\tasks\gone.md", (string)tasks[1]["filePath"]);
+            Assert.Equal(_profileRoot + @"\Documents\Claude\notes\a.md", (string)tasks[2]["filePath"]);
         }
     }
 }

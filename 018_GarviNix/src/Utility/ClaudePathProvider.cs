@@ -621,8 +621,8 @@ namespace GarviNix.Utility
 
         /// <summary>
         /// Rewrites a backed-up (foreign-machine) absolute path by replacing everything
-        /// before its "\Claude" marker with <paramref name="newProfileRoot"/>, keeping the
-        /// portion from the marker on intact
+        /// before its "\Claude" marker with <paramref name="newProfileRoot"/> (or less, when a
+        /// longer tail exists under the new root), keeping the portion from the marker on intact
         /// (e.g. "C:\Users\12345\AppData\...\Claude\subfolder\file.md" ->
         ///        newRoot\Claude\subfolder\file.md).
         /// </summary>
@@ -632,14 +632,21 @@ namespace GarviNix.Utility
             if (string.IsNullOrEmpty(originalPath)) return false;
 
             // Finds the first "\Claude" in any case, including inside longer names like
-            // "\Claude-Data". Everything before it is dropped. With new root "C:\Users\new\",
-            // "C:\Users\old\Documents\Claude\notes\a.md" becomes "C:\Users\new\Claude\notes\a.md",
-            // losing the Documents level.
+            // "\Claude-Data". Each tail starting at a separator up to the last such marker is
+            // tried under the new root, longest first, and the first that exists is used, so
+            // "C:\Users\old\Documents\Claude\notes\a.md" becomes "C:\Users\new\Documents\Claude\notes\a.md".
+            // If none exists, everything before the first marker is dropped.
             int markerIndex = originalPath.IndexOf("\\Claude", StringComparison.OrdinalIgnoreCase);
             if (markerIndex < 0) return false;
 
             string remainder = originalPath.Substring(markerIndex); // starts with "\Claude" (original casing preserved)
             string rewritten = newProfileRoot.TrimEnd('\\') + remainder;
+            int lastMarker = originalPath.LastIndexOf("\\Claude", StringComparison.OrdinalIgnoreCase);
+            for (int i = originalPath.IndexOf('\\'); i >= 0 && i <= lastMarker; i = originalPath.IndexOf('\\', i + 1))
+            {
+                string candidate = newProfileRoot.TrimEnd('\\') + originalPath.Substring(i);
+                if (File.Exists(candidate) || Directory.Exists(candidate)) { rewritten = candidate; break; }
+            }
 
             // Don't bother if this would rewrite to exactly what's already there (original was already local).
             if (string.Equals(rewritten, originalPath, StringComparison.OrdinalIgnoreCase)) return false;
