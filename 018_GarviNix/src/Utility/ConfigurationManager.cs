@@ -112,10 +112,9 @@ namespace GarviNix.Utility
             {
             }
 
-            // Only the text before the first '=' is the key, and only the text between the first
-            // and second '=' is the value, so "a=b=c" gives "b". A repeated key makes ToDictionary
-            // throw, and that exception is not caught here.
-            return lines.Split('\r', '\n').Cast<string>().Where(keyvalue => keyvalue.Contains("=")).ToList().ToDictionary(k => k.Split('=')[0], k => k.Split('=')[1]);
+            // Only the text before the first '=' is the key, and everything after it is the
+            // value, so "a=b=c" gives "b=c". When a key repeats, its first occurrence is kept.
+            return lines.Split('\r', '\n').Cast<string>().Where(keyvalue => keyvalue.Contains("=")).ToList().GroupBy(k => k.Split('=')[0]).ToDictionary(g => g.Key, g => g.First().Split(new[] { '=' }, 2)[1]);
         }
 
         public string GetUserProfileValue(string key)
@@ -150,9 +149,8 @@ namespace GarviNix.Utility
             {
                 if (this.serverProfileValues == null || this.serverProfileValues.Count == 0)
                 {
-                    // Throws KeyNotFoundException when the user profile has no UserName key or has
-                    // not been loaded yet.
-                    this.serverProfileValues = GetINIValues(APPPATH + @"\IBCOMMON\" + this.userProfileValues["UserName"] + @"\" + IBWINSERVERINI);
+                    // Loads the user profile if needed; a missing UserName key gives an empty name.
+                    this.serverProfileValues = GetINIValues(APPPATH + @"\IBCOMMON\" + GetUserProfileValue("UserName") + @"\" + IBWINSERVERINI);
                 }
 
                 if (this.serverProfileValues.ContainsKey(key))
@@ -210,7 +208,13 @@ namespace GarviNix.Utility
             }
             else if (e.Name == SCHDATAFILE)
             {
-                LoadScheduleData();
+                try
+                {
+                    LoadScheduleData();
+                }
+                catch (System.Exception)
+                {
+                }
             }
         }
 
