@@ -22,9 +22,9 @@ namespace GarviNix.Utility.LargeFileBackup
             int chunkNum = 0;
             try
             {
-                // OpenWrite does not truncate. A shorter merge over an existing file leaves its
-                // old trailing bytes in place.
-                using (System.IO.FileStream outputStream = System.IO.File.OpenWrite(outputFilePath))
+                // Create truncates any existing file, so no old trailing bytes remain after a
+                // shorter merge.
+                using (System.IO.FileStream outputStream = System.IO.File.Create(outputFilePath))
                 {
                     System.IO.BinaryWriter outputFileWriter = new System.IO.BinaryWriter(outputStream);
                     do
@@ -32,6 +32,7 @@ namespace GarviNix.Utility.LargeFileBackup
                         string[] files = System.IO.Directory.GetFiles(inputDirectoryPath, "*.*");
                         String chunknoString = ConvertChunkNumberToString(chunkNum);
                         string filename1 = filename + chunknoString;
+                        bool chunkFound = false;
                         foreach (String file in files)
                         {
                             string chunkFileName = System.IO.Path.GetFileName(file);
@@ -39,8 +40,13 @@ namespace GarviNix.Utility.LargeFileBackup
                             {
                                 mergeSplitFile(file, outputFileWriter);
                                 chunkNum++;
+                                chunkFound = true;
                                 break;
                             }
+                        }
+                        if (!chunkFound)
+                        {
+                            throw new System.IO.FileNotFoundException("Chunk file not found.", filename1);
                         }
                     } while (totalSplitCount > chunkNum);
                 }
@@ -58,7 +64,7 @@ namespace GarviNix.Utility.LargeFileBackup
         {
             try
             {
-                using (System.IO.FileStream outputStream = System.IO.File.OpenWrite(destFilePath))
+                using (System.IO.FileStream outputStream = System.IO.File.Create(destFilePath))
                 {
                     using (System.IO.BinaryWriter outputFileWriter = new System.IO.BinaryWriter(outputStream))
                     {
@@ -87,8 +93,8 @@ namespace GarviNix.Utility.LargeFileBackup
                     System.IO.BinaryReader chunkReader = new System.IO.BinaryReader(chunkStream);
                     byte[] read = new byte[readChunkSize];
                     int bytesRead;
-                    // Copy errors are swallowed. A failed chunk can leave the output short while
-                    // the merge still moves on to the next number.
+                    // Copy errors are passed on to the caller, so the merge stops at a failed
+                    // chunk instead of moving on to the next number.
                     while ((bytesRead = chunkStream.Read(read, 0, readChunkSize)) > 0)
                     {
                         outpurFileWriter.Write(read, 0, bytesRead);
@@ -97,6 +103,7 @@ namespace GarviNix.Utility.LargeFileBackup
             }
             catch (Exception)
             {
+                throw;
             }
         }
         /// <summary>
