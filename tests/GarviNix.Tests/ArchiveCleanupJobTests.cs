@@ -43,8 +43,10 @@ namespace GarviNix.Tests
             }
         }
 
-        [Fact]
-        public void TheLocalDatabaseIsRebuiltFromTheAccountsListing()
+        [Theory]
+        [InlineData("password")]
+        [InlineData("pass+word&1")]
+        public void TheLocalDatabaseIsRebuiltFromTheAccountsListing(string password)
         {
             Account account = service.SignIn();
             string report = account.Write("docs/report.txt", "numbers");
@@ -62,6 +64,8 @@ namespace GarviNix.Tests
             Directory.Delete(folder, true);
             Assert.Equal(0, Count(account));
             service.SignInHere(account);
+            service.Cloud.Get<Dictionary<string, string>>("accounts")[account.User] = password;
+            service.Util.WriteFile(Util.GetLocalPath() + "IBCOMMON\\" + account.User + "\\", account.User + ".txt", Util.EncryptPwd(password), Encoding.Unicode);
             try
             {
                 service.Send(new StartArchiveCleanupDBRecreationCommand(account.User, service.Profile, account.DefaultSet, string.Empty));

@@ -273,7 +273,7 @@ namespace GarviNix.Utility.RSyncLDB
                     // sResponse is filled by that thread and is not read here.
                     Thread thrd123 = new Thread(delegate()
                      {
-                         objHttp.ExecutePost(sWebDavServername, "/cgi-bin/localdb_list_files_server.cgi?", "user=" + sUserName.Trim() + "&passwd=" + sPassword.Trim(), false, "POST", out sResponse, "application/x-www-form-urlencoded");
+                         objHttp.ExecutePost(sWebDavServername, "/cgi-bin/localdb_list_files_server.cgi?", "user=" + sUserName.Trim() + "&passwd=" + Uri.EscapeDataString(sPassword.Trim()), false, "POST", out sResponse, "application/x-www-form-urlencoded");
                      });
                     thrd123.Start();
                 }
@@ -281,7 +281,7 @@ namespace GarviNix.Utility.RSyncLDB
                 {
                     Thread thrd23 = new Thread(delegate()
                      {
-                         objHttp.ExecutePost(sWebDavServername, "/cgi-bin/localdb_list_files_server_long.cgi?", "user=" + sUserName.Trim() + "&passwd=" + sPassword.Trim(), false, "POST", out sResponse, "application/x-www-form-urlencoded");
+                         objHttp.ExecutePost(sWebDavServername, "/cgi-bin/localdb_list_files_server_long.cgi?", "user=" + sUserName.Trim() + "&passwd=" + Uri.EscapeDataString(sPassword.Trim()), false, "POST", out sResponse, "application/x-www-form-urlencoded");
                      });
                     thrd23.Start();
                 }
@@ -342,9 +342,8 @@ namespace GarviNix.Utility.RSyncLDB
                 }
                 else
                 {
-                    // With no file, a failure is recorded only when another user took over. A
-                    // plain 4-hour timeout for the same user falls through and returns true with
-                    // the status left as it was.
+                    // With no file, a failure is recorded when another user took over or when
+                    // the 4-hour limit passes for the same user.
                     if (sCurrentUserName != sUserName)
                     {
                         if (DBRestoreStatus.Equals(string.Empty) || DBRestoreStatus.Equals("0") || DBRestoreStatus.Equals("2") || totalDays >= 7)
@@ -358,6 +357,14 @@ namespace GarviNix.Utility.RSyncLDB
 
                             return false;
                         }
+                    }
+                    else
+                    {
+                        objUtil.WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE
+                          , "ReCalculate_" + sUserName, "0<<" + DateTime.Now.ToString("MM/dd/yyyy"));
+                        objUtil.WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\", IBWINIDRIVEINI,
+                            ELMERAIDRIVE, "ReCalculateCurrentUser", string.Empty);
+                        return false;
                     }
                 }
                 return true;
