@@ -146,9 +146,9 @@ namespace GarviNix.Utility
                     return 0;
                 }
 
-                // A 1024-byte buffer is used. The tag is the first 4 bytes of the returned data,
-                // so only the start of the buffer is read.
-                int bufferSize = 1024;
+                // A buffer of the maximum reparse data size (16 KB) is used. The tag is the first
+                // 4 bytes of the returned data, so only the start of the buffer is read.
+                int bufferSize = 16 * 1024;
                 buffer = Marshal.AllocHGlobal(bufferSize);
 
                 int bytesReturned;
