@@ -187,31 +187,34 @@ namespace GarviNix.Utility
 
             // A cached answer avoids re-reading the profile file. Lookups ignore case because of
             // the map's comparer.
-            if (usersInfo.ContainsKey(username))
+            lock (_lockObject)
             {
+                if (usersInfo.ContainsKey(username))
+                {
+                    return usersInfo[username];
+                }
+
+                string value = string.Empty;
+                objUtil.ReadUserProfile(Util.GetLocalPath() + IBCOMMON + "\\" + username + "\\",
+                                IBWINSERVERINI,
+                                ELMERAIDRIVE,
+                                "IsDedupServer", ref value);
+
+                // Any value other than "1", including empty or missing, is cached as non-dedup. Later
+                // calls for this name return the cached result until the next UpdateUsersInfo rebuilds
+                // the map.
+                if (value == "1")
+                {
+                    //1-->DEDUP USER
+                    usersInfo.Add(username, true);
+                }
+                else
+                {
+                    //0-->NONDEDUP USER
+                    usersInfo.Add(username, false);
+                }
                 return usersInfo[username];
             }
-
-            string value = string.Empty;
-            objUtil.ReadUserProfile(Util.GetLocalPath() + IBCOMMON + "\\" + username + "\\",
-                            IBWINSERVERINI,
-                            ELMERAIDRIVE,
-                            "IsDedupServer", ref value);
-
-            // Any value other than "1", including empty or missing, is cached as non-dedup. Later
-            // calls for this name return the cached result until the next UpdateUsersInfo rebuilds
-            // the map.
-            if (value == "1")
-            {
-                //1-->DEDUP USER
-                usersInfo.Add(username, true);
-            }
-            else
-            {
-                //0-->NONDEDUP USER
-                usersInfo.Add(username, false);
-            }
-            return usersInfo[username];
         }
 
         /// <summary>
