@@ -42,7 +42,7 @@ public partial class Vmware
                             VirtualDeviceBackingInfo backingInfo = device.backing;
                             if (backingInfo != null && ((VirtualDeviceFileBackingInfo)backingInfo).fileName.ToLower().EndsWith(".vmdk"))
                             {
-                                VirtualDiskFlatVer2BackingInfo vDiskbacking = (VirtualDiskFlatVer2BackingInfo)backingInfo;
+                                VirtualDeviceFileBackingInfo vDiskbacking = (VirtualDeviceFileBackingInfo)backingInfo;
                                 if (vDiskbacking != null && vDiskbacking.fileName != null)
                                 {
                                     {
@@ -191,7 +191,8 @@ private bool isDeltaDiskCase_diffimplementaionMultiplesnap(ref ServiceContent _s
                     }
                     catch(Exception e)
                     {
-                        e.ToString();
+                        writetrace("Vm_backupNew : error in Login " + e.ToString());
+                        return vmdknames;
                     }
                     
                 writetrace("Connected");
@@ -282,7 +283,7 @@ private bool isDeltaDiskCase_diffimplementaionMultiplesnap(ref ServiceContent _s
             }
             catch (Exception ex)
             {
-
+                writetrace("Exception in Vm_backupNew connection :: " + ex.ToString());
             }
         }
         catch (Exception ex)
@@ -347,27 +348,27 @@ private bool isDeltaDiskCase_diffimplementaionMultiplesnap(ref ServiceContent _s
 
             if (formattedSize.EndsWith("TB"))
             {
-                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("TB")).Trim(), NumberStyles.AllowThousands, new CultureInfo("en-US"), out dInputSize);
+                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("TB")).Trim(), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, new CultureInfo("en-US"), out dInputSize);
                 sizeInkb = System.Convert.ToUInt64(dInputSize * 1024 * 1024 * 1024 * 1024);
             }
             else if (formattedSize.EndsWith("GB"))
             {
-                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("GB")).Trim(), NumberStyles.AllowThousands, new CultureInfo("en-US"), out dInputSize);
+                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("GB")).Trim(), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, new CultureInfo("en-US"), out dInputSize);
                 sizeInkb = System.Convert.ToUInt64(dInputSize * 1024 * 1024 * 1024);
             }
             else if (formattedSize.EndsWith("MB"))
             {
-                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("MB")).Trim(), NumberStyles.AllowThousands, new CultureInfo("en-US"), out dInputSize);
+                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("MB")).Trim(), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, new CultureInfo("en-US"), out dInputSize);
                 sizeInkb = System.Convert.ToUInt64(dInputSize * 1024 * 1024);
             }
             else if (formattedSize.EndsWith("KB"))
             {
-                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("KB")).Trim(), NumberStyles.AllowThousands, new CultureInfo("en-US"), out dInputSize);
+                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("KB")).Trim(), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, new CultureInfo("en-US"), out dInputSize);
                 sizeInkb = System.Convert.ToUInt64(dInputSize * 1024);
             }
             else if (formattedSize.EndsWith("B"))
             {
-                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("B")).Trim(), NumberStyles.AllowThousands, new CultureInfo("en-US"), out dInputSize);
+                double.TryParse(formattedSize.Substring(0, formattedSize.IndexOf("B")).Trim(), NumberStyles.AllowThousands | NumberStyles.AllowDecimalPoint, new CultureInfo("en-US"), out dInputSize);
                 sizeInkb = System.Convert.ToUInt64(dInputSize);
             }
         }
