@@ -262,7 +262,7 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                             else
                             {
                                 string vmnamenew = vmname + "_" + DateTime.Now.Ticks;
-                                create_vmspecific(ipaddress, username, password, port, vmname + "_" + DateTime.Now.Ticks, datastorename, vmdk, ref error_create, scsiControllers, Totalvmdkbytes, guestid, memeory_inmb, numcpus, networkadapter, networkadapter1, firmware, videonumdisplay, videoramsize, videographicsmemory, bvideoramsizespecified, bvideo3dsupport, svideo3drender, bCPUHotAddEnabled);
+                                create_vmspecific(ipaddress, username, password, port, vmnamenew, datastorename, vmdk, ref error_create, scsiControllers, Totalvmdkbytes, guestid, memeory_inmb, numcpus, networkadapter, networkadapter1, firmware, videonumdisplay, videoramsize, videographicsmemory, bvideoramsizespecified, bvideo3dsupport, svideo3drender, bCPUHotAddEnabled);
                                 new_vmname = vmnamenew;
                                 newmachinename = vmnamenew;
                             }
@@ -277,12 +277,14 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                 catch (Exception ex)
                 {
                     writetrace("Error create_vm 1" + ex.ToString());
+                    error_create = "Error creating the vm: " + ex.Message;
                 }
 
             }
             catch (Exception e)
             {
                 writetrace("Error create_vm" + e.ToString());
+                error_create = "Error creating the vm: " + e.Message;
             }
 
         }
