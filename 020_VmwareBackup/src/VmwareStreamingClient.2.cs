@@ -343,6 +343,10 @@ namespace VmwareBackup
                         }
                         catch
                         {
+                            if (a[i] is VirtualDisk)
+                            {
+                                throw;
+                            }
                         }
                     }
                     bool changeTrackingEnabled = vmconfigSnap.changeTrackingEnabled;
@@ -605,6 +609,7 @@ namespace VmwareBackup
                     {
                         return false;
                     }
+                    vmDiskData.snapshotreference = snapshotref;
                     //Walk the tree of disks for the snapshot
                     VirtualMachineConfigInfo vmconfigSnap = (VirtualMachineConfigInfo)GetDynamicProperty(ref service, ref sic, snapshotref, "config");
                     var taskProperty = getProperties(ref sic, ref service, taskmor1, new string[] { "info" });
@@ -632,18 +637,22 @@ namespace VmwareBackup
                                         writetrace("Vim25Api.VirtualDisk vd is null, please check");
                                     }
                                     VirtualDeviceFileBackingInfo vdfbi = (VirtualDeviceFileBackingInfo)vdbi;
-                                    VirtualDiskFlatVer2BackingInfo vdfv2bi = (VirtualDiskFlatVer2BackingInfo)vdbi;
+                                    VirtualDiskFlatVer2BackingInfo vdfv2bi = vdbi as VirtualDiskFlatVer2BackingInfo;
 
                                     var objConfigPropertyList = getProperties(ref sic, ref service, objConfig, new[] { "datastore" });
                                     string _dtstoreName = "";
                                     foreach (ManagedObjectReference objDatastoreName in ((ManagedObjectReference[])objConfigPropertyList[0]))
                                     {
+                                        if (vdfbi.datastore != null && objDatastoreName.Value != vdfbi.datastore.Value)
+                                        {
+                                            continue;
+                                        }
                                         _dtstoreName = ((DatastoreSummary)(GetObjectProperties(ref service, ref sic, sic.propertyCollector, objDatastoreName, new[] { "summary" })[0].propSet[0].val)).name;
                                     }
                                     string dataStore = _dtstoreName;
-                                    cbtId = vdfv2bi.changeId;
+                                    cbtId = vdfv2bi != null ? vdfv2bi.changeId : null;
                                     writetrace("change id " + cbtId);
-                                    string key = vdfv2bi.changeId;
+                                    string key = vdfv2bi != null ? vdfv2bi.changeId : null;
 
                                     if (vdfv2bi != null)
                                     {
@@ -712,6 +721,18 @@ namespace VmwareBackup
                     error = ex3.ToString();
                     writetrace("Error in CreateSnapshot::inside virtaul machine:: " + ex3.ToString());
                     flag = false;
+                    if (vmDiskData.snapshotreference != null)
+                    {
+                        try
+                        {
+                            RemoveSnapshot(ref service, ref sic, vmDiskData.snapshotreference);
+                        }
+                        catch (Exception ex5)
+                        {
+                            writetrace("Error removing snapshot in CreateSnapshot:: " + ex5.ToString());
+                        }
+                        vmDiskData.snapshotreference = null;
+                    }
                 }
             }
             catch (Exception ex)
