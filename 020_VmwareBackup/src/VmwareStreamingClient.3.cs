@@ -431,7 +431,7 @@ namespace VmwareBackup
 		           diskfileBacking.diskMode = "persistent";
 
 		           // Connect the disk to the given disk controller
-		           virtualDisk.key = number;
+		           virtualDisk.key = -(number + 1);
 		           virtualDisk.controllerKey = diskCtlrKey;
 		           virtualDisk.unitNumber = number;
 		           virtualDisk.backing = diskfileBacking;
@@ -682,7 +682,7 @@ namespace VmwareBackup
 		           VirtualFloppyDeviceBackingInfo flpBacking = new VirtualFloppyDeviceBackingInfo();
 		           flpBacking.deviceName = "/dev/fd0";
 		           floppy.backing = flpBacking;
-		           floppy.key = 3;
+		           floppy.key = 7;
 		           floppyConfigSpec.device = floppy;
 
                     // Add cdrom  to the VM
@@ -755,7 +755,7 @@ namespace VmwareBackup
                }
                // Every disk is attached to the controller whose key equals ctlr_number. After the
                // loop above, that is the key of the last controller added; with no controllers
-               // listed it is 0. The shifted unit number is also used as the disk's device key.
+               // listed it is 0. The disk's device key is a negative value derived from the unit number.
                diskConfigSpec = createVirtualDisk_splitBackup(datastoreName, ctlr_number, dsMor, disk.Value, vmdkname, unitnumber);
                deviceConfigSpec.Add(diskConfigSpec);
                number++;
@@ -811,7 +811,7 @@ namespace VmwareBackup
 		          // "generated" lets the host assign the MAC address.
 		          ethCard_adapter0.addressType = "generated";
 		           ethCard_adapter0.backing = nicBacking;
-		           ethCard_adapter0.key = 4;
+		           ethCard_adapter0.key = 8;
 		           ethCard_adapter0.connectable = connectInfo;
 		           nicConfigSpec_adapter0.device = ethCard_adapter0;
 		         }
@@ -867,7 +867,7 @@ namespace VmwareBackup
                     connectInfo.startConnected = true;
                     ethCard_adapter1.addressType = "generated";
                     ethCard_adapter1.backing = nicBacking;
-                    ethCard_adapter1.key = 4;
+                    ethCard_adapter1.key = 6;
                     ethCard_adapter1.connectable = connectInfo;
                     nicConfigSpec_adapter1.device = ethCard_adapter1;
                 }
@@ -890,7 +890,7 @@ namespace VmwareBackup
 		          connectInfo.startConnected = true;
 		          connectInfo.startConnected = true;
 		          usbCntl.connectable = connectInfo;
-		          usbCntl.key = 4;
+		          usbCntl.key = 5;
 		          // One-element array whose single entry is 0.
 		          usbCntl.device = new int[1];
 		          usbConfigSpec.device = usbCntl;
@@ -953,12 +953,13 @@ namespace VmwareBackup
                 // Controllers and disks were added first, so the disks' controller key refers to a
                 // controller in the same change list.
                 deviceConfigSpec.Add(floppyConfigSpec);
-                deviceConfigSpec.Add(nicConfigSpec_adapter0);
-                deviceConfigSpec.Add(usbConfigSpec);
-                deviceConfigSpec.Add(videoConfigSpec);
+                if (netname != null) deviceConfigSpec.Add(nicConfigSpec_adapter0);
+                if (netname != null && nicConfigSpec_adapter1.device != null) deviceConfigSpec.Add(nicConfigSpec_adapter1);
+                if (netname != null) deviceConfigSpec.Add(usbConfigSpec);
+                if (netname != null) deviceConfigSpec.Add(videoConfigSpec);
 		        // The HD audio card goes in only for host versions starting with 6.5, 6.7, 7.0 or
 		        // 8.0. Other versions get none, such as "10.0.x", which truncates to "10.".
-		        if (version_substr == "6.5" || version_substr == "6.7" || version_substr == "7.0" || version_substr == "8.0")
+		        if (netname != null && (version_substr == "6.5" || version_substr == "6.7" || version_substr == "7.0" || version_substr == "8.0"))
 		        {
 		            writetrace("Adding hdaudio card ");
                     deviceConfigSpec.Add(audioConfigSpec);

@@ -43,8 +43,8 @@ namespace VmwareBackup.Tests
 
         public string DiskFile(string vm) { return Path.Combine(Root, "ds1", vm, "web01.vmdk"); }
 
-        // A VM with one disk, made as the split restore makes one.
-        public string CreateVm(string name)
+        // A VM with one disk, made as the split restore makes one (with a second network adapter of the type given).
+        public string CreateVm(string name, string secondAdapter = "")
         {
             VmwareStreamingClient client = new VmwareStreamingClient();
             VimService service = null;
@@ -55,7 +55,7 @@ namespace VmwareBackup.Tests
                 throw new InvalidOperationException(error);
             Dictionary<string, string> mapped = new Dictionary<string, string>();
             string moref = client.create_vmspecific_splitBackup(ref service, ref sic, name, name, "ds1", new Dictionary<string, long> { { "[ds1] src/web01.vmdk", DiskSize } },
-                ref mapped, ref error, new Dictionary<string, string> { { "SCSI controller 0", "LSI Logic" } }, vm_guestid: "otherGuest64", memmoryinmb: 512, targetHost: Address);
+                ref mapped, ref error, new Dictionary<string, string> { { "SCSI controller 0", "LSI Logic" } }, vm_guestid: "otherGuest64", memmoryinmb: 512, network_adapter1: secondAdapter, targetHost: Address);
             client.CloseVmwareSession(service, sic);
             if (moref == string.Empty)
                 throw new InvalidOperationException(error);

@@ -95,7 +95,16 @@ namespace VmwareBackup.Tests
         [Fact]
         public void RemoveVmAndItsFiles()
         {
-            host.CreateVm("scratch");
+            string scratch = host.CreateVm("scratch", "VirtualVmxnet3");
+            VmwareStreamingClient client = new VmwareStreamingClient();
+            VimService service = null;
+            ServiceContent sic = null;
+            string error = string.Empty;
+            VMWARETYPE type = VMWARETYPE.NONE;
+            Assert.True(client.GetVmwareServiceInsance(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, ref service, ref sic, ref error, ref type));
+            VirtualMachineConfigInfo config = (VirtualMachineConfigInfo)client.GetDynamicProperty(ref service, ref sic, new ManagedObjectReference { type = "VirtualMachine", Value = scratch }, "config");
+            client.CloseVmwareSession(service, sic);
+            Assert.Equal(new[] { typeof(VirtualE1000), typeof(VirtualVmxnet3) }, config.hardware.device.OfType<VirtualEthernetCard>().Select(card => card.GetType()));
             Vmware vmware = new Vmware();
             vmware.VMPowerState("scratch", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, false);
             vmware.VMPowerState("scratch", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, true);
