@@ -608,6 +608,7 @@ namespace VmwareBackup
             }
             catch (Exception ex)
             {
+                error = ex.ToString();
                 writetrace("exception occurred in GetDataStore" + ex.ToString());
             }
         }
@@ -665,6 +666,7 @@ namespace VmwareBackup
             }
             catch (Exception ex)
             {
+                error = ex.ToString();
                 writetrace("exception occurred in GetDataStore" + ex.ToString());
             }
         }
@@ -723,6 +725,7 @@ namespace VmwareBackup
             }
             catch (Exception ex)
             {
+                error = ex.ToString();
                 writetrace("exception occurred in GetvirtualMachines" + ex.ToString());
             }
         }

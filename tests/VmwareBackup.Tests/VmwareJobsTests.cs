@@ -41,6 +41,10 @@ namespace VmwareBackup.Tests
             client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, "wrong", VmwareHost.Port, ref none, ref error, ref version, ref type);
             Assert.Contains("incorrect user name or password", error);
             Assert.Empty(none);
+
+            error = string.Empty;
+            client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, "444", ref none, ref error, ref version, ref type);
+            Assert.Contains("Unable to connect to the remote server", error);
         }
     
 
