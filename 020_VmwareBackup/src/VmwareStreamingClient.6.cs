@@ -538,7 +538,7 @@ namespace VmwareBackup
                                     writetrace("Vim25Api.VirtualDisk vd is null, please check");
                                 }
 
-                                Vim25Api.VirtualDiskFlatVer2BackingInfo vdiskflatver2info = (Vim25Api.VirtualDiskFlatVer2BackingInfo)vdbs;
+                                Vim25Api.VirtualDiskFlatVer2BackingInfo vdiskflatver2info = vdbs as Vim25Api.VirtualDiskFlatVer2BackingInfo;
                                 if (vdiskflatver2info != null)
                                 {
                                     DiskInfoForEvs tempDiskInfo = new DiskInfoForEvs();
