@@ -53,7 +53,7 @@ namespace VmwareBackup
                     if (vmdatacentername != null)
                     {
                         string vmoption = "";
-                        vmoption = " -vm \"" + vmxpath + "?dcPath=" + vmdatacentername + "&dsname" + datastorename + "\"";
+                        vmoption = " -vm \"" + vmxpath + "?dcPath=" + vmdatacentername + "&dsname=" + datastorename + "\"";
                         if (!generateCompleteSplit)
                         {
                             if (backupType == BackupType.FULL)
@@ -172,6 +172,14 @@ namespace VmwareBackup
                     Thread.Sleep(1000);
                 }
                 while (_process.HasExited == false);
+                if (System.IO.File.Exists(path + @"\bin\psd.txt"))
+                {
+                    System.IO.File.Delete(path + @"\bin\psd.txt");
+                }
+                if (System.IO.File.Exists(path + @"\bin 6.5\psd.txt"))
+                {
+                    System.IO.File.Delete(path + @"\bin 6.5\psd.txt");
+                }
                 //check ExitCode to be 0 inorder to decide backup success/Failure.
                 if (_process.ExitCode != 0)
                 {
@@ -250,14 +258,16 @@ namespace VmwareBackup
                 sw4 = new StreamWriter(sectorfiles, false);
                 long start = 0;
                 DiskChangeInfo diskChanges = null;
+                bool changesSeen = false;
                 do
                 {
                     diskChanges = vmDiskData._service.QueryChangedDiskAreas(vmDiskData.entityreference, vmDiskData.snapshotreference, diskKey, start, previousCbtId);
                     if (diskChanges.changedArea == null)
                     {
                         writetrace("no changes found for disk key::" + diskKey.ToString());
-                        nochangesFound = true;
-                        break;
+                        nochangesFound = !changesSeen;
+                        start = diskChanges.startOffset + diskChanges.length;
+                        continue;
                     }
                     writetrace("new Incremental operation totallength" + ((long)diskChanges.changedArea.Length).ToString());
                     writetrace("start sector::" + diskChanges.startOffset.ToString());
@@ -273,6 +283,7 @@ namespace VmwareBackup
                     }
                     //finished
                     nochangesFound = false;
+                    changesSeen = true;
                     start = diskChanges.startOffset + diskChanges.length;
                 }
                 while (start < diskCapacity);

@@ -83,6 +83,7 @@ namespace VmwareBackup.Tests
                 throw new InvalidOperationException(error);
             CbtDiskInfo disk = run.FullSnapshot.diskCbtInfo[Disk];
             run.FullBackedUp = client.DoBackup(User, Password, Address, run.Full, Disk, string.Empty, Web01, BackupType.FULL, run.FullSnapshot.vmVersion, disk.dataStore, SplitSize, false, string.Empty, "web01.vmdk");
+            run.PasswordFileLeft = File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bin 6.5", "psd.txt"));
             client.Session_logout(run.FullSnapshot);
             run.FullDisk = File.ReadAllBytes(DiskFile("web01"));
             WriteIni(run.FullSnapshot, Path.Combine(run.Full, "backup.ini"));
@@ -141,7 +142,7 @@ namespace VmwareBackup.Tests
     {
         public string Full, Incremental, ChangedAreas;
         public VmDiskData FullSnapshot, IncrementalSnapshot;
-        public bool FullBackedUp, ChangesFound, IncrementalBackedUp;
+        public bool FullBackedUp, PasswordFileLeft, ChangesFound, IncrementalBackedUp;
         public byte[] FullDisk, IncrementalDisk;
     }
 }

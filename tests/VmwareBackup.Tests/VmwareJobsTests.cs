@@ -54,6 +54,7 @@ namespace VmwareBackup.Tests
             BackupRun run = host.BackUpWeb01();
 
             Assert.True(run.FullBackedUp);
+            Assert.False(run.PasswordFileLeft);
             Assert.True(run.FullSnapshot.isCbtEnabled);
             Assert.True(run.FullSnapshot.isSnapshotDeleted);
             string[] full = Enumerable.Range(0, 4).Select(n => Path.Combine(run.Full, "web01.vmdk_" + n)).ToArray();
