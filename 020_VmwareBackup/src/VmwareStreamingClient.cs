@@ -127,6 +127,15 @@ namespace VmwareBackup
                     }
                 } while (!p.HasExited);
 
+                try
+                {
+                    File.Delete(task_location + "\\bin 6.5" + "\\psd.txt");
+                }
+                catch
+                {
+
+                }
+
                 if (p.ExitCode != 0)
                 {
                     hasErrorOccured = true;
@@ -184,6 +193,7 @@ namespace VmwareBackup
                         try
                         {
                             rslts = _service.ContinueRetrievePropertiesEx(propertyCollector, token);
+                            token = null;
 
 
                             if (rslts != null)
@@ -196,6 +206,7 @@ namespace VmwareBackup
                         catch (Exception ep)
                         {
                             writetrace("Error in retrievePropertiesEx loop" + ep.ToString());
+                            token = null;
                         }
                     }
                 }

@@ -83,6 +83,7 @@ namespace VmwareBackup.Tests
 
             foreach (string split in Directory.GetFiles(run.Full, "web01.vmdk_*").Concat(Directory.GetFiles(run.Incremental)))
                 Assert.False(client.Restorevm(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, split, moref, mapped[backedUp], long.Parse(split.Substring(split.LastIndexOf('_') + 1)), VmwareHost.SplitSize));
+            Assert.False(File.Exists(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "bin 6.5", "psd.txt")));
             VimService service = null;
             ServiceContent sic = null;
             VMWARETYPE type = VMWARETYPE.NONE;
