@@ -633,9 +633,10 @@ namespace GarviNix.BackupRestore
 							}
 						}
 						_utilObj.WriteLargeFileTrace("[FileMerger] Failed during RunMergingOperation() : " + mergeEx);
-                        // Any error in one pass raises a failure, which clears the queue, but the
-                        // while loop keeps running until it is aborted or completed.
+                        // Any error in one pass raises a failure, which clears the queue, and
+                        // ends the loop.
                         RaiseFileMergingFailedEvent("Failed during file writing");
+                        break;
 					}
 				}//while (_totalCompletedChunksCount < _totalChunksCount && !_abortMerging)
 				// END of Consumer Thread critical section---------------------------------------------------------------------
