@@ -122,7 +122,10 @@ namespace GarviNix.BackupRestore
                             // The progress log is queued before the copy and the upload start. The
                             // parser thread can therefore report files from this batch while they
                             // are still being uploaded.
-                            outputparsequeue.Enqueue(cZipDet.outputfilepath);
+                            lock (outputparsequeue)
+                            {
+                                outputparsequeue.Enqueue(cZipDet.outputfilepath);
+                            }
                             
                             objUtil.Write_Trace("WIFI Copy Start: " + DateTime.Now.ToString());
                             objUtil.CopyToWiFiDevice(fileToCopyPath, fileName, sDest);
@@ -328,7 +331,11 @@ namespace GarviNix.BackupRestore
                     if (outputparsequeue.Count > 0)
                     {
                         sleepthread = 50;
-                        string outputlogpath = outputparsequeue.Dequeue();
+                        string outputlogpath;
+                        lock (outputparsequeue)
+                        {
+                            outputlogpath = outputparsequeue.Dequeue();
+                        }
                         logdatapath = Path.GetDirectoryName(outputlogpath);
                         logdataname = Path.GetFileName(outputlogpath);
                         if (Util.FileReadLineAll(logdatapath + "\\", logdataname, false, Encoding.UTF8, 0, ref logdata) && !string.IsNullOrEmpty(logdata))
