@@ -1011,7 +1011,7 @@ namespace GarviNix.LDB
                     "BKSET_LMD char(50), SYNC_DATE char(50),BACKUP_STATUS integer DEFAULT 0,BKSET_NAME char(50),HASH_VALUE __int64," +
                     "THUMB integer DEFAULT 0,foreign key (DIRID) references ibfolder (DIRID),UNIQUE(DIRID, NAME));");
 
-                dbInterface.ExecuteDML("CREATE index ibfile_indx ON ibfile_cleanup (NAME);");
+                dbInterface.ExecuteDML("CREATE index if not exists ibfile_cleanup_indx ON ibfile_cleanup (NAME);");
 
             }
             catch (Exception Ex)
