@@ -97,8 +97,8 @@ namespace GarviNix.BackupRestore
         }
 
         /// <summary>
-        /// Only FileName is escaped. The other values are written raw inside double quotes, so a
-        /// quote or '&lt;' in them gives malformed XML.
+        /// FileName, BackupSetName and UserName are escaped. The other values are written raw inside
+        /// double quotes, so a quote or '&lt;' in them gives malformed XML.
         /// </summary>
         public static string BuildXMLOutput(Data messageData)
         {
@@ -169,11 +169,11 @@ namespace GarviNix.BackupRestore
                 xmlString.Append("\"");
                 xmlString.Append(" bkpSetName=");
                 xmlString.Append("\"");
-                xmlString.Append(messageData.BackupSetName);
+                xmlString.Append(System.Security.SecurityElement.Escape(messageData.BackupSetName));
                 xmlString.Append("\"");
                 xmlString.Append(" username=");
                 xmlString.Append("\"");
-                xmlString.Append(messageData.UserName);
+                xmlString.Append(System.Security.SecurityElement.Escape(messageData.UserName));
                 xmlString.Append("\"");
                 xmlString.Append(" backedupFilesCount=");
                 xmlString.Append("\"");
