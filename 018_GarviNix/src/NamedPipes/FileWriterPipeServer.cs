@@ -155,6 +155,8 @@ namespace GarviNix.NamedPipes
                 case FileWriterCommand.WriteUserProfile:
                     if (IsPathSafe(msg.FolderPath, msg.FileName))
                         util.WriteUserProfile(msg.FolderPath, msg.FileName, msg.Section, msg.Key, msg.Value);
+                    else
+                        throw new UnauthorizedAccessException("Path is outside the allowed directory.");
                     break;
 
                 case FileWriterCommand.WriteFile:
