@@ -296,18 +296,22 @@ namespace VmwareBackup
                                         writetrace("Vim25Api.VirtualDisk vd is null, please check");
                                     }
                                     VirtualDeviceFileBackingInfo vdfbi = (VirtualDeviceFileBackingInfo)vdbi;
-                                    VirtualDiskFlatVer2BackingInfo vdfv2bi = (VirtualDiskFlatVer2BackingInfo)vdbi;
+                                    VirtualDiskFlatVer2BackingInfo vdfv2bi = vdbi as VirtualDiskFlatVer2BackingInfo;
 
                                     var objConfigPropertyList = getProperties(ref sic, ref service, objConfig, new[] { "datastore" });
                                     string _dtstoreName = "";
                                     foreach (ManagedObjectReference objDatastoreName in ((ManagedObjectReference[])objConfigPropertyList[0]))
                                     {
+                                        if (vdfbi.datastore != null && objDatastoreName.Value != vdfbi.datastore.Value)
+                                        {
+                                            continue;
+                                        }
                                         _dtstoreName = ((DatastoreSummary)(GetObjectProperties(ref service, ref sic, sic.propertyCollector, objDatastoreName, new[] { "summary" })[0].propSet[0].val)).name;
                                     }
                                     string dataStore = _dtstoreName;
-                                    cbtId = vdfv2bi.changeId;
+                                    cbtId = vdfv2bi != null ? vdfv2bi.changeId : null;
                                     writetrace("change id " + cbtId);
-                                    string key = vdfv2bi.changeId;
+                                    string key = vdfv2bi != null ? vdfv2bi.changeId : null;
 
                                     if (vdfv2bi != null)
                                     {
