@@ -552,9 +552,9 @@ namespace GarviNix.BackupRestore
                 proc.StartInfo = psInfo;
 
                 // This waits without a timeout, so a hung tool blocks the caller indefinitely.
-                // Standard output is redirected but never read.
                 if (proc.Start())
                 {
+                    proc.BeginOutputReadLine();
                     proc.WaitForExit();
                 }
 
@@ -646,6 +646,7 @@ namespace GarviNix.BackupRestore
 
                 if (proc.Start())
                 {
+                    proc.BeginOutputReadLine();
                     proc.WaitForExit();
                 }
 
@@ -737,6 +738,7 @@ namespace GarviNix.BackupRestore
 
                 if (proc.Start())
                 {
+                    proc.BeginOutputReadLine();
                     proc.WaitForExit();
                 }
 
