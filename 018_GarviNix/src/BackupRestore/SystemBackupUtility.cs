@@ -139,6 +139,7 @@ namespace GarviNix.BackupRestore
                 // parsed.
                 if (process.Start())
                 {
+                    process.BeginOutputReadLine();
                     process.WaitForExit();
                 }
 
