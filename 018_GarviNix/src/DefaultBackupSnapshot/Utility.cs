@@ -519,7 +519,7 @@ namespace GarviNix.DefaultBackupSnapshot
                             
                             try
                             {
-                                os_version = Convert.ToDouble(version2);
+                                os_version = Convert.ToDouble(version2, CultureInfo.InvariantCulture);
                             }
                             catch (Exception e2)
                             {
@@ -527,7 +527,7 @@ namespace GarviNix.DefaultBackupSnapshot
 
                                 int index = version1.IndexOf('.', version1.IndexOf('.') + 1);
                                 version2 = version1.Substring(0, index);
-                                os_version = Convert.ToDouble(version2);
+                                os_version = Convert.ToDouble(version2, CultureInfo.InvariantCulture);
                             }
                             
 
