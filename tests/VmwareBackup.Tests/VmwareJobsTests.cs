@@ -41,6 +41,10 @@ namespace VmwareBackup.Tests
             client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, "wrong", VmwareHost.Port, ref none, ref error, ref version, ref type);
             Assert.Contains("incorrect user name or password", error);
             Assert.Empty(none);
+
+            error = string.Empty;
+            client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, "444", ref none, ref error, ref version, ref type);
+            Assert.Contains("Unable to connect to the remote server", error);
         }
     
 
@@ -50,6 +54,7 @@ namespace VmwareBackup.Tests
             BackupRun run = host.BackUpWeb01();
 
             Assert.True(run.FullBackedUp);
+            Assert.False(run.PasswordFileLeft);
             Assert.True(run.FullSnapshot.isCbtEnabled);
             Assert.True(run.FullSnapshot.isSnapshotDeleted);
             string[] full = Enumerable.Range(0, 4).Select(n => Path.Combine(run.Full, "web01.vmdk_" + n)).ToArray();
@@ -78,6 +83,7 @@ namespace VmwareBackup.Tests
 
             foreach (string split in Directory.GetFiles(run.Full, "web01.vmdk_*").Concat(Directory.GetFiles(run.Incremental)))
                 Assert.False(client.Restorevm(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, split, moref, mapped[backedUp], long.Parse(split.Substring(split.LastIndexOf('_') + 1)), VmwareHost.SplitSize));
+            Assert.False(File.Exists(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "bin 6.5", "psd.txt")));
             VimService service = null;
             ServiceContent sic = null;
             VMWARETYPE type = VMWARETYPE.NONE;
@@ -95,7 +101,16 @@ namespace VmwareBackup.Tests
         [Fact]
         public void RemoveVmAndItsFiles()
         {
-            host.CreateVm("scratch");
+            string scratch = host.CreateVm("scratch", "VirtualVmxnet3");
+            VmwareStreamingClient client = new VmwareStreamingClient();
+            VimService service = null;
+            ServiceContent sic = null;
+            string error = string.Empty;
+            VMWARETYPE type = VMWARETYPE.NONE;
+            Assert.True(client.GetVmwareServiceInsance(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, ref service, ref sic, ref error, ref type));
+            VirtualMachineConfigInfo config = (VirtualMachineConfigInfo)client.GetDynamicProperty(ref service, ref sic, new ManagedObjectReference { type = "VirtualMachine", Value = scratch }, "config");
+            client.CloseVmwareSession(service, sic);
+            Assert.Equal(new[] { typeof(VirtualE1000), typeof(VirtualVmxnet3) }, config.hardware.device.OfType<VirtualEthernetCard>().Select(card => card.GetType()));
             Vmware vmware = new Vmware();
             vmware.VMPowerState("scratch", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, false);
             vmware.VMPowerState("scratch", VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, true);

@@ -633,9 +633,10 @@ namespace GarviNix.BackupRestore
 							}
 						}
 						_utilObj.WriteLargeFileTrace("[FileMerger] Failed during RunMergingOperation() : " + mergeEx);
-                        // Any error in one pass raises a failure, which clears the queue, but the
-                        // while loop keeps running until it is aborted or completed.
+                        // Any error in one pass raises a failure, which clears the queue, and
+                        // ends the loop.
                         RaiseFileMergingFailedEvent("Failed during file writing");
+                        break;
 					}
 				}//while (_totalCompletedChunksCount < _totalChunksCount && !_abortMerging)
 				// END of Consumer Thread critical section---------------------------------------------------------------------
@@ -752,9 +753,9 @@ namespace GarviNix.BackupRestore
 					Int32 readBytes = 0;
 					Boolean AbortMerging = false;
 
-						// FileMode.Append creates the output if it is absent, which is how piece 0
-						// starts the file.
-						using (var mergedFileStream = new FileStream(destinationFilePath, FileMode.Append))
+						// Piece 0 starts the file with FileMode.Create, replacing any existing
+						// output; later pieces are appended.
+						using (var mergedFileStream = new FileStream(destinationFilePath, completedChunksCount == 0 ? FileMode.Create : FileMode.Append))
 						using (var mergedFileBinaryWriter = new BinaryWriter(mergedFileStream))
 						using (var sourceFileStream = File.Open(sourceFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 						using (var sourceFileStreamReader = new BinaryReader(sourceFileStream))

@@ -139,6 +139,7 @@ namespace GarviNix.BackupRestore
                 // parsed.
                 if (process.Start())
                 {
+                    process.BeginOutputReadLine();
                     process.WaitForExit();
                 }
 
@@ -177,7 +178,7 @@ namespace GarviNix.BackupRestore
                 // needs at least 3 IDs.
                 if (ids != null && ids.Count > iVersion)
                 {
-                    sessionId = ids.First();
+                    sessionId = ids[iVersion];
                 }
             }
             catch (Exception ex)
