@@ -21,15 +21,15 @@ namespace HyperVStandIn
                 HyperVHost.EnsureServiceRunning();
                 return handler(call);
             });
-            // vmbackup.6 CheckPathHasSpace: the free space of the volume that holds $path.
+            // vmbackup.CheckPathHasSpace: the free space of the volume that holds $path.
             Add("Get-Volume -DriveLetter", VolumeSpace);
-            // vmbackup.7 EnsureRequiredScsiControllers: adds SCSI controllers up to $controllerNumber.
+            // vmbackup.EnsureRequiredScsiControllers: adds SCSI controllers up to $controllerNumber.
             Add("Add-VMScsiController", EnsureScsiController);
-            // vmbackup.7 RestoreGeneration2BootOrder: rebuilds the firmware boot order from $bootSources.
+            // vmbackup.RestoreGeneration2BootOrder: rebuilds the firmware boot order from $bootSources.
             Add("RESOLVING BACKED-UP BOOT ORDER", RestoreBootOrder);
-            // vmbackup.13 WriteGeneration2BootOrder: the firmware boot order as flat objects.
+            // vmbackup.WriteGeneration2BootOrder: the firmware boot order as flat objects.
             Add("DeviceObjectType =", ReadBootOrder);
-            // vmbackup.13 GetHardDiskLayout: each hard disk drive and where it is attached.
+            // vmbackup.GetHardDiskLayout: each hard disk drive and where it is attached.
             Add("ControllerLocation = [int]$_.ControllerLocation", call => VmNamed(call.GetString("vmName")).HardDrives.Select(d => Note(new Dictionary<string, object>
             {
                 { "Path", d.Path }, { "ControllerType", d.ControllerType }, { "ControllerNumber", d.ControllerNumber }, { "ControllerLocation", d.ControllerLocation }
