@@ -1,6 +1,6 @@
 namespace BackupTray
 {
-    // The fields of the controls that InitializeComponent (preferences.9.cs) creates.
+    // The fields of the controls that InitializeComponent (Preferences.InitializeComponent.cs) creates.
     public partial class Preferences
     {
         private System.ComponentModel.IContainer components = null;
