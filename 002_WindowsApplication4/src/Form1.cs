@@ -19,7 +19,7 @@ using Microsoft.Win32;
 
 namespace WindowsApplication4
 {
-    public class Form1 : Form
+    public class ExchangeHelperForm : Form
     {
 #if WIN32_NATIVE
         [DllImport("ExchangeAPI64.dll", EntryPoint = "DoEdbBackup")]
@@ -110,7 +110,7 @@ namespace WindowsApplication4
         /// "ClusterRestore" and "ClusterBackup" read their paths from arguments 2 and 3. The
         /// process exits after the loop.
         /// </summary>
-        public Form1()
+        public ExchangeHelperForm()
         {
             try
             {
@@ -524,7 +524,7 @@ namespace WindowsApplication4
             }
             catch (Exception ex2)
             {
-                writetrace("Error in Form1 : " + ex2.ToString(), 2);
+                writetrace("Error in ExchangeHelperForm : " + ex2.ToString(), 2);
             }
             finally
             {

@@ -4,11 +4,11 @@ namespace WindowsApplication4
 {
     static class Program
     {
-        /// <summary>Form1's constructor runs the mode given on the command line and ends the process.</summary>
+        /// <summary>ExchangeHelperForm's constructor runs the mode given on the command line and ends the process.</summary>
         [STAThread]
         static void Main()
         {
-            new Form1();
+            new ExchangeHelperForm();
         }
     }
 }
