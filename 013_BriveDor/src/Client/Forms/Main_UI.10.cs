@@ -313,7 +313,7 @@ namespace Client.Forms
         }
 
         // Handle Move
-        private void Form1_Move(object sender, System.EventArgs e)
+        private void Main_UI_Move(object sender, System.EventArgs e)
         {
             if (this.DiskImageDynamicPanel.Visible)
             {

@@ -81,7 +81,7 @@ namespace Client.Forms
             }
         }
 
-        private void Form1_MouseDown(object sender, MouseEventArgs e)
+        private void Main_UI_MouseDown(object sender, MouseEventArgs e)
         {
             FormMouseDown(e);
         }

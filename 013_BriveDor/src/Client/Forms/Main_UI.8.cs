@@ -36,7 +36,7 @@ namespace Client.Forms
         /// Re-lays out the whole window on every resize. Any exception is only traced, so if one
         /// step fails, every step after it is skipped for that resize.
         /// </summary>
-        private void Form1_Resize(object sender, EventArgs e)
+        private void Main_UI_Resize(object sender, EventArgs e)
         {
             try
             {
@@ -223,7 +223,7 @@ namespace Client.Forms
             }
             catch (Exception ex)
             {
-                Write_Trace("Form1_Resize: " + ex.Message);
+                Write_Trace("Main_UI_Resize: " + ex.Message);
             }
         }
 

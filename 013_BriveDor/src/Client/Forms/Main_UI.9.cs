@@ -7,7 +7,7 @@ namespace Client.Forms
     public partial class Main_UI : System.Windows.Forms.Form
     {
         #region "Private Events"
-        private void Form1_Load(object sender, EventArgs e)
+        private void Main_UI_Load(object sender, EventArgs e)
         {
             string strRemoteLogout = string.Empty;
             string strUsername = string.Empty;
@@ -331,7 +331,7 @@ namespace Client.Forms
             {
                 // Any failure during load is only traced. The remaining steps after the failing
                 // one do not run, and MAINUI_LOADING keeps the value "1".
-                Write_Trace("Form1_Load: " + ex.Message);
+                Write_Trace("Main_UI_Load: " + ex.Message);
             }
         }
         private void NavigatetoGoogleWorkSpace(object sender, EventArgs e)

@@ -777,14 +777,14 @@ namespace Client.Forms
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Activated += new System.EventHandler(this.Main_UI_Activated);
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.Main_UI_Load);
             this.Shown += new System.EventHandler(this.Main_UI_Shown);
             this.Click += new System.EventHandler(this.Main_UI_Click);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Main_UI_MouseDown);
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.Main_UI_MouseMove);
             this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.Main_UI_MouseUp);
-            this.Move += new System.EventHandler(this.Form1_Move);
-            this.Resize += new System.EventHandler(this.Form1_Resize);
+            this.Move += new System.EventHandler(this.Main_UI_Move);
+            this.Resize += new System.EventHandler(this.Main_UI_Resize);
             this.pnl_TopRight.ResumeLayout(false);
             this.pnl_TopRight.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pic_Close)).EndInit();
