@@ -518,7 +518,7 @@ namespace BackupTray
         /// holds mouse capture from the press; the system's non-client handling takes over only
         /// once it is released.
         /// </summary>
-        private void Form1_MouseDown(object sender, MouseEventArgs e)
+        private void Preferences_MouseDown(object sender, MouseEventArgs e)
         {
             try
             {
@@ -532,7 +532,7 @@ namespace BackupTray
             }
             catch (Exception e1)
             {
-                objUtil.Write_Trace("Error in Preferences.Form1_MouseDown: " + e1.Message);
+                objUtil.Write_Trace("Error in Preferences.Preferences_MouseDown: " + e1.Message);
             }
         }
 
