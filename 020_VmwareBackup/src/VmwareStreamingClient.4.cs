@@ -739,9 +739,9 @@ namespace VmwareBackup
                 {
                     Vim25Api.ManagedObjectReference mr = objectitem.obj;
 
-                    foreach (Vim25Api.ObjectContent object_i in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, mr, new string[] { "vmFolder" }))
+                    foreach (Vim25Api.ObjectContent object_vmfolder in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, mr, new string[] { "vmFolder" }))
                     {
-                        foreach (Vim25Api.DynamicProperty dp in object_i.propSet)
+                        foreach (Vim25Api.DynamicProperty dp in object_vmfolder.propSet)
                         {
                             // If several values come back, the last one wins. One vmFolder per
                             // datacenter is expected.
@@ -765,9 +765,9 @@ namespace VmwareBackup
                             // when any of its virtual NICs has exactly the targetHost IP string.
                             foreach (Vim25Api.ObjectContent objectdetails in GetContentsRecursively(ref _service, ref _sic, null, mr, typeInfo_2, true))
                             {
-                                foreach (Vim25Api.ObjectContent object_1 in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, objectdetails.obj, new string[] { "config" }))
+                                foreach (Vim25Api.ObjectContent object_config in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, objectdetails.obj, new string[] { "config" }))
                                 {
-                                    foreach (Vim25Api.DynamicProperty dp in object_1.propSet)
+                                    foreach (Vim25Api.DynamicProperty dp in object_config.propSet)
                                     {
                                         Vim25Api.HostConfigInfo hostconfigInfo = (Vim25Api.HostConfigInfo)dp.val;
                                         foreach (Vim25Api.HostVirtualNic nicitem in hostconfigInfo.network.vnic)
@@ -885,9 +885,9 @@ namespace VmwareBackup
                     if (msg.Equals("sucess"))
                     {
                         writetrace("Success in creating VM");
-                        foreach (Vim25Api.ObjectContent object_1 in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, taskMor, new string[] { "info" }))
+                        foreach (Vim25Api.ObjectContent object_taskinfo in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, taskMor, new string[] { "info" }))
                         {
-                            foreach (Vim25Api.DynamicProperty dp in object_1.propSet)
+                            foreach (Vim25Api.DynamicProperty dp in object_taskinfo.propSet)
                             {
                                 // A successful CreateVM_Task returns the new VM reference in its
                                 // TaskInfo result.
@@ -926,9 +926,9 @@ namespace VmwareBackup
                             if (msg.Equals("sucess"))
                             {
                                 writetrace("Vm successfully created for second time with otherguest");
-                                foreach (Vim25Api.ObjectContent object_1 in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, guesttaskMor, new string[] { "info" }))
+                                foreach (Vim25Api.ObjectContent object_taskinfo in GetObjectProperties(ref _service, ref _sic, _sic.propertyCollector, guesttaskMor, new string[] { "info" }))
                                 {
-                                    foreach (Vim25Api.DynamicProperty dp in object_1.propSet)
+                                    foreach (Vim25Api.DynamicProperty dp in object_taskinfo.propSet)
                                     {
                                         Vim25Api.ManagedObjectReference mrs = (Vim25Api.ManagedObjectReference)((Vim25Api.TaskInfo)dp.val).result;
                                         reference_value = mrs.Value;
