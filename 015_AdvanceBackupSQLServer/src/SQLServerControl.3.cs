@@ -101,11 +101,11 @@ namespace AdvanceBackup.SQLServer
                                 // encryption setting. Any other set counts as encrypted.
                                 if (str.ToLowerInvariant().EndsWith("[local]"))
                                 {
-                                    string str3 = string.Empty;
+                                    string sqlLocalEnc = string.Empty;
                                     this.util.ReadUserProfile(
                                         this.ApplicationDetails.AppDataPath + this.IBCOMMON + @"\",
-                                        this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "SQLServerLocalEnc", ref str3);
-                                    if (str3.Trim() == "1")
+                                        this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "SQLServerLocalEnc", ref sqlLocalEnc);
+                                    if (sqlLocalEnc.Trim() == "1")
                                     {
                                         localEncrypt = true;
                                     }
@@ -200,52 +200,52 @@ namespace AdvanceBackup.SQLServer
                     }
                     else if (message is BackupRestoreResult)
                     {
-                        BackupRestoreResult result2 = message as BackupRestoreResult;
-                        string obj2 = "";
+                        BackupRestoreResult backupRestoreResult = message as BackupRestoreResult;
+                        string appProfileUser = "";
                         // Any backup/restore result drops the cached progress response.
                         this.cachedresponse = null;
-                        this.util.ReadUserProfile(this.ApplicationDetails.AppDataPath + this.IBCOMMON + @"\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "AppProfileUser", ref obj2);
-                        if (result2.OpType == OpType.UnderProgress.ToString())
+                        this.util.ReadUserProfile(this.ApplicationDetails.AppDataPath + this.IBCOMMON + @"\", this.IBWINIDRIVEINI, this.ELMERAIDRIVE, "AppProfileUser", ref appProfileUser);
+                        if (backupRestoreResult.OpType == OpType.UnderProgress.ToString())
                         {
-                            if (result2.Errors == "BKP_UNDERWAY")
+                            if (backupRestoreResult.Errors == "BKP_UNDERWAY")
                             {
-                                string obj3 = "";
-                                this.util.ReadUserProfile(this.ApplicationDetails.AppDataPath + this.IBCOMMON + @"\" + result2.UserName + @"\", this.IBWINSERVERINI, this.ELMERAIDRIVE, "BACKUPTYPE", ref obj3);
+                                string backupType = "";
+                                this.util.ReadUserProfile(this.ApplicationDetails.AppDataPath + this.IBCOMMON + @"\" + backupRestoreResult.UserName + @"\", this.IBWINSERVERINI, this.ELMERAIDRIVE, "BACKUPTYPE", ref backupType);
                                 // Underway notices apply only when the service's profile matches
                                 // the current profile and the user matches this user, compared
                                 // without case. The schedule-now button is re-enabled either way.
-                                if ((obj2 == Util.StripSpecialChars(Util.GetCurrentProfilename())) && (string.Compare(result2.UserName, this.ApplicationDetails.UserName.Trim(), true) == 0))
+                                if ((appProfileUser == Util.StripSpecialChars(Util.GetCurrentProfilename())) && (string.Compare(backupRestoreResult.UserName, this.ApplicationDetails.UserName.Trim(), true) == 0))
                                 {
-                                    if (obj3 == "ONLINE_INT")
+                                    if (backupType == "ONLINE_INT")
                                     {
                                         this.util.Write_Trace("Unable to proceed as the backup operation is underway");
                                     }
-                                    else if (obj3 == "CDP_UNDERWAY")
+                                    else if (backupType == "CDP_UNDERWAY")
                                     {
                                         // A CDP run that is underway is reported by writing "3" to
                                         // the schedule termination file. The other backup types
                                         // are only traced.
                                         this.util.WriteintoUTF8file(this.ApplicationDetails.AppDataPath, this.SCH_TERM_FILE, "3", true);
                                     }
-                                    else if ((obj3 == "LOCAL_INT") || ((obj3 == "LOCAL_SCH") || (obj3 == "ONLINE_SCH")))
+                                    else if ((backupType == "LOCAL_INT") || ((backupType == "LOCAL_SCH") || (backupType == "ONLINE_SCH")))
                                     {
-                                        string message2 = string.Empty;
-                                        if ((obj3 == "LOCAL_SCH") || (obj3 == "LOCAL_INT"))
+                                        string underwayMessage = string.Empty;
+                                        if ((backupType == "LOCAL_SCH") || (backupType == "LOCAL_INT"))
                                         {
-                                            message2 = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_BKP_IN_PRGRS_STOP_START"), LocalizationUtility.GetLocalizedMessage("BACKUPTYPE_LOCAL"), LocalizationUtility.GetLocalizedMessage("MSG_DSKIMAGE_BKP"));
+                                            underwayMessage = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_BKP_IN_PRGRS_STOP_START"), LocalizationUtility.GetLocalizedMessage("BACKUPTYPE_LOCAL"), LocalizationUtility.GetLocalizedMessage("MSG_DSKIMAGE_BKP"));
                                         }
-                                        else if (obj3 == "ONLINE_SCH")
+                                        else if (backupType == "ONLINE_SCH")
                                         {
-                                            message2 = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_BKP_IN_PRGRS_STOP_START"), LocalizationUtility.GetLocalizedMessage("BACKUPTYPE_ONLINE"), LocalizationUtility.GetLocalizedMessage("MSG_DSKIMAGE_BKP"));
+                                            underwayMessage = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_BKP_IN_PRGRS_STOP_START"), LocalizationUtility.GetLocalizedMessage("BACKUPTYPE_ONLINE"), LocalizationUtility.GetLocalizedMessage("MSG_DSKIMAGE_BKP"));
                                         }
-                                        this.util.Write_Trace(message2);
+                                        this.util.Write_Trace(underwayMessage);
                                     }
                                 }
                                 this.btnSqlBkpSchNow.Enabled = true;
                                 return;
                             }
                         }
-                        else if ((string.Compare(result2.OpType, "Backup", true) == 0) && result2.IsSchedule)
+                        else if ((string.Compare(backupRestoreResult.OpType, "Backup", true) == 0) && backupRestoreResult.IsSchedule)
                         {
                             this.pnlProgress.Visible = false;
                             this.bProgresRadioButtonSet = false;
@@ -346,14 +346,14 @@ namespace AdvanceBackup.SQLServer
                                     }
                                     if (item.sRstLogPath != null)
                                     {
-                                        string str5 = item.sRstLogPath.Substring(0, item.sRstLogPath.LastIndexOf('\\'));
-                                        if (str5.Trim().Length == 2)
+                                        string logFolder = item.sRstLogPath.Substring(0, item.sRstLogPath.LastIndexOf('\\'));
+                                        if (logFolder.Trim().Length == 2)
                                         {
-                                            str5 = str5 + @"\";
+                                            logFolder = logFolder + @"\";
                                         }
-                                        if (Directory.Exists(str5))
+                                        if (Directory.Exists(logFolder))
                                         {
-                                            this.txtRstLogFileName.Text = str5;
+                                            this.txtRstLogFileName.Text = logFolder;
                                         }
                                         else
                                         {
@@ -361,8 +361,8 @@ namespace AdvanceBackup.SQLServer
                                         }
                                     }
                                     nGlobalindex = nGlobalindex + 1;
-                                    ListViewItem item3 = new ListViewItem();
-                                    item3.Text = item.sDMPName;
+                                    ListViewItem dmpRow = new ListViewItem();
+                                    dmpRow.Text = item.sDMPName;
                                     // Every row gets 3 subitems, size, date and an empty status,
                                     // so SubItems[3] always exists for the progress update above.
                                     if (File.Exists(item.sDMPName))
@@ -370,19 +370,19 @@ namespace AdvanceBackup.SQLServer
                                         FileInfo info = new FileInfo(item.sDMPName);
                                         string fileSize = Util.FormatSize(Convert.ToInt64(info.Length));
                                         string dtmAccessDate = File.GetLastWriteTime(item.sDMPName).ToString();
-                                        item3.SubItems.Add(fileSize);
-                                        item3.SubItems.Add(dtmAccessDate);
-                                        item3.SubItems.Add(string.Empty);
+                                        dmpRow.SubItems.Add(fileSize);
+                                        dmpRow.SubItems.Add(dtmAccessDate);
+                                        dmpRow.SubItems.Add(string.Empty);
                                     }
                                     else
                                     {
-                                        item3.SubItems.Add(string.Empty);
-                                        item3.SubItems.Add(string.Empty);
-                                        item3.SubItems.Add(string.Empty);
+                                        dmpRow.SubItems.Add(string.Empty);
+                                        dmpRow.SubItems.Add(string.Empty);
+                                        dmpRow.SubItems.Add(string.Empty);
                                     }
                                     // Inserting at Count appends. The new last row is checked so
                                     // it is picked for restore by default.
-                                    this.lvwRstDatabases.m_ListViewControl.Items.Insert(this.lvwRstDatabases.m_ListViewControl.Items.Count, item3);
+                                    this.lvwRstDatabases.m_ListViewControl.Items.Insert(this.lvwRstDatabases.m_ListViewControl.Items.Count, dmpRow);
                                     if (this.lvwRstDatabases.m_ListViewControl.Items.Count > 0)
                                     {
                                         this.lvwRstDatabases.m_ListViewControl.Items[this.lvwRstDatabases.m_ListViewControl.Items.Count - 1].Checked = true;
