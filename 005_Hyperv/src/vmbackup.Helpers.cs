@@ -15,7 +15,7 @@ using IDVirtualDiskConvert.Convertors;
 
 namespace Hyperv
 {
-    /// <summary>The members of vmbackup that its other pieces call and that none of them holds.</summary>
+    /// <summary>vmbackup's shared helpers: INI writes, WMI reads, free space and disk sizes, empty disks and the cancel tool.</summary>
     public partial class vmbackup
     {
         /// <summary>Buffer size of the same-format raw disk copy: 1 MB.</summary>

@@ -1,4 +1,4 @@
-// The backup service's program start (new; 008 holds the service's pieces, 018 its classes): the
+// The backup service's program start (BrimeRel holds the service's pieces, GarviNix its classes): the
 // local TCP server the programs talk to, the file writer pipe for their privileged writes, the
 // account's sign-in with the setup after a first sign-in, the daily archive clean-up, the
 // advanced-backup dispatcher and the runner of scheduled jobs.

@@ -1,5 +1,4 @@
-// The service's runner of scheduled jobs (new): nothing in the first commit reads the schedule
-// file against the clock. The service starts it beside the archive clean-up and AdvMonitor; it
+// The service's runner of scheduled jobs: it reads the schedule file against the clock. The service starts it beside the archive clean-up and AdvMonitor; it
 // runs the default sets itself and holds AdvMonitor's parameters, so no program of its own
 // (BGLauncher.exe) is needed.
 using System;

@@ -1,5 +1,4 @@
-// The members of Preferences whose piece is not in the repository, written from their callers and
-// the designer's wiring: the tray's state fields, the user32 calls, the service-command dispatcher
+// The tray's state and its handlers, as the other pieces and the designer's wiring call them: the tray's state fields, the user32 calls, the service-command dispatcher
 // (RemoteLoadMethod), the window hook (fWindowProc, pReceiveMsg), the sync pipe, the account and
 // schedule checks, the proxy panel's handlers, sign-out and quit.
 using System;

@@ -1,4 +1,4 @@
-// The WPF tray's start (id_tray.exe), written for the program (its app is not in the repository):
+// The WPF tray's start (id_tray.exe):
 // one tray per profile (TrayViewModel's mutex, under the key the WinForms tray takes), the theme
 // manager (the tray serves the theme pipe, ThemeIPCOp) and the tray's view model made with the
 // program's argument ("senderr", "proxytab", "mininstall" ...), which opens its window at once.

@@ -23,7 +23,7 @@ using TreeControls.Tree;
 namespace BriveDor.ViewModels.ServerBackup.VMWare
 {
     /// <summary>
-    /// The VMware restore screen's steps the pieces call and no piece holds: the cloud tree's
+    /// The VMware restore screen's steps that the other pieces call: the cloud tree's
     /// listing, the engine's device listing, the restore of the disks checked in a backup
     /// folder (bgVMwRestore_DoWork, through the disk helper) and the express restore's progress.
     /// </summary>
