@@ -12,7 +12,7 @@ using Xunit;
 namespace AdvMonitor.Tests
 {
     /// <summary>
-    /// Job 4: a drive (E, a disk image file here) imaged by the service's disk image backup, asked
+    /// A drive (E, a disk image file here) imaged by the service's disk image backup, asked
     /// through ADMIN_ADV_FILE, then written back from the image by the disk image restore the
     /// restore screen asks of the service over TCP; a disk's image written back onto the disk. The
     /// screens (DiskImageControl) show the service's report at the job's start and end the run on

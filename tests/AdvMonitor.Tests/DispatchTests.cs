@@ -11,7 +11,7 @@ using Xunit;
 namespace AdvMonitor.Tests
 {
     /// <summary>
-    /// Job 1: an advanced backup asked through ADMIN_ADV_FILE is run by its kind. VMware and Hyper-V
+    /// An advanced backup asked through ADMIN_ADV_FILE is run by its kind. VMware and Hyper-V
     /// end to end against their host stand-ins; the other kinds to the step that shows they were reached.
     /// </summary>
     [Collection("Service")]

@@ -12,7 +12,7 @@ using Xunit;
 namespace AdvMonitor.Tests
 {
     /// <summary>
-    /// Job 2: the entire-machine backup of this machine's volume list (drive C a folder, drive E
+    /// The entire-machine backup of this machine's volume list (drive C a folder, drive E
     /// an NTFS image), asked as an earlier backup of the default set left things: its status,
     /// its count at the server, its metadata archive.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace AdvMonitor.Tests
 {
     /// <summary>
-    /// Job 5: an Office 365 mailbox backed up by the service through the Graph helper and the
+    /// An Office 365 mailbox backed up by the service through the Graph helper and the
     /// Office 365 library (stand-ins over a local tenant), then restored into the mailbox through
     /// the service's Office 365 restore, asked over TCP as the restore screen asks it.
     /// </summary>

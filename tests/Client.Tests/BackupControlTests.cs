@@ -11,7 +11,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// A running online backup paused, resumed and stopped from the main window (issue 9, job 2),
+    /// A running online backup paused, resumed and stopped from the main window,
     /// with the service and the engine stand-in on many files made here.
     /// </summary>
     [Collection("Client")]

@@ -18,7 +18,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The main window's file jobs (issue 9) as a user runs them, with the service, the cloud
+    /// The main window's file jobs as a user runs them, with the service, the cloud
     /// stand-in and the engine stand-in (the account's storage in its folder) on files made here.
     /// </summary>
     [Collection("Client")]

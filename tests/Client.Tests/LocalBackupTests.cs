@@ -14,7 +14,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// A local backup to a drive (issue 9, job 3) from the local panel, to a folder chosen as the
+    /// A local backup to a drive from the local panel, to a folder chosen as the
     /// Change button's drive list hands one (under Mono its mount points: see README).
     /// </summary>
     [Collection("Client")]

@@ -15,7 +15,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The proxy (issue 10, job 1): saved in the common settings' Proxy section by the proxy page
+    /// The proxy: saved in the common settings' Proxy section by the proxy page
     /// the sign-in panel's "Proxy Settings" opens (the tray's preferences), it carries the
     /// client's calls to the cloud.
     /// </summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The restore tree's rename, create folder, folder size and share (issue 9, job 8; issue 35) on the account's
+    /// The restore tree's rename, create folder, folder size and share on the account's
     /// backed-up files.
     /// </summary>
     public partial class FileJobsTests

@@ -15,7 +15,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// A backed-up file's versions listed from the restore tree and an older one restored to its original place (issue 9, job 5), with the service and the engine stand-in.
+    /// A backed-up file's versions listed from the restore tree and an older one restored to its original place, with the service and the engine stand-in.
     /// </summary>
     [Collection("Client")]
     public class RestoreVersionsTests : IDisposable

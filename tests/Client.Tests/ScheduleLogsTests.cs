@@ -20,7 +20,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// The main window's schedule, logs, quota, backup sets, local backup and the service's
-    /// pushed commands (issue 9, jobs 9 to 12, 1 and 3), with the service and the stand-ins.
+    /// pushed commands, with the service and the stand-ins.
     /// </summary>
     [Collection("Client")]
     public class ScheduleLogsTests : IDisposable

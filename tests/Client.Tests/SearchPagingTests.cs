@@ -13,7 +13,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// A search with more hits than a page holds (1000): the next page shows the rest, the
-    /// previous one the first page again (issue 9, job 6).
+    /// previous one the first page again.
     /// </summary>
     [Collection("Client")]
     public class SearchPagingTests : IDisposable

@@ -16,7 +16,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// A dedup account's snapshot (the restore tab's Snapshots, a day chosen): the restore tree lists
-    /// the computer's files as they were that day, and one of them is restored elsewhere (issue 9, job 5).
+    /// the computer's files as they were that day, and one of them is restored elsewhere.
     /// </summary>
     [Collection("Client")]
     public class SnapshotRestoreTests : IDisposable

@@ -17,9 +17,9 @@ namespace Client.Tests
 {
     /// <summary>
     /// Another computer of the account chosen in the restore tab's computer list: the restore tree
-    /// browses that computer's backed-up files and gives a folder's size (issue 9, job 4); a dedup
-    /// account's backup is browsed and searched under this computer (issue 44), its search hits
-    /// deleted, and its trash listed in the restore tree, put back and emptied (issue 49).
+    /// browses that computer's backed-up files and gives a folder's size; a dedup
+    /// account's backup is browsed and searched under this computer, its search hits
+    /// deleted, and its trash listed in the restore tree, put back and emptied.
     /// </summary>
     [Collection("Client")]
     public class SwitchComputerTests : IDisposable

@@ -12,7 +12,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The main window's search and trash jobs (issue 9) on the account's backed-up files.
+    /// The main window's search and trash jobs on the account's backed-up files.
     /// </summary>
     public partial class FileJobsTests
     {
