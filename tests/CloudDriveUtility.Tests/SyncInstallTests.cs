@@ -100,7 +100,7 @@ namespace CloudDriveUtility.Tests
         }
 
         [Fact]
-        public void Job1_CopiesTheEngineFilesForTheMachineArchitectureNextToTheProgram()
+        public void CopiesTheEngineFilesForTheMachineArchitectureNextToTheProgram()
         {
             RecordVcRuntime(Environment.Is64BitOperatingSystem ? "x64" : "x86");
 
@@ -111,7 +111,7 @@ namespace CloudDriveUtility.Tests
         }
 
         [Fact]
-        public void Job2_DetectsAMissingVcRuntimeDownloadsAndInstallsIt_AndLogsAFailedDownload()
+        public void DetectsAMissingVcRuntimeDownloadsAndInstallsIt_AndLogsAFailedDownload()
         {
             var detector = new VcRuntimeDetector();
             var service = new VcPackageInstallService(_settings, new FileDownloader(), new ArchiveExtractor(), new VcRedistributableInstaller(), detector);
@@ -131,7 +131,7 @@ namespace CloudDriveUtility.Tests
         }
 
         [Fact]
-        public void Job3_RegistersTheComDllOnceAndReportsTheStatus()
+        public void RegistersTheComDllOnceAndReportsTheStatus()
         {
             var registration = new ComRegistrationService();
             string dll = Path.Combine(SyncRoot, "SyncShellExtension64.dll");
@@ -142,7 +142,7 @@ namespace CloudDriveUtility.Tests
         }
 
         [Fact]
-        public void Job4_ExistingUserRunCopies32BitInstallsVc64InTheBackgroundThenSwitchesTo64Bit()
+        public void ExistingUserRunCopies32BitInstallsVc64InTheBackgroundThenSwitchesTo64Bit()
         {
             if (!Environment.Is64BitOperatingSystem) return;
             RecordVcRuntime("x86");

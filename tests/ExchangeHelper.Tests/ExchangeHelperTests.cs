@@ -80,7 +80,7 @@ namespace ExchangeHelper.Tests
         }
 
         [Fact]
-        public void Job1_ListsServersAndDatabases_ThenMailboxes()
+        public void ListsServersAndDatabases_ThenMailboxes()
         {
             string tree = Path.Combine(_app, "ExchTreeInfo.ini");
 
@@ -97,7 +97,7 @@ namespace ExchangeHelper.Tests
         }
 
         [Fact]
-        public void Job2_BacksUpDatabaseAndLogsThroughVss_ThenRestoresAndMountsIt()
+        public void BacksUpDatabaseAndLogsThroughVss_ThenRestoresAndMountsIt()
         {
             string backup = Path.Combine(_temp, "backup") + "/";
             string edb = Volume("D:\\ExchangeDatabases\\DB01\\DB01.edb");
@@ -154,7 +154,7 @@ namespace ExchangeHelper.Tests
         }
 
         [Fact]
-        public void Job3_GrantsTheRole_BacksUpMailboxesToPst_AndRestoresOneWithProgress()
+        public void GrantsTheRole_BacksUpMailboxesToPst_AndRestoresOneWithProgress()
         {
             string pstFolder = Path.Combine(_temp, "pst") + "/";
             string settings = Path.Combine(_temp, "settings.txt");
@@ -179,7 +179,7 @@ namespace ExchangeHelper.Tests
         }
 
         [Fact]
-        public void Job4_CancelStopsARunningMailboxExport_AndTheDatabaseBackup()
+        public void CancelStopsARunningMailboxExport_AndTheDatabaseBackup()
         {
             string pstFolder = Path.Combine(_temp, "pst") + "/";
             string settings = Path.Combine(_temp, "settings.txt");
