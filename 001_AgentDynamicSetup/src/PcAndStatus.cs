@@ -29,7 +29,7 @@ namespace AgentDynamicSetup
 
         private Image resizeImage(Image imgToResize, Size size)
         {
-            return (Image)(new Bitmap(imgToResize, size));
+            return new Bitmap(imgToResize, size);
         }
 
         public int CompareTo(object other)
