@@ -178,7 +178,7 @@ namespace RemoteManagement.Channels
         {
             try
             {
-                object content = data.JObjectContent ?? (object)data.datatosend;
+                object content = data.JObjectContent ?? data.datatosend;
                 if (websocket != null && websocket.IsConnected && content != null)
                 {
                     websocket.SendMessage(content, data.channeltype);
