@@ -543,7 +543,7 @@ namespace Hyperv
                                 writetrace("PS::ConvertToReferencePoint JOB in Delete_RestoreRecoveryPoint success");
                                 foreach (ManagementObject referencepoint2 in Job.GetRelated("Msvm_VirtualSystemReferencePoint"))
                                 {
-                                    referencepoint = (ManagementObject)referencepoint2; //This is the object you're looking for!!!
+                                    referencepoint = referencepoint2; //This is the object you're looking for!!!
                                     var properties = referencepoint.Properties;
                                     string[] resilienceChangeids = (string[])referencepoint["ResilientChangeTrackingIdentifiers"];
                                     // Only the first reference point with at least one change
