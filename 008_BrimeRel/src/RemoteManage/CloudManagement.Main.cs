@@ -645,15 +645,15 @@ namespace BrimeRel.RemoteManage
                 if (GetLogContent(username, profilename, forceupdate, ref logs))
                 {
                     JArray jsonLogs = new LogviewProcess(APPPATH, EXEPATH).ReadLatestJsonLogs(username, profilename, 30);
-                    Send(profilename, ChannelType.LOGVIEW_CHANNEL, websock ? (object)jsonLogs : logs, websock ? JArray.FromObject(new List<Dictionary<string, string>> { new Dictionary<string, string> { { "logdata", jsonLogs.ToString() } } }) : logs);
+                    Send(profilename, ChannelType.LOGVIEW_CHANNEL, websock ? jsonLogs : logs, websock ? JArray.FromObject(new List<Dictionary<string, string>> { new Dictionary<string, string> { { "logdata", jsonLogs.ToString() } } }) : logs);
                 }
                 object settings = GetSettingsContent(username, profilename, forceupdate);
                 Send(profilename, ChannelType.SETTINGS, websock ? ItemAttributes(settings as string).FirstOrDefault() : settings, null);
                 string schedules = GetScheduleData(username, profilename, forceupdate);
-                Send(profilename, ChannelType.SCHEDULER, websock ? (object)ItemAttributes(schedules) : schedules, null);
+                Send(profilename, ChannelType.SCHEDULER, websock ? ItemAttributes(schedules) : schedules, null);
                 foreach (KeyValuePair<string, string> backupset in GetBackupsetData(username, profilename, forceupdate))
                 {
-                    object content = websock ? (object)new JObject { { "bksetname", backupset.Key }, { "content", backupset.Value } } : "<backupsetname=\"" + backupset.Key + "\"/>" + Environment.NewLine + backupset.Value;
+                    object content = websock ? new JObject { { "bksetname", backupset.Key }, { "content", backupset.Value } } : "<backupsetname=\"" + backupset.Key + "\"/>" + Environment.NewLine + backupset.Value;
                     Send(profilename, ChannelType.BACKUPSET, content, null);
                 }
             }

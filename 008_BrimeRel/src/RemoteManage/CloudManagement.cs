@@ -40,7 +40,7 @@ namespace BrimeRel.RemoteManage
                 {
                     // Only backup, local backup, restore and restore-to-machine progress is
                     // relayed; any other operation type is ignored.
-                    ProgressResponse message = (ProgressResponse)e.Message as ProgressResponse;
+                    ProgressResponse message = (ProgressResponse)e.Message;
                     // The engine reports its runs as interactive or scheduled backups and
                     // restores; the progress type before "::" tells a local backup.
                     string progressType = message.Contents.Split(':')[0];
@@ -156,22 +156,22 @@ namespace BrimeRel.RemoteManage
                 }
                 else if (e.Message.Type == MessageType.BACKUP_RESTORE_RESULT && (e.Message as BackupRestoreResult) != null)
                 {
-                    BackupRestoreResult message = (BackupRestoreResult)e.Message as BackupRestoreResult;
+                    BackupRestoreResult message = (BackupRestoreResult)e.Message;
 
                     // If the profile has no channel and the computer has not been deleted, the
                     // channel is started first so the result can still reach the console. For a
                     // deleted computer with no channel, the profileChannelList lookup below
                     // throws, and the outer catch stops the result there.
-                    if (!profileChannelList.ContainsKey(message.ProfileName) && !DeleteComputerUtil.IsComputerDeleted(((BackupRestoreResult)(message)).UserName, ((BackupRestoreResult)(message)).ProfileName))
+                    if (!profileChannelList.ContainsKey(message.ProfileName) && !DeleteComputerUtil.IsComputerDeleted(message.UserName, message.ProfileName))
                     {
-                        Start(((BackupRestoreResult)(message)).UserName, ((BackupRestoreResult)(message)).ProfileName, false);
+                        Start(message.UserName, message.ProfileName, false);
 
                         RemoteLog.Write_Trace("Machine is offline.Hence starting the websock for profile - " + message.ProfileName + ", before sending backup-restore result");
                     }
 
                     // CDP results stop here, after the channel may already have been started, so
                     // they send no log, summary or stop marker.
-                    if (((BackupRestoreResult)(message)).IsCDP)
+                    if (message.IsCDP)
                         return;
 
                     // send backup log also if user logged out 
@@ -179,20 +179,20 @@ namespace BrimeRel.RemoteManage
                     // The latest 30 log entries are pushed on every result, so the log view is
                     // refreshed even when no user is logged in.
                     SendDataDetails data = new SendDataDetails();
-                    data.profilename = ((BackupRestoreResult)(message)).ProfileName;
-                    data.username = ((BackupRestoreResult)(message)).UserName;
+                    data.profilename = message.ProfileName;
+                    data.username = message.UserName;
                     data.channeltype = ChannelType.LOGVIEW_CHANNEL;
 
                     if (profileChannelList[e.Message.ProfileName].IsWebsock)
                     {
-                        data.JObjectContent = l_obj.ReadLatestJsonLogs(((BackupRestoreResult)(message)).UserName, ((BackupRestoreResult)(message)).ProfileName, 30);
+                        data.JObjectContent = l_obj.ReadLatestJsonLogs(message.UserName, message.ProfileName, 30);
                         // On websocket channels, the whole JSON log array is stored as one string
                         // value under "logdata" in a single-element array.
                         data.datatowrite = JArray.FromObject(new List<Dictionary<string, string>>() { new Dictionary<string, string>() { { "logdata", ((JArray)data.JObjectContent).ToString() } } });
                     }
                     else
                     {
-                        data.datatowrite = l_obj.ReadLatestLogs(((BackupRestoreResult)(message)).UserName, ((BackupRestoreResult)(message)).ProfileName, 30);
+                        data.datatowrite = l_obj.ReadLatestLogs(message.UserName, message.ProfileName, 30);
                     }
 
                     SendData(data);
@@ -202,7 +202,7 @@ namespace BrimeRel.RemoteManage
                     if (message.OpType.ToLowerInvariant() == "backup" || message.OpType.ToLowerInvariant() == "schbackup" || message.OpType.ToLowerInvariant() == "restore")
                     {
                         string inprogress = "0";
-                        string saveTime = GetserverTime(((BackupRestoreResult)(message)).ProfileName);
+                        string saveTime = GetserverTime(message.ProfileName);
 
                         string backupsummary = string.Empty;
                         string logStatus = string.Empty;
@@ -271,7 +271,7 @@ namespace BrimeRel.RemoteManage
                         {
                             // Profiles with no propagation channel raise here, and the error is
                             // ignored so the rest of the result is still sent.
-                            masterPropagationChannels[((BackupRestoreResult)(message)).ProfileName].UpdateBkpStatustoAdmin(((BackupRestoreResult)(message)).ProfileName, logStatus);
+                            masterPropagationChannels[message.ProfileName].UpdateBkpStatustoAdmin(message.ProfileName, logStatus);
                         }
                         catch { }
 
@@ -361,7 +361,7 @@ namespace BrimeRel.RemoteManage
                 }
                 else if (e.Message.Type == MessageType.TCP_COMMAND && (e.Message as TCPCommand) != null)
                 {
-                    TCPCommand message = (TCPCommand)e.Message as TCPCommand;
+                    TCPCommand message = (TCPCommand)e.Message;
                     SendProgress(message, e.Message, false);
                     // After login-ID creation or a checksum reset on a websocket channel, the
                     // online-status hub is refreshed. In this case the message contents are passed
