@@ -11,7 +11,7 @@ namespace LordeRex
         public static string ExtractThemeDisplayName(this Themes theme)
         {
             // Falls back to the enum name when the member has no attribute, so None yields "None".
-            var name = (string)theme.ToString();
+            var name = theme.ToString();
             var fieldInfo = typeof(Themes).GetField(name);
             var attrs = fieldInfo?.GetCustomAttribute<ThemeDescriptionAttribute>();
             if (attrs != null)

@@ -3226,14 +3226,14 @@ namespace LorsaRel.ViewModels
         {
             // The notification window is a WPF object and must be created on the dispatcher
             // thread, not on this background thread.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (this.frmNotifyBackupStatus == null)
                 {
                     this.frmNotifyBackupStatus = new DesktopNotification();
                 }
                 TrayViewModelService.Instance.desktopViewModel = (DesktopNotifyViewModel)this.frmNotifyBackupStatus.DataContext;
-            }));
+            });
             int AppExiastCount = 0;
             try
             {
