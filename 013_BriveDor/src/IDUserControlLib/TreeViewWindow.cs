@@ -167,7 +167,7 @@ namespace IDUserControlLib
                 case FolderSelectionType.PSTSelectionType:
                     return f => f.EndsWith(".pst", StringComparison.OrdinalIgnoreCase);
                 default:
-                    return filesByMode ? (Func<string, bool>)(f => true) : null;
+                    return filesByMode ? (f => true) : null;
             }
         }
 

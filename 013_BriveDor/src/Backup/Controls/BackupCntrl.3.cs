@@ -228,7 +228,7 @@ namespace Backup.Controls
                     // Elapsed time is the stored offset plus the stopwatch, so it continues across
                     // resumed sessions. Only Hours is shown, so durations of 24 hours or more wrap
                     // (25h shows as 01:..).
-                    TimeSpan t = TimeSpan.FromMilliseconds((double)(StartMillisecond + backupElapsed_Stopwatch.ElapsedMilliseconds));
+                    TimeSpan t = TimeSpan.FromMilliseconds(StartMillisecond + backupElapsed_Stopwatch.ElapsedMilliseconds);
                     string ElapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
                         t.Hours,
                         t.Minutes,
@@ -249,7 +249,7 @@ namespace Backup.Controls
                         lblTimeLeftVal.Visible = false;
                         lblTimeElapsed.Visible = lblTimeElapsedVal.Visible = true;
 
-                        TimeSpan t = TimeSpan.FromMilliseconds((double)(StartMillisecond + backupElapsed_Stopwatch.ElapsedMilliseconds));
+                        TimeSpan t = TimeSpan.FromMilliseconds(StartMillisecond + backupElapsed_Stopwatch.ElapsedMilliseconds);
                         string ElapsedTime = string.Format("{0:D2}:{1:D2}:{2:D2}",
                             t.Hours,
                             t.Minutes,

@@ -72,13 +72,13 @@ namespace Backup.Controls
                     if (encrypt.Trim() == "1")
                     {
                         pictEncryptLocalBackup.AccessibleName = "on";
-                        pictEncryptLocalBackup.Image = (Image)global::Backup.Properties.Resources.ideDisk_switch_on;
+                        pictEncryptLocalBackup.Image = global::Backup.Properties.Resources.ideDisk_switch_on;
                         cmbLocalEncrypt.SelectedIndex = 1;
                     }
                     else
                     {
                         pictEncryptLocalBackup.AccessibleName = "off";
-                        pictEncryptLocalBackup.Image = (Image)global::Backup.Properties.Resources.ideDisk_switch_off;
+                        pictEncryptLocalBackup.Image = global::Backup.Properties.Resources.ideDisk_switch_off;
                         cmbLocalEncrypt.SelectedIndex = 0;
                     }
                 }

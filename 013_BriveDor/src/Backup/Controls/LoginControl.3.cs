@@ -92,7 +92,7 @@ namespace Backup.Controls
                     }
                     else
                     {
-                        ((Control)btnLogin_Lgn).Enabled = false;
+                        btnLogin_Lgn.Enabled = false;
                         sso_Panel.Enabled = false;
                         lblForgotPassword_Lgn.Enabled = false;
                         lblSwitchAcc.Enabled = false;
@@ -108,13 +108,13 @@ namespace Backup.Controls
                         sso_UserName.Enabled = true;
                         panel3.BackColor = Color.White;
                         normalLoginPanel.Enabled = true;
-                        ((Control)ssoLoginBtn).Visible = true;
+                        ssoLoginBtn.Visible = true;
                         ssoSignup.Enabled = true;
                     }
                     else
                     {
-                        ((Control)btnLogin_Lgn).Visible = true;
-                        ((Control)btnLogin_Lgn).Enabled = true;
+                        btnLogin_Lgn.Visible = true;
+                        btnLogin_Lgn.Enabled = true;
                         lblForgotPassword_Lgn.Enabled = true;
                         lblSwitchAcc.Enabled = true;
                         sso_Panel.Enabled = APP_ID == "1" ? true : false;
@@ -738,7 +738,7 @@ namespace Backup.Controls
             {
                 AcceptButton = ssoLoginBtn;
                 lblMessage_Loginfrm.Text = "";
-                ((Control)ssoLoginBtn).Enabled = true;
+                ssoLoginBtn.Enabled = true;
                 sso_Progress.Visible = false;
                 label1.Visible = false;
                 button_CancelSSOSignIN.Visible = false;
@@ -756,8 +756,8 @@ namespace Backup.Controls
 
 
                 ssoPanel.Location = panel_Login_Lgn.Location;
-                ((Control)ssoLoginBtn).Visible = true;
-                ((Control)ssoLoginBtn).Enabled = true;
+                ssoLoginBtn.Visible = true;
+                ssoLoginBtn.Enabled = true;
 
                 lblSeperator4.Enabled = true;
                 ssoSignup.Enabled = true;

@@ -54,13 +54,13 @@ namespace Client.Forms
                     // The steps must run in this order. Buttons are placed first, the panel height
                     // is taken from the connect button, and the form height is taken from the
                     // panel.
-                    btnWifiRefresh_Lgn.Top = btnWifiConnect2_Lgn.Top = (int)(txtWifiNetworkPassword.Bottom) + 20;
+                    btnWifiRefresh_Lgn.Top = btnWifiConnect2_Lgn.Top = txtWifiNetworkPassword.Bottom + 20;
                     txtWifiNetworkPassword.Focus();
                 }
                 else
                 {
                     lblWifiPassword2_Lgn.Visible = txtWifiNetworkPassword.Visible = false;
-                    btnWifiRefresh_Lgn.Top = btnWifiConnect2_Lgn.Top = (int)(listBox_WifiList.Bottom) + 25;
+                    btnWifiRefresh_Lgn.Top = btnWifiConnect2_Lgn.Top = listBox_WifiList.Bottom + 25;
                 }
                 lblMessage_Loginfrm.Hide();
 

@@ -542,7 +542,7 @@ namespace Client.Forms
                                 }
                                 if (UserDetails.GetUserDetailsObj().bIsRsyncUser)
                                 {
-                                    BaseItem objItemCurrent = objBase.Parent as BaseItem;
+                                    BaseItem objItemCurrent = objBase.Parent;
                                     // For rsync users a name already used by a sibling is refused
                                     // silently, as a duplicate would collide in the same folder.
                                     foreach (TreeNodeAdv node in _treeView_Remote.SelectedNode.Parent.Children)

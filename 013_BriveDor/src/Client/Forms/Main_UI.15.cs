@@ -333,17 +333,17 @@ namespace Client.Forms
                             // in step with these indexes.
                             if (listView_Search.m_ListViewControl.CheckedItems[i].Text.EndsWith("\\"))
                             {
-                                if (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.WindowsApp ||
-                                                   (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.Cross_Platform && !Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
+                                if (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.WindowsApp ||
+                                                   (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.Cross_Platform && !Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
                                 {
                                     // Each entry starts with a newline, so the written text begins
                                     // with an empty line and holds no trailing newline; readers of
                                     // this file must tolerate that leading blank line.
                                     strData = Environment.NewLine + Util.ConvertToUnixPath(listView_Search.m_ListViewControl.CheckedItems[i].Text);
                                 }
-                                else if (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.WindowsServer ||
-                                                  Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.Linux ||
-                                                  (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.Cross_Platform && Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
+                                else if (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.WindowsServer ||
+                                                  Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.Linux ||
+                                                  (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.Cross_Platform && Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
                                 {
                                     // Entries for this group carry a ":" and a byte count after
                                     // the Unix-style path, while the folder entries in the first
@@ -353,14 +353,14 @@ namespace Client.Forms
                             }
                             else
                             {
-                                if (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.WindowsApp ||
-                                                  (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.Cross_Platform && !Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
+                                if (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.WindowsApp ||
+                                                  (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.Cross_Platform && !Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
                                 {
                                     strData = Environment.NewLine + Util.ConvertToUnixPath(listView_Search.m_ListViewControl.CheckedItems[i].Text) + ":" + Util.GetProperBytes(listView_Search.m_ListViewControl.CheckedItems[i].SubItems[2].Text);
                                 }
-                                else if (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.WindowsServer ||
-                                                  Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.Linux ||
-                                                  (Utility.UserDetails.IDRIVEAPPLICATION == (int)APPLICATION.Cross_Platform && Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
+                                else if (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.WindowsServer ||
+                                                  Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.Linux ||
+                                                  (Utility.UserDetails.IDRIVEAPPLICATION == APPLICATION.Cross_Platform && Utility.UserDetails.GetUserDetailsObj().bIsRsyncUser))
                                 {
                                     strData = Environment.NewLine + Util.ConvertToUnixPath(listView_Search.m_ListViewControl.CheckedItems[i].Text) + ":" + Util.GetProperBytes(listView_Search.m_ListViewControl.CheckedItems[i].SubItems[1].Text);
                                 }

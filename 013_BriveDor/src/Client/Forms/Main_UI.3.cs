@@ -510,7 +510,7 @@ namespace Client.Forms
 
                 if (Util.IsCoBrandProduct)
                 {
-                    pic_Logo.Image = (Image)Backup.Properties.Resources.main_logo;
+                    pic_Logo.Image = Backup.Properties.Resources.main_logo;
                 }
                 else
                 {
@@ -618,8 +618,8 @@ namespace Client.Forms
                 #region Listview restore
 
                 Sch_LV_Restoreset_Ctrl.EnableDynamicColumns = true;
-                (Sch_LV_Restoreset_Ctrl.m_ListViewControl as ListView).Columns.Clear();
-                (Sch_LV_Restoreset_Ctrl.m_ListViewControl as ListView).Columns.Add(new ColumnHeader() { Tag = "string" });
+                Sch_LV_Restoreset_Ctrl.m_ListViewControl.Columns.Clear();
+                Sch_LV_Restoreset_Ctrl.m_ListViewControl.Columns.Add(new ColumnHeader() { Tag = "string" });
                 Sch_LV_Restoreset = Sch_LV_Restoreset_Ctrl.m_ListViewControl;
                 Sch_LV_Restoreset.CheckBoxes = false;
                 Sch_LV_Restoreset.SmallImageList = imageListFilesDir;

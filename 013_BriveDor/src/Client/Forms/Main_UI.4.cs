@@ -444,7 +444,7 @@ namespace Client.Forms
             if (diskImageForm.DiskImageControl.bDiskImageRunning != Backup.Controls.DiskImageOpType.None && diskImageForm.DiskImageControl.bDiskImageRunning != Backup.Controls.DiskImageOpType.Restore)
             {
                 pnl_DiskImgProgress.Visible = false;
-                pic_DiskImage.Image = GetResourceObject("ide_btn_DiskImgBck_norm") as Image;
+                pic_DiskImage.Image = GetResourceObject("ide_btn_DiskImgBck_norm");
             }
         }
 

@@ -112,7 +112,7 @@ namespace Client.Utility
             {
                 // Drops trailing newlines and nulls from the fixed-length marshalled name; null
                 // input throws and yields an empty string.
-                strStripdata = strdata.ToString().TrimEnd((char)'\n', (char)'\0').ToString();
+                strStripdata = strdata.ToString().TrimEnd('\n', '\0').ToString();
                 return strStripdata;
             }
             catch

@@ -213,7 +213,7 @@ namespace Client.Utility
                     name = name.Substring(slash + 1);
                 string path = globalOp.sSourcePath + name;
                 BaseItem child = details.frestype == "D" || details.frestype == "1"
-                    ? (BaseItem)new FolderItem(path, parent, this)
+                    ? new FolderItem(path, parent, this)
                     : new FileItem(path, parent, this) { Size = details.fSize, Version = details.fVersion };
                 child.Date = details.fMod_Time;
                 child.IsChecked = parent.IsChecked == CheckState.Checked ? CheckState.Checked : CheckState.Unchecked;

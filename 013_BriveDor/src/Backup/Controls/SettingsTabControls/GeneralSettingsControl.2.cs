@@ -186,7 +186,7 @@ namespace Backup.Controls.SettingsTabControls
                         BriveDorSettingsInitValues["DEDUPCHECKED"] = BriveDorServerIniValues["DEDUPCHECKED"];
                     }
                 }
-                TCPClientWrapper.Instance.SendMessage((TCPMessage)new UpdateUsersInfoCommand());
+                TCPClientWrapper.Instance.SendMessage(new UpdateUsersInfoCommand());
                 UtilDedup.Instance.UpdateUsersInfo();
             }
             else
@@ -224,7 +224,7 @@ namespace Backup.Controls.SettingsTabControls
             SubscribeSettingsEvents();
             // Sent after the handlers are attached, so any settings that come back are handled as
             // live updates.
-            TCPClientWrapper.Instance.SendMessage((TCPMessage)new RemoteManageSettingsCommand(g_strUserName, Util.GetCurrentProfilename(), string.Empty, string.Empty, string.Empty, false));
+            TCPClientWrapper.Instance.SendMessage(new RemoteManageSettingsCommand(g_strUserName, Util.GetCurrentProfilename(), string.Empty, string.Empty, string.Empty, false));
             // Applied after loading so that locked preferences override the values just read from
             // file.
             UpdatePreferencesLockSettings(prefLockSettings_Instance);
@@ -734,7 +734,7 @@ namespace Backup.Controls.SettingsTabControls
                     // The interval falls back to 1 minute when empty. The value must fit the
                     // up-down control's range.
                     if (!string.IsNullOrEmpty(readValue))
-                        iMins = (decimal)Convert.ToInt32(readValue);
+                        iMins = Convert.ToInt32(readValue);
                     UpDnStartAutoBkpInMinutes.Value = iMins;
                     AddToBriveDorInitialSettings("AUTO_BKP_INTERVAL", iMins.ToString());
                 }

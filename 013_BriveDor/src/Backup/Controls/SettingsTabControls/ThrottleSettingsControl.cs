@@ -275,7 +275,7 @@ namespace Backup.Controls.SettingsTabControls
                     iStrData = 100;
                 else
                     iStrData = Convert.ToUInt16(returnStr);
-                sliderBandwidth.Value = (int)Convert.ToUInt16(iStrData);
+                sliderBandwidth.Value = Convert.ToUInt16(iStrData);
                 AddToBriveDorInitialSettings("BANDWIDTHPAUSE", iStrData.ToString());
 
                 returnStr = string.Empty;
@@ -284,7 +284,7 @@ namespace Backup.Controls.SettingsTabControls
                     iStrData = 100;
                 else
                     iStrData = Convert.ToUInt16(returnStr);
-                Sliderpause.Value = (int)Convert.ToUInt16(iStrData);
+                Sliderpause.Value = Convert.ToUInt16(iStrData);
                 AddToBriveDorInitialSettings("PCNOTINUSE", iStrData.ToString());
             }
             else
@@ -485,13 +485,13 @@ namespace Backup.Controls.SettingsTabControls
                 objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, "AUTOPAUSE", "BANDWIDTHPAUSE", ref returnStr);
                 if (returnStr == "")
                     returnStr = "25";
-                sliderBandwidth.Value = (int)Convert.ToUInt16(returnStr);
+                sliderBandwidth.Value = Convert.ToUInt16(returnStr);
 
                 returnStr = string.Empty;
                 objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, "AUTOPAUSE", "PCNOTINUSE", ref returnStr);
                 if (returnStr == "")
                     returnStr = "100";
-                Sliderpause.Value = (int)Convert.ToUInt16(returnStr);
+                Sliderpause.Value = Convert.ToUInt16(returnStr);
 
                 Lbl_OnOff_Pause.Text = "ON";
             }
@@ -502,7 +502,7 @@ namespace Backup.Controls.SettingsTabControls
                 objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "BANDWIDTH", ref returnStr);
                 if (returnStr == "")
                     returnStr = "100";
-                sliderBandwidth.Value = (int)Convert.ToUInt16(returnStr);
+                sliderBandwidth.Value = Convert.ToUInt16(returnStr);
 
                 Lbl_OnOff_Pause.Text = "OFF";
             }
@@ -554,7 +554,7 @@ namespace Backup.Controls.SettingsTabControls
                     if (returnStr == "")
                         sliderBandwidth.Value = 25;
                     else
-                        sliderBandwidth.Value = (int)Convert.ToUInt16(returnStr);
+                        sliderBandwidth.Value = Convert.ToUInt16(returnStr);
                     AddToBriveDorIniDict("AUTOPAUSECHECK", "1");
 
 
@@ -563,7 +563,7 @@ namespace Backup.Controls.SettingsTabControls
                     if (returnStr == "")
                         Sliderpause.Value = 100;
                     else
-                        Sliderpause.Value = (int)Convert.ToUInt16(returnStr);
+                        Sliderpause.Value = Convert.ToUInt16(returnStr);
                     pnlBWThrottle.Show();
                 }
                 else
@@ -576,7 +576,7 @@ namespace Backup.Controls.SettingsTabControls
                     // With no stored BANDWIDTH value, both sliders drop to 100. The pause slider
                     // is then set again from the AUTOPAUSE values below.
                     if (returnStr != "")
-                        sliderBandwidth.Value = (int)Convert.ToUInt16(returnStr);
+                        sliderBandwidth.Value = Convert.ToUInt16(returnStr);
                     else
                     {
                         sliderBandwidth.Value = 100;
@@ -590,14 +590,14 @@ namespace Backup.Controls.SettingsTabControls
                     if (returnStr == "")
                         Sliderpause.Value = 25;
                     else
-                        Sliderpause.Value = (int)Convert.ToUInt16(returnStr);
+                        Sliderpause.Value = Convert.ToUInt16(returnStr);
 
                     returnStr = string.Empty;
                     objUtil.ReadUserProfile(GlobalOp.sAppPath + IBCOMMON + "\\", IBWINIDRIVEINI, "AUTOPAUSE", "PCNOTINUSE", ref returnStr);
                     if (returnStr == "")
                         Sliderpause.Value = 100;
                     else
-                        Sliderpause.Value = (int)Convert.ToUInt16(returnStr);
+                        Sliderpause.Value = Convert.ToUInt16(returnStr);
                     AddToBriveDorIniDict("AUTOPAUSECHECK", "0");
                 }
                 lablBandWidth.Text = sliderBandwidth.Value + "%";
