@@ -50,7 +50,7 @@ namespace BriveDor.ViewModels
         {
             // Invoke is synchronous. The calling thread waits until the user closes the network
             // box on the UI thread.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 bool networkWindowClosed = BriveDorMessageBoxForm.Show("", (PopupType)PopupType_Error.NETWORK_CONNECTIVITY);    
                 // A false result from the box leads to the proxy server settings instead of just
@@ -60,7 +60,7 @@ namespace BriveDor.ViewModels
                     OpenProxyServerCommandExecute();
                     return;
                 }
-            }));
+            });
         }
         void UpdateShellViewModelCloudProperties(string str, bool isCloudEnabledON, bool isCloudDriveON)
         {

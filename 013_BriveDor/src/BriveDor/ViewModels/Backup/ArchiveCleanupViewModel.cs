@@ -418,7 +418,7 @@ namespace BriveDor.ViewModels.Backup
                         // The share of stored files to be deleted, in percent. For example, 30 of
                         // 200 files gives 15.0, which is aborted only when the threshold is below
                         // 15. nTotalCount is not zero here, because the output file has content.
-                        var strPercent = ((double)(nFilesCount * 100) / (double)nTotalCount);
+                        var strPercent = ((double)(nFilesCount * 100) / nTotalCount);
 
                         sFilesLessCount = nTotalCount.ToString();
 
@@ -483,7 +483,7 @@ namespace BriveDor.ViewModels.Backup
 
                     // The first batch opens the popup through case 1. Later batches only rebind
                     // the popup's list while it is visible.
-                    if (!(bool)frmSyncDelete.Dispatcher.Invoke(new Func<bool>(() => frmSyncDelete.IsVisible)))
+                    if (!frmSyncDelete.Dispatcher.Invoke(new Func<bool>(() => frmSyncDelete.IsVisible)))
                     {
                         bgwArchiveCleanup.ReportProgress(1, string.Empty);
                     }

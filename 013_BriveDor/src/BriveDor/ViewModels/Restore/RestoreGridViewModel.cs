@@ -326,7 +326,7 @@ namespace BriveDor.ViewModels.Restore
                     // When the root is checked and a node is expanded, the root check is cleared.
                     // If the expanded node sits directly under one of the named categories below,
                     // the node's own check is cleared instead.
-                    if ((treeList.Root as TreeNode).IsChecked == true && parent is TreeNode)
+                    if (treeList.Root.IsChecked == true && parent is TreeNode)
                     {
                         List<string> listDisplayedOs = new List<string>();
                         listDisplayedOs.Add("windows");
@@ -336,12 +336,12 @@ namespace BriveDor.ViewModels.Restore
                         listDisplayedOs.Add("exchange database");
                         // Category names are compared lower-cased, so "Windows" and "windows"
                         // match alike.
-                        if (!listDisplayedOs.Contains(((parent as TreeNode).Tag as TreeDetails).Name.ToLower()))
+                        if (!listDisplayedOs.Contains((parent as TreeNode).Tag.Name.ToLower()))
                         {
                             var parentNode = parent as TreeNode;
                             if (parentNode.ParentNode != null && !listDisplayedOs.Contains(parentNode.ParentNode.Tag.Name.ToLower()))
                             {
-                                (treeList.Root as TreeNode).IsChecked = false;
+                                treeList.Root.IsChecked = false;
                             }
                             else
                             {
@@ -350,7 +350,7 @@ namespace BriveDor.ViewModels.Restore
                         }
                         else
                         {
-                            (treeList.Root as TreeNode).IsChecked = false;
+                            treeList.Root.IsChecked = false;
                         }
                     }
 

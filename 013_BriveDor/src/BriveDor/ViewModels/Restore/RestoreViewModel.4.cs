@@ -652,7 +652,7 @@ namespace BriveDor.ViewModels.Restore
                     {
                         // Property updates bound to the view run synchronously on the dispatcher
                         // thread, whatever thread raised the progress event.
-                        Application.Current.Dispatcher.Invoke((Action)(() =>
+                        Application.Current.Dispatcher.Invoke(() =>
                         {
                             string description = string.Empty;
                             // Checks run in order and the first match wins. A set name containing
@@ -682,7 +682,7 @@ namespace BriveDor.ViewModels.Restore
                                 description = IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizationString("LBL_BKTYPE_ONLINE");
                             }
                             RestoreProgressViewModel.Instance.FillProgressDetails(attributes, ModuleStr, description);
-                        }));
+                        });
                     }
 
                 }

@@ -401,7 +401,7 @@ namespace BriveDor.ViewModels.ServerBackup
                     // The indexer throws if SelectedRow is outside the list, for example -1 with
                     // an empty list. The outer catch then only traces the error. The null check
                     // further down only helps when the list holds a null item.
-                    BriveDorModels.DiskImage.DiskImgListViewDetails selectedDstDrive = drives[(int)SelectedRow];
+                    BriveDorModels.DiskImage.DiskImgListViewDetails selectedDstDrive = drives[SelectedRow];
                     destinationDrive = selectedDstDrive.Name.Trim();
 
                     if (selectedDstDrive == null)
@@ -561,7 +561,7 @@ namespace BriveDor.ViewModels.ServerBackup
                 if (selectedTabIndex == 3)
                 {
                     var drives = DriveImageItemSource.ToList();
-                    BriveDorModels.DiskImage.DiskImgListViewDetails selectedDstDrive = drives[(int)SelectedRow];
+                    BriveDorModels.DiskImage.DiskImgListViewDetails selectedDstDrive = drives[SelectedRow];
                     // A drive that is ready is measured by its total size, not its free space,
                     // because the restore overwrites the whole drive. A locked BitLocker drive
                     // reports not-ready, so the size stored on the list row is used instead.
@@ -685,7 +685,7 @@ namespace BriveDor.ViewModels.ServerBackup
                 {
                     string bytestoRestore = Convert.ToString(bytesToRestore);
                     var drives = DriveImageItemSource.ToList();
-                    destinationDriveID = drives[(int)SelectedRow].DiskId.Replace("?", ".").TrimEnd('\\');
+                    destinationDriveID = drives[SelectedRow].DiskId.Replace("?", ".").TrimEnd('\\');
                     // The restore tool receives dd-style arguments: input file, output device,
                     // block size 4096 and count. The device id has every "?" turned into "." and
                     // the trailing backslash removed, so "\\?\Volume{x}\" is passed as
@@ -1107,7 +1107,7 @@ namespace BriveDor.ViewModels.ServerBackup
                                             // reset at the end.
                                             string selectedDiskPath = backupRestoreResult.Contents.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries)[1].TrimEnd('\r', '\n');
                                             var drives = DriveImageItemSource.ToList();
-                                            BriveDorModels.DiskImage.DiskImgListViewDetails selectedDestinationDrive = drives[(int)SelectedRow];
+                                            BriveDorModels.DiskImage.DiskImgListViewDetails selectedDestinationDrive = drives[SelectedRow];
                                             // A destination that is not ready after the restore
                                             // counts as success only for a BitLocker image,
                                             // because such a drive stays locked. Otherwise it

@@ -239,7 +239,7 @@ namespace BriveDor.ViewModels.Settings
                     }
                     // The first batch opens the results window; later batches only rebind its
                     // list.
-                    if (!(bool)frmSyncDelete.Dispatcher.Invoke(new Func<bool>(() => frmSyncDelete.IsVisible)))
+                    if (!frmSyncDelete.Dispatcher.Invoke(new Func<bool>(() => frmSyncDelete.IsVisible)))
                         bgwArchiveCleanup.ReportProgress(1, string.Empty);
                     else
                     {

@@ -609,20 +609,20 @@ namespace BriveDor.ViewModels.TCP
             {
                 case "TCPMessage":
                     {
-                        TCPClientWrapper.Instance.SendMessage((TCPMessage)message);
+                        TCPClientWrapper.Instance.SendMessage(message);
                     }
                     break;
                 case "ApplicationCommand":
                     {
                         ApplicationCommand com = (ApplicationCommand)message;
-                        TCPClientWrapper.Instance.SendMessage((TCPMessage)com);
+                        TCPClientWrapper.Instance.SendMessage(com);
                     }
                     break;
                 case "SyncCommand":
                     break;
                 default:
                     {
-                        TCPClientWrapper.Instance.SendMessage((TCPMessage)message);
+                        TCPClientWrapper.Instance.SendMessage(message);
                     }
                     break;
             }

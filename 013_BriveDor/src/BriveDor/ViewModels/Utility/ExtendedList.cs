@@ -106,7 +106,7 @@ namespace BriveDor.ViewModels.Utility
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator()
         {
-            return (IEnumerator<T>)this.items.GetEnumerator();
+            return this.items.GetEnumerator();
         }
 
         public void AddRange(List<T> collection)

@@ -210,7 +210,7 @@ namespace BriveDor.ViewModels.ViewModelServices
                 // An entry matches on the first character of the drive letter, so "Z" and "Z:"
                 // match the same entry. A match gets the new UNC path and credentials, and if
                 // nothing matches a new authenticated entry is added.
-                var updatedList = (List<MapDriveJsonEntry>)Util.UpsertMapDriveEntry(
+                var updatedList = Util.UpsertMapDriveEntry(
                         ExistingMappedDrives,
                         entry => !string.IsNullOrEmpty(entry.Drive) && sDestDriveLetter[0] == entry.Drive[0],
                         entry =>

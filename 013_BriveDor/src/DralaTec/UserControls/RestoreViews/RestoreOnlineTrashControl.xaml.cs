@@ -19,7 +19,7 @@ namespace DralaTec.UserControls.RestoreViews
             // Runs before any parent can set DataContext, so the cast sees only a locally set
             // value; if DataContext is a non-null object that is not a RestoreGridViewModel, the
             // cast throws.
-            _tree.Model = (ITreeModel)(RestoreGridViewModel)DataContext;
+            _tree.Model = (RestoreGridViewModel)DataContext;
 
         }
 

@@ -713,7 +713,7 @@ namespace BriveDor.ViewModels.ServerBackup.BrickExchange
                 nCompletedSize = Convert.ToInt64(strCompletedSize);
                 double timeElapsed = ts.TotalSeconds;
 
-                estTimeLeft = ((((decimal)ts.TotalSeconds) / (decimal)nCompletedSize) * ((decimal)(nTotalSize - nCompletedSize)));
+                estTimeLeft = ((((decimal)ts.TotalSeconds) / nCompletedSize) * (nTotalSize - nCompletedSize));
             }
             catch
             {

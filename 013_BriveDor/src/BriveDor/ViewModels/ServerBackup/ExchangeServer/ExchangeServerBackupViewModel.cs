@@ -1048,8 +1048,8 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 else if (ExchangeServerUtil.sExchangeVersion == 2010 || ExchangeServerUtil.sExchangeVersion == 2013)
                 {
                     string[] selectedDBs = (from item in MSExchangeServerDBDetails.Cast<MSEXchangeServerDatabaseDetails>()
-                                               where (item as MSEXchangeServerDatabaseDetails).Ischecked == true
-                                               select (item as MSEXchangeServerDatabaseDetails).DBName).ToArray();
+                                               where item.Ischecked == true
+                                               select item.DBName).ToArray();
 
                     // Exchange 2010/2013 lists are joined with code 8, the same separator that
                     // FetchMSExchangeServerDBDetails splits on.

@@ -168,7 +168,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                         SelectedDatabase = null;
                         if (MSExchangeServerRestoreDBDetails != null)
                         {
-                            foreach (MSEXchangeServerDatabaseDetails item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails>)
+                            foreach (MSEXchangeServerDatabaseDetails item in MSExchangeServerRestoreDBDetails)
                             {
                                 item.Ischecked = false;
                             }
@@ -398,7 +398,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 // the bytes still left. For example, 120 s for 300 of 900 bytes gives 120 / 300 *
                 // 600 = 240 s. When cSize is 0, the decimal division throws, the exception is
                 // swallowed, and 0 is returned.
-                decNumerator = ((Decimal)ts.TotalSeconds / (Decimal)cSize) * ((Decimal)tSize - (Decimal)cSize);
+                decNumerator = ((Decimal)ts.TotalSeconds / cSize) * ((Decimal)tSize - cSize);
             }
             catch
             {
@@ -754,7 +754,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
             }
             // The result is always a bool, so the completion handler's type check always passes
             // for results that come from this method.
-            e.Result = (object)bSuccess;
+            e.Result = bSuccess;
         }
 
         private void MSExchangeServerRestoreBGWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -813,7 +813,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 // yield at most that row.
                 if (IsMsExchangeServerRecoveryDB)
                 {
-                    foreach (MSEXchangeServerDatabaseDetails item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails>)
+                    foreach (MSEXchangeServerDatabaseDetails item in MSExchangeServerRestoreDBDetails)
                     {
                         if (item == SelectedDatabase)
                             item.Ischecked = true;
@@ -824,7 +824,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 if (ExchangeServerUtil.sExchangeVersion == 2000 || ExchangeServerUtil.sExchangeVersion == 2003 || ExchangeServerUtil.sExchangeVersion == 2007)
                 {
                     StringBuilder sb = new StringBuilder();
-                    foreach (MSEXchangeServerDatabaseDetails item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails>)
+                    foreach (MSEXchangeServerDatabaseDetails item in MSExchangeServerRestoreDBDetails)
                     {
                         if (item.Ischecked)
                         {
@@ -851,7 +851,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 {
                     if (MSExchangeServerOriginalLocation)
                     {
-                        string[] arrystudent = (from item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails> where item.Ischecked select item.DBName).ToArray();
+                        string[] arrystudent = (from item in MSExchangeServerRestoreDBDetails where item.Ischecked select item.DBName).ToArray();
                         dbNames = string.Join("\r\n", arrystudent);
                     }
                     else
@@ -861,7 +861,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                             // First() throws when no row is checked. The exception is swallowed,
                             // dbNames stays empty, and the empty-selection message further down
                             // handles that case.
-                            dbNames = (from item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails> where item.Ischecked select item.DBName).First();
+                            dbNames = (from item in MSExchangeServerRestoreDBDetails where item.Ischecked select item.DBName).First();
 
                         }
                         catch (Exception) { }
@@ -908,7 +908,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                 {
                     if (MSExchangeServerOriginalLocation)
                     {
-                        List<string> DBs = (from item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails> where item.Ischecked select item.DBName).ToList();
+                        List<string> DBs = (from item in MSExchangeServerRestoreDBDetails where item.Ischecked select item.DBName).ToList();
 
                         // Without a third element, DoWork's read of args1[2] throws, and the
                         // restore goes to the original location.
@@ -917,7 +917,7 @@ namespace BriveDor.ViewModels.ServerBackup.ExchangeServer
                     else
                     {
                         String recDbName = MSExchangeServerRecoveryDB;
-                        dbNames = (from item in MSExchangeServerRestoreDBDetails as ObservableCollection<MSEXchangeServerDatabaseDetails> where item.Ischecked select item.DBName).First();
+                        dbNames = (from item in MSExchangeServerRestoreDBDetails where item.Ischecked select item.DBName).First();
                         string strDBGuid = "";
                         string strMachineName = "";
                         string strRecoveryDB = "";

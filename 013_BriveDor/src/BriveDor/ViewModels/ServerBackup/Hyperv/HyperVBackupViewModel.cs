@@ -375,7 +375,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                 {
                                     // Disk sizes of all VMs in one query.
                                     var diskSizes = HyperVVMDBDetails.GetVirtualDiskSizes(hypervlist);
-                                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                                    Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         // Capture the current checkbox state before rebuilding the tree, so VMs checked
                                         // earlier in this session stay checked after the fresh list arrives.
@@ -388,7 +388,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                         // session therefore override the saved set.
                                         LoadHyperVBkpSetContent();
                                         ApplySessionSelection();
-                                    }));
+                                    });
 
                                     // "0" is written when no config value is known, so the profile
                                     // key always holds a value after a non-empty list.
@@ -400,7 +400,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                 else if (hypervlist is not null)
                                 {
                                     //The Hyper-V host returned no virtual machines; clear the previous list so nothing is left selectable.
-                                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                                    Application.Current.Dispatcher.Invoke(() =>
                                     {
                                         try
                                         {
@@ -416,7 +416,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                         {
                                             ObjUtil.Write_UITrace("Error in HyperVBackupViewModel.Instance_MessageReceived (no VMs on the host): " + ex.Message.ToString());
                                         }
-                                    }));
+                                    });
                                     ObjUtil.Write_UITrace("HyperVBackupViewModel: the Hyper-V host returned no virtual machines, the VM list was cleared.");
                                 }
                             }
@@ -428,7 +428,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                         finally
                         {
                             //Release the loading lock - the VM list query has finished (or failed).
-                            Application.Current.Dispatcher.Invoke((Action)(() => { IsTreeLoading = false; }));
+                            Application.Current.Dispatcher.Invoke(() => { IsTreeLoading = false; });
                             HyperVControlViewModel.Instance.IsHyperVListQuerying = false;
                         }
                     }
@@ -453,7 +453,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                 if (message is ProgressResponse)
                 {
                     string strCurrBkpSetName = string.Empty;     // to compare with current backupset index of online drive
-                    ProgressResponse progressmessage = message as ProgressResponse;
+                    ProgressResponse progressmessage = message;
 
                     if(progressmessage.sCalledFrom.ToLower().Equals("hypervbackupfailed"))
                     {
@@ -578,7 +578,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                     string bkpStat = "";
                     cachedresponse = null;
                     ObjUtil.ReadUserProfile(Util.GetAppDataPath() + IBCOMMON + "\\", IBWININI, ELMERAIDRIVE, "AppProfileUser", ref bkpStat);
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         this.IsProgressTabVisible = false;
                         this.EnsureHyperVTempPath("BackupCompletedMessageReceived");
@@ -587,7 +587,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                         this.HypervBackupProgressInstance.IsPauseVisible = false;
                         this.HypervBackupProgressInstance.IsBackupPaused = false;
                         HyperVControlViewModel.Instance.HyperVBackupVM.IsHypervBackupProgressSubScribed = false;
-                    }));
+                    });
                     #endregion
                     #region Delete Temp files
                     // Removes the temporary file in the shared common folder once the backup
@@ -2229,7 +2229,7 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
             }
             // Disabled rows are ignored. For example, with 3 enabled rows, 0 checked gives false,
             // 3 gives true and 1 gives indeterminate. With no enabled rows the state is false.
-            bool? newState = checkedCount == 0 ? false : (checkedCount == enabledCount ? true : (bool?)null);
+            bool? newState = checkedCount == 0 ? false : (checkedCount == enabledCount ? true : null);
             if (selectAllNode.IsChecked != newState)
             {
                 selectAllNode.SetIsChecked(newState, false, false);

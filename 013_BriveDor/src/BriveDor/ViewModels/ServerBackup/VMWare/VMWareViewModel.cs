@@ -155,7 +155,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         {
             try
             {
-                ViewModelService.Instance.Restrunningforprofile = (e as TCPMessage).ProfileName;
+                ViewModelService.Instance.Restrunningforprofile = e.ProfileName;
                 ParseProgressMessage(e);
             }
             catch (Exception e1)
@@ -168,7 +168,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
         {
             try
             {
-                ViewModelService.Instance.Restrunningforprofile = (response as TCPMessage).ProfileName;
+                ViewModelService.Instance.Restrunningforprofile = response.ProfileName;
                 AttributeDetails attribdet = ProgressParser.GetAttributeDetailsFromXml(response.Contents.Split(new string[] { "::" }, StringSplitOptions.None), "restore");
                 if (attribdet != null)
                 {
@@ -1217,7 +1217,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                             VMwareBackupVM.IsProgressTabVisible = false;
                             return;
                         }
-                        string sdata = (resp as TCPMessage).Contents;
+                        string sdata = resp.Contents;
                         string[] lst = sdata.Split(new string[] { "::" }, StringSplitOptions.None);
                         if (lst.Length == 0)
                         {
@@ -1253,7 +1253,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         // Enum.Parse throws for a value that is not a ProgressType. The outer
                         // catch then drops the message silently.
                         type = (ProgressType)Enum.Parse(typeof(ProgressType), lst[0]);
-                        if (type == ProgressType.VMWARE || (resp as TCPMessage).Contents.Contains("VMware") || (resp as TCPMessage).Contents.Contains("IDVMwareBkset") || (type == ProgressType.TOTAL && ((resp as TCPMessage).Contents.Contains("IDVMwareBkset") || (resp as TCPMessage).Contents.Contains("MSG_ADV_VMWARE_BKPPROG"))) || (type == ProgressType.TOTALLOCAL && ((resp as TCPMessage).Contents.Contains("IDVMwareBkset") || (resp as TCPMessage).Contents.Contains("MSG_ADV_VMWARE_BKPPROG"))))
+                        if (type == ProgressType.VMWARE || resp.Contents.Contains("VMware") || resp.Contents.Contains("IDVMwareBkset") || (type == ProgressType.TOTAL && (resp.Contents.Contains("IDVMwareBkset") || resp.Contents.Contains("MSG_ADV_VMWARE_BKPPROG"))) || (type == ProgressType.TOTALLOCAL && (resp.Contents.Contains("IDVMwareBkset") || resp.Contents.Contains("MSG_ADV_VMWARE_BKPPROG"))))
                         {
                             if (type == ProgressType.TOTALLOCAL)
                             {
@@ -1277,7 +1277,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                                 isonline = true;
                             }
                             //filter out the backup failure notifications from dissolving the ui
-                            if (resp.OpType == OpType.Backup || (resp as TCPMessage).Contents.Contains("VMware") || (resp as TCPMessage).Contents.Contains("IDVMwareBkset") || (resp.OpType == OpType.BackupApplication && !((resp as TCPMessage).Contents.Contains("IDDiskImageBkset")) && !((resp as TCPMessage).Contents.Contains("IDSystemImageBkset")) && !((resp as TCPMessage).Contents.Contains("Disk Image local backup is in progress"))))
+                            if (resp.OpType == OpType.Backup || resp.Contents.Contains("VMware") || resp.Contents.Contains("IDVMwareBkset") || (resp.OpType == OpType.BackupApplication && !(resp.Contents.Contains("IDDiskImageBkset")) && !(resp.Contents.Contains("IDSystemImageBkset")) && !(resp.Contents.Contains("Disk Image local backup is in progress"))))
                             {
                                 string sPausebkpSch = "";
                                 ObjUtil.ReadUserProfile(Util.GetAppDataPath() + IBCOMMON + "\\" + CurrentUserData.Username + "\\", IBWINSERVERINI, ELMERAIDRIVE, "PAUSEBACKUP", ref sPausebkp);
