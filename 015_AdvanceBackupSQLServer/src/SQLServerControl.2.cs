@@ -454,7 +454,7 @@ namespace AdvanceBackup.SQLServer
 
                         BinaryFormatter bFormatter = new BinaryFormatter();
                         List<DMPDetails> desDmps = (List<DMPDetails>)bFormatter.Deserialize(stream);
-                        dmpDetailsList = new List<DMPDetails>((List<DMPDetails>)desDmps);
+                        dmpDetailsList = new List<DMPDetails>(desDmps);
 
                     }
                    

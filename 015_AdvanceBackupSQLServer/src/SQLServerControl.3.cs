@@ -175,8 +175,8 @@ namespace AdvanceBackup.SQLServer
                                             // updated.
                                             if ((!string.IsNullOrEmpty(dmpfile)) && (!string.IsNullOrEmpty(send)))
                                             {
-                                                var q = ((ListView)lvwRstDatabases.m_ListViewControl).Items.Cast<ListViewItem>().Where(item => item.Text.Equals(dmpfile)).Select(item => ((ListView)lvwRstDatabases.m_ListViewControl).Items.IndexOf(item)).FirstOrDefault();
-                                                ((ListView)lvwRstDatabases.m_ListViewControl).Items[q].SubItems[3].Text = send;
+                                                var q = lvwRstDatabases.m_ListViewControl.Items.Cast<ListViewItem>().Where(item => item.Text.Equals(dmpfile)).Select(item => lvwRstDatabases.m_ListViewControl.Items.IndexOf(item)).FirstOrDefault();
+                                                lvwRstDatabases.m_ListViewControl.Items[q].SubItems[3].Text = send;
                                             }
                                         }
                                     }
@@ -402,7 +402,7 @@ namespace AdvanceBackup.SQLServer
                         {
                             // A Contents of "1" means mailbox details are still loading. Any other
                             // value restores the normal cursor.
-                            if (((TCPMessage) command).Contents == "1")
+                            if (command.Contents == "1")
                             {
                                 base.Cursor = Cursors.WaitCursor;
                             }
@@ -422,7 +422,7 @@ namespace AdvanceBackup.SQLServer
                             case PauseType.ExchPauseBackup:
                             case PauseType.SQLPauseBackup:
                                 {
-                                    if (((TCPMessage) command2).Contents == "0")
+                                    if (command2.Contents == "0")
                                     {
                                         this.bPauseBackup = false;
                                     }
@@ -439,7 +439,7 @@ namespace AdvanceBackup.SQLServer
                             case PauseType.SQLPauseBackupLocal:
                                 {
                                     bool pauseState = false;
-                                    if (((TCPMessage) command2).Contents == "0")
+                                    if (command2.Contents == "0")
                                     {
                                         pauseState = false;
                                     }

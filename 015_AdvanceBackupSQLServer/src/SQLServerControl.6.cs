@@ -31,7 +31,7 @@ namespace AdvanceBackup.SQLServer
                 //Convert KB to B
                 Item.SubItems.Add(Util.FormatSize(lnSize * 1024));
 
-                ((ListView)this.lvwBkpDatabases.m_ListViewControl).Items.Add(Item);
+                this.lvwBkpDatabases.m_ListViewControl.Items.Add(Item);
             }
         }
 
@@ -40,7 +40,7 @@ namespace AdvanceBackup.SQLServer
         /// </summary>
         private int GetListItemIndex(ListViewItem item)
         {
-            return ((ListView)this.lvwRstDatabases.m_ListViewControl).Items.IndexOf(item);
+            return this.lvwRstDatabases.m_ListViewControl.Items.IndexOf(item);
         }
 
 
