@@ -322,7 +322,7 @@ namespace GarviNix.BackupRestore
 				// transferred size yields infinity or NaN rather than an exception; the checks
 				// below bound infinity, but NaN passes both of them.
 				dbSpeedLeft = (double)(nlRemainingSize * tTimeTaken);
-				dbSpeedLeft = dbSpeedLeft / (double)trsnsferredSize;
+				dbSpeedLeft = dbSpeedLeft / trsnsferredSize;
 
 				//if negative or 0 send some +ve value so
 				//that it avoids crashes

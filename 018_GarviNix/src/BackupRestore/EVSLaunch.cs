@@ -128,14 +128,14 @@ namespace GarviNix.BackupRestore
             CYGWIN_PATH = "";
             RSYNC_ARCHITECTURE = bRsyncArchitecture;
 
-            IBWINSERVERINI = ResourceDictionary.Resources.GetResource("IBWINSERVERINI") as string;
-            IBWINIDRIVEINI = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI") as string;
-            ELMERAIDRIVE = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE") as string;
-            IBIDOFFICE365BKSET = ResourceDictionary.Resources.GetResource("IBIDOFFICE365BKSET") as string;
-            IBIDOFFICE365BACKUP = ResourceDictionary.Resources.GetResource("IBIDOFFICE365BACKUP") as string;
-            IBIDDISKIMAGEDATA = ResourceDictionary.Resources.GetResource("IBIDDISKIMAGEDATA") as string;
-            IBCOMMON = ResourceDictionary.Resources.GetResource("IBCOMMON") as string;
-            TRACE = ResourceDictionary.Resources.GetResource("TraceFileName") as string;
+            IBWINSERVERINI = ResourceDictionary.Resources.GetResource("IBWINSERVERINI");
+            IBWINIDRIVEINI = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI");
+            ELMERAIDRIVE = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
+            IBIDOFFICE365BKSET = ResourceDictionary.Resources.GetResource("IBIDOFFICE365BKSET");
+            IBIDOFFICE365BACKUP = ResourceDictionary.Resources.GetResource("IBIDOFFICE365BACKUP");
+            IBIDDISKIMAGEDATA = ResourceDictionary.Resources.GetResource("IBIDDISKIMAGEDATA");
+            IBCOMMON = ResourceDictionary.Resources.GetResource("IBCOMMON");
+            TRACE = ResourceDictionary.Resources.GetResource("TraceFileName");
 
             ProfileUser = sProfileUser;
         }

@@ -104,7 +104,7 @@ namespace GarviNix.BackupRestore
         /// </summary>
         public bool EVS_API_EXECUTE(EVSAPIParameters APIParameters, bool bRetryWithIP, object param, string backupSetName)
         {
-            return EVS_API_EXECUTE(APIParameters, backupSetName, APIParameters.deviceId, APIParameters.fileIndexNumber, bRetryWithIP ? (object)true : param);
+            return EVS_API_EXECUTE(APIParameters, backupSetName, APIParameters.deviceId, APIParameters.fileIndexNumber, bRetryWithIP ? true : param);
         }
 
         /// <summary>

@@ -135,7 +135,7 @@ namespace GarviNix.BackupRestore
                     {
                         objGlobal.FILE_FOLDER_NOT_FOUND = true;
                         if (!objEngine.bNoLog)
-                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, "[" + missing + "]" + MKeys.MSG_LOG_PATH_NOT_FOUND, (int)objUtil.LogType.ERROR_LOG);
+                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, "[" + missing + "]" + MKeys.MSG_LOG_PATH_NOT_FOUND, objUtil.LogType.ERROR_LOG);
                     }
                     FlushLists(objGlobal, objEngine, dumpFolder, isRestore);
                 }

@@ -84,7 +84,7 @@ namespace GarviNix.BackupRestore
                     catch (System.Exception ef)
                     {
                         if (!objEngine.bNoLog)
-                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), (int)objUtil.LogType.ERROR_LOG);
+                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), objUtil.LogType.ERROR_LOG);
                         FailedString = ef.ToString();
                     }
 
@@ -108,7 +108,7 @@ namespace GarviNix.BackupRestore
                                     {
 
                                         if (!objEngine.bNoLog)
-                                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), (int)objUtil.LogType.ERROR_LOG);
+                                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), objUtil.LogType.ERROR_LOG);
                                     }
 
                                     if ((nTempFileCount % FILE_DUMP_SET == 0))
@@ -180,7 +180,7 @@ namespace GarviNix.BackupRestore
                                                         {
                                                             if (((ulong)fwin32.nFileSizeHigh << 32) + fwin32.nFileSizeLow >= 4294967296)
                                                             {
-                                                                objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + sEnumPathTemp + "][Description: The destination drive is of FAT32 format and it can store files only less than 4 GB in size]", (int)objUtil.LogType.INFORMATION);
+                                                                objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + sEnumPathTemp + "][Description: The destination drive is of FAT32 format and it can store files only less than 4 GB in size]", objUtil.LogType.INFORMATION);
                                                                 objGlobal.TotalFileCnt++;
                                                                 objGlobal.TotalFileCnt_Err++;
                                                                 b = GarviNix.Utility.UtilDeclare.FindNextFile(hFind, out fwin32);
@@ -199,7 +199,7 @@ namespace GarviNix.BackupRestore
                                                     if (isForcedRetryOpenFile && !objEngine.bNoLog)
                                                     {
                                                         objGlobal.PERMISSION_DENIED = true;
-                                                        objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + chkStr + "][There is no permission to backup the file]", (objGlobal.bIgnorePermissionErr == true) ? (int)objUtil.LogType.INFORMATION : (int)objUtil.LogType.ERROR_LOG);
+                                                        objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + chkStr + "][There is no permission to backup the file]", (objGlobal.bIgnorePermissionErr == true) ? objUtil.LogType.INFORMATION : objUtil.LogType.ERROR_LOG);
                                                         if (objGlobal.bIgnorePermissionErr == false)
                                                         {
                                                             objGlobal.TotalFileCnt++;
@@ -214,7 +214,7 @@ namespace GarviNix.BackupRestore
                                                         catch (System.Exception ef)
                                                         {
                                                             if (!objEngine.bNoLog)
-                                                                objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), (int)objUtil.LogType.ERROR_LOG);
+                                                                objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), objUtil.LogType.ERROR_LOG);
                                                             continue;
                                                         }
                                                     }
@@ -557,7 +557,7 @@ namespace GarviNix.BackupRestore
                                                         }
                                                         try
                                                         {
-                                                            objGlobal.TotalBkSetSize += (((long)fwin32.nFileSizeHigh << 32) + (long)fwin32.nFileSizeLow);
+                                                            objGlobal.TotalBkSetSize += (((long)fwin32.nFileSizeHigh << 32) + fwin32.nFileSizeLow);
                                                         }
                                                         catch
                                                         {
@@ -616,7 +616,7 @@ namespace GarviNix.BackupRestore
                                                             }
                                                             try
                                                             {
-                                                                objGlobal.TotalBkSetSize += (((long)fwin32.nFileSizeHigh << 32) + (long)fwin32.nFileSizeLow);
+                                                                objGlobal.TotalBkSetSize += (((long)fwin32.nFileSizeHigh << 32) + fwin32.nFileSizeLow);
                                                             }
                                                             catch
                                                             {
@@ -631,7 +631,7 @@ namespace GarviNix.BackupRestore
                                                             strPrevDrive = (sEnumPathTemp + s1).Substring(0, 2);
                                                             try
                                                             {
-                                                                objGlobal.TotalBkSetSize += (((long)fwin32.nFileSizeHigh << 32) + (long)fwin32.nFileSizeLow);
+                                                                objGlobal.TotalBkSetSize += (((long)fwin32.nFileSizeHigh << 32) + fwin32.nFileSizeLow);
                                                             }
                                                             catch
                                                             {
@@ -731,7 +731,7 @@ namespace GarviNix.BackupRestore
                             catch (System.Exception ef)
                             {
                                 if (!objEngine.bNoLog)
-                                    objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), (int)objUtil.LogType.ERROR_LOG);
+                                    objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, sEnumPathTemp + ". Reason: " + ef.ToString(), objUtil.LogType.ERROR_LOG);
                             }
 
                             if (objGlobal.OPER_ABORT || objGlobal.OPER_CANCEL)
@@ -758,7 +758,7 @@ namespace GarviNix.BackupRestore
                         if (hFind != GarviNix.Utility.UtilDeclare.INVALID_HANDLE_VALUE)
                         {
                             GarviNix.Utility.UtilDeclare.FindClose(hFind);
-                            hFind = (IntPtr)GarviNix.Utility.UtilDeclare.INVALID_HANDLE_VALUE;
+                            hFind = GarviNix.Utility.UtilDeclare.INVALID_HANDLE_VALUE;
                         }
                     } // get file exception
                     else
@@ -781,7 +781,7 @@ namespace GarviNix.BackupRestore
                                     else
                                     {
                                         objGlobal.PERMISSION_DENIED = true;
-                                        objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + sEnumPathTemp + "][There is no permission to backup the file]", (objGlobal.bIgnorePermissionErr == true) ? (int)objUtil.LogType.INFORMATION : (int)objUtil.LogType.ERROR_LOG);
+                                        objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + sEnumPathTemp + "][There is no permission to backup the file]", (objGlobal.bIgnorePermissionErr == true) ? objUtil.LogType.INFORMATION : objUtil.LogType.ERROR_LOG);
                                         if (objGlobal.bIgnorePermissionErr == false)
                                         {
                                             objGlobal.TotalFileCnt++;
@@ -802,7 +802,7 @@ namespace GarviNix.BackupRestore
                                         if ((objEngine.bIsLocalBackup == false || (objUtil.PortableDriveType == DriveConnectionType.Network)) && objEngine.sBksetName.ToLowerInvariant().StartsWith("backupnowset") == false && bType != BackupSetType.Default)
                                         {
                                             objGlobal.PERMISSION_DENIED = true;
-                                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + sEnumPathTemp + "][There is no permission to backup the folder]", (objGlobal.bIgnorePermissionErr == true) ? (int)objUtil.LogType.INFORMATION : (int)objUtil.LogType.ERROR_LOG);
+                                            objUtil.Write_Log("\\" + objEngine.sProfileUser + "\\Session\\" + objEngine.opType + "\\" + objEngine.sSessionFile, '[' + sEnumPathTemp + "][There is no permission to backup the folder]", (objGlobal.bIgnorePermissionErr == true) ? objUtil.LogType.INFORMATION : objUtil.LogType.ERROR_LOG);
                                         }
                                         else
                                         {

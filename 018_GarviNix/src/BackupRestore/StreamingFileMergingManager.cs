@@ -847,7 +847,7 @@ namespace GarviNix.BackupRestore
                     string errorMessage = string.Empty;
                     // isAborted is passed by reference, so StopMerging setting _abortMerging can
                     // be seen while this call runs.
-                    if (Hyperv.vmbackup.MergeSplitFileIntoMasterHyperv(sourceFilePath, destinationFilePath, (long)readChunkSize, _abortCheckFreq, _coolDownCPUTimeSlices, ref isAborted, ref errorMessage))
+                    if (Hyperv.vmbackup.MergeSplitFileIntoMasterHyperv(sourceFilePath, destinationFilePath, readChunkSize, _abortCheckFreq, _coolDownCPUTimeSlices, ref isAborted, ref errorMessage))
                     {
                         _utilObj.WriteLargeFileTrace("[FileMerger] : MergeProcess Completed Successfully for SourceFile :" + sourceFilePath +
                                                      ", destinationFile :" + destinationFilePath + " error : " + errorMessage);

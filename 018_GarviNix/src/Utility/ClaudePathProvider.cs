@@ -579,7 +579,7 @@ namespace GarviNix.Utility
                 JToken filePathToken = task["filePath"];
                 if (filePathToken == null || filePathToken.Type != JTokenType.String) continue;
 
-                string taskId = (task["id"] as JToken)?.Value<string>() ?? "<unknown>";
+                string taskId = task["id"]?.Value<string>() ?? "<unknown>";
                 string originalPath = filePathToken.Value<string>();
 
                 // An existing path is kept even if it lies outside the new profile.

@@ -147,7 +147,7 @@ namespace GarviNix.Utility
         public BackupSetType? GetBackupsetType(string name, string userName)
         {
             XElement set = FindBackupSet(LoadBackupSetXml(userName), name);
-            return set == null ? (BackupSetType?)null : ParseSetType(set);
+            return set == null ? null : ParseSetType(set);
         }
 
         private List<string> GetBackupSetNames(string userName)

@@ -725,7 +725,7 @@ namespace GarviNix.AdvanceBackup.HyperV
                             }
                             foreach (ManagementObject vsd in virtualSystemSettingsCollection)
                             {
-                                foreach (ManagementObject sasd in ((ManagementObject)vsd).GetRelated(
+                                foreach (ManagementObject sasd in vsd.GetRelated(
                                     "Msvm_StorageAllocationSettingData",
                                     "Msvm_VirtualSystemSettingDataComponent",
                                     null, null, null, null, false, null

@@ -521,8 +521,8 @@ namespace GarviNix.Utility.AutoSync
                                         }
                                         // Each deleted name goes both to the session file and to
                                         // the per-user, per-computer XML log.
-                                        objUtil.File_WriteAppend(sAppPath + "\\" + IBCOMMON + "\\" + Util.CurrentUser(sAppPath) + @"\Session\" + sOpName + @"\", strTempTxtFile, syncAttributes.fName, true, true, (short)1, Encoding.Unicode);
-                                        objUtil.File_WriteAppend(sAppPath + "\\" + IBCOMMON + @"\logs\" + objEngine.sUsername + @"\" + sComputerName + @"\log\", sXMLFileName, syncAttributes.fName, true, true, (short)1, Encoding.Unicode);
+                                        objUtil.File_WriteAppend(sAppPath + "\\" + IBCOMMON + "\\" + Util.CurrentUser(sAppPath) + @"\Session\" + sOpName + @"\", strTempTxtFile, syncAttributes.fName, true, true, 1, Encoding.Unicode);
+                                        objUtil.File_WriteAppend(sAppPath + "\\" + IBCOMMON + @"\logs\" + objEngine.sUsername + @"\" + sComputerName + @"\log\", sXMLFileName, syncAttributes.fName, true, true, 1, Encoding.Unicode);
                                     }
                                     // Names ending in "/" still appear in the logs but are kept
                                     // out of Delete.txt.

@@ -171,7 +171,7 @@ namespace GarviNix.Utility.RSyncLDB
                     {
                         // dtLoginTime starts at DateTime.MinValue, so on the first call the span
                         // is huge and a fresh login is forced.
-                        TimeSpan span = DateTime.Now.Subtract((DateTime)dtLoginTime);
+                        TimeSpan span = DateTime.Now.Subtract(dtLoginTime);
                         int nLoginIntervalInMins = 60;
 
                         nLoginIntervalInMins = 60;
@@ -658,7 +658,7 @@ namespace GarviNix.Utility.RSyncLDB
                 ObjUtil.WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\" + sUsername,
                     IBWINSERVERINI, ELMERAIDRIVE, "USPACEBYTES", usedQuota);
 
-                long usedQtaInMB = (long)long.Parse(Util.ConvertToType("int64", usedQuota));
+                long usedQtaInMB = long.Parse(Util.ConvertToType("int64", usedQuota));
                 if (usedQtaInMB != 0)
                     usedQtaInMB = usedQtaInMB / 1024 / 1024;
                 ObjUtil.WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\" + sUsername, IBWINSERVERINI, ELMERAIDRIVE, "UsedSpace", usedQtaInMB.ToString());
@@ -666,7 +666,7 @@ namespace GarviNix.Utility.RSyncLDB
                 ObjUtil.ReadUserProfile(APPDATA_PATH + IBCOMMON + "\\" + sUsername,
                                         IBWINSERVERINI, ELMERAIDRIVE, "TQUOTA", ref tQuota);
 
-                long tQuotaInMB = (long)long.Parse(Util.ConvertToType("int64", tQuota));
+                long tQuotaInMB = long.Parse(Util.ConvertToType("int64", tQuota));
                 if (tQuotaInMB != 0)
                     tQuotaInMB = tQuotaInMB / 1024 / 1024;
                 ObjUtil.WriteUserProfile(APPDATA_PATH + IBCOMMON + "\\" + sUsername, IBWINSERVERINI, ELMERAIDRIVE, "TotalSpace", tQuotaInMB.ToString());

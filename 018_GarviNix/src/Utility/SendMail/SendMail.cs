@@ -575,7 +575,7 @@ namespace GarviNix.Utility.SendMail
                     // already in sync are left out. For example, 200 considered, 150 in sync and 3
                     // errors gives 3 / 50 * 100 = 6 percent, which is above the default limit of
                     // 5, so the run is not reported as a partial success.
-                    if ((lErrorCount / ((double)(lFilesCount) - (double)(lSyncCount)) * 100) <= sValue || FilesNotExist == "2")
+                    if ((lErrorCount / ((double)(lFilesCount) - lSyncCount) * 100) <= sValue || FilesNotExist == "2")
                     {
                         sBackupStatus = " [" + LocalizationResourceManager.GetLocalizedMessage("MSG_EMAIL_SUCCESSFUL") + strTypeOfMail + "*]";
                         if (strTypeOfMail.ToLowerInvariant() == "restore")
