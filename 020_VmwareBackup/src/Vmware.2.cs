@@ -811,10 +811,10 @@ private bool isDeltaDiskCase_diffimplementaionMultiplesnap(ref ServiceContent _s
 
                                         properties = properties + '\u0006' + s;
                                         VirtualDiskFlatVer2BackingInfo vDiskbackingnew = (VirtualDiskFlatVer2BackingInfo)backing;
-                                        ManagedObjectReference qtwet = ((VirtualDeviceFileBackingInfo)vDiskbackingnew).datastore;
+                                        ManagedObjectReference qtwet = vDiskbackingnew.datastore;
                                         VirtualMachineConfigInfo vmConfigInfoasr = (VirtualMachineConfigInfo)GetDynamicProperty(ref service, ref _sic,
                                             qtwet, "datastore");
-                                        string tmp1 = ((VirtualDeviceFileBackingInfo)vDiskbackingnew).datastore.ToString();
+                                        string tmp1 = vDiskbackingnew.datastore.ToString();
 
                                         if (vDiskbackingnew != null)
                                         {
@@ -825,7 +825,7 @@ private bool isDeltaDiskCase_diffimplementaionMultiplesnap(ref ServiceContent _s
                                                 {
                                                     break;
                                                 }
-                                                fileName_q = (fileName_q + '\u0006' + ((VirtualDeviceFileBackingInfo)vDiskbackingnew).fileName);
+                                                fileName_q = (fileName_q + '\u0006' + vDiskbackingnew.fileName);
                                             }
                                         }
                                     }

@@ -31,7 +31,7 @@ namespace VmwareBackup
 			try
 			{
 				String[][] typeinfo = new String[][] { new String[] {"VirtualMachine", "name" } };    
-				ManagedObjectReference propCollector = ((ServiceContent)_sic).propertyCollector;
+				ManagedObjectReference propCollector = _sic.propertyCollector;
 
 			
 						SelectionSpec[] selectionSpecs = buildFullTraversal();
@@ -217,7 +217,7 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                         string datastorename = "";
                         foreach (string key in dsidname.Keys)
                         {
-                            datastorename = ((string)key).ToString();
+                            datastorename = key.ToString();
                             break;
                         }
                         if (String.IsNullOrEmpty(datastorename))
@@ -240,7 +240,7 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                             string datastorename = "";
                             foreach (string key in dsidname.Keys)
                             {
-                                datastorename = ((string)key).ToString();
+                                datastorename = key.ToString();
                             }
 
                             datastore = datastorename;
@@ -566,7 +566,7 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                                             var hostDsProps = GetObjectProperties(ref service, ref sic, sic.propertyCollector, hostMor, new[] { "datastore" });
                                             if (hostDsProps != null && hostDsProps.Length > 0)
                                             {
-                                                var hostDsArray = hostDsProps[0].propSet as DynamicProperty[];
+                                                var hostDsArray = hostDsProps[0].propSet;
                                                 if (hostDsArray != null && hostDsArray.Length > 0)
                                                 {
                                                     var accessibleDatastores = hostDsArray[0].val as ManagedObjectReference[];
@@ -667,8 +667,8 @@ new System.Net.Security.RemoteCertificateValidationCallback(AcceptAllCertificati
                                     var parent = diskBack?.parent;
                                     while (parent != null)
                                     {
-                                        if (!string.IsNullOrWhiteSpace(((VirtualDeviceFileBackingInfo)parent).fileName))
-                                            info.FilesToDelete.Add(((VirtualDeviceFileBackingInfo)parent).fileName);
+                                        if (!string.IsNullOrWhiteSpace(parent.fileName))
+                                            info.FilesToDelete.Add(parent.fileName);
                                         parent = parent.parent;
                                     }
                                 }

@@ -326,7 +326,7 @@ namespace VmwareBackup
              // Query the host configuration through the environment browser
 
              Vim25Api.ManagedObjectReference envBrowser =
-                        (Vim25Api.ManagedObjectReference) this.GetMoRefProp(ref service,
+                        this.GetMoRefProp(ref service,
                                            ref sic,
                                            computeResMor, "environmentBrowser");
 

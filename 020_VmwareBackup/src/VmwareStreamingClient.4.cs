@@ -188,7 +188,7 @@ namespace VmwareBackup
 
                             if (int.TryParse(snumDisplays, out videoramsize))
                             {
-                                videoCard.videoRamSizeInKB = (long)videoramsize;
+                                videoCard.videoRamSizeInKB = videoramsize;
                                 videoCard.videoRamSizeInKBSpecified = true;
                             }
                         }
@@ -207,7 +207,7 @@ namespace VmwareBackup
 
                             if (int.TryParse(snumDisplays, out videoramsize))
                             {
-                                videoCard.graphicsMemorySizeInKB = (long)videoramsize;
+                                videoCard.graphicsMemorySizeInKB = videoramsize;
                                 videoCard.graphicsMemorySizeInKBSpecified = true;
                             }
                         }
@@ -876,7 +876,7 @@ namespace VmwareBackup
                         virtualMachineConfigSpec.firmware = firmware;
                     }
 
-                    Vim25Api.ManagedObjectReference taskMor = _service.CreateVM_Task(vmfolder, (Vim25Api.VirtualMachineConfigSpec)virtualMachineConfigSpec, resourcepool, host);
+                    Vim25Api.ManagedObjectReference taskMor = _service.CreateVM_Task(vmfolder, virtualMachineConfigSpec, resourcepool, host);
                     writetrace("after create_VM_Task");
                     string input = "";
                     // WaitForTask fills input with the error text when the task fails. The success
@@ -920,7 +920,7 @@ namespace VmwareBackup
                             virtualMachineConfigSpec.numCPUs = 1;
                             virtualMachineConfigSpec.numCPUsSpecified = true;
                             virtualMachineConfigSpec.guestId = "otherGuest";
-                            Vim25Api.ManagedObjectReference guesttaskMor = _service.CreateVM_Task(vmfolder, (Vim25Api.VirtualMachineConfigSpec)virtualMachineConfigSpec, resourcepool, host);
+                            Vim25Api.ManagedObjectReference guesttaskMor = _service.CreateVM_Task(vmfolder, virtualMachineConfigSpec, resourcepool, host);
                             string guestinput = "";
                             msg = WaitForTask(ref _service, ref _sic, guesttaskMor, ref guestinput);
                             if (msg.Equals("sucess"))

@@ -375,7 +375,7 @@ namespace VmwareBackup
                                             VirtualDiskFlatVer2BackingInfo parentInfo = (VirtualDiskFlatVer2BackingInfo)backingInfo;
                                             if (parentInfo != null)
                                             {
-                                                VirtualDeviceFileBackingInfo iinfo = (VirtualDeviceFileBackingInfo)parentInfo;
+                                                VirtualDeviceFileBackingInfo iinfo = parentInfo;
                                                 filepath = iinfo.fileName;
                                                 parentInfo = parentInfo.parent;
                                                 if (parentInfo != null)
@@ -512,7 +512,7 @@ namespace VmwareBackup
                 _service.Timeout = 60000000;
                 _service.Url = "https://" + ipaddress.Trim() + ":" + port.Trim() + "/sdk";
                 _service.CookieContainer = new CookieContainer();
-                _sic = (ServiceContent)_service.RetrieveServiceContent(_svcRef);
+                _sic = _service.RetrieveServiceContent(_svcRef);
                 string version = _sic.about.version;
                 if (_sic.about.name.ToLower().Contains("esxi"))
                 {
@@ -575,7 +575,7 @@ namespace VmwareBackup
                 _service.Timeout = 60000000;
                 _service.Url = "https://" + ipaddress.Trim() + ":" + port.Trim() + "/sdk";
                 _service.CookieContainer = new CookieContainer();
-                _sic = (ServiceContent)_service.RetrieveServiceContent(_svcRef);
+                _sic = _service.RetrieveServiceContent(_svcRef);
                 string version = _sic.about.version;
                 if (_sic.about.name.ToLower().Contains("esxi"))
                 {
@@ -633,7 +633,7 @@ namespace VmwareBackup
                 _service.Timeout = 60000000;
                 _service.Url = "https://" + ipaddress.Trim() + ":" + port.Trim() + "/sdk";
                 _service.CookieContainer = new CookieContainer();
-                _sic = (ServiceContent)_service.RetrieveServiceContent(_svcRef);
+                _sic = _service.RetrieveServiceContent(_svcRef);
                 string version = _sic.about.version;
                 if (_sic.about.name.ToLower().Contains("esxi"))
                 {
@@ -691,7 +691,7 @@ namespace VmwareBackup
                 _service.Timeout = 60000000;
                 _service.Url = "https://" + ipaddress.Trim() + ":" + port.Trim() + "/sdk";
                 _service.CookieContainer = new CookieContainer();
-                _sic = (ServiceContent)_service.RetrieveServiceContent(_svcRef);
+                _sic = _service.RetrieveServiceContent(_svcRef);
                 version = _sic.about.version;
                 if (_sic.about.name.ToLower().Contains("esxi"))
                 {
@@ -819,7 +819,7 @@ namespace VmwareBackup
                                                         for (int i = 0; devices != null && i < devices.Length; i++)
                                                         {
                                                             {
-                                                                if (((object)devices[i]).GetType() == typeof(VirtualDisk))
+                                                                if (devices[i].GetType() == typeof(VirtualDisk))
                                                                 {
                                                                     VirtualDeviceBackingInfo backingInfo = devices[i].backing;
                                                                     if (backingInfo != null)

@@ -74,7 +74,7 @@ namespace VmwareBackup
                                 Vim25Api.HostVirtualNic[] hvn = ((Vim25Api.HostConfigInfo)dy.val).network.vnic;
                                 for (int tmIndx = 0; tmIndx < hvn.Length; tmIndx++)
                                 {
-                                    ipaddress = ((Vim25Api.HostVirtualNic)hvn[tmIndx]).spec.ip.ipAddress;
+                                    ipaddress = hvn[tmIndx].spec.ip.ipAddress;
                                     if (targetHost == ipaddress)
                                     {
                                         hostMorefn = ochost.obj;
@@ -202,7 +202,7 @@ namespace VmwareBackup
                                 Vim25Api.HostVirtualNic[] hvn = ((Vim25Api.HostConfigInfo)dy.val).network.vnic;
                                 for (int tmIndx = 0; tmIndx < hvn.Length; tmIndx++)
                                 {
-                                    ipaddress = ((Vim25Api.HostVirtualNic)hvn[tmIndx]).spec.ip.ipAddress;
+                                    ipaddress = hvn[tmIndx].spec.ip.ipAddress;
                                     if (targetHost == ipaddress)
                                     {
                                         hostMorefn = ochost.obj;
@@ -329,7 +329,7 @@ namespace VmwareBackup
                                 Vim25Api.HostVirtualNic[] hvn = ((Vim25Api.HostConfigInfo)dy.val).network.vnic;
                                 for (int tmIndx = 0; tmIndx < hvn.Length; tmIndx++)
                                 {
-                                    ipaddress = ((Vim25Api.HostVirtualNic)hvn[tmIndx]).spec.ip.ipAddress;
+                                    ipaddress = hvn[tmIndx].spec.ip.ipAddress;
                                     if (targetHost == ipaddress)
                                     {
                                         hostMorefn = ochost.obj;
@@ -542,11 +542,11 @@ namespace VmwareBackup
                                 if (vdiskflatver2info != null)
                                 {
                                     DiskInfoForEvs tempDiskInfo = new DiskInfoForEvs();
-                                    string zuid = ((Vim25Api.VirtualDeviceFileBackingInfo)vdiskflatver2info).fileName;
+                                    string zuid = vdiskflatver2info.fileName;
 
                                     do
                                     {
-                                        fname = ((Vim25Api.VirtualDeviceFileBackingInfo)vdiskflatver2info).fileName;
+                                        fname = vdiskflatver2info.fileName;
                                         vdiskflatver2info = vdiskflatver2info.parent;
                                     }
                                     while (vdiskflatver2info != null);
