@@ -155,7 +155,7 @@ namespace HyperVStandIn
                 { "InstanceID", id }, { "VirtualSystemIdentifier", vm.Id.ToString().ToUpperInvariant() }, { "ElementName", checkpoint?.Name ?? vm.Name },
                 { "VirtualSystemType", type }, { "VirtualSystemSubType", "Microsoft:Hyper-V:SubType:" + vm.Generation }, { "Version", vm.Version },
                 { "ConfigurationDataRoot", vm.ConfigurationLocation ?? string.Empty }, { "CreationTime", (checkpoint?.CreationTime ?? DateTime.Now).ToString("yyyyMMddHHmmss.ffffff", CultureInfo.InvariantCulture) + "+000" },
-                { "SecureBootEnabled", vm.Generation == 2 ? (object)vm.SecureBootEnabled : null }, { "SecureBootTemplateId", vm.Generation == 2 ? vm.SecureBootTemplateId : null },
+                { "SecureBootEnabled", vm.Generation == 2 ? vm.SecureBootEnabled : null }, { "SecureBootTemplateId", vm.Generation == 2 ? vm.SecureBootTemplateId : null },
                 { "BootOrder", vm.Generation == 1 ? vm.BiosStartupOrder.Select(d => (ushort)Array.IndexOf(BiosDevices, d)).ToArray() : null }
             });
         }

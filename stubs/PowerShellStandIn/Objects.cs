@@ -270,7 +270,7 @@ namespace System.Management.Automation
         int IList.IndexOf(object value) => value is T t ? IndexOf(t) : -1;
         void IList.Insert(int index, object value) => Insert(index, (T)value);
         void IList.Remove(object value) => Remove((T)value);
-        void ICollection.CopyTo(Array array, int index) => ((ICollection)items.ToArray()).CopyTo(array, index);
+        void ICollection.CopyTo(Array array, int index) => items.ToArray().CopyTo(array, index);
     }
 
     public sealed class PSDataStreams

@@ -53,7 +53,7 @@ namespace PowerShellStandIn
                             continue;
                         }
                         bool hasValue = i + 1 < tokens.Count && !(tokens[i + 1] is string next && next.StartsWith("-") && next.Length > 1 && !char.IsDigit(next[1]));
-                        call.Parameters[word.Substring(1)] = hasValue ? tokens[++i] : (object)true;
+                        call.Parameters[word.Substring(1)] = hasValue ? tokens[++i] : true;
                     }
                     else
                     {
@@ -138,7 +138,7 @@ namespace PowerShellStandIn
                     int start = c == '{' ? i + 1 : i + 2;
                     int end = Closing(text, start, c == '{' ? '{' : '(', c == '{' ? '}' : ')');
                     string inner = text.Substring(start, end - start);
-                    tokens.Add(c == '{' ? new Block { Text = inner } : (object)new SubExpression { Pipeline = ParsePipeline(inner) });
+                    tokens.Add(c == '{' ? new Block { Text = inner } : new SubExpression { Pipeline = ParsePipeline(inner) });
                     i = end + 1;
                 }
                 else

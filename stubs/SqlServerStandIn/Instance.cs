@@ -364,7 +364,7 @@ namespace SqlServerStandIn
                 return null;
             DateTime[] times = System.IO.File.ReadAllLines(history).Select(l => l.Split('|')).Where(f => f.Length >= 2 && f[0] == type.ToString())
                 .Select(f => DateTime.Parse(f[1], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)).ToArray();
-            return times.Length == 0 ? null : (object)times.Max();
+            return times.Length == 0 ? null : times.Max();
         }
 
         public void Save()

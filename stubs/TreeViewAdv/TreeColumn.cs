@@ -164,7 +164,7 @@ namespace TreeView.Controls.Tree.NodeControls
         {
             CheckState next = GetCheckState(node) == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
             object current = GetValue(node);
-            SetValue(node, current is bool ? (object)(next == CheckState.Checked) : next);
+            SetValue(node, current is bool ? (next == CheckState.Checked) : next);
         }
 
         internal override void Draw(Graphics g, Rectangle bounds, TreeNodeAdv node, Font font, Color foreColor)

@@ -368,7 +368,7 @@ namespace TreeView.Controls.Tree
             bool byColumns = UseColumns && columns.Count > 0;
             // Used width of each column (index -1: the whole row when columns are off).
             Dictionary<int, int> used = new Dictionary<int, int>();
-            IEnumerable<NodeControl> controls = NodeControls.Count > 0 ? (IEnumerable<NodeControl>)NodeControls : new NodeControl[] { new NodeTextBox() };
+            IEnumerable<NodeControl> controls = NodeControls.Count > 0 ? NodeControls : new NodeControl[] { new NodeTextBox() };
             foreach (NodeControl control in controls)
             {
                 int column = -1;
