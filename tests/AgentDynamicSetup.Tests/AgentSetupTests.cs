@@ -218,7 +218,7 @@ namespace AgentDynamicSetup.Tests
             Assert.Equal(ColorTranslator.FromHtml("#2E6DA4").ToArgb(), OnUi(wizard, () => Control<Panel>(wizard, "headerPanel").BackColor.ToArgb()));
             Assert.Equal(120, OnUi(wizard, () => Control<PictureBox>(wizard, "logoPictureBox").Image.Width));
 
-            wizard.BeginInvoke((Action)(() => Control<Button>(wizard, "loginButton").PerformClick()));
+            wizard.BeginInvoke(() => Control<Button>(wizard, "loginButton").PerformClick());
             Form login = WaitForForm(f => f is AppLoginCredDialog, "log-in dialog");
             Type(login, "PasswordBox", "wrong-pass", "OnKeyPress", new KeyPressEventArgs((char)13));
             Label errors = Control<Label>(login, "errors");
@@ -232,13 +232,13 @@ namespace AgentDynamicSetup.Tests
 
             int before = Installs().Length;
             OnUi(wizard, () => customers.SelectedIndex = 1);
-            wizard.BeginInvoke((Action)(() => Control<Button>(wizard, "installButton").PerformClick()));
+            wizard.BeginInvoke(() => Control<Button>(wizard, "installButton").PerformClick());
             Label status = Control<Label>(wizard, "statusLabel");
             WaitFor(() => OnUi(wizard, () => status.Text == "The agent is installed." ? "" : null), "installed status");
 
             Assert.Equal(before + 1, Installs().Length);
             Assert.Equal("2001", AgentValue(Path.Combine(fx.Root, "registry"), "CustomerId"));
-            wizard.Invoke((Action)wizard.Close);
+            wizard.Invoke(wizard.Close);
             Assert.True(main.Join(30000));
         }
 
@@ -249,10 +249,10 @@ namespace AgentDynamicSetup.Tests
             Form network = WaitForForm(f => f is NetworkViewForm, "network deployment");
             Assert.False(OnUi(network, () => Control<Button>(network, "backBTN").Visible));
 
-            network.BeginInvoke((Action)(() => Control<Button>(network, "scanButton").PerformClick()));
+            network.BeginInvoke(() => Control<Button>(network, "scanButton").PerformClick());
             Form creds = WaitForForm(f => f is LogonScriptCredDialog, "credentials dialog");
             Type(creds, "PasswordBox", "Pa55word", "OnKeyUp", new KeyEventArgs(Keys.D));
-            creds.BeginInvoke((Action)(() => Control<Button>(creds, "OKbutton").PerformClick()));
+            creds.BeginInvoke(() => Control<Button>(creds, "OKbutton").PerformClick());
 
             DataGridView grid = Control<DataGridView>(network, "pcGridView");
             DataGridViewRow local = WaitFor(() => OnUi(network, () => grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => (string)r.Cells["machineColumn"].Value == "localhost")), "localhost row");
@@ -262,7 +262,7 @@ namespace AgentDynamicSetup.Tests
 
             int before = Installs().Length;
             OnUi(network, () => local.Cells["checkedColumn"].Value = true);
-            network.BeginInvoke((Action)(() => Control<Button>(network, "installButton").PerformClick()));
+            network.BeginInvoke(() => Control<Button>(network, "installButton").PerformClick());
             WaitFor(() => OnUi(network, () => grid.Rows.Cast<DataGridViewRow>().Any(r => (string)r.Cells["statusColumn"].Value == "Installation started") ? "" : null), "started status");
             Assert.Equal(1, OnUi(network, () => grid.Rows.Cast<DataGridViewRow>().Count(r => (string)r.Cells["statusColumn"].Value == "Installation started")));
 
@@ -270,7 +270,7 @@ namespace AgentDynamicSetup.Tests
             Assert.Contains("/installers/Fabric/MSI/2.0.1/Setup", Installs().Last());
             Assert.Contains("with \"/qn\"", Installs().Last());
             Assert.Equal("Production", AgentValue(Path.Combine(fx.Root, "registry"), "EnvironmentStatus"));
-            network.Invoke((Action)network.Close);
+            network.Invoke(network.Close);
             Assert.True(main.Join(30000));
         }
 
@@ -279,7 +279,7 @@ namespace AgentDynamicSetup.Tests
         {
             Thread main = StartMain("/?");
             Form help = WaitForForm(f => f.Text == "GalromexAgent - Installation Help", "help message");
-            help.Invoke((Action)help.Close);
+            help.Invoke(help.Close);
             Assert.True(main.Join(30000));
 
             fx.SetBrandingColour("not-a-colour");

@@ -424,7 +424,7 @@ namespace BackupTray.Tests
             File.Delete(CloudStandIn.AccountKeys.File(f.User));
             try
             {
-                f.Tray.BeginInvoke((Action)(() => f.Click("mnuEncryptionForm")));
+                f.Tray.BeginInvoke(() => f.Click("mnuEncryptionForm"));
                 EncryptionForm form = f.OpenForm<EncryptionForm>();
                 Assert.NotNull(form);
                 f.UI(() =>
