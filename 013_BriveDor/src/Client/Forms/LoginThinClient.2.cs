@@ -288,8 +288,7 @@ namespace Client.Forms
             var se = new CsharpAes.SimpleAes(Encoding.UTF8.GetBytes(Password), Encoding.UTF8.GetBytes(Iv));
             // Encrypt plaintext into array of bytes using AES.
             // Convert the array of bytes into base64 encoded string.
-            string strResult = Convert.ToBase64String(se.Encrypt(Plaintext));
-            return strResult;
+            return Convert.ToBase64String(se.Encrypt(Plaintext));
         }
 
         private void CheckForError(string strOut)

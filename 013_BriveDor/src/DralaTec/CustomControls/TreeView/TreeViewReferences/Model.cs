@@ -110,14 +110,12 @@ namespace DralaTec.CustomControls.TreeView.TreeViewReferences
                 }
                 else
                 {
-                    var emptylst = new List<string>();
-                    return emptylst;
+                    return new List<string>();
                 }
             }
             else
             {
-                var emptylst = new List<string>();
-                return emptylst;
+                return new List<string>();
             }
         }
 
