@@ -592,8 +592,7 @@ namespace WmiStandIn
         {
             List<string> tokens = Regex.Matches(text, @"'(?:\\.|[^'\\])*'|<>|!=|=|\(|\)|[^\s()=!<>']+").Cast<Match>().Select(m => m.Value).ToList();
             int position = 0;
-            Func<ManagementBaseObject, bool> result = Or(tokens, ref position);
-            return result;
+            return Or(tokens, ref position);
         }
 
         private static Func<ManagementBaseObject, bool> Or(List<string> tokens, ref int position)
