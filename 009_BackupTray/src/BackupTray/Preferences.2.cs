@@ -406,7 +406,7 @@ namespace BackupTray
                     bLoadCalled = true;
                     // Except when IDRIVEAPPLICATION is 1 or 4, the tray tooltip is set to
                     // strPortable.
-                    if (IDRIVEAPPLICATION != 1 && IDRIVEAPPLICATION != 4)
+                    if (IDRIVEAPPLICATION != ApplicationID.BRIVEDOR && IDRIVEAPPLICATION != ApplicationID.ELMERA_OEM)
                     {
                         notifyIconTray.Text = strPortable;
                     }

@@ -593,7 +593,7 @@ namespace BackupTray
 						lorsaRelToolTipText = UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_ALL_BACKUP_STOPPED") + dtEndTime;
 					}
 				}
-				if (IDRIVEAPPLICATION == 1)
+				if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR)
 				{
 					lorsaRelToolTipText = !string.IsNullOrEmpty(lorsaRelToolTipText) ? lorsaRelToolTipText : strPortable;
 					if (bShowSyncToolTip)
@@ -728,7 +728,7 @@ namespace BackupTray
 				{
 					ShowSchProgress();
 				}
-				if (IDRIVEAPPLICATION == 1 && !string.IsNullOrEmpty(strFileName))
+				if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR && !string.IsNullOrEmpty(strFileName))
 				{
 					try
 					{

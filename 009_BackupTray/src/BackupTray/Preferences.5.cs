@@ -437,7 +437,7 @@ namespace BackupTray
                         mnu_ViewProgress_1.Enabled = false;
                     }
 
-                    if (IDRIVEAPPLICATION == 4)
+                    if (IDRIVEAPPLICATION == ApplicationID.ELMERA_OEM)
                     {
 
                         // When dwData is 2, pausing is not offered at all. A scheduled restore
@@ -621,11 +621,11 @@ namespace BackupTray
                 }
                 else
                 {
-                    if (IDRIVEAPPLICATION == 2 || IDRIVEAPPLICATION == 3)
+                    if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR_NSP || IDRIVEAPPLICATION == ApplicationID.ELMERA)
                     {
                         mnuCDP.Visible = false;
                     }
-                    if (IDRIVEAPPLICATION == 1)
+                    if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR)
                     {
                         ShowHideSyncMenuItem();
                     }

@@ -655,14 +655,14 @@ namespace BackupTray
 
                 // Applications 1 and 2 take the host from a fixed resource. Applications 3 and 4
                 // take it from the SERVERNAME stored for the user.
-                if (IDRIVEAPPLICATION == 1 || IDRIVEAPPLICATION == 2)
+                if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR || IDRIVEAPPLICATION == ApplicationID.BRIVEDOR_NSP)
                 {
                     if (AppResource.ResourceDictionary.Resources.GetResource("TomcatServerName").Length > 0)
                     {
                         sDomainname = AppResource.ResourceDictionary.Resources.GetResource("TomcatServerName");
                     }
                 }
-                else if (IDRIVEAPPLICATION == 3 || IDRIVEAPPLICATION == 4)
+                else if (IDRIVEAPPLICATION == ApplicationID.ELMERA || IDRIVEAPPLICATION == ApplicationID.ELMERA_OEM)
                 {
                     objUtil.ReadUserProfile(LOCALPATH + IBCOMMON + "\\" + strUserName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "SERVERNAME", ref sServerName);
 
@@ -740,13 +740,13 @@ namespace BackupTray
                         {
                             if (AppResource.ResourceDictionary.Resources.GetResource("SuccessLink").Length > 0)
                             {
-                                if (IDRIVEAPPLICATION == 3 || IDRIVEAPPLICATION == 4)
+                                if (IDRIVEAPPLICATION == ApplicationID.ELMERA || IDRIVEAPPLICATION == ApplicationID.ELMERA_OEM)
                                 {
                                     // Applications 3 and 4 build an https URL from the per-user
                                     // host, the SuccessLink path and the token.
                                     Process.Start("https://" + sDomainname + AppResource.ResourceDictionary.Resources.GetResource("SuccessLink") + sResult);
                                 }
-                                else if (IDRIVEAPPLICATION == 1 || IDRIVEAPPLICATION == 2)
+                                else if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR || IDRIVEAPPLICATION == ApplicationID.BRIVEDOR_NSP)
                                 {
                                     // The language code is cut at the first '-', so "en-US"
                                     // becomes "en". An empty language string leaves no element at

@@ -40,7 +40,7 @@ namespace BackupTray
         Dictionary<string, bool> dictExcludeItems = new Dictionary<string, bool>();
         Dictionary<string, bool> dictPartialExcludeFileItems = new Dictionary<string, bool>();
         Dictionary<string, bool> dictPartialExcludeFolderItems = new Dictionary<string, bool>();
-        private int IDRIVEAPPLICATION = 3;
+        private int IDRIVEAPPLICATION = ApplicationID.ELMERA;
         #endregion
 
         #region Variable Declaration
@@ -147,7 +147,7 @@ namespace BackupTray
                 }
                 // This is set before the check that decides whether InitializeSync runs, so that
                 // check always passes.
-                IDRIVEAPPLICATION = 1;
+                IDRIVEAPPLICATION = ApplicationID.BRIVEDOR;
                 GarviNix.AppResource.ResourceDictionary.Resources.LoadResources(1);
                 m_AppMutex = appMutex;
                 this.Text = GarviNix.Utility.Util.ProductName;
@@ -428,7 +428,7 @@ namespace BackupTray
                 frmProgress.PauseResUpdated += new System.EventHandler<GarviNix.Utility.Util.StatusEventArgs>(frmProgress_PauseResUpdated);
                 frmProgress.SyncPauseUpdated += new frmbkpProgress.SyncPause(frmProgress_SyncPauseUpdated);
 
-                if (IDRIVEAPPLICATION == 1)
+                if (IDRIVEAPPLICATION == ApplicationID.BRIVEDOR)
                 {
                     InitializeSync();
                 }
