@@ -276,10 +276,10 @@ namespace DralaTec.CustomControls.TreeView.TreeViewReferences
 			/// <summary>
 			/// Buffer sizes follow MAX_PATH and MAX_ALTERNATE above.
 			/// </summary>
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3072)]
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_PATH)]
 			public string cFileName;
 
-			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 14)]
+			[MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_ALTERNATE)]
 			public string cAlternate;
 		}
 	}
