@@ -137,7 +137,7 @@ namespace GarviNix.Utility
                     FileShare.Read | FileShare.Write | FileShare.Delete,
                     IntPtr.Zero,
                     FileMode.Open,
-                    0x02000000 | 0x00200000,
+                    FILE_FLAG_BACKUP_SEMANTICS | FILE_FLAG_OPEN_REPARSE_POINT,
                     IntPtr.Zero);
 
                 if (handle.IsInvalid)
