@@ -89,7 +89,7 @@ namespace Client.Tests
         private static List<string> PlaceTray()
         {
             DirectoryInfo bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
-            string programs = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, "013_BriveDor", "bin", bin.Parent.Name, bin.Name);
+            string programs = Path.Combine(bin.Parent.Parent.Parent.Parent.Parent.FullName, "BriveDor", "bin", bin.Parent.Name, bin.Name);
             List<string> placed = new List<string>();
             foreach (string file in Directory.GetFiles(programs, "BriveDorTray.*").Concat(Directory.GetFiles(programs, "*.dll")))
             {
