@@ -1,4 +1,4 @@
-// Stand-in routes (not the product's code) for the account server that 018 GarviNix signs in to
+// Stand-in routes (not the product's code) for the account server that GarviNix signs in to
 // (Authentication.Cont_login, page /evs/validateAccount) and the e-mail report page
 // (SendMail, /sc/cgi-bin/Notify_email_brivedor). Accounts live in memory, in the state
 // "accounts" (user -> password), seeded from ACCOUNT_STANDIN_FILE (lines

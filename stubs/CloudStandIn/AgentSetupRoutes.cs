@@ -1,4 +1,4 @@
-// Stand-in routes (not the product's code) for the servers of 001 AgentDynamicSetup: agent-api's
+// Stand-in routes (not the product's code) for the servers of AgentDynamicSetup: agent-api's
 // account environment and install branding, the package server's MSI files and setup-app-resolver's
 // customer list. They answer from a data folder (AGENT_SETUP_STANDIN_DATA, default "agent-setup"
 // beside the exe):

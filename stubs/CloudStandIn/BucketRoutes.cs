@@ -1,5 +1,5 @@
 // Stand-in routes (not the product's code) for the account's backup locations (buckets), which a
-// computer links to at its first sign-in (018 BucketManagement, on ServerName; form uname, pwd
+// computer links to at its first sign-in (GarviNix BucketManagement, on ServerName; form uname, pwd
 // [pvt_key]): /evs/createBucket (nick_name, os, profile) makes a new one, /evs/adoptBucket
 // (device_id as listed, server_root, nick_name, os) gives an existing one to this computer under its name,
 // /evs/updateBucketName (device_id, nick_name) renames one. A location is the device's folder in

@@ -1,5 +1,5 @@
 // Stand-in routes (not Microsoft's code) for Microsoft 365's token server, which the service's
-// Microsoft 365 sign-in (018 AdvanceBackupDataProvider.ConnectToOffice365Server) names as
+// Microsoft 365 sign-in (GarviNix AdvanceBackupDataProvider.ConnectToOffice365Server) names as
 // login.microsoftonline.com (reached through the setting of that name): an app's token for a
 // tenant, POST /<tenant>/oauth2/v2.0/token with the form grant_type=client_credentials, client_id,
 // client_secret and scope. A tenant is served once AddTenant has added it (the state

@@ -1,5 +1,5 @@
-// Stand-in for the product's remote-management server (not the product's code), for 004 and the
-// service's remote management (008), with its state in memory:
+// Stand-in for the product's remote-management server (not the product's code), for RemoteManagement and the
+// service's remote management (BrimeRel), with its state in memory:
 // - the websocket of a computer (wss://host:port/ws/evsnotify/<unit>/<user>/<machine>/, the values
 //   the code calls cookies, which come as handshake headers: client, macid, unitid, username,
 //   usernameb64 = Base64 of the account's password, unitidb64): a wrong password is closed with 4010 "password authentication failed", an

@@ -2,9 +2,9 @@
 // server's listing page, over the same folder the engine stand-in keeps the account's files in
 // (ENGINE_STANDIN_ROOT, else "EngineStandIn" in the temp folder; <root>/<user>/home/...):
 // - the account server's home page "/" (the sign-in's proxy check);
-// - WebDAV on /<user>/<path> (018 WebDavOperations: PROPFIND with Depth 0, DELETE; also GET, PUT,
+// - WebDAV on /<user>/<path> (GarviNix WebDavOperations: PROPFIND with Depth 0, DELETE; also GET, PUT,
 //   MKCOL), Basic sign-in with the account's password (state "accounts");
-// - POST /cgi-bin/localdb_list_files_server[_long].cgi (user, passwd), 018 UtilLDB.RecreateLDB:
+// - POST /cgi-bin/localdb_list_files_server[_long].cgi (user, passwd), GarviNix UtilLDB.RecreateLDB:
 //   writes the account's listing to /filelist_final.ldb (which the engine stand-in lists, searches
 //   and counts among none of the account's files), one header line per folder
 //   "/home/sites/<host>/<user>/<folder>" followed by a line per file in the form UtilLDB's

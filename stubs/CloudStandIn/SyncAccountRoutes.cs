@@ -1,4 +1,4 @@
-// Stand-in route (not the product's code) for 006 Sync's account service: AccountCheck.jsp checks
+// Stand-in route (not the product's code) for Sync's account service: AccountCheck.jsp checks
 // a user name and password against an in-memory account table (State "sync.accounts") and answers
 // in JSON (json=yes, BriveDorAccountInfo) or XML (EVSAPI.GetSyncAccountInfo):
 //   <login message="SUCCESS" dedup="on|off" evssrvr="<this server's host>"/>

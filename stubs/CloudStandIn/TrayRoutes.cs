@@ -1,4 +1,4 @@
-// Stand-in routes (not the product's code) for the vendor pages the tray (009) calls: the web
+// Stand-in routes (not the product's code) for the vendor pages the tray (BackupTray) calls: the web
 // sign-in token of the account links (/sc/getserverlogin, .../getserverloginrsync: uname, pwd,
 // op_type; "SUCCESS:<token>" for a known account, each token kept in the state "web.tokens" with
 // its user, op_type and, for a share, the filePaths and folderPaths it links) and, under the notify page, the version check (check_version: the release in the state "release",

@@ -1,4 +1,4 @@
-// Stand-in route (not the product's code) for a Wi-Fi storage device's web storage, which 018's
+// Stand-in route (not the product's code) for a Wi-Fi storage device's web storage, which GarviNix's
 // WifelmeRaThread uploads a Wi-Fi drive backup's small files to (WebDAV PUT on
 // /data/UsbDisk1/Volume1/<path>, the device's fixed address reached through the setting
 // WifiDriveUri). The volume is the folder WIFIDRIVE_STANDIN_ROOT (else "WifiDriveStandIn" in the

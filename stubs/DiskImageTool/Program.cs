@@ -1,5 +1,5 @@
 // Stand-in for the product's disk imaging program id_diskimage.exe (not the maker's code), a
-// dd-style copier that the service's disk image job (018 DiskImageBackup) starts with
+// dd-style copier that the service's disk image job (GarviNix DiskImageBackup) starts with
 //   if=<input> [iflag=coe] of=<output> [oflag=coe] [bs=<block size>] [count=<blocks>]
 // A device \\.\X: (or \\?\X:, X:) is the Windows drive X this machine stands in for: the disk
 // image file the setting WINDOWS_DRIVE_X names (as in stubs/WindowsVolumes); a volume device

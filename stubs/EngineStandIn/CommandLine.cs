@@ -1,6 +1,6 @@
 // Engine stand-in: reads the engine's arguments the three ways the project hands them over (see
 // Program.cs): plain arguments, a UTF-8 argument file named by --utf8-cmd= (one argument a line),
-// and 006's --cmd= (AES-256-CBC, Base64 of IV + cipher text) naming an encrypted argument file
+// and Sync's --cmd= (AES-256-CBC, Base64 of IV + cipher text) naming an encrypted argument file
 // with its credential file "<args file>_.c9fd7dd" ("<password>$$$<key>") beside it.
 using System;
 using System.Collections.Generic;
@@ -115,7 +115,7 @@ namespace EngineStandIn
     }
 
     /// <summary>
-    /// 006 Sync.Utf8CommandEncryptor's command key: read from that class (its constant AesCommandKey)
+    /// Sync.Utf8CommandEncryptor's command key: read from that class (its constant AesCommandKey)
     /// in the Sync assembly beside the program, so both sides share one key source.
     /// </summary>
     internal static class Utf8CommandKey

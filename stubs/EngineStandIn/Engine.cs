@@ -933,7 +933,7 @@ namespace EngineStandIn
             Module = Paths.Clean(module);
             string device = cmd.Get("--device-id");
             // The client wraps the device id it listed in "5c0b" ... "4b5z"; its backups name the
-            // same device with the servers' prefix "D01" (018 Util.AppendDeviceId).
+            // same device with the servers' prefix "D01" (GarviNix Util.AppendDeviceId).
             if (device.Length > 8 && device.StartsWith("5c0b", StringComparison.Ordinal) && device.EndsWith("4b5z", StringComparison.Ordinal))
                 device = device.Substring(4, device.Length - 8);
             if (device.StartsWith("D01", StringComparison.Ordinal))

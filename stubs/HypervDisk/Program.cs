@@ -1,5 +1,5 @@
 // Stand-in for hypervdisk.exe, the maker's Hyper-V disk helper (not in the repository), written
-// from how 005 vmbackup runs it. It works on VHD files through DiscUtils and on the Hyper-V
+// from how Hyperv vmbackup runs it. It works on VHD files through DiscUtils and on the Hyper-V
 // stand-in's change tracking (HyperVStandIn.ChangeTracking). Commands:
 //   RawIO "<disk>" "<copy>" <buffer> "<changefile>"   copy the disk file; with a change file, write
 //                                                      only the listed ranges into the existing copy

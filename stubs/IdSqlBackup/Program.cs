@@ -1,4 +1,4 @@
-// Stand-in for the product's SQL backup tool id_sqlbackup.exe (not the maker's code). 019
+// Stand-in for the product's SQL backup tool id_sqlbackup.exe (not the maker's code). SQLWrapperdll
 // SQLDetails hands it its task as lines, in the file IBCOMMON\SQLcmd.txt named by the one
 // argument, or as the arguments themselves: method, server, [database], user, password, dump
 // folder, common folder, output, error, status and trace file names, new database name, data

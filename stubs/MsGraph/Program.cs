@@ -1,5 +1,5 @@
 // Stand-in for the product's Microsoft Graph helper msgraph.exe (not the maker's code), started
-// by 018 AdvanceBackupDataProvider.getToken as "Package_graph\msgraph.exe 1 <tenant id>": it asks
+// by GarviNix AdvanceBackupDataProvider.getToken as "Package_graph\msgraph.exe 1 <tenant id>": it asks
 // the tenant (the Office 365 stand-in's store, stubs/office365lib) for an access token and leaves
 // it in token.txt in the common data folder's IBCOMMON, where the caller reads it. A tenant whose
 // store is missing gets no token (the old token file is removed) and the exit code 1.

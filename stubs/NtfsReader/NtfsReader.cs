@@ -1,4 +1,4 @@
-// Stand-in for the NTFS file-table reader that 003 uses (System.IO.Filesystem.Ntfs; outside code
+// Stand-in for the NTFS file-table reader that NtfsReaderSample uses (System.IO.Filesystem.Ntfs; outside code
 // no package serves; not the maker's code). It reads the master file table of a drive's snapshot,
 // here an NTFS image (see stubs/WindowsVolumes), through LTRData.DiscUtils.Ntfs, and writes the
 // drive's files and folders into the entire-machine backup's metadata database.

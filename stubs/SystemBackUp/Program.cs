@@ -1,5 +1,5 @@
 // Stand-in for the product's volume snapshot program SystemBackUp.exe (not the maker's code),
-// which the entire-machine backup starts from its program folder (018
+// which the entire-machine backup starts from its program folder (GarviNix
 // DefaultBackupSnapshot.Utility.LaunchSystemBkpProcess) as
 //   SystemBackUp.exe /statefile="<state.xml>" /verbosity=3 /r /skipdenied #C:\#E:\\
 // A Windows drive X is the folder or disk image the setting WINDOWS_DRIVE_X names (as in

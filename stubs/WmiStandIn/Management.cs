@@ -1,5 +1,5 @@
 // Stand-in for this machine's own WMI namespaces root\cimv2 and root\default, not Microsoft's code:
-// a provider of the System.Management stand-in (Wmi.cs) with only what 001 AgentDynamicSetup calls.
+// a provider of the System.Management stand-in (Wmi.cs) with only what AgentDynamicSetup calls.
 // Answered from this machine's own data: Win32_OperatingSystem, Win32_ComputerSystem, StdRegProv
 // (Mono's registry) and Win32_Process.Create (starts the command here), and the disk classes of
 // the Windows drives this machine stands in for (Disks.cs). Each step is told on standard error.

@@ -1,7 +1,7 @@
 namespace GarviNix.AppResource
 {
     /// <summary>
-    /// Texts of the SQL Server backup and restore screen (015 SQLServerControl) that the message
+    /// Texts of the SQL Server backup and restore screen (AdvanceBackupSQLServer SQLServerControl) that the message
     /// table lacked.
     /// </summary>
     public partial class MKeys

@@ -81,7 +81,7 @@ namespace RemoteManagement.RemoteManageUtil
         unitstatus,
         device_added_to_group,
 
-        // Channels only the service's code (008) names.
+        // Channels only the service's code (BrimeRel) names.
         ADOPTIONACCEPT,
         ONLINE_STATUS_NOTIFICATION,
         WINRESTORE,
@@ -90,7 +90,7 @@ namespace RemoteManagement.RemoteManageUtil
         GETWINRECALL,
         REMOTECLIENTS,
 
-        // Names of the service's remote-management code (008) for the channels above.
+        // Names of the service's remote-management code (BrimeRel) for the channels above.
         SCHEDULER = scheduler,
         BACKUPSET = backupset,
         BACKUPSET_CHANNEL = backupset,

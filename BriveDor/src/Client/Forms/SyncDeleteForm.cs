@@ -14,7 +14,7 @@ namespace Client.Forms
     /// <summary>
     /// Archive cleanup of the online backup (application types 1 and 4): the warning screen
     /// ("syncmessage"), then, when the user agrees, the cleanup of the signed-in user's backup sets
-    /// (018 ArchiveCleanup) in the background. Main_UI.m_OperComplete.IsSyncComplete is set again
+    /// (GarviNix ArchiveCleanup) in the background. Main_UI.m_OperComplete.IsSyncComplete is set again
     /// when the window closes.
     /// </summary>
     public class SyncDeleteForm : Form
