@@ -1594,7 +1594,7 @@ namespace elralia
                 using (FileStream fs = File.Create(TargetDiskDestinationPath))
                 {
                     // Create the destination disk with the specified size
-                    VirtualDisk diskDestination = DiskConversonOptionSelector.GetSpecificDiskConversion(destinationDiskExtension, true).CreateEmptyDisk(fs, (long)targetDiskSize);
+                    VirtualDisk diskDestination = DiskConversonOptionSelector.GetSpecificDiskConversion(destinationDiskExtension, true).CreateEmptyDisk(fs, targetDiskSize);
 
                     writetrace("Restore: OutputFolderPath = " + OutputFolderPath);
                     // Get the split files
