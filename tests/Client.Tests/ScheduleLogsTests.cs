@@ -168,13 +168,14 @@ namespace Client.Tests
                     client.SetCommon("ABORT_REASON_sch", "10");
 
                     string next = at.AddDays(7).ToString("MM-dd-yyyy H:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                    // The service rewrites the file while it runs the job: a read in between finds no record.
                     Func<GlobalType.Scheduledval> record = () =>
                     {
                         GlobalType.Scheduledval first = new GlobalType.Scheduledval();
                         int count = 0;
                         GarviNix.Scheduler.SchBackup file = new GarviNix.Scheduler.SchBackup(client.AppPath, client.ExePath);
                         file.LoadSchData(ref first, true, false, false, ref count);
-                        return file.m_schlist.Single(r => r.username == user);
+                        return file.m_schlist.SingleOrDefault(r => r.username == user);
                     };
                     Assert.Equal(set, record().BackupsetName);
                     List<Dictionary<string, string>> reports = client.Cloud.Get<List<Dictionary<string, string>>>("mail.reports");
