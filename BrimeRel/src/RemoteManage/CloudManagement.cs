@@ -453,8 +453,7 @@ namespace BrimeRel.RemoteManage
                                     if (!string.IsNullOrEmpty(_content) & success_1)
                                     {
                                         // content retrieved as JSON format
-                                        JObject.FromObject(_content);
-                                        _content = "";
+                                        _content = string.Join(Environment.NewLine, JsonConvert.DeserializeObject<List<BackupsetStats>>(_content).Select(x => x.path));
                                     }
                                     else
                                         _content = content_2;
