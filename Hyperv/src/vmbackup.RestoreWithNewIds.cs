@@ -662,7 +662,7 @@ namespace Hyperv
         }
         public bool create_vm(string vmName, string backupfolder, ref string vmid)
         {
-            string backupconf = backupfolder;
+            string backupconf = backupfolder + "\\Hypervbackup.ini";
             int vmGeneration = 1;
             UInt64 memoryStartup = 2147483648;
 

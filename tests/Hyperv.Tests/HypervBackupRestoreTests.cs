@@ -162,6 +162,19 @@ namespace Hyperv.Tests
         }
 
         [Fact]
+        public void Create_vm_takes_generation_and_startup_memory_from_the_backup_ini()
+        {
+            string folder = Path.Combine(Work, "newvm01"), vmid = Guid.NewGuid().ToString().ToUpperInvariant();
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Hypervbackup.ini"), "[" + vmid + "]\r\nGeneration=2\r\nMemoryStartup=" + (4L << 30) + "\r\n");
+
+            Assert.True(new vmbackup().create_vm("newvm01", folder, ref vmid));
+
+            VirtualMachine vm = HyperVHost.Find(vmid);
+            Assert.Equal((2, 4096L), (vm.Generation, vm.MemoryStartupMB));
+        }
+
+        [Fact]
         public void Vms_of_the_same_name_are_listed_and_the_given_one_renamed()
         {
             VirtualMachine first = AddVm("dup01"), second = AddVm("dup01");
