@@ -138,7 +138,7 @@ namespace Hyperv
                     System.IO.DirectoryInfo virmDirInfos = new System.IO.DirectoryInfo(vhddestinationpath);
                     System.Security.AccessControl.DirectorySecurity hyperAdmin = virmDirInfos.GetAccessControl();
                     System.Security.Principal.WindowsIdentity.GetCurrent();
-                    System.Security.AccessControl.FileSystemAccessRule rules = new System.Security.AccessControl.FileSystemAccessRule("Everyone", System.Security.AccessControl.FileSystemRights.FullControl,
+                    System.Security.AccessControl.FileSystemAccessRule rules = new System.Security.AccessControl.FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier("S-1-5-83-0"), System.Security.AccessControl.FileSystemRights.FullControl,
                         System.Security.AccessControl.InheritanceFlags.ContainerInherit |
                         System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
                     hyperAdmin.AddAccessRule(rules);
@@ -175,7 +175,7 @@ namespace Hyperv
                     System.IO.DirectoryInfo virmDirInfos = new System.IO.DirectoryInfo(vhddestinationpath);
                     System.Security.AccessControl.DirectorySecurity hyperAdmin = virmDirInfos.GetAccessControl();
                     System.Security.Principal.WindowsIdentity.GetCurrent();
-                    System.Security.AccessControl.FileSystemAccessRule rules = new System.Security.AccessControl.FileSystemAccessRule("Everyone", System.Security.AccessControl.FileSystemRights.FullControl,
+                    System.Security.AccessControl.FileSystemAccessRule rules = new System.Security.AccessControl.FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier("S-1-5-83-0"), System.Security.AccessControl.FileSystemRights.FullControl,
                         System.Security.AccessControl.InheritanceFlags.ContainerInherit |
                         System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow);
                     hyperAdmin.AddAccessRule(rules);
