@@ -172,6 +172,14 @@ namespace BackupTray.Tests
             f.Client.Send(new TCPCommand(Commands.SuccessfulRegistration, string.Empty));
             Assert.True(TrayFixture.WaitUntil(() => f.UI(() => f.Field<NotifyIcon>("notifyIconTray").BalloonTipText).StartsWith("Encryption key has been configured"), 20), "the balloon shows");
             JobStopped();
+
+            // During an interactive backup Show Progress starts the main window and waits for it;
+            // one that never runs under this profile (the recorder ends at once) ends the wait.
+            f.Client.Send(new TCPCommand(Commands.InteractiveStarted, "1"));
+            Assert.True(TrayFixture.WaitUntil(() => f.Field<Dictionary<string, string>>("IniParams")["InteractiveRunning"] == "1", 20));
+            Assert.True(f.Tray.BeginInvoke(new Action(() => f.Click("mnu_ViewProgress_1"))).AsyncWaitHandle.WaitOne(30000), "the click returns");
+            Assert.Null(f.Client.WaitFor(Commands.SHOWPROGRESS, 1));
+            f.Client.Send(new TCPCommand(Commands.InteractiveStarted, "0"));
         }
 
         [Fact]

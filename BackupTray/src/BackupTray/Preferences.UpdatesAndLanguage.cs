@@ -304,19 +304,23 @@ namespace BackupTray
                 objUtil.ReadUserProfile(LOCALPATH + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "Loggedin", ref strProgLoggedIn);
 
                 // While an interactive backup is running, the GUI is launched and this method then
-                // blocks the UI thread. It polls each second until the GUI runs under the current
-                // profile and waits 3 s more before sending the show-progress command. If the
-                // process never appears, the wait never ends.
+                // blocks the UI thread. It polls each second, 10 times at most, until the GUI runs
+                // under the current profile and waits 3 s more before sending the show-progress
+                // command. If the process does not appear, nothing is sent.
                 if (IniParams.ContainsKey("InteractiveRunning") && IniParams["InteractiveRunning"] == "1")
                 {
                     IsSettingsCall = false;
                     LaunchBriveDor();
 
-                    while (processOwners.Contains(Util.GetCurrentProfilename()) == false)
+                    for (int tries = 0; processOwners.Contains(Util.GetCurrentProfilename()) == false && tries < 10; tries++)
                     {
                         processOwners.Clear();
                         processOwners = Util.GetProcessOwners(BRIVEDOR_GUI_EXE_NAME);
                         Thread.Sleep(1000);
+                    }
+                    if (processOwners.Contains(Util.GetCurrentProfilename()) == false)
+                    {
+                        return;
                     }
 
                     Thread.Sleep(3000);
