@@ -1173,13 +1173,17 @@ namespace LorsaRel.ViewModels
                 {
                     IsSettingsCall = false;
                     LaunchBriveDorCommandExecute(null);
-                    // The loop has no timeout. If the GUI never starts for this profile, this call
-                    // never returns.
-                    while (!owners.Contains(Util.GetCurrentProfilename()))
+                    // The loop polls 10 times at most. If the GUI does not start for this profile,
+                    // nothing is sent.
+                    for (int tries = 0; !owners.Contains(Util.GetCurrentProfilename()) && tries < 10; tries++)
                     {
                         owners.Clear();
                         owners = Util.GetProcessOwners(BRIVEDOR_GUI_EXE_NAME);
                         Thread.Sleep(1000);
+                    }
+                    if (!owners.Contains(Util.GetCurrentProfilename()))
+                    {
+                        return;
                     }
                     Thread.Sleep(3000);
                     TCPClientWrapper.Instance.SendMessage(new TCPCommand(Commands.SHOW_PROGRESS, "ShowProgress"));
