@@ -2426,11 +2426,11 @@ public partial class SQLDetails
               ExecuteShellforSQLExchange(exepath, cmdlinepath);
 
 
-              if (System.IO.File.Exists(cmdlinepath) == true)
+              if (System.IO.File.Exists(sApploc + "\\IBCOMMON\\SQLcmd.txt") == true)
               {
                   try
                   {
-                      System.IO.File.Delete(cmdlinepath);
+                      System.IO.File.Delete(sApploc + "\\IBCOMMON\\SQLcmd.txt");
                   }
                   catch (Exception ex)
                   {

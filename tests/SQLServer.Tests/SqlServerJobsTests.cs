@@ -158,6 +158,8 @@ namespace SQLServer.Tests
                 Assert.True(File.Exists(Path.Combine(set, "hr", "[hr].dmp")));
                 Assert.Equal(new[] { "Sqldb.ini" }, Entries(Path.Combine(set, "sales", "sales.linc")));
                 Assert.True(tab.WaitFor(() => tab.Find<Panel>("pnlProgress").Visible && percent.Text == "100%", 10), percent.Text);
+                // The command file, with the SQL password in it, is gone after the run.
+                Assert.False(File.Exists(SqlFixture.Native(fixture.CommonFolder + "SQLcmd.txt")));
 
                 // Then a differential, into the set archive, for full and simple recovery alike.
                 Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, false, "hr", "sales")));
