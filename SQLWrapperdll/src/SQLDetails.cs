@@ -645,7 +645,7 @@ public partial class SQLDetails
                 
                 System.Diagnostics.Process sqlprocess = System.Diagnostics.Process.Start(cmdstart);
 
-                writetrace("command line from shell execute ::" + cmdlineargs, sApploc);
+                writetrace("shell execute ::" + executablepath, sApploc);
 
 
 

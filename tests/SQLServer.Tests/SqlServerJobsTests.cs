@@ -178,6 +178,9 @@ namespace SQLServer.Tests
                 Assert.Equal(new[] { "Sqldb.ini" }, Entries(Path.Combine(set, "sales", "sales.linc")));
                 Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, true, "sales")));
                 Assert.Equal(new[] { "Sqldb.ini", "[sales]_1.log" }, Entries(Path.Combine(set, "sales", "sales.linc")));
+                // The log backup keeps its password out of the trace, and its database in the
+                // server's list, which the restore screen reads.
+                Assert.DoesNotContain(SqlFixture.Password, File.ReadAllText(SqlFixture.Native(fixture.CommonFolder + "SQLtrace.txt")));
 
                 // Paused after the first database, the next waits until resumed.
                 string status = BackUp(tab, destination, false, "crm", "hr", "sales");
