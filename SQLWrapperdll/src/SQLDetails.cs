@@ -2672,7 +2672,7 @@ public partial class SQLDetails
                         {
 
 
-                            string[] plist = Regex.Split(sdblist, "#");
+                            string[] plist = Regex.Split(sdblist, "\x0008");
                             if (plist.Length > 0)
                             {
                                 for (int i = 0; i < plist.Length; i++)
@@ -2691,7 +2691,7 @@ public partial class SQLDetails
                         }
                         if (bfound == false)
                         {
-                            sdblist = sdblist + "#" + sDatabase;
+                            sdblist = sdblist + "\x0008" + sDatabase;
                         }
                         WritePrivateProfileString(sServerName, "BackupDB", sdblist, destpath + "\\Sqlbackup.ini");
                     

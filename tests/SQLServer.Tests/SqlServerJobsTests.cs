@@ -181,6 +181,9 @@ namespace SQLServer.Tests
                 // The log backup keeps its password out of the trace, and its database in the
                 // server's list, which the restore screen reads.
                 Assert.DoesNotContain(SqlFixture.Password, File.ReadAllText(SqlFixture.Native(fixture.CommonFolder + "SQLtrace.txt")));
+                string listed = string.Empty;
+                fixture.Settings.ReadUserProfile(destination + "\\", "Sqlbackup.ini", fixture.Server, "BackupDB", ref listed);
+                Assert.Equal(new[] { "hr", "sales" }, listed.Split(new[] { (char)8 }, StringSplitOptions.RemoveEmptyEntries));
 
                 // Paused after the first database, the next waits until resumed.
                 string status = BackUp(tab, destination, false, "crm", "hr", "sales");
