@@ -645,7 +645,7 @@ public partial class SQLDetails
                 
                 System.Diagnostics.Process sqlprocess = System.Diagnostics.Process.Start(cmdstart);
 
-                writetrace("command line from shell execute ::" + cmdlineargs, sApploc);
+                writetrace("shell execute ::" + executablepath, sApploc);
 
 
 
@@ -2426,11 +2426,11 @@ public partial class SQLDetails
               ExecuteShellforSQLExchange(exepath, cmdlinepath);
 
 
-              if (System.IO.File.Exists(cmdlinepath) == true)
+              if (System.IO.File.Exists(sApploc + "\\IBCOMMON\\SQLcmd.txt") == true)
               {
                   try
                   {
-                      System.IO.File.Delete(cmdlinepath);
+                      System.IO.File.Delete(sApploc + "\\IBCOMMON\\SQLcmd.txt");
                   }
                   catch (Exception ex)
                   {
@@ -2672,7 +2672,7 @@ public partial class SQLDetails
                         {
 
 
-                            string[] plist = Regex.Split(sdblist, "#");
+                            string[] plist = Regex.Split(sdblist, "\x0008");
                             if (plist.Length > 0)
                             {
                                 for (int i = 0; i < plist.Length; i++)
@@ -2691,7 +2691,7 @@ public partial class SQLDetails
                         }
                         if (bfound == false)
                         {
-                            sdblist = sdblist + "#" + sDatabase;
+                            sdblist = sdblist + "\x0008" + sDatabase;
                         }
                         WritePrivateProfileString(sServerName, "BackupDB", sdblist, destpath + "\\Sqlbackup.ini");
                     

@@ -158,6 +158,8 @@ namespace SQLServer.Tests
                 Assert.True(File.Exists(Path.Combine(set, "hr", "[hr].dmp")));
                 Assert.Equal(new[] { "Sqldb.ini" }, Entries(Path.Combine(set, "sales", "sales.linc")));
                 Assert.True(tab.WaitFor(() => tab.Find<Panel>("pnlProgress").Visible && percent.Text == "100%", 10), percent.Text);
+                // The command file, with the SQL password in it, is gone after the run.
+                Assert.False(File.Exists(SqlFixture.Native(fixture.CommonFolder + "SQLcmd.txt")));
 
                 // Then a differential, into the set archive, for full and simple recovery alike.
                 Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, false, "hr", "sales")));
@@ -176,6 +178,12 @@ namespace SQLServer.Tests
                 Assert.Equal(new[] { "Sqldb.ini" }, Entries(Path.Combine(set, "sales", "sales.linc")));
                 Assert.Equal(Constants.ADMBKPRUNNING, Finish(tab, BackUp(tab, destination, true, "sales")));
                 Assert.Equal(new[] { "Sqldb.ini", "[sales]_1.log" }, Entries(Path.Combine(set, "sales", "sales.linc")));
+                // The log backup keeps its password out of the trace, and its database in the
+                // server's list, which the restore screen reads.
+                Assert.DoesNotContain(SqlFixture.Password, File.ReadAllText(SqlFixture.Native(fixture.CommonFolder + "SQLtrace.txt")));
+                string listed = string.Empty;
+                fixture.Settings.ReadUserProfile(destination + "\\", "Sqlbackup.ini", fixture.Server, "BackupDB", ref listed);
+                Assert.Equal(new[] { "hr", "sales" }, listed.Split(new[] { (char)8 }, StringSplitOptions.RemoveEmptyEntries));
 
                 // Paused after the first database, the next waits until resumed.
                 string status = BackUp(tab, destination, false, "crm", "hr", "sales");
