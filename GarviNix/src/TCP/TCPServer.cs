@@ -113,6 +113,7 @@ namespace GarviNix.TCP
                 _userDetailsDictionary = new Dictionary<string, string>();                
                 _running = false;
                 _bFormatter = new BinaryFormatter();
+                _bFormatter.Binder = new TCPMessageBinder();
 
                 Thread readqueuethread = new Thread(this.ReadQueue) { IsBackground = true };
                 readqueuethread.Start();

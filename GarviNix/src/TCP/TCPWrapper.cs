@@ -64,6 +64,7 @@ namespace GarviNix.TCP
                 _port = port;
                 objUtil = new GarviNix.Utility.Util(GarviNix.Utility.Util.GetLocalPath(), Application.StartupPath);
                 _bFormatter = new BinaryFormatter();
+                _bFormatter.Binder = new TCPMessageBinder();
                 _running = false;
                 _connectionThread = new Thread(StartListening);
                 _connectionThread.Start();
