@@ -172,14 +172,14 @@ namespace BriveDor.ViewModels.LoginProcess
                             objUtil.WriteUserProfile(CurrentUserData.AppPath + IBCOMMON + "\\" + UserName + "\\", IBWINSERVERINI, ELMERAIDRIVE, "ISMICROSOFTACCOUNT", "1");
                             break;
                     }
-                    objUtil.Write_UITrace("[" + thirdPartyType.ToString() + "] ThirdPartySignIn.SetUserDetails call after assigning private key for account");
-                    SetUserDetails(true);
-                    RaiseLoginSuccessEvent(UserName, Password, isPvtKeyReq, true);
-                    // A pending web unlink flag is cleared only after a successful sign-in.
-                    if (isWebUnlinked == "1")
-                    {
-                        objUtil.WriteUserProfile(CurrentUserData.AppPath + IBCOMMON + "\\" + CurrentUserData.Username + "\\", IBWINSERVERINI, "Sync", "WebUnlink", "0");
-                    }
+                }
+                objUtil.Write_UITrace("[" + thirdPartyType.ToString() + "] ThirdPartySignIn.SetUserDetails call after assigning private key for account");
+                SetUserDetails(true);
+                RaiseLoginSuccessEvent(UserName, Password, isPvtKeyReq, true);
+                // A pending web unlink flag is cleared only after a successful sign-in.
+                if (isWebUnlinked == "1")
+                {
+                    objUtil.WriteUserProfile(CurrentUserData.AppPath + IBCOMMON + "\\" + CurrentUserData.Username + "\\", IBWINSERVERINI, "Sync", "WebUnlink", "0");
                 }
                 return;
             }
