@@ -67,6 +67,7 @@ namespace BriveDor.ViewModels
                 // adoption window would be raised more than once.
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.LaunchAdoptPCWindow -= RaiseLaunchAdoptPCWindow;
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.LaunchAdoptPCWindow += RaiseLaunchAdoptPCWindow;
+                BriveDor.ViewModels.LoginProcess.DeviceRegistration.ShowPvtKeyView -= ShowPvtKeyView;
                 BriveDor.ViewModels.LoginProcess.DeviceRegistration.ShowPvtKeyView += ShowPvtKeyView;
                 BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView -= OnLogoutShowPvtKeyView;
                 BriveDor.ViewModels.LoginProcess.Logout.ShowPvtKeyView += OnLogoutShowPvtKeyView;
