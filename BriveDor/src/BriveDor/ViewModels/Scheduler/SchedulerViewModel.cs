@@ -545,7 +545,7 @@ namespace BriveDor.ViewModels.Scheduler
                     this.isClickedSaveChanges = false; 
                     WriteOrUpdateSchedulerDataToJsonFile(JsonOperationType.DeleteSchedule);
 
-                    TCPClientOperations.Instance.SendMessage(new RemoteManageSchCommand(CurrentUserData.Username, this.SelectedSchedulerItem.BackupSetName, "", CurrentUserData.ProfileName, string.Empty, ""));
+                    TCPClientOperations.Instance.SendMessage(new RemoteManageSchCommand(CurrentUserData.Username, backupsetnamevalue, "", CurrentUserData.ProfileName, string.Empty, ""));
                 }
             }
             catch (Exception ex)
