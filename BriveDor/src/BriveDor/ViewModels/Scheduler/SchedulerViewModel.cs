@@ -1103,7 +1103,7 @@ namespace BriveDor.ViewModels.Scheduler
         /// <summary>
         /// Rewrites the whole schedule data file. The header's status and cur_rec are read before
         /// the file is truncated, because truncating first would lose them. The header is written
-        /// back first, followed by one line per record.
+        /// back first, followed by other users' record lines as read and one line per record.
         /// </summary>
         private void WriteToSchduleJSONFile()
         {
@@ -1115,6 +1115,10 @@ namespace BriveDor.ViewModels.Scheduler
                 string appendXML = string.Empty;
                 status = ObjUtil.CustomXMLReadTagValue($"{CurrentUserData.AppPath}\\{IBCOMMON}\\", ClientConstants.SCHDATAFILE, "status");
                 cur_rec = ObjUtil.CustomXMLReadTagValue($"{CurrentUserData.AppPath}\\{IBCOMMON}\\", ClientConstants.SCHDATAFILE, "cur_rec");
+                // The file is shared by all users; the lines of other users' records are read
+                // here too and written back after the header.
+                string strbackupdata = string.Empty;
+                ObjUtil.Read_File($"{CurrentUserData.AppPath}\\{IBCOMMON}\\", ClientConstants.SCHDATAFILE, out strbackupdata);
                 // make the file empty 
                 SecureFile.WriteAllText($"{CurrentUserData.AppPath}\\IBCOMMON\\" + ClientConstants.SCHDATAFILE, "", Encoding.Unicode);
                 // A missing status is written back as "0" so that the header always carries a
@@ -1130,6 +1134,15 @@ namespace BriveDor.ViewModels.Scheduler
                 }
                 appendXML = "<item status=\"" + status + "\" cur_rec=\"" + cur_rec + "\"/>";
                 WriteLineTOXml(appendXML);
+                foreach (string line in strbackupdata.Split('\n'))
+                {
+                    GarviNix.Utility.GlobalType.Scheduledval record = new GarviNix.Utility.GlobalType.Scheduledval();
+                    Util.LoadSchedulerStructure(line, ref record);
+                    if (!string.IsNullOrEmpty(record.BackupsetName) && record.username.Trim() != CurrentUserData.Username)
+                    {
+                        WriteLineTOXml(line.TrimEnd('\r'));
+                    }
+                }
 
 
                 // Record numbers start at 1 and follow dictionary order. A record with no
