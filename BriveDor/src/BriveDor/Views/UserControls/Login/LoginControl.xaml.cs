@@ -530,9 +530,10 @@ namespace BriveDor.Views.UserControls.Login
         {
             try
             {
-                // The list is hidden and the command runs on mouse down, before the button's own
-                // click.
+                // The list is hidden and the command runs on mouse down, in place of the button's
+                // own click.
                 lbSuggestion.Visibility = Visibility.Collapsed;
+                e.Handled = true;
                 SignInButton.Command.Execute(null);
             }
             catch (Exception)

@@ -383,9 +383,10 @@ namespace BriveDor.Views.UserControls.Login
         {
             try
             {
-                // The list is hidden and the sign-in command is run on mouse down; any exception
-                // from the command is discarded.
+                // The list is hidden and the sign-in command is run on mouse down, in place of the
+                // button's own click; any exception from the command is discarded.
                 this.lbSuggestion.Visibility = Visibility.Collapsed;
+                e.Handled = true;
                 this.SignInButton.Command.Execute(null);
             }
             catch(System.Exception)
