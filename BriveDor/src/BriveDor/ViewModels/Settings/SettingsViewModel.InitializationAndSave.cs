@@ -847,6 +847,7 @@ namespace BriveDor.ViewModels.Settings
                     strEntry = "<item drive=\"" + item.driveletter.TrimEnd(':') + "\" unc=\"" + item.sharepath + "\" username=\"" + item.username + "\" password=\"" + passwordInEnc + "\"/>" + Environment.NewLine;
                     strEntry = strEntry.Replace("&amp;", "&");
                     strEntry = strEntry.Replace("&apos;", "'");
+                    ObjUtil.WriteFile_Append(ObjUtil.APPDATA_PATH + IBCOMMON + @"\", "MapIMDet.txt", strEntry, Encoding.Unicode, false);
                 }
             }
             catch (Exception e)
