@@ -240,10 +240,10 @@ namespace BriveDor.ViewModels.Restore
                 Window window = o as Window;
                 if (window != null)
                 {
-                    // Closing a window clears its Owner, so the Owner lookup on the next line can
-                    // be null and throw; any such exception is caught and only logged.
+                    // Closing a window clears its Owner, so the owner is taken before the close.
+                    Window owner = window.Owner;
                     window.Close();
-                    window.Owner.IsEnabled = true;
+                    owner.IsEnabled = true;
                 }
                 else
                 {

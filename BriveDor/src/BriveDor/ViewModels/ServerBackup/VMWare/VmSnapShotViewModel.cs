@@ -191,8 +191,9 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                 Window win = o as Window;
                 if (win != null)
                 {
+                    Window owner = win.Owner;
                     win.Close();
-                    win.Owner.IsEnabled = true;
+                    owner.IsEnabled = true;
                 }
                else
                 {
