@@ -424,14 +424,15 @@ namespace Backup.Controls
                         StopServicePolling(this, new Util.StatusEventArgs("1"));
 
                     // Waits for the service's net-use reply by polling every 500 ms and pumping
-                    // messages so the UI stays alive. There is no timeout: if no reply ever sets
-                    // bNetUseRespReceived, the loop never exits.
+                    // messages so the UI stays alive. Without a reply within two minutes the
+                    // restore goes on as after a failed one.
+                    DateTime netUseDeadline = DateTime.Now.AddMinutes(2);
                     do
                     {
                         System.Threading.Thread.Sleep(500);
                         Application.DoEvents();
 
-                    } while (!bNetUseRespReceived);
+                    } while (!bNetUseRespReceived && DateTime.Now < netUseDeadline);
 
                     TCPClientWrapper.Instance.MessageReceived -= Instance_MessageReceived;
 

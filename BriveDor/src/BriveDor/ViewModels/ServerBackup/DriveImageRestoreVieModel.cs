@@ -669,9 +669,10 @@ namespace BriveDor.ViewModels.ServerBackup
                     // This waits by pumping the message loop until
                     // Instance_AdvanceBackupCommandMessageReceived sets bNetUseRespReceived.
                     // Task.Delay is not awaited, so each pass returns at once and DoEvents alone
-                    // keeps the UI alive. If the NetUserData reply never arrives the loop never
-                    // ends.
-                    while (!bNetUseRespReceived)
+                    // keeps the UI alive. Without a reply within two minutes the restore goes on
+                    // as after a failed one.
+                    DateTime netUseDeadline = DateTime.Now.AddMinutes(2);
+                    while (!bNetUseRespReceived && DateTime.Now < netUseDeadline)
                     {
                         Task.Delay(500);
                         System.Windows.Forms.Application.DoEvents();
@@ -1017,7 +1018,7 @@ namespace BriveDor.ViewModels.ServerBackup
         {
             try
             {
-                if (e.CommandType == AdvanceCommands.NetUserData)
+                if (e.CommandType == AdvanceCommands.NetUse)
                 {
                     bNetUseRespReceived = true;
                 }
