@@ -53,6 +53,13 @@ namespace Client.Tests
                     days.Value = 7;
                     SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
                     Assert.Equal("7", Server(settings.User, "NoofDays"));
+                    // Saved while a backup runs (the computer name not editable), the name
+                    // shown is kept as the account's backup location.
+                    settings.Settings.IsMPCEditable = false;
+                    SettingsWindow.Call(settings.Settings, "BtnSaveSettings_Click", null, EventArgs.Empty);
+                    settings.Settings.IsMPCEditable = true;
+                    string location = (client.CommonFolder + settings.User + "\\" + ClientFixture.R("BackupLocation")).Replace('\\', '/');
+                    Assert.Equal(ClientFixture.Field<TextBox>(settings.Settings, "txtMPCName").Text, File.Exists(location) ? File.ReadAllText(location) : "(none)");
                     // Single profile, saved, is read back ticked.
                     CheckBox single = ClientFixture.Field<CheckBox>(general, "chkMultiProfile");
                     single.Checked = true;

@@ -61,6 +61,7 @@ namespace Backup.Controls
             IBWINIDRIVEINI = ResourceDictionary.Resources.GetResource("IBWINIDRIVEINI");
             ELMERAIDRIVE = ResourceDictionary.Resources.GetResource("ELMERAIDRIVE");
             IBCOMMON = ResourceDictionary.Resources.GetResource("IBCOMMON");
+            BACKUP_LOCATION = ResourceDictionary.Resources.GetResource("BackupLocation");
             GlobalOp = new Client.Utility.GlobalOperation();
 
             LoadGeneralImages();
