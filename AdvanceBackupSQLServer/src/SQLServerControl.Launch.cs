@@ -364,11 +364,13 @@ namespace AdvanceBackup.SQLServer
 
                     this.Cursor = Cursors.WaitCursor;
                     bTcpRespRecvd = false;
+                    DateTime loginDeadline = DateTime.Now.AddMinutes(5);
                     do
                     {
                         System.Windows.Forms.Application.DoEvents();
                         System.Threading.Thread.Sleep(500);
-                    } while (!bTcpRespRecvd);
+                    } while (!bTcpRespRecvd && DateTime.Now < loginDeadline);
+                    isSucceeded = bTcpRespRecvd;
                     databaseList = this.Databases;
                     this.Cursor = Cursors.Default;
                 }
