@@ -32,12 +32,17 @@ namespace GarviNix.Tests
 
         private void Insert(params string[] paths)
         {
+            InsertInto(BackupSet, 100, paths);
+        }
+
+        private void InsertInto(string backupSet, long size, params string[] paths)
+        {
             List<RecordDetails> files = new List<RecordDetails>();
             foreach (string path in paths)
-                files.Add(new RecordDetails { FilePath = path, Size = 100, LastDateModified = "2024/03/05 14:07:09", SyncDate = "NA", Checksum = "sum-" + Path.GetFileName(path), MPCName = "PC1" });
+                files.Add(new RecordDetails { FilePath = path, Size = size, LastDateModified = "2024/03/05 14:07:09", SyncDate = "NA", Checksum = "sum-" + Path.GetFileName(path), MPCName = "PC1" });
             MainDatabaseOperations.Instance.Insert(new FileFoundEventArgs
             {
-                UserName = _user, ProfileName = _profile, BackupSetName = BackupSet, BackupSetId = DedupUtility.GetBkpSetID(BackupSet),
+                UserName = _user, ProfileName = _profile, BackupSetName = backupSet, BackupSetId = DedupUtility.GetBkpSetID(backupSet),
                 SetID = Guid.NewGuid().ToString(), ListFiles = files, MPCName = "PC1", IsFirstSet = true, IsFinalSet = true
             });
         }
@@ -114,6 +119,31 @@ namespace GarviNix.Tests
             WaitForQueue();
 
             Assert.Equal(1, CountFiles(BackupSet));
+        }
+
+        [Fact]
+        public void UpdatingAFileOfOneBackupSetLeavesTheOtherSetsRecordOfIt()
+        {
+            Insert(@"C:\data\report.txt");
+            InsertInto("Other set", 100, @"C:\data\report.txt");
+            InsertInto(BackupSet, 250, @"C:\data\report.txt");
+            WaitForQueue();
+
+            EVSLDBOPerations db = OpenDatabase();
+            try
+            {
+                long count, size;
+                Assert.True(db.GetBackupSetSummary(BackupSet, out count, out size));
+                Assert.Equal(1, count);
+                Assert.Equal(250, size);
+                Assert.True(db.GetBackupSetSummary("Other set", out count, out size));
+                Assert.Equal(1, count);
+                Assert.Equal(100, size);
+            }
+            finally
+            {
+                db.DB_UnInitializeDB();
+            }
         }
 
         [Fact]

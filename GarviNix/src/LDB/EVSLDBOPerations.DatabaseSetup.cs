@@ -285,8 +285,8 @@ namespace GarviNix.LDB
             if (!result.IsSuccess)
             {
                 object[] updateValues = fileDetail.Version == -2
-                    ? new object[] { fileDetail.LastModifiedDate, fileDetail.Size, fileDetail.BkSetLmd, fileDetail.SyncDate, fileDetail.BkSetStatus, fileDetail.BkSetName, fileDetail.Thumb, name, folder }
-                    : new object[] { fileDetail.LastModifiedDate, fileDetail.Size, version, fileDetail.BkSetLmd, fileDetail.SyncDate, fileDetail.BkSetStatus, fileDetail.BkSetName, fileDetail.Thumb, name, folder };
+                    ? new object[] { fileDetail.LastModifiedDate, fileDetail.Size, fileDetail.BkSetLmd, fileDetail.SyncDate, fileDetail.BkSetStatus, fileDetail.BkSetName, fileDetail.Thumb, name, fileDetail.BkSetName, folder }
+                    : new object[] { fileDetail.LastModifiedDate, fileDetail.Size, version, fileDetail.BkSetLmd, fileDetail.SyncDate, fileDetail.BkSetStatus, fileDetail.BkSetName, fileDetail.Thumb, name, fileDetail.BkSetName, folder };
                 result = Execute(db, updateCmd, updateValues);
             }
             if (result.IsSuccess && record != null)

@@ -71,9 +71,9 @@ namespace GarviNix.LDB
             INSERT_FILE = "INSERT INTO ibfile (DIRID, NAME, FILE_LMD, FILE_SIZE, FILE_OR_FOLDER, BKSET_LMD, SYNC_DATE, BACKUP_STATUS, BKSET_NAME, CHECKSUM,THUMB) " +
                               "VALUES((select DIRID from ibfolder where NAME=?),?,?,?,?,?,?,?,?,?,?)";
 
-            UPDATE_FILE = "UPDATE ibfile SET FILE_LMD=?,FILE_SIZE=?,BKSET_LMD=?,SYNC_DATE=?,BACKUP_STATUS=?,BKSET_NAME=?,THUMB=? WHERE NAME=? AND DIRID=(select DIRID  from ibfolder where NAME=?)";
+            UPDATE_FILE = "UPDATE ibfile SET FILE_LMD=?,FILE_SIZE=?,BKSET_LMD=?,SYNC_DATE=?,BACKUP_STATUS=?,BKSET_NAME=?,THUMB=? WHERE NAME=? AND BKSET_NAME=? AND DIRID=(select DIRID  from ibfolder where NAME=?)";
 
-            UPDATE_VER_FILE = "UPDATE ibfile SET FILE_LMD=?,FILE_SIZE=?,FILE_OR_FOLDER=?,BKSET_LMD=?,SYNC_DATE=?,BACKUP_STATUS=?,BKSET_NAME=?,THUMB=? WHERE NAME=? AND DIRID=(select DIRID  from ibfolder where NAME=?)";
+            UPDATE_VER_FILE = "UPDATE ibfile SET FILE_LMD=?,FILE_SIZE=?,FILE_OR_FOLDER=?,BKSET_LMD=?,SYNC_DATE=?,BACKUP_STATUS=?,BKSET_NAME=?,THUMB=? WHERE NAME=? AND BKSET_NAME=? AND DIRID=(select DIRID  from ibfolder where NAME=?)";
 
             // Has to agree with the column layout of the temporary table the base class builds.
             NUM_DB_COLS = 12;
