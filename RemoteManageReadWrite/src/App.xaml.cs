@@ -27,15 +27,17 @@ namespace RemoteManageReadWrite
                 // language.
                 Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
                 // Handlers are attached only after resources and theme load; a failure before this
-                // point falls to the empty catch unlogged.
+                // point falls to the catch below.
                 AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
                 Application.Current.DispatcherUnhandledException += ApplicationDispatcher_ThreadException;
                 // Command-line arguments are handed on unchanged; any exception from launch is
-                // swallowed by the catch below.
+                // logged by the catch below, which ends the process.
                 RemoteManage.Launch(e.Args);
             }
-            catch
+            catch (Exception ex)
             {
+                TCPServer.WriteLog("RemoteManageReadWrite startup exception " + ex.ToString() + Environment.NewLine);
+                Shutdown();
             }
         }
 
