@@ -93,6 +93,37 @@ namespace GarviNix.Tests
         }
 
         [Fact]
+        public void DedupUserFlagIsWrittenWhenMissingAndReadFromTheAccountsSettings()
+        {
+            // UtilDedup reads the settings of the machine's data folder.
+            Util local = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory);
+            string common = Util.GetLocalPath() + local.IBCOMMON + "\\";
+            string user = "dedup" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string signedIn = string.Empty;
+            local.ReadUserProfile(common, local.IBWINIDRIVEINI, local.ELMERAIDRIVE, "UserName", ref signedIn);
+            local.WriteUserProfile(common, local.IBWINIDRIVEINI, local.ELMERAIDRIVE, "UserName", user);
+            try
+            {
+                UtilDedup.Instance.UpdateUsersInfo();
+                string flag = string.Empty;
+                local.ReadUserProfile(common + user + "\\", local.IBWINSERVERINI, local.ELMERAIDRIVE, "IsDedupUser", ref flag);
+                Assert.Equal("1", flag);
+                Assert.True(UtilDedup.Instance.IsDedupUser);
+
+                local.WriteUserProfile(common + user + "\\", local.IBWINSERVERINI, local.ELMERAIDRIVE, "IsDedupUser", "0");
+                UtilDedup.Instance.UpdateUsersInfo();
+                Assert.False(UtilDedup.Instance.IsDedupUser);
+            }
+            finally
+            {
+                local.WriteUserProfile(common, local.IBWINIDRIVEINI, local.ELMERAIDRIVE, "UserName", signedIn);
+                string folder = (common + user).Replace('\\', Path.DirectorySeparatorChar);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void BackupSetListAndItemsRoundTrip()
         {
             Assert.True(util.WriteBackupSetXML("Default BackupSet_tester", "alice", "tester", BackupSetType.Default));

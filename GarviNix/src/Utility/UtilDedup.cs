@@ -329,9 +329,6 @@ namespace GarviNix.Utility
                                     ELMERAIDRIVE,
                                     "IsDedupUser", ref profileExistsIBWIN);
 
-            //For testing Local Dedup
-            profileExistsIBWIN = "0";
-
             //If the flag does not exist, write it to the user profile
             if (string.IsNullOrEmpty(profileExistsIBWIN))
             {
@@ -341,8 +338,6 @@ namespace GarviNix.Utility
                                     ELMERAIDRIVE,
                                     "IsDedupUser", "1");
             }
-
-            profileExistsIBWIN = "0";
 
             // isDedupUser changes only for "0" or "1"; any other value leaves the previous state.
             if (profileExistsIBWIN == "0")
