@@ -730,10 +730,9 @@ namespace GarviNix.BackupRestore
                     // EVS requires additional flag to perform ACL restore through mapped drive.
                     if (APIParameters.OpName?.ToLowerInvariant() == "aclupload" && !string.IsNullOrEmpty(APIParameters.objGlobal.sPortablePath))
                     {
-                        // Index 1 is read without a length check, so a one-character portable path
-                        // throws and ends in the outer catch; only letters are kept, and only a
-                        // network drive adds the mapped-drive flag.
-                        char drive = APIParameters.objGlobal.sPortablePath[1];
+                        // The drive letter is the path's first character; only letters are kept,
+                        // and only a network drive adds the mapped-drive flag.
+                        char drive = APIParameters.objGlobal.sPortablePath[0];
                         string driveString = drive.ToString();
                         driveString = char.IsLetter(driveString, 0) ? driveString : string.Empty;
                         if (!string.IsNullOrEmpty(driveString) && new DriveInfo(driveString).DriveType == DriveType.Network)
