@@ -106,6 +106,28 @@ namespace LorsaRel.Tests
         }
 
         [Fact]
+        public void LastBackupTooltipTellsASuccessfulBackupFromAFailedOne()
+        {
+            SchedulerTrayHelper scheduler = TrayViewModelService.Instance.SchedulerHelper;
+            string backedUp = LocalizationUtility.GetLocalizedMessage("MSG_FILES_BKPD_AGO").Split('{')[0];
+            string notAttempted = LocalizationUtility.GetLocalizedMessage("MSG_THERE_NOBKP_ATMPT").Split('{')[0];
+            fixture.SetCommon("LastBackupMonitor-" + fixture.User, DateTime.Now.AddHours(-2).ToString("MM'/'dd'/'yyyy'/'HH'/'mm'/'ss"));
+            try
+            {
+                fixture.Settings.WriteUserServerProfile("LastBackupStatus", "1", fixture.User);
+                Assert.StartsWith(backedUp, scheduler.GetLastBackup(fixture.User));
+
+                fixture.Settings.WriteUserServerProfile("LastBackupStatus", "0", fixture.User);
+                Assert.StartsWith(notAttempted, scheduler.GetLastBackup(fixture.User));
+            }
+            finally
+            {
+                fixture.SetCommon("LastBackupMonitor-" + fixture.User, string.Empty);
+                fixture.Settings.WriteUserServerProfile("LastBackupStatus", string.Empty, fixture.User);
+            }
+        }
+
+        [Fact]
         public void TrayIconFlashesWhileTheQuotaIsExceeded()
         {
             TrayViewModelService service = TrayViewModelService.Instance;

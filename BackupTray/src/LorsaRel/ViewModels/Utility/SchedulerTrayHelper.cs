@@ -354,6 +354,7 @@ namespace LorsaRel.ViewModels.Utility
                 statusFlag = string.Empty;
 
                 objUtil.ReadUserProfile(AppPath + IBCOMMON + "\\", IBWINIDRIVEINI, ELMERAIDRIVE, "LastBackupMonitor-" + strUserName, ref strValue);
+                objUtil.ReadUserServerProfile(strUserName, "LastBackupStatus", ref statusFlag);
                 if (strValue.Trim() != "")
                 {
                     // The stored value is '/'-separated: month/day/year/hour/minute/second. For
@@ -405,7 +406,7 @@ namespace LorsaRel.ViewModels.Utility
                             backupTime = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_S"), ts.Seconds.ToString());
                         }
 
-                        if (statusFlag.Equals("1"))
+                        if (statusFlag.StartsWith("1"))
                         {
                             showToolTip = string.Format(LocalizationUtility.GetLocalizedMessage("MSG_FILES_BKPD_AGO"), backupTime);
                         }
