@@ -51,6 +51,19 @@ namespace Client.Tests
                 ClientFixture.Field<RadioButton>(login, "rbPrivateKey_Lgn").Checked = true;
                 ClientFixture.Field<TextBox>(login, "textBox_PvtKey").Text = Key;
                 ClientFixture.Field<TextBox>(login, "textBox_PvtKeyCnf").Text = Key;
+                // No answer from the account server: the key is not set, which the window says, and
+                // the key's set-up stays.
+                string folder = client.CommonFolder + user + "\\", server = string.Empty;
+                client.Settings.ReadUserProfile(folder, ClientFixture.R("IBWINSERVERINI"), ClientFixture.R("ELMERAIDRIVE"), "QUOTASERVER", ref server);
+                client.Settings.WriteUserProfile(folder, ClientFixture.R("IBWINSERVERINI"), ClientFixture.R("ELMERAIDRIVE"), "QUOTASERVER", "http://127.0.0.1:1");
+                List<string> said = FileJobsTests.Answer(DialogResult.OK);
+                Call(login, "btnContinue_Click", null, EventArgs.Empty);
+                FileJobsTests.StopAnswering();
+                Assert.Contains(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_UNABLESETPVTKEY"), Assert.Single(said));
+                Assert.True(keyPanel.Visible, "key set-up after no answer");
+                Assert.False(UserDetails.GetUserDetailsObj().bLogedin);
+                client.Settings.WriteUserProfile(folder, ClientFixture.R("IBWINSERVERINI"), ClientFixture.R("ELMERAIDRIVE"), "QUOTASERVER", server);
+
                 Call(login, "btnContinue_Click", null, EventArgs.Empty);
                 Assert.True(ClientFixture.Pump(() => UserDetails.GetUserDetailsObj().bLogedin, 30), "signed in with the new key");
                 Assert.Equal("PRIVATE", client.Common("KEYTYPE", user));

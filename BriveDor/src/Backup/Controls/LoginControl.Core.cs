@@ -2565,8 +2565,12 @@ return net45check;
                         return;
                     }
                 }
-                // This point is reached when the response cannot be parsed, and also after a
-                // successful configuration.
+                else
+                {
+                    UserControls.MessageBoxForm.Show(UserControls.Utility.LocalizationUtility.GetLocalizedMessage("MSG_UNABLESETPVTKEY"), "", MessageBoxFormButtons.OK);
+                    return;
+                }
+                // This point is reached only after a successful configuration.
                 objMain.ShowHideVisualImg(false, "backup", false);
                 objMain.IsShowUpgrade();//Check Product Is Upgraded Or Not
                 objMain.SetAfterLoginVisibilties();
