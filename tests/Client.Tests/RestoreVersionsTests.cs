@@ -92,6 +92,13 @@ namespace Client.Tests
                 window.GetType().GetMethod("NodeCheck", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, new object[] { null, new TreeNodeAdvMouseEventArgs(file, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
                 FileJobsTests.Click(window, "btnRestoreNow_Click");
                 Assert.True(ClientFixture.Pump(() => Directory.Exists(data + "/chosen") && Directory.GetFiles(data + "/chosen", "a.txt", SearchOption.AllDirectories).Any() && !ClientFixture.Field<bool>(window, "bRestoreIsRunning"), 90), "restore there: " + string.Join(" | ", said));
+
+                // The list closed with nothing chosen in it: the first version is written.
+                Assert.False(ClientFixture.Field<Panel>(window, "pnl_VersionHistory").Visible);
+                versions.SelectedItems.Clear();
+                Assert.True((bool)window.GetType().GetMethod("WriteVersionFileToFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(window, null));
+                string set = Directory.GetFiles(client.CommonFolder, "ListViewRestoreSet.txt", SearchOption.AllDirectories).OrderBy(File.GetLastWriteTime).Last();
+                Assert.EndsWith("a.txt_IBVER001:0", File.ReadAllText(set));
             }
             Assert.Equal("the second version", File.ReadAllText(Directory.GetFiles(data + "/chosen", "a.txt", SearchOption.AllDirectories).Single()));
         }

@@ -594,9 +594,8 @@ namespace Client.Forms
                         m_strSelectedVersion = this.listview_VersionHistory.m_ListViewControl.SelectedItems[0].SubItems[0].Text.PadLeft(3, '0');
                     }
 
-                    // SelectedItems[0] is read here even when nothing is selected; the resulting
-                    // exception is caught below and the method returns false.
-                    m_strVersion = m_strVersionFileName + "_" + "IBVER" + m_strSelectedVersion + ":" + GarviNix.Utility.Util.GetProperBytes(this.listview_VersionHistory.m_ListViewControl.SelectedItems[0].SubItems[1].Text);
+                    // With nothing selected there is no size to read, and 0 is written.
+                    m_strVersion = m_strVersionFileName + "_" + "IBVER" + m_strSelectedVersion + ":" + GarviNix.Utility.Util.GetProperBytes(this.listview_VersionHistory.m_ListViewControl.SelectedItems.Count == 0 ? "" : this.listview_VersionHistory.m_ListViewControl.SelectedItems[0].SubItems[1].Text);
                 }
                 else if (this.listview_VersionHistory.m_ListViewControl.SelectedItems[0] != null && m_VersionFileName != null)
                 {
