@@ -363,7 +363,8 @@ namespace UserControls
             {
                 int iDays;
                 // Indexes follow the item order in RenderFilterCombo: 0 gives 7 days, 1 gives 14,
-                // 2 gives 31 and 3 gives 90. No selection (-1) falls to the default of 7.
+                // 2 gives 31 and 3 every day back to the earliest date. No selection (-1) falls to
+                // the default of 7.
                 switch (FilterLogFiles_LV.SelectedIndex)
                 {
                     case 0:
@@ -376,7 +377,7 @@ namespace UserControls
                         iDays = 31;
                         break;
                     case 3:
-                        iDays = 90;
+                        iDays = (DateTime.Now.Date - DateTime.MinValue).Days;
                         break;
                     default:
                         iDays = 7;

@@ -357,7 +357,7 @@ namespace BackupTray.Tests
             string folder = f.DataFile(TrayFixture.R("IBCOMMON") + "\\" + Util.CurrentUser(f.AppPath) + "\\Session\\LOGXML\\");
             Directory.CreateDirectory(folder);
             List<string> files = new List<string>();
-            foreach (int daysAgo in new[] { 2, 10, 20, 60 })
+            foreach (int daysAgo in new[] { 2, 10, 20, 60, 400 })
             {
                 string file = Path.Combine(folder, "tray_" + f.User + "_" + daysAgo + ".xml");
                 File.WriteAllText(file, "<record><username>" + f.User + "</username><optype>backup</optype><DateTime>"
@@ -375,7 +375,7 @@ namespace BackupTray.Tests
                 ComboBox filter = TrayFixture.Member<ComboBox>(viewer, "FilterLogFiles_LV");
                 Func<int> mine = () => f.UI(() => list.Items.Cast<ListViewItem>().Count(i => files.Contains(((KeyValuePair<string, XmlLogRecord>)i.Tag).Key)));
                 // 1 week, 2 weeks, 1 month, all.
-                int[] expected = { 1, 2, 3, 4 };
+                int[] expected = { 1, 2, 3, 5 };
                 for (int index = 0; index < expected.Length; index++)
                 {
                     f.UI(() => filter.SelectedIndex = index);
@@ -385,7 +385,7 @@ namespace BackupTray.Tests
                 f.UI(() => list.Items.Cast<ListViewItem>().First(i => ((KeyValuePair<string, XmlLogRecord>)i.Tag).Key == files[0]).Selected = true);
                 Assert.Equal(Text("MSG_DELETE_RECORD_CONFIRM"), f.Answer(() => TrayFixture.Member<ToolStripMenuItem>(logs, "mnuDelete").PerformClick(), DialogResult.Yes));
                 Assert.False(File.Exists(files[0]));
-                Assert.Equal(3, mine());
+                Assert.Equal(4, mine());
                 Assert.NotNull(f.Client.WaitFor<RemoteManageLogCommand>(c => true));
                 f.UI(() => viewer.Hide());
             }

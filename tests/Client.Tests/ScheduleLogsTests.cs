@@ -230,6 +230,14 @@ namespace Client.Tests
                 days.SelectedIndex = 1;
                 view.Invoke(window, new object[] { window, mouse });
                 Assert.Equal(log, opener.Opened(10).Replace('\\', '/'));
+                // "the beginning of time" takes a log of more than a year ago too.
+                File.SetLastWriteTime(log, DateTime.Now.AddDays(-400));
+                using (SignInWaysTests.Browser older = new SignInWaysTests.Browser())
+                {
+                    days.SelectedIndex = 3;
+                    view.Invoke(window, new object[] { window, mouse });
+                    Assert.Equal(log, older.Opened(10).Replace('\\', '/'));
+                }
             }
         }
 

@@ -639,7 +639,8 @@ namespace Client.Forms
             }
         }
         /// <summary>
-        /// Maps the filter index to an age in days: 7, 14, 31 or 90. Anything else falls back to 7.
+        /// Maps the filter index to an age in days: 7, 14, 31 or every day back to the earliest
+        /// date. Anything else falls back to 7.
         /// </summary>
         private void FilterLogFiles_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -657,7 +658,7 @@ namespace Client.Forms
                         this.m_LogFilterDays = 31;
                         break;
                     case 3:
-                        this.m_LogFilterDays = 90;
+                        this.m_LogFilterDays = (DateTime.Now.Date - DateTime.MinValue).Days;
                         break;
                     default:
                         this.m_LogFilterDays = 7;
