@@ -64,5 +64,15 @@ namespace GarviNix.Tests
                 Assert.Equal(MessageType.Result, result.Type);
             }
         }
+
+        [Fact]
+        public void ThrottleCommandCrossesTheProtobufWire()
+        {
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(TCPMessageSerializer.Serialize(new ThrottleCPUUsageCommand(30))))
+            {
+                ThrottleCPUUsageCommand throttle = Assert.IsType<ThrottleCPUUsageCommand>(TCPMessageSerializer.ReceiveAsync(stream).Result);
+                Assert.Equal(30, throttle.ThrottlePercentage);
+            }
+        }
     }
 }
