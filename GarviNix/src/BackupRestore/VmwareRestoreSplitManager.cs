@@ -119,11 +119,10 @@ namespace GarviNix.BackupRestore
                 _mergeManager.Clear();
                 VmwareRestoreSplitGetter splitGetter = new VmwareRestoreSplitGetter();
                 _mergeManager.Add(filePath, splitGetter);
-                // Starts the background counting loop before objGlobal is assigned on the next
-                // line, so a failure inside StartSplitGetter is logged here with objGlobal
-                // possibly still null.
-                splitGetter.StartSplitGetter(filePath, totalChunksCount, DumpPath, objglobal, maxEngines, isIniFileRestore);
+                // objGlobal is assigned before the background counting loop starts, so a failure
+                // inside StartSplitGetter aborts this restore's globals.
                 objGlobal = objglobal;
+                splitGetter.StartSplitGetter(filePath, totalChunksCount, DumpPath, objglobal, maxEngines, isIniFileRestore);
             }
             catch (Exception ex)
             {
