@@ -114,5 +114,29 @@ namespace AdvMonitor.Tests
             string snapshot = File.ReadAllLines(list).Single(l => l.EndsWith("#C")).Split('#')[0];
             Assert.Equal("plan", File.ReadAllText(Path.Combine(snapshot.TrimEnd('\\'), "plan.txt")));
         }
+
+        /// <summary>The snapshot program is not in the folder the command names: the snapshot step ends without snapshots, not waiting on for a result that never comes.</summary>
+        [Fact]
+        public void Snapshots_end_when_the_snapshot_program_ends_without_a_result()
+        {
+            string c = Path.Combine(service.Work, "nohelper-c"), folder = Path.Combine(service.Work, "nohelper");
+            Directory.CreateDirectory(c);
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_C", c);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_E", null);
+            Environment.SetEnvironmentVariable("WINDOWS_DRIVE_F", null);
+            Environment.SetEnvironmentVariable("SystemDrive", "/");
+            foreach (string name in new[] { "VSS", "swprv" })
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SYSTEM\CurrentControlSet\Services\" + name))
+                    key.SetValue("StandInState", "Running");
+            GarviNix.DefaultBackupSnapshot.Utility utility = new GarviNix.DefaultBackupSnapshot.Utility(service.AppPath, service.ExePath);
+            System.Collections.Generic.Dictionary<string, string> snapshots = null;
+
+            System.Threading.Tasks.Task<bool> run = System.Threading.Tasks.Task.Run(() => utility.CreatSnapshots("IDMachineBkset\b-\b" + folder + "\b" + service.User, "nohelper_term.txt", "nohelper_status.txt", null, out snapshots));
+
+            Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
+            Assert.Empty(snapshots);
+            Assert.False(File.Exists(Path.Combine(folder, "globalpath.txt")));
+        }
     }
 }

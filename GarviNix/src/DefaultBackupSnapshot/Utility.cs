@@ -234,9 +234,16 @@ namespace GarviNix.DefaultBackupSnapshot
 
                 do
                 {
+                    objUtil.ReadUTF8file(strLocalPath, termfile, ref strStopRestore,-1);
+                    if (strStopRestore.Trim() == "3")
+                    {
+                        objUtil.Write_Trace("emb backup cancelled, breaking while loop1");
+                        File.WriteAllText(ApplicationStartupPath + "\\globalpath.txt", "3");
+                        return true;
+                    }
                     Thread.Sleep(1000);
 
-                }while(!File.Exists(ApplicationStartupPath+"\\globalpath.txt"));
+                }while(!File.Exists(ApplicationStartupPath+"\\globalpath.txt") && vssSystemState.IsAlive);
           
 
                 String strResult = string.Empty;
@@ -265,7 +272,7 @@ namespace GarviNix.DefaultBackupSnapshot
                              return true;
                          }
                          Thread.Sleep(1000);
-                     } while (!File.Exists(ApplicationStartupPath + "\\globalpath.txt"));
+                     } while (!File.Exists(ApplicationStartupPath + "\\globalpath.txt") && vssSystemState2.IsAlive);
                      strResult = string.Empty;
                      objUtil.Read_File(ApplicationStartupPath + "\\", "globalpath.txt", Encoding.ASCII, ref strResult);
                      if (!string.IsNullOrEmpty(strResult) && strResult.Trim() == "3")
