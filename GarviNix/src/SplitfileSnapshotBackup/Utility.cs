@@ -293,15 +293,15 @@ namespace GarviNix.SplitfileSnapshotBackup
                     });
 
                     // The helper runs on its own thread while this thread polls once a second for
-                    // globalpath.txt. There is no timeout, so if the file never appears the call
-                    // never returns.
+                    // globalpath.txt, until the file appears or the helper's thread has ended
+                    // without writing it.
                     TTOThread.Start();
 
                     do
                     {
                         Thread.Sleep(1000);                        
 
-                    } while (!File.Exists(ApplicationStartupPath + "\\globalpath.txt"));
+                    } while (!File.Exists(ApplicationStartupPath + "\\globalpath.txt") && TTOThread.IsAlive);
 
                     string strEvent = string.Empty;
                     objUtil.Read_File(ApplicationStartupPath + "\\", "globalpath.txt", System.Text.Encoding.ASCII, ref strEvent);
@@ -332,7 +332,7 @@ namespace GarviNix.SplitfileSnapshotBackup
                             {
                                 Thread.Sleep(1000);                               
 
-                            } while (!File.Exists(ApplicationStartupPath + "\\globalpath.txt"));
+                            } while (!File.Exists(ApplicationStartupPath + "\\globalpath.txt") && TTOThread1.IsAlive);
 
                             strEvent = string.Empty;
                             objUtil.Read_File(ApplicationStartupPath + "\\", "globalpath.txt", System.Text.Encoding.ASCII, ref strEvent);
