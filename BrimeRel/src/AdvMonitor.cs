@@ -295,7 +295,8 @@ namespace BrimeRel
                 thdSys.Start();
                 // The terminate file is polled once a second. A "3" there is a cancel request, and
                 // globalpath.txt is written as "3" so later readers see the run as failed. The
-                // loop ends only when the backup process, or a cancel, creates globalpath.txt.
+                // loop ends when the backup process, or a cancel, creates globalpath.txt, or when
+                // the process's thread ended without it, which is written as a failure ("3").
                 do
                 {
 
@@ -308,7 +309,9 @@ namespace BrimeRel
                     }
                     Thread.Sleep(1000);
                 }
-                while (!File.Exists(ApplicationStartupPath + @"\globalpath.txt"));
+                while (!File.Exists(ApplicationStartupPath + @"\globalpath.txt") && thdSys.IsAlive);
+                if (!File.Exists(ApplicationStartupPath + @"\globalpath.txt"))
+                    File.WriteAllText(ApplicationStartupPath + @"\globalpath.txt", "3");
 
 
                 string globalpathvalue = string.Empty;
@@ -350,7 +353,9 @@ namespace BrimeRel
                             }
                             Thread.Sleep(1000);
                         }
-                        while (!File.Exists(ApplicationStartupPath + @"\globalpath.txt"));
+                        while (!File.Exists(ApplicationStartupPath + @"\globalpath.txt") && thdSys2.IsAlive);
+                        if (!File.Exists(ApplicationStartupPath + @"\globalpath.txt"))
+                            File.WriteAllText(ApplicationStartupPath + @"\globalpath.txt", "3");
 
 
                         string globalpathvalue2 = string.Empty;

@@ -137,6 +137,10 @@ namespace AdvMonitor.Tests
             Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
             Assert.Empty(snapshots);
             Assert.False(File.Exists(Path.Combine(folder, "globalpath.txt")));
+
+            // The service's entire-machine backup from the same folder answers, its snapshots recorded failed.
+            Assert.Equal(Constants.ADMBKPRUNNING, service.Request("-", "IDMachineBkset\b-\b" + folder + "\b" + service.User, ServiceFixture.TermFile, "MachineBackup", "\\" + service.User + "\\Session\\Backup\\LOGFILE_emb.txt"));
+            Assert.Equal("3", File.ReadAllText(Path.Combine(folder, "globalpath.txt")).Trim());
         }
     }
 }
