@@ -1341,7 +1341,7 @@ namespace BriveDor.ViewModels.ServerBackup
                             // InitiateBkRs runs to completion first; the second run performs the
                             // mailbox restore.
                             System.Threading.Thread.Sleep(10);
-                            ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2013_EXE + "\""), sCmdLine);
+                            e.Result = ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2013_EXE + "\""), sCmdLine);
                         }
                         // For 2013, only the 2013 helper runs; the brick helper is not started
                         // afterwards.
@@ -1349,18 +1349,18 @@ namespace BriveDor.ViewModels.ServerBackup
                         {
                             ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2010_EXE + "\""), "InitiateBkRs");
                             System.Threading.Thread.Sleep(10);
-                            ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2010_EXE + "\""), sCmdLine);
+                            e.Result = ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_2010_EXE + "\""), sCmdLine);
 
                         }
                         else
                         {
-                            ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_BRICK_EXE + "\""), sCmdLine);
+                            e.Result = ExecuteShellforSQlExchange(("\"" + CurrentUserData.ExePath + "\\" + Constants.EXCH_BRICK_EXE + "\""), sCmdLine);
                         }
 
                     }
                     else if (args != null && args.Length >= 2)
                     {
-                        ExecuteShellforSQlExchange(args[0], args[1]);
+                        e.Result = ExecuteShellforSQlExchange(args[0], args[1]);
                     }
                 }
             }
@@ -1388,7 +1388,7 @@ namespace BriveDor.ViewModels.ServerBackup
 
                 // Send blocks the worker-completion path until the message box closes on the UI
                 // thread.
-                uiContext.Send(x => IDUserControlLib.ViewModels.MessageBoxServices.BriveDorMessageBoxForm.Show(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage("MSG_BRICK_RESTORECOMPLETE"),
+                uiContext.Send(x => IDUserControlLib.ViewModels.MessageBoxServices.BriveDorMessageBoxForm.Show(IDUserControlLib.ViewModels.Utility.LocalizationUtility.GetLocalizedMessage(Equals(e.Result, true) ? "MSG_BRICK_RESTORECOMPLETE" : "MSG_EXCH_RESTOREFAILED"),
                                          IDUserControlLib.ViewModels.MessageBoxServices.PopupType.OkCancel, IDUserControlLib.ViewModels.MessageBoxServices.WindowType.RotatingLoader,
                             checkOnTop: false), null);
             }
@@ -1398,7 +1398,7 @@ namespace BriveDor.ViewModels.ServerBackup
             }
         }
 
-        public void ExecuteShellforSQlExchange(string Executepath, string sCmdLine)
+        public bool ExecuteShellforSQlExchange(string Executepath, string sCmdLine)
         {
             try
             {
@@ -1445,8 +1445,8 @@ namespace BriveDor.ViewModels.ServerBackup
                 }
                 while (!p.HasExited);
             }
-            catch (Exception) { }
-
+            catch (Exception) { return false; }
+            return true;
         }
 
         /// <summary>

@@ -646,7 +646,7 @@ namespace BriveDor.ViewModels.Settings
                     // drive letter. Share, user, password and the authenticate flag all count as
                     // changes.
                     var mapdetailInit = arrMapInitDetails.Cast<MapDetails>().Where(detail => mapdetail.driveletter == detail.driveletter).FirstOrDefault();
-                    if (mapdetailInit.sharepath != mapdetail.sharepath || mapdetailInit.username != mapdetail.username ||
+                    if (mapdetailInit == null || mapdetailInit.sharepath != mapdetail.sharepath || mapdetailInit.username != mapdetail.username ||
                         mapdetailInit.Password != mapdetail.Password || mapdetailInit.authenticate != mapdetail.authenticate)
                     {
                         return true;
@@ -668,7 +668,7 @@ namespace BriveDor.ViewModels.Settings
                     // Network shares are paired with their baseline entry by share path, so
                     // renaming a path is seen as a different share.
                     var mapdetailInit = arrUNCInitDetails.Cast<MapDetails>().Where(detail => mapdetail.sharepath == detail.sharepath).FirstOrDefault();
-                    if (mapdetailInit.sharepath != mapdetail.sharepath || mapdetailInit.username != mapdetail.username ||
+                    if (mapdetailInit == null || mapdetailInit.sharepath != mapdetail.sharepath || mapdetailInit.username != mapdetail.username ||
                         mapdetailInit.Password != mapdetail.Password)
                     {
                         return true;
