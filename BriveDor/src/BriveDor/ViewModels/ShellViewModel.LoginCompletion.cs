@@ -176,8 +176,8 @@ namespace BriveDor.ViewModels
             {
                 this.objUtil.Write_UITrace("Error in ShellViewModel.ContinueSuccessfulLogin: " + ex.Message.ToString());
             }
-            // An exception in any step above is only traced, and this path also returns true.
-            return true;
+            // An exception in any step above fails the login, so the caller calls SetLoginFail.
+            return false;
         }
 
 

@@ -540,6 +540,8 @@ namespace BriveDor.ViewModels.Backup
                 else if (showCase == 3)
                 {
                     BriveDorMessageBoxForm.Show(strMsg, PopupType.Notification, WindowType.Modal, false);
+                    // The first batch opened the delete list before the share was known: it closes.
+                    frmSyncDelete.Close();
                 }
                 else if (showCase == 4)
                 {

@@ -522,9 +522,8 @@ namespace BriveDor.ViewModels.Scheduler
                     return;
                 }  
 
-                // The comparison is against the literal "In Progress...", while
-                // LoadAllScheduledItems sets Status from the localized MSG_INPRGS text.
-                if (this.SelectedSchedulerItem.Status == "In Progress...")
+                // LoadAllScheduledItems sets a running job's Status to the localized MSG_INPRGS text.
+                if (this.SelectedSchedulerItem.Status == LocalizationUtility.GetLocalizationString("MSG_INPRGS"))
                 {
 
                     if (BriveDorMessageBoxForm.ShowYesNoDialog(String.Format(LocalizationUtility.GetLocalizedMessage("MSG_SCH_IN_PROG_NO_SCH_JOB")) + " ", PopupType.QUESTION, WindowType.NORMAL))
@@ -2522,9 +2521,8 @@ namespace BriveDor.ViewModels.Scheduler
                                             // The cutoff may have been written in either the
                                             // current culture's long-time format or an invariant
                                             // one. The culture pattern is tried first, then the
-                                            // invariant conversion. A value that fails the first
-                                            // Convert throws out of the whole load.
-                                            DateTime CutOffTime = Convert.ToDateTime(record.CuttOffTime, CultureInfo.InvariantCulture);
+                                            // invariant conversion.
+                                            DateTime CutOffTime;
                                             try //in some places they are using current system culture and in other places invariant culture
                                             {
                                                 CutOffTime = DateTime.ParseExact(record.CuttOffTime, CultureInfo.CurrentCulture.DateTimeFormat

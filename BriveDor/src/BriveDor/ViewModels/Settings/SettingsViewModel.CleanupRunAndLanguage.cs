@@ -200,6 +200,8 @@ namespace BriveDor.ViewModels.Settings
                 else if (showCase == 3)
                 {
                     BriveDorMessageBoxForm.Show(strMsg, PopupType.Warning, WindowType.DefaultWindow, false);
+                    // The first batch opened the delete list before the share was known: it closes.
+                    frmSyncDelete.Close();
                 }
                 else if (showCase == 4)
                 {
