@@ -302,7 +302,7 @@ namespace Hyperv
             }
             return find;
         }
-        public void exportsnapshot_new(string vm_name, string vmid, string backupfolder, string inipath)
+        public bool exportsnapshot_new(string vm_name, string vmid, string backupfolder, string inipath)
         {
             try
             {
@@ -334,18 +334,19 @@ namespace Hyperv
                 ManagementBaseObject outputParameters = managementService.InvokeMethod("ExportSystemDefinition",
                                                            methodParameters, null);
 
-                // A ReturnValue of 4096 means the export started as a job, and ValidateOutput is
-                // used to confirm its outcome. The result is not returned, and every exception is
-                // swallowed.
-                bool exported = (uint)outputParameters["ReturnValue"] == 4096U && WmiUtilities.ValidateOutput(outputParameters, scope);
+                // ValidateOutput takes a ReturnValue of 0 as done and waits for the job of a 4096;
+                // its outcome is returned, and an exception returns false.
+                bool exported = WmiUtilities.ValidateOutput(outputParameters, scope);
                 methodParameters.Dispose();
                 outputParameters.Dispose();
                 managementObject.Dispose();
                 managementService.Dispose();
+                return exported;
             }
-            catch
+            catch (Exception e)
             {
-
+                writetrace("Error exportsnapshot_new: " + e);
+                return false;
             }
         }
         public bool check_for_virtualmachine(string backupfolder)

@@ -548,11 +548,10 @@ namespace Hyperv
             }
         }
 
-        /// <summary>Exports the VM's configuration into exportFolder; false (with errmsg) when nothing was exported.</summary>
+        /// <summary>Exports the VM's configuration into exportFolder; false (with errmsg) when the export failed or wrote nothing.</summary>
         public bool exportsnapshot(string vmname, string vmid, string exportFolder, string inipath, ref string errmsg)
         {
-            exportsnapshot_new(vmname, vmid, exportFolder, inipath);
-            bool exported = Directory.Exists(exportFolder) && Directory.EnumerateFiles(exportFolder, "*", SearchOption.AllDirectories).Any();
+            bool exported = exportsnapshot_new(vmname, vmid, exportFolder, inipath) && Directory.Exists(exportFolder) && Directory.EnumerateFiles(exportFolder, "*", SearchOption.AllDirectories).Any();
             if (!exported)
             {
                 errmsg = "Configuration of " + vmname + " could not be exported";

@@ -200,8 +200,8 @@ namespace Hyperv
                         drive = new DriveInfo(backupfolder.Substring(0, 3));
                         freespace = drive.AvailableFreeSpace;
                     }
-                    // Too little space sets f_configs to false. The disk path table then stays
-                    // empty, and the comparison after the disk loop finds a mismatch.
+                    // Too little space sets f_configs to false. No disk is then copied, and the
+                    // backup is marked failed after the disk loop.
                     if (freespace < backup_size_disk)
                     {
                         writetrace("[vm_backup][Full Backup][Space Validation][Error] Insufficient free space is available. Backup will be skipped.");
@@ -258,7 +258,8 @@ namespace Hyperv
                     }
                     string cmdline = "";
                     string vhdfile_list = "";
-                    Boolean f_chk = true;
+                    // A failed configuration export or too little space copies no disk.
+                    Boolean f_chk = f_configs || isStreaming;
                     string str_vhdlist = "";
                     Boolean f_vhd_cancel = false;
                     string s_foldernm = "";

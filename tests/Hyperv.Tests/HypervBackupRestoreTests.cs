@@ -74,6 +74,22 @@ namespace Hyperv.Tests
         }
 
         [Fact]
+        public void Full_backup_whose_configuration_export_fails_copies_no_disk_and_is_marked_failed()
+        {
+            VirtualMachine vm = AddVm("exf01");
+            string copy = Path.Combine(MachineFolder(vm), "exf01.vhd");
+            Backup(vm, BackupType.FULL);
+            File.Delete(copy);
+            // The host no longer exports the VM's configuration; the last backup's export is still in the set.
+            vm.ConfigurationLocation = null;
+
+            Backup(vm, BackupType.FULL);
+
+            Assert.Equal("failure", vmbackup.readini(Ini(vm), Id(vm), "status", ""));
+            Assert.False(File.Exists(copy));
+        }
+
+        [Fact]
         public void Streaming_backup_splits_the_disk_into_chunks_for_upload()
         {
             VirtualMachine vm = AddVm("str01");
