@@ -283,6 +283,13 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                 HyperVRestoreLogList.Add(oRestoreDetail.sError);
                             }
                         }
+                        catch (Exception ex)
+                        {
+                            // A restore that throws is this VM's failure, so the VM still gets its result below.
+                            ObjUtil.Write_UITrace("HyperVRestoreViewModel.bgwHyperVRestoreExpress_DoWork - restore of " + backUpVM.Name + " failed: " + ex.Message);
+                            bHyperVRestoreSuccess = false;
+                            HyperVstrRestoreErrorMsg = ex.Message;
+                        }
                         finally
                         {
                             // This is in a finally so the counters still advance when a restore

@@ -262,6 +262,14 @@ namespace BriveDor.ViewModels.ServerBackup.Hyperv
                                                                 HyperVRestoreLogList.Add(objBackupDetails.sError);
                                                         }
                                                 }
+                                                catch (Exception ex)
+                                                {
+                                                        // A restore that throws is this machine's failure,
+                                                        // so the machine still gets its result below.
+                                                        ObjUtil.Write_UITrace("Error in HyperVRestoreViewModel.HyperVRestoreNowCommandExecute: restore of " + objVMDisk.Name + " failed: " + ex.Message);
+                                                        bHyperVRestoreSuccess = false;
+                                                        HyperVstrRestoreErrorMsg = ex.Message;
+                                                }
                                                 finally
                                                 {
                                                         // Counting happens in finally so the processed and

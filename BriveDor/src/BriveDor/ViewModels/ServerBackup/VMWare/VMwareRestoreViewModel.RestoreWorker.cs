@@ -82,7 +82,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                         }
 
                         // The file is polled every 500 ms. The loop ends when the result file
-                        // appears or when the handler sets the response flag. There is no timeout.
+                        // appears, when the handler sets the response flag, or when the link to
+                        // the service is down, as no answer can come then.
                         do
                         {
                             System.Threading.Thread.Sleep(500);
@@ -110,7 +111,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                                 break;
                             }
                         }
-                        while (!bVDDKDownloadRespReceived);
+                        while (!bVDDKDownloadRespReceived && TCPClientWrapper.Instance.LinkUp);
 
                         TCPClientWrapper.Instance.MessageReceived -= Instance_MessageReceived;
 

@@ -660,8 +660,8 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                     GarviNix.TCP.TCPClientWrapper.Instance.MessageReceived += new GarviNix.TCP.MessageReceivedEventHandler(Instance_MessageReceived);
                     GarviNix.TCP.TCPClientWrapper.Instance.SendMessage(new GarviNix.TCP.VDDKDownloadCommand(VMVersion));
                     // Polls every 500 ms until either vddk.txt appears or the TCP reply sets
-                    // bVDDKDownloadRespReceived. The loop has no timeout, so it waits as long as
-                    // neither happens. Because this blocks the calling thread, the label update
+                    // bVDDKDownloadRespReceived, or until the link to the service is down, as no
+                    // reply can come then. Because this blocks the calling thread, the label update
                     // above goes through uiContext.Send instead of being set directly.
                     do
                     {
@@ -684,7 +684,7 @@ namespace BriveDor.ViewModels.ServerBackup.VMWare
                             break;
                         }
                     }
-                    while (bVDDKDownloadRespReceived == false);
+                    while (bVDDKDownloadRespReceived == false && GarviNix.TCP.TCPClientWrapper.Instance.LinkUp);
                     GarviNix.TCP.TCPClientWrapper.Instance.MessageReceived -= new GarviNix.TCP.MessageReceivedEventHandler(Instance_MessageReceived);
                     if (!bVDDKDownLoadSuccess)
                     {
