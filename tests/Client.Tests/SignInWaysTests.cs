@@ -130,6 +130,47 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Single_sign_on_that_takes_over_three_minutes_can_still_be_cancelled()
+        {
+            string user = client.NewAccount();
+            lock (client.Cloud.State)
+                client.Cloud.Get<Dictionary<string, string>>("sso.accounts")[user] = "at-the-provider";
+            using (Browser browser = new Browser())
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                LoginControl login = window.frmLogin;
+                Call(login, "lbl_SSO_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                ClientFixture.Field<TextBox>(login, "sso_UserName").Text = user;
+                Stopwatch clock = Stopwatch.StartNew();
+                bool answered = false;
+                // The user signs in on the page late, and the stand-in (its state held) keeps the
+                // secret from the client's polls until past the three minutes.
+                Task page = Task.Run(() =>
+                {
+                    string address = browser.Opened(60);
+                    Thread.Sleep(TimeSpan.FromSeconds(95) - clock.Elapsed);
+                    Post(address + "/signin", "password=at-the-provider");
+                    lock (client.Cloud.State)
+                        Thread.Sleep(TimeSpan.FromSeconds(205) - clock.Elapsed);
+                    answered = true;
+                });
+                using (System.Windows.Forms.Timer cancel = new System.Windows.Forms.Timer { Interval = 1000 })
+                {
+                    cancel.Tick += (s, e) =>
+                    {
+                        if (clock.Elapsed > TimeSpan.FromSeconds(190))
+                            Call(login, "button_CancelSSOSignIN_Click", null, EventArgs.Empty);
+                    };
+                    cancel.Start();
+                    Call(login, "btnLogin_Click", null, EventArgs.Empty);
+                }
+                bool cancelled = !answered;
+                page.Wait();
+                Assert.True(cancelled, "cancelled while the sign-in went on");
+            }
+        }
+
+        [Fact]
         public void Google_signs_in_the_account_of_the_address_the_user_chose_on_the_page()
         {
             string user = client.NewAccount();

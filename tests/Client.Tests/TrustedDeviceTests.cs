@@ -105,6 +105,17 @@ namespace Client.Tests
             }
         }
 
+        [Fact]
+        public void A_success_reply_that_does_not_trust_the_address_leaves_this_computer_off_the_white_list()
+        {
+            Util.IS_WHITELISTED = false;
+            using (Main_UI window = client.OpenWindow(string.Empty))
+            {
+                Call(window, "ParseIsWhitelistApi", "{\"message\":\"SUCCESS\",\"desc\":{\"ip\":\"127.0.0.1\",\"is_trusted\":false}}");
+                Assert.False(Util.IS_WHITELISTED, "white-listed");
+            }
+        }
+
         private static T Open<T>(Func<T, bool> which = null) where T : Form
         {
             foreach (Form form in Application.OpenForms)

@@ -435,11 +435,11 @@ namespace Backup.Controls
                     Thread.Sleep(10);
                     Application.DoEvents();
 
-                    // After about three minutes this turns the polling wait into a blocking Join,
-                    // and the form stops processing messages until the worker returns.
+                    // After about three minutes each pass also waits briefly on the worker; the
+                    // form keeps processing messages, so the cancel buttons still end the wait.
                     if ((DateTime.Now - currentTime).Minutes >= 3)
                     {
-                        workerThread1.Join();
+                        workerThread1.Join(10);
                     }
                 }
                 while (workerThread1.IsAlive && bCancelSSOLogin == false);

@@ -237,11 +237,11 @@ namespace Client.Forms
                     Application.DoEvents();
                     // The elapsed time is read through the Minutes component of the TimeSpan, so
                     // the check fires once three or more whole minutes have passed. Join then
-                    // blocks the UI thread until the authentication thread finishes, and no
-                    // further DoEvents calls run.
+                    // waits briefly on the authentication thread, and DoEvents still runs on
+                    // each pass.
                     if ((DateTime.Now - dtUsrAuth).Minutes >= 3)
                     {
-                        tInvokUserAuth.Join();
+                        tInvokUserAuth.Join(10);
                     }
                 } while (tInvokUserAuth.IsAlive);  
                 if (currentLoginSource == LoginSource.FROM_GOOGLE_LOGIN)

@@ -240,7 +240,7 @@ namespace Client.Forms
                     Application.DoEvents();
                     if ((System.DateTime.Now - dtCurrent).Minutes >= 3)
                     {
-                        thrExecPost1.Join();
+                        thrExecPost1.Join(10);
                     }
                 }
                 while (thrExecPost1.IsAlive);

@@ -496,14 +496,14 @@ namespace Client.Forms
         private void ParseIsWhitelistApi(string strOutVal)
         {
             JObject jobjResponse = JObject.Parse(strOutVal);
-            // Only a "SUCCESS" message sets the flag to true and returns early. Every other path
-            // ends at the false assignment below.
+            // Only a "SUCCESS" message sets the flag, to its is_trusted value, and returns early.
+            // Every other path ends at the false assignment below.
             if ((string)jobjResponse["message"] == "SUCCESS")
             {
                 JObject jObj = (JObject)jobjResponse["desc"];
                 var ip = (string)jObj["ip"];
                 var istrusted = (bool)jObj["is_trusted"];
-                Util.IS_WHITELISTED = true;
+                Util.IS_WHITELISTED = istrusted;
                 return;
             }
             else if (jobjResponse.ToString().Contains("ip") || jobjResponse.ToString().Contains("is_trusted"))
