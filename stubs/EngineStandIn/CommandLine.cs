@@ -62,7 +62,7 @@ namespace EngineStandIn
             }
             if (arg.StartsWith("--snapshot-edate=", StringComparison.Ordinal))
             {
-                // EVSLaunch writes the folder-size switch straight after this value, on one line.
+                // A folder-size switch written straight after this value, on one line, is taken as the switch.
                 string value = arg.Substring(17);
                 if (value.EndsWith("--folder-size", StringComparison.Ordinal))
                 {

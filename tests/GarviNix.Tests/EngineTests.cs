@@ -89,6 +89,12 @@ namespace GarviNix.Tests
 
             Assert.True(merged.WaitOne(TimeSpan.FromSeconds(30)));
             Assert.Equal("new data", File.ReadAllText(restored));
+
+            // Merged by LargeFileMergeSplitFiles into a folder that is not there, the merge fails.
+            MethodInfo mergeFiles = typeof(FileMerger).Assembly.GetType("GarviNix.Utility.LargeFileBackup.LargeFileMergeSplitFiles").GetMethod("MergeFiles");
+            TargetInvocationException failed = Assert.Throws<TargetInvocationException>(() => mergeFiles.Invoke(Activator.CreateInstance(mergeFiles.DeclaringType),
+                new object[] { chunkFolder, "report.dat", Path.Combine(_folder, "missing", "report.dat"), 2 }));
+            Assert.IsType<DirectoryNotFoundException>(failed.InnerException);
         }
     }
 

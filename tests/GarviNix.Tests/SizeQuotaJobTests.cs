@@ -62,6 +62,29 @@ namespace GarviNix.Tests
             Assert.Equal(4000, Attribute(size, "folder_size"));
             Assert.Equal(2, Attribute(size, "files_count"));
 
+            // The snapshot listing's folder size switch is an argument of its own, after the end date.
+            GlobalType.OperationTypes search = new GlobalType.OperationTypes();
+            search.search = true;
+            EVSAPIParameters snapshot = new EVSAPIParameters();
+            snapshot.IntialiseEVSAPIParameters(new EVSGlobals(), search, new GlobalType.SearchMethods { Snapshot = true, snapshotSize = true }, new GlobalType.RenameDetail(), account.User, "password",
+                "search_term.txt", "", Util.ConvertToUnixPath(photos), "Output_search.txt", "Error_search.txt", "", "search_args.txt", photos, service.Profile + "\\IDTEMP_search", "", "",
+                "DEFAULTACCOUNT", 1, false, 0, true, "", "", "search", false, "443", "", false, "0", "", 0, false, service.Profile, false, false, false, false);
+            System.Text.StringBuilder args;
+            EVSLaunch launch = new EVSLaunch(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory, false, service.Profile);
+            Assert.True(launch.PrepareCommandParameters(snapshot, "", "443", "", "", "", out args, new GlobalType.SnapshotDetails { startDate = "20240101", endDate = "20240301" }));
+            Assert.Contains("--snapshot-edate=20240301000123", args.ToString().Split('\n'));
+            Assert.Contains("--folder-size", args.ToString().Split('\n'));
+
+            // An output file with blank lines before its items, or before a reply with none, is read whole.
+            string outfile = "Output_" + Guid.NewGuid().ToString("N") + ".txt";
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), outfile), "\r\n\r\n<item folder_size=\"4000\" files_count=\"2\"/>\r\n");
+            string items = "";
+            Assert.True(launch.ReadandFillOutfile(Path.GetTempPath(), outfile, ref items));
+            Assert.Equal("<login><item folder_size=\"4000\" files_count=\"2\"/></login>", items);
+            File.WriteAllText(Path.Combine(Path.GetTempPath(), outfile), "\r\n<tree message=\"SUCCESS\"/>\r\n");
+            Assert.True(launch.ReadandFillOutfile(Path.GetTempPath(), outfile, ref items));
+            Assert.Equal("<login><tree message=\"SUCCESS\"/></login>", items);
+
             string quota = Ask(account, "getquotasize", string.Empty);
             Assert.Equal(4700, Attribute(quota, "usedquota"));
             Assert.True(Attribute(quota, "totalquota") > 4700);

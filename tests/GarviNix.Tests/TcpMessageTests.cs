@@ -73,6 +73,14 @@ namespace GarviNix.Tests
                 ThrottleCPUUsageCommand throttle = Assert.IsType<ThrottleCPUUsageCommand>(TCPMessageSerializer.ReceiveAsync(stream).Result);
                 Assert.Equal(30, throttle.ThrottlePercentage);
             }
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(TCPMessageSerializer.Serialize(new UpdateNickName("alice", "OFFICE-PC", ""))))
+            {
+                UpdateNickName nickName = Assert.IsType<UpdateNickName>(TCPMessageSerializer.ReceiveAsync(stream).Result);
+                Assert.Equal("alice", nickName.UserName);
+                Assert.Equal("OFFICE-PC", nickName.NickName);
+            }
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream(TCPMessageSerializer.Serialize(new UpdateUsersInfoCommand())))
+                Assert.Equal(Commands.UpdateUsersInfoCommand, Assert.IsType<UpdateUsersInfoCommand>(TCPMessageSerializer.ReceiveAsync(stream).Result).Command);
         }
     }
 }

@@ -396,10 +396,10 @@ namespace GarviNix.BackupRestore
                     // The index test uses > 0, so when "<item" is at position 0 nothing is
                     // trimmed, which gives the same result.
                     if (sFileData.IndexOf("<item") > 0)
-                        sFileData = sFileData.Trim().Substring(sFileData.IndexOf("<item"));
+                        sFileData = sFileData.Trim().Substring(sFileData.Trim().IndexOf("<item"));
 
                     if (sFileData.LastIndexOf("/>") > 0)
-                        sFileData = sFileData.Trim().Substring(0, (sFileData.LastIndexOf("/>") + 2));
+                        sFileData = sFileData.Trim().Substring(0, (sFileData.Trim().LastIndexOf("/>") + 2));
                     
                     sFileData = "<login>" + sFileData.Trim() + "</login>";
 
@@ -1499,8 +1499,8 @@ namespace GarviNix.BackupRestore
 
                             if (APIParameters.strucSearch.snapshotSize == true)
                             {
-                                cmd_param.Append(EVS_SNAPSHOT_GETFOLDERSIZE);
                                 cmd_param.Append("\n");
+                                cmd_param.Append(EVS_SNAPSHOT_GETFOLDERSIZE);
                             }
                         }
                         // The case flag is skipped for snapshot listings.

@@ -1,10 +1,16 @@
 using System;
+using ProtoBuf;
 
 namespace GarviNix.TCP
 {
     [Serializable]
+    [ProtoContract]
     public class UpdateNickName : TCPMessage
     {
+        public UpdateNickName()
+        {
+        }
+
         /// <summary>
         /// Pairs the user with the new display name.
         /// </summary>
@@ -14,7 +20,9 @@ namespace GarviNix.TCP
             NickName = nickname;
         }
 
+        [ProtoMember(1)]
         public string UserName { get; set; }
+        [ProtoMember(2)]
         public string NickName { get; set; }
 
     }

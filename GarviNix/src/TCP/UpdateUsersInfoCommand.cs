@@ -1,8 +1,10 @@
 using System;
+using ProtoBuf;
 
 namespace GarviNix.TCP
 {
     [Serializable]
+    [ProtoContract]
     public class UpdateUsersInfoCommand : TCPCommand
     {
         /// <summary>

@@ -54,11 +54,12 @@ namespace GarviNix.Utility.LargeFileBackup
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
         /// <summary>
-        /// Copies one file into the destination. Errors are only written to the console.
+        /// Copies one file into the destination. Errors are written to the console and passed on to the caller.
         /// </summary>
         public static void MergeFile(string sourceFilePath, string destFilePath)
         {
@@ -75,6 +76,7 @@ namespace GarviNix.Utility.LargeFileBackup
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
