@@ -72,13 +72,13 @@ public partial class SQLDetails
                    {
                        using (SqlDataReader reader = command.ExecuteReader())
                        {
-                           string fullBackup = "";
-                           string diffBackup = "";
-                           string logBackup = "";
                            string name = "";
                            string rmodel = "";
                            while (reader.Read())
                            {
+                               string fullBackup = "";
+                               string diffBackup = "";
+                               string logBackup = "";
 
                                try
                                {
@@ -639,11 +639,12 @@ public partial class SQLDetails
                 cmdstart.UseShellExecute = false;
                 cmdstart.ErrorDialog = false;
                 cmdstart.CreateNoWindow = true;
-                // Standard output is redirected but never read. Output large enough to fill the
-                // pipe buffer would block the tool.
+                // Standard output is redirected and read in the background (its lines are not
+                // used), so that output larger than the pipe buffer does not block the tool.
                 cmdstart.RedirectStandardOutput = true;
                 
                 System.Diagnostics.Process sqlprocess = System.Diagnostics.Process.Start(cmdstart);
+                sqlprocess.BeginOutputReadLine();
 
                 writetrace("shell execute ::" + executablepath, sApploc);
 
@@ -698,6 +699,7 @@ public partial class SQLDetails
 
 
                 System.Diagnostics.Process sqlprocess = System.Diagnostics.Process.Start(cmdstart);
+                sqlprocess.BeginOutputReadLine();
 
                 writetrace("command line from shell execute ::" + cmdlineargs, sApploc);
 
@@ -1244,7 +1246,7 @@ public partial class SQLDetails
                     scommandwriter.WriteLine("");
                         scommandwriter.Close();
 
-                    string cmdlinepath1 = sApploc + "\\IBCOMMON\\SQLcmd.txt";
+                    string cmdlinepath1 = '"' + sApploc + "\\IBCOMMON\\SQLcmd.txt" + '"';
                     ExecuteShellforSQLExchangerestore(exepath, cmdlinepath1);
 
                 }
@@ -1287,7 +1289,7 @@ public partial class SQLDetails
                     scommandwriter.WriteLine("");
                     scommandwriter.Close();
 
-                    string cmdlinepath1 = sApploc + "\\IBCOMMON\\SQLcmd.txt";
+                    string cmdlinepath1 = '"' + sApploc + "\\IBCOMMON\\SQLcmd.txt" + '"';
                     writetrace("Restoredatabase commands  ::" + cmdlinepath1, sApploc);
                     ExecuteShellforSQLExchangerestore(exepath, cmdlinepath1);
                 }
@@ -1360,7 +1362,7 @@ public partial class SQLDetails
                     scommandwriter.WriteLine("");
                     scommandwriter.Close();
 
-                    string cmdlinepath1 = sApploc + "\\IBCOMMON\\SQLcmd.txt";
+                    string cmdlinepath1 = '"' + sApploc + "\\IBCOMMON\\SQLcmd.txt" + '"';
                     writetrace("Restoredatabase commands  ::" + cmdlinepath1, sApploc);
                     ExecuteShellforSQLExchangerestore(exepath,cmdlinepath1);
 
@@ -1404,7 +1406,7 @@ public partial class SQLDetails
                     scommandwriter.WriteLine("");
                     scommandwriter.Close();
 
-                    string cmdlinepath1 = sApploc + "\\IBCOMMON\\SQLcmd.txt";
+                    string cmdlinepath1 = '"' + sApploc + "\\IBCOMMON\\SQLcmd.txt" + '"';
                     writetrace("Restoredatabase commands  ::" + cmdlinepath1, sApploc);
                     ExecuteShellforSQLExchangerestore(exepath, cmdlinepath1);
                 }

@@ -206,6 +206,45 @@ namespace SQLServer.Tests
                 Assert.Empty(tab.Unexpected);
             }
         }
+
+        /// <summary>crm's full and log backup, restored (the full dump, then the log) by a program whose data folder has a space in its name.</summary>
+        [Fact]
+        public void A_log_backup_restores_with_the_data_folder_named_with_a_space()
+        {
+            string localApp = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IBLocalAppPath.txt"), app = Path.Combine(fixture.Work, "app data");
+            string backup = Path.Combine(fixture.Work, "log", Constants.SQL_BKP_FOLDER), set = Path.Combine(backup, fixture.Server, "crm"), files = string.Empty;
+            Directory.CreateDirectory(Path.Combine(app, "IBCOMMON"));
+            Directory.CreateDirectory(backup);
+            fixture.ClearStop();
+            File.WriteAllText(localApp, app);
+            try
+            {
+                SQLWrapperdll.SQLDetails details = new SQLWrapperdll.SQLDetails();
+                bool done = false;
+                details.SQLDBbackup(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", backup, "inc", ref done);
+                details.SQLDBbackup(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", backup, "inc", ref done);
+                Assert.True(done);
+                details.unzipfile(Path.Combine(set, "crm.linc"), set, ref files);
+                details.restorediffdmpsame(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", set + "\\", "", "", "", "crm", "No Recovery", false);
+                details.restorelogdmpsame(fixture.Server, SqlFixture.Login, SqlFixture.Password, "crm", set + "\\", "", "", "1", "crm", "Recovery", false);
+            }
+            finally
+            {
+                File.WriteAllText(localApp, fixture.AppPath);
+            }
+            Assert.False(File.Exists(Path.Combine(app, "IBCOMMON", "SQLErrorAttachFile.txt")));
+            Assert.Contains("state=ONLINE", File.ReadAllText(Path.Combine(fixture.Instance, "crm", "database.txt")));
+        }
+
+        /// <summary>A tool that writes more than a pipe holds runs to its end, for a backup and for a restore.</summary>
+        [Fact]
+        public void A_tool_with_much_output_runs_to_its_end()
+        {
+            SQLWrapperdll.SQLDetails details = new SQLWrapperdll.SQLDetails();
+            Assert.True(System.Threading.Tasks.Task.Run(() => details.ExecuteShellforSQLExchange("seq", "1 100000")).Wait(TimeSpan.FromSeconds(60)), "backup tool blocked");
+            Assert.True(System.Threading.Tasks.Task.Run(() => details.ExecuteShellforSQLExchangerestore("seq", "1 100000")).Wait(TimeSpan.FromSeconds(60)), "restore tool blocked");
+        }
+
             /// <summary>A folder as the screen names it: '\\' between folders.</summary>
         private static string Windows(string path)
         {
@@ -319,6 +358,8 @@ namespace SQLServer.Tests
 
             Assert.Equal(0, count);
             Assert.Equal(File.ReadAllBytes(Path.Combine(destination, fixture.Server, "crm", "[crm].dmp")), File.ReadAllBytes(stored));
+            // Each message of the service is handled on a thread of its own: the last may come after the run's end.
+            for (DateTime deadline = DateTime.Now.AddSeconds(10); DateTime.Now < deadline && progress.Count == 0; System.Threading.Thread.Sleep(100)) { }
             short type;
             lock (progress)
                 Assert.All(progress, p => Assert.True(short.TryParse(p.Substring(0, p.IndexOf("::")), out type), p));
