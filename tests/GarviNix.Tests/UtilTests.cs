@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using GarviNix.LDB;
 using GarviNix.Utility;
@@ -93,37 +94,6 @@ namespace GarviNix.Tests
         }
 
         [Fact]
-        public void DedupUserFlagIsWrittenWhenMissingAndReadFromTheAccountsSettings()
-        {
-            // UtilDedup reads the settings of the machine's data folder.
-            Util local = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory);
-            string common = Util.GetLocalPath() + local.IBCOMMON + "\\";
-            string user = "dedup" + Guid.NewGuid().ToString("N").Substring(0, 10);
-            string signedIn = string.Empty;
-            local.ReadUserProfile(common, local.IBWINIDRIVEINI, local.ELMERAIDRIVE, "UserName", ref signedIn);
-            local.WriteUserProfile(common, local.IBWINIDRIVEINI, local.ELMERAIDRIVE, "UserName", user);
-            try
-            {
-                UtilDedup.Instance.UpdateUsersInfo();
-                string flag = string.Empty;
-                local.ReadUserProfile(common + user + "\\", local.IBWINSERVERINI, local.ELMERAIDRIVE, "IsDedupUser", ref flag);
-                Assert.Equal("1", flag);
-                Assert.True(UtilDedup.Instance.IsDedupUser);
-
-                local.WriteUserProfile(common + user + "\\", local.IBWINSERVERINI, local.ELMERAIDRIVE, "IsDedupUser", "0");
-                UtilDedup.Instance.UpdateUsersInfo();
-                Assert.False(UtilDedup.Instance.IsDedupUser);
-            }
-            finally
-            {
-                local.WriteUserProfile(common, local.IBWINIDRIVEINI, local.ELMERAIDRIVE, "UserName", signedIn);
-                string folder = (common + user).Replace('\\', Path.DirectorySeparatorChar);
-                if (Directory.Exists(folder))
-                    Directory.Delete(folder, true);
-            }
-        }
-
-        [Fact]
         public void BackupSetListAndItemsRoundTrip()
         {
             Assert.True(util.WriteBackupSetXML("Default BackupSet_tester", "alice", "tester", BackupSetType.Default));
@@ -211,6 +181,45 @@ namespace GarviNix.Tests
             Assert.Equal("*.log", excluded[1]);
             Assert.Matches(Util.BuildCombinedRegex(new List<string> { "*\\cache\\" }), "C:\\Users\\x\\Cache\\data");
             Assert.DoesNotMatch(Util.BuildCombinedRegex(new List<string> { "*\\cache\\" }), "C:\\Users\\x\\Cached");
+        }
+    }
+
+    /// <summary>
+    /// UtilDedup reads the settings of the machine's data folder, which the service's tests share.
+    /// </summary>
+    [Collection("Service")]
+    public class DedupUserFlagTests
+    {
+        [Fact]
+        public void DedupUserFlagIsWrittenWhenMissingAndReadFromTheAccountsSettings()
+        {
+            Util local = new Util(Util.GetLocalPath(), AppDomain.CurrentDomain.BaseDirectory);
+            string common = Util.GetLocalPath() + local.IBCOMMON + "\\";
+            // The settings' section that the one instance took when it was made (the service's tests load their own).
+            string section = (string)typeof(UtilDedup).GetField("ELMERAIDRIVE", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UtilDedup.Instance);
+            string user = "dedup" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            string signedIn = string.Empty;
+            local.ReadUserProfile(common, local.IBWINIDRIVEINI, section, "UserName", ref signedIn);
+            local.WriteUserProfile(common, local.IBWINIDRIVEINI, section, "UserName", user);
+            try
+            {
+                UtilDedup.Instance.UpdateUsersInfo();
+                string flag = string.Empty;
+                local.ReadUserProfile(common + user + "\\", local.IBWINSERVERINI, section, "IsDedupUser", ref flag);
+                Assert.Equal("1", flag);
+                Assert.True(UtilDedup.Instance.IsDedupUser);
+
+                local.WriteUserProfile(common + user + "\\", local.IBWINSERVERINI, section, "IsDedupUser", "0");
+                UtilDedup.Instance.UpdateUsersInfo();
+                Assert.False(UtilDedup.Instance.IsDedupUser);
+            }
+            finally
+            {
+                local.WriteUserProfile(common, local.IBWINIDRIVEINI, section, "UserName", signedIn);
+                string folder = (common + user).Replace('\\', Path.DirectorySeparatorChar);
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
         }
     }
 }
