@@ -60,18 +60,6 @@ namespace EngineStandIn
                 ReadArgumentFile(Paths.Native(Unquote(arg.Substring(11))), fromEncryptedFile);
                 return;
             }
-            if (arg.StartsWith("--snapshot-edate=", StringComparison.Ordinal))
-            {
-                // A folder-size switch written straight after this value, on one line, is taken as the switch.
-                string value = arg.Substring(17);
-                if (value.EndsWith("--folder-size", StringComparison.Ordinal))
-                {
-                    value = value.Substring(0, value.Length - 13);
-                    Options["--folder-size"] = string.Empty;
-                }
-                Options["--snapshot-edate"] = value;
-                return;
-            }
             if (arg.StartsWith("-", StringComparison.Ordinal))
             {
                 int eq = arg.IndexOf('=');
