@@ -149,6 +149,11 @@ namespace VmwareBackup
                 {
                     
                     VirtualMachineConfigSpec vmSpec = create_VirtualMachineConfigSpec(vmname, BackedupVmName, datastore, backedupDisks, ref mappedDisks, iniFilePath);
+                    if (vmSpec == null)
+                    {
+                        error_create = "Unable to create VM, its configuration could not be built";
+                        return MoRef;
+                    }
                     vmSpec.name = vmname;
                     ManagedObjectReference task = _service.CreateVM_Task(vmFolderRef, vmSpec, resourcePoolRef, targetHostRef);
                     string taskStatus = "";

@@ -473,7 +473,7 @@ namespace VmwareBackup
                                                       bool bvideo3dsupport=false, String svideo3drender="", bool bvideo3graphicsmemory=false)
 		   {
 
-             // Returned even on failure, holding whatever was set before the exception.
+             // Null when building it fails.
              VirtualMachineConfigSpec configSpec = new VirtualMachineConfigSpec();
 		     try
 		     {
@@ -742,7 +742,7 @@ namespace VmwareBackup
                }
                newpath = getVolumeName(datastoreName) + " " + vmdkname;
                // Dictionary.Add throws on a key already present in mappedDisks. The exception is
-               // caught below, and the returned spec then has no deviceChange at all.
+               // caught below, and no spec is returned.
                mappedDisks.Add(disk.Key, newpath);
 
                int unitnumber = number;
@@ -972,6 +972,7 @@ namespace VmwareBackup
                 catch(Exception e)
                 {
                    writetrace("Error in CreateVmconfigSpec " + e.ToString());
+                   configSpec = null;
                 }
                return configSpec;
 		    }

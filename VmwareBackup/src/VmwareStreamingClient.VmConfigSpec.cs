@@ -19,8 +19,7 @@ namespace VmwareBackup
         /// <summary>
         /// Builds a VM config spec from the saved settings file at iniPath. Each device section
         /// becomes one "add" entry; the disks it attaches are recorded in mappedDisks as backed-up
-        /// file name to new datastore path. Any exception is logged and the spec built so far is
-        /// returned. In that case deviceChange stays unset, because it is only assigned at the end.
+        /// file name to new datastore path. Any exception is logged and null is returned.
         /// </summary>
         public Vim25Api.VirtualMachineConfigSpec create_VirtualMachineConfigSpec(string NewVmName, string BackedVmName, string datastoreName, Dictionary<string, long> vmdkList, ref Dictionary<string, string> mappedDisks, string iniPath)
         {
@@ -684,6 +683,7 @@ namespace VmwareBackup
             catch (Exception ex)
             {
                 writetrace("Error in create VirtualMachineConfigSpec " + ex.ToString());
+                r = null;
             }
 
             return r;
@@ -835,6 +835,11 @@ namespace VmwareBackup
                              createVmConfigSpec_splitBackup(ref _service, ref _sic, vmname, RealVmName, datastore, 1024,
                                                     computeresource, host, backedupDisks, ref mappedDisks, scscicontrollers, numcpu, network_adapter, network_adapter1,
                                                     firmware, videonumdisplay, videoramsize, videographicsmemory, bvideoramsizespecified, bvideo3dsupport, svideo3drender, bvideo3graphicsmemory);
+                    if (virtualMachineConfigSpec == null)
+                    {
+                        error_create = "Unable to create virtual machine, its configuration could not be built";
+                        return reference_value;
+                    }
 
                     // The values below override whatever the helper set for name, memory, CPU
                     // count and guest ID. A memory value of 0 or less becomes 1024 MB, and a CPU

@@ -111,10 +111,21 @@ namespace RemoteManagement.Tests
             Assert.Equal("?stop", ((Dictionary<string, object>)Content(stop))["desc"]);
             Assert.True(RemoteFixture.Eventually(() => remote.StatusPushes().Any(p => p.ContainsKey("lbs") && p["lbs"].EndsWith("_0")), 20));
 
-            // The admin propagates a setting to the account's computers.
+            // The admin propagates a setting and the default set to the account's computers. The set's
+            // file can't be written the first time, so the set is applied when the same push comes again.
             string block = DateTime.Now.Ticks.ToString();
-            remote.Remote.Push(remote.User + "_295A88EC_master_prop_grp", Util.CompressString("<item pusers=\"all\"/>\r\n<item type=\"noti\" key=\"alerts\" value=\"" + block + "\" id=\"1\"/>"));
+            string set = "Default BackupSet_" + remote.Profile;
+            string setFile = (remote.UserFolder + remote.Settings.GetBackupsetFilename(set, remote.User, false) + ".txt").Replace('\\', Path.DirectorySeparatorChar);
+            string documents = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Documents");
+            File.Delete(setFile);
+            Directory.CreateDirectory(setFile);
+            string push = Util.CompressString("<item pusers=\"all\"/>\r\n<item type=\"bkpset\" key=\"Default BackupSet\" value=\"" + documents + "0\" id=\"" + block + "\"/>\r\n<item type=\"noti\" key=\"alerts\" value=\"" + block + "\" id=\"1\"/>");
+            remote.Remote.Push(remote.User + "_295A88EC_master_prop_grp", push);
             Assert.True(RemoteFixture.Eventually(() => remote.Read(remote.UserFolder, RemoteFixture.R("IBWINSERVERINI"), RemoteFixture.R("ELMERAIDRIVE"), "MSPALERTBLOCK") == block, 60));
+            Directory.Delete(setFile);
+            remote.Remote.Push(remote.User + "_295A88EC_master_prop_grp", push);
+            List<string> items = new List<string>();
+            Assert.True(RemoteFixture.Eventually(() => remote.Settings.ReadBackupSetContent(set, remote.User, ref items) && items.SequenceEqual(new[] { documents }), 60));
         }
 
         /// <summary>The remote logs table of this computer, as the tables hold it.</summary>

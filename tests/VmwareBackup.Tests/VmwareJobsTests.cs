@@ -92,10 +92,14 @@ namespace VmwareBackup.Tests
             client.CloseVmwareSession(service, sic);
 
             Assert.Equal(run.IncrementalDisk, File.ReadAllBytes(host.DiskFile("web01-restored")));
+            // With the disk already in the map the configuration can't be built, and no VM is made.
+            Assert.False(client.Get_Vm_For_Restore(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, "web01", Path.Combine(run.Full, "backup.ini"),
+                "web01-again", ref moref, new Dictionary<string, long> { { backedUp, VmwareHost.DiskSize } }, "ds1", ref error, ref mapped, new StreamingRestoreSettings()));
             List<VmwareStreamingClient.VirtualMachineInfo> vms = new List<VmwareStreamingClient.VirtualMachineInfo>();
             string version = string.Empty;
             client.GetVMwaremachines(VmwareHost.Address, VmwareHost.User, VmwareHost.Password, VmwareHost.Port, ref vms, ref error, ref version, ref type);
             Assert.True(vms.Single(vm => vm.strVMName == "web01-restored").isVmOn);
+            Assert.DoesNotContain(vms, vm => vm.strVMName == "web01-again");
         }
 
         [Fact]

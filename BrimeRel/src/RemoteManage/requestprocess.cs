@@ -1277,9 +1277,9 @@ namespace BrimeRel.RemoteManage
 
                                     objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\" + profile + "\\", WEBMANAGEINI, ELMERAIDRIVE, st_existingpropID, ref backupsetcontent);
 
-                                    if (backupsetcontent != propID)
+                                    // A propagation that failed is not recorded, so it is applied again next time.
+                                    if (backupsetcontent != propID && ParsePropagateBkpSetData(username, profile, st_BkpSetValue, Util.GetAttributeValue("value=\"", _ContentVal), false))
                                     {
-                                        ParsePropagateBkpSetData(username, profile, st_BkpSetValue, Util.GetAttributeValue("value=\"", _ContentVal), false);
 
                                         string backupsets = string.Empty;
                                         objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\" + profile + "\\", WEBMANAGEINI, ELMERAIDRIVE, "backupset", ref backupsets);
@@ -1339,7 +1339,7 @@ namespace BrimeRel.RemoteManage
             }
         }
 
-        void ParsePropagateBkpSetData(string username, string profilename, string backupsetname, string content, bool bCallfromMasterChannel)
+        bool ParsePropagateBkpSetData(string username, string profilename, string backupsetname, string content, bool bCallfromMasterChannel)
         {
             List<string> lstbkpsetcontent = new List<string>();
             List<string> lstremovecontent = new List<string>();
@@ -1356,7 +1356,7 @@ namespace BrimeRel.RemoteManage
                     {
                         if (settingsLockValues[RemoteManagement.RemoteManageUtil.RemoteUtil.LockBitInfo[lockBitCheck.Item2]] == '1')
                         {
-                            return;
+                            return true;
                         }
                     }
                 }
@@ -1571,7 +1571,8 @@ namespace BrimeRel.RemoteManage
 
                     // Adds and removals are applied in one update, so the set reflects the full
                     // propagated selection.
-                    objUtil.UpdateBackupSet(backupsetname, username, profilename, lstbkpsetcontent, lstremovecontent);
+                    if (!objUtil.UpdateBackupSet(backupsetname, username, profilename, lstbkpsetcontent, lstremovecontent))
+                        return false;
                     SendDatatoClients(new RemoteManageBkpSetCommand(username, backupsetname, profilename, "BkpsetCmd") { ProfileName = profilename, IsProfileSpecific = true });
 
                     RemoteLog.Write_Trace("pnme: " + profilename);
@@ -1589,8 +1590,9 @@ namespace BrimeRel.RemoteManage
             }
             catch (Exception ex)
             {
-
+                return false;
             }
+            return true;
         }
 
         string GetDownloadPath()
@@ -1909,9 +1911,8 @@ namespace BrimeRel.RemoteManage
                                         }
                                     }
                                     objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\" + profile + "\\", MASTERPROPINI, ELMERAIDRIVE, propfileid, ref storedid);
-                                    if (storedid != id)
+                                    if (storedid != id && ParsePropagateBkpSetData(username, profile, bkpsetname, lineitem.Value, true))
                                     {
-                                        ParsePropagateBkpSetData(username, profile, bkpsetname, lineitem.Value, true);
                                         string backupsets = string.Empty;
                                         objUtil.ReadUserProfile(APPPATH + IBCOMMON + "\\" + profile + "\\", MASTERPROPINI, ELMERAIDRIVE, "backupset", ref backupsets);
                                         if (!string.IsNullOrEmpty(backupsets))

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -778,9 +779,10 @@ namespace BriveDor.ViewModels.Settings
                     sDrvname = item.Password;
                     sDrvname = Util.EncryptPwd(sDrvname);
 
-                    sBuffer = "<item drive=\"" + strTemp1 + "\" unc=\"" + item.sharepath + "\" username=\"" + item.username?.Trim() + "\" password=\"" + sDrvname + "\" currentuse=\"0\"/>" + Environment.NewLine;
-                    // An item line identical to one already on disk is unescaped the same way as
-                    // new lines, so the file keeps one consistent form.
+                    // The values are escaped, so a share, user name or password holding '&', '"' or
+                    // '<' loads again. sLines holds lines without their line end, so no line matches
+                    // below; "&apos;" goes back to "'", which a double-quoted value may hold.
+                    sBuffer = "<item drive=\"" + strTemp1 + "\" unc=\"" + SecurityElement.Escape(item.sharepath) + "\" username=\"" + SecurityElement.Escape(item.username?.Trim()) + "\" password=\"" + SecurityElement.Escape(sDrvname) + "\" currentuse=\"0\"/>" + Environment.NewLine;
                     if (sLines.Contains(sBuffer))
                     {
                         sBuffer = sBuffer.Replace("&amp;", "&");
@@ -792,7 +794,7 @@ namespace BriveDor.ViewModels.Settings
                 }
                 // When the file on disk held a different number of lines than the in-memory list,
                 // lines for shares the user no longer has are written back unchanged. They keep
-                // their stored drive and password text and have '&' and "'" escaped again, so
+                // their stored drive and password text and have their values escaped again, so
                 // entries not loaded into this screen survive a save.
                 if (sLines.Length != arrUNCDetails.Count)
                 {
@@ -805,14 +807,12 @@ namespace BriveDor.ViewModels.Settings
                             if (!arrUNCDetails.Any(a => a.sharepath.ToLower().Equals(reader.GetAttribute("unc").Trim().ToLower())))
                             {
 
-                                string sEntry = "<item drive=\"" + reader.GetAttribute("drive").Trim()
-                                + "\" unc=\"" + reader.GetAttribute("unc").Trim() +
-                                "\" username=\"" + reader.GetAttribute("username").Trim() +
-                                "\" password=\"" + reader.GetAttribute("password").Trim() +
+                                string sEntry = "<item drive=\"" + SecurityElement.Escape(reader.GetAttribute("drive").Trim())
+                                + "\" unc=\"" + SecurityElement.Escape(reader.GetAttribute("unc").Trim()) +
+                                "\" username=\"" + SecurityElement.Escape(reader.GetAttribute("username").Trim()) +
+                                "\" password=\"" + SecurityElement.Escape(reader.GetAttribute("password").Trim()) +
                                 "\" currentuse=\"0\"/>" + Environment.NewLine;
 
-                                sEntry = sEntry.Replace("&", "&amp;");
-                                sEntry = sEntry.Replace("'", "&apos;");
                                 ObjUtil.WriteFile_Append(GlobalOp.sLogPath + IBCOMMON + @"\", "UNCIMDet.txt", sEntry, Encoding.Unicode, false);
                             }
                         }

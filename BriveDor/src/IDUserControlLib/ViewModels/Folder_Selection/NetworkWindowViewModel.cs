@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security;
 using System.Text;
 using GarviNix.Utility;
 using IDUserControlLib.ViewModels.BaseViewModels;
@@ -56,9 +57,9 @@ namespace IDUserControlLib
                 string details = string.Empty;
                 ObjUtil.Read_File(folder + "\\", UNC_DETAILS_FILE, ref details);
                 List<string> lines = (details ?? string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
-                    .Where(l => !string.Equals(Util.GetAttributeValue("unc=\"", l).TrimEnd('\\'), path, StringComparison.OrdinalIgnoreCase)).ToList();
-                lines.Add("<item drive=\"" + (isMappedDrive ? drive : (path.Trim('\\').Split('\\').Length > 1 ? "\\\\" : "*")) + "\" unc=\"" + path + "\" username=\"" + (userName ?? string.Empty).Trim()
-                    + "\" password=\"" + Util.EncryptPwd(password) + "\" currentuse=\"0\"/>");
+                    .Where(l => !string.Equals(Util.GetAttributeValue("unc=\"", l).TrimEnd('\\'), SecurityElement.Escape(path), StringComparison.OrdinalIgnoreCase)).ToList();
+                lines.Add("<item drive=\"" + (isMappedDrive ? drive : (path.Trim('\\').Split('\\').Length > 1 ? "\\\\" : "*")) + "\" unc=\"" + SecurityElement.Escape(path) + "\" username=\"" + SecurityElement.Escape((userName ?? string.Empty).Trim())
+                    + "\" password=\"" + SecurityElement.Escape(Util.EncryptPwd(password)) + "\" currentuse=\"0\"/>");
                 return ObjUtil.WriteFile(folder + "\\", UNC_DETAILS_FILE, string.Join(Environment.NewLine, lines) + Environment.NewLine, Encoding.Unicode, false);
             }
             catch (Exception ex)
